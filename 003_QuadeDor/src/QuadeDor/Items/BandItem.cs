@@ -1,0 +1,13 @@
+namespace QuadeDor.Items
+{
+    /// <summary>
+    /// Element with no behaviour of its own beyond BaseItem.
+    /// </summary>
+    public class BandItem : BaseItem
+    {
+        public BandItem()
+        {
+
+        }
+    }
+}

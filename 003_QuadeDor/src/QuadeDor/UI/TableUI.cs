@@ -1,0 +1,10 @@
+namespace QuadeDor.UI
+{
+    /// <summary>
+    /// Tables use the base rectangle behaviour unchanged.
+    /// </summary>
+    public class TableUI: RectangleUI
+    {
+        
+    }
+}

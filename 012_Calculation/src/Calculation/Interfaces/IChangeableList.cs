@@ -1,0 +1,10 @@
+namespace Calculation.Interfaces
+{
+	public interface IChangeableList
+	{
+		/// <summary>
+		/// Called to signal that the list contents changed.
+		/// </summary>
+		void OnChanged();
+	}
+}

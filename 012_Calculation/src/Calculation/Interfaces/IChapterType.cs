@@ -1,0 +1,10 @@
+namespace Calculation.Interfaces
+{
+	public interface IChapterType
+	{
+		/// <summary>
+		/// The chapter type name as a string.
+		/// </summary>
+		string ChapterType { get; }
+	}
+}

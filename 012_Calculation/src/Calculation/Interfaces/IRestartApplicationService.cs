@@ -1,0 +1,10 @@
+namespace Calculation.Interfaces
+{
+	public interface IRestartApplicationService
+	{
+		/// <summary>
+		/// Reports success as a boolean.
+		/// </summary>
+		bool Restart();
+	}
+}

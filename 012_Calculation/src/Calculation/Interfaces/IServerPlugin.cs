@@ -1,0 +1,10 @@
+namespace Calculation.Interfaces
+{
+	public interface IServerPlugin
+	{
+		/// <summary>
+		/// Called to initialize a server plugin.
+		/// </summary>
+		void InitPlugin();
+	}
+}

@@ -1,0 +1,15 @@
+using System;
+
+namespace Interfaces
+{
+	public interface IScript
+	{
+		/// <summary>
+		/// Runs with any number of arguments.
+		/// </summary>
+		void Execute(params Object[] values);
+
+		String DataFormName { get;set;}
+
+	}
+}

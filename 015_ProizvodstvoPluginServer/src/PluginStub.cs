@@ -1,0 +1,7 @@
+namespace Proizvodstvo.Plugin.Server
+{
+    public class PluginStub
+    {
+
+    }
+}

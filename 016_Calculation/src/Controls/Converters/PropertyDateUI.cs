@@ -1,0 +1,117 @@
+using System;
+using System.Drawing;
+using System.Drawing.Design;
+using System.Windows.Forms;
+using System.Windows.Forms.Design;
+using Calculation.BaseControls;
+
+namespace Calculation.Controls.Converters
+{
+    /// <summary>
+    /// Drop-down content for picking only a calendar date; the close button ends the drop-down and
+    /// the caller reads Value afterwards.
+    /// </summary>
+    public class PropertyDateUI : System.Windows.Forms.UserControl
+    {
+        private System.Windows.Forms.Design.IWindowsFormsEditorService edSvc;
+        private IxsafenButton alnezaButton1;
+        private System.Windows.Forms.DateTimePicker dateTimePicker;
+        private System.ComponentModel.IContainer components = null;
+
+        public PropertyDateUI() : base()
+        {
+            InitializeComponent();
+            this.ParentChanged += new EventHandler(ScriptUI_ParentChanged);
+        }
+
+        /// <summary>
+        /// Uses ParentForm, so the subscription also happens when the form is an ancestor further
+        /// up rather than the direct parent.
+        /// </summary>
+        private void ScriptUI_ParentChanged(object sender, EventArgs e)
+        {
+            if (ParentForm !=null)
+                ParentForm.FormClosing += new FormClosingEventHandler(ScriptUI_FormClosing);
+        }
+
+        private void ScriptUI_FormClosing(object sender, FormClosingEventArgs e)
+        {
+        }
+
+        /// <summary>
+        /// This constructor is required for the close button: the parameterless one leaves edSvc
+        /// null.
+        /// </summary>
+        public PropertyDateUI(System.Windows.Forms.Design.IWindowsFormsEditorService edSvc) : this()
+        {
+            this.edSvc = edSvc;
+        }
+
+        /// <summary>
+        /// The picker still holds a time of day; only the display format hides it, so the returned
+        /// value keeps whatever time it had.
+        /// </summary>
+        public System.DateTime Value
+        {
+            get { return dateTimePicker.Value; }
+            set { dateTimePicker.Value = value; }
+        }
+
+        private void alnezaButton1_Click(object sender, System.EventArgs e)
+        {
+            edSvc.CloseDropDown();
+        }
+
+        protected override bool ProcessDialogKey(System.Windows.Forms.Keys keyData)
+        {
+            return base.ProcessDialogKey(keyData);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        private void InitializeComponent()
+        {
+            this.alnezaButton1 = new Calculation.BaseControls.IxsafenButton();
+            this.dateTimePicker = new System.Windows.Forms.DateTimePicker();
+            this.SuspendLayout();
+            // 
+            // alnezaButton1
+            // 
+            this.alnezaButton1.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+            this.alnezaButton1.Location = new System.Drawing.Point(113, 29);
+            this.alnezaButton1.Name = "alnezaButton1";
+            this.alnezaButton1.Size = new System.Drawing.Size(90, 25);
+            this.alnezaButton1.TabIndex = 1;
+            this.alnezaButton1.Values.Text = "Закрыть";
+            this.alnezaButton1.Click += new System.EventHandler(this.alnezaButton1_Click);
+            // 
+            // dateTimePicker
+            // 
+            this.dateTimePicker.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
+            | System.Windows.Forms.AnchorStyles.Right)));
+            this.dateTimePicker.CustomFormat = "dd\' \'MMMM\' \'yyyy \'";
+            this.dateTimePicker.Format = System.Windows.Forms.DateTimePickerFormat.Custom;
+            this.dateTimePicker.Location = new System.Drawing.Point(3, 3);
+            this.dateTimePicker.Name = "dateTimePicker";
+            this.dateTimePicker.Size = new System.Drawing.Size(200, 20);
+            this.dateTimePicker.TabIndex = 2;
+            // 
+            // CreationTimeUI
+            // 
+            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.Controls.Add(this.dateTimePicker);
+            this.Controls.Add(this.alnezaButton1);
+            this.Name = "CreationTimeUI";
+            this.Size = new System.Drawing.Size(208, 59);
+            this.ResumeLayout(false);
+        }
+    }
+}

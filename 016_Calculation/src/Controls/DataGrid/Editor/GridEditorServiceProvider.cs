@@ -1,0 +1,24 @@
+using System;
+using System.Collections.Generic;
+
+
+
+namespace Calculation.Controls.DataGrid.Editor
+{
+   public class GridEditorServiceProvider:IServiceProvider
+    {
+      public  Dictionary<Type, Object> Services = new Dictionary<Type, Object>();
+        #region IServiceProvider Members
+
+        /// <summary>
+        /// A type with no entry in Services throws KeyNotFoundException; this method never returns
+        /// null.
+        /// </summary>
+        public object GetService(Type serviceType)
+        {
+            return Services[serviceType];
+        }
+
+        #endregion
+    }
+}

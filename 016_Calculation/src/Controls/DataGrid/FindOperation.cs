@@ -1,0 +1,12 @@
+namespace Calculation.Controls.DataGrid
+{
+    /// <summary>
+    /// Find and replace operations for the grid.
+    /// </summary>
+    enum FindOperation
+    {
+        Find,
+        Replace,
+        ReplaceAll
+    }
+}

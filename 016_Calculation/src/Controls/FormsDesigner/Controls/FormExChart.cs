@@ -1,0 +1,28 @@
+using System.Windows.Forms;
+using Calculation.Controls.FormsDesigner.Main;
+using DevExpress.XtraCharts.Native;
+using DevExpress.XtraCharts;
+using DevExpress.XtraGrid.Views.Layout;
+using DevExpress.XtraCharts.Design.Internal.NewUI;
+using DevExpress.XtraBars;
+
+
+namespace Calculation.Controls.FormsDesigner.Controls
+{
+    /// <summary>
+    /// Adds no members to ChartControl. It is internal, so only this assembly can create it.
+    /// </summary>
+    internal class FormExChart : DevExpress.XtraCharts.ChartControl
+    {
+        #region .  Fields  .
+
+        #endregion
+
+        #region .  ctor  .
+
+        public FormExChart()
+		{
+		}
+		#endregion
+    }
+}

@@ -1,0 +1,27 @@
+using System.Drawing;
+using System.Windows.Forms;
+using Calculation.BaseControls;
+using Calculation.BaseControls.ActiproTextBox;
+using Calculation.Service;
+using Calculation.Controls.FormsDesigner.Controls.Converters;
+using System.Xml.Serialization;
+using Calculation.Database;
+using Calculation.ScriptLanguage;
+using Calculation.ScriptLanguage.AST.Expression;
+using System.Drawing.Design;
+
+namespace Calculation.Controls.FormsDesigner.Controls
+{
+    /// <summary>
+    /// The toolbox icon resource is resolved relative to FormTextBox, so it must exist in that
+    /// type's assembly and namespace.
+    /// </summary>
+    [ToolboxBitmap(typeof(FormTextBox), "ToolBox.Wizard.png")]
+    public class FormWizard : WizardControl
+    {
+        public FormWizard()
+            : base()
+        {
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Calculation.Controls.FormsDesigner.Controls
+{
+    /// <summary>
+    /// Form element that saves its data.
+    /// </summary>
+    public interface IDataFormSaveable
+    {
+        void Save();
+    }
+}

@@ -1,0 +1,18 @@
+using Calculation.BusinessLogic;
+using DevExpress.Charts.Native;
+using DevExpress.Utils.CodedUISupport;
+using System.Windows.Forms;
+
+namespace Calculation.Controls.FormsDesigner.SystemControls
+{
+    public partial class CommandEditor : FormsDesigner.Controls.FormUserControl
+    {
+        /// <summary>
+        /// Each field binds by its PropName string, so renaming a property means editing it there.
+        /// </summary>
+        public CommandEditor()
+        {
+            InitializeComponent();
+        }
+    }
+}

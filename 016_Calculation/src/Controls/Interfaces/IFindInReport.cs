@@ -1,0 +1,10 @@
+namespace Calculation.Controls.Interfaces
+{
+    /// <summary>
+    /// Find or replace inside a report.
+    /// </summary>
+    public interface IFindInReport
+    {
+        void Find(FindOperation oper, IxsafenFindReplaceManager manager);
+    }
+}

@@ -1,0 +1,10 @@
+using System.Windows.Forms;
+using Calculation.Database;
+using Calculation.Interfaces;
+
+namespace Calculation.Controls
+{
+    partial class IxsafenToolWindow
+    {
+    }
+}

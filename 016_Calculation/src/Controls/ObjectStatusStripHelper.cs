@@ -1,0 +1,55 @@
+using System.Collections.Generic;
+using System.Windows.Forms;
+using Calculation.Database;
+using DevExpress.XtraBars;
+using DevExpress.XtraTreeList.Menu;
+
+namespace Calculation.Controls
+{
+    public class ObjectStatusStripHelper
+    {
+        /// <summary>
+        /// Adds the creation-date item once and refreshes its caption on every call. Tag items are
+        /// added only when missing, so their glyph and tooltip keep their first values.
+        /// </summary>
+        public static void SetStatus(Bar strip, Calculation.Database.ObjectBase obj)
+        {
+            Dictionary<string, SubRowTag> tags = ObjectsGridView.GetRowTags(obj);
+            IxsafenToolStripItem ttb = FindItem(strip, "CreationDate");
+            if (ttb == null)
+            {
+                ttb = new IxsafenToolStripItem(obj.CreationTime.Date.ToString(), null);
+                ttb.ToolTipText("Дата создания");
+                ttb.Name = "CreationDate";
+                strip.LinksPersistInfo.Add(new LinkPersistInfo(ttb));
+            }
+            ttb.Caption = obj.CreationTime.Date.ToShortDateString();
+
+            foreach (KeyValuePair<string, SubRowTag> data in tags)
+            {
+                IxsafenToolStripItem ti = FindItem(strip, data.Key);
+                if (ti == null)
+                {
+                    ti = new IxsafenToolStripItem("", null);
+                    ti.Glyph = data.Value.StateImage;
+                    ti.ToolTipText(data.Value.StateText);
+                    ti.Name = data.Key;
+                    strip.LinksPersistInfo.Add(new LinkPersistInfo(ti));
+                }
+            }
+        }
+
+        static IxsafenToolStripItem FindItem(Bar strip, string name)
+        {
+            foreach (LinkPersistInfo ti in strip.LinksPersistInfo)
+            {
+                // Throws if a link has no item, because ti.Item is dereferenced directly.
+                if (ti.Item.Name == name)
+                {
+                    return ti.Item as IxsafenToolStripItem;
+                }
+            }
+            return null;
+        }
+    }
+}

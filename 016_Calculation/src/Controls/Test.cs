@@ -1,0 +1,9 @@
+namespace Calculation.Controls
+{
+    /// <summary>
+    /// Declares no members.
+    /// </summary>
+    class Test
+    {
+    }
+}

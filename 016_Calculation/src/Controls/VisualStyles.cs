@@ -1,0 +1,14 @@
+namespace Calculation.Controls
+{
+    /// <summary>
+    /// Drawing styles for splitter grips.
+    /// </summary>
+    public enum VisualStyles
+    {
+        Mozilla,
+        XP,
+        Win9x,
+        DoubleDots,
+        Lines
+    }
+}

@@ -1,0 +1,59 @@
+using System.ComponentModel;
+
+namespace Proizvodstvo.Plugin.Client
+{
+    public class ConfigureZakazSettings
+    {
+        [DisplayName("Пересоздать партии")]
+        public bool RecreatePartias
+        {
+            // The getter always returns false, whatever was last assigned; the setter stores into
+            // recreatePartias, which this class never reads.
+            get { return false; }
+            set { recreatePartias = value; }
+        }
+
+        [DisplayName("Обновить количество в партиях")]
+        public bool RecreatePartiasKolvo
+        {
+            // The getter always returns true, whatever was last assigned, so the false default of
+            // recreatePartiasKolvo never shows through.
+            get { return true; }
+            set { recreatePartiasKolvo = value; }
+        }
+
+        [DisplayName("Показывать сообщения о ошибках")]
+        public bool ShowMessages
+        {
+            get { return showMessages; }
+            set { showMessages = value; }
+        }
+
+        [DisplayName("Одна партия на всю продукцию")]
+        public bool OnePartiaZakaz
+        {
+            get { return onePartiaZakaz; }
+            set { onePartiaZakaz = value; }
+        }
+
+        [DisplayName("Количество")]
+        public int Kolvo
+        {
+            get { return kolvo; }
+            set { kolvo = value; }
+        }
+
+        public bool UpdateIzdelieWhenConfigureZakaz { get => updateIzdelieWhenConfigureZakaz; set => updateIzdelieWhenConfigureZakaz = value; }
+
+        private bool updateIzdelieWhenConfigureZakaz = false;
+        private bool recreatePartias = false;
+        private bool recreatePartiasKolvo = false;
+        /// <summary>
+        /// A new instance starts with one batch for the whole order, messages off, and quantity
+        /// zero.
+        /// </summary>
+        private bool onePartiaZakaz = true;
+        private bool showMessages = false;
+        private int kolvo = 0;
+    }
+}

@@ -1,0 +1,9 @@
+namespace Proizvodstvo.Plugin.Client
+{
+    /// <summary>
+    /// Holds no members; nothing here compares anything.
+    /// </summary>
+    class PComparers
+    {
+    }
+}

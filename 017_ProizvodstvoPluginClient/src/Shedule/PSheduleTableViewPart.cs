@@ -1,0 +1,89 @@
+using System;
+using Calculation;
+using Calculation.Controller;
+using Calculation.Controls;
+using Calculation.Controls.BackForm;
+using Calculation.Controls.FormsDesigner.Controls;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+using Calculation.Database;
+using Calculation.Plugins;
+using Calculation.Service.Helpers;
+using DevExpress.Data.PivotGrid;
+using DevExpress.XtraBars;
+using DevExpress.XtraGrid;
+using Calculation.Reports.PageDesigner.AllControls;
+using Proizvodstvo.Plugin.Server.Shedule;
+using Proizvodstvo.Plugin.Server.Shedule.Documents;
+using DevExpress.XtraGrid.Columns;
+using DevExpress.XtraGrid.Repository;
+
+namespace Proizvodstvo.Plugin.Client.Shedule
+{
+    public partial class PSheduleTableView : IxsafenUserControl
+    {
+        private void grid_GetCellTagEvent(object sender, CellTagEventArgs e)
+        {
+            var o = e.Object;
+            if (e.CellTag.ColumnName == "CompletedKolvo.O")
+            {
+                // Darkens the configured completed colour only when the completed amount exceeds
+                // the batch quantity.
+                if (o.KolvoInPartia < o.CompletedKolvo)
+                    e.CellTag.BackColor = ControlPaint.Dark(ProizvodstvoPlugin.Instance.Options.СompletedColor);
+            }
+
+            // A nonzero ParentObjId marks a workstation sub-item.
+            if (e.CellTag.ColumnName == "RabMesto.O" && (e.Object as ObjectBase).ParentObjId != 0)
+            {
+                e.CellTag.BackColor = Color.CadetBlue;
+            }
+
+            // CompletedPrev of -1 means no earlier completed amount, so there is nothing to
+            // compare and no orange is set.
+            if (e.CellTag.ColumnName == "ItemApplied.O" && !(e.Object as ObjectBase).ReadOnly &&
+                e.Object.CompletedPrev != -1 && e.Object.CompletedPrev < e.Object.Kolvo)
+                e.CellTag.BackColor = Color.Orange;
+
+            if (e.CellTag.ColumnName == "ItemApplied.O" && ((e.Object as ObjectBase).IsChanged ||
+                                                            (e.Object as ObjectBase).IsNew))
+                e.CellTag.BackColor = Color.Yellow;
+
+            // Order matters: these three checks all target the same cell, so the last match wins.
+            // An applied item is always blue, a changed or new row is yellow otherwise, and orange
+            // only shows when neither applies.
+            if (e.CellTag.ColumnName == "ItemApplied.O" && e.Object.ItemApplied)
+            {
+                e.CellTag.BackColor = Color.DeepSkyBlue;
+            }
+        }
+
+        public override bool Status(Command sender)
+        {
+            switch (sender.CommandName)
+            {
+                case "PTableView.CreateDocDayPlanes":
+                    sender.Visible = true;
+                    sender.Enabled = true;
+                    return true;
+                case "PTableView.CreateUchastokReport":
+                    sender.Visible = true;
+                    sender.Enabled = true;
+                    return true;
+                default:
+                    // Other table commands are shown only while the grid holds focus; their
+                    // Enabled state is left unchanged here.
+                    if (sender.CommandName.StartsWith("PTableView."))
+                    {
+                        sender.Visible = grid.ContainsFocus;
+                        return true;
+                    }
+                    break;
+            }
+
+            // False means this view does not handle the command.
+            return false;
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using Calculation.Database;
+using Calculation.Database.Service;
+
+namespace Proizvodstvo.Plugin.Client
+{
+    public class ZakazCloneHelper : CloneHelper
+    {
+        /// <summary>
+        /// When false, every link gets the base copy.
+        /// </summary>
+        public bool ImportedIzdelie { get; set; }
+
+        protected override void CopyProperties(Link source, Link dest)
+        {
+            // Imported items copy properties only onto links flagged Readonly; other links keep
+            // their own values.
+            if (!ImportedIzdelie || ((BaseLink)dest).FlagExist(LinkFlags.Readonly))
+                base.CopyProperties(source, dest);
+        }
+    }
+}

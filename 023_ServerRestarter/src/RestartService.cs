@@ -1,0 +1,193 @@
+using System;
+using Calculation.Interfaces;
+using System.ServiceProcess;
+using System.Threading;
+using System.Diagnostics;
+using Calculation.Service;
+using System.Security.Principal;
+
+namespace ServerRestarter
+{
+    class RestartService : MarshalByRefObject, IRestartService
+    {
+        static RestartService instance;
+
+        public RestartService()
+        { }
+
+        public static RestartService Instance
+        {
+            get
+            {
+                if (instance == null)
+                    instance = new RestartService();
+                return instance;
+            }
+        }
+
+        public bool ClientExist()
+        {
+            bool clientExist = false;
+
+            Process[] processCollection = Process.GetProcesses();
+            foreach (Process p in processCollection)
+            {
+                if (p.ProcessName == "Alneza")
+                    return true;
+
+            }
+            return clientExist;
+        }
+
+        public bool ServerExist()
+        {
+            bool serverExist = false;
+
+            Process[] processCollection = Process.GetProcesses();
+            foreach (Process p in processCollection)
+            {
+                if (p.ProcessName == "VelraTro")
+                    return true;
+
+            }
+            return serverExist;
+        }
+
+        public string Restart(bool client, bool server)
+        {
+            string ret = "";
+            
+            ret += Stop(client, server);
+            ret += Start(client, server);
+            return ret;
+        }
+
+        public string Start(bool client, bool server)
+        {
+            string ret = "";
+
+            bool clientExist = false;
+            if (server)
+            {
+                foreach (ServiceController s in ServiceController.GetServices())
+                { 
+                    if (s.ServiceName == "VelraTroService")
+                    {   
+                        clientExist = true;
+                        break;
+                    }   
+                }
+                if (clientExist)
+                {
+                    try
+                    {
+                        ServiceController service = new ServiceController();
+                        service.ServiceName = "VelraTroService";
+                        string serviceStatus = service.Status.ToString();
+                        if (serviceStatus == "Stopped")
+                        {
+                            service.Start();
+                            ret += Environment.NewLine + "Запущен сервис сервера";
+                        }
+                        else
+                        {
+                            ret += Environment.NewLine + "Сервис сервера не был остановлен";
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        ret += Environment.NewLine + ex.Message + Environment.NewLine + ex.StackTrace;
+                        LogManager.Add(ex.Message + Environment.NewLine + ex.StackTrace, false);
+                    }
+                }
+            }
+            if (client)
+            {
+                clientExist = false;
+                foreach (ServiceController s in ServiceController.GetServices())
+                {
+                    if (s.ServiceName == "AlnezaClientService")
+                    {
+                        clientExist = true;
+                        break;
+                    }
+                }
+                if (clientExist)
+                {
+                    try
+                    {
+                        ServiceController service = new ServiceController();
+                        service.ServiceName = "AlnezaClientService";
+                        string serviceStatus = service.Status.ToString();
+                        if (serviceStatus == "Stopped")
+                        {
+                            service.Start();
+                            ret += Environment.NewLine + "Запущен сервис клиента";
+                        }
+                        else
+                        {
+                            ret += Environment.NewLine + "Сервис клиента не был остановлен";
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        ret += Environment.NewLine + ex.Message + Environment.NewLine + ex.StackTrace;
+                        LogManager.Add(ex.Message + Environment.NewLine + ex.StackTrace, false);
+                    }
+                }
+            }
+            return ret;
+        }
+
+        public string Stop(bool client, bool server)
+        {
+            string ret = "";
+            if (client)
+            {
+                try
+                {
+                    ServiceController service = new ServiceController();
+                    service.ServiceName = "AlnezaClientService";
+                    string serviceStatus = service.Status.ToString();
+                    if (serviceStatus == "Running")
+                    {
+                        service.Stop();
+                        ret += Environment.NewLine + "Закрыли сервис клиента";
+                        LogManager.Add("Закрыли сервис клиента", false);
+                    }
+                    else
+                        ret += Environment.NewLine + "Не запущен сервис клиента";
+                }
+                catch (Exception ex)
+                {
+                    ret += Environment.NewLine + ex.Message + Environment.NewLine + ex.StackTrace;
+                    LogManager.Add(ex.Message + Environment.NewLine + ex.StackTrace, false);
+                }
+            }
+            if (server)
+            {
+                try
+                {
+                    ServiceController service = new ServiceController();
+                    service.ServiceName = "VelraTroService";
+                    string serviceStatus = service.Status.ToString();
+                    if (serviceStatus == "Running")
+                    {
+                        service.Stop();
+                        ret += Environment.NewLine + "Закрыли сервис сервера";
+                        LogManager.Add("Закрыли сервис сервера", false);
+                    }
+                    else
+                        ret += Environment.NewLine + "Не запущен сервис сервера";
+                }
+                catch (Exception ex)
+                {
+                    ret += Environment.NewLine + ex.Message + Environment.NewLine + ex.StackTrace;
+                    LogManager.Add(ex.Message + Environment.NewLine + ex.StackTrace, false);
+                }
+            }
+            Thread.Sleep(4000);
+            return ret;
+        }
+    }
+}
