@@ -11,5 +11,9 @@ namespace Interfaces
 
 		String DataFormName { get;set;}
 
+		string GetBarCode(object row);
+
+		dynamic CheckBarCode(string barcode);
+
 	}
 }

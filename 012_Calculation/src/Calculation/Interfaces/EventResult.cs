@@ -8,6 +8,17 @@ namespace Calculation.Interfaces
 		Ok,
 		Error,
 		Warning,
-		None
+		Cancel,
+		Finish,
+		SoftError,
+		None,
+		OK = Ok,
+		Success = Ok,
+		SUCCESS = Ok,
+		Sucessful = Ok,
+		Normal = Ok,
+		ERROR = Error,
+		Failed = Error,
+		Bad = Error
 	}
 }

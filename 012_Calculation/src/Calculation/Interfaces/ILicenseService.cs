@@ -11,7 +11,14 @@ namespace Calculation.Interfaces
         VALID = 0x1,
         INVALID = 0x2,
         CRACKED = 4,
-        EXPIRED = 4
+        EXPIRED = 4,
+        Registered = VALID,
+        Active = VALID,
+        Invalid = INVALID,
+        NotActive = INVALID,
+        Trial = INVALID,
+        Expired = EXPIRED,
+        Trial2 = EXPIRED
     }
 
 	/// <summary>
