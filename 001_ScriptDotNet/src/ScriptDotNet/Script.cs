@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Tools;
 
 namespace ScriptDotNet
 {
@@ -239,7 +240,16 @@ namespace ScriptDotNet
             // The sender is exposed through the context only while this script runs and is reset
             // to null after it finishes.
             ScriptContext.ExecuteSender = sender;
-            compiled_script.Execute(ScriptContext);
+            try
+            {
+                compiled_script.Execute(ScriptContext);
+            }
+            catch (JumpException je)
+            {
+                // A return ends the script; a break or continue outside a loop stays an error.
+                if (!(je.Jump is ReturnStatement))
+                    throw;
+            }
             ScriptContext.ExecuteSender = null;
         }
     }

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace ScriptDotNet
 {
-  internal class yytokens : YyLexer 
+  internal partial class yytokens : YyLexer 
   {
     public static object FloatingPointLiteral_1_factory(Tools.Lexer yyl)
     {
@@ -204,8 +204,8 @@ namespace ScriptDotNet
       Nodes.Add(p2); 
     }
     /// <summary>
-    /// Default execution runs the child nodes in order. Node kinds that only carry data, such as
-    /// Break, Continue and Return, do nothing at run time.
+    /// Default execution runs the child nodes in order. Break, Continue and Return end it with a
+    /// JumpException that the enclosing loop or Script.Execute catches.
     /// </summary>
     public virtual void Execute(ScriptContext Context)
     {
@@ -262,6 +262,23 @@ namespace ScriptDotNet
     public override string yyname { get { return "Statement"; } }
     public override int yynum { get { return 23; } }
     public Statement(Parser yyp) : base(yyp) { }
+    /// <summary>
+    /// Runs a loop body once; false when the body breaks out of the loop. A return goes on up.
+    /// </summary>
+    protected static bool RunBody(Statement stm, ScriptContext Context)
+    {
+      try
+      {
+        stm.Execute(Context);
+      }
+      catch (JumpException je)
+      {
+        if (je.Jump is ReturnStatement)
+          throw;
+        return !(je.Jump is BreakStatement);
+      }
+      return true;
+    }
   }
  
   internal class IfStatement : Statement
@@ -319,7 +336,8 @@ namespace ScriptDotNet
       // The condition is rechecked before every pass, and it throws as soon as a pass makes it
       // non-bool.
       while (cond(Context))
-        stm.Execute(Context);
+        if (!RunBody(stm, Context))
+          break;
     }
     public override string yyname { get { return "WhileStatement"; } }
     public override int yynum { get { return 25; } }
@@ -339,7 +357,7 @@ namespace ScriptDotNet
     }
     private void init(ScriptContext Context)
     {
-      // Each clause may be absent; a missing condition means the loop runs until the body throws.
+      // Each clause may be absent; a missing condition means the loop runs until the body breaks or throws.
       if (e1 != null && e1.e != null)
         e1.e.evaluate(Context);
     }
@@ -363,7 +381,8 @@ namespace ScriptDotNet
       // Order matches C: init once, then test, body and step on each pass; the step never runs
       // before the first test.
       for (; cond(Context); next(Context))
-        stm.Execute(Context);
+        if (!RunBody(stm, Context))
+          break;
     }
     public override string yyname { get { return "ForStatement"; } }
     public override int yynum { get { return 26; } }
@@ -373,6 +392,10 @@ namespace ScriptDotNet
   internal class BreakStatement : Statement
   {
     public BreakStatement(Parser yyp) : base(yyp) { }
+    public override void Execute(ScriptContext Context)
+    {
+      throw new JumpException(this);
+    }
     public override string yyname { get { return "BreakStatement"; } }
     public override int yynum { get { return 27; } }
   }
@@ -380,6 +403,10 @@ namespace ScriptDotNet
   internal class ContinueStatement : Statement
   {
     public ContinueStatement(Parser yyp) : base(yyp) { }
+    public override void Execute(ScriptContext Context)
+    {
+      throw new JumpException(this);
+    }
     public override string yyname { get { return "ContinueStatement"; } }
     public override int yynum { get { return 28; } }
   }
@@ -387,6 +414,11 @@ namespace ScriptDotNet
   internal class ReturnStatement : Statement
   {
     public ReturnStatement(Parser yyp, JsProg expr) : base(yyp, expr) { }
+    public override void Execute(ScriptContext Context)
+    {
+      base.Execute(Context);
+      throw new JumpException(this);
+    }
     public override string yyname { get { return "ReturnStatement"; } }
     public override int yynum { get { return 29; } }
     public ReturnStatement(Parser yyp) : base(yyp) { }
