@@ -25,7 +25,7 @@ namespace WinServiceProject
            
 			serviceInstaller.Description = "Сервис клиента Alneza";
 			serviceInstaller.DisplayName = "Сервис клиента Alneza";
-			serviceInstaller.ServiceName = "EvneLia";
+			serviceInstaller.ServiceName = "AlnezaClientService";
 			serviceInstaller.StartType = System.ServiceProcess.ServiceStartMode.Automatic;
 
 			

@@ -9,12 +9,9 @@ namespace WinServiceProject
 {
 	class WinService : System.ServiceProcess.ServiceBase
 	{
-		/// <summary>
-		/// InitializeComponent is never called, so ServiceName is never set here.
-		/// </summary>
 		public WinService()
 		{
-			
+			InitializeComponent();
 		}
 		private System.ComponentModel.BackgroundWorker bw;
 		private static void Main() {
@@ -26,7 +23,7 @@ namespace WinServiceProject
 
 		private void InitializeComponent()
 		{
-			this.ServiceName = "EvneLia";
+			this.ServiceName = "AlnezaClientService";
 		}
 
 		protected override void OnStart(string[] args)
@@ -62,7 +59,7 @@ namespace WinServiceProject
 				AddToLog(AppDomain.CurrentDomain.BaseDirectory + "\\");
 				// Waits ten seconds after start before launching the program.
 				Thread.Sleep(10000);
-				ProcessStartInfo ps = new ProcessStartInfo(AppDomain.CurrentDomain.BaseDirectory + "\\Alneza.exe");
+				ProcessStartInfo ps = new ProcessStartInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Alneza.exe"));
 				string args = "";
 				// The joined service arguments are never passed on; the launch arguments are built
 				// below.

@@ -5,7 +5,6 @@ using System.Xml;
 using Calculation.Service;
 using Calculation.Interfaces;
 using Zyan.Communication;
-using Zyan.Communication.Notification;
 using Zyan.Communication.Protocols.Tcp;
 using System.Threading;
 

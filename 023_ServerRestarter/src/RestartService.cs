@@ -69,7 +69,7 @@ namespace ServerRestarter
             bool clientExist = false;
             if (server)
             {
-                foreach (ServiceController s in ServiceController.GetServices())
+                foreach (ServiceController s in GetServices(ref ret))
                 { 
                     if (s.ServiceName == "VelraTroService")
                     {   
@@ -104,7 +104,7 @@ namespace ServerRestarter
             if (client)
             {
                 clientExist = false;
-                foreach (ServiceController s in ServiceController.GetServices())
+                foreach (ServiceController s in GetServices(ref ret))
                 {
                     if (s.ServiceName == "AlnezaClientService")
                     {
@@ -137,6 +137,23 @@ namespace ServerRestarter
                 }
             }
             return ret;
+        }
+
+        /// <summary>
+        /// The installed services; where there is no service manager (Mono) the error is reported like the others.
+        /// </summary>
+        ServiceController[] GetServices(ref string ret)
+        {
+            try
+            {
+                return ServiceController.GetServices();
+            }
+            catch (Exception ex)
+            {
+                ret += Environment.NewLine + ex.Message + Environment.NewLine + ex.StackTrace;
+                LogManager.Add(ex.Message + Environment.NewLine + ex.StackTrace, false);
+                return new ServiceController[0];
+            }
         }
 
         public string Stop(bool client, bool server)

@@ -357,8 +357,9 @@ namespace Service
 		{
 			string subKeyFrameWork = @"Software\Microsoft\.NetFramework";
 			Microsoft.Win32.RegistryKey hkcu = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(subKeyFrameWork, false);
-			// Reads the machine-wide registry key; if the key or the value is missing, this
-			// throws.
+			// Without the machine-wide key (Mono on Linux) the folder of the running runtime is used.
+			if (hkcu == null)
+				return System.Runtime.InteropServices.RuntimeEnvironment.GetRuntimeDirectory();
 			string strNETInstallDir = hkcu.GetValue("InstallRoot").ToString();
 			// Builds a folder such as "v4.0.30319\" from the running runtime version.
 			string strVersionDir = String.Format("v{0}.{1}.{2}\\",

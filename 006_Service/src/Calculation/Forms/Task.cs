@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using Calculation.Service;
 using System.Threading;
-using Calculation.Forms.Service;
 using Service;
 using Path = System.IO.Path;
 

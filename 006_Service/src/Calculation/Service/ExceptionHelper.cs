@@ -68,6 +68,14 @@ namespace Calculation.Service
         }
 
         /// <summary>
+        /// The innermost exception, the one that tells the cause; ex itself when it has no inner one.
+        /// </summary>
+        public static Exception GetException(this Exception ex)
+        {
+            return ex.GetInnerException() ?? ex;
+        }
+
+        /// <summary>
         /// найти исключение с типом
         /// </summary>
         /// <param name="ex"></param>

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.Xml;
-using Calculation.Service.PresentationControls;
 
 
 namespace Calculation.Service

@@ -1,0 +1,37 @@
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+
+namespace Service
+{
+    /// <summary>
+    /// Изображения из ресурсов и из массивов байт
+    /// </summary>
+    public static class ImageResourceLoader
+    {
+        public static Image LoadImage(Type type, string resourceName)
+        {
+            return ImageHelper.LoadImage(type, resourceName);
+        }
+
+        public static Image GetImage(byte[] data)
+        {
+            using (MemoryStream stream = new MemoryStream(data))
+            using (Image image = Image.FromStream(stream))
+                return new Bitmap(image);
+        }
+
+        /// <summary>
+        /// Изображение в байты PNG
+        /// </summary>
+        public static byte[] SetImage(Image image)
+        {
+            using (MemoryStream stream = new MemoryStream())
+            {
+                image.Save(stream, ImageFormat.Png);
+                return stream.ToArray();
+            }
+        }
+    }
+}

@@ -1,0 +1,38 @@
+using Calculation.Service;
+using Xunit;
+
+namespace Service.Tests
+{
+    public class DObjectTests
+    {
+        [Fact]
+        public void SaveToString_LoadFromString_KeepsValuesAndChildren()
+        {
+            DObject root = new DObject();
+            root.SetValue("Name", "Изделие");
+            ((dynamic)root).Kolvo = 3;
+            root.AddChild().SetValue("Name", "Деталь");
+
+            DObject loaded = DObject.LoadFromString(root.SaveToString());
+
+            Assert.Equal("Изделие", loaded.GetValue("Name"));
+            Assert.Equal(3, loaded.GetValue("Kolvo"));
+            Assert.Single(loaded.Childs);
+            Assert.Equal("Деталь", loaded.Childs[0].GetCaption());
+            Assert.Same(loaded, loaded.Childs[0].Parent);
+        }
+
+        [Fact]
+        public void FindValueInParents_TakesTheNearestValue()
+        {
+            DObject root = new DObject();
+            root.SetValue("NotCheckTP", true);
+            DObject child = root.AddChild();
+            DObject grandChild = new DObject();
+            child.AddChild(grandChild);
+
+            Assert.Equal(true, grandChild.FindValueInParents("NotCheckTP"));
+            Assert.Null(grandChild.FindValueInParents("Missing"));
+        }
+    }
+}
