@@ -5,8 +5,6 @@ using System.Drawing.Drawing2D;
 using System.ComponentModel;
 
 namespace GanttChart {
-    public enum ElementStyle { None, Triangle, DoubleTriangle, Rhombus }      
-    public enum TopElementStyle { Normal, Closed }
     public class Element : BaseItem {
         private Element nextElement;                
         private Element prevElement;

@@ -11,6 +11,8 @@ namespace GanttChart
         Normal = 4,
         TopSeries = 5,
         TopAll = 6,
+        NextElement = 7,
+        TopWidth3 = 8,
     }
 
     public delegate void ItemChangedEventHandler(object sender, ItemChangedEventArgs e);

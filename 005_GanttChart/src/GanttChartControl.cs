@@ -22,9 +22,9 @@ namespace GanttChart {
             SetStyle(ControlStyles.UserPaint | ControlStyles.ResizeRedraw | ControlStyles.Selectable | ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer, true);
             DoubleBuffered = true;
             ganttChartView.GanttChartControl = this;
-            // The sliders are seeded from the current scales at ten steps per unit, matching the
-            // divide by ten in the vertical slider handler; a YScale of 1.0 puts zV at 10.
-            zH.EditValue = XScale * 10;
+            // The sliders are seeded from the current scales: zH holds the slider position of
+            // XScale (GetControlXScale), zV ten steps per unit; a YScale of 1.0 puts zV at 10.
+            zH.EditValue = ganttChartView.GetControlXScale((int)(XScale * 1000));
             zV.EditValue = YScale * 10;
             ganttChartView.MouseWheel += new MouseEventHandler(ganttChartView_MouseWheel);
             statusControl.GanttControl = this;

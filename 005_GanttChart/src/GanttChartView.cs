@@ -65,10 +65,19 @@ namespace GanttChart
 		private const int WM_HSCROLL = 0x0114;
         internal const int WM_VSCROLL = 0x0115;
         internal const int WM_MOUSEWHEEL = 0x020A;
-        [DllImport("user32.dll", CharSet = CharSet.Auto)]
-        static extern IntPtr SendMessage(IntPtr hWnd, int Msg, IntPtr wParam, IntPtr lParam);
-        [DllImport("User32.DLL")]
-        public static extern bool LockWindowUpdate(IntPtr hWnd);
+        [DllImport("user32.dll", CharSet = CharSet.Auto, EntryPoint = "SendMessage")]
+        static extern IntPtr SendMessageWin32(IntPtr hWnd, int Msg, IntPtr wParam, IntPtr lParam);
+        [DllImport("User32.DLL", EntryPoint = "LockWindowUpdate")]
+        static extern bool LockWindowUpdateWin32(IntPtr hWnd);
+        // user32 exists only on Windows; elsewhere (Mono on Linux) the redraw hints are skipped.
+        static IntPtr SendMessage(IntPtr hWnd, int Msg, IntPtr wParam, IntPtr lParam)
+        {
+            return Environment.OSVersion.Platform == PlatformID.Win32NT ? SendMessageWin32(hWnd, Msg, wParam, lParam) : IntPtr.Zero;
+        }
+        public static bool LockWindowUpdate(IntPtr hWnd)
+        {
+            return Environment.OSVersion.Platform == PlatformID.Win32NT && LockWindowUpdateWin32(hWnd);
+        }
         #endregion
 
         #region Props
@@ -995,7 +1004,8 @@ namespace GanttChart
             {
                 if (ui.Item is Element)
                 {
-                    if ((ui.Item as Element).TopElement == TopElementStyle.TopAll) ui.Draw(gr);
+                    // The levels above TopAll (NextElement, TopWidth3) are drawn in this last pass too.
+                    if ((ui.Item as Element).TopElement >= TopElementStyle.TopAll) ui.Draw(gr);
                 }
             }
 
@@ -1556,13 +1566,13 @@ namespace GanttChart
                     h.Visible = !h.ParentHeader.Collapsed && h.ParentHeader.Visible;
                 else
                 {
-                    if (h.ParentHeader.Collapsed)
+                    if (header.Collapsed)
                     {
                         h.Visible = false;
                     }
                     else
                     {
-                        h.Visible = h.ParentHeader.Visible;
+                        h.Visible = header.Visible;
                     }
                 }
             }

@@ -1,0 +1,11 @@
+// Stands in for DevExpress.Utils.FormatType: how a FormatInfo formats a value.
+namespace DevExpress.Utils
+{
+    public enum FormatType
+    {
+        None,
+        Numeric,
+        DateTime,
+        Custom
+    }
+}

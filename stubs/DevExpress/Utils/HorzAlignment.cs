@@ -1,0 +1,11 @@
+// Stands in for DevExpress.Utils.HorzAlignment: horizontal text alignment of an appearance.
+namespace DevExpress.Utils
+{
+    public enum HorzAlignment
+    {
+        Default,
+        Near,
+        Center,
+        Far
+    }
+}

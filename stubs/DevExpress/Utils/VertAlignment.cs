@@ -1,0 +1,11 @@
+// Stands in for DevExpress.Utils.VertAlignment: vertical text alignment of an appearance.
+namespace DevExpress.Utils
+{
+    public enum VertAlignment
+    {
+        Default,
+        Top,
+        Center,
+        Bottom
+    }
+}

@@ -1,0 +1,57 @@
+// Stands in for DevExpress.XtraBars.BarItemLink: one appearance of a bar item in a bar, sub-item or popup menu.
+namespace DevExpress.XtraBars
+{
+    public class BarItemLink
+    {
+        private bool beginGroup;
+        private bool visible = true;
+        private string userCaption;
+        private BarItemPaintStyle userPaintStyle = BarItemPaintStyle.Standard;
+
+        internal BarItemLink(BarItem item, BarItemLinkCollection links)
+        {
+            Item = item;
+            Links = links;
+        }
+
+        public BarItem Item { get; }
+
+        public BarItemLinkCollection Links { get; }
+
+        public BarLinkUserDefines UserDefine { get; set; }
+
+        public bool BeginGroup
+        {
+            get { return beginGroup; }
+            set { beginGroup = value; Links.OnChanged(); }
+        }
+
+        public bool Visible
+        {
+            get { return visible; }
+            set { visible = value; Links.OnChanged(); }
+        }
+
+        public string UserCaption
+        {
+            get { return userCaption; }
+            set { userCaption = value; Links.OnChanged(); }
+        }
+
+        public BarItemPaintStyle UserPaintStyle
+        {
+            get { return userPaintStyle; }
+            set { userPaintStyle = value; Links.OnChanged(); }
+        }
+
+        public string Caption
+        {
+            get { return (UserDefine & BarLinkUserDefines.Caption) != 0 && userCaption != null ? userCaption : Item.Caption; }
+        }
+
+        public BarItemPaintStyle PaintStyle
+        {
+            get { return userPaintStyle != BarItemPaintStyle.Standard ? userPaintStyle : Item.PaintStyle; }
+        }
+    }
+}

@@ -1,0 +1,150 @@
+// Stands in for DevExpress.XtraBars.BarManager: owns bars, items and dock controls of a form, places the bars' strips on it and raises ItemClick.
+using System;
+using System.ComponentModel;
+using System.Windows.Forms;
+using DevExpress.XtraEditors.Repository;
+
+namespace DevExpress.XtraBars
+{
+    public class BarManager : Component, ISupportInitialize
+    {
+        private Control form;
+        private int initCount;
+        private int maxItemId;
+
+        public BarManager()
+        {
+            Bars = new BarsCollection(this);
+            Items = new BarManagerItemsCollection(this);
+            DockControls = new BarDockControlsCollection(this);
+        }
+
+        public BarManager(IContainer container)
+            : this()
+        {
+            if (container != null) container.Add(this);
+        }
+
+        public event ItemClickEventHandler ItemClick;
+
+        public BarsCollection Bars { get; }
+
+        public BarManagerItemsCollection Items { get; }
+
+        public BarDockControlsCollection DockControls { get; }
+
+        public RepositoryItemCollection RepositoryItems { get; } = new RepositoryItemCollection();
+
+        public Bar MainMenu { get; set; }
+
+        public Bar StatusBar { get; set; }
+
+        public object Images { get; set; }
+
+        public bool AllowCustomization { get; set; } = true;
+
+        public bool AllowQuickCustomization { get; set; } = true;
+
+        public bool AllowMoveBarOnToolbar { get; set; } = true;
+
+        public bool TransparentEditors { get; set; }
+
+        public int MaxItemId
+        {
+            get { return maxItemId; }
+            set { maxItemId = value; }
+        }
+
+        public Control Form
+        {
+            get { return form; }
+            set
+            {
+                form = value;
+                PlaceBars();
+            }
+        }
+
+        public bool IsLoading
+        {
+            get { return initCount > 0; }
+        }
+
+        public void BeginInit()
+        {
+            initCount++;
+        }
+
+        public void EndInit()
+        {
+            if (initCount > 0) initCount--;
+            if (initCount == 0) PlaceBars();
+        }
+
+        public void BeginUpdate()
+        {
+            BeginInit();
+        }
+
+        public void EndUpdate()
+        {
+            EndInit();
+        }
+
+        // Creates the strips of all bars now instead of on first layout.
+        public void ForceLinkCreate()
+        {
+            PlaceBars();
+        }
+
+        // Shows the popup menu when the control is right-clicked.
+        public void SetPopupContextMenu(Control control, PopupMenu menu)
+        {
+            if (control == null) return;
+            control.MouseUp += (s, e) =>
+            {
+                if (e.Button == MouseButtons.Right && menu != null) menu.ShowPopup(this, control.PointToScreen(e.Location));
+            };
+        }
+
+        internal int GetNewItemId()
+        {
+            return maxItemId++;
+        }
+
+        internal void RaiseItemClick(ItemClickEventArgs e)
+        {
+            ItemClick?.Invoke(this, e);
+        }
+
+        // The dock control of a side; the four are created on the form when the designer gave none.
+        internal BarDockControl GetDockControl(BarDockStyle style)
+        {
+            if (form == null) return null;
+            if (DockControls.Count == 0)
+            {
+                foreach (DockStyle d in new[] { DockStyle.Top, DockStyle.Bottom, DockStyle.Left, DockStyle.Right })
+                {
+                    BarDockControl c = new BarDockControl { Dock = d, CausesValidation = false, Size = System.Drawing.Size.Empty };
+                    DockControls.Add(c);
+                    form.Controls.Add(c);
+                }
+            }
+            DockStyle wanted = style == BarDockStyle.Bottom ? DockStyle.Bottom : style == BarDockStyle.Left ? DockStyle.Left
+                : style == BarDockStyle.Right ? DockStyle.Right : DockStyle.Top;
+            foreach (BarDockControl c in DockControls) if (c.Dock == wanted) return c;
+            return null;
+        }
+
+        internal void UpdateDockSizes()
+        {
+            foreach (BarDockControl c in DockControls) c.UpdateSize();
+        }
+
+        private void PlaceBars()
+        {
+            if (IsLoading || form == null) return;
+            foreach (Bar b in Bars) b.Place();
+        }
+    }
+}

@@ -1,0 +1,166 @@
+// Stands in for DevExpress.XtraBars.Docking.DockPanel: a captioned panel docked to a side of the manager's form (or floating in a tool window), with a close button.
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace DevExpress.XtraBars.Docking
+{
+    public class DockPanel : Panel
+    {
+        private readonly Label header = new Label();
+        private readonly Button closeButton = new Button();
+        private DockingStyle dock = DockingStyle.Left;
+        private DockVisibility visibility = DockVisibility.Visible;
+        private Form floatForm;
+
+        public DockPanel()
+            : this(true, DockingStyle.Left, null)
+        {
+        }
+
+        public DockPanel(bool createControlContainer, DockingStyle dock, DockManager dockManager)
+        {
+            this.dock = dock;
+            DockManager = dockManager;
+            header.Dock = System.Windows.Forms.DockStyle.Top;
+            header.Height = 20;
+            header.TextAlign = ContentAlignment.MiddleLeft;
+            header.BackColor = SystemColors.ActiveCaption;
+            header.ForeColor = SystemColors.ActiveCaptionText;
+            closeButton.Text = "\u00D7";
+            closeButton.Dock = System.Windows.Forms.DockStyle.Right;
+            closeButton.Width = 20;
+            closeButton.FlatStyle = FlatStyle.Flat;
+            closeButton.TabStop = false;
+            closeButton.Click += (s, e) => Close();
+            header.Controls.Add(closeButton);
+            if (createControlContainer)
+            {
+                ControlContainer = new ControlContainer { Dock = System.Windows.Forms.DockStyle.Fill };
+                Controls.Add(ControlContainer);
+            }
+            Controls.Add(header);
+            Size = new Size(200, 200);
+        }
+
+        public event DockPanelCancelEventHandler ClosingPanel;
+
+        public event DockPanelEventHandler ClosedPanel;
+
+        public event VisibilityChangedEventHandler VisibilityChanged;
+
+        public DockManager DockManager { get; internal set; }
+
+        public ControlContainer ControlContainer { get; }
+
+        public DockPanelOptions Options { get; } = new DockPanelOptions();
+
+        public Guid ID { get; set; } = Guid.NewGuid();
+
+        public string TabText { get; set; }
+
+        public string Hint { get; set; }
+
+        public Image Image { get; set; }
+
+        public Size FloatSize { get; set; } = new Size(300, 300);
+
+        public Point FloatLocation { get; set; }
+
+        public bool IsMdiDocument
+        {
+            get { return false; }
+        }
+
+        public override string Text
+        {
+            get { return header.Text; }
+            set
+            {
+                header.Text = value;
+                if (floatForm != null) floatForm.Text = value;
+            }
+        }
+
+        public new DockingStyle Dock
+        {
+            get { return dock; }
+            set
+            {
+                dock = value;
+                DockManager?.Place(this);
+            }
+        }
+
+        public DockVisibility Visibility
+        {
+            get { return visibility; }
+            set
+            {
+                if (visibility == value) return;
+                DockVisibility old = visibility;
+                visibility = value;
+                bool shown = value != DockVisibility.Hidden;
+                if (floatForm != null) floatForm.Visible = shown;
+                else Visible = shown;
+                VisibilityChangedEventArgs e = new VisibilityChangedEventArgs(this, old);
+                VisibilityChanged?.Invoke(this, e);
+                DockManager?.RaiseVisibilityChanged(e);
+            }
+        }
+
+        public new void Show()
+        {
+            Visibility = DockVisibility.Visible;
+        }
+
+        public void Close()
+        {
+            DockPanelCancelEventArgs e = new DockPanelCancelEventArgs(this);
+            ClosingPanel?.Invoke(this, e);
+            DockManager?.RaiseClosingPanel(e);
+            if (e.Cancel) return;
+            Visibility = DockVisibility.Hidden;
+            ClosedPanel?.Invoke(this, new DockPanelEventArgs(this));
+            DockManager?.RaiseClosedPanel(new DockPanelEventArgs(this));
+        }
+
+        // Puts the panel on the form's side (or into its own tool window when floating).
+        internal void PlaceOn(Control form)
+        {
+            if (dock == DockingStyle.Float)
+            {
+                if (floatForm == null)
+                {
+                    floatForm = new Form { FormBorderStyle = FormBorderStyle.SizableToolWindow, ShowInTaskbar = false, Text = Text, Size = FloatSize };
+                    floatForm.StartPosition = FormStartPosition.Manual;
+                    floatForm.Location = FloatLocation;
+                    floatForm.FormClosing += (s, e) => { e.Cancel = true; Close(); };
+                }
+                base.Dock = System.Windows.Forms.DockStyle.Fill;
+                floatForm.Controls.Add(this);
+                floatForm.Owner = form as Form;
+                if (visibility != DockVisibility.Hidden && form != null && form.Visible) floatForm.Show();
+                return;
+            }
+            if (floatForm != null)
+            {
+                floatForm.Controls.Remove(this);
+                floatForm.Hide();
+            }
+            switch (dock)
+            {
+                case DockingStyle.Top: base.Dock = System.Windows.Forms.DockStyle.Top; break;
+                case DockingStyle.Bottom: base.Dock = System.Windows.Forms.DockStyle.Bottom; break;
+                case DockingStyle.Right: base.Dock = System.Windows.Forms.DockStyle.Right; break;
+                case DockingStyle.Fill: base.Dock = System.Windows.Forms.DockStyle.Fill; break;
+                default: base.Dock = System.Windows.Forms.DockStyle.Left; break;
+            }
+            if (form != null && Parent != form)
+            {
+                form.Controls.Add(this);
+                if (dock != DockingStyle.Fill) BringToFront();
+            }
+        }
+    }
+}

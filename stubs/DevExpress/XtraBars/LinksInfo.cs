@@ -1,0 +1,32 @@
+// Stands in for DevExpress.XtraBars.LinksInfo: the designer's list of links; each entry becomes a link of the owner.
+using System.Collections.ObjectModel;
+
+namespace DevExpress.XtraBars
+{
+    public class LinksInfo : Collection<LinkPersistInfo>
+    {
+        private readonly BarItemLinkCollection links;
+
+        internal LinksInfo(BarItemLinkCollection links)
+        {
+            this.links = links;
+        }
+
+        public void AddRange(LinkPersistInfo[] infos)
+        {
+            foreach (LinkPersistInfo info in infos) Add(info);
+        }
+
+        protected override void InsertItem(int index, LinkPersistInfo item)
+        {
+            base.InsertItem(index, item);
+            if (item.Item != null) links.Add(item.Item, item.BeginGroup);
+        }
+
+        protected override void ClearItems()
+        {
+            base.ClearItems();
+            links.Clear();
+        }
+    }
+}

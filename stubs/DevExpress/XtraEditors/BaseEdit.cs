@@ -1,0 +1,122 @@
+// Stands in for DevExpress.XtraEditors.BaseEdit: a control holding one EditValue, raising EditValueChanging (cancelable) and EditValueChanged.
+using System;
+using System.ComponentModel;
+using DevExpress.XtraEditors.Controls;
+using DevExpress.XtraEditors.Repository;
+
+namespace DevExpress.XtraEditors
+{
+    public class BaseEdit : BaseControl, ISupportInitialize
+    {
+        private readonly RepositoryItem properties;
+        private object editValue;
+        private int initCount;
+
+        public BaseEdit()
+        {
+            properties = CreateRepositoryItem();
+            properties.OwnerEdit = this;
+            properties.PropertiesChanged += (s, e) => OnPropertiesChanged();
+            properties.Appearance.Changed += (s, e) => properties.Appearance.ApplyTo(this);
+        }
+
+        public event ChangingEventHandler EditValueChanging;
+
+        public event EventHandler EditValueChanged;
+
+        public RepositoryItem Properties
+        {
+            get { return properties; }
+        }
+
+        [Bindable(true)]
+        public virtual object EditValue
+        {
+            get { return editValue; }
+            set { SetEditValue(value); }
+        }
+
+        public bool IsModified { get; set; }
+
+        public bool IsLoading
+        {
+            get { return initCount > 0; }
+        }
+
+        public virtual void BeginInit()
+        {
+            initCount++;
+        }
+
+        public virtual void EndInit()
+        {
+            if (initCount > 0) initCount--;
+            if (initCount == 0)
+            {
+                OnPropertiesChanged();
+                UpdateDisplay();
+            }
+        }
+
+        public virtual bool DoValidate()
+        {
+            return true;
+        }
+
+        protected virtual RepositoryItem CreateRepositoryItem()
+        {
+            return new RepositoryItem();
+        }
+
+        // Turns a value given to EditValue into the type the editor holds.
+        protected virtual object ConvertEditValue(object value)
+        {
+            return value;
+        }
+
+        // Shows the current EditValue in the inner control.
+        protected virtual void UpdateDisplay()
+        {
+        }
+
+        // Applies the settings of Properties to the inner control.
+        protected virtual void OnPropertiesChanged()
+        {
+        }
+
+        // Sets the value; returns false when it was the same or a handler cancelled the change.
+        protected bool SetEditValue(object value)
+        {
+            object newValue = ConvertEditValue(value);
+            if (Equals(newValue, editValue)) return false;
+            if (!IsLoading)
+            {
+                ChangingEventArgs e = new ChangingEventArgs(editValue, newValue);
+                OnEditValueChanging(e);
+                if (e.Cancel)
+                {
+                    UpdateDisplay();
+                    return false;
+                }
+                newValue = e.NewValue;
+            }
+            editValue = newValue;
+            IsModified = true;
+            if (!IsLoading) OnEditValueChanged();
+            return true;
+        }
+
+        protected virtual void OnEditValueChanging(ChangingEventArgs e)
+        {
+            properties.RaiseEditValueChanging(this, e);
+            EditValueChanging?.Invoke(this, e);
+        }
+
+        protected virtual void OnEditValueChanged()
+        {
+            UpdateDisplay();
+            properties.RaiseEditValueChanged(this, EventArgs.Empty);
+            EditValueChanged?.Invoke(this, EventArgs.Empty);
+        }
+    }
+}

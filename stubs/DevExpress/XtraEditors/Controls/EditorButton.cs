@@ -1,0 +1,93 @@
+// Stands in for DevExpress.XtraEditors.Controls.EditorButton: one button shown in a ButtonEdit.
+using System;
+using System.Drawing;
+
+namespace DevExpress.XtraEditors.Controls
+{
+    public class EditorButton
+    {
+        private ButtonPredefines kind = ButtonPredefines.Ellipsis;
+        private string caption = string.Empty;
+        private bool visible = true;
+        private bool enabled = true;
+        private Image image;
+
+        public EditorButton()
+        {
+        }
+
+        public EditorButton(ButtonPredefines kind)
+        {
+            this.kind = kind;
+        }
+
+        internal event EventHandler Changed;
+
+        public ButtonPredefines Kind
+        {
+            get { return kind; }
+            set { kind = value; OnChanged(); }
+        }
+
+        public string Caption
+        {
+            get { return caption; }
+            set { caption = value; OnChanged(); }
+        }
+
+        public bool Visible
+        {
+            get { return visible; }
+            set { visible = value; OnChanged(); }
+        }
+
+        public bool Enabled
+        {
+            get { return enabled; }
+            set { enabled = value; OnChanged(); }
+        }
+
+        public Image Image
+        {
+            get { return image; }
+            set { image = value; OnChanged(); }
+        }
+
+        public bool IsLeft { get; set; }
+
+        public int Width { get; set; } = -1;
+
+        public string ToolTip { get; set; }
+
+        public object Tag { get; set; }
+
+        public int Index { get; internal set; } = -1;
+
+        // The text a plain button shows for this kind.
+        internal string GetDisplayText()
+        {
+            if (kind == ButtonPredefines.Glyph) return caption;
+            switch (kind)
+            {
+                case ButtonPredefines.Combo:
+                case ButtonPredefines.DropDown:
+                case ButtonPredefines.Down:
+                case ButtonPredefines.PanDown: return "\u25BE";
+                case ButtonPredefines.Up: return "\u25B4";
+                case ButtonPredefines.Left: return "\u25C2";
+                case ButtonPredefines.Right: return "\u25B8";
+                case ButtonPredefines.Close:
+                case ButtonPredefines.Delete: return "\u00D7";
+                case ButtonPredefines.OK: return "OK";
+                case ButtonPredefines.Plus: return "+";
+                case ButtonPredefines.Minus: return "-";
+                default: return "...";
+            }
+        }
+
+        private void OnChanged()
+        {
+            Changed?.Invoke(this, EventArgs.Empty);
+        }
+    }
+}

@@ -1,0 +1,33 @@
+// Stands in for DevExpress.XtraEditors.Repository.RepositoryItemCheckEdit: the settings of a CheckEdit.
+using DevExpress.XtraEditors.Controls;
+
+namespace DevExpress.XtraEditors.Repository
+{
+    public class RepositoryItemCheckEdit : RepositoryItem
+    {
+        private string caption = "Check";
+        private bool allowGrayed;
+        private CheckStyles checkStyle = CheckStyles.Standard;
+
+        public string Caption
+        {
+            get { return caption; }
+            set { caption = value; OnPropertiesChanged(); }
+        }
+
+        public bool AllowGrayed
+        {
+            get { return allowGrayed; }
+            set { allowGrayed = value; OnPropertiesChanged(); }
+        }
+
+        public CheckStyles CheckStyle
+        {
+            get { return checkStyle; }
+            set { checkStyle = value; OnPropertiesChanged(); }
+        }
+
+        // Check edits with the same index above -1 in one parent act as one radio group.
+        public int RadioGroupIndex { get; set; } = -1;
+    }
+}

@@ -1,0 +1,22 @@
+// Stands in for DevExpress.XtraEditors.Repository.RepositoryItemDateEdit: the settings of a DateEdit.
+using System;
+
+namespace DevExpress.XtraEditors.Repository
+{
+    public class RepositoryItemDateEdit : RepositoryItemPopupBase
+    {
+        public RepositoryItemDateEdit()
+        {
+            DisplayFormat.FormatType = DevExpress.Utils.FormatType.DateTime;
+            DisplayFormat.FormatString = "d";
+            EditFormat.FormatType = DevExpress.Utils.FormatType.DateTime;
+            EditFormat.FormatString = "d";
+        }
+
+        public RepositoryItemTimeEdit CalendarTimeProperties { get; } = new RepositoryItemTimeEdit();
+
+        public DateTime MinValue { get; set; } = DateTime.MinValue;
+
+        public DateTime MaxValue { get; set; } = DateTime.MaxValue;
+    }
+}

@@ -1,0 +1,33 @@
+// Stands in for DevExpress.XtraGrid.Views.Base.CustomColumnDataEventArgs: asks for (or hands over) the value of an unbound cell.
+using System;
+using DevExpress.XtraGrid.Columns;
+
+namespace DevExpress.XtraGrid.Views.Base
+{
+    public class CustomColumnDataEventArgs : EventArgs
+    {
+        public CustomColumnDataEventArgs(GridColumn column, int listSourceRowIndex, object row, object value, bool isGetData)
+        {
+            Column = column;
+            ListSourceRowIndex = listSourceRowIndex;
+            Row = row;
+            Value = value;
+            IsGetData = isGetData;
+        }
+
+        public GridColumn Column { get; }
+
+        public int ListSourceRowIndex { get; }
+
+        public object Row { get; }
+
+        public object Value { get; set; }
+
+        public bool IsGetData { get; }
+
+        public bool IsSetData
+        {
+            get { return !IsGetData; }
+        }
+    }
+}

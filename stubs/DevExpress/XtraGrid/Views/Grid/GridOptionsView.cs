@@ -1,0 +1,16 @@
+// Stands in for DevExpress.XtraGrid.Views.Grid.GridOptionsView: display options of a grid view.
+namespace DevExpress.XtraGrid.Views.Grid
+{
+    public class GridOptionsView
+    {
+        public bool ShowGroupPanel { get; set; } = true;
+
+        public bool ShowIndicator { get; set; } = true;
+
+        public bool ColumnAutoWidth { get; set; } = true;
+
+        public bool ShowAutoFilterRow { get; set; }
+
+        public bool ShowColumnHeaders { get; set; } = true;
+    }
+}

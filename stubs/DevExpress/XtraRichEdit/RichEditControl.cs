@@ -1,0 +1,15 @@
+// Stands in for DevExpress.XtraRichEdit.RichEditControl: a WinForms rich text box; ActiveView gives its zoom.
+using System.Windows.Forms;
+
+namespace DevExpress.XtraRichEdit
+{
+    public class RichEditControl : RichTextBox
+    {
+        public RichEditControl()
+        {
+            ActiveView = new RichEditView(this);
+        }
+
+        public RichEditView ActiveView { get; }
+    }
+}

@@ -1,0 +1,76 @@
+// Stands in for DevExpress.XtraTreeList.Columns.TreeListColumn: a column of a tree list; the visible columns make up a node's text.
+using DevExpress.Utils;
+using DevExpress.XtraEditors.Repository;
+
+namespace DevExpress.XtraTreeList.Columns
+{
+    public class TreeListColumn
+    {
+        private string caption;
+        private bool visible;
+        private int visibleIndex = -1;
+
+        public TreeList TreeList { get; internal set; }
+
+        public string Name { get; set; }
+
+        public string FieldName { get; set; } = string.Empty;
+
+        public object Tag { get; set; }
+
+        public int Width { get; set; } = 75;
+
+        public RepositoryItem ColumnEdit { get; set; }
+
+        public FormatInfo Format { get; } = new FormatInfo();
+
+        public TreeListOptionsColumn OptionsColumn { get; } = new TreeListOptionsColumn();
+
+        public AppearanceObject AppearanceCell { get; } = new AppearanceObject();
+
+        public AppearanceObject AppearanceHeader { get; } = new AppearanceObject();
+
+        public int AbsoluteIndex
+        {
+            get { return TreeList == null ? -1 : TreeList.Columns.IndexOf(this); }
+        }
+
+        public string Caption
+        {
+            get { return string.IsNullOrEmpty(caption) ? FieldName : caption; }
+            set { caption = value; TreeList?.RefreshNodeTexts(); }
+        }
+
+        public bool Visible
+        {
+            get { return visible; }
+            set
+            {
+                visible = value;
+                if (!value) visibleIndex = -1;
+                else if (visibleIndex < 0 && TreeList != null) visibleIndex = TreeList.Columns.VisibleCount();
+                TreeList?.RefreshNodeTexts();
+            }
+        }
+
+        public int VisibleIndex
+        {
+            get { return visible ? visibleIndex : -1; }
+            set
+            {
+                visibleIndex = value;
+                visible = value >= 0;
+                TreeList?.RefreshNodeTexts();
+            }
+        }
+
+        public void BestFit()
+        {
+        }
+
+        public override string ToString()
+        {
+            return Caption;
+        }
+    }
+}

@@ -1,0 +1,5 @@
+// Stands in for DevExpress.XtraTreeList.FocusedNodeChangedEventHandler.
+namespace DevExpress.XtraTreeList
+{
+    public delegate void FocusedNodeChangedEventHandler(object sender, FocusedNodeChangedEventArgs e);
+}

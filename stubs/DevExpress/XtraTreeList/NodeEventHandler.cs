@@ -1,0 +1,5 @@
+// Stands in for DevExpress.XtraTreeList.NodeEventHandler.
+namespace DevExpress.XtraTreeList
+{
+    public delegate void NodeEventHandler(object sender, NodeEventArgs e);
+}
