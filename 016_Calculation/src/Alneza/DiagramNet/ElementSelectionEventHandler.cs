@@ -1,0 +1,4 @@
+namespace Alneza.DiagramNet
+{
+  public delegate void ElementSelectionEventHandler(object sender, ElementSelectionEventArgs e);
+}

@@ -1,0 +1,4 @@
+namespace Alneza.DiagramNet
+{
+  public delegate void UpdateDataEventHandler(object sender, UpdateDataEventArgs e);
+}

@@ -1,0 +1,10 @@
+namespace AlnezaMonthWorkCalendar
+{
+    /// <summary>
+    /// How the background of a day is filled.
+    /// </summary>
+    public enum EStyle
+    {
+        esColor
+    }
+}
