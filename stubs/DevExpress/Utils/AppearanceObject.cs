@@ -25,6 +25,8 @@ namespace DevExpress.Utils
 
         public event EventHandler Changed;
 
+        public string Name { get; set; }
+
         public AppearanceOptions Options { get; } = new AppearanceOptions();
 
         public TextOptions TextOptions { get; } = new TextOptions();

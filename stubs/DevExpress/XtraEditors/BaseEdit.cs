@@ -3,6 +3,7 @@ using System;
 using System.ComponentModel;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Repository;
+using DevExpress.XtraEditors.ViewInfo;
 
 namespace DevExpress.XtraEditors
 {
@@ -11,6 +12,7 @@ namespace DevExpress.XtraEditors
         private readonly RepositoryItem properties;
         private object editValue;
         private int initCount;
+        private bool loaded;
 
         public BaseEdit()
         {
@@ -58,9 +60,55 @@ namespace DevExpress.XtraEditors
             }
         }
 
+        public virtual string EditorTypeName
+        {
+            get { return GetType().Name; }
+        }
+
+        // The view info of the editor, made from its settings and current value.
+        public BaseEditViewInfo ViewInfo
+        {
+            get
+            {
+                BaseEditViewInfo info = properties.CreateViewInfo();
+                info.EditValue = EditValue;
+                info.Bounds = ClientRectangle;
+                return info;
+            }
+        }
+
+        public virtual void SelectAll()
+        {
+        }
+
         public virtual bool DoValidate()
         {
             return true;
+        }
+
+        // Called once, when the editor's window is created.
+        protected virtual void OnLoaded()
+        {
+        }
+
+        protected virtual void OnEditorKeyDown(System.Windows.Forms.KeyEventArgs e)
+        {
+            OnKeyDown(e);
+        }
+
+        protected virtual void OnEditorKeyPress(System.Windows.Forms.KeyPressEventArgs e)
+        {
+            OnKeyPress(e);
+        }
+
+        protected override void OnHandleCreated(EventArgs e)
+        {
+            base.OnHandleCreated(e);
+            if (!loaded)
+            {
+                loaded = true;
+                OnLoaded();
+            }
         }
 
         protected virtual RepositoryItem CreateRepositoryItem()
@@ -115,7 +163,7 @@ namespace DevExpress.XtraEditors
         protected virtual void OnEditValueChanged()
         {
             UpdateDisplay();
-            properties.RaiseEditValueChanged(this, EventArgs.Empty);
+            properties.RaiseEditValueChanged(EventArgs.Empty);
             EditValueChanged?.Invoke(this, EventArgs.Empty);
         }
     }

@@ -2,6 +2,7 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
 using DevExpress.XtraEditors.Controls;
+using DevExpress.XtraEditors.Drawing;
 using DevExpress.XtraEditors.Repository;
 
 namespace DevExpress.XtraEditors
@@ -25,12 +26,17 @@ namespace DevExpress.XtraEditors
         // Clicks the given button as the user would.
         public void PerformClick(EditorButton button)
         {
-            OnClickButton(button);
+            OnClickButton(new EditorButtonObjectInfoArgs(button, Properties.Appearance));
         }
 
         protected override RepositoryItem CreateRepositoryItem()
         {
             return new RepositoryItemButtonEdit();
+        }
+
+        protected virtual void OnClickButton(EditorButtonObjectInfoArgs buttonInfo)
+        {
+            OnClickButton(buttonInfo.Button);
         }
 
         protected virtual void OnClickButton(EditorButton button)
@@ -69,7 +75,7 @@ namespace DevExpress.XtraEditors
                 b.Width = eb.Width > 0 ? eb.Width : 20;
                 b.Dock = eb.IsLeft ? DockStyle.Left : DockStyle.Right;
                 b.Tag = eb;
-                b.Click += (s, e) => OnClickButton(editorButton);
+                b.Click += (s, e) => OnClickButton(new EditorButtonObjectInfoArgs(editorButton, Properties.Appearance));
                 buttons.Add(b);
                 Controls.Add(b);
             }

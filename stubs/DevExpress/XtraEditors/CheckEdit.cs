@@ -103,7 +103,8 @@ namespace DevExpress.XtraEditors
             checkBox.Font = Font;
         }
 
-        private void Toggle()
+        // Moves to the next check state, as a click does.
+        public void Toggle()
         {
             if (Properties.ReadOnly) return;
             if (Properties.CheckStyle == CheckStyles.Radio) { Checked = true; return; }

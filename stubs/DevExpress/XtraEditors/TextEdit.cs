@@ -18,6 +18,7 @@ namespace DevExpress.XtraEditors
             textBox.TextChanged += TextBox_TextChanged;
             textBox.Leave += (s, e) => DoValidate();
             textBox.KeyDown += TextBox_KeyDown;
+            textBox.KeyPress += (s, e) => OnEditorKeyPress(e);
             Controls.Add(textBox);
             Size = new Size(100, 20);
         }
@@ -61,7 +62,7 @@ namespace DevExpress.XtraEditors
             set { textBox.SelectedText = value; }
         }
 
-        public void SelectAll()
+        public override void SelectAll()
         {
             textBox.SelectAll();
         }
@@ -153,7 +154,7 @@ namespace DevExpress.XtraEditors
 
         private void TextBox_KeyDown(object sender, KeyEventArgs e)
         {
-            OnKeyDown(e);
+            OnEditorKeyDown(e);
             if (!e.Handled && e.KeyCode == Keys.Enter) DoValidate();
         }
     }

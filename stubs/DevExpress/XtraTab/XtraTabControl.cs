@@ -72,9 +72,7 @@ namespace DevExpress.XtraTab
         protected override void OnSelectedIndexChanged(System.EventArgs e)
         {
             base.OnSelectedIndexChanged(e);
-            XtraTabPage prev = current;
-            current = SelectedTabPage;
-            if (prev != current) SelectedPageChanged?.Invoke(this, new TabPageChangedEventArgs(prev, current));
+            SyncCurrent();
         }
 
         // Shows a page among the headers at its place in TabPages, or takes it away when it is hidden.
@@ -113,7 +111,7 @@ namespace DevExpress.XtraTab
             page.ImageKey = key;
         }
 
-        // Catches up with a selection the base control changed without raising SelectedIndexChanged.
+        // Takes up the page the base control shows now; a change raises SelectedPageChanged.
         private void SyncCurrent()
         {
             XtraTabPage prev = current;

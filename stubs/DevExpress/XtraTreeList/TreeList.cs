@@ -1,4 +1,4 @@
-// Stands in for DevExpress.XtraTreeList.TreeList: a TreeView whose nodes hold values per column (unbound, or built from a data source by key and parent fields).
+// Stands in for DevExpress.XtraTreeList.TreeList: a TreeView whose nodes hold values per column (unbound, built from a data source by key and parent fields, or asked from the owner in virtual mode).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -6,9 +6,13 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using DevExpress.Utils;
+using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraTreeList.Columns;
+using DevExpress.XtraTreeList.Menu;
 using DevExpress.XtraTreeList.Nodes;
 using DevExpress.XtraTreeList.Nodes.Operations;
+using DevExpress.XtraTreeList.ViewInfo;
 
 namespace DevExpress.XtraTreeList
 {
@@ -22,6 +26,8 @@ namespace DevExpress.XtraTreeList
         private TreeListNode focusedNode;
         private TreeListColumn focusedColumn;
         private bool syncing;
+        private TreeListViewInfo viewInfo;
+        private bool virtualMode;
 
         public TreeList()
         {
@@ -29,11 +35,11 @@ namespace DevExpress.XtraTreeList
             view.HideSelection = false;
             view.AfterSelect += View_AfterSelect;
             view.BeforeExpand += View_BeforeExpand;
-            view.AfterExpand += (s, e) => AfterExpand?.Invoke(this, new NodeEventArgs(e.Node.Tag as TreeListNode));
-            view.AfterCollapse += (s, e) => AfterCollapse?.Invoke(this, new NodeEventArgs(e.Node.Tag as TreeListNode));
+            view.AfterExpand += (s, e) => View_AfterChangeExpanded(e.Node, AfterExpand);
+            view.AfterCollapse += (s, e) => View_AfterChangeExpanded(e.Node, AfterCollapse);
             view.NodeMouseClick += View_NodeMouseClick;
             view.MouseDown += (s, e) => OnMouseDown(e);
-            view.MouseUp += (s, e) => OnMouseUp(e);
+            view.MouseUp += View_MouseUp;
             view.DoubleClick += (s, e) => OnDoubleClick(e);
             view.KeyDown += (s, e) => OnKeyDown(e);
             Controls.Add(view);
@@ -52,6 +58,40 @@ namespace DevExpress.XtraTreeList
         public event NodeEventHandler AfterExpand;
 
         public event NodeEventHandler AfterCollapse;
+
+        public event VirtualTreeGetChildNodesEventHandler VirtualTreeGetChildNodes;
+
+        public event VirtualTreeGetCellValueEventHandler VirtualTreeGetCellValue;
+
+        public event VirtualTreeSetCellValueEventHandler VirtualTreeSetCellValue;
+
+        public event GetCustomNodeCellEditEventHandler CustomNodeCellEdit;
+
+        public event GetCustomNodeCellEditEventHandler CustomNodeCellEditForEditing;
+
+        public event CancelEventHandler ShowingEditor;
+
+        public event CellValueChangedEventHandler CellValueChanging;
+
+        public event CellValueChangedEventHandler CellValueChanged;
+
+        public event ColumnChangedEventHandler ColumnWidthChanged;
+
+        public event ColumnChangedEventHandler ColumnPositionChanged;
+
+        public event GetNodeDisplayValueEventHandler GetNodeDisplayValue;
+
+        public event PopupMenuShowingEventHandler PopupMenuShowing;
+
+        public event EventHandler LayoutUpdated;
+
+        public event CustomDrawNodeCellEventHandler CustomDrawNodeCell;
+
+        public event FilterNodeEventHandler FilterNode;
+
+        public event GetCustomNodeCellStyleEventHandler NodeCellStyle;
+
+        public event CompareNodeValuesEventHandler CompareNodeValues;
 
         public TreeListColumnCollection Columns { get; }
 
@@ -117,6 +157,17 @@ namespace DevExpress.XtraTreeList
             get { return view; }
         }
 
+        protected TreeListViewInfo ViewInfo
+        {
+            get { return viewInfo ?? (viewInfo = CreateViewInfo()); }
+        }
+
+        // True while the nodes come from VirtualTreeGetChildNodes/VirtualTreeGetCellValue.
+        public bool IsVirtualMode
+        {
+            get { return virtualMode; }
+        }
+
         public void BeginInit()
         {
             initCount++;
@@ -136,6 +187,7 @@ namespace DevExpress.XtraTreeList
         public void EndUpdate()
         {
             view.EndUpdate();
+            LayoutUpdated?.Invoke(this, EventArgs.Empty);
         }
 
         public TreeListNode AppendNode(object nodeData, TreeListNode parentNode)
@@ -253,6 +305,18 @@ namespace DevExpress.XtraTreeList
         // Builds the nodes from the data source: each record under the record whose key is its parent value.
         public void RefreshDataSource()
         {
+            virtualMode = dataSource != null && VirtualTreeGetChildNodes != null;
+            if (virtualMode)
+            {
+                BeginUpdate();
+                try
+                {
+                    ClearNodes();
+                    AppendVirtualChildren(null, GetVirtualChildren(dataSource));
+                }
+                finally { EndUpdate(); }
+                return;
+            }
             IList list = dataSource == null ? null : ListBindingHelper.GetList(dataSource) as IList;
             if (list == null) return;
             PropertyDescriptorCollection props = ListBindingHelper.GetListItemProperties(list);
@@ -278,12 +342,142 @@ namespace DevExpress.XtraTreeList
             finally { EndUpdate(); }
         }
 
+        // Shows the node as the texts of the cells its row keeps, coloured by NodeCellStyle and CustomDrawNodeCell.
         public void RefreshNode(TreeListNode node)
         {
             if (node == null) return;
-            List<TreeListColumn> columns = VisibleColumns();
-            node.TreeNode.Text = columns.Count == 0 ? Convert.ToString(node.GetValue(0))
-                : string.Join(" | ", columns.Select(c => node.GetDisplayText(c)));
+            if (Columns.Count == 0 || VisibleColumns().Count == 0)
+            {
+                node.TreeNode.Text = Convert.ToString(node.GetValue(0));
+                return;
+            }
+            FilterNode?.Invoke(this, new FilterNodeEventArgs(node));
+            RowInfo ri = ViewInfo.CreateRowInfo(node);
+            List<string> texts = new List<string>();
+            bool first = true;
+            foreach (CellInfo cell in ri.Cells)
+            {
+                if (cell.Column == null) continue;
+                AppearanceObject appearance = new AppearanceObject(cell.Column.AppearanceCell);
+                NodeCellStyle?.Invoke(this, new GetCustomNodeCellStyleEventArgs(node, cell.Column, appearance));
+                CustomDrawNodeCellEventArgs e = new CustomDrawNodeCellEventArgs(node, cell.Column, node.GetDisplayText(cell.Column), appearance, null, cell.Bounds);
+                CustomDrawNodeCell?.Invoke(this, e);
+                texts.Add(e.CellText);
+                if (first)
+                {
+                    node.TreeNode.ForeColor = appearance.ForeColor;
+                    node.TreeNode.BackColor = appearance.BackColor;
+                    if (appearance.Font != null) node.TreeNode.NodeFont = appearance.Font;
+                    first = false;
+                }
+            }
+            node.TreeNode.Text = string.Join(" | ", texts);
+        }
+
+        public List<TreeListColumn> GetVisibleColumns()
+        {
+            return VisibleColumns();
+        }
+
+        protected virtual TreeListViewInfo CreateViewInfo()
+        {
+            return new TreeListViewInfo(this);
+        }
+
+        protected virtual void OnAfterChangeExpanded(TreeListNode node, int prevIndex)
+        {
+        }
+
+        // The editor settings of a cell: the column's, unless CustomNodeCellEdit gives others.
+        public RepositoryItem GetCellEditor(TreeListNode node, TreeListColumn column, bool forEditing)
+        {
+            GetCustomNodeCellEditEventArgs e = new GetCustomNodeCellEditEventArgs(node, column, column?.ColumnEdit);
+            CustomNodeCellEdit?.Invoke(this, e);
+            if (forEditing) CustomNodeCellEditForEditing?.Invoke(this, e);
+            return e.RepositoryItem;
+        }
+
+        // Asks ShowingEditor whether the focused cell may be edited.
+        public bool ShowEditor()
+        {
+            CancelEventArgs e = new CancelEventArgs(FocusedNode == null || !OptionsBehavior.Editable);
+            ShowingEditor?.Invoke(this, e);
+            return !e.Cancel;
+        }
+
+        internal object GetDisplayValue(TreeListNode node, TreeListColumn column, object value)
+        {
+            if (GetNodeDisplayValue == null) return value;
+            GetNodeDisplayValueEventArgs e = new GetNodeDisplayValueEventArgs(node, column, value);
+            GetNodeDisplayValue(this, e);
+            return e.Value;
+        }
+
+        internal void OnColumnWidthChanged(TreeListColumn column)
+        {
+            ColumnWidthChanged?.Invoke(this, new ColumnChangedEventArgs(column));
+        }
+
+        internal void OnColumnPositionChanged(TreeListColumn column)
+        {
+            ColumnPositionChanged?.Invoke(this, new ColumnChangedEventArgs(column));
+            RefreshNodeTexts();
+        }
+
+        // Sets a cell value: virtual nodes hand it to VirtualTreeSetCellValue; CellValueChanging/CellValueChanged are raised around it.
+        internal bool ChangeCellValue(TreeListNode node, TreeListColumn column, object value)
+        {
+            CellValueChanging?.Invoke(this, new CellValueChangedEventArgs(node, column, value));
+            if (node.IsVirtual)
+            {
+                VirtualTreeSetCellValueInfo info = new VirtualTreeSetCellValueInfo(node.GetValue(column), value, node.Data, column);
+                VirtualTreeSetCellValue?.Invoke(this, info);
+                if (info.Cancel) return false;
+            }
+            else if (!node.StoreValue(column, value)) return false;
+            RefreshNode(node);
+            CellValueChanged?.Invoke(this, new CellValueChangedEventArgs(node, column, value));
+            return true;
+        }
+
+        internal int CompareNodes(TreeListNode node1, TreeListNode node2, TreeListColumn column, DevExpress.Data.ColumnSortOrder order)
+        {
+            object v1 = node1.GetValue(column);
+            object v2 = node2.GetValue(column);
+            CompareNodeValuesEventArgs e = new CompareNodeValuesEventArgs(node1, node2, v1, v2, column, order);
+            e.Result = Comparer.Default.Compare(v1 is DBNull ? null : v1, v2 is DBNull ? null : v2);
+            CompareNodeValues?.Invoke(this, e);
+            return order == DevExpress.Data.ColumnSortOrder.Descending ? -e.Result : e.Result;
+        }
+
+        private IList GetVirtualChildren(object data)
+        {
+            VirtualTreeGetChildNodesInfo info = new VirtualTreeGetChildNodesInfo(data);
+            VirtualTreeGetChildNodes?.Invoke(this, info);
+            return info.Children;
+        }
+
+        private void AppendVirtualChildren(TreeListNode parentNode, IList children)
+        {
+            if (children == null) return;
+            foreach (object child in children)
+            {
+                TreeListNode node = AppendNode(child, parentNode);
+                node.IsVirtual = true;
+                // The children are asked one level ahead, so the node shows an expand button only when it has some.
+                node.PendingChildren = GetVirtualChildren(child);
+                if (node.PendingChildren != null && node.PendingChildren.Count > 0) node.TreeNode.Nodes.Add(new TreeNode());
+                RefreshNode(node);
+            }
+        }
+
+        private void LoadPendingChildren(TreeListNode node)
+        {
+            if (node == null || node.PendingChildren == null) return;
+            IList children = node.PendingChildren;
+            node.PendingChildren = null;
+            node.TreeNode.Nodes.Clear();
+            AppendVirtualChildren(node, children);
         }
 
         internal void RefreshNodeTexts()
@@ -303,6 +497,12 @@ namespace DevExpress.XtraTreeList
 
         internal object GetNodeValue(TreeListNode node, TreeListColumn column, object columnID)
         {
+            if (node.IsVirtual)
+            {
+                VirtualTreeGetCellValueInfo info = new VirtualTreeGetCellValueInfo(node.Data, column);
+                VirtualTreeGetCellValue?.Invoke(this, info);
+                return info.CellData;
+            }
             object[] values = node.Data as object[];
             if (values != null)
             {
@@ -353,6 +553,27 @@ namespace DevExpress.XtraTreeList
             BeforeExpandEventArgs args = new BeforeExpandEventArgs(e.Node.Tag as TreeListNode);
             BeforeExpand?.Invoke(this, args);
             e.Cancel = !args.CanExpand;
+            if (!e.Cancel) LoadPendingChildren(e.Node.Tag as TreeListNode);
+        }
+
+        private void View_AfterChangeExpanded(TreeNode treeNode, NodeEventHandler handler)
+        {
+            TreeListNode node = treeNode.Tag as TreeListNode;
+            if (node == null) return;
+            OnAfterChangeExpanded(node, node.Owner.IndexOf(node));
+            handler?.Invoke(this, new NodeEventArgs(node));
+        }
+
+        // A right click offers the node's menu through PopupMenuShowing.
+        private void View_MouseUp(object sender, MouseEventArgs e)
+        {
+            OnMouseUp(e);
+            if (e.Button != MouseButtons.Right) return;
+            TreeListNode node = view.GetNodeAt(e.Location)?.Tag as TreeListNode;
+            TreeListMenu menu = new TreeListNodeMenu(this, node);
+            PopupMenuShowingEventArgs args = new PopupMenuShowingEventArgs(menu, e.Location);
+            PopupMenuShowing?.Invoke(this, args);
+            if (args.Allow) menu.ShowPopup(this, e.Location);
         }
 
         // Ctrl+click adds or removes a node from the selection when several may be selected.

@@ -3,6 +3,8 @@ using System;
 using System.ComponentModel;
 using DevExpress.Utils;
 using DevExpress.XtraEditors.Controls;
+using DevExpress.XtraEditors.Drawing;
+using DevExpress.XtraEditors.ViewInfo;
 
 namespace DevExpress.XtraEditors.Repository
 {
@@ -18,7 +20,13 @@ namespace DevExpress.XtraEditors.Repository
             EditFormat.FormatType = FormatType.None;
         }
 
-        public event EventHandler EditValueChanged;
+        private static readonly object editValueChanged = new object();
+
+        public event EventHandler EditValueChanged
+        {
+            add { Events.AddHandler(editValueChanged, value); }
+            remove { Events.RemoveHandler(editValueChanged, value); }
+        }
 
         public event ChangingEventHandler EditValueChanging;
 
@@ -69,6 +77,41 @@ namespace DevExpress.XtraEditors.Repository
             if (initCount == 0) OnPropertiesChanged();
         }
 
+        // The name the editor of these settings is registered under.
+        public virtual string EditorTypeName
+        {
+            get { return GetType().Name.Replace("RepositoryItem", string.Empty) + "Edit"; }
+        }
+
+        public virtual void Assign(RepositoryItem item)
+        {
+            if (item == null) return;
+            BeginInit();
+            try
+            {
+                readOnly = item.readOnly;
+                allowFocused = item.allowFocused;
+                AutoHeight = item.AutoHeight;
+                NullText = item.NullText;
+                Appearance.Assign(item.Appearance);
+                DisplayFormat.FormatString = item.DisplayFormat.FormatString;
+                DisplayFormat.FormatType = item.DisplayFormat.FormatType;
+                EditFormat.FormatString = item.EditFormat.FormatString;
+                EditFormat.FormatType = item.EditFormat.FormatType;
+            }
+            finally { EndInit(); }
+        }
+
+        public virtual BaseEditViewInfo CreateViewInfo()
+        {
+            return new BaseEditViewInfo(this);
+        }
+
+        public virtual BaseEditPainter CreatePainter()
+        {
+            return new BaseEditPainter();
+        }
+
         public virtual string GetDisplayText(object editValue)
         {
             return DisplayFormat.GetDisplayText(editValue);
@@ -84,9 +127,14 @@ namespace DevExpress.XtraEditors.Repository
             EditValueChanging?.Invoke(sender, e);
         }
 
-        internal void RaiseEditValueChanged(object sender, EventArgs e)
+        protected internal virtual void RaiseEditValueChanged(EventArgs e)
         {
-            EditValueChanged?.Invoke(sender, e);
+            RaiseEditValueChangedCore(e);
+        }
+
+        protected virtual void RaiseEditValueChangedCore(EventArgs e)
+        {
+            (Events[editValueChanged] as EventHandler)?.Invoke((object)OwnerEdit ?? this, e);
         }
     }
 }

@@ -9,6 +9,16 @@ namespace DevExpress.XtraEditors.Repository
         private bool allowGrayed;
         private CheckStyles checkStyle = CheckStyles.Standard;
 
+        public override ViewInfo.BaseEditViewInfo CreateViewInfo()
+        {
+            return new ViewInfo.CheckEditViewInfo(this);
+        }
+
+        public override Drawing.BaseEditPainter CreatePainter()
+        {
+            return new Drawing.CheckEditPainter();
+        }
+
         public string Caption
         {
             get { return caption; }

@@ -18,7 +18,18 @@ namespace DevExpress.XtraTreeList.Columns
 
         public object Tag { get; set; }
 
-        public int Width { get; set; } = 75;
+        private int width = 75;
+
+        public int Width
+        {
+            get { return width; }
+            set
+            {
+                if (width == value) return;
+                width = value;
+                TreeList?.OnColumnWidthChanged(this);
+            }
+        }
 
         public RepositoryItem ColumnEdit { get; set; }
 
@@ -60,7 +71,7 @@ namespace DevExpress.XtraTreeList.Columns
             {
                 visibleIndex = value;
                 visible = value >= 0;
-                TreeList?.RefreshNodeTexts();
+                TreeList?.OnColumnPositionChanged(this);
             }
         }
 

@@ -1,6 +1,7 @@
 // Stands in for DevExpress.XtraTreeList.Nodes.TreeListNode: a node of a tree list, holding one value per column, shown as a TreeNode.
 using System;
 using System.Windows.Forms;
+using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraTreeList.Columns;
 
 namespace DevExpress.XtraTreeList.Nodes
@@ -30,6 +31,11 @@ namespace DevExpress.XtraTreeList.Nodes
         public object Tag { get; set; }
 
         internal TreeNode TreeNode { get; }
+
+        // Set for nodes of a tree list in virtual mode: the data object's children not yet made into nodes.
+        internal bool IsVirtual { get; set; }
+
+        internal System.Collections.IList PendingChildren { get; set; }
 
         // The node's data: an object[] of column values (unbound) or the data source record.
         internal object Data
@@ -133,6 +139,12 @@ namespace DevExpress.XtraTreeList.Nodes
         {
             TreeListColumn column = TreeList.FindColumn(columnID);
             if (column == null) return;
+            TreeList.ChangeCellValue(this, column, value);
+        }
+
+        // Keeps a value in the node's own data (unbound values or the record's field).
+        internal bool StoreValue(TreeListColumn column, object value)
+        {
             object[] values = data as object[];
             if (values != null)
             {
@@ -145,14 +157,16 @@ namespace DevExpress.XtraTreeList.Nodes
             {
                 TreeList.SetRecordValue(data, column.FieldName, value);
             }
-            TreeList.RefreshNode(this);
+            return true;
         }
 
         public string GetDisplayText(object columnID)
         {
             TreeListColumn column = TreeList.FindColumn(columnID);
             object value = GetValue(columnID);
-            if (column != null && column.ColumnEdit != null) return column.ColumnEdit.GetDisplayText(value);
+            if (column != null) value = TreeList.GetDisplayValue(this, column, value);
+            RepositoryItem editor = column == null ? null : TreeList.GetCellEditor(this, column, false);
+            if (editor != null) return editor.GetDisplayText(value);
             if (column != null) return column.Format.GetDisplayText(value);
             return Convert.ToString(value);
         }

@@ -1,0 +1,4 @@
+namespace Calculation.BaseControls
+{
+    public delegate void IxsafenTreeViewCancelEventHandler(object sender, IxsafenTreeViewCancelEventArgs e);
+}

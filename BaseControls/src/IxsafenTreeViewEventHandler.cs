@@ -1,0 +1,4 @@
+namespace Calculation.BaseControls
+{
+    public delegate void IxsafenTreeViewEventHandler(object sender, IxsafenTreeViewEventArgs e);
+}

@@ -1,0 +1,11 @@
+namespace Calculation.BaseControls
+{
+    /// <summary>
+    /// How an IxsafenSplitter draws its grip.
+    /// </summary>
+    public enum VisualStyles
+    {
+        Mozilla,
+        Windows2000
+    }
+}

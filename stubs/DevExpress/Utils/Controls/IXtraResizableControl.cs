@@ -1,0 +1,17 @@
+// Stands in for DevExpress.Utils.Controls.IXtraResizableControl: a control that tells a layout its minimum and maximum size.
+using System;
+using System.Drawing;
+
+namespace DevExpress.Utils.Controls
+{
+    public interface IXtraResizableControl
+    {
+        event EventHandler Changed;
+
+        bool IsCaptionVisible { get; }
+
+        Size MinSize { get; }
+
+        Size MaxSize { get; }
+    }
+}

@@ -1,0 +1,63 @@
+// Stands in for DevExpress.XtraEditors.TimeEdit: a time of day (a DateTime) typed as text, changed with up/down buttons.
+using System;
+using DevExpress.XtraEditors.Controls;
+using DevExpress.XtraEditors.Repository;
+
+namespace DevExpress.XtraEditors
+{
+    public class TimeEdit : ButtonEdit
+    {
+        public TimeEdit()
+        {
+            Properties.Buttons.Add(new EditorButton(ButtonPredefines.SpinUp));
+            Properties.Buttons.Add(new EditorButton(ButtonPredefines.SpinDown));
+        }
+
+        public new RepositoryItemTimeEdit Properties
+        {
+            get { return (RepositoryItemTimeEdit)base.Properties; }
+        }
+
+        public DateTime Time
+        {
+            get { return EditValue is DateTime ? (DateTime)EditValue : DateTime.MinValue; }
+            set { EditValue = value; }
+        }
+
+        protected override RepositoryItem CreateRepositoryItem()
+        {
+            return new RepositoryItemTimeEdit();
+        }
+
+        protected override bool ParseWhileTyping
+        {
+            get { return false; }
+        }
+
+        protected override object ConvertEditValue(object value)
+        {
+            if (value is TimeSpan) return DateTime.MinValue + (TimeSpan)value;
+            if (value is string) return string.IsNullOrEmpty((string)value) ? null : (object)Convert.ToDateTime(value);
+            return value;
+        }
+
+        protected override bool TryParseText(string text, out object value)
+        {
+            value = null;
+            if (string.IsNullOrEmpty(text)) return true;
+            DateTime d;
+            if (!DateTime.TryParse(text, out d)) return false;
+            value = Time.Date + d.TimeOfDay;
+            return true;
+        }
+
+        // Up and down step the time by a minute.
+        protected override void OnClickButton(EditorButton button)
+        {
+            base.OnClickButton(button);
+            if (Properties.ReadOnly) return;
+            if (button.Kind == ButtonPredefines.SpinUp) Time = Time.AddMinutes(1);
+            else if (button.Kind == ButtonPredefines.SpinDown && Time > DateTime.MinValue.AddMinutes(1)) Time = Time.AddMinutes(-1);
+        }
+    }
+}

@@ -1,0 +1,6 @@
+// Stands in for DevExpress.XtraGrid.Views.Grid.RowStyleEventHandler: the handler of RowStyle.
+
+namespace DevExpress.XtraGrid.Views.Grid
+{
+    public delegate void RowStyleEventHandler(object sender, RowStyleEventArgs e);
+}
