@@ -7,7 +7,7 @@ namespace Calculation.Database
     /// Доп. данные для доп. Свойства
     /// </summary>
     [Serializable]
-    public class AdditionalProperty : CustomProperty, Interfaces.IType
+    public class AdditionalProperty : CustomProperty, global::Calculation.Interfaces.IType
     {
         AdditionalPropertyData additionalPropData;
 

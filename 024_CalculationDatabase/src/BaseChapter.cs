@@ -14,7 +14,6 @@ using Service;
 
 using Calculation.Database;
 using Calculation.Database.Filters;
-using Calculation.Database.Script;
 using Calculation.Database.Service;
 using Calculation.Interfaces;
 using Calculation.Database.Interfaces;

@@ -47,7 +47,7 @@ namespace Calculation.Database
         {
             get
             {
-                if (_id == 0 && IsNew && !FlagExist(LinkFlags.Virtual))
+                if (dq == 0 && IsNew && !FlagExist(LinkFlags.Virtual))
                 {
                     if (Row != null && Row.EditMode == EditMode.CheckOut)
                     {

@@ -5,12 +5,10 @@ using System.ComponentModel;
 using System.Xml.Serialization;
 
 using Service;
-using Service.Expressions;
 using Calculation.Service;
 using Calculation.Interfaces;
 using Calculation.Database.Interfaces;
 using Interfaces;
-using Calculation.Database.Query;
 
 namespace Calculation.Database
 {

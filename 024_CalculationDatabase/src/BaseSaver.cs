@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using Service;
 using System.Xml.Serialization;
-using Collections;
 
 namespace Calculation.Database
 {

@@ -1,7 +1,6 @@
 using System;
 using Calculation.Database.Service;
 using Calculation.Service;
-using Calculation.Editing;
 using Service;
 using System.Xml.Serialization;
 

@@ -1301,7 +1301,7 @@ namespace Calculation.Database {
                             if (result.Document == null)
                                 result.Document = ob;
                             result.SaveAll();
-                            API.PrintOutput(new ImportEvent(string.Format("Создан документ {0}", result.ToString()), EventResult.Success, title: "Создание документов", objects: result));
+                            API.PrintOutput(new ImportEvent(string.Format("Создан документ {0}", result.ToString()), EventResult.Success, group: "Создание документов", tag: result));
                             resObj.Add(result);
                         } else rest.Add(ob);
                     }
@@ -1310,7 +1310,7 @@ namespace Calculation.Database {
                         if (l != null) {
                             foreach (Row result in l) {
                                 result.SaveAll();
-                                API.PrintOutput(new ImportEvent(string.Format("Создан документ {0}", result.ToString()), EventResult.Success, title: "Создание документов", result));
+                                API.PrintOutput(new ImportEvent(string.Format("Создан документ {0}", result.ToString()), EventResult.Success, group: "Создание документов", tag: result));
                                 resObj.Add(result);
                             }
                         }

@@ -8,7 +8,7 @@ namespace Calculation.Database
     using XmlSer = System.Xml.Serialization.XmlSerializer;
 
     using Calculation.Interfaces;
-    using Service;
+    using global::Service;
 
     public class Config : ISerialize, IXmlSerializable, IIxsafenSerializable
     {
@@ -191,7 +191,7 @@ namespace Calculation.Database
              //журналы
             if (JournalsChapter == null)
             {
-                ChapterElement TmpChapters = new ChapterElement(allChapters, "Journals", "Журналы", true);
+                ChapterElement TmpChapters = new ChapterElement(allChapters, "Journals", "Журналы");
                 TmpChapters.InitNew();
                 TmpChapters.ProductId = GuidHelper.Journal;
                 TmpChapters.VersionId = Guid.NewGuid();
@@ -199,6 +199,7 @@ namespace Calculation.Database
                 TmpChapters.ImageSource = ImageResourceLoader.LoadImage(myType, "Calculation.Database.Icons.document_certificate.png");
                 // An abstract chapter type is set, so this section serves only as a grouping.
                 TmpChapters.ChapterType = ChapterType.Abstract;
+                allChapters.Chapters.Add(TmpChapters);
             }
 
             // Коэфиценты

@@ -12,7 +12,6 @@ namespace Calculation.Database
 	using Calculation.Service;
 
 
-	using Interfaces = Calculation.Interfaces;
 	// Класс, предназначенный для создания контентов из элементов таблиц базы данных
 	public class ContentObjectRow : Row, ICoefficients, IDisposable
 	{
@@ -52,12 +51,12 @@ namespace Calculation.Database
 
 		public void LockChange()
 		{
-			((Interfaces.ILockChanged)this).LockChanged();
+			((global::Calculation.Interfaces.ILockChanged)this).LockChanged();
 		}
 
 		public void UnlockChange()
 		{
-			((Interfaces.ILockChanged)this).UnlockChanged();
+			((global::Calculation.Interfaces.ILockChanged)this).UnlockChanged();
 		}
 
 		public void AddChildContentRow(ContentObjectRow row)
@@ -272,7 +271,7 @@ namespace Calculation.Database
 					// Если не один и тот же объект
 					if (!ReferenceEquals(baseObj, obj))
 					{
-						((Interfaces.ILockChanged)baseObj).LockChanged();
+						((global::Calculation.Interfaces.ILockChanged)baseObj).LockChanged();
 						try
 						{
 							baseObj.CopyDataFields(obj, CopyFieldsMode.Copy);
@@ -280,7 +279,7 @@ namespace Calculation.Database
 						}
 						finally
 						{
-							((Interfaces.ILockChanged)baseObj).UnlockChanged();
+							((global::Calculation.Interfaces.ILockChanged)baseObj).UnlockChanged();
 							
 						}
 						baseObj.IsNew = obj.IsNew;
@@ -524,7 +523,7 @@ namespace Calculation.Database
 
 		protected virtual void OnObjectChanged(ObjectChangedEventArgs e)
 		{
-			if (!((Interfaces.ILockChanged)this).IsChangedLock)
+			if (!((global::Calculation.Interfaces.ILockChanged)this).IsChangedLock)
 			{
 				Changed = true;
 				if (objectChanged != null) objectChanged(this, e);
@@ -563,7 +562,7 @@ namespace Calculation.Database
 
 		protected virtual void OnObjectStructureChanged(StructureChangedEventArgs e)
 		{
-			if (!((Interfaces.ILockChanged)this).IsChangedLock)
+			if (!((global::Calculation.Interfaces.ILockChanged)this).IsChangedLock)
 			{
 				Changed = true;
 				if (structureChanged != null) structureChanged(this, e);
@@ -850,7 +849,7 @@ namespace Calculation.Database
 							}
 							if (izdelie == blnk.Row.ProductId || izdelie == Guid.Empty)
 							{
-								((Interfaces.ILockChanged)blnk).LockChanged();
+								((global::Calculation.Interfaces.ILockChanged)blnk).LockChanged();
 								try
 								{
 									if (blnk is Link && (blnk as Link)["KoefKolvo"] != null)
@@ -877,7 +876,7 @@ namespace Calculation.Database
 								}
 								finally
 								{
-									((Interfaces.ILockChanged)blnk).UnlockChanged();
+									((global::Calculation.Interfaces.ILockChanged)blnk).UnlockChanged();
 								}
 							}
 
@@ -1635,9 +1634,9 @@ namespace Calculation.Database
 		/// </summary>
 		public bool ReloadObjects(AfterDBObjectActionEventArgs e)
 		{
-			((Interfaces.ILockChanged)this).LockChanged();
+			((global::Calculation.Interfaces.ILockChanged)this).LockChanged();
 			if (ParentContentRow != null)
-				((Interfaces.ILockChanged)ParentContentRow).LockChanged();
+				((global::Calculation.Interfaces.ILockChanged)ParentContentRow).LockChanged();
 			try
 			{
 				bool changed = false;
@@ -1772,8 +1771,8 @@ namespace Calculation.Database
 			finally
 			{
 				if (ParentContentRow != null)
-					((Interfaces.ILockChanged)ParentContentRow).UnlockChanged();
-				((Interfaces.ILockChanged)this).UnlockChanged();
+					((global::Calculation.Interfaces.ILockChanged)ParentContentRow).UnlockChanged();
+				((global::Calculation.Interfaces.ILockChanged)this).UnlockChanged();
 			}
 		}
 
@@ -1830,7 +1829,7 @@ namespace Calculation.Database
 		/// </summary>
 		public override bool Save(bool force = false)
 		{
-			((Interfaces.ILockChanged)this).LockChanged();
+			((global::Calculation.Interfaces.ILockChanged)this).LockChanged();
 			SuspendLoad = true;
 			try
 			{
@@ -1870,7 +1869,7 @@ namespace Calculation.Database
 				Changed = false;
 				saved.Clear();
 				SuspendLoad = false;
-				((Interfaces.ILockChanged)this).UnlockChanged();
+				((global::Calculation.Interfaces.ILockChanged)this).UnlockChanged();
 			}
 			return true;
 		}
@@ -2393,14 +2392,14 @@ namespace Calculation.Database
 		{
 			if (row == null)
 				row = new Row();
-			((Interfaces.ILockChanged)this).LockChanged();
+			((global::Calculation.Interfaces.ILockChanged)this).LockChanged();
 			DBCache = new DBCache(row.Id);
 			baseRow = row;
 
 			Chapter = row.Chapter;
 			CopyDataFields(row, CopyFieldsMode.Copy);
 			ActualDate = date;
-			((Interfaces.ILockChanged)this).UnlockChanged();
+			((global::Calculation.Interfaces.ILockChanged)this).UnlockChanged();
 		}
 
 		/// <summary>

@@ -185,7 +185,7 @@ namespace Calculation.Database
 						// from a default.
 						case Calculation.Database.PropertyType.Link:
 						case Calculation.Database.PropertyType.ProductLink:
-							typeConverter = new TypeConverterAttribute(typeof(global::Database.Service.ObjectLinkConverter));
+							typeConverter = new TypeConverterAttribute(typeof(Calculation.Database.Service.ObjectLinkConverter));
 							uiEditor = new EditorAttribute("Calculation.Controls.Converters.ObjectLinkEditor, Controls, Version=4.12.0.0, Culture=neutral, PublicKeyToken=null",
 						 "System.Drawing.Design.UITypeEditor, System.Drawing, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a");
 							break;

@@ -1,4 +1,5 @@
 using Service;
+using Calculation.Interfaces;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

@@ -12,7 +12,6 @@ using System.Data;
 using Service;
 using System.Runtime.InteropServices;
 using System.Linq;
-using Collections;
 using Zyan.Communication;
 using System.Collections;
 
@@ -24,7 +23,7 @@ namespace Calculation.Database
 	/// </summary>
 	[Serializable]
 	[ComVisible(true)]
-	public class DBObjectList:List<DBObject>,IDBObjectList,IXmlSerializable,IRemoteObject, ITypedList
+	public class DBObjectList:List<DBObject>,IDBObjectList,IXmlSerializable,IRemoteObject, IRemotable, ITypedList
 	{
 		public new DBObject this[int index]
 		{

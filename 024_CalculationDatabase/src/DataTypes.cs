@@ -10,8 +10,9 @@ namespace Calculation.Database
 	using System.IO;
 
 	using Calculation.Interfaces;
+	using Calculation.Service;
 
-	using Service;
+	using global::Service;
 
 	/// <summary>
 	/// Представляет зарегистрированные в системе типы.

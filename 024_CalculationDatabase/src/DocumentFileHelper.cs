@@ -1,5 +1,4 @@
 using System;
-using Calculation.API;
 
 namespace Calculation.Database
 {

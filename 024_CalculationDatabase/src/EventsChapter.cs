@@ -15,9 +15,9 @@ namespace Calculation.Database
 			// The caption and property captions are user-facing Russian text.
 			Caption = "События";
 
-			ImageSource = Service.ImageResourceLoader.LoadImage(this.GetType(), "Calculation.Database.Icons.Event (Green).png");
+			ImageSource = global::Service.ImageResourceLoader.LoadImage(this.GetType(), "Calculation.Database.Icons.Event (Green).png");
 
-			ProductId = Service.GuidHelper.Events;
+			ProductId = global::Service.GuidHelper.Events;
 
 			ObjectPermissions per = new ObjectPermissions();
 			per.View = false;

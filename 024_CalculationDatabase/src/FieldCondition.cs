@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using Calculation.Glossary;
 
 namespace Calculation.Database
 {
@@ -249,8 +248,8 @@ namespace Calculation.Database
         /// </summary>
         public Fields Field
         {
-            get { return field; }
-            set { field = value; }
+            get { return this.field; }
+            set { this.field = value; }
         }
 
         /// <summary>

@@ -153,7 +153,7 @@ namespace Calculation.Database
             else
             {
                 IFilePropertyService service = DatabaseHelper.Connector.GetService<IFilePropertyService>();
-                service.SaveFile(data, this.RemoteObject, parentId);
+                service.SaveFile(data, ((IRemoteObject)this).RemoteObject, parentId);
             }
         }
 
@@ -248,7 +248,7 @@ namespace Calculation.Database
             else
             {
                 IFilePropertyService service = DatabaseHelper.Connector.GetService<IFilePropertyService>();
-                return service.LoadFile(this.RemoteObject, parentId);
+                return service.LoadFile(((IRemoteObject)this).RemoteObject, parentId);
             }
         }
 
@@ -411,7 +411,7 @@ namespace Calculation.Database
             else
             {
                 IFilePropertyService service = DatabaseHelper.Connector.GetService<IFilePropertyService>();
-                string value = service.CreateClone(this.RemoteObject, 0);
+                string value = service.CreateClone(((IRemoteObject)this).RemoteObject, 0);
                 this.StringValue = value;
             }
         }

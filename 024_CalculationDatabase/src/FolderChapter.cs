@@ -2,7 +2,7 @@ namespace Calculation.Database
 {
 	using System;
 
-    using Service;	
+    using global::Service;	
 
     using Calculation.Interfaces;
 

@@ -32,7 +32,9 @@ namespace Calculation.Database
 		/// Просмотр
 		/// </summary>
 		[Description("Просмотр")]
-		View = 3
+		View = 3,
+		Edit = 4,
+		Other = 5
 	}
 
 	/// <summary>
@@ -51,7 +53,17 @@ namespace Calculation.Database
 		/// <summary>
 		/// Microsoft SQL Server Compact
 		/// </summary>
-		MSSQLCompact
+		MSSQLCompact,
+		SQLServer = MSSQL,
+		MsSql = MSSQL,
+		MSSQLExpress = MSSQL,
+		MsAccess = Access,
+		Jet = Access,
+		OleDb = Access,
+		SQLCompact = MSSQLCompact,
+		MySql = 3,
+		Firebird = 4,
+		SQLite = 5
 	}
 
 	//Режим редактирования
@@ -69,7 +81,24 @@ namespace Calculation.Database
 		/// Объект данного раздела можно редактировать без взятия на изменение
 		/// </summary>
 		[Description("Объект редактируется без взятия на изменение")]
-		InBase = 1
+		InBase = 1,
+		// Aliases carry the description of the name they share a value with, as ToString may give either.
+		[Description("Необходимо взять объект на изменение")]
+		DontEdit = CheckOut,
+		[Description("Необходимо взять объект на изменение")]
+		emCheckedIn = CheckOut,
+		[Description("Объект редактируется без взятия на изменение")]
+		Edit = InBase,
+		[Description("Объект редактируется без взятия на изменение")]
+		Full = InBase,
+		AllForbidden = 2,
+		none = 3,
+		Single = 4,
+		User = 5,
+		EditOnly = 6,
+		InChanges = 7,
+		Export = 8,
+		Manual = 9
 	}
 
 
@@ -98,7 +127,9 @@ namespace Calculation.Database
 		/// Вести историю при сохранении
 		/// </summary>
 		[Description("Вести историю при сохранении")]
-		UseAlways = 3
+		UseAlways = 3,
+		UseNameInRegisterDelete = 4,
+		ChangeRow = 5
 	}
 
 
@@ -201,7 +232,9 @@ namespace Calculation.Database
 		/// <summary>
 		/// нет функции
 		/// </summary>
-		None
+		None,
+		Select = 7,
+		NotSelect = 8
 	}
 
 	/// <summary>
@@ -311,7 +344,10 @@ namespace Calculation.Database
 		/// <summary>
 		/// Id Link'а по которому простсавлен объект в дерево
 		/// </summary>
-		ParentLinkId
+		ParentLinkId,
+		Object = 25,
+		ParentObject = 26,
+		StartDate = 27
 	}
 
 	/// <summary>
@@ -385,7 +421,9 @@ namespace Calculation.Database
 		/// <summary>
 		/// Id пользователя, которому принадлежит редактируемый объект
 		/// </summary>
-		UserId
+		UserId,
+		Object = 16,
+		Flags = 17
 	}
 
 	/// <summary>
@@ -395,7 +433,13 @@ namespace Calculation.Database
 	{
 		Copy,
 		Clone,
-		Version
+		Version,
+		None = 3,
+		NewObject = 4,
+		VoidCopying = 4,
+		UseSchemaFieldList = 5,
+		AllFields = 6,
+		EntireObject = 6
 	}
 
 	/// <summary>
@@ -403,7 +447,7 @@ namespace Calculation.Database
 	/// </summary>
 	[Flags]
 	[Editor("Calculation.Controls.Converters.DBFlagsEditor, Controls, Version=4.12.0.0, Culture=neutral, PublicKeyToken=null", "System.Drawing.Design.UITypeEditor, System.Drawing, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
-	[TypeConverter(typeof(Service.EnumCustomConverter))]
+	[TypeConverter(typeof(global::Service.EnumCustomConverter))]
 	public enum BaseChapterFlagsEnum
 	{
 		/// <summary>
@@ -433,7 +477,22 @@ namespace Calculation.Database
 		/// <summary>
 		/// Запрет на загрузку дочерний разделов объекта
 		/// </summary>
-		DisableLoadChildChapters = 16
+		DisableLoadChildChapters = 16,
+		DontHasParent = DisableParent,
+		DontHasReplaced = DisableReplace,
+		GetObject = 32,
+		LinksSetParent = 64,
+		LinksReplace = 128,
+		LinksCreateNew = 256,
+		InvertCaption = 512,
+		CreateVersion = 1024,
+		CreateReplace = 2048,
+		CreateParent = 4096,
+		ParentChapterElement = 8192,
+		Nested = 16384,
+		Temporal = 32768,
+		ManualAdd = 65536,
+		ReadOnlyObject = 131072
 	}
 
 	/// <summary>
@@ -445,7 +504,8 @@ namespace Calculation.Database
 	{
 		None,
 		Caption,
-		EditMode
+		EditMode,
+		ChapterEditMode = EditMode
 	}
 
 	/// <summary>
@@ -453,13 +513,24 @@ namespace Calculation.Database
 	/// </summary>
 	[Flags]
 	[Editor("Calculation.Controls.Converters.DBFlagsEditor, Controls, Version=4.12.0.0, Culture=neutral, PublicKeyToken=null", "System.Drawing.Design.UITypeEditor, System.Drawing, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
-	[TypeConverter(typeof(Service.EnumCustomConverter))]
+	[TypeConverter(typeof(global::Service.EnumCustomConverter))]
 	public enum ChapterElementFlagsEnum
 	{
 		None = 0,
 		CreateOneClone = 1,
 		ChildRowSelection = 2,
-		IsDocument = 4
+		IsDocument = 4,
+		Document = IsDocument,
+		SelectChildRows = ChildRowSelection,
+		CloneSingle = CreateOneClone,
+		IsSupportedCommitDocument = 8,
+		Commitable = 8,
+		Table = 16,
+		IsVirtual = 32,
+		UseCounter = 64,
+		OpenForEdit = 128,
+		OpenAfterCreation = 256,
+		IsChild = 512
 	}
 
 	/// <summary>
@@ -474,13 +545,14 @@ namespace Calculation.Database
 		None = 0,
 		StatusSchema = 1,
 		HistoryMode = 2,
-		UseEditor = 4
+		UseEditor = 4,
+		StatusSchemaGuid = StatusSchema
 	}
 
 	/// <summary>
 	/// Тип раздела
 	/// </summary>
-	[TypeConverter(typeof(Service.EnumCustomConverter))]
+	[TypeConverter(typeof(global::Service.EnumCustomConverter))]
 	public enum ChapterType
 	{
 		/// <summary>
@@ -497,7 +569,25 @@ namespace Calculation.Database
 		/// Абстрактный
 		/// </summary>
 		[Description("Абстрактный")]
-		Abstract = 2
+		Abstract = 2,
+		[Description("Неверсионный")]
+		Normal = NonVersionable,
+		Document = 3,
+		Simple = 4,
+		Element = 5,
+		Collection = 6,
+		Chapter = 7,
+		Group = 8,
+		SimpleSelection = 9,
+		Logs = 10,
+		FCH = 11,
+		Folder = 12,
+		Table = 13,
+		Container = 14,
+		Object = 15,
+		Plugin = 16,
+		Base = 17,
+		Product = 18
 	}
 
 	/// <summary>
@@ -505,19 +595,25 @@ namespace Calculation.Database
 	/// </summary>
 	public enum ConditionType
 	{
+		// The aliases stand before the name they share a value with, so that ToString gives the
+		// canonical name, which Query uses as the table alias in SQL.
+		Object = 0,
+		Normal = 0,
 		/// <summary>
 		/// The condition applies to objects.
 		/// </summary>
-		Objects,
+		Objects = 0,
+		Link = 1,
 		/// <summary>
 		/// The condition applies to links.
 		/// </summary>
-		Links,
+		Links = 1,
 		/// <summary>
 		/// The condition applies to the parent.
 		/// </summary>
-		Parent
+		Parent = 2
 	}
+
 	#endregion
 
 	#region Delegates

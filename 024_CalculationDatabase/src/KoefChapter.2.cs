@@ -15,7 +15,7 @@ namespace Calculation.Database
     /// Sub-chapter of a coefficient chapter; its records are Coefficient objects, and it can sit at
     /// any depth below a main chapter.
     /// </summary>
-    public class KoefSubChapter : KoefChapter, ISubChapter, Interfaces.IType
+    public class KoefSubChapter : KoefChapter, ISubChapter, global::Calculation.Interfaces.IType
     {
         public KoefSubChapter(BaseChapter parent, string type, string caption)
             : base(parent, type, caption)
@@ -33,7 +33,7 @@ namespace Calculation.Database
 
         #region IType Members
 
-        int Interfaces.IType.TypeId
+        int global::Calculation.Interfaces.IType.TypeId
         {
             get { return 4005; }
         }
@@ -93,7 +93,7 @@ namespace Calculation.Database
     /// Root of the coefficient chapters. It cannot be deleted and accepts only KoefSubChapter
     /// children, not further main chapters.
     /// </summary>
-    public class MainKoefChapter : KoefChapter, IChapter, Interfaces.IType
+    public class MainKoefChapter : KoefChapter, IChapter, global::Calculation.Interfaces.IType
     {
         public MainKoefChapter()
         {
@@ -111,7 +111,7 @@ namespace Calculation.Database
 
         #region IType Members
 
-        int Interfaces.IType.TypeId
+        int global::Calculation.Interfaces.IType.TypeId
         {
             get { return 4004; }
         }

@@ -333,7 +333,7 @@ namespace Calculation.Database
         [DisplayName("Раздел")]
         [Description("Дочерний раздел")]
         [Category("Данные")]
-        [TypeConverter(typeof(global::Database.Service.LinkTemplateChapterConverter))]
+        [TypeConverter(typeof(Calculation.Database.Service.LinkTemplateChapterConverter))]
         [Editor("Calculation.Controls.Converters.LinkTemplateChapterEditor, Controls, Version=4.12.0.0, Culture=neutral, PublicKeyToken=null", "System.Drawing.Design.UITypeEditor, System.Drawing, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
         public ChapterElement ChildChapter
         {

@@ -8,11 +8,11 @@ namespace Calculation.Database
 	/// Root container of register chapters. It cannot be deleted and creates RegistrChapter
 	/// children.
 	/// </summary>
-	public class MainRegistrChapter : MainChapter, Interfaces.IType
+	public class MainRegistrChapter : MainChapter, global::Calculation.Interfaces.IType
 	{
 		#region IType Members
 
-		int Interfaces.IType.TypeId
+		int global::Calculation.Interfaces.IType.TypeId
 		{
 			get { return 4015; }
 		}

@@ -4,7 +4,6 @@ using System.Xml;
 using Calculation.BaseControls;
 using Calculation.Interfaces;
 using Calculation.Service;
-using Calculation.Scheme;
 using Service;
 using Calculation.Database;
 
@@ -863,7 +862,7 @@ namespace Calculation.Database
                 }
                 lastRead = currTime;
 
-                if (coefs == null) coefs = new CoefList(this.Config.KoefChapter.ReloadRows());
+                if (coefs == null) coefs = new CoefList(this.Config.KoefChapter.ReloadRows(null));
                 return coefs;
             }                        
         }

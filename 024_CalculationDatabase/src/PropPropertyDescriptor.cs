@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using Database.Service;
 using Calculation.Interfaces;
 using DataTable = System.Data.DataTable;
 using Calculation.Database.Service;

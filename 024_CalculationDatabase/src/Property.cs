@@ -705,7 +705,7 @@ namespace Calculation.Database
                                         if (chapter != null)
                                             value = chapter.LoadObject(LinkValue, true, Parent.ObjectType);
                                         else
-                                            value = DatabaseHelper.Connector.LoadObject(LinkValue, typeof(ObjectBase), true, Parent.ObjectType);
+                                            value = DatabaseHelper.Connector.LoadObject(LinkValue, typeof(ObjectBase), true, Parent.ObjectType, null);
                                         if (value != null)
                                             break;
                                     }
@@ -742,7 +742,7 @@ namespace Calculation.Database
                                             if (chapter != null)
                                                 value = chapter.LoadObject(LinkValue, IxsafenDateTime.MaxTime, true, Parent.ObjectType);
                                             else
-                                                value = DatabaseHelper.Connector.LoadObject(LinkValue, Parent.PartId, IxsafenDateTime.MaxTime, true, Parent.ObjectType);
+                                                value = DatabaseHelper.Connector.LoadObject(LinkValue, Parent.PartId, IxsafenDateTime.MaxTime, true, Parent.ObjectType, null);
                                             if (value != null)
                                                 break;
                                         }

@@ -6,7 +6,6 @@ using System.Xml;
 using System.Xml.Schema;
 using System.Runtime.Serialization;
 using Calculation.Interfaces;
-using Database.Service;
 
 namespace Calculation.Database
 {

@@ -16,7 +16,7 @@ namespace Calculation.Database
 	/// value, so only real overrides are kept and written out.
 	/// </summary>
 	[Serializable]
-    public class PropertyTemplate :IXmlSerializable, Interfaces.IIxsafenSerializable, ISerializable, IRemotable, ICloneable
+    public class PropertyTemplate :IXmlSerializable, global::Calculation.Interfaces.IIxsafenSerializable, ISerializable, IRemotable, ICloneable
     {
         public Config Config = null;
         BaseChapter chapter = null;
@@ -443,7 +443,7 @@ namespace Calculation.Database
         [DisplayName("Разделы")]
         [Description("Разделы для свойства, используется для объектов типа ссылка")]
         [Category("Тип данных")]
-        [TypeConverter(typeof(global::Database.Service.ChapterConverter))]
+        [TypeConverter(typeof(Calculation.Database.Service.ChapterConverter))]
         [Editor("Calculation.Controls.Converters.ChapterEditor, Controls, Version=4.12.0.0, Culture=neutral, PublicKeyToken=null", "System.Drawing.Design.UITypeEditor, System.Drawing, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
         public BaseChapterList PropertyChapters
         {
@@ -1284,7 +1284,7 @@ namespace Calculation.Database
                     }
                     catch
                     {
-                        Database.Service.API.PrintOutput(" Не удалось откомпилировать скрипт " + ScriptString);
+                        Database.API.PrintOutput(" Не удалось откомпилировать скрипт " + ScriptString);
                     }
                 }
                 return script;

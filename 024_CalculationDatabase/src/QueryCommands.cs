@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Calculation.Glossary;
 using Service;
 
 namespace Calculation.Database

@@ -11,11 +11,11 @@ namespace Calculation.Database
 	/// Register chapter whose rows carry dimension and value properties. Saving or deleting a row
 	/// refreshes the matching total in the chapter named Type + "_Ostatok", if that chapter exists.
 	/// </summary>
-	public class RegistrChapter : ChapterElement, Interfaces.IType, ICustomTableChapter
+	public class RegistrChapter : ChapterElement, global::Calculation.Interfaces.IType, ICustomTableChapter
 	{
 		#region IType Members
 
-		int Interfaces.IType.TypeId
+		int global::Calculation.Interfaces.IType.TypeId
 		{
             get { return 4016; }
 		}

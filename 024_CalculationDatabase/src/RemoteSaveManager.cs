@@ -147,15 +147,15 @@ namespace Calculation.Database
                             }
                             catch (Exception ex)
                             {
-                                Service.LogManager.Add(ex);
-                                Service.LogManager.Add("Вторая попытка создать экземпляр скрипта расчета " + cf.Name, true);
+                                Calculation.Service.LogManager.Add(ex);
+                                Calculation.Service.LogManager.Add("Вторая попытка создать экземпляр скрипта расчета " + cf.Name, true);
                                 string name;
                                 type = cf.CreateFormType(out name, true);
                                 if (type != null)
                                 {
                                     scr = Activator.CreateInstance(type) as global::Interfaces.IScript;
                                 }
-                                Service.LogManager.Add("Скрипт создан " + cf.Name, true);
+                                Calculation.Service.LogManager.Add("Скрипт создан " + cf.Name, true);
                             }
                             if (scr != null)
                             {

@@ -15,8 +15,6 @@ using Calculation.Database.Service.RowExtension;
 using Calculation.Interfaces;
 using Calculation.Service;
 using Service;
-using Service.Validation;
-using ThirteenDigits;
 
 namespace Calculation.Database
 {
@@ -114,7 +112,7 @@ namespace Calculation.Database
           result = (object) new FindExtension() { Row = this };
           return true;
         }
-        result = RowExtensions.FindRow((ObjectBase) this, binder.Name);
+        result = RowExtensions.FindRow(this, binder.Name);
         return true;
       }
       // An unresolved member still reports success, so dynamic access never throws for unknown
@@ -286,7 +284,7 @@ namespace Calculation.Database
         this[prop.Name] = prop.GetValue(((Calculation.Database.Interfaces.ICounterGenerator) this.Connector.GetService<Calculation.Database.Interfaces.ICounterGenerator>()).GenerateCounter(seriesName, prop.Name, "DefaultPropValue", (ObjectBase) this, new DateTime?(IxsafenDateTime.CurrentTime)).Value, false);
       }
       else
-        this[prop.Name] = prop.GetValue((object) "", false);
+        this[prop.Name] = prop.GetValue("", false);
     }
 
     public virtual void LoadDefaultValues()
@@ -447,11 +445,11 @@ namespace Calculation.Database
                       PropertyCondition[] propertyConditions = (PropertyCondition[]) null;
                       SortCondition[] sortConditions = (SortCondition[]) null;
                       Query query = new Query(conditions, propertyConditions, sortConditions, this.ObjectType);
-                      DateTime? actualDate = this.ActualDate;
+                      DateTime actualDate = this.ActualDate;
                       query.DateTime = actualDate;
                       query.Connector = this.Connector;
                       ObjectBaseList objects = baseChapter.LoadRows(query);
-                      this.childRows.AddRange((ICollection) objects);
+                      this.childRows.AddRange(objects);
                     }
                   }
                 }
@@ -514,7 +512,7 @@ namespace Calculation.Database
           // chapter.
           if (this.ChapterElement.ParentObjectChapters.First == null)
             LogManager.Add("ChapterElement.ParentObjectChapters.First == null" + this.ChapterElement.ToString() + "    " + this.ToString(), false);
-          e = new NeedObjectEventArgs((IElementWithProperties) this, Guid.Empty, IdType.Id, "ParentObject", (object) this.ChapterElement.ParentObjectChapters.First) { NeedId = this.ParentObjId };
+          e = new NeedObjectEventArgs((IElementWithProperties) this, Guid.Empty, IdType.Id, "ParentObject", this.ChapterElement.ParentObjectChapters.First) { NeedId = this.ParentObjId };
           this.OnNeedObject(e);
           if (e.Handled)
             base.ParentObject = e.ReturnedObject as ObjectBase;
@@ -648,7 +646,7 @@ namespace Calculation.Database
     {
       get
       {
-        return new LinkList((BaseList) this.OwnLinks);
+        return new LinkList(this.OwnLinks);
       }
     }
 
@@ -713,7 +711,7 @@ namespace Calculation.Database
         }
       }
       this.childRows.Add(row);
-      this.OnChildRowAdded(new ChildRowAddedEventArgs((DBObject) row));
+      this.OnChildRowAdded(new ChildRowAddedEventArgs(row));
       this.OnStructureChanged();
       return true;
     }
@@ -723,7 +721,7 @@ namespace Calculation.Database
       this.ChildRows.Remove((DBObject) row);
       this.AddDeleted((DBObject) row);
       row.ParentObject = (ObjectBase) null;
-      this.OnChildRowRemoved(new ChildRowRemovedEventArgs((DBObject) row));
+      this.OnChildRowRemoved(new ChildRowRemovedEventArgs(row));
       this.OnStructureChanged();
       return true;
     }
@@ -814,7 +812,7 @@ namespace Calculation.Database
           }
         }
       }
-      LinkAddedEventArgs e = new LinkAddedEventArgs((DBObject) link);
+      LinkAddedEventArgs e = new LinkAddedEventArgs(link);
       this.OnLinkAdded(e);
       return true;
     }
@@ -877,7 +875,7 @@ namespace Calculation.Database
     {
       if (this.changedObjects == null)
         this.changedObjects = new DBObjectList();
-      this.changedObjects.AddRange((ICollection) objs);
+      this.changedObjects.AddRange(objs);
     }
 
     public void RemoveChangedObjects(DBObject obj)
@@ -921,7 +919,7 @@ namespace Calculation.Database
         this.OwnLinks.Remove((BaseLink) lnk);
         this.AddDeleted((DBObject) lnk);
       }
-      this.OnLinkRemoved(new LinkRemovedEventArgs((DBObject) lnk));
+      this.OnLinkRemoved(new LinkRemovedEventArgs(lnk));
       return true;
     }
 
@@ -1026,7 +1024,7 @@ namespace Calculation.Database
     {
       get
       {
-        return new SubstitutesList() { Parent = (ObjectBase) this };
+        return new SubstitutesList() { Parent = this };
       }
       set
       {
@@ -1041,13 +1039,13 @@ namespace Calculation.Database
         if (this.substitutes != null)
           return this.substitutes;
         SubstitutesList list = new SubstitutesList();
-        list.Parent = (ObjectBase) this;
+        list.Parent = this;
         return list;
       }
       set
       {
         this.substitutes = value;
-        this.substitutes.Parent = (ObjectBase) this;
+        this.substitutes.Parent = this;
       }
     }
 
@@ -1218,7 +1216,7 @@ namespace Calculation.Database
         // Rows in check-in/out mode that are already stored are editable only when their chapter
         // allows auto check-out. Committed documents are locked unless the document options allow
         // editing them.
-        if (this.EditMode == EditModes.CheckInOut && this.Id > 0 && !this.IsNew)
+        if (this.EditMode == EditMode.CheckOut && this.Id > 0 && !this.IsNew)
         {
           bool flag2 = this.ChapterElement != null && FlagsHelper.FlagExist((Enum) this.ChapterElement.BaseChapterFlags, (Enum) BaseChapterFlagsEnum.AutoCheckOut);
           flag1 &= flag2;
@@ -1729,7 +1727,7 @@ namespace Calculation.Database
         this.ChapterElement.ExecuteScriptMethod(this.ChapterElement.AfterCalculate, new object[] { (object) this, null });
         // Row-level script recalculation runs only when the schema is not in server mode.
         if (!DataSchema.Instance.Server)
-          CalculateHelper.Instance.RecalculateScripts((ObjectBase) this);
+          CalculateHelper.Instance.RecalculateScripts(this);
       }
       catch (Exception ex)
       {

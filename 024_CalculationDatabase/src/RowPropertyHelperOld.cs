@@ -338,7 +338,7 @@ public class RowPropertyHelperOld
                                     if (ch != null)
                                         ret = ch.LoadObject(lv, true, (elem as DBObject).ObjectType);
                                     else
-                                        ret = (elem as DBObject).Connector.LoadObject(lv, typeof(ObjectBase), true, (elem as DBObject).ObjectType);
+                                        ret = (elem as DBObject).Connector.LoadObject(lv, typeof(ObjectBase), true, (elem as DBObject).ObjectType, null);
                                     if (ret != null)
                                     {
                                         break;
@@ -389,7 +389,7 @@ public class RowPropertyHelperOld
                                     if (ch != null)
                                         ret = ch.LoadObject(lv, IxsafenDateTime.MaxTime, true, (elem as DBObject).ObjectType);
                                     else
-                                        ret = (elem as DBObject).Connector.LoadObject(lv, (elem as DBObject).PartId, IxsafenDateTime.MaxTime, true, (elem as DBObject).ObjectType);
+                                        ret = (elem as DBObject).Connector.LoadObject(lv, (elem as DBObject).PartId, IxsafenDateTime.MaxTime, true, (elem as DBObject).ObjectType, null);
                                     if (ret != null)
                                     {
                                         break;

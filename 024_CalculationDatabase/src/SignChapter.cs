@@ -1,7 +1,6 @@
 using System;
 using Calculation.Interfaces;
 using Calculation.Service;
-using Calculation.Service.BinaryConverter;
 using System.Xml.Serialization;
 using System.IO;
 using Service;

@@ -25,7 +25,7 @@ namespace Calculation.Database
             return typeof(SignGraphRow);
         }
 
-        int Interfaces.IType.TypeId
+        int global::Calculation.Interfaces.IType.TypeId
         {
             get
             {

@@ -46,7 +46,7 @@ namespace Calculation.Database
         /// </summary>
         public Fields Field
         {
-            get { return field; }
+            get { return this.field; }
         }
 
         private SortOrders so;

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using Calculation.Interfaces;
 using Calculation.Service;
-using Calculation.Service.BinaryConverter;
 using System.Xml;
 using System.Xml.Serialization;
 using System.IO;

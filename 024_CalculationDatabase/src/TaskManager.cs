@@ -65,7 +65,7 @@ namespace Calculation.Database
                     {
                         if (item.ExecuteNow)
                         {
-                            Service.LogManager.Add(string.Format("Выполняется задача  '{0}' выходим", item.Name), true);
+                            Calculation.Service.LogManager.Add(string.Format("Выполняется задача  '{0}' выходим", item.Name), true);
                             return;
                         }
                     }
@@ -83,7 +83,7 @@ namespace Calculation.Database
                 if (CheckTasks)
                 {
                     //проверка запуска всех задач
-                    Service.LogManager.Add("Проверка задач " + IxsafenDateTime.CurrentTime.ToString(), true);
+                    Calculation.Service.LogManager.Add("Проверка задач " + IxsafenDateTime.CurrentTime.ToString(), true);
                     foreach (TaskRow item in tasks)
                     {
                         if (!item.ExecuteNow && item.NeedExecute(IxsafenDateTime.CurrentTime))
@@ -187,12 +187,12 @@ namespace Calculation.Database
             {
                 if (item.ExecuteNow)
                 {
-                    Service.LogManager.Add("LoadRows item.ExecuteNow " + item.Caption,false);
+                    Calculation.Service.LogManager.Add("LoadRows item.ExecuteNow " + item.Caption,false);
                     return;
                 }
                 if(item.IsChanged)
                 {
-                    Service.LogManager.Add("LoadRows item.IsChanged " + item.Caption,false);
+                    Calculation.Service.LogManager.Add("LoadRows item.IsChanged " + item.Caption,false);
                     return;
                 }
             }

@@ -401,12 +401,12 @@ namespace Calculation.Database
                 {
                     var t = Query.CreateNormal("SELECT * FROM Master WHERE UserName = ?", UName).LoadRows().First;
                     if (t != null)
-                        ((dynamic)object_row).Name = t.Name;
+                        ((dynamic)object_row).Name = ((dynamic)t).Name;
                     else
                     {
                         var t2 = Query.CreateNormal("SELECT * FROM Worker WHERE UserName = ?", UName).LoadRows().First;
                         if (t2 != null)
-                            ((dynamic)object_row).Name = t2.Name;
+                            ((dynamic)object_row).Name = ((dynamic)t2).Name;
                         else
                             ((dynamic)object_row).Name = UName;
                     }
@@ -428,7 +428,7 @@ namespace Calculation.Database
                 if (userObject == null)
                 {
 					var UName = ToString();
-					foreach (var part in DataSchema.Instance.Parts)
+					foreach (Part part in DataSchema.Instance.Parts)
 					{
 						var objects_chapter = part.FindChapter("Users") as ChapterElement;
 						if(objects_chapter!=null)

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using Calculation.Interfaces;
-using Calculation.Serialization;
 
 namespace Calculation.Database
 {

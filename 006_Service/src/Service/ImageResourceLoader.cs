@@ -10,9 +10,10 @@ namespace Service
     /// </summary>
     public static class ImageResourceLoader
     {
-        public static Image LoadImage(Type type, string resourceName)
+        public static byte[] LoadImage(Type type, string resourceName)
         {
-            return ImageHelper.LoadImage(type, resourceName);
+            Image image = ImageHelper.LoadImage(type, resourceName);
+            return image == null ? null : SetImage(image);
         }
 
         public static Image GetImage(byte[] data)
@@ -25,11 +26,11 @@ namespace Service
         /// <summary>
         /// Изображение в байты PNG
         /// </summary>
-        public static byte[] SetImage(Image image)
+        public static byte[] SetImage(object image)
         {
             using (MemoryStream stream = new MemoryStream())
             {
-                image.Save(stream, ImageFormat.Png);
+                ((Image)image).Save(stream, ImageFormat.Png);
                 return stream.ToArray();
             }
         }

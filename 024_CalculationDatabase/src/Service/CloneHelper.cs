@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Calculation.Interfaces.Service;
 using Calculation.Service;
 using System.Xml.Schema;
 
@@ -96,7 +95,7 @@ namespace Calculation.Database.Service
 			{
                 // CreateOneClone on the chapter element disables reuse, so each occurrence gets
                 // its own clone.
-                if (!row.ChapterElement.ChapterElementFlags.FlagExist(ChapterElementFlagsEnum.CreateOneClone))
+                if (!row.ChapterElement.ChapterElementFlags.HasFlag(ChapterElementFlagsEnum.CreateOneClone))
                 {
                     res = rows[row.ObjectId] as Row;
                     return res;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.ComponentModel;
-using Calculation.Database.Service.SummaryLibrary;
 
 namespace Calculation.Database.Service
 {

@@ -1,6 +1,5 @@
 using System;
 using Calculation.Service;
-using Calculation.Interfaces.Service;
 using Calculation.Database.Interfaces;
 
 namespace Calculation.Database.Service

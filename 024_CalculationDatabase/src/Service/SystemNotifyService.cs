@@ -8,8 +8,6 @@ using System.Runtime.Remoting;
 using System.Runtime.Remoting.Lifetime;
 using Zyan.Communication;
 using Zyan.Communication.Protocols.Tcp;
-using Zyan.Communication.Toolbox;
-using Zyan.Communication.Security;
 
 namespace Calculation.Database.Service
 {

@@ -15,7 +15,12 @@ namespace Calculation.Database.Service.Import
         {            
             Changed,
             Deleted,
-            Added
+            Added,
+            CHANGE = Changed,
+            DELETE = Deleted,
+            CREATE = Added,
+            RowDeleted = Deleted,
+            RowCreated = Added
         }
         private static Calculation.Service.LogManager log;
         public static Calculation.Service.LogManager Log

@@ -154,7 +154,7 @@ namespace Calculation.Database.Service.RowExtension
 				LinkTemplate lt = list[0];
 				List<LinkTemplate> newlist = new List<LinkTemplate>(list.GetRange(1, list.Count - 1));
 				// Parent search follows the row's applicabilities rather than its own links.
-				LinkList findst = row.GetApplicabilities().FindParentChapterLinks(lt.ParentChapter);
+				LinkList findst = row.GetApplicabilities(global::Service.IxsafenDateTime.CurrentTime).FindParentChapterLinks(lt.ParentChapter);
 				if (newlist.Count > 0)
 				{
 					foreach (Link l in findst)

@@ -1,0 +1,9 @@
+namespace Calculation.Database.Filters
+{
+	/// <summary>
+	/// Column filter of a link grid.
+	/// </summary>
+	public class LinkGridColumnFilter : BaseObjectLinkColumnFilter
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace Calculation.Database.Filters
+{
+	/// <summary>
+	/// Column filter of an object grid.
+	/// </summary>
+	public class ObjectColumnFilter : BaseObjectLinkColumnFilter
+	{
+	}
+}

@@ -1,0 +1,10 @@
+namespace Calculation.Database.Interfaces
+{
+	/// <summary>
+	/// Value object that is told the type of the property holding it.
+	/// </summary>
+	public interface IPropertyObject
+	{
+		PropertyType PropertyType { get; set; }
+	}
+}

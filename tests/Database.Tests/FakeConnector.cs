@@ -1,0 +1,54 @@
+using System;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using Calculation.Database;
+
+namespace Database.Tests
+{
+	/// <summary>
+	/// In-memory IDatabaseConnector for tests without a server: current user and part, new ids and
+	/// no-op saves; every other call fails.
+	/// </summary>
+	public class FakeConnector : RealProxy
+	{
+		private int lastId = 100;
+		public User User = new User { Id = 7 };
+		public Part Part;
+		public int Saves;
+
+		public FakeConnector() : base(typeof(IDatabaseConnector))
+		{
+		}
+
+		public static IDatabaseConnector Create(FakeConnector fake)
+		{
+			return (IDatabaseConnector)fake.GetTransparentProxy();
+		}
+
+		public override IMessage Invoke(IMessage msg)
+		{
+			IMethodCallMessage call = (IMethodCallMessage)msg;
+			switch (call.MethodName)
+			{
+				case "get_CurrentUser":
+					return Return(User, call);
+				case "get_CurrentPart":
+					return Return(Part, call);
+				case "NewId":
+					return Return(++lastId, call);
+				case "SaveRow":
+				case "SaveLink":
+					Saves++;
+					return Return(true, call);
+				case "GetService":
+					return Return(null, call);
+			}
+			return new ReturnMessage(new NotSupportedException(call.MethodName), call);
+		}
+
+		private static IMessage Return(object value, IMethodCallMessage call)
+		{
+			return new ReturnMessage(value, null, 0, call.LogicalCallContext, call);
+		}
+	}
+}

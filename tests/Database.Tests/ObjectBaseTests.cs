@@ -1,0 +1,64 @@
+using System;
+using Calculation.Database;
+using Xunit;
+
+namespace Database.Tests
+{
+	public class ObjectBaseTests
+	{
+		public ObjectBaseTests()
+		{
+			DataSchema.Instance = new DataSchema();
+			DatabaseHelper.Connector = FakeConnector.Create(new FakeConnector());
+		}
+
+		[Fact]
+		public void StoredFlagsMarkChangedAndTemporaryOnesDoNot()
+		{
+			TestRow row = new TestRow();
+			row.SetFlag(ObjectFlagsTemp.Loaded);
+			Assert.True(row.FlagExist(ObjectFlagsTemp.Loaded));
+			Assert.False(row.IsChanged);
+
+			row.SetFlag(ObjectFlags.Hidden | ObjectFlags.Imported);
+			Assert.True(row.IsChanged);
+			row.ResetFlag(ObjectFlags.Hidden);
+			Assert.False(row.FlagExist(ObjectFlags.Hidden));
+			Assert.True(row.FlagExist(ObjectFlags.Imported));
+			row.ResetFlag(ObjectFlags.Hidden);
+			Assert.False(row.FlagExist(ObjectFlags.Hidden));
+			row.Deleted = true;
+			Assert.True(row.FlagExist(ObjectFlags.Deleted));
+		}
+
+		[Fact]
+		public void CheckOutMakesIdsNegativeAndCheckInRestoresThem()
+		{
+			TestRow row = new TestRow { Id = 40, ParentObjId = 4 };
+			row.SetCheckOut();
+			Assert.Equal(-40, row.Id);
+			Assert.Equal(-4, row.ParentObjId);
+			Assert.Equal(User.CurrentUser.Id, row.UserId);
+			row.SetCheckOut();
+			Assert.Equal(-40, row.Id);
+			row.SetCheckIn();
+			Assert.Equal(40, row.Id);
+			Assert.Equal(4, row.ParentObjId);
+			Assert.Equal(0, row.UserId);
+		}
+
+		[Fact]
+		public void SetParentCopiesValuesAndDeleteParentDetaches()
+		{
+			TestRow parent = new TestRow { ObjectId = Guid.NewGuid() };
+			parent["Name"] = "Прототип";
+			TestRow row = new TestRow();
+			row.SetParent(parent);
+			Assert.Same(parent, row.Parent);
+			Assert.Equal("Прототип", row["Name"]);
+			row.DeleteParent();
+			Assert.Null(row.Parent);
+			Assert.Equal(Guid.Empty, row.ParentId);
+		}
+	}
+}

@@ -1,0 +1,72 @@
+using System;
+using Calculation.Database;
+using Xunit;
+
+namespace Database.Tests
+{
+	public class SerializationTests
+	{
+		public SerializationTests()
+		{
+			DataSchema.Instance = new DataSchema();
+		}
+
+		[Fact]
+		public void RowValuesSurviveTheWireFormat()
+		{
+			TestRow row = new TestRow();
+			row.Id = 12;
+			row.ObjectId = Guid.NewGuid();
+			row.ProductId = Guid.NewGuid();
+			row.PrevId = Guid.NewGuid();
+			row.ParentObjId = 3;
+			row.Version = VersionType.CloneVersion;
+			row.CreationTime = new DateTime(2024, 5, 6, 7, 8, 9);
+			row.ObjectFlags = ObjectFlags.Hidden | ObjectFlags.Imported;
+			Guid owner = Guid.NewGuid();
+			row["Name"] = "Деталь";
+			row["Price"] = 12.5;
+			row["Date"] = new DateTime(2023, 1, 2);
+			row["Active"] = true;
+			row["Code"] = Guid.NewGuid();
+			row["Data"] = new byte[] { 1, 2, 3 };
+			row["Owner"] = owner;
+
+			SerializationWriter writer = SerializationWriter.GetWriter(100);
+			writer.WriteRemotableObject(row);
+			TestRow copy = new TestRow();
+			SerializationReader.GetReader(writer.GetStream()).ReadObject(copy);
+
+			Assert.Equal(row.Id, copy.Id);
+			Assert.Equal(row.ObjectId, copy.ObjectId);
+			Assert.Equal(row.ProductId, copy.ProductId);
+			Assert.Equal(row.PrevId, copy.PrevId);
+			Assert.Equal(3, copy.ParentObjId);
+			Assert.Equal(VersionType.CloneVersion, copy.Version);
+			Assert.Equal(row.CreationTime, copy.CreationTime);
+			Assert.True(copy.FlagExist(ObjectFlags.Hidden) && copy.FlagExist(ObjectFlags.Imported));
+			foreach (string name in new[] { "Name", "Price", "Date", "Active", "Code", "Data" })
+				Assert.Equal(row[name], copy[name]);
+			Assert.Equal(owner, copy.GetLinkValue("Owner"));
+			Assert.False(copy.IsChanged);
+		}
+
+		[Fact]
+		public void NullStringAndNullBytesStayNull()
+		{
+			SerializationWriter writer = SerializationWriter.GetWriter(100);
+			writer.Write((string)null);
+			writer.Write((byte[])null);
+			writer.Write(new byte[0]);
+			writer.WriteObject(null);
+			writer.WriteObject(42L);
+			SerializationReader reader = SerializationReader.GetReader(writer.GetStream());
+			Assert.Equal(100, reader.Version);
+			Assert.Null(reader.ReadString());
+			Assert.Null(reader.ReadByteArray());
+			Assert.Empty(reader.ReadByteArray());
+			Assert.Null(reader.ReadObject());
+			Assert.Equal(42L, reader.ReadObject());
+		}
+	}
+}
