@@ -66,7 +66,15 @@ public class ServerRestarterTests
         File.Copy("/bin/sleep", fakeServer);
         Type type = typeof(ProgramApplicationContext).Assembly.GetType("ServerRestarter.RestartService");
         object service = type.GetProperty("Instance").GetValue(null);
-        Func<bool> serverExist = () => (bool)type.GetMethod("ServerExist").Invoke(service, null);
+        Func<bool> serverExist = () =>
+        {
+            // A process of another test that exits while the list is read makes ProcessName throw: read again.
+            for (int i = 0; ; i++)
+            {
+                try { return (bool)type.GetMethod("ServerExist").Invoke(service, null); }
+                catch (System.Reflection.TargetInvocationException e) when (e.InnerException is InvalidOperationException && i < 5) { }
+            }
+        };
         try
         {
             using (Process server = Process.Start(fakeServer, "60"))
