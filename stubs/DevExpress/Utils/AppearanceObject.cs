@@ -1,6 +1,7 @@
 // Stands in for DevExpress.Utils.AppearanceObject: colours and font that a control applies to itself when they change.
 using System;
 using System.Drawing;
+using System.Drawing.Drawing2D;
 
 namespace DevExpress.Utils
 {
@@ -55,9 +56,10 @@ namespace DevExpress.Utils
             set { borderColor = value; Options.UseBorderColor = !value.IsEmpty; OnChanged(); }
         }
 
+        // The font set here, else the default font (never null, as callers derive fonts from it).
         public Font Font
         {
-            get { return font; }
+            get { return font ?? System.Windows.Forms.Control.DefaultFont; }
             set { font = value; Options.UseFont = value != null; OnChanged(); }
         }
 
@@ -83,5 +85,10 @@ namespace DevExpress.Utils
             if (!foreColor.IsEmpty) control.ForeColor = foreColor;
             if (font != null) control.Font = font;
         }
+
+        public LinearGradientMode GradientMode { get; set; }
+
+        // The style added to the owner's font.
+        public FontStyle FontStyleDelta { get; set; }
     }
 }

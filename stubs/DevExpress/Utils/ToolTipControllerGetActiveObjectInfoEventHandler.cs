@@ -1,4 +1,4 @@
-// Stands in for DevExpress.Utils.ToolTipControllerGetActiveObjectInfoEventHandler.
+// Stands in for DevExpress.Utils.ToolTipControllerGetActiveObjectInfoEventHandler: the handler of GetActiveObjectInfo.
 namespace DevExpress.Utils
 {
     public delegate void ToolTipControllerGetActiveObjectInfoEventHandler(object sender, ToolTipControllerGetActiveObjectInfoEventArgs e);

@@ -132,5 +132,9 @@ namespace DevExpress.XtraBars
             }
             Manager.UpdateDockSizes();
         }
+
+        public object Tag { get; set; }
+
+        public BarCanDockStyle CanDockStyle { get; set; } = BarCanDockStyle.All;
     }
 }

@@ -72,5 +72,7 @@ namespace DevExpress.XtraBars
             split.DropDown = DropDownControl.CreateStrip();
             return split;
         }
+
+        public BarItemLinkAlignment Alignment { get; set; }
     }
 }

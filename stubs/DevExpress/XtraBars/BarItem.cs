@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
+using DevExpress.Utils;
 
 namespace DevExpress.XtraBars
 {
@@ -36,13 +37,13 @@ namespace DevExpress.XtraBars
             get { return links.AsReadOnly(); }
         }
 
-        public string Caption
+        public virtual string Caption
         {
             get { return caption; }
             set { caption = value; UpdateLinks(); }
         }
 
-        public Image Glyph
+        public virtual Image Glyph
         {
             get { return glyph; }
             set { glyph = value; UpdateLinks(); }
@@ -135,7 +136,7 @@ namespace DevExpress.XtraBars
         protected void ApplyTo(ToolStripItem t, BarItemLink link, bool inMenu)
         {
             t.Text = link.Caption;
-            t.Image = glyph ?? GetManagerImage();
+            t.Image = link.Glyph ?? GetManagerImage();
             t.ToolTipText = hint;
             t.Enabled = enabled;
             t.Tag = link;
@@ -144,7 +145,8 @@ namespace DevExpress.XtraBars
             else if (inMenu || style == BarItemPaintStyle.CaptionGlyph || string.IsNullOrEmpty(t.Text)) t.DisplayStyle = ToolStripItemDisplayStyle.ImageAndText;
             else t.DisplayStyle = ToolStripItemDisplayStyle.Image;
             ToolStripMenuItem menuItem = t as ToolStripMenuItem;
-            if (menuItem != null && ToolStripManager.IsValidShortcut(itemShortcut.Key)) menuItem.ShortcutKeys = itemShortcut.Key;
+            // The manager handles the key itself (see BarManager.ShortcutItemClick); the menu only shows it.
+            if (menuItem != null && itemShortcut.Key != Keys.None) menuItem.ShortcutKeyDisplayString = new KeysConverter().ConvertToString(itemShortcut.Key);
         }
 
         private Image GetManagerImage()
@@ -153,5 +155,17 @@ namespace DevExpress.XtraBars
             if (images != null && imageIndex >= 0 && imageIndex < images.Images.Count) return images.Images[imageIndex];
             return null;
         }
+
+        public SuperToolTip SuperTip
+        {
+            get { return superTip; }
+            set
+            {
+                superTip = value;
+                Hint = value == null ? Hint : value.ToString();
+            }
+        }
+
+        private SuperToolTip superTip;
     }
 }

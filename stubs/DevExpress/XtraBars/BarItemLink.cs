@@ -6,6 +6,7 @@ namespace DevExpress.XtraBars
         private bool beginGroup;
         private bool visible = true;
         private string userCaption;
+        private System.Drawing.Image userGlyph;
         private BarItemPaintStyle userPaintStyle = BarItemPaintStyle.Standard;
 
         internal BarItemLink(BarItem item, BarItemLinkCollection links)
@@ -42,6 +43,18 @@ namespace DevExpress.XtraBars
         {
             get { return userPaintStyle; }
             set { userPaintStyle = value; Links.OnChanged(); }
+        }
+
+        public System.Drawing.Image UserGlyph
+        {
+            get { return userGlyph; }
+            set { userGlyph = value; Links.OnChanged(); }
+        }
+
+        // The image shown: the link's own when Glyph is among its user defines.
+        public System.Drawing.Image Glyph
+        {
+            get { return (UserDefine & BarLinkUserDefines.Glyph) != 0 && userGlyph != null ? userGlyph : Item.Glyph; }
         }
 
         public string Caption

@@ -105,8 +105,18 @@ namespace DevExpress.XtraBars
             }
         }
 
+        // While updating, changes are gathered and applied once at the end.
+        internal int UpdateCount { get; set; }
+
+        internal bool ChangedWhileUpdating { get; set; }
+
         internal void OnChanged()
         {
+            if (UpdateCount > 0)
+            {
+                ChangedWhileUpdating = true;
+                return;
+            }
             owner.OnLinksChanged();
         }
     }

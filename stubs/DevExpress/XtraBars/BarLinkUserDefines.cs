@@ -8,6 +8,7 @@ namespace DevExpress.XtraBars
     {
         None = 0,
         Caption = 1,
-        PaintStyle = 2
+        PaintStyle = 2,
+        Glyph = 4
     }
 }

@@ -9,6 +9,7 @@ namespace DevExpress.XtraBars
     public class BarManager : Component, ISupportInitialize
     {
         private Control form;
+        private Form keyForm;
         private int initCount;
         private int maxItemId;
 
@@ -26,6 +27,8 @@ namespace DevExpress.XtraBars
         }
 
         public event ItemClickEventHandler ItemClick;
+
+        public event ShortcutItemClickEventHandler ShortcutItemClick;
 
         public BarsCollection Bars { get; }
 
@@ -61,6 +64,8 @@ namespace DevExpress.XtraBars
             set
             {
                 form = value;
+                if (form is Form) ListenToKeys((Form)form);
+                else if (form != null) form.HandleCreated += (s, e) => ListenToKeys(((Control)s).FindForm());
                 PlaceBars();
             }
         }
@@ -139,6 +144,33 @@ namespace DevExpress.XtraBars
         internal void UpdateDockSizes()
         {
             foreach (BarDockControl c in DockControls) c.UpdateSize();
+        }
+
+        // The shortcuts of the items are read from the key strokes of the form the manager's control sits on.
+        private void ListenToKeys(Form f)
+        {
+            if (f == null || f == keyForm) return;
+            if (keyForm != null) keyForm.KeyDown -= Form_KeyDown;
+            keyForm = f;
+            f.KeyPreview = true;
+            f.KeyDown += Form_KeyDown;
+        }
+
+        // A key matching an item's shortcut clicks the item unless a ShortcutItemClick handler cancels.
+        private void Form_KeyDown(object sender, KeyEventArgs e)
+        {
+            foreach (BarItem item in Items)
+            {
+                if (item.ItemShortcut.Key == Keys.None || item.ItemShortcut.Key != e.KeyData || !item.Enabled) continue;
+                ShortcutItemClickEventArgs args = new ShortcutItemClickEventArgs(item, item.ItemShortcut);
+                ShortcutItemClick?.Invoke(this, args);
+                if (!args.Cancel)
+                {
+                    item.PerformClick();
+                    e.Handled = true;
+                }
+                return;
+            }
         }
 
         private void PlaceBars()

@@ -53,5 +53,20 @@ namespace DevExpress.XtraBars
             t.DropDownOpening += (s, e) => Popup?.Invoke(this, EventArgs.Empty);
             return t;
         }
+
+        public void BeginUpdate()
+        {
+            ItemLinks.UpdateCount++;
+        }
+
+        public void EndUpdate()
+        {
+            if (ItemLinks.UpdateCount > 0) ItemLinks.UpdateCount--;
+            if (ItemLinks.UpdateCount == 0 && ItemLinks.ChangedWhileUpdating)
+            {
+                ItemLinks.ChangedWhileUpdating = false;
+                ItemLinks.OnChanged();
+            }
+        }
     }
 }

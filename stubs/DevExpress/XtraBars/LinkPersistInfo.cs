@@ -16,6 +16,6 @@ namespace DevExpress.XtraBars
 
         public BarItem Item { get; }
 
-        public bool BeginGroup { get; }
+        public bool BeginGroup { get; set; }
     }
 }

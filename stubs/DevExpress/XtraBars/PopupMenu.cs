@@ -6,7 +6,7 @@ using System.Windows.Forms;
 
 namespace DevExpress.XtraBars
 {
-    public class PopupMenu : Component, IBarLinksOwner
+    public class PopupMenu : Component, IBarLinksOwner, ISupportInitialize
     {
         private ContextMenuStrip strip;
 
@@ -26,6 +26,15 @@ namespace DevExpress.XtraBars
             : this()
         {
             Manager = manager;
+        }
+
+        // The menu builds its strip when it is shown, so there is nothing to defer.
+        public void BeginInit()
+        {
+        }
+
+        public void EndInit()
+        {
         }
 
         public event CancelEventHandler BeforePopup;

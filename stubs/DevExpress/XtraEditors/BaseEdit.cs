@@ -113,6 +113,9 @@ namespace DevExpress.XtraEditors
 
         protected virtual RepositoryItem CreateRepositoryItem()
         {
+            Registrator.EditorClassInfo info = Registrator.EditorRegistrationInfo.Default.Editors[EditorTypeName];
+            if (info != null && info.PropertiesType != null)
+                return (RepositoryItem)Activator.CreateInstance(info.PropertiesType);
             return new RepositoryItem();
         }
 

@@ -49,6 +49,7 @@ namespace DevExpress.XtraEditors
             if (index != selectedIndex)
             {
                 selectedIndex = index;
+                Properties.RaiseSelectedIndexChanged(this);
                 SelectedIndexChanged?.Invoke(this, EventArgs.Empty);
             }
         }

@@ -18,6 +18,12 @@ namespace DevExpress.XtraEditors
             set { EditValue = value; }
         }
 
+        protected override void OnDoubleClick(EventArgs e)
+        {
+            base.OnDoubleClick(e);
+            Properties.RaiseDoubleClick(this);
+        }
+
         protected override RepositoryItem CreateRepositoryItem()
         {
             return new RepositoryItemDateEdit();

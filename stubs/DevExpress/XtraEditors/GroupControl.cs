@@ -102,7 +102,7 @@ namespace DevExpress.XtraEditors
                 widths.Add(w);
                 total += w + 2;
             }
-            int x = CustomHeaderButtonsLocation == GroupElementLocation.AfterText ? TextLeft() + TextRenderer.MeasureText(Text, Appearance.Font ?? Font).Width + 6 : ClientSize.Width - total - 2;
+            int x = CustomHeaderButtonsLocation == GroupElementLocation.AfterText ? TextLeft() + TextRenderer.MeasureText(Text, Appearance.Options.UseFont ? Appearance.Font : Font).Width + 6 : ClientSize.Width - total - 2;
             for (int i = 0; i < CustomHeaderButtons.Count; i++)
             {
                 list.Add(new KeyValuePair<ButtonControl, Rectangle>(CustomHeaderButtons[i], new Rectangle(x, 2, widths[i], h)));
@@ -174,7 +174,7 @@ namespace DevExpress.XtraEditors
             if (captionImage != null)
                 e.Graphics.DrawImage(captionImage, 4 + CaptionImagePadding.Left, (r.Height - captionImage.Height) / 2);
             int x = TextLeft();
-            Font font = Appearance.Font ?? Font;
+            Font font = Appearance.Options.UseFont ? Appearance.Font : Font;
             TextRenderer.DrawText(e.Graphics, Text, font, new Rectangle(x, 0, r.Width - x, r.Height), ForeColor, TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis);
             foreach (KeyValuePair<ButtonControl, Rectangle> b in LayoutButtons())
             {

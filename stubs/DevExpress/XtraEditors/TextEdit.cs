@@ -67,6 +67,11 @@ namespace DevExpress.XtraEditors
             textBox.SelectAll();
         }
 
+        public void Select(int start, int length)
+        {
+            textBox.Select(start, length);
+        }
+
         public override bool DoValidate()
         {
             object parsed;

@@ -9,8 +9,8 @@ namespace DevExpress.XtraEditors
     {
         public TimeEdit()
         {
-            Properties.Buttons.Add(new EditorButton(ButtonPredefines.SpinUp));
-            Properties.Buttons.Add(new EditorButton(ButtonPredefines.SpinDown));
+            Properties.Buttons.Add(new EditorButton(ButtonPredefines.Up));
+            Properties.Buttons.Add(new EditorButton(ButtonPredefines.Down));
         }
 
         public new RepositoryItemTimeEdit Properties
@@ -22,6 +22,12 @@ namespace DevExpress.XtraEditors
         {
             get { return EditValue is DateTime ? (DateTime)EditValue : DateTime.MinValue; }
             set { EditValue = value; }
+        }
+
+        // The base click (the ButtonClick event) without the time steps of this class.
+        protected void RaiseButtonClick(EditorButton button)
+        {
+            base.OnClickButton(button);
         }
 
         protected override RepositoryItem CreateRepositoryItem()
@@ -54,10 +60,10 @@ namespace DevExpress.XtraEditors
         // Up and down step the time by a minute.
         protected override void OnClickButton(EditorButton button)
         {
-            base.OnClickButton(button);
+            RaiseButtonClick(button);
             if (Properties.ReadOnly) return;
-            if (button.Kind == ButtonPredefines.SpinUp) Time = Time.AddMinutes(1);
-            else if (button.Kind == ButtonPredefines.SpinDown && Time > DateTime.MinValue.AddMinutes(1)) Time = Time.AddMinutes(-1);
+            if (button.Kind == ButtonPredefines.Up) Time = Time.AddMinutes(1);
+            else if (button.Kind == ButtonPredefines.Down && Time > DateTime.MinValue.AddMinutes(1)) Time = Time.AddMinutes(-1);
         }
     }
 }

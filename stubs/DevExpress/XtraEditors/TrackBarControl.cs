@@ -79,6 +79,7 @@ namespace DevExpress.XtraEditors
             trackBar.Orientation = p.Orientation;
             trackBar.SmallChange = p.SmallChange;
             trackBar.LargeChange = p.LargeChange;
+            trackBar.TickFrequency = p.TickFrequency;
             trackBar.TabStop = p.AllowFocused;
             trackBar.Enabled = !p.ReadOnly;
             if (!IsLoading) EditValue = Value;

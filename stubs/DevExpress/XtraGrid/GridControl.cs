@@ -1,14 +1,21 @@
 // Stands in for DevExpress.XtraGrid.GridControl: a DataGridView that its MainView fills from DataSource.
-using System;
+using System.Collections.Generic;
 using System.ComponentModel;
+using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
+using System;
 using DevExpress.LookAndFeel;
+using DevExpress.XtraEditors.Container;
 using DevExpress.XtraEditors.Repository;
+using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
+using DevExpress.XtraGrid.Views.Grid;
+using DevExpress.XtraPrinting;
 
 namespace DevExpress.XtraGrid
 {
-    public class GridControl : Control, ISupportInitialize
+    public class GridControl : EditorContainer, ITableSource
     {
         public const int InvalidRowHandle = -2147483648;
         public const int NewItemRowHandle = -2147483647;
@@ -24,10 +31,22 @@ namespace DevExpress.XtraGrid
         {
             grid.Dock = DockStyle.Fill;
             grid.BackgroundColor = System.Drawing.SystemColors.Window;
+            grid.KeyDown += (s, e) => ProcessGridKeys(e, false);
             Controls.Add(grid);
         }
 
         public ViewRepositoryCollection ViewCollection { get; } = new ViewRepositoryCollection();
+
+        // The views on screen: the stand-in shows the main view only.
+        public ViewRepositoryCollection Views
+        {
+            get
+            {
+                ViewRepositoryCollection views = new ViewRepositoryCollection();
+                if (mainView != null) views.Add(mainView);
+                return views;
+            }
+        }
 
         public RepositoryItemCollection RepositoryItems { get; } = new RepositoryItemCollection();
 
@@ -90,23 +109,30 @@ namespace DevExpress.XtraGrid
             get { return grid; }
         }
 
-        public void BeginInit()
+        public override void BeginInit()
         {
+            base.BeginInit();
             initCount++;
         }
 
-        public void EndInit()
+        public override void EndInit()
         {
+            base.EndInit();
             if (initCount > 0) initCount--;
             RefreshDataSource();
         }
 
-        public void BeginUpdate()
+        public virtual bool IsLoading
+        {
+            get { return initCount > 0; }
+        }
+
+        public virtual void BeginUpdate()
         {
             mainView?.BeginUpdate();
         }
 
-        public void EndUpdate()
+        public virtual void EndUpdate()
         {
             mainView?.EndUpdate();
         }
@@ -121,10 +147,57 @@ namespace DevExpress.XtraGrid
             if (initCount == 0) mainView?.RefreshData();
         }
 
+        // The keys pressed in the grid; the main view handles them (onlyEvent: only its KeyDown event is raised).
+        protected virtual bool ProcessGridKeys(KeyEventArgs e, bool onlyEvent)
+        {
+            OnKeyDown(e);
+            return e.Handled;
+        }
+
         private void List_ListChanged(object sender, ListChangedEventArgs e)
         {
             if (e.ListChangedType != ListChangedType.ItemChanged) RefreshDataSource();
             else grid.Invalidate();
         }
-    }
+
+        public GridLevelTree LevelTree { get; } = new GridLevelTree();
+
+        // The view shown at a point of the control: the main view (detail views are not shown).
+        public BaseView GetViewAt(Point pt)
+        {
+            return ClientRectangle.Contains(pt) ? mainView : null;
+        }
+
+        public void ExportToXlsx(string filePath, XlsxExportOptionsEx options)
+        {
+            TableExporter.ExportToXlsx(this, filePath, options);
+        }
+    
+        string[] ITableSource.GetColumnCaptions()
+        {
+            return (mainView as ColumnView)?.GetPrintColumns().Select(c => c.GetCaption()).ToArray() ?? new string[0];
+        }
+
+        string[] ITableSource.GetColumnFieldNames()
+        {
+            return (mainView as ColumnView)?.GetPrintColumns().Select(c => c.FieldName).ToArray() ?? new string[0];
+        }
+
+        // The shown rows of the main view (only the selected ones when its print options say so).
+        IEnumerable<KeyValuePair<int, object[]>> ITableSource.GetRows(bool asText)
+        {
+            ColumnView view = mainView as ColumnView;
+            if (view == null) yield break;
+            List<GridColumn> columns = view.GetPrintColumns();
+            GridView grid = view as GridView;
+            IEnumerable<int> handles = grid != null && grid.OptionsPrint.PrintSelectedRowsOnly ? view.GetSelectedRows() : Enumerable.Range(0, view.DataRowCount).Where(h => view.GetVisibleIndex(h) >= 0);
+            IsPrinting = true;
+            try
+            {
+                foreach (int handle in handles)
+                    yield return new KeyValuePair<int, object[]>(handle, columns.Select(c => asText ? view.GetRowCellDisplayText(handle, c) : view.GetRowCellValue(handle, c)).ToArray());
+            }
+            finally { IsPrinting = false; }
+        }
+}
 }

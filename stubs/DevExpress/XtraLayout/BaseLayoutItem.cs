@@ -136,6 +136,20 @@ namespace DevExpress.XtraLayout
             OnChanged();
         }
 
+        public event EventHandler Click;
+
+        protected virtual void OnClick(EventArgs e)
+        {
+            Click?.Invoke(this, e);
+        }
+
+        // Places the item and the rest of the layout again.
+        protected void ComplexUpdate(bool updateLayout, bool updateViewInfo, bool invalidate)
+        {
+            OnChanged();
+            if (invalidate) Owner?.Invalidate();
+        }
+
         protected virtual void OnItemHiding()
         {
         }

@@ -14,14 +14,17 @@ namespace DevExpress.XtraLayout
 
         public LayoutControlItem()
         {
+            caption.Click += (s, e) => OnClick(e);
         }
 
         public LayoutControlItem(LayoutControlGroup parent)
+            : this()
         {
             if (parent != null) parent.Items.Add(this);
         }
 
         public LayoutControlItem(LayoutControl layoutControl, Control control)
+            : this()
         {
             Control = control;
             if (layoutControl != null) layoutControl.Root.Items.Add(this);
@@ -71,10 +74,10 @@ namespace DevExpress.XtraLayout
             if (TextVisible && visible)
             {
                 captionWidth = TextAlignMode == TextAlignModeItem.AutoSize
-                    ? TextRenderer.MeasureText(Text, AppearanceItemCaption.Font ?? owner.Font).Width : TextSize.Width;
+                    ? TextRenderer.MeasureText(Text, (AppearanceItemCaption.Options.UseFont ? AppearanceItemCaption.Font : owner.Font)).Width : TextSize.Width;
                 if (caption.Parent != owner) owner.Controls.Add(caption);
                 caption.Text = Text;
-                caption.Font = AppearanceItemCaption.Font ?? owner.Font;
+                caption.Font = (AppearanceItemCaption.Options.UseFont ? AppearanceItemCaption.Font : owner.Font);
                 if (!AppearanceItemCaption.ForeColor.IsEmpty) caption.ForeColor = AppearanceItemCaption.ForeColor;
                 caption.Bounds = new Rectangle(r.X + 2, r.Y + 2, captionWidth, r.Height - 4);
                 caption.Visible = true;

@@ -1,5 +1,4 @@
 // Stands in for DevExpress.XtraLayout.TabbedControlGroup: layout groups shown one at a time under a row of tab headers.
-using System.Collections.ObjectModel;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -14,14 +13,14 @@ namespace DevExpress.XtraLayout
 
         public TabbedControlGroup()
         {
-            TabPages = new TabPagesCollection(this);
+            TabPages = new LayoutGroupCollection(this);
             header.SelectedIndexChanged += (s, e) =>
             {
                 if (!syncing && header.SelectedIndex >= 0 && header.SelectedIndex < TabPages.Count) SelectedTabPage = TabPages[header.SelectedIndex];
             };
         }
 
-        public TabPagesCollection TabPages { get; }
+        public LayoutGroupCollection TabPages { get; }
 
         public LayoutGroup SelectedTabPage
         {
@@ -56,28 +55,6 @@ namespace DevExpress.XtraLayout
             {
                 // The pages lie over each other; each is placed from the group's client origin.
                 page.Arrange(control, new Point(inner.X - page.Location.X, inner.Y - page.Location.Y), visible && page == SelectedTabPage);
-            }
-        }
-
-        public class TabPagesCollection : Collection<LayoutGroup>
-        {
-            private readonly TabbedControlGroup owner;
-
-            internal TabPagesCollection(TabbedControlGroup owner)
-            {
-                this.owner = owner;
-            }
-
-            public void AddRange(BaseLayoutItem[] items)
-            {
-                foreach (BaseLayoutItem item in items) Add((LayoutGroup)item);
-            }
-
-            protected override void InsertItem(int index, LayoutGroup item)
-            {
-                base.InsertItem(index, item);
-                item.Parent = owner.Parent;
-                owner.Owner?.PerformItemsLayout();
             }
         }
     }

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 namespace DevExpress.XtraTab
 {
-    public class XtraTabControl : TabControl
+    public class XtraTabControl : TabControl, System.ComponentModel.ISupportInitialize
     {
         private readonly XtraTabPageCollection pages;
         private readonly ImageList images = new ImageList();
@@ -15,6 +15,16 @@ namespace DevExpress.XtraTab
         {
             pages = CreateTabCollection();
             ImageList = images;
+        }
+
+        public void BeginInit()
+        {
+            SuspendLayout();
+        }
+
+        public void EndInit()
+        {
+            ResumeLayout();
         }
 
         public event TabPageChangedEventHandler SelectedPageChanged;

@@ -8,7 +8,7 @@ namespace DevExpress.XtraTreeList
 {
     public class CompareNodeValuesEventArgs : EventArgs
     {
-        public CompareNodeValuesEventArgs(TreeListNode node1, TreeListNode node2, object nodeValue1, object nodeValue2, TreeListColumn column, ColumnSortOrder sortOrder)
+        public CompareNodeValuesEventArgs(TreeListNode node1, TreeListNode node2, object nodeValue1, object nodeValue2, TreeListColumn column, System.Windows.Forms.SortOrder sortOrder)
         {
             Node1 = node1;
             Node2 = node2;
@@ -28,7 +28,7 @@ namespace DevExpress.XtraTreeList
 
         public TreeListColumn Column { get; }
 
-        public ColumnSortOrder SortOrder { get; }
+        public System.Windows.Forms.SortOrder SortOrder { get; }
 
         public int Result { get; set; }
     }

@@ -1,24 +1,28 @@
 // Stands in for DevExpress.XtraTreeList.TreeList: a TreeView whose nodes hold values per column (unbound, built from a data source by key and parent fields, or asked from the owner in virtual mode).
-using System;
-using System.Collections;
 using System.Collections.Generic;
+using System.Collections;
 using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using System;
 using DevExpress.Utils;
+using DevExpress.XtraEditors.Container;
 using DevExpress.XtraEditors.Repository;
+using DevExpress.XtraEditors;
+using DevExpress.XtraPrinting;
 using DevExpress.XtraTreeList.Columns;
 using DevExpress.XtraTreeList.Menu;
-using DevExpress.XtraTreeList.Nodes;
 using DevExpress.XtraTreeList.Nodes.Operations;
+using DevExpress.XtraTreeList.Nodes;
 using DevExpress.XtraTreeList.ViewInfo;
 
 namespace DevExpress.XtraTreeList
 {
-    public class TreeList : Control, ISupportInitialize
+    public class TreeList : EditorContainer, ITableSource
     {
         private readonly TreeView view = new TreeView();
+        private readonly Panel header = new Panel { Dock = DockStyle.Top, Height = 20, Visible = false };
         private readonly Dictionary<int, TreeListNode> nodesById = new Dictionary<int, TreeListNode>();
         private int nextId;
         private int initCount;
@@ -27,6 +31,10 @@ namespace DevExpress.XtraTreeList
         private TreeListColumn focusedColumn;
         private bool syncing;
         private TreeListViewInfo viewInfo;
+        private BaseEdit editor;
+        private RepositoryItem editSettings;
+        private TreeListNode editNode;
+        private TreeListColumn editColumn;
         private bool virtualMode;
 
         public TreeList()
@@ -41,8 +49,15 @@ namespace DevExpress.XtraTreeList
             view.MouseDown += (s, e) => OnMouseDown(e);
             view.MouseUp += View_MouseUp;
             view.DoubleClick += (s, e) => OnDoubleClick(e);
-            view.KeyDown += (s, e) => OnKeyDown(e);
+            view.KeyDown += (s, e) =>
+            {
+                OnKeyDown(e);
+                if (!e.Handled && e.KeyCode == Keys.F2) e.Handled = ShowEditor();
+            };
+            view.DrawNode += View_DrawNode;
+            header.Paint += Header_Paint;
             Controls.Add(view);
+            Controls.Add(header);
             Columns = new TreeListColumnCollection(this);
             Nodes = new TreeListNodes(this, null);
             Selection = new TreeListMultiSelection(this);
@@ -168,13 +183,15 @@ namespace DevExpress.XtraTreeList
             get { return virtualMode; }
         }
 
-        public void BeginInit()
+        public override void BeginInit()
         {
+            base.BeginInit();
             initCount++;
         }
 
-        public void EndInit()
+        public override void EndInit()
         {
+            base.EndInit();
             if (initCount > 0) initCount--;
             if (initCount == 0) RefreshNodeTexts();
         }
@@ -286,7 +303,7 @@ namespace DevExpress.XtraTreeList
             switch (info.Location)
             {
                 case TreeViewHitTestLocations.Label:
-                case TreeViewHitTestLocations.RightOfLabel: return new TreeListHitInfo(HitInfoType.Cell, node, FocusedColumn);
+                case TreeViewHitTestLocations.RightOfLabel: return new TreeListHitInfo(HitInfoType.Cell, node, (node == null ? null : ColumnAt(node, pt.X)) ?? FocusedColumn);
                 case TreeViewHitTestLocations.PlusMinus: return new TreeListHitInfo(HitInfoType.Button, node, null);
                 case TreeViewHitTestLocations.StateImage: return new TreeListHitInfo(HitInfoType.StateImage, node, null);
                 case TreeViewHitTestLocations.Image: return new TreeListHitInfo(HitInfoType.SelectImage, node, null);
@@ -294,12 +311,41 @@ namespace DevExpress.XtraTreeList
             }
         }
 
+        // The editor shown in a cell while it is edited (null when none is open).
+        public BaseEdit ActiveEditor
+        {
+            get { return editor; }
+        }
+
+        // Hands the value of the open cell editor to the cell (converted to the type of the old value) and closes the editor.
         public void PostEditor()
         {
+            if (editor == null) return;
+            TreeListNode node = editNode;
+            TreeListColumn column = editColumn;
+            editor.DoValidate();
+            object value = editor.EditValue;
+            CloseEditor();
+            object old = node.GetValue(column);
+            // A text editor gives a string; it is turned into the type of the value the cell held.
+            if (value is string && old != null && !(old is string) && old is IConvertible)
+            {
+                try { value = Convert.ChangeType(value, old.GetType()); }
+                catch (Exception ex) when (ex is FormatException || ex is InvalidCastException || ex is OverflowException) { return; }
+            }
+            if (!Equals(value, old)) ChangeCellValue(node, column, value);
         }
 
         public void CloseEditor()
         {
+            if (editor == null) return;
+            BaseEdit box = editor;
+            editor = null;
+            if (editSettings != null && editSettings.OwnerEdit == box) editSettings.OwnerEdit = null;
+            editSettings = null;
+            view.Controls.Remove(box);
+            box.Dispose();
+            view.Focus();
         }
 
         // Builds the nodes from the data source: each record under the record whose key is its parent value.
@@ -367,10 +413,11 @@ namespace DevExpress.XtraTreeList
                 {
                     node.TreeNode.ForeColor = appearance.ForeColor;
                     node.TreeNode.BackColor = appearance.BackColor;
-                    if (appearance.Font != null) node.TreeNode.NodeFont = appearance.Font;
+                    if (appearance.Options.UseFont) node.TreeNode.NodeFont = appearance.Font;
                     first = false;
                 }
             }
+            node.CellTexts = texts.ToArray();
             node.TreeNode.Text = string.Join(" | ", texts);
         }
 
@@ -397,12 +444,44 @@ namespace DevExpress.XtraTreeList
             return e.RepositoryItem;
         }
 
-        // Asks ShowingEditor whether the focused cell may be edited.
+        // Opens a text editor over the focused cell when ShowingEditor allows it.
         public bool ShowEditor()
         {
-            CancelEventArgs e = new CancelEventArgs(FocusedNode == null || !OptionsBehavior.Editable);
+            TreeListNode node = FocusedNode;
+            TreeListColumn column = FocusedColumn;
+            bool editable = node != null && column != null && OptionsBehavior.Editable && column.OptionsColumn.AllowEdit && !column.OptionsColumn.ReadOnly;
+            CancelEventArgs e = new CancelEventArgs(!editable);
             ShowingEditor?.Invoke(this, e);
-            return !e.Cancel;
+            if (e.Cancel || node == null || column == null) return false;
+            CloseEditor();
+            RepositoryItem settings = GetCellEditor(node, column, true);
+            editNode = node;
+            editColumn = column;
+            Rectangle bounds = node.TreeNode.Bounds;
+            List<TreeListColumn> columns = VisibleColumns();
+            int index = columns.IndexOf(column);
+            if (view.DrawMode == TreeViewDrawMode.OwnerDrawText && index > 0) bounds = new Rectangle(ColumnLeft(columns, index), bounds.Y, column.Width, bounds.Height);
+            editor = settings != null ? settings.CreateEditor() : new TextEdit();
+            editor.EditValue = node.GetValue(column);
+            if (settings != null)
+            {
+                // The cell's editor settings report the editor's changes, with the editor as sender.
+                editSettings = settings;
+                settings.OwnerEdit = editor;
+                editor.EditValueChanging += (s, a) => settings.RaiseEditValueChanging(s, a);
+                editor.EditValueChanged += (s, a) => settings.RaiseEditValueChanged(EventArgs.Empty);
+            }
+            editor.Bounds = new Rectangle(bounds.X, bounds.Y, Math.Max(100, view.DrawMode == TreeViewDrawMode.OwnerDrawText ? bounds.Width : view.ClientSize.Width - bounds.X), Math.Max(bounds.Height, 20));
+            editor.KeyDown += (s, a) =>
+            {
+                if (a.KeyCode == Keys.Enter) { PostEditor(); a.Handled = true; }
+                else if (a.KeyCode == Keys.Escape) { CloseEditor(); a.Handled = true; }
+            };
+            editor.Leave += (s, a) => PostEditor();
+            view.Controls.Add(editor);
+            editor.Focus();
+            editor.SelectAll();
+            return true;
         }
 
         internal object GetDisplayValue(TreeListNode node, TreeListColumn column, object value)
@@ -416,6 +495,8 @@ namespace DevExpress.XtraTreeList
         internal void OnColumnWidthChanged(TreeListColumn column)
         {
             ColumnWidthChanged?.Invoke(this, new ColumnChangedEventArgs(column));
+            header.Invalidate();
+            view.Invalidate();
         }
 
         internal void OnColumnPositionChanged(TreeListColumn column)
@@ -440,14 +521,14 @@ namespace DevExpress.XtraTreeList
             return true;
         }
 
-        internal int CompareNodes(TreeListNode node1, TreeListNode node2, TreeListColumn column, DevExpress.Data.ColumnSortOrder order)
+        internal int CompareNodes(TreeListNode node1, TreeListNode node2, TreeListColumn column, System.Windows.Forms.SortOrder order)
         {
             object v1 = node1.GetValue(column);
             object v2 = node2.GetValue(column);
             CompareNodeValuesEventArgs e = new CompareNodeValuesEventArgs(node1, node2, v1, v2, column, order);
             e.Result = Comparer.Default.Compare(v1 is DBNull ? null : v1, v2 is DBNull ? null : v2);
             CompareNodeValues?.Invoke(this, e);
-            return order == DevExpress.Data.ColumnSortOrder.Descending ? -e.Result : e.Result;
+            return order == System.Windows.Forms.SortOrder.Descending ? -e.Result : e.Result;
         }
 
         private IList GetVirtualChildren(object data)
@@ -483,6 +564,11 @@ namespace DevExpress.XtraTreeList
         internal void RefreshNodeTexts()
         {
             if (initCount > 0) return;
+            // With several columns the cells are drawn under a header row, each at its column's place.
+            bool columnsShown = OptionsView.ShowColumns && VisibleColumns().Count > 1;
+            header.Visible = columnsShown;
+            view.DrawMode = columnsShown ? TreeViewDrawMode.OwnerDrawText : TreeViewDrawMode.Normal;
+            header.Invalidate();
             view.CheckBoxes = OptionsView.ShowCheckBoxes;
             foreach (TreeListNode node in nodesById.Values) RefreshNode(node);
         }
@@ -556,6 +642,72 @@ namespace DevExpress.XtraTreeList
             if (!e.Cancel) LoadPendingChildren(e.Node.Tag as TreeListNode);
         }
 
+        // The left edge of a shown column (the first one starts at the tree's left edge).
+        private int ColumnLeft(List<TreeListColumn> columns, int index)
+        {
+            int left = 0;
+            for (int i = 0; i < index; i++) left += columns[i].Width;
+            return left;
+        }
+
+        private void Header_Paint(object sender, PaintEventArgs e)
+        {
+            List<TreeListColumn> columns = VisibleColumns();
+            for (int i = 0; i < columns.Count; i++)
+            {
+                Rectangle r = new Rectangle(ColumnLeft(columns, i), 0, columns[i].Width, header.Height);
+                ControlPaint.DrawButton(e.Graphics, r, ButtonState.Normal);
+                TextRenderer.DrawText(e.Graphics, columns[i].Caption, columns[i].AppearanceHeader.Options.UseFont ? columns[i].AppearanceHeader.Font : Font, r, SystemColors.ControlText, TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis);
+            }
+        }
+
+        // Draws a node's cells at their columns' places; the first cell starts after the tree lines.
+        private void View_DrawNode(object sender, DrawTreeNodeEventArgs e)
+        {
+            TreeListNode node = e.Node.Tag as TreeListNode;
+            if (view.DrawMode == TreeViewDrawMode.Normal || node == null || node.CellTexts == null || e.Bounds.IsEmpty)
+            {
+                e.DrawDefault = true;
+                return;
+            }
+            List<TreeListColumn> columns = VisibleColumns();
+            bool selected = (e.State & TreeNodeStates.Selected) != 0;
+            Rectangle row = new Rectangle(e.Bounds.X, e.Bounds.Y, Math.Max(e.Bounds.Width, view.ClientSize.Width - e.Bounds.X), e.Bounds.Height);
+            Color back = selected ? (view.Focused ? SystemColors.Highlight : SystemColors.Control) : (e.Node.BackColor.IsEmpty ? view.BackColor : e.Node.BackColor);
+            Color fore = selected && view.Focused ? SystemColors.HighlightText : (e.Node.ForeColor.IsEmpty ? view.ForeColor : e.Node.ForeColor);
+            using (SolidBrush brush = new SolidBrush(back)) e.Graphics.FillRectangle(brush, row);
+            Font font = e.Node.NodeFont ?? view.Font;
+            for (int i = 0; i < columns.Count && i < node.CellTexts.Length; i++)
+            {
+                int left = i == 0 ? e.Bounds.X : ColumnLeft(columns, i);
+                int right = ColumnLeft(columns, i) + columns[i].Width;
+                if (right <= left) continue;
+                Rectangle cell = new Rectangle(left, e.Bounds.Y, right - left, e.Bounds.Height);
+                TextRenderer.DrawText(e.Graphics, node.CellTexts[i], font, cell, fore, TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis | TextFormatFlags.NoPrefix);
+            }
+        }
+
+        // The column under x: by the columns' places when they are drawn apart, else by the parts of the node's text ("a | b | c").
+        private TreeListColumn ColumnAt(TreeListNode node, int x)
+        {
+            List<TreeListColumn> columns = VisibleColumns();
+            if (columns.Count < 2) return columns.FirstOrDefault();
+            if (view.DrawMode == TreeViewDrawMode.OwnerDrawText)
+            {
+                for (int i = 0; i < columns.Count; i++)
+                    if (x < ColumnLeft(columns, i) + columns[i].Width) return columns[i];
+                return columns[columns.Count - 1];
+            }
+            Font font = node.TreeNode.NodeFont ?? view.Font;
+            int left = node.TreeNode.Bounds.X;
+            foreach (TreeListColumn column in columns)
+            {
+                left += TextRenderer.MeasureText(node.GetDisplayText(column) + " | ", font).Width;
+                if (x < left) return column;
+            }
+            return columns[columns.Count - 1];
+        }
+
         private void View_AfterChangeExpanded(TreeNode treeNode, NodeEventHandler handler)
         {
             TreeListNode node = treeNode.Tag as TreeListNode;
@@ -580,6 +732,7 @@ namespace DevExpress.XtraTreeList
         private void View_NodeMouseClick(object sender, TreeNodeMouseClickEventArgs e)
         {
             TreeListNode node = e.Node.Tag as TreeListNode;
+            if (node != null) focusedColumn = ColumnAt(node, e.X) ?? focusedColumn;
             if (node == null || !OptionsSelection.MultiSelect) return;
             if ((ModifierKeys & Keys.Control) != 0)
             {
@@ -588,5 +741,85 @@ namespace DevExpress.XtraTreeList
             }
             else Selection.Set(node);
         }
-    }
+
+        public TreeListBandCollection Bands { get; } = new TreeListBandCollection();
+
+        public TreeListOptionsPrint OptionsPrint { get; } = new TreeListOptionsPrint();
+
+        // The index among the shown nodes of the node at the top of the view.
+        public int TopVisibleNodeIndex
+        {
+            get { return view.TopNode == null ? 0 : GetVisibleIndexByNode(view.TopNode.Tag as TreeListNode); }
+            set
+            {
+                TreeNode n = view.Nodes.Count == 0 ? null : view.Nodes[0];
+                for (int i = 0; i < value && n != null; i++) n = n.NextVisibleNode;
+                if (n != null) view.TopNode = n;
+            }
+        }
+
+        // The index of a node among the shown (expanded) nodes, or -1.
+        public int GetVisibleIndexByNode(TreeListNode node)
+        {
+            if (node == null) return -1;
+            int index = 0;
+            for (TreeNode n = view.Nodes.Count == 0 ? null : view.Nodes[0]; n != null; n = n.NextVisibleNode, index++)
+                if (n == node.TreeNode) return index;
+            return -1;
+        }
+
+        public void BeginUnboundLoad()
+        {
+            BeginUpdate();
+        }
+
+        public void EndUnboundLoad()
+        {
+            EndUpdate();
+            RefreshNodeTexts();
+        }
+
+        public void ExportToXlsx(string filePath, XlsxExportOptionsEx options)
+        {
+            TableExporter.ExportToXlsx(this, filePath, options);
+        }
+    
+        string[] ITableSource.GetColumnCaptions()
+        {
+            return VisibleColumns().Select(c => c.Caption).ToArray();
+        }
+
+        string[] ITableSource.GetColumnFieldNames()
+        {
+            return VisibleColumns().Select(c => c.FieldName).ToArray();
+        }
+
+        // The nodes in tree order (all of them with OptionsPrint.PrintAllNodes, else the expanded ones); the first cell's text is indented by level.
+        IEnumerable<KeyValuePair<int, object[]>> ITableSource.GetRows(bool asText)
+        {
+            List<TreeListColumn> columns = VisibleColumns();
+            IsPrinting = true;
+            try
+            {
+                foreach (TreeListNode node in PrintNodes(Nodes))
+                {
+                    object[] values = columns.Select(c => asText ? (object)node.GetDisplayText(c) : node.GetValue(c)).ToArray();
+                    if (asText && values.Length > 0) values[0] = new string(' ', 2 * node.Level) + values[0];
+                    yield return new KeyValuePair<int, object[]>(node.Id, values);
+                }
+            }
+            finally { IsPrinting = false; }
+        }
+
+        private IEnumerable<TreeListNode> PrintNodes(TreeListNodes nodes)
+        {
+            foreach (TreeListNode node in nodes)
+            {
+                yield return node;
+                if (OptionsPrint.PrintAllNodes) LoadPendingChildren(node);
+                if (OptionsPrint.PrintAllNodes || node.Expanded)
+                    foreach (TreeListNode child in PrintNodes(node.Nodes)) yield return child;
+            }
+        }
+}
 }

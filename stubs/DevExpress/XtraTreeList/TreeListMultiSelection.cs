@@ -38,10 +38,30 @@ namespace DevExpress.XtraTreeList
             treeList.OnSelectionChanged();
         }
 
+        public void Add(IEnumerable<TreeListNode> nodes)
+        {
+            bool changed = false;
+            foreach (TreeListNode node in nodes)
+            {
+                if (node == null || this.nodes.Contains(node)) continue;
+                this.nodes.Add(node);
+                changed = true;
+            }
+            if (changed) treeList.OnSelectionChanged();
+        }
+
         public void Set(TreeListNode node)
         {
             nodes.Clear();
             if (node != null) nodes.Add(node);
+            treeList.OnSelectionChanged();
+        }
+
+        public void Set(IEnumerable<TreeListNode> nodes)
+        {
+            this.nodes.Clear();
+            foreach (TreeListNode node in nodes)
+                if (node != null && !this.nodes.Contains(node)) this.nodes.Add(node);
             treeList.OnSelectionChanged();
         }
 

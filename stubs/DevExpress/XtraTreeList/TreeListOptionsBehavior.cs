@@ -6,5 +6,13 @@ namespace DevExpress.XtraTreeList
         public bool Editable { get; set; } = true;
 
         public bool ReadOnly { get; set; }
+
+        public bool ExpandNodesOnIncrementalSearch { get; set; }
+
+        public bool AllowIncrementalSearch { get; set; }
+
+        public bool EnableFiltering { get; set; }
+
+        public bool AutoNodeHeight { get; set; } = true;
     }
 }

@@ -1,4 +1,5 @@
 // Stands in for DevExpress.XtraTreeList.TreeListOptionsView: display options of a tree list.
+using DevExpress.Utils;
 namespace DevExpress.XtraTreeList
 {
     public class TreeListOptionsView
@@ -16,5 +17,15 @@ namespace DevExpress.XtraTreeList
         public bool ShowButtons { get; set; } = true;
 
         public bool ShowCheckBoxes { get; set; }
+
+        public DefaultBoolean ShowBandsMode { get; set; } = DefaultBoolean.Default;
+
+        public bool ShowAutoFilterRow { get; set; }
+
+        public bool AutoWidth { get; set; } = true;
+
+        public bool AllowHtmlDrawHeaders { get; set; }
+
+        public bool AllowBandColumnsMultiRow { get; set; }
     }
 }

@@ -21,5 +21,9 @@ namespace DevExpress.Utils.Drawing
         {
             return new SolidBrush(color);
         }
+
+        public void Dispose()
+        {
+        }
     }
 }

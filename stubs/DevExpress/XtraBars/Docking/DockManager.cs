@@ -1,6 +1,7 @@
 // Stands in for DevExpress.XtraBars.Docking.DockManager: creates dock panels on its form and reports their closing and visibility.
 using System.ComponentModel;
 using System.Windows.Forms;
+using DevExpress.XtraBars.Docking2010;
 
 namespace DevExpress.XtraBars.Docking
 {
@@ -28,6 +29,14 @@ namespace DevExpress.XtraBars.Docking
 
         public event VisibilityChangedEventHandler VisibilityChanged;
 
+        public event DockPanelCancelEventHandler StartDocking;
+
+        public event DockingEventHandler Docking;
+
+        public event EndDockingEventHandler EndDocking;
+
+        public event DockPanelEventHandler ActivePanelChanged;
+
         public DockPanelCollection Panels { get; } = new DockPanelCollection();
 
         public DockPanelCollection RootPanels
@@ -35,7 +44,27 @@ namespace DevExpress.XtraBars.Docking
             get { return Panels; }
         }
 
-        public DockPanel ActivePanel { get; set; }
+        private DocumentManager documentManager;
+        private DockPanel activePanel;
+
+        public DockPanel ActivePanel
+        {
+            get { return activePanel; }
+            set
+            {
+                if (activePanel == value) return;
+                activePanel = value;
+                value?.RaiseActivate();
+                ActivePanelChanged?.Invoke(this, new DockPanelEventArgs(value));
+            }
+        }
+
+        // The document manager that shows this manager's panels as documents (the one on the same form unless set).
+        public DocumentManager DocumentManager
+        {
+            get { return documentManager ?? DocumentManager.FindFor(form); }
+            set { documentManager = value; }
+        }
 
         public ContainerControl Form
         {
@@ -86,6 +115,26 @@ namespace DevExpress.XtraBars.Docking
         internal void Place(DockPanel panel)
         {
             if (Panels.Contains(panel)) panel.PlaceOn(form);
+        }
+
+        // Raises StartDocking and Docking before a panel moves to another side; false when a handler cancelled.
+        internal bool RaiseStartDocking(DockPanel panel, DockingStyle dock)
+        {
+            DockPanelCancelEventArgs start = new DockPanelCancelEventArgs(panel);
+            StartDocking?.Invoke(this, start);
+            if (!start.Cancel)
+            {
+                DockingEventArgs e = new DockingEventArgs(panel, dock);
+                Docking?.Invoke(this, e);
+                if (!e.Cancel) return true;
+            }
+            EndDocking?.Invoke(this, new EndDockingEventArgs(panel, true));
+            return false;
+        }
+
+        internal void RaiseEndDocking(DockPanel panel)
+        {
+            EndDocking?.Invoke(this, new EndDockingEventArgs(panel, false));
         }
 
         internal void RaiseClosingPanel(DockPanelCancelEventArgs e)

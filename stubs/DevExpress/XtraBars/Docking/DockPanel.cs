@@ -1,7 +1,8 @@
 // Stands in for DevExpress.XtraBars.Docking.DockPanel: a captioned panel docked to a side of the manager's form (or floating in a tool window), with a close button.
-using System;
 using System.Drawing;
 using System.Windows.Forms;
+using System;
+using DevExpress.XtraBars.Docking2010;
 
 namespace DevExpress.XtraBars.Docking
 {
@@ -57,7 +58,13 @@ namespace DevExpress.XtraBars.Docking
 
         public Guid ID { get; set; } = Guid.NewGuid();
 
-        public string TabText { get; set; }
+        private string tabText;
+
+        public virtual string TabText
+        {
+            get { return tabText; }
+            set { tabText = value; }
+        }
 
         public string Hint { get; set; }
 
@@ -67,10 +74,7 @@ namespace DevExpress.XtraBars.Docking
 
         public Point FloatLocation { get; set; }
 
-        public bool IsMdiDocument
-        {
-            get { return false; }
-        }
+        public bool IsMdiDocument { get; private set; }
 
         public override string Text
         {
@@ -87,9 +91,57 @@ namespace DevExpress.XtraBars.Docking
             get { return dock; }
             set
             {
-                dock = value;
-                DockManager?.Place(this);
+                if (dock == value) return;
+                if (DockManager != null && !DockManager.RaiseStartDocking(this, value)) return;
+                DockToCore(new Helpers.BaseLayoutInfo(null), value, -1);
+                DockManager?.RaiseEndDocking(this);
             }
+        }
+
+        // Turns the panel into a document (a tab) of the dock manager's document manager, or back into a docked panel.
+        public void DockAsMdiDocument(bool activate)
+        {
+            DocumentManager documents = DockManager?.DocumentManager;
+            if (documents == null || IsMdiDocument) return;
+            if (!DockManager.RaiseStartDocking(this, DockingStyle.Fill)) return;
+            if (floatForm != null)
+            {
+                floatForm.Controls.Remove(this);
+                floatForm.Hide();
+            }
+            IsMdiDocument = true;
+            header.Visible = false;
+            base.Dock = System.Windows.Forms.DockStyle.Fill;
+            documents.AddDocument(this);
+            if (activate) documents.View.ActivateDocument(this);
+            DockManager.RaiseEndDocking(this);
+        }
+
+        protected virtual void DockToCore(Helpers.BaseLayoutInfo info, DockingStyle dock, int index)
+        {
+            if (IsMdiDocument)
+            {
+                DockManager?.DocumentManager?.RemoveDocument(this);
+                IsMdiDocument = false;
+                header.Visible = true;
+            }
+            this.dock = dock;
+            DockManager?.Place(this);
+        }
+
+        protected virtual void OnActivate()
+        {
+        }
+
+        internal void RaiseActivate()
+        {
+            OnActivate();
+        }
+
+        protected override void OnEnter(EventArgs e)
+        {
+            base.OnEnter(e);
+            if (DockManager != null) DockManager.ActivePanel = this;
         }
 
         public DockVisibility Visibility
@@ -114,12 +166,17 @@ namespace DevExpress.XtraBars.Docking
             Visibility = DockVisibility.Visible;
         }
 
-        public void Close()
+        public virtual void Close()
         {
             DockPanelCancelEventArgs e = new DockPanelCancelEventArgs(this);
             ClosingPanel?.Invoke(this, e);
             DockManager?.RaiseClosingPanel(e);
             if (e.Cancel) return;
+            if (IsMdiDocument)
+            {
+                DockManager?.DocumentManager?.RemoveDocument(this);
+                IsMdiDocument = false;
+            }
             Visibility = DockVisibility.Hidden;
             ClosedPanel?.Invoke(this, new DockPanelEventArgs(this));
             DockManager?.RaiseClosedPanel(new DockPanelEventArgs(this));

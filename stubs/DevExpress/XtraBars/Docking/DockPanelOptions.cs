@@ -9,6 +9,16 @@ namespace DevExpress.XtraBars.Docking
 
         public bool AllowDockFill { get; set; } = true;
 
+        public bool AllowDockTop { get; set; } = true;
+
+        public bool AllowDockBottom { get; set; } = true;
+
+        public bool AllowDockLeft { get; set; } = true;
+
+        public bool AllowDockRight { get; set; } = true;
+
+        public bool AllowDockAsTabbedDocument { get; set; } = true;
+
         public bool ShowAutoHideButton { get; set; } = true;
     }
 }

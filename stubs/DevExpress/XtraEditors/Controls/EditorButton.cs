@@ -1,6 +1,7 @@
 // Stands in for DevExpress.XtraEditors.Controls.EditorButton: one button shown in a ButtonEdit.
-using System;
 using System.Drawing;
+using System;
+using DevExpress.Utils;
 
 namespace DevExpress.XtraEditors.Controls
 {
@@ -21,7 +22,29 @@ namespace DevExpress.XtraEditors.Controls
             this.kind = kind;
         }
 
+        public EditorButton(ButtonPredefines kind, string caption, int width, bool enabled, bool visible, bool isLeft, ImageLocation imageLocation, Image image, KeyShortcut shortcut, AppearanceObject appearance, string toolTip, object tag, SuperToolTip superTip, bool enableImageTransparency)
+        {
+            this.kind = kind;
+            this.caption = caption ?? string.Empty;
+            Width = width;
+            this.enabled = enabled;
+            this.visible = visible;
+            IsLeft = isLeft;
+            ImageLocation = imageLocation;
+            this.image = image;
+            Shortcut = shortcut;
+            if (appearance != null) Appearance.Assign(appearance);
+            ToolTip = string.IsNullOrEmpty(toolTip) && superTip != null ? superTip.ToString() : toolTip;
+            Tag = tag;
+        }
+
         internal event EventHandler Changed;
+
+        public ImageLocation ImageLocation { get; set; }
+
+        public KeyShortcut Shortcut { get; set; }
+
+        public AppearanceObject Appearance { get; } = new AppearanceObject();
 
         public ButtonPredefines Kind
         {

@@ -9,7 +9,7 @@ namespace DevExpress.XtraEditors.Drawing
         public virtual void Draw(ControlGraphicsInfoArgs info)
         {
             if (info == null || info.Graphics == null || info.ViewInfo == null) return;
-            Font font = info.ViewInfo.Item?.Appearance.Font ?? Control.DefaultFont;
+            Font font = info.ViewInfo.Item != null ? info.ViewInfo.Item.Appearance.Font : Control.DefaultFont;
             TextRenderer.DrawText(info.Graphics, info.ViewInfo.DisplayText, font, info.ViewInfo.Bounds, SystemColors.WindowText,
                 TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis);
         }

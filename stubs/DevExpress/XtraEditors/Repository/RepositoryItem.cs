@@ -104,12 +104,25 @@ namespace DevExpress.XtraEditors.Repository
 
         public virtual BaseEditViewInfo CreateViewInfo()
         {
+            Registrator.EditorClassInfo info = Registrator.EditorRegistrationInfo.Default.Editors[EditorTypeName];
+            if (info != null && info.ViewInfoType != null)
+                return (BaseEditViewInfo)Activator.CreateInstance(info.ViewInfoType, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, new object[] { this }, null);
             return new BaseEditViewInfo(this);
         }
 
         public virtual BaseEditPainter CreatePainter()
         {
             return new BaseEditPainter();
+        }
+
+        public void BeginUpdate()
+        {
+            BeginInit();
+        }
+
+        public void EndUpdate()
+        {
+            EndInit();
         }
 
         public virtual string GetDisplayText(object editValue)
@@ -135,6 +148,19 @@ namespace DevExpress.XtraEditors.Repository
         protected virtual void RaiseEditValueChangedCore(EventArgs e)
         {
             (Events[editValueChanged] as EventHandler)?.Invoke((object)OwnerEdit ?? this, e);
+        }
+
+        // A new editor control with these settings, as grids and tree lists open it in a cell.
+        internal BaseEdit CreateEditor()
+        {
+            BaseEdit edit = CreateEditorControl();
+            if (edit.Properties.GetType().IsInstanceOfType(this)) edit.Properties.Assign(this);
+            return edit;
+        }
+
+        internal virtual BaseEdit CreateEditorControl()
+        {
+            return new TextEdit();
         }
     }
 }

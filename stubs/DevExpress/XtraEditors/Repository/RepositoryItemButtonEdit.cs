@@ -16,6 +16,9 @@ namespace DevExpress.XtraEditors.Repository
 
         public event ButtonPressedEventHandler ButtonClick;
 
+        // Raised when a button is pressed, before ButtonClick.
+        public event ButtonPressedEventHandler ButtonPressed;
+
         public EditorButtonCollection Buttons { get; } = new EditorButtonCollection();
 
         public TextEditStyles TextEditStyle
@@ -26,7 +29,13 @@ namespace DevExpress.XtraEditors.Repository
 
         internal void RaiseButtonClick(object sender, ButtonPressedEventArgs e)
         {
+            ButtonPressed?.Invoke(sender, e);
             ButtonClick?.Invoke(sender, e);
+        }
+
+        internal override BaseEdit CreateEditorControl()
+        {
+            return new ButtonEdit();
         }
     }
 }

@@ -39,5 +39,10 @@ namespace DevExpress.XtraEditors.Repository
 
         // Check edits with the same index above -1 in one parent act as one radio group.
         public int RadioGroupIndex { get; set; } = -1;
+
+        internal override BaseEdit CreateEditorControl()
+        {
+            return new CheckEdit();
+        }
     }
 }

@@ -1,5 +1,6 @@
 // Stands in for DevExpress.XtraEditors.Repository.RepositoryItemDateEdit: the settings of a DateEdit.
 using System;
+using DevExpress.Utils;
 
 namespace DevExpress.XtraEditors.Repository
 {
@@ -18,5 +19,21 @@ namespace DevExpress.XtraEditors.Repository
         public DateTime MinValue { get; set; } = DateTime.MinValue;
 
         public DateTime MaxValue { get; set; } = DateTime.MaxValue;
+
+        public event EventHandler DoubleClick;
+
+        public RepositoryItemTimeEdit VistaTimeProperties { get; } = new RepositoryItemTimeEdit();
+
+        public DefaultBoolean CalendarTimeEditing { get; set; } = DefaultBoolean.Default;
+
+        internal void RaiseDoubleClick(object sender)
+        {
+            DoubleClick?.Invoke(sender, EventArgs.Empty);
+        }
+
+        internal override BaseEdit CreateEditorControl()
+        {
+            return new DateEdit();
+        }
     }
 }

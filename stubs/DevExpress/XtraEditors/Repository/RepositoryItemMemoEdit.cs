@@ -19,5 +19,10 @@ namespace DevExpress.XtraEditors.Repository
             get { return wordWrap; }
             set { wordWrap = value; OnPropertiesChanged(); }
         }
+
+        internal override BaseEdit CreateEditorControl()
+        {
+            return new MemoEdit();
+        }
     }
 }

@@ -18,5 +18,10 @@ namespace DevExpress.XtraEditors.Repository
         public decimal Increment { get; set; } = 1;
 
         public bool IsFloatValue { get; set; } = true;
+
+        internal override BaseEdit CreateEditorControl()
+        {
+            return new SpinEdit();
+        }
     }
 }

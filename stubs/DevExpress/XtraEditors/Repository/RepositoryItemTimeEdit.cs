@@ -10,5 +10,10 @@ namespace DevExpress.XtraEditors.Repository
             EditFormat.FormatType = DevExpress.Utils.FormatType.DateTime;
             EditFormat.FormatString = "T";
         }
+
+        internal override BaseEdit CreateEditorControl()
+        {
+            return new TimeEdit();
+        }
     }
 }

@@ -1,5 +1,6 @@
 // Stands in for DevExpress.XtraEditors.Repository.RepositoryItemTrackBar: range, steps and orientation of a TrackBarControl.
 using System.Windows.Forms;
+using DevExpress.XtraEditors.Controls;
 
 namespace DevExpress.XtraEditors.Repository
 {
@@ -51,5 +52,17 @@ namespace DevExpress.XtraEditors.Repository
             if (value > maximum) return maximum;
             return value;
         }
+
+        public int TickFrequency
+        {
+            get { return tickFrequency; }
+            set { tickFrequency = value; OnPropertiesChanged(); }
+        }
+
+        private int tickFrequency = 1;
+
+        public EditValueChangedFiringMode EditValueChangedFiringMode { get; set; }
+
+        public int EditValueChangedDelay { get; set; }
     }
 }

@@ -31,6 +31,11 @@ namespace DevExpress.XtraEditors.ViewInfo
             get { return Item == null ? System.Convert.ToString(editValue) : Item.GetDisplayText(editValue); }
         }
 
+        public void CalcViewInfo(Graphics g)
+        {
+            CalcViewInfo(g, MouseButtons.None, Point.Empty, Bounds);
+        }
+
         public virtual void CalcViewInfo(Graphics g, MouseButtons buttons, Point mousePosition, Rectangle bounds)
         {
             Bounds = bounds;

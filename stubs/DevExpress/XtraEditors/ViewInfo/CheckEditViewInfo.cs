@@ -1,6 +1,7 @@
 // Stands in for DevExpress.XtraEditors.ViewInfo.CheckEditViewInfo: the view info of a check box editor (the check glyph bounds).
 using System.Drawing;
 using DevExpress.XtraEditors.Repository;
+using DevExpress.Utils;
 
 namespace DevExpress.XtraEditors.ViewInfo
 {
@@ -15,5 +16,7 @@ namespace DevExpress.XtraEditors.ViewInfo
         {
             get { return new Rectangle(Bounds.X + 2, Bounds.Y + (Bounds.Height - 13) / 2, 13, 13); }
         }
+
+        public AppearanceObject PaintAppearance { get; } = new AppearanceObject();
     }
 }

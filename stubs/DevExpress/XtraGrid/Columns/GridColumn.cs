@@ -100,5 +100,23 @@ namespace DevExpress.XtraGrid.Columns
         {
             return Caption;
         }
+
+        public OptionsColumnFilter OptionsFilter { get; } = new OptionsColumnFilter();
+
+        public FixedStyle Fixed { get; set; }
+
+        public ColumnFilterMode FilterMode { get; set; }
+
+        public int GroupIndex { get; set; } = -1;
+
+        public ColumnSortMode SortMode { get; set; }
+
+        public GridColumnSummaryItemCollection Summary { get; } = new GridColumnSummaryItemCollection();
+
+        // Takes the width the user dragged the column to, without rebuilding the view.
+        internal void SetWidthFromGrid(int value)
+        {
+            width = value;
+        }
     }
 }

@@ -1,4 +1,5 @@
 // Stands in for DevExpress.XtraGrid.Columns.OptionsColumn: whether a grid column can be edited, sorted or moved.
+using DevExpress.Utils;
 namespace DevExpress.XtraGrid.Columns
 {
     public class OptionsColumn
@@ -7,12 +8,20 @@ namespace DevExpress.XtraGrid.Columns
 
         public bool ReadOnly { get; set; }
 
-        public bool AllowSort { get; set; } = true;
+        public DefaultBoolean AllowSort { get; set; } = DefaultBoolean.Default;
 
         public bool AllowMove { get; set; } = true;
 
         public bool AllowSize { get; set; } = true;
 
         public bool ShowInCustomizationForm { get; set; } = true;
+
+        public bool FixedWidth { get; set; }
+
+        public DefaultBoolean Printable { get; set; } = DefaultBoolean.Default;
+
+        public bool ShowCaption { get; set; } = true;
+
+        public DefaultBoolean AllowGroup { get; set; } = DefaultBoolean.Default;
     }
 }

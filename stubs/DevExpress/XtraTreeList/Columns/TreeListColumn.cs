@@ -1,4 +1,5 @@
 // Stands in for DevExpress.XtraTreeList.Columns.TreeListColumn: a column of a tree list; the visible columns make up a node's text.
+using DevExpress.Data;
 using DevExpress.Utils;
 using DevExpress.XtraEditors.Repository;
 
@@ -83,5 +84,21 @@ namespace DevExpress.XtraTreeList.Columns
         {
             return Caption;
         }
+
+        public FixedStyle Fixed { get; set; }
+
+        public System.Windows.Forms.SortOrder SortOrder { get; set; }
+
+        public TreeListOptionsColumnFilter OptionsFilter { get; } = new TreeListOptionsColumnFilter();
+
+        public Data.UnboundColumnType UnboundType { get; set; }
+
+        public DevExpress.XtraGrid.ColumnSortMode SortMode { get; set; }
+
+        public int MinWidth { get; set; } = 20;
+
+        public DevExpress.XtraGrid.ColumnFilterMode FilterMode { get; set; }
+
+        public TreeListBand ParentBand { get; internal set; }
     }
 }

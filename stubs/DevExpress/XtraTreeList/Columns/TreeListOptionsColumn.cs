@@ -12,5 +12,7 @@ namespace DevExpress.XtraTreeList.Columns
         public bool AllowMove { get; set; } = true;
 
         public bool AllowSize { get; set; } = true;
+
+        public bool FixedWidth { get; set; }
     }
 }

@@ -37,6 +37,9 @@ namespace DevExpress.XtraTreeList.Nodes
 
         internal System.Collections.IList PendingChildren { get; set; }
 
+        // The texts of the shown cells, as the tree list last drew the node.
+        internal string[] CellTexts { get; set; }
+
         // The node's data: an object[] of column values (unbound) or the data source record.
         internal object Data
         {
@@ -55,7 +58,7 @@ namespace DevExpress.XtraTreeList.Nodes
 
         public bool HasChildren
         {
-            get { return Nodes.Count > 0; }
+            get { return Nodes.Count > 0 || (PendingChildren != null && PendingChildren.Count > 0); }
         }
 
         public TreeListNode RootNode

@@ -58,18 +58,5 @@ namespace DevExpress.XtraTreeList.ViewInfo
             if (node.Focused && cell.Column == TreeList.FocusedColumn) state |= TreeNodeCellState.FocusedCell;
             return state;
         }
-
-        public class GraphicsInfo
-        {
-            internal GraphicsInfo(Graphics graphics)
-            {
-                Graphics = graphics;
-                Cache = new GraphicsCache(graphics);
-            }
-
-            public Graphics Graphics { get; }
-
-            public GraphicsCache Cache { get; }
-        }
     }
 }

@@ -1,4 +1,5 @@
 // Stands in for DevExpress.XtraGrid.Views.Base.ColumnViewOptionsBehavior: whether the cells of a view can be edited.
+using DevExpress.Utils;
 namespace DevExpress.XtraGrid.Views.Base
 {
     public class ColumnViewOptionsBehavior
@@ -6,5 +7,11 @@ namespace DevExpress.XtraGrid.Views.Base
         public bool Editable { get; set; } = true;
 
         public bool ReadOnly { get; set; }
+
+        public bool AllowIncrementalSearch { get; set; }
+
+        public DefaultBoolean AllowDeleteRows { get; set; } = DefaultBoolean.Default;
+
+        public DefaultBoolean AllowAddRows { get; set; } = DefaultBoolean.Default;
     }
 }

@@ -6,6 +6,12 @@ namespace DevExpress.XtraGrid.Views.Base
 {
     public class CustomColumnDataEventArgs : EventArgs
     {
+        // The row is not known here; handlers find it by ListSourceRowIndex.
+        public CustomColumnDataEventArgs(GridColumn column, int listSourceRowIndex, object value, bool isGetData)
+            : this(column, listSourceRowIndex, null, value, isGetData)
+        {
+        }
+
         public CustomColumnDataEventArgs(GridColumn column, int listSourceRowIndex, object row, object value, bool isGetData)
         {
             Column = column;

@@ -12,5 +12,11 @@ namespace DevExpress.XtraGrid.Views.Grid
         public bool ShowAutoFilterRow { get; set; }
 
         public bool ShowColumnHeaders { get; set; } = true;
+
+        public bool ShowGroupedColumns { get; set; }
+
+        public bool ShowFooter { get; set; }
+
+        public GroupFooterShowMode GroupFooterShowMode { get; set; } = GroupFooterShowMode.VisibleIfExpanded;
     }
 }

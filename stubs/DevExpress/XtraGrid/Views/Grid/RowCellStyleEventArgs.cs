@@ -22,5 +22,14 @@ namespace DevExpress.XtraGrid.Views.Grid
         public object CellValue { get; }
 
         public AppearanceObject Appearance { get; }
+
+        // Takes over the colours and font that are set in the given appearance.
+        public void CombineAppearance(AppearanceObject appearance)
+        {
+            if (appearance == null) return;
+            if (!appearance.BackColor.IsEmpty) Appearance.BackColor = appearance.BackColor;
+            if (!appearance.ForeColor.IsEmpty) Appearance.ForeColor = appearance.ForeColor;
+            if (appearance.Options.UseFont) Appearance.Font = appearance.Font;
+        }
     }
 }
