@@ -79,6 +79,7 @@ namespace Calculation.Database
 		public PropertyTemplate PropertyTemplate
 		{
 			get { return Property.PropertyTemplate; }
+			set { Property.PropertyTemplate = value; }
 		}
 
 		[DisplayName("Значение")]
@@ -98,6 +99,7 @@ namespace Calculation.Database
 		public Guid LinkValue
 		{
 			get { return Property.LinkValue; }
+			set { Property.LinkValue = value; }
 		}
 
 		public override bool Save(bool force = false)

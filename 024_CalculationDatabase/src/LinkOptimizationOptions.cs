@@ -15,6 +15,10 @@ namespace Calculation.Database
 		bool customTable = false;
 		bool? customTable1 = null;
 		bool checkExistance = true;
+		bool canReplace = true;
+		bool canSubstitute = true;
+		bool createByDocuments = true;
+		bool saveFlags = true;
 		private byte readVersion = 0;
 
 		[Browsable(true)]
@@ -49,12 +53,60 @@ namespace Calculation.Database
 			set { checkExistance = value; }
 		}
 
+		[Browsable(true)]
+		[DisplayName("Разрешить замещение")]
+		[Description("Разрешить замещение объектов связи")]
+		[Category("Оптимимизация")]
+		[TypeConverter(typeof(CustomBooleanConverter))]
+		public bool CanReplace
+		{
+			get { return canReplace; }
+			set { canReplace = value; }
+		}
+
+		[Browsable(true)]
+		[DisplayName("Разрешить подстановку")]
+		[Description("Разрешить подстановку объектов связи")]
+		[Category("Оптимимизация")]
+		[TypeConverter(typeof(CustomBooleanConverter))]
+		public bool CanSubstitute
+		{
+			get { return canSubstitute; }
+			set { canSubstitute = value; }
+		}
+
+		[Browsable(true)]
+		[DisplayName("Создавать документами")]
+		[Description("Может ли связь создаваться на основе документа")]
+		[Category("Оптимимизация")]
+		[TypeConverter(typeof(CustomBooleanConverter))]
+		public bool CreateByDocuments
+		{
+			get { return createByDocuments; }
+			set { createByDocuments = value; }
+		}
+
+		[Browsable(true)]
+		[DisplayName("Сохранять флаги")]
+		[Description("Сохранять флаги свойств связи")]
+		[Category("Оптимимизация")]
+		[TypeConverter(typeof(CustomBooleanConverter))]
+		public bool SaveFlags
+		{
+			get { return saveFlags; }
+			set { saveFlags = value; }
+		}
+
 		public void Write(SerializationWriter writer)
 		{
 			writer.Write(CustomTable);
 			writer.Write(CustomTable1.HasValue);
 			writer.Write(CustomTable1 ?? false);
 			writer.Write(CheckExistance);
+			writer.Write(CanReplace);
+			writer.Write(CanSubstitute);
+			writer.Write(CreateByDocuments);
+			writer.Write(SaveFlags);
 		}
 
 		public void Read(SerializationReader reader)
@@ -64,11 +116,19 @@ namespace Calculation.Database
 			bool value = reader.ReadBoolean();
 			CustomTable1 = known ? (bool?)value : null;
 			CheckExistance = reader.ReadBoolean();
+			// Version 2 and up carry the replace, substitute, documents and flags options.
+			if (readVersion > 1)
+			{
+				CanReplace = reader.ReadBoolean();
+				CanSubstitute = reader.ReadBoolean();
+				CreateByDocuments = reader.ReadBoolean();
+				SaveFlags = reader.ReadBoolean();
+			}
 		}
 
 		int IRemotable.Version
 		{
-			get { return 1; }
+			get { return 2; }
 		}
 
 		int IRemotable.ReadVersion

@@ -18,9 +18,11 @@ namespace Calculation.Database
 	/// and are stored by ObjectBaseImp and by the generated row classes.
 	/// </summary>
 	[Serializable]
-	public class ObjectBase : DBObject
+	public class ObjectBase : DBObject, IVisualElementWithProperties
 	{
 		protected BaseChapter chapter;
+		private Guid chapterId;
+		private int partIdValue = -1;
 		private ObjectBase parentObject;
 		private ObjectBase parent;
 		private ObjectBase mainProduct;
@@ -85,9 +87,9 @@ namespace Calculation.Database
 			{
 				if (chapter != null)
 					return chapter.ProductId;
-				return Guid.Empty;
+				return chapterId;
 			}
-			set { }
+			set { chapterId = value; }
 		}
 
 		[Browsable(false)]
@@ -363,6 +365,14 @@ namespace Calculation.Database
 			set { }
 		}
 
+		/// <summary>
+		/// The links that use this object, as of now.
+		/// </summary>
+		public LinkList GetApplicabilities()
+		{
+			return GetApplicabilities(IxsafenDateTime.CurrentTime);
+		}
+
 		public virtual LinkList GetApplicabilities(DateTime time)
 		{
 			return Connector.LoadLinks(0, ProductId, null, 0, ObjectType, time);
@@ -606,6 +616,11 @@ namespace Calculation.Database
 			return a.ObjectId != Guid.Empty && a.ObjectId == b.ObjectId;
 		}
 
+		public void Create()
+		{
+			Create(false);
+		}
+
 		public virtual void Create(bool edit)
 		{
 			Connector.CreateRow(this, edit);
@@ -680,9 +695,9 @@ namespace Calculation.Database
 			return link;
 		}
 
-		public BaseLink CreateLink(Type linkType, ObjectBase childRow)
+		public BaseLink CreateLink(Type linkType, DBObject childRow)
 		{
-			return CreateLink(linkType, childRow, IxsafenDateTime.CurrentTime);
+			return CreateLink(linkType, childRow as ObjectBase, IxsafenDateTime.CurrentTime);
 		}
 
 		protected internal override void InitNewCore()
@@ -690,12 +705,24 @@ namespace Calculation.Database
 			base.InitNewCore();
 			ObjectId = Guid.NewGuid();
 			ProductId = ObjectId;
+			VersionId = ObjectId;
 			CreationTime = IxsafenDateTime.CurrentTime;
 			ChangedTime = CreationTime;
 		}
 
 		public virtual void SetObject(byte[] obj)
 		{
+		}
+
+		public override string TableName
+		{
+			get { return "Objects"; }
+		}
+
+		protected override int partId
+		{
+			get { return partIdValue; }
+			set { partIdValue = value; }
 		}
 
 		#endregion
@@ -707,17 +734,17 @@ namespace Calculation.Database
 			get { return TypeDescriptor.GetProperties(GetType()); }
 		}
 
-		protected virtual PropertyDescriptor GetDescriptor(string name)
+		public virtual PropertyDescriptor GetDescriptor(string name)
 		{
 			return Descriptors[name];
 		}
 
-		protected virtual bool HasValue(string name)
+		public virtual bool HasValue(string name)
 		{
 			return Descriptors[name] != null;
 		}
 
-		protected virtual object GetVisualValue(string name)
+		public virtual object GetVisualValue(string name)
 		{
 			PropertyDescriptor pd = Descriptors[name];
 			if (pd == null)
@@ -725,7 +752,7 @@ namespace Calculation.Database
 			return pd.GetValue(this);
 		}
 
-		protected virtual void SetVisualValue(string name, object value)
+		public virtual void SetVisualValue(string name, object value)
 		{
 			PropertyDescriptor pd = Descriptors[name];
 			if (pd != null && !pd.IsReadOnly)

@@ -31,5 +31,29 @@ namespace Calculation.Database
 		{
 			get { return 4038; }
 		}
+
+		/// <summary>
+		/// The current user's right of the permission row named name: null when no row has that
+		/// name, otherwise the Commit flag of the entry of the user, else of the user's group, else
+		/// of everybody (false when there is none). User 1 has every right.
+		/// </summary>
+		public bool? HasPermission(string name)
+		{
+			PropertyCondition[] conditions = new PropertyCondition[] { new PropertyCondition("Permission_Name", name, LogicalOperators.NONE, RelationalOperators.Equal) };
+			Query query = new Query(null, conditions, null, ObjectType.Normal);
+			query.Connector = Connector;
+			ObjectBaseList rows = LoadRows(query);
+			if (rows.Count == 0)
+				return null;
+			User user = Connector.CurrentUser;
+			if (user.Id == 1)
+				return true;
+			ObjectPermissions perms = rows[0].Permissions.FindPermissionsByUserId(user.Id);
+			if (perms == null)
+				perms = rows[0].Permissions.FindPermissionsByUserId(user.GroupId);
+			if (perms == null)
+				perms = rows[0].Permissions.FindPermissionsByUserId(0);
+			return perms != null && perms.Commit;
+		}
 	}
 }

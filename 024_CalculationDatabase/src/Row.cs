@@ -2132,7 +2132,7 @@ namespace Calculation.Database
       return PropertyFlags.Normal;
     }
 
-    protected override object GetVisualValue(string name)
+    public override object GetVisualValue(string name)
     {
       object obj = this[name];
       // A null template value falls through to the base visual value.
@@ -2141,7 +2141,7 @@ namespace Calculation.Database
       return obj;
     }
 
-    protected override void SetVisualValue(string name, object value)
+    public override void SetVisualValue(string name, object value)
     {
       // Names with a chapter template go through the indexer. Anything else is handled by the
       // base.
@@ -2151,12 +2151,12 @@ namespace Calculation.Database
         base.SetVisualValue(name, value);
     }
 
-    protected override bool HasValue(string name)
+    public override bool HasValue(string name)
     {
       return this.PropertiesTemplates[name] != null || base.HasValue(name);
     }
 
-    protected override PropertyDescriptor GetDescriptor(string name)
+    public override PropertyDescriptor GetDescriptor(string name)
     {
       if (this.PropertiesTemplates[name] != null)
       {

@@ -6,8 +6,8 @@ using Calculation.Database;
 namespace Database.Tests
 {
 	/// <summary>
-	/// In-memory IDatabaseConnector for tests without a server: current user and part, new ids and
-	/// no-op saves; every other call fails.
+	/// In-memory IDatabaseConnector for tests without a server: current user and part, new ids,
+	/// no-op saves and a fixed list of rows for every query; every other call fails.
 	/// </summary>
 	public class FakeConnector : RealProxy
 	{
@@ -15,6 +15,7 @@ namespace Database.Tests
 		public User User = new User { Id = 7 };
 		public Part Part;
 		public int Saves;
+		public ObjectBaseList Rows = new ObjectBaseList();
 
 		public FakeConnector() : base(typeof(IDatabaseConnector))
 		{
@@ -40,6 +41,8 @@ namespace Database.Tests
 				case "SaveLink":
 					Saves++;
 					return Return(true, call);
+				case "LoadRows":
+					return Return(Rows, call);
 				case "GetService":
 					return Return(null, call);
 			}

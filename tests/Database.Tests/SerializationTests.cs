@@ -52,6 +52,22 @@ namespace Database.Tests
 		}
 
 		[Fact]
+		public void LinkOptionsSurviveTheWireFormat()
+		{
+			LinkOptimizationOptions options = new LinkOptimizationOptions { CheckExistance = false, CanReplace = false, SaveFlags = false };
+			SerializationWriter writer = SerializationWriter.GetWriter(100);
+			writer.WriteRemotableObject(options);
+			LinkOptimizationOptions copy = new LinkOptimizationOptions();
+			SerializationReader.GetReader(writer.GetStream()).ReadObject(copy);
+
+			Assert.False(copy.CheckExistance);
+			Assert.False(copy.CanReplace);
+			Assert.True(copy.CanSubstitute);
+			Assert.True(copy.CreateByDocuments);
+			Assert.False(copy.SaveFlags);
+		}
+
+		[Fact]
 		public void NullStringAndNullBytesStayNull()
 		{
 			SerializationWriter writer = SerializationWriter.GetWriter(100);

@@ -74,14 +74,42 @@ namespace Calculation.Database.Filters
 			return SerializeHelper.Load(stream, GetType()) as BaseObjectLinkColumnFilter;
 		}
 
-		public virtual object Clone()
+		/// <summary>
+		/// The columns are grouped into bands.
+		/// </summary>
+		public bool HasGroups
+		{
+			get { return visibleFields.Exists(p => p.IsGroup); }
+		}
+
+		/// <summary>
+		/// The number of lines the bands show their columns in.
+		/// </summary>
+		public int LevelsCount
+		{
+			get
+			{
+				int count = 0;
+				foreach (Prop prop in visibleFields)
+					if (prop.Level + 1 > count)
+						count = prop.Level + 1;
+				return count;
+			}
+		}
+
+		public virtual BaseObjectLinkColumnFilter Clone()
 		{
 			BaseObjectLinkColumnFilter clone = Activator.CreateInstance(GetType()) as BaseObjectLinkColumnFilter;
 			foreach (Prop prop in VisibleFields)
-				clone.VisibleFields.Add(new Prop(prop.Name, prop.Caption, prop.LinkProp) { IsGroup = prop.IsGroup, GroupIndex = prop.GroupIndex });
+				clone.VisibleFields.Add(prop.Copy());
 			clone.ColumnsWidths = new Dictionary<string, double>(ColumnsWidths);
 			clone.DefaultFilter = DefaultFilter;
 			return clone;
+		}
+
+		object ICloneable.Clone()
+		{
+			return Clone();
 		}
 
 		public XmlSchema GetSchema()
@@ -104,6 +132,36 @@ namespace Calculation.Database.Filters
 				if (reader.LocalName == "Prop")
 				{
 					Prop prop = new Prop(reader.GetAttribute("Name"), reader.GetAttribute("Caption"), reader.GetAttribute("LinkProp") == "true");
+					prop.IsGroup = reader.GetAttribute("IsGroup") == "true";
+					prop.Field = reader.GetAttribute("Field") == "true";
+					prop.Visible = reader.GetAttribute("Visible") != "false";
+					string value = reader.GetAttribute("GroupIndex");
+					if (value != null)
+						prop.GroupIndex = int.Parse(value, CultureInfo.InvariantCulture);
+					value = reader.GetAttribute("Frozen");
+					if (value != null)
+						prop.Frozen = (FrozenType)Enum.Parse(typeof(FrozenType), value);
+					value = reader.GetAttribute("Bold");
+					if (value != null)
+						prop.Bold = value == "true";
+					value = reader.GetAttribute("EnableEdit");
+					if (value != null)
+						prop.EnableEdit = value == "true";
+					value = reader.GetAttribute("Index");
+					if (value != null)
+						prop.Index = int.Parse(value, CultureInfo.InvariantCulture);
+					value = reader.GetAttribute("Level");
+					if (value != null)
+						prop.Level = int.Parse(value, CultureInfo.InvariantCulture);
+					value = reader.GetAttribute("SumType");
+					if (value != null)
+						prop.SumType = (SumType)Enum.Parse(typeof(SumType), value);
+					value = reader.GetAttribute("SummaryItemType");
+					if (value != null)
+						prop.SummaryItemType = (SummaryFunction)Enum.Parse(typeof(SummaryFunction), value);
+					value = reader.GetAttribute("SummaryDisplayFormat");
+					if (value != null)
+						prop.SummaryDisplayFormat = value;
 					string width = reader.GetAttribute("Width");
 					if (width != null)
 						columnsWidths[prop.ToString()] = double.Parse(width, CultureInfo.InvariantCulture);
@@ -123,6 +181,30 @@ namespace Calculation.Database.Filters
 				writer.WriteAttributeString("Caption", prop.Caption ?? "");
 				if (prop.LinkProp)
 					writer.WriteAttributeString("LinkProp", "true");
+				if (prop.IsGroup)
+					writer.WriteAttributeString("IsGroup", "true");
+				if (prop.Field)
+					writer.WriteAttributeString("Field", "true");
+				if (!prop.Visible)
+					writer.WriteAttributeString("Visible", "false");
+				if (prop.GroupIndex >= 0)
+					writer.WriteAttributeString("GroupIndex", prop.GroupIndex.ToString(CultureInfo.InvariantCulture));
+				if (prop.Frozen != FrozenType.None)
+					writer.WriteAttributeString("Frozen", prop.Frozen.ToString());
+				if (prop.Bold.HasValue)
+					writer.WriteAttributeString("Bold", prop.Bold.Value ? "true" : "false");
+				if (prop.EnableEdit.HasValue)
+					writer.WriteAttributeString("EnableEdit", prop.EnableEdit.Value ? "true" : "false");
+				if (prop.Index != 0)
+					writer.WriteAttributeString("Index", prop.Index.ToString(CultureInfo.InvariantCulture));
+				if (prop.Level != 0)
+					writer.WriteAttributeString("Level", prop.Level.ToString(CultureInfo.InvariantCulture));
+				if (prop.SumType != SumType.None)
+				{
+					writer.WriteAttributeString("SumType", prop.SumType.ToString());
+					writer.WriteAttributeString("SummaryItemType", prop.SummaryItemType.ToString());
+					writer.WriteAttributeString("SummaryDisplayFormat", prop.SummaryDisplayFormat);
+				}
 				double width;
 				if (columnsWidths.TryGetValue(prop.ToString(), out width))
 					writer.WriteAttributeString("Width", width.ToString(CultureInfo.InvariantCulture));

@@ -348,6 +348,15 @@ namespace Calculation.Service
       }
 
       /// <summary>
+      /// The value of the property with the given name; an absent one reads as null.
+      /// </summary>
+      public object this[string name]
+      {
+         get { return GetValue(name); }
+         set { SetValue(name, value); }
+      }
+
+      /// <summary>
       /// Ссылка на родительский объект
       /// </summary>
       public DObject Parent
