@@ -149,7 +149,7 @@ namespace CalculationServer
 			}
 		}
 
-		private void LoadPlugins()
+		internal static void LoadPlugins()
 		{
 			DirectoryInfo directoryInfo = new DirectoryInfo(ApplicationOptions.PluginsPath);
 			foreach (FileInfo fileInfo in directoryInfo.GetFiles("*.Server.dll"))

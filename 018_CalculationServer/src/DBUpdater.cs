@@ -1,4 +1,5 @@
 using System;
+using System.Text.RegularExpressions;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
@@ -818,7 +819,7 @@ namespace CalculationServer
                     com.CommandType = CommandType.Text;
                     string script = string.Format("SELECT 1 FROM Information_Schema.Tables WHERE TABLE_NAME = @tableName");
                     com.Parameters.Add(LocalConnectorHelper.CreateParam(DbType.AnsiStringFixedLength, "tableName", tableName));
-                    com.CommandText = LConnector.LC.SetCommandText(script);
+                    com.CommandText = LConnector.LC.SetCommandText(MySqlDialect(script));
                     com.Connection = connection;
 
                     object o = com.ExecuteScalar();
@@ -832,11 +833,15 @@ namespace CalculationServer
                     com.CommandType = CommandType.Text;
                     string script = string.Format("SELECT 1 FROM Information_Schema.Tables WHERE TABLE_NAME = @tableName");
                     com.Parameters.Add(LocalConnectorHelper.CreateParam(DbType.AnsiStringFixedLength, "tableName", tableName));
-                    com.CommandText = LConnector.LC.SetCommandText(script);
+                    com.CommandText = LConnector.LC.SetCommandText(MySqlDialect(script));
                     com.Connection = connection;
                     object o = com.ExecuteScalar();
                     return o != null;
                 }
+            }
+            else if (LConnector.DataBaseType == DBType.MySql)
+            {
+                return MySqlSchemaExists(connection, "SELECT 1 FROM information_schema.TABLES WHERE TABLE_SCHEMA = DATABASE() AND TABLE_NAME = @tableName", "tableName", tableName);
             }
             return false;
         }
@@ -859,6 +864,51 @@ namespace CalculationServer
             {
                 schemas.Remove(schem);
             }
+        }
+
+        /// <summary>
+        /// Whether a query of MariaDB's information schema finds a row; the parameters come as name,
+        /// value pairs.
+        /// </summary>
+        private bool MySqlSchemaExists(DbConnection connection, string script, params string[] parameters)
+        {
+            using (DbCommand com = LConnector.LC.CreateCommand())
+            {
+                com.CommandType = CommandType.Text;
+                for (int i = 0; i < parameters.Length; i += 2)
+                    com.Parameters.Add(LocalConnectorHelper.CreateParam(DbType.AnsiStringFixedLength, parameters[i], parameters[i + 1]));
+                com.CommandText = LConnector.LC.SetCommandText(script);
+                com.Connection = connection;
+                return com.ExecuteScalar() != null;
+            }
+        }
+
+        /// <summary>
+        /// MariaDB takes the SQL Server DDL of this class with its own type names: GUIDs as CHAR(36),
+        /// binary data as LONGBLOB, unlimited text as LONGTEXT, bit as TINYINT(1), times with
+        /// milliseconds, unnamed inline primary keys, MODIFY for ALTER COLUMN, RENAME COLUMN for
+        /// sp_rename and OPTIMIZE TABLE for an index rebuild. Other statements and other engines pass unchanged.
+        /// </summary>
+        internal static string MySqlDialect(string script)
+        {
+            if (DatabaseHelper.DBType != DBType.MySql || script == null)
+                return script;
+            string text = script.TrimStart();
+            if (!(text.StartsWith("CREATE TABLE", StringComparison.OrdinalIgnoreCase) || text.StartsWith("ALTER TABLE", StringComparison.OrdinalIgnoreCase)
+                || text.StartsWith("EXEC sp_rename", StringComparison.OrdinalIgnoreCase) || text.StartsWith("ALTER INDEX", StringComparison.OrdinalIgnoreCase)))
+                return script;
+            RegexOptions o = RegexOptions.IgnoreCase;
+            text = Regex.Replace(text, @"^ALTER INDEX \w+ ON (\w+) REBUILD$", "OPTIMIZE TABLE $1", o);
+            text = Regex.Replace(text, @"EXEC sp_rename '(\w+)\.(\w+)', '(\w+)', 'COLUMN';?", "ALTER TABLE $1 RENAME COLUMN $2 TO $3", o);
+            text = Regex.Replace(text, @"\buniqueidentifier\b", "CHAR(36)", o);
+            text = Regex.Replace(text, @"\bimage\b", "LONGBLOB", o);
+            text = Regex.Replace(text, @"\bnvarchar\s*\(\s*max\s*\)", "LONGTEXT", o);
+            text = Regex.Replace(text, @"\bbit\b", "TINYINT(1)", o);
+            text = Regex.Replace(text, @"\bdatetime\b", "DATETIME(3)", o);
+            text = Regex.Replace(text, @"CONSTRAINT\s+\w+\s+PRIMARY\s+KEY", "PRIMARY KEY", o);
+            text = Regex.Replace(text, @"\bALTER\s+COLUMN\b", "MODIFY COLUMN", o);
+            text = Regex.Replace(text, @",\s*\)\s*$", ")");
+            return text;
         }
 
         /// <summary>
@@ -894,7 +944,7 @@ namespace CalculationServer
                             " AND  CONSTRAINT_NAME = @fieldName");
                     com.Parameters.Add(LocalConnectorHelper.CreateParam(DbType.AnsiStringFixedLength, "tableName", tableName));
                     com.Parameters.Add(LocalConnectorHelper.CreateParam(DbType.AnsiStringFixedLength, "fieldName", fieldName));
-                    com.CommandText = LConnector.LC.SetCommandText(script);
+                    com.CommandText = LConnector.LC.SetCommandText(MySqlDialect(script));
                     com.Connection = connection;
                     object o = com.ExecuteScalar();
                     return o != null;
@@ -909,11 +959,15 @@ namespace CalculationServer
                             " AND  CONSTRAINT_NAME = @fieldName");
                     com.Parameters.Add(LocalConnectorHelper.CreateParam(DbType.AnsiStringFixedLength, "tableName", tableName));
                     com.Parameters.Add(LocalConnectorHelper.CreateParam(DbType.AnsiStringFixedLength, "fieldName", fieldName));
-                    com.CommandText = LConnector.LC.SetCommandText(script);
+                    com.CommandText = LConnector.LC.SetCommandText(MySqlDialect(script));
                     com.Connection = connection;
                     object o = com.ExecuteScalar();
                     return o != null;
                 }
+            }
+            else if (LConnector.DataBaseType == DBType.MySql)
+            {
+                return MySqlSchemaExists(connection, "SELECT 1 FROM information_schema.TABLE_CONSTRAINTS WHERE CONSTRAINT_SCHEMA = DATABASE() AND TABLE_NAME = @tableName AND CONSTRAINT_NAME = @fieldName", "tableName", tableName, "fieldName", fieldName);
             }
             return false;
         }
@@ -935,7 +989,7 @@ namespace CalculationServer
                             " AND  COLUMN_NAME = @fieldName");
                     com.Parameters.Add(LocalConnectorHelper.CreateParam(DbType.AnsiStringFixedLength, "tableName", tableName));
                     com.Parameters.Add(LocalConnectorHelper.CreateParam(DbType.AnsiStringFixedLength, "fieldName", fieldName));
-                    com.CommandText = LConnector.LC.SetCommandText(script);
+                    com.CommandText = LConnector.LC.SetCommandText(MySqlDialect(script));
                     com.Connection = connection;
                     object o = com.ExecuteScalar();
                     return o != null;
@@ -950,11 +1004,15 @@ namespace CalculationServer
                             " AND  COLUMN_NAME = @fieldName");
                     com.Parameters.Add(LocalConnectorHelper.CreateParam(DbType.AnsiStringFixedLength, "tableName", tableName));
                     com.Parameters.Add(LocalConnectorHelper.CreateParam(DbType.AnsiStringFixedLength, "fieldName", fieldName));
-                    com.CommandText = LConnector.LC.SetCommandText(script);
+                    com.CommandText = LConnector.LC.SetCommandText(MySqlDialect(script));
                     com.Connection = connection;
                     object o = com.ExecuteScalar();
                     return o != null;
                 }
+            }
+            else if (LConnector.DataBaseType == DBType.MySql)
+            {
+                return MySqlSchemaExists(connection, "SELECT 1 FROM information_schema.COLUMNS WHERE TABLE_SCHEMA = DATABASE() AND TABLE_NAME = @tableName AND COLUMN_NAME = @fieldName", "tableName", tableName, "fieldName", fieldName);
             }
             return false;
         }
@@ -994,7 +1052,7 @@ namespace CalculationServer
                     com.CommandType = CommandType.Text;
                     string script = string.Format("SELECT COLUMN_NAME FROM Information_Schema.Columns WHERE TABLE_NAME = @tableName");
                     com.Parameters.Add(LocalConnectorHelper.CreateParam(DbType.AnsiStringFixedLength, "tableName", tableName));
-                    com.CommandText = LConnector.LC.SetCommandText(script);
+                    com.CommandText = LConnector.LC.SetCommandText(MySqlDialect(script));
                     com.Connection = connection;
                     DbDataReader da = com.ExecuteReader1();
                     while (da.Read())
@@ -1013,7 +1071,7 @@ namespace CalculationServer
                     com.CommandType = CommandType.Text;
                     string script = string.Format("SELECT COLUMN_NAME FROM Information_Schema.Columns WHERE TABLE_NAME = @tableName");
                     com.Parameters.Add(LocalConnectorHelper.CreateParam(DbType.AnsiStringFixedLength, "tableName", tableName));
-                    com.CommandText = LConnector.LC.SetCommandText(script);
+                    com.CommandText = LConnector.LC.SetCommandText(MySqlDialect(script));
                     com.Connection = connection;
                     DbDataReader da = com.ExecuteReader1();
                     while (da.Read())
@@ -1022,6 +1080,25 @@ namespace CalculationServer
                         if (s != null && s != string.Empty)
                             columns.Add(s);
 
+                    }
+                    da.Close();
+                }
+            }
+            if (LConnector.DataBaseType == DBType.MySql)
+            {
+                using (DbCommand com = LConnector.LC.CreateCommand())
+                {
+                    com.CommandType = CommandType.Text;
+                    string script = "SELECT COLUMN_NAME FROM information_schema.COLUMNS WHERE TABLE_SCHEMA = DATABASE() AND TABLE_NAME = @tableName ORDER BY ORDINAL_POSITION";
+                    com.Parameters.Add(LocalConnectorHelper.CreateParam(DbType.AnsiStringFixedLength, "tableName", tableName));
+                    com.CommandText = LConnector.LC.SetCommandText(script);
+                    com.Connection = connection;
+                    DbDataReader da = com.ExecuteReader1();
+                    while (da.Read())
+                    {
+                        string s = Convert.ToString(da[0]);
+                        if (s != null && s != string.Empty)
+                            columns.Add(s);
                     }
                     da.Close();
                 }
@@ -1048,7 +1125,7 @@ namespace CalculationServer
                         " AND object_id = OBJECT_ID(@tableName)");
                     com.Parameters.Add(LocalConnectorHelper.CreateParam(DbType.AnsiStringFixedLength, "tableName", tableName));
                     com.Parameters.Add(LocalConnectorHelper.CreateParam(DbType.AnsiStringFixedLength, "fieldName", indexName));
-                    com.CommandText = LConnector.LC.SetCommandText(script);
+                    com.CommandText = LConnector.LC.SetCommandText(MySqlDialect(script));
                     com.Connection = connection;
                     object o = com.ExecuteScalar();
                     return o != null;
@@ -1063,11 +1140,15 @@ namespace CalculationServer
                             " AND  INDEX_NAME = @indexName");
                     com.Parameters.Add(LocalConnectorHelper.CreateParam(DbType.AnsiStringFixedLength, "tableName", tableName));
                     com.Parameters.Add(LocalConnectorHelper.CreateParam(DbType.AnsiStringFixedLength, "indexName", indexName));
-                    com.CommandText = LConnector.LC.SetCommandText(script);
+                    com.CommandText = LConnector.LC.SetCommandText(MySqlDialect(script));
                     com.Connection = connection;
                     object o = com.ExecuteScalar();
                     return o != null;
                 }
+            }
+            else if (LConnector.DataBaseType == DBType.MySql)
+            {
+                return MySqlSchemaExists(connection, "SELECT 1 FROM information_schema.STATISTICS WHERE TABLE_SCHEMA = DATABASE() AND TABLE_NAME = @tableName AND INDEX_NAME = @indexName", "tableName", tableName, "indexName", indexName);
             }
             return false;
         }
@@ -1098,7 +1179,7 @@ namespace CalculationServer
                                "    ObjectId GUID)",
                          tableName);
                     }
-                    if (DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.Firebird)
+                    if (DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.MySql)
                     {
                         script = string.Format("CREATE TABLE {0} (" +
                                "    Code nvarchar(30)  CONSTRAINT {1} PRIMARY KEY," +
@@ -1107,7 +1188,7 @@ namespace CalculationServer
                                "    ObjectId uniqueidentifier ,)",
                          tableName, "ID_" + tableName);
                     }
-                    com.CommandText = LConnector.LC.SetCommandText(script);
+                    com.CommandText = LConnector.LC.SetCommandText(MySqlDialect(script));
                     com.ExecuteNonQuery1();
                 }
             }
@@ -1161,7 +1242,7 @@ namespace CalculationServer
                         "    DocumentType GUID)",
                   tableName, "ID_" + tableName);
                 }
-                if (DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.Firebird)
+                if (DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.MySql)
                 {
                     script = string.Format("CREATE TABLE {0} (" +
                         "    Id int  CONSTRAINT {1} PRIMARY KEY," +
@@ -1191,7 +1272,7 @@ namespace CalculationServer
                         "    DocumentType uniqueidentifier )",
                   tableName, "ID_" + tableName);
                 }
-                com.CommandText = LConnector.LC.SetCommandText(script);
+                com.CommandText = LConnector.LC.SetCommandText(MySqlDialect(script));
                 com.ExecuteNonQuery1();
                 // Indexes are built only for a table created here. For an existing table they are
                 // built by the column update.
@@ -1240,7 +1321,7 @@ namespace CalculationServer
                         "    UserId INTEGER)",
                   tableName);
                 }
-                if (DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.Firebird)
+                if (DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.MySql)
                 {
                     script = string.Format("CREATE TABLE {0} (" +
                         "    Id int  CONSTRAINT {1} PRIMARY KEY," +
@@ -1261,7 +1342,7 @@ namespace CalculationServer
                         "    UserId int)",
                   tableName, "ID_" + tableName);
                 }
-                com.CommandText = LConnector.LC.SetCommandText(script);
+                com.CommandText = LConnector.LC.SetCommandText(MySqlDialect(script));
                 com.ExecuteNonQuery1();
                 CreateLinksIndexes(connection, lt, tableName);
             }
@@ -1284,7 +1365,7 @@ namespace CalculationServer
                         "    UserId INTEGER)",
                  "Parts");
             }
-            if (DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.Firebird)
+            if (DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.MySql)
             {
                 script = string.Format("CREATE TABLE {0} (" +
                         "    Id int," +
@@ -1294,7 +1375,7 @@ namespace CalculationServer
                         "    UserId int)",
                  "Parts");
             }
-            com.CommandText = LConnector.LC.SetCommandText(script);
+            com.CommandText = LConnector.LC.SetCommandText(MySqlDialect(script));
             com.ExecuteNonQuery1();
         }
 
@@ -1307,19 +1388,19 @@ namespace CalculationServer
             DbCommand com = LConnector.LC.CreateCommand();
             com.Connection = connection;
             string script = null;
-            if (DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.Firebird)
+            if (DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.MySql)
             {
                 script = "ALTER TABLE Properties ALTER COLUMN ParentType nvarchar(50) NULL";
-                com.CommandText = LConnector.LC.SetCommandText(script);
+                com.CommandText = LConnector.LC.SetCommandText(MySqlDialect(script));
                 com.ExecuteNonQuery1();
             }
             com = LConnector.LC.CreateCommand();
             com.Connection = connection;
             script = null;
-            if (DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.Firebird)
+            if (DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.MySql)
             {
                 script = "ALTER TABLE Properties ALTER COLUMN PropDoubleValue  numeric(20, 10) NULL";
-                com.CommandText = LConnector.LC.SetCommandText(script);
+                com.CommandText = LConnector.LC.SetCommandText(MySqlDialect(script));
                 com.ExecuteNonQuery1();
             }
         }
@@ -1338,7 +1419,7 @@ namespace CalculationServer
                 DbCommand com = LConnector.LC.CreateCommand();
                 com.Connection = connection;
                 string script = null;
-                if (DatabaseHelper.DBType == DBType.SQLServer)
+                if (DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.MySql)
                 {
                     script = string.Format(@"CREATE TABLE {0} (
     Id uniqueidentifier CONSTRAINT Id_Key PRIMARY KEY,
@@ -1350,7 +1431,7 @@ namespace CalculationServer
     Z NUMERIC(20, 5),
     Updated int)", "WPos");
                 }
-                com.CommandText = LConnector.LC.SetCommandText(script);
+                com.CommandText = LConnector.LC.SetCommandText(MySqlDialect(script));
                 com.ExecuteNonQuery1();
                 CreateIndex(connection, "WPos", "Updated", "Updated");
             }
@@ -1383,7 +1464,7 @@ CREATE TABLE [Properties] (
     ObjectFlags SMALLINT,
     PropDateValue DATETIME)", "Properties");
                 }
-                if (DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.Firebird)
+                if (DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.MySql)
                 {
                     script = string.Format(@"
 CREATE TABLE {0} (
@@ -1399,7 +1480,7 @@ CREATE TABLE {0} (
     ObjectFlags SMALLINT,
     PropDateValue DATETIME)", "Properties");
                 }
-                com.CommandText = LConnector.LC.SetCommandText(script);
+                com.CommandText = LConnector.LC.SetCommandText(MySqlDialect(script));
                 com.ExecuteNonQuery1();
                 CreateIndex(connection, "Properties", "ParentObjId", "ParentObjId");
                 CreateIndex(connection, "Properties", "PropName", "PropName");
@@ -1420,7 +1501,7 @@ CREATE TABLE [UserProps] (
     PropKey TEXT(255),
     PropValue  OLEOBJECT)", "UserProps");
             }
-            if (DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.Firebird)
+            if (DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.MySql)
             {
                 script = string.Format(@"
 CREATE TABLE {0} (
@@ -1428,7 +1509,7 @@ CREATE TABLE {0} (
     PropKey nvarchar(255),
     PropValue  image)", "UserProps");
             }
-            com.CommandText = LConnector.LC.SetCommandText(script);
+            com.CommandText = LConnector.LC.SetCommandText(MySqlDialect(script));
             com.ExecuteNonQuery1();
             CreateIndex(connection, "UserProps", "PropKey", "UserId, PropKey");
         }
@@ -1448,11 +1529,11 @@ CREATE TABLE {0} (
                 {
                     script = "ALTER TABLE ObjectsHistory  ALTER COLUMN OldValue LONGTEXT";
                 }
-                if (DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.Firebird)
+                if (DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.MySql)
                 {
                     script = "ALTER TABLE ObjectsHistory  ALTER COLUMN OldValue nvarchar(max)";
                 }
-                com.CommandText = LConnector.LC.SetCommandText(script);
+                com.CommandText = LConnector.LC.SetCommandText(MySqlDialect(script));
                 com.ExecuteNonQuery1();
 
                 com = LConnector.LC.CreateCommand();
@@ -1462,11 +1543,11 @@ CREATE TABLE {0} (
                 {
                     script = "ALTER TABLE ObjectsHistory  ALTER COLUMN NewValue LONGTEXT";
                 }
-                if (DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.Firebird)
+                if (DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.MySql)
                 {
                     script = "ALTER TABLE ObjectsHistory  ALTER COLUMN NewValue nvarchar(max)";
                 }
-                com.CommandText = LConnector.LC.SetCommandText(script);
+                com.CommandText = LConnector.LC.SetCommandText(MySqlDialect(script));
                 com.ExecuteNonQuery1();
             }
             else
@@ -1486,7 +1567,7 @@ CREATE TABLE [ObjectsHistory] (
     OldValue  TEXT(255),
     NewValue  TEXT(255))", "ObjectsHistory");
                 }
-                if (DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.Firebird)
+                if (DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.MySql)
                 {
                     script = string.Format(@"
 CREATE TABLE {0} (
@@ -1498,7 +1579,7 @@ CREATE TABLE {0} (
     OldValue  nvarchar(255),
     NewValue  nvarchar(255))", "ObjectsHistory");
                 }
-                com.CommandText = LConnector.LC.SetCommandText(script);
+                com.CommandText = LConnector.LC.SetCommandText(MySqlDialect(script));
                 com.ExecuteNonQuery1();
                 CreateIndex(connection, "ObjectsHistory", "ObjectsHistoryKey", "ObjectId");
             }
@@ -1515,7 +1596,7 @@ CREATE TABLE {0} (
             com.Connection = connection;
             string script = string.Format("INSERT INTO Users (`Id`, `GroupId`, `Active`, `Caption`) VALUES (1, -1, {0}, 'Admin')",
                 LocalConnectorHelper.CreateParam(DbType.Boolean, (bool)false));
-            com.CommandText = LConnector.LC.SetCommandText(script);
+            com.CommandText = LConnector.LC.SetCommandText(MySqlDialect(script));
             com.ExecuteNonQuery1();
         }
 
@@ -1538,7 +1619,7 @@ CREATE TABLE [Users] (
     Caption TEXT(255),
     Permission  OLEOBJECT)", "Users");
             }
-            if (DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.Firebird)
+            if (DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.MySql)
             {
                 script = string.Format(@"
 CREATE TABLE {0} (
@@ -1551,7 +1632,7 @@ CREATE TABLE {0} (
     Caption nvarchar(255),
     Permission  image)", "Users");
             }
-            com.CommandText = LConnector.LC.SetCommandText(script);
+            com.CommandText = LConnector.LC.SetCommandText(MySqlDialect(script));
             com.ExecuteNonQuery1();
         }
 
@@ -1586,7 +1667,7 @@ CREATE TABLE {0} (
                 {
                     script = "CREATE TABLE " + tableName + " (ParentObjId INTEGER CONSTRAINT ParentObjId PRIMARY KEY)";
                 }
-                if (DatabaseHelper.DBType == DBType.SQLServer)
+                if (DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.MySql)
                 {
                     // The key is named Key plus the table name, so the custom upgrade can drop it
                     // again by that name.
@@ -1596,7 +1677,7 @@ CREATE TABLE {0} (
                 {
                     script = "CREATE TABLE " + tableName + " (ParentObjId INTEGER CONSTRAINT Key" + tableName + " PRIMARY KEY)";
                 }
-                com.CommandText = LConnector.LC.SetCommandText(script);
+                com.CommandText = LConnector.LC.SetCommandText(MySqlDialect(script));
                 com.ExecuteNonQuery1();
             }
         }
@@ -1618,7 +1699,7 @@ CREATE TABLE {0} (
                 LinkList oldLinks = new LinkList();
                 BasePropertyList oldProperties = new BasePropertyList();
                 bool exist = TableExist(connection, tableName);
-                VelraTro.LogToDelegate("Обновляем таблицу " + tableName, Service.MessageType.StatusMessage1);
+                VelraTro.LogToDelegate("Обновляем таблицу " + tableName, global::Service.MessageType.StatusMessage1);
                 LogManager.Add("UpdateConfiguration exists " + tableName + "  " + exist.ToString());
                 if (!TableExist(connection, tableName))
                 {
@@ -1750,7 +1831,7 @@ CREATE TABLE {0} (
                             }
                             if (script != "")
                             {
-                                com.CommandText = LConnector.LC.SetCommandText(script);
+                                com.CommandText = LConnector.LC.SetCommandText(MySqlDialect(script));
                                 com.ExecuteNonQuery1();
                                 // Schema snapshots cached for this connection are thrown away
                                 // after the DROP, so that Access lookups made later do not see the
@@ -1958,14 +2039,14 @@ CREATE TABLE {0} (
                           " WHERE {2}.{3} IS NULL)",
                        childTableName, childfieldName, parenttableName, parentfieldName);
                     }
-                    if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer)
+                    if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.MySql)
                     {
                         script = string.Format("DELETE FROM  {0} WHERE {0}.{1} IN " +
                            "( SELECT {0}.{1} FROM {0} LEFT JOIN {2} ON {0}.{1} = {2}.{3} " +
                            " WHERE {2}.{3} IS NULL)",
                         childTableName, childfieldName, parenttableName, parentfieldName);
                     }
-                    com.CommandText = LConnector.LC.SetCommandText(script);
+                    com.CommandText = LConnector.LC.SetCommandText(MySqlDialect(script));
                     com.ExecuteNonQuery1();
                 }
                 catch
@@ -2003,12 +2084,12 @@ CREATE TABLE {0} (
                     script = string.Format("ALTER TABLE {0} ADD CONSTRAINT {1} FOREIGN KEY ({2}) REFERENCES {3}({4}) ON UPDATE CASCADE ON DELETE CASCADE",
                         childTableName, indexName, childfieldName, parenttableName, parentfieldName);
                 }
-                if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer)
+                if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.MySql)
                 {
                     script = string.Format("ALTER TABLE {0} ADD CONSTRAINT {1} FOREIGN KEY ({2}) REFERENCES {3}({4}) ON UPDATE CASCADE ON DELETE CASCADE",
                         childTableName, indexName, childfieldName, parenttableName, parentfieldName);
                 }
-                com.CommandText = LConnector.LC.SetCommandText(script);
+                com.CommandText = LConnector.LC.SetCommandText(MySqlDialect(script));
                 com.ExecuteNonQuery1();
             }
         }
@@ -2023,11 +2104,11 @@ CREATE TABLE {0} (
             {
                 script = string.Format("ALTER TABLE {0} DROP CONSTRAINT {1}", tableName, indexName);
             }
-            if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer)
+            if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.MySql)
             {
                 script = string.Format("ALTER TABLE {0} DROP CONSTRAINT {1}", tableName, indexName);
             }
-            com.CommandText = LConnector.LC.SetCommandText(script);
+            com.CommandText = LConnector.LC.SetCommandText(MySqlDialect(script));
             com.ExecuteNonQuery1();
         }
 
@@ -2050,11 +2131,11 @@ CREATE TABLE {0} (
                     {
                         script = string.Format("DROP INDEX {0} ON {1}", indexName, tableName);
                     }
-                    if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer)
+                    if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.MySql)
                     {
                         script = string.Format("DROP INDEX {0} ON {1}", indexName, tableName);
                     }
-                    com.CommandText = LConnector.LC.SetCommandText(script);
+                    com.CommandText = LConnector.LC.SetCommandText(MySqlDialect(script));
                     com.ExecuteNonQuery1();
                 }
             }
@@ -2088,7 +2169,7 @@ CREATE TABLE {0} (
                             script = string.Format("CREATE INDEX {0} ON {1} ({2})", indexName, tableName, fieldName);
                         }
                     }
-                    if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer)
+                    if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.MySql)
                     {
                         if (desc)
                         {
@@ -2099,7 +2180,7 @@ CREATE TABLE {0} (
                             script = string.Format("CREATE INDEX {0} ON {1} ({2})", indexName, tableName, fieldName);
                         }
                     }
-                    com.CommandText = LConnector.LC.SetCommandText(script);
+                    com.CommandText = LConnector.LC.SetCommandText(MySqlDialect(script));
                     com.ExecuteNonQuery1();
                 }
             }
@@ -2142,7 +2223,7 @@ CREATE TABLE {0} (
                     }
                     if (script != "")
                     {
-                        com.CommandText = LConnector.LC.SetCommandText(script);
+                        com.CommandText = LConnector.LC.SetCommandText(MySqlDialect(script));
                         com.ExecuteNonQuery1();
                     }
                 }
@@ -2173,7 +2254,7 @@ CREATE TABLE {0} (
                            "    UserId INTEGER"
                             , tableName);
                     }
-                    if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer)
+                    if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.MySql)
                     {
 
                         script = string.Format(" ALTER TABLE {0} " +
@@ -2197,7 +2278,7 @@ CREATE TABLE {0} (
                     }
                     if (script != "")
                     {
-                        com.CommandText = LConnector.LC.SetCommandText(script);
+                        com.CommandText = LConnector.LC.SetCommandText(MySqlDialect(script));
                         com.ExecuteNonQuery1();
                     }
                 }
@@ -2219,7 +2300,7 @@ CREATE TABLE {0} (
 
                     if (script != "")
                     {
-                        com.CommandText = LConnector.LC.SetCommandText(script);
+                        com.CommandText = LConnector.LC.SetCommandText(MySqlDialect(script));
                         com.ExecuteNonQuery1();
                     }
                 }
@@ -2235,7 +2316,7 @@ CREATE TABLE {0} (
 
                     if (script != "")
                     {
-                        com.CommandText = LConnector.LC.SetCommandText(script);
+                        com.CommandText = LConnector.LC.SetCommandText(MySqlDialect(script));
                         com.ExecuteNonQuery1();
                     }
                 }
@@ -2293,7 +2374,7 @@ CREATE TABLE {0} (
                         }
                         if (script != "")
                         {
-                            com.CommandText = LConnector.LC.SetCommandText(script);
+                            com.CommandText = LConnector.LC.SetCommandText(MySqlDialect(script));
                             com.ExecuteNonQuery1();
                         }
                     }
@@ -2333,7 +2414,7 @@ CREATE TABLE {0} (
                                 "    DocumentType GUID NULL"
                                 , tableName);
                         }
-                        if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer)
+                        if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.MySql)
                         {
                             script = string.Format(" ALTER TABLE {0} " +
                                 " ADD" +
@@ -2365,7 +2446,7 @@ CREATE TABLE {0} (
                         }
                         if (script != "")
                         {
-                            com.CommandText = LConnector.LC.SetCommandText(script);
+                            com.CommandText = LConnector.LC.SetCommandText(MySqlDialect(script));
                             com.ExecuteNonQuery1();
                         }
                     }
@@ -2385,7 +2466,7 @@ CREATE TABLE {0} (
                         }
                         if (script != "")
                         {
-                            com.CommandText = LConnector.LC.SetCommandText(script);
+                            com.CommandText = LConnector.LC.SetCommandText(MySqlDialect(script));
                             com.ExecuteNonQuery1();
                         }
                     }
@@ -2400,7 +2481,7 @@ CREATE TABLE {0} (
                         }
                         if (script != "")
                         {
-                            com.CommandText = LConnector.LC.SetCommandText(script);
+                            com.CommandText = LConnector.LC.SetCommandText(MySqlDialect(script));
                             com.ExecuteNonQuery1();
                         }
                     }
@@ -2488,14 +2569,14 @@ CREATE TABLE {0} (
             {
                 script = "SELECT * FROM " + tableName + " WHERE " + columnName + " IS NOT NULL AND " + columnName
                     + " <> ObjectId";
-                com.CommandText = LConnector.LC.SetCommandText(script);
+                com.CommandText = LConnector.LC.SetCommandText(MySqlDialect(script));
                 return com.ExecuteScalar() == null;
             }
             else
             {
                 script = "SELECT * FROM " + tableName + " WHERE " + columnName + " IS NOT NULL AND " + columnName
                      + " <> @" + columnName;
-                com.CommandText = LConnector.LC.SetCommandText(script);
+                com.CommandText = LConnector.LC.SetCommandText(MySqlDialect(script));
                 switch (dbType)
                 {
                     case DbType.Guid:
@@ -2545,7 +2626,7 @@ CREATE TABLE {0} (
                     }
                     if (script != "")
                     {
-                        com.CommandText = LConnector.LC.SetCommandText(script);
+                        com.CommandText = LConnector.LC.SetCommandText(MySqlDialect(script));
                         com.ExecuteNonQuery1();
                     }
                 }
@@ -2557,14 +2638,14 @@ CREATE TABLE {0} (
                         {
                             script = "ALTER TABLE " + tableName + " ADD COLUMN " + columnName + " " + GetColumnType(columnType) + " NULL";
                         }
-                        if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer)
+                        if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.MySql)
                         {
                             script = "ALTER TABLE " + tableName + " ADD " + columnName + " " + columnType + " NULL";
                         }
                     }
                     if (script != "")
                     {
-                        com.CommandText = LConnector.LC.SetCommandText(script);
+                        com.CommandText = LConnector.LC.SetCommandText(MySqlDialect(script));
                         com.ExecuteNonQuery1();
                         // ParentObjId must be filled with default values
                         if (columnName == Fields.ParentObjId.ToString())
@@ -2626,14 +2707,14 @@ CREATE TABLE {0} (
             }
             if (columnName == Fields.ProductId.ToString() || columnName == Fields.VersionId.ToString())
             {
-                if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer)
+                if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.MySql)
                 {
                     script = "UPDATE " + tableName + " SET " + columnName + " = ObjectId" + " WHERE " + columnName + " IS NULL";
                 }
             }
             else
             {
-                if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer)
+                if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.MySql)
                 {
                     script = "UPDATE " + tableName + " SET " + columnName + " = @" + columnName + " WHERE " + columnName + " IS NULL";
                 }
@@ -2650,7 +2731,7 @@ CREATE TABLE {0} (
                         break;
                 }
             }
-            com.CommandText = LConnector.LC.SetCommandText(script);
+            com.CommandText = LConnector.LC.SetCommandText(MySqlDialect(script));
             com.ExecuteNonQuery1();
         }
 
@@ -2764,7 +2845,7 @@ CREATE TABLE {0} (
                                 {
                                     script = "ALTER TABLE " + tableName + " ADD COLUMN " + propName + " " + GetPropTypeString(prop);
                                 }
-                                if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer)
+                                if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.MySql)
                                 {
                                     script = "ALTER TABLE " + tableName + " ADD " + propName + " " + GetPropTypeString(prop);
                                 }
@@ -2782,7 +2863,7 @@ CREATE TABLE {0} (
                                     }
                                     script = "ALTER TABLE " + tableName + " ALTER COLUMN " + propName + " " + GetPropTypeString(prop);
                                 }
-                                if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer)
+                                if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.MySql)
                                 {
                                     script = "ALTER TABLE " + tableName + " ALTER COLUMN " + propName + " " + GetPropTypeString(prop);
                                 }
@@ -2799,7 +2880,7 @@ CREATE TABLE {0} (
                         {
                             try
                             {
-                                com.CommandText = LConnector.LC.SetCommandText(script);
+                                com.CommandText = LConnector.LC.SetCommandText(MySqlDialect(script));
                                 com.ExecuteNonQuery1();
                             }
                             catch (Exception)
@@ -2813,10 +2894,10 @@ CREATE TABLE {0} (
                                     if (propName.Contains("Parameter"))
                                     {
                                         script = "ALTER TABLE " + tableName + " DROP COLUMN " + propName;
-                                        com.CommandText = LConnector.LC.SetCommandText(script);
+                                        com.CommandText = LConnector.LC.SetCommandText(MySqlDialect(script));
                                         com.ExecuteNonQuery1();
                                         script = "ALTER TABLE " + tableName + " ADD " + propName + " " + GetPropTypeString(prop);
-                                        com.CommandText = LConnector.LC.SetCommandText(script);
+                                        com.CommandText = LConnector.LC.SetCommandText(MySqlDialect(script));
                                         com.ExecuteNonQuery1();
                                         shouldThrow = false;
                                     }
@@ -2826,10 +2907,10 @@ CREATE TABLE {0} (
                                     || propName == "ParentPartia")
                                 {
                                     script = "ALTER TABLE " + tableName + " DROP COLUMN " + propName;
-                                    com.CommandText = LConnector.LC.SetCommandText(script);
+                                    com.CommandText = LConnector.LC.SetCommandText(MySqlDialect(script));
                                     com.ExecuteNonQuery1();
                                     script = "ALTER TABLE " + tableName + " ADD " + propName + " " + GetPropTypeString(prop);
-                                    com.CommandText = LConnector.LC.SetCommandText(script);
+                                    com.CommandText = LConnector.LC.SetCommandText(MySqlDialect(script));
                                     com.ExecuteNonQuery1();
                                     shouldThrow = false;
                                 }
@@ -2861,7 +2942,7 @@ CREATE TABLE {0} (
                                     {
                                         script = "ALTER TABLE " + tableName + " ADD COLUMN " + propName + " INTEGER";
                                     }
-                                    if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer)
+                                    if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.MySql)
                                     {
                                         script = "ALTER TABLE " + tableName + " ADD " + propName + " tinyint";
                                     }
@@ -2872,7 +2953,7 @@ CREATE TABLE {0} (
                                     {
                                         script = "ALTER TABLE " + tableName + " ALTER COLUMN " + propName + " INTEGER";
                                     }
-                                    if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer)
+                                    if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.MySql)
                                     {
                                         script = "ALTER TABLE " + tableName + " ALTER COLUMN " + propName + " tinyint";
                                     }
@@ -2887,7 +2968,7 @@ CREATE TABLE {0} (
                             }
                             if (script != "")
                             {
-                                com.CommandText = LConnector.LC.SetCommandText(script);
+                                com.CommandText = LConnector.LC.SetCommandText(MySqlDialect(script));
                                 com.ExecuteNonQuery1();
                             }
                         }
@@ -2901,7 +2982,7 @@ CREATE TABLE {0} (
                             int length = 2000;
                             string ttype = "";
                             if (DatabaseHelper.DBType == DBType.Access) ttype = "LONGTEXT";
-                            if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer) ttype = "nvarchar(max)";
+                            if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.MySql) ttype = "nvarchar(max)";
                             propExist = FieldExist(connection, tableName, propName);
                             if (prop.Saveble)
                             {
@@ -2911,7 +2992,7 @@ CREATE TABLE {0} (
                                     {
                                         script = "ALTER TABLE " + tableName + " ADD COLUMN " + propName + " " + ttype;
                                     }
-                                    if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer)
+                                    if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.MySql)
                                     {
                                         script = "ALTER TABLE " + tableName + " ADD " + propName + " " + ttype;
                                     }
@@ -2922,7 +3003,7 @@ CREATE TABLE {0} (
                                     {
                                         script = "ALTER TABLE " + tableName + " ALTER COLUMN " + propName + " " + ttype;
                                     }
-                                    if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer)
+                                    if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.MySql)
                                     {
                                         script = "ALTER TABLE " + tableName + " ALTER COLUMN " + propName + " " + ttype;
                                     }
@@ -2937,7 +3018,7 @@ CREATE TABLE {0} (
                             }
                             if (script != "")
                             {
-                                com.CommandText = LConnector.LC.SetCommandText(script);
+                                com.CommandText = LConnector.LC.SetCommandText(MySqlDialect(script));
                                 com.ExecuteNonQuery1();
                             }
                         }
@@ -2949,7 +3030,7 @@ CREATE TABLE {0} (
                             int length = 255;
                             string ttype = "";
                             if (DatabaseHelper.DBType == DBType.Access) ttype = "TEXT(" + length.ToString() + ")";
-                            if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer) ttype = "nvarchar(" + length.ToString() + ")";
+                            if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.MySql) ttype = "nvarchar(" + length.ToString() + ")";
                             propExist = FieldExist(connection, tableName, propName);
                             if (prop.Saveble)
                             {
@@ -2959,7 +3040,7 @@ CREATE TABLE {0} (
                                     {
                                         script = "ALTER TABLE " + tableName + " ADD COLUMN " + propName + " " + ttype;
                                     }
-                                    if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer)
+                                    if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.MySql)
                                     {
                                         script = "ALTER TABLE " + tableName + " ADD " + propName + " " + ttype;
                                     }
@@ -2970,7 +3051,7 @@ CREATE TABLE {0} (
                                     {
                                         script = "ALTER TABLE " + tableName + " ALTER COLUMN " + propName + " " + ttype;
                                     }
-                                    if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer)
+                                    if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.MySql)
                                     {
                                         script = "ALTER TABLE " + tableName + " ALTER COLUMN " + propName + " " + ttype;
                                     }
@@ -2985,7 +3066,7 @@ CREATE TABLE {0} (
                             }
                             if (script != "")
                             {
-                                com.CommandText = LConnector.LC.SetCommandText(script);
+                                com.CommandText = LConnector.LC.SetCommandText(MySqlDialect(script));
                                 com.ExecuteNonQuery1();
                             }
                         }
@@ -3000,7 +3081,7 @@ CREATE TABLE {0} (
                 script = "ALTER TABLE " + tableName + " DROP COLUMN " + re;
                 if (script != "")
                 {
-                    com.CommandText = LConnector.LC.SetCommandText(script);
+                    com.CommandText = LConnector.LC.SetCommandText(MySqlDialect(script));
                     com.ExecuteNonQuery1();
                 }
             }
@@ -3163,37 +3244,37 @@ CREATE TABLE {0} (
             {
                 case PropertyType.ByteBool:
                     if (DatabaseHelper.DBType == DBType.Access) res = "BYTE";
-                    if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer) res = "tinyint";
+                    if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.MySql) res = "tinyint";
                     break;
                 case PropertyType.ByteEnum:
                     if (DatabaseHelper.DBType == DBType.Access) res = "BYTE";
-                    if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer) res = "tinyint";
+                    if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.MySql) res = "tinyint";
                     break;
                 case PropertyType.Decimal:
                     if (DatabaseHelper.DBType == DBType.Access) res = "NUMERIC(20," + template.DigitsCount.ToString() + ")";
-                    if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer) res = "NUMERIC(20," + template.DigitsCount.ToString() + ")";
+                    if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.MySql) res = "NUMERIC(20," + template.DigitsCount.ToString() + ")";
                     break;
                 case PropertyType.Int:
                     if (DatabaseHelper.DBType == DBType.Access) res = "INTEGER";
-                    if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer) res = "int";
+                    if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.MySql) res = "int";
                     break;
                 case PropertyType.Long:
                     if (DatabaseHelper.DBType == DBType.Access) res = "LONG";
-                    if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer) res = "bigint";
+                    if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.MySql) res = "bigint";
                     break;
                 case PropertyType.Money:
                     if (DatabaseHelper.DBType == DBType.Access) res = "NUMERIC(20,0)";
-                    if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer) res = "NUMERIC(20,0)";
+                    if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.MySql) res = "NUMERIC(20,0)";
                     break;
                 case PropertyType.Time:
                 case PropertyType.Date:
                     if (DatabaseHelper.DBType == DBType.Access) res = "DATETIME";
-                    if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer) res = "datetime";
+                    if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.MySql) res = "datetime";
                     break;
                 case PropertyType.Chapter:
                 case PropertyType.Link:
                     if (DatabaseHelper.DBType == DBType.Access) res = "GUID";
-                    if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer) res = "uniqueidentifier";
+                    if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.MySql) res = "uniqueidentifier";
                     break;
                 case PropertyType.String:
                     int length = 255;
@@ -3204,7 +3285,7 @@ CREATE TABLE {0} (
                         if (length < 255) res = "TEXT(" + length.ToString() + ")";
                         else res = "LONGTEXT";
                     }
-                    if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer)
+                    if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.MySql)
                     {
                         if (length > 4000)
                         {

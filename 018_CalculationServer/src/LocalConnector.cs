@@ -179,7 +179,7 @@ namespace CalculationServer
                     throw;
                 }
                 var clientSrv= base.GetService<Calculation.Interfaces.IClientServerService>();
-                Service.ApplicationOptions.IsSystemDatabase = clientSrv.IsSystemDatabase();
+                global::Service.ApplicationOptions.IsSystemDatabase = clientSrv.IsSystemDatabase();
                 return true;
             }
             catch (Exception ex)
@@ -234,6 +234,10 @@ namespace CalculationServer
                 {
                     res = string.Format("Data Source={0};Persist Security Info=False;", DatabasePath + Properties.Settings.Default.DatabaseName);
                 }
+                else if (Path.GetExtension(Properties.Settings.Default.DatabaseName) == string.Empty)
+                {
+                    res = MySqlConnectionString(Properties.Settings.Default.DatabaseName);
+                }
                 return res;
             }
             set
@@ -254,6 +258,10 @@ namespace CalculationServer
                 else if (Properties.Settings.Default.DatabaseName.EndsWith(".sdf"))
                 {
                     DataBaseType = DBType.SQLCompact;
+                }
+                else if (Path.GetExtension(Properties.Settings.Default.DatabaseName) == string.Empty)
+                {
+                    DataBaseType = DBType.MySql;
                 }
                 return base.DataBaseType;
             }
@@ -300,6 +308,10 @@ namespace CalculationServer
                     {
                         res = string.Format("Data Source={0};Persist Security Info=False;", DatabasePath + Properties.Settings.Default.RecycleDatabaseName);
                     }
+                    else if (Path.GetExtension(Properties.Settings.Default.RecycleDatabaseName) == string.Empty)
+                    {
+                        res = MySqlConnectionString(Properties.Settings.Default.RecycleDatabaseName);
+                    }
                 }
                 return res;
             }
@@ -307,6 +319,18 @@ namespace CalculationServer
             {
                 base.ConnectionStringDeleted = value;
             }
+        }
+
+        /// <summary>
+        /// A database name without a file extension is a MariaDB database on the server of the settings.
+        /// </summary>
+        private static string MySqlConnectionString(string databaseName)
+        {
+            return string.Format("Server={0};Database={1};User ID={2};Password={3};Default Command Timeout=6000",
+                Properties.Settings.Default.Server,
+                databaseName,
+                Properties.Settings.Default.DatabaseUserName,
+                Calculation.Service.SecureIt.DecryptString(Properties.Settings.Default.DataBasePassword));
         }
 
         /// <summary>
@@ -718,7 +742,7 @@ namespace CalculationServer
 
         private void SetDocumentNumber(ObjectBase row, bool isNew)
         {
-            if (row is Row && (row as Row).ChapterElement.ChapterElementFlags.FlagExist(ChapterElementFlagsEnum.UseCounter))
+            if (row is Row && FlagsHelper.FlagExist((row as Row).ChapterElement.ChapterElementFlags, ChapterElementFlagsEnum.UseCounter))
             {
                 Row rowReal = row as Row;
                 if ((rowReal["DocNumber"] != null))
@@ -1386,7 +1410,7 @@ namespace CalculationServer
             else
                 textCommand = "UPDATE `Parts` SET `Id` = @Id, `Object` = @Object, `OwnerId` = @OwnerId, `UserId` = @UserId WHERE Id = @Id";
             DbCommand command = LC.CreateCommand(textCommand, Connection);
-            byte[] obj = part.GetObject();
+            byte[] obj = ((Calculation.Interfaces.IObject)part).GetObject();
             command.Parameters.Add(CreateParam(DbType.Int32, "@Id", part.Id));
             command.Parameters.Add(CreateParam(DbType.Binary, "@Object", obj));
             command.Parameters.Add(CreateParam(DbType.Int32, "@OwnerId", part.OwnerId));
@@ -2974,8 +2998,8 @@ namespace CalculationServer
                                 DbParameter par = LocalConnectorHelper.CreateParam(parName, objValue);
                                 commandProperty.Parameters.Add(par);
                                 PropertyFlags flags = parent.GetPropertyFlags(propName);
-                                flags = (PropertyFlags)flags.ResetFlag(PropertyFlags.ValueNotFound);
-                                flags = (PropertyFlags)flags.ResetFlag(PropertyFlags.PropertyChanged);
+                                flags = (PropertyFlags)FlagsHelper.ResetFlag(flags, PropertyFlags.ValueNotFound);
+                                flags = (PropertyFlags)FlagsHelper.ResetFlag(flags, PropertyFlags.PropertyChanged);
                                 objValue = (int)flags;
                                 sqlK.Append(", ");
                                 string srflags = propName + "_F";
@@ -3032,8 +3056,8 @@ namespace CalculationServer
                                 DbParameter par = LocalConnectorHelper.CreateParam(parName, objValue);
                                 commandProperty.Parameters.Add(par);
                                 PropertyFlags flags = parent.GetPropertyFlags(propName);
-                                flags = (PropertyFlags)flags.ResetFlag(PropertyFlags.ValueNotFound);
-                                flags = (PropertyFlags)flags.ResetFlag(PropertyFlags.PropertyChanged);
+                                flags = (PropertyFlags)FlagsHelper.ResetFlag(flags, PropertyFlags.ValueNotFound);
+                                flags = (PropertyFlags)FlagsHelper.ResetFlag(flags, PropertyFlags.PropertyChanged);
                                 objValue = (int)flags;
 
 
@@ -3393,7 +3417,7 @@ namespace CalculationServer
             {
                 System.MarshalByRefObject obj = res as System.MarshalByRefObject;
                 if(obj == null)
-                obj = Service.ServiceProvider.GetService(type) as System.MarshalByRefObject;
+                obj = global::Service.ServiceProvider.GetService(type) as System.MarshalByRefObject;
                 if (obj != null)
                     if (System.Runtime.Remoting.RemotingServices.GetObjectUri(obj) == null)
                         System.Runtime.Remoting.RemotingServices.Marshal(obj, null, type);

@@ -11,7 +11,6 @@ using Calculation.BaseControls;
 using System.Threading;
 using CalculationServer.Services;
 using Service;
-using Controls.Service;
 
 namespace CalculationServer
 {
@@ -63,7 +62,7 @@ namespace CalculationServer
         {
             try
             {
-                if (Environment.OSVersion.Version.Major >= 6)
+                if (Environment.OSVersion.Platform == PlatformID.Win32NT && Environment.OSVersion.Version.Major >= 6)
                     SetProcessDPIAware();
                 Application.ThreadException += Application_ThreadException;
                 AppDomain.CurrentDomain.AppendPrivatePath("Plugins");
@@ -72,42 +71,43 @@ namespace CalculationServer
                 AppDomain.CurrentDomain.AssemblyResolve += CurrentDomain_AssemblyResolve;
 
                 string dataPath = Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments);
-                Service.ApplicationOptions.DataPath = dataPath;
+                // Mono has no shared documents folder; the user's documents folder stands in for it.
+                if (dataPath == string.Empty)
+                    dataPath = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
+                global::Service.ApplicationOptions.DataPath = dataPath;
                 LogManager.Add("path " + dataPath, false);
-                Service.ApplicationOptions.ProgramPath = AppDomain.CurrentDomain.BaseDirectory + "\\";
+                global::Service.ApplicationOptions.ProgramPath = AppDomain.CurrentDomain.BaseDirectory + "\\";
 
-                Service.ApplicationOptions.ProjectPath = Service.ApplicationOptions.ProgramPath + "Project\\";
-                Service.ApplicationOptions.DataPath = Service.ApplicationOptions.ProjectPath;
-                DirectoryInfo progDir = new DirectoryInfo(Service.ApplicationOptions.ProgramPath);
+                global::Service.ApplicationOptions.ProjectPath = global::Service.ApplicationOptions.ProgramPath + "Project\\";
+                global::Service.ApplicationOptions.DataPath = global::Service.ApplicationOptions.ProjectPath;
+                DirectoryInfo progDir = new DirectoryInfo(global::Service.ApplicationOptions.ProgramPath);
                 
-                    string tempPath = Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments) + "\\Alneza\\" +progDir.Name + ".Server\\Temp\\";
+                    string tempPath = dataPath + "\\Alneza\\" +progDir.Name + ".Server\\Temp\\";
 
-                    Service.ApplicationOptions.TempPath = tempPath;
+                    global::Service.ApplicationOptions.TempPath = tempPath;
 
-                string filePath = Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments) + "\\Alneza\\" + progDir.Name + ".Server\\Files\\";
+                string filePath = dataPath + "\\Alneza\\" + progDir.Name + ".Server\\Files\\";
 
-                Service.ApplicationOptions.FilePath = filePath;
+                global::Service.ApplicationOptions.FilePath = filePath;
 
                 LogManager.Add("filepath " + filePath);
                 if (!Directory.Exists(filePath))
                         Directory.CreateDirectory(filePath);
 
-                Service.ApplicationOptions.PluginsPath = Service.ApplicationOptions.ProgramPath + "Plugins\\";
-                Service.ApplicationOptions.DatabasePath = Service.ApplicationOptions.ProgramPath + "DataBase\\";
+                global::Service.ApplicationOptions.PluginsPath = global::Service.ApplicationOptions.ProgramPath + "Plugins\\";
+                global::Service.ApplicationOptions.DatabasePath = global::Service.ApplicationOptions.ProgramPath + "DataBase\\";
                 
-                Service.ApplicationOptions.SetupPath = Service.ApplicationOptions.ProgramPath + "Setup\\";
+                global::Service.ApplicationOptions.SetupPath = global::Service.ApplicationOptions.ProgramPath + "Setup\\";
 
-                if (!string.IsNullOrEmpty(CalculationServer.Properties.Settings.Default.SetupFolder)) Service.ApplicationOptions.SetupPath = CalculationServer.Properties.Settings.Default.SetupFolder + "\\";
+                if (!string.IsNullOrEmpty(CalculationServer.Properties.Settings.Default.SetupFolder)) global::Service.ApplicationOptions.SetupPath = CalculationServer.Properties.Settings.Default.SetupFolder + "\\";
 
-                LogManager.Add("SetupPath " + Service.ApplicationOptions.SetupPath, false);
+                LogManager.Add("SetupPath " + global::Service.ApplicationOptions.SetupPath, false);
                 LogManager.Add("tempPath " + tempPath);
                 if (!Directory.Exists(tempPath))
                     Directory.CreateDirectory(tempPath);
                 Application.SetUnhandledExceptionMode(UnhandledExceptionMode.CatchException);
                 Application.EnableVisualStyles();
                 Application.SetCompatibleTextRenderingDefault(false);
-                CalculationServerForm form = new CalculationServerForm();
-                Wait.Form = form;
                 AppDomain currentDomain = AppDomain.CurrentDomain;
                 currentDomain.UnhandledException += currentDomain_UnhandledException;
 
@@ -124,11 +124,11 @@ namespace CalculationServer
                 LogManager.Add("loadHided " + loadHided.ToString(), false);
                 
                 String instName = SetupLog.Instance.GetProperty("instancename");
-                Service.ApplicationOptions.InstanceName = instName;
+                global::Service.ApplicationOptions.InstanceName = instName;
                 LogManager.Add("instName " + instName);
                 if (Options.IsInstalled)
                 {
-                    var dirName = Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments) + "\\Alneza\\" + progDir.Name 
+                    var dirName = dataPath + "\\Alneza\\" + progDir.Name 
                     + "\\Temp\\";
                     LogManager.Add("tempPath1 " + dirName);
                     TempCleaner.Clean(dirName);
@@ -140,6 +140,8 @@ namespace CalculationServer
                 }
                 else
                 {
+                    CalculationServerForm form = new CalculationServerForm();
+                    Wait.Form = form;
                     Application.Run(form);
                 }
             }

@@ -137,7 +137,7 @@ namespace CalculationServer
                 // This compares UserCaption, while the tablet list compares the DBObject Caption.
                 if (!withAdmin && lc.CurrentUser.UserCaption == "Admin" && lc.ConnectData.MachineName == Environment.MachineName)
                     continue;
-                if (lc.ConnectData.Platform == Service.Platform.Windows)
+                if (lc.ConnectData.Platform == global::Service.Platform.Windows)
                 {
                     // Two sessions count as the same seat when both the machine name and the user
                     // Id match.
@@ -164,7 +164,7 @@ namespace CalculationServer
                     continue;
                 if (!withAdmin && (lc.CurrentUser as DBObject).Caption == "Admin" && lc.ConnectData.MachineName == Environment.MachineName)
                     continue;
-                if (lc.ConnectData.Platform == Service.Platform.Smartphone || lc.ConnectData.Platform == Service.Platform.CompactFramework)
+                if (lc.ConnectData.Platform == global::Service.Platform.Smartphone || lc.ConnectData.Platform == global::Service.Platform.CompactFramework)
                 {
                     bool any = result.Any(x => (x.Connector as LocalConnector).ConnectData.MachineName == (pair.Value.Connector as LocalConnector).ConnectData.MachineName &&
                                 (x.Connector.CurrentUser as DBObject).Id == ((pair.Value.Connector.CurrentUser as DBObject).Id));
@@ -214,7 +214,7 @@ namespace CalculationServer
             // 20 seats apply unless the license is Registered; a registered license replaces the
             // value with its own count.
             int maxConnectorCount = 20;
-            if (connectData.Platform == Service.Platform.Windows)
+            if (connectData.Platform == global::Service.Platform.Windows)
             {
                 if (licStatus == LicenseStatus.Registered)
                 {

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Calculation.Forms;
 using Calculation.Database;
-using Calculation.Enums;
 using Calculation.Interfaces;
-using CalculationServer.Events;
 using Calculation.Dialogs;
 
 namespace CalculationServer

@@ -83,7 +83,7 @@ namespace Calculation
                 {
                     MainRegistrChapter mr = new MainRegistrChapter(mc, "Registrs", "Регистры");
                     mr.InitNew();
-                    mr.ProductId = Service.GuidHelper.MainRegistr;
+                    mr.ProductId = global::Service.GuidHelper.MainRegistr;
                     mr.VersionId = Guid.NewGuid();
                     mr.ObjectId = mr.VersionId;
                     mr.Image = ImageHelper.LoadImage(mr.GetType(), "Calculation.Database.Icons.box.png");
@@ -95,7 +95,7 @@ namespace Calculation
                 {
                     MainEnumChapter me = new MainEnumChapter(mc, "Enums", "Перечисления");
                     me.InitNew();
-                    me.ProductId = Service.GuidHelper.MainEnum;
+                    me.ProductId = global::Service.GuidHelper.MainEnum;
                     me.VersionId = Guid.NewGuid();
                     me.ObjectId = me.VersionId;
                     me.Image = ImageHelper.LoadImage(me.GetType(), "Calculation.Database.Icons.certificate.png");

@@ -31,7 +31,8 @@ namespace Calculation
         {
             try
             {                       
-                if(System.Environment.OSVersion.Version.Major >= 6)
+                // user32 exists only on Windows.
+                if(System.Environment.OSVersion.Platform == PlatformID.Win32NT && System.Environment.OSVersion.Version.Major >= 6)
                     SetProcessDPIAware();
                 // The arguments are joined for the log with any "/password" value masked, so the
                 // log never holds the plain password.
@@ -50,6 +51,10 @@ namespace Calculation
                 // reports whether this process created it; the mutex is held in a local and is
                 // never released or disposed here.
                 System.Threading.Mutex mutex = new System.Threading.Mutex(false, "CalcMutexUniqueName", out FirstInstance);
+                // Under Mono a named mutex stays inside its process; there a running client is found by
+                // its IClientRemote port.
+                if (FirstInstance && Environment.OSVersion.Platform != PlatformID.Win32NT)
+                    FirstInstance = !ClientRemote.IsRunning(new ConnectOptions().PortClient);
                 // A full start runs when this is the first instance, when there are no arguments,
                 // or when no argument starts with "/user" other than "/username". Otherwise the
                 // call is handed to the running instance over remoting.
@@ -293,7 +298,8 @@ namespace Calculation
                     // Checks whether the updater runs as a Windows service. That decides whether
                     // the new updater is handed to the service or swapped in place.
                     bool isInstallAutoupdaterService = false;
-                    ServiceController[] scServices = ServiceController.GetServices();
+                    // Windows services exist only on Windows (Mono throws NotImplementedException).
+                    ServiceController[] scServices = Environment.OSVersion.Platform == PlatformID.Win32NT ? ServiceController.GetServices() : new ServiceController[0];
                     foreach (ServiceController scTemp in scServices)
                     {
                         if (scTemp.ServiceName == "AlnezaAutoUpdateService")

@@ -137,6 +137,10 @@ namespace CalculationServer
 
             if (DatabaseHelper.DBType == DBType.SQLite) text = text.Replace("`", "");
 
+            // MariaDB limits the rows of a SELECT with LIMIT at its end instead of TOP (n).
+            if (DatabaseHelper.DBType == DBType.MySql)
+                text = System.Text.RegularExpressions.Regex.Replace(text, @"^\s*SELECT\s+TOP\s*\(?\s*(\d+)\s*\)?\s+(.*)$", "SELECT $2 LIMIT $1", System.Text.RegularExpressions.RegexOptions.Singleline | System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+
             // Statement builders may leave a dangling keyword. The text is trimmed first so the
             // EndsWith checks see it, and WHERE is tested before AND and OR so "WHERE" alone
             // disappears. Each keyword is removed at most once.
@@ -159,6 +163,10 @@ namespace CalculationServer
             {
                 command = new System.Data.SqlClient.SqlCommand() { CommandTimeout = 6000 };
             }
+            if (connector.Connection is MySqlConnector.MySqlConnection)
+            {
+                command = new MySqlConnector.MySqlCommand() { CommandTimeout = 6000 };
+            }
             // The command joins the connector's active transaction, if one is open; otherwise
             // Transaction is null.
             command.Transaction = connector.ActiveTransaction as DbTransaction;
@@ -178,6 +186,10 @@ namespace CalculationServer
             if (connector.Connection is System.Data.SqlClient.SqlConnection)
             {
                 DataAdapter = new System.Data.SqlClient.SqlDataAdapter();
+            }
+            if (connector.Connection is MySqlConnector.MySqlConnection)
+            {
+                DataAdapter = new MySqlConnector.MySqlDataAdapter();
             }
             return DataAdapter;
         }
@@ -395,7 +407,7 @@ namespace CalculationServer
                 result = new System.Data.OleDb.OleDbParameter() { OleDbType = otype, ParameterName = name, Value = value };
             }
 
-            if (DatabaseHelper.DBType == DBType.MySql)
+            if (DatabaseHelper.DBType == DBType.MSSQL)
             {
                 SqlDbType otype = SqlDbType.Text;
                 switch (type)
@@ -438,6 +450,42 @@ namespace CalculationServer
                 result = new System.Data.SqlClient.SqlParameter() { SqlDbType = otype, ParameterName = name, Value = value };
             }
 
+            if (DatabaseHelper.DBType == DBType.MySql)
+            {
+                MySqlConnector.MySqlDbType mtype = MySqlConnector.MySqlDbType.LongText;
+                switch (type)
+                {
+                    case DbType.Int32:
+                        mtype = MySqlConnector.MySqlDbType.Int32;
+                        break;
+                    case DbType.Guid:
+                        mtype = MySqlConnector.MySqlDbType.Guid;
+                        break;
+                    case DbType.Binary:
+                        mtype = MySqlConnector.MySqlDbType.LongBlob;
+                        break;
+                    case DbType.DateTime:
+                        if (value is System.DateTime && (System.DateTime)value < Service.IxsafenDateTime.MinDataBaseValue) value = Service.IxsafenDateTime.MinDataBaseValue;
+                        if (value is System.DateTime && (System.DateTime)value > Service.IxsafenDateTime.MaxTime) value = Service.IxsafenDateTime.MaxTime;
+                        mtype = MySqlConnector.MySqlDbType.DateTime;
+                        break;
+                    case DbType.AnsiStringFixedLength:
+                        mtype = MySqlConnector.MySqlDbType.VarChar;
+                        break;
+                    case DbType.SByte:
+                        mtype = MySqlConnector.MySqlDbType.Int16;
+                        break;
+                    case DbType.Double:
+                        mtype = MySqlConnector.MySqlDbType.Double;
+                        break;
+                    case DbType.Boolean:
+                        mtype = MySqlConnector.MySqlDbType.Bool;
+                        break;
+                }
+
+                result = new MySqlConnector.MySqlParameter() { MySqlDbType = mtype, ParameterName = name, Value = value };
+            }
+
             // For a database type matched by neither branch, this returns null.
             return result;
         }
@@ -454,6 +502,10 @@ namespace CalculationServer
             if (connector.Connection is System.Data.SqlClient.SqlConnection)
             {
                 command = new System.Data.SqlClient.SqlCommand(cmdText, connection as System.Data.SqlClient.SqlConnection);
+            }
+            if (connector.Connection is MySqlConnector.MySqlConnection)
+            {
+                command = new MySqlConnector.MySqlCommand(cmdText, connection as MySqlConnector.MySqlConnection);
             }
             // The command joins the active transaction, if there is one, and gets the same 6000
             // second timeout as the parameterless overload.
@@ -1057,7 +1109,7 @@ namespace CalculationServer
                     if (loadFields.DocumentID) loadFields.Fields.Add("DocumentID", null);
                     if (loadFields.DocumentType) loadFields.Fields.Add("DocumentType", null);
 
-                    var stmts = loadFields.GetInsertStatement();
+                    var stmts = loadFields.GetInsertStatement(null);
                     loadFields.InsertStatement = stmts[0];
                     loadFields.InsertStatementValues = stmts[1];
 

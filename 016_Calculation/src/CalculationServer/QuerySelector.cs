@@ -276,7 +276,7 @@ namespace CalculationServer
         /// the property table.
         /// </summary>
         public int GetSelectString(Query q, LinkTemplate template, ChapterElement chap, 
-            string tableNameAs, string propNameAs, string leftTable, int userId, DateTime date, bool product, GetObjectType type, string propName,
+            string tableNameAs, string propNameAs, string leftTable, int userId, DateTime date, bool product, GetObjectType type, string linkPropName,
             out string selectStr, out string tablesStr, out string linktableNameAs, ref List<DbParameter> parametrs)
         {
             //Для ои установим признак что надо читать черновики
@@ -620,8 +620,8 @@ namespace CalculationServer
                     if (type == GetObjectType.GetProperty)
                     {
                         selects++;
-                        if (product) tableSb.AppendFormat(" LEFT JOIN {0} AS {1} ON ({2}.{4} = {1}.ProductId  AND {1}.CreationTime <= {5} {6})", tableName, tableNameAs, leftTable, userId.ToString(), propName, tableDate, checkTotalUser);
-                        else tableSb.AppendFormat(" LEFT JOIN {0} AS {1} ON ({2}.{4} = {1}.ObjectId  {6})", tableName, tableNameAs, leftTable, userId.ToString(), propName, tableDate, checkTotalUser);
+                        if (product) tableSb.AppendFormat(" LEFT JOIN {0} AS {1} ON ({2}.{4} = {1}.ProductId  AND {1}.CreationTime <= {5} {6})", tableName, tableNameAs, leftTable, userId.ToString(), linkPropName, tableDate, checkTotalUser);
+                        else tableSb.AppendFormat(" LEFT JOIN {0} AS {1} ON ({2}.{4} = {1}.ObjectId  {6})", tableName, tableNameAs, leftTable, userId.ToString(), linkPropName, tableDate, checkTotalUser);
                     }
 
                     if (type == GetObjectType.None)
@@ -688,8 +688,8 @@ namespace CalculationServer
 
                     if (type == GetObjectType.GetProperty)
                     {
-                        if (product) tableSb.AppendFormat(" INNER JOIN {0} AS {1} ON ({2}.{4} = {1}.ProductId  AND {1}.CreationTime <= {5} {6})", tableName, tableNameAs, leftTable, userId.ToString(), propName, tableDate, checkTotalUser);
-                        else tableSb.AppendFormat(" INNER JOIN {0} AS {1} ON ({2}.{4} = {1}.ObjectId  {6})", tableName, tableNameAs, leftTable, userId.ToString(), propName, tableDate, checkTotalUser);
+                        if (product) tableSb.AppendFormat(" INNER JOIN {0} AS {1} ON ({2}.{4} = {1}.ProductId  AND {1}.CreationTime <= {5} {6})", tableName, tableNameAs, leftTable, userId.ToString(), linkPropName, tableDate, checkTotalUser);
+                        else tableSb.AppendFormat(" INNER JOIN {0} AS {1} ON ({2}.{4} = {1}.ObjectId  {6})", tableName, tableNameAs, leftTable, userId.ToString(), linkPropName, tableDate, checkTotalUser);
                     }
 
                     if (type == GetObjectType.GetVirtualParent)

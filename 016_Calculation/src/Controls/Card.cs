@@ -6,17 +6,15 @@ using System.Windows.Forms;
 using Calculation.Database;
 using Calculation.BaseControls;
 using Calculation.Service;
+using Service;
 using Calculation.Controls.CardViews;
 using Calculation.Interfaces;
-using Calculation.Database.Editor;
 using Calculation.Controls.Dialogs;
 using Calculation.Controls.Setting;
 using Calculation.Forms;
 using System.ComponentModel;
 using DevExpress.XtraBars.Docking2010;
-using Calculation.Controls.Setting.Containers;
 using DevExpress.XtraEditors.ButtonsPanelControl;
-using Calculation.Controls.ProjectViews;
 
 namespace Calculation.Controls
 {
@@ -1354,7 +1352,7 @@ namespace Calculation.Controls
             AutoScaleMode = AutoScaleMode.Font;
             Controls.Add(ixsafenGroupControl);
             Name = "Card";
-            barManager.SetPopupContextMenu(this, contextMenu);
+            ck.SetPopupContextMenu(this, contextMenu);
             Controls.SetChildIndex(panel1, 0);
             Controls.SetChildIndex(ixsafenGroupControl, 0);
             ((System.ComponentModel.ISupportInitialize)panel1).EndInit();

@@ -12,6 +12,7 @@ namespace Calculation.Controls
         Add = 1,
         Create = 2,
         Remove = 3,
-        Custom = 4
+        Custom = 4,
+        System = 8
     }
 }

@@ -1,6 +1,5 @@
 namespace Controls
 {
-    using Calculation.DefaultSkins;
     using Calculation.Interfaces;
     using Service;
 
@@ -91,7 +90,7 @@ namespace Controls
             if (ApplicationOptions.ShowUI) ServiceProvider.AddService(typeof(IIxsafenMessageProvider), new Calculation.Controls.Service.IxsafenXtraMessageBox());
             ServiceProvider.AddService(typeof(IImageLoader), new ImageHelper());
             ServiceProvider.AddService(typeof(Calculation.Database.Interfaces.IFormBuilder), new Calculation.Database.FormBuilder());
-            ServiceProvider.AddService(typeof(Calculation.Database.Interfaces.INetCoreFormBuilder), new Calculation.Controls.Database.NetFrameworkFormBuilder());
+            ServiceProvider.AddService(typeof(Calculation.Database.Interfaces.INetCoreFormBuilder), new Calculation.Database.NetFrameworkFormBuilder());
             ServiceProvider.AddService(typeof(Calculation.Database.Interfaces.ILocalConnectorBuilder), new CalculationServer.LocalConnectorBuilder());
             ServiceProvider.AddService(typeof(Calculation.Database.Interfaces.IDBWrapperCreator), new Calculation.Database.DBWrapperCreator());
             ServiceProvider.AddService(typeof(IZipHelper), new Calculation.Controls.Service.ZipHelperImplementor());
@@ -104,14 +103,30 @@ namespace Controls
             // example, a temp path of C:\Temp\ gives C:\Temp\MainControlRepository. The editor
             // starts last, after every converter, editor, settings branch and service above is
             // registered.
+            // The code editor is a WPF control; WPF exists on Windows only.
+            if (System.Environment.OSVersion.Platform == System.PlatformID.Win32NT)
+                StartCodeEditor();
+        }
+
+        // Kept apart so that MainControl (WPF) is loaded only when it is started.
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private static void StartCodeEditor()
+        {
             Alneza.SdiCodeEditor.MainControl.Start(ApplicationOptions.TempPath + "MainControlRepository" );
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private static void StopCodeEditor()
+        {
+            Alneza.SdiCodeEditor.MainControl.Stop();
         }
         /// <summary> Закрытие контролов. </summary>
         public static void Close()
         {
             // Counterpart of the Start call at the end of Init; call it when the application
             // closes so the code editor stops.
-            Alneza.SdiCodeEditor.MainControl.Stop();
+            if (System.Environment.OSVersion.Platform == System.PlatformID.Win32NT)
+                StopCodeEditor();
         }
     }
 }

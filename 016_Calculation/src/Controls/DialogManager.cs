@@ -9,7 +9,6 @@ using Calculation.Database;
 using Calculation.Database.Filters;
 using Calculation.Service;
 using Calculation.BaseControls;
-using Calculation.Database.ListServices;
 using Interfaces;
 using Calculation.Controls.FormsDesigner.Controls;
 using Calculation.Database.Service;
@@ -54,7 +53,7 @@ namespace Calculation.Controls
 					if (df != null)
 					{
 						string cachedfilename;
-						formType = df.CreateFormType(out cachedfilename);
+						formType = df.CreateFormType(out cachedfilename, false);
 						// Caches the built type so later calls skip the stored definition lookup.
 						dictNames[name] = formType;
 					}

@@ -11,6 +11,7 @@ namespace Calculation.Controls
         /// Can dock anywhere
         /// </summary>
         All = 0,
+        None = All,
         /// <summary>
         /// Cannot be docked--floating only
         /// </summary>

@@ -7,8 +7,6 @@ using Calculation.Controls.CardViews;
 using DevExpress.XtraGrid.Views.Grid;
 using Calculation.Database;
 using Calculation.Controls.FormsDesigner.Controls;
-using Calculation.Controls.Reports;
-using Calculation.Controls.FormDesigner;
 
 namespace Calculation.Controls
 {

@@ -1,15 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Calculation.FormsDesigner;
-using Calculation.Database.Service;
 using Calculation.Database;
 using Calculation.Service;
 using Calculation.Service;
 using System.Windows.Forms;
 using System.Threading;
 using Calculation.Forms;
-using Calculation.Database.Reporting;
 using Calculation.Database;
 using Service;
 using Calculation.Database;

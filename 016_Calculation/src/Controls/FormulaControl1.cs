@@ -14,7 +14,7 @@ namespace Calculation.Controls
     /// Shows one property of the bound object, named by PropName: its display name in the label and
     /// its value as editable text.
     /// </summary>
-    public class FormulaControl1 : UserControl, IDataFormElement,IShowElement
+    public class FormulaControl : UserControl, IDataFormElement,IShowElement
     {
         private object Instance;
         private PropertyDescriptor pd;
@@ -34,7 +34,7 @@ namespace Calculation.Controls
             set { hidded = value; }
         }
 
-        public FormulaControl1()
+        public FormulaControl()
         {
             InitializeComponent();
         }

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms.Design;
 using Calculation.Database;
+using Calculation.Configurator.Controls;
 using DevExpress.XtraGrid.Columns;
 
 namespace Calculation.Controls

@@ -15,11 +15,9 @@ using Calculation.Controls.Dialogs;
 using  Calculation;
 using DevExpress.XtraGrid.Views.BandedGrid;
 using DevExpress.XtraPrinting;
-using DevExpress.XtraPrintingLinks;
 using DevExpress.XtraGrid.Columns;
 using System.Drawing.Design;
 using System.Collections;
-using DevExpress.XtraGrid.Editors;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Nodes;
 using Service;
@@ -136,7 +134,7 @@ namespace Calculation.Controls
                 statusStrip.AddItem(new IxsafenToolStripItem("", null));
 
 
-                ((GridView)Grid.ColumnView).PopupMenuShowing += new PopupMenuShowingEventHandler(ContentFormGrid_PopupMenuShowing);
+                ((GridView)Grid.ColumnView).PopupMenuShowing += new DevExpress.XtraGrid.Views.Grid.PopupMenuShowingEventHandler(ContentFormGrid_PopupMenuShowing);
             }
         }
 
@@ -319,7 +317,7 @@ namespace Calculation.Controls
                                     // the loop does not repeat.
                                     goAhead = false;
                                     // Данные с события
-                                    foreach (var r in ev.Objects)
+                                    foreach (ObjectBase r in ev.Objects)
                                     {
                                         var e = new ObjectEventArgs(r);
                                         OnBeforeObjectAdded(e);

@@ -20,7 +20,6 @@ using DevExpress.XtraBars.Docking2010;
 using DevExpress.XtraBars.Docking2010.Views;
 using DevExpress.Utils.Serializing;
 using System.Xml.Serialization;
-using Calculation.Database.Report;
 using DevExpress.Utils;
 using Service;
 
@@ -223,20 +222,16 @@ namespace Calculation.Controls
 
             Type type = typeof(PropertyGrid);
             // PropertyGrid keeps its toolbar in a private field; reflection is the only way to
-            // reach it, and a field rename in another framework build makes ctlFieldInfo null and
-            // the cast below throw.
-            System.Reflection.FieldInfo ctlFieldInfo = type.GetField("toolStrip", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            // reach it. Mono names the field "toolbar".
+            System.Reflection.FieldInfo ctlFieldInfo = type.GetField("toolStrip", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                ?? type.GetField("toolbar", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
             ts = (ToolStrip)ctlFieldInfo.GetValue(this);
             ts.Paint += new PaintEventHandler(ts_Paint);
 
-            // Removes the first five stock toolbar items, highest index first so each removal
-            // leaves the lower indices where they were; removing 0 five times would have the same
-            // effect, but mixing orders would drop the wrong buttons.
-            ts.Items.RemoveAt(4);
-            ts.Items.RemoveAt(3);
-            ts.Items.RemoveAt(2);
-            ts.Items.RemoveAt(1);
-            ts.Items.RemoveAt(0);
+            // Removes the stock toolbar items (five on .NET, four on Mono), highest index first
+            // so each removal leaves the lower indices where they were.
+            for (int i = Math.Min(5, ts.Items.Count) - 1; i >= 0; i--)
+                ts.Items.RemoveAt(i);
 
             string name = "Calculation.Controls.Resources.Refresh.png";
             Image img = ImageHelper.LoadImage(this.GetType(), name);
@@ -916,7 +911,7 @@ namespace Calculation.Controls
         /// </summary>
         /// <param name="text">The text.</param>
         /// <param name="Item">The item.</param>
-        public IxsafenToolStripItem(string text, object Item)
+        public IxsafenToolStripItem(string text, object Item = null)
         {
             this.Item = Item;
             Caption = text;

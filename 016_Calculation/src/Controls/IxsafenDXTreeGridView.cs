@@ -18,11 +18,9 @@ using System.Windows.Forms;
 using System.Linq;
 using Calculation.Database;
 using Calculation.Database.Filters;
-using Calculation.Database.Providers;
 using Calculation.Service;
 using Calculation.Controls.DataGrid.Editor;
 using Calculation.Controls.Interfaces;
-using Calculation.Controls.ViewInfo;
 using Calculation.Controls.Dialogs;
 using Controls.Filters;
 using DevExpress.Data;
@@ -30,8 +28,6 @@ using DevExpress.Export;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Drawing;
-using DevExpress.XtraGrid.Helpers;
-using DevExpress.XtraGrid.Printing;
 using DevExpress.XtraGrid.Views.BandedGrid;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
@@ -2983,7 +2979,7 @@ namespace Calculation.Controls
                         resultColumn.OptionsColumn.AllowSort = DefaultBoolean.False;
                     resultColumn.FilterMode = ColumnFilterMode.DisplayText;
                     if (prop.Frozen != FrozenType.None)
-                        resultColumn.Fixed = prop.Frozen;
+                        resultColumn.Fixed = (FixedStyle)prop.Frozen;
                     resultColumn.OptionsFilter.AutoFilterCondition = AutoFilterCondition.Contains ;
 
                     if (PropTypes.ContainsKey(name))
@@ -3094,7 +3090,7 @@ namespace Calculation.Controls
                         resultColumn.OptionsColumn.AllowSort = DefaultBoolean.False;
 
                     if (prop.Frozen != FrozenType.None)
-                        resultColumn.Fixed = prop.Frozen;
+                        resultColumn.Fixed = (FixedStyle)prop.Frozen;
                     if (prop.Caption == string.Empty)
                         resultColumn.Caption = resultColumn.Name;
                     resultColumn.SortMode = ColumnSortMode.Value;
@@ -3141,7 +3137,7 @@ namespace Calculation.Controls
                 {
                     if (prop.SumType == SumType.Column || prop.SumType == SumType.Both)
                     {
-                        GridColumnSummaryItem item = new GridColumnSummaryItem(prop.SummaryItemType, column.FieldName, prop.SummaryDisplayFormat);
+                        GridColumnSummaryItem item = new GridColumnSummaryItem((DevExpress.Data.SummaryItemType)prop.SummaryItemType, column.FieldName, prop.SummaryDisplayFormat);
                         column.Summary.Add(item);
                         item.Format = new MyFormat();
                         (view as DevExpress.XtraGrid.Views.Grid.GridView).OptionsView.ShowFooter = true;
@@ -3150,7 +3146,7 @@ namespace Calculation.Controls
                     {
                         DevExpress.XtraGrid.GridGroupSummaryItem item = new DevExpress.XtraGrid.GridGroupSummaryItem();
                         item.FieldName = column.FieldName;
-                        item.SummaryType = prop.SummaryItemType;
+                        item.SummaryType = (DevExpress.Data.SummaryItemType)prop.SummaryItemType;
                         item.DisplayFormat = prop.SummaryDisplayFormat;
                         item.ShowInGroupColumnFooter = column;
                         item.Format = new MyFormat();
@@ -3175,7 +3171,7 @@ namespace Calculation.Controls
                         fixedWidth = false;
                     }
                     if (prop.Frozen != FrozenType.None)
-                        band.Fixed = prop.Frozen;
+                        band.Fixed = (FixedStyle)prop.Frozen;
                 }
                 else
                 {

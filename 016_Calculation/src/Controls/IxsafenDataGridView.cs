@@ -17,17 +17,14 @@ using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors;
 
 using Service;
-using Calculation.Controls.Builder;
 using Calculation.Database;
 using Calculation.Interfaces;
-using Calculation.BaseControls.Dialogs;
 using Calculation.Service;
 using Calculation.Database.Service;
 using Calculation.Database.Interfaces;
 using Calculation.Controls.Interfaces;
 using Calculation.Controls.Filters;
 using Calculation.Controls.Dialogs;
-using Calculation.Reports.CustomReports;
 using Calculation.BaseControls;
 
 namespace Calculation.Controls

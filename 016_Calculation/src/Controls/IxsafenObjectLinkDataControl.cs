@@ -8,7 +8,6 @@ using System.ComponentModel.Design.Serialization;
 using Calculation.BaseControls;
 using Calculation.Database;
 using Calculation.Service;
-using Calculation.Console;
 using Calculation.Controls.Dialogs;
 using Service;
 

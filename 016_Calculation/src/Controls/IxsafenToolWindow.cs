@@ -268,7 +268,7 @@ namespace Calculation.Controls
 		}
 		public Image LoadImage(String name)
 		{
-			return Service.ImageHelper.LoadImage(GetType(), name);
+			return global::Service.ImageHelper.LoadImage(GetType(), name);
 		}
 
 		public IxsafenToolWindow()

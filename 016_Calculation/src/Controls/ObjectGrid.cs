@@ -8,7 +8,6 @@ using System.Runtime.InteropServices;
 using Calculation.BaseControls;
 using Calculation.Database;
 using Calculation.Database.Filters;
-using Calculation.Database.ListServices;
 using Calculation.Database.Service;
 
 namespace Calculation.Controls
@@ -293,13 +292,13 @@ namespace Calculation.Controls
         {
             this.components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(MultivalueEditorControl));
-            this.ixsafenPanel1 = new Calculation.BaseControls.IxsafenPanel();
+            this.ixsafenPanel1 = new Calculation.Controls.IxsafenPanel();
             this.bDown = new Calculation.BaseControls.IxsafenButton();
             this.bUp = new Calculation.BaseControls.IxsafenButton();
             this.bRemove = new Calculation.BaseControls.IxsafenButton();
             this.bAdd = new Calculation.BaseControls.IxsafenButton();
-            this.ixsafenPanel2 = new Calculation.BaseControls.IxsafenPanel();
-            this.ixsafenEditableListBox = new Calculation.Database.ListServices.ObjectsGridView();
+            this.ixsafenPanel2 = new Calculation.Controls.IxsafenPanel();
+            this.ixsafenEditableListBox = new Calculation.Controls.ObjectsGridView();
             ((System.ComponentModel.ISupportInitialize)(this.ixsafenPanel1)).BeginInit();
             this.ixsafenPanel1.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.ixsafenPanel2)).BeginInit();
@@ -413,7 +412,7 @@ namespace Calculation.Controls
             this.ixsafenEditableListBox.TabIndex = 1;
             this.ixsafenEditableListBox.UseCachedObject = false;
             this.ixsafenEditableListBox.SelectionChanged += new System.EventHandler(this.ixsafenEditableListBox_SelectionChanged);
-            this.ixsafenEditableListBox.ValueChanged += new Calculation.Database.ValueChangedEventHandler(this.ixsafenEditableListBox_ValueChanged);
+            this.ixsafenEditableListBox.ValueChanged += new Calculation.Controls.ValueChangedEventHandler(this.ixsafenEditableListBox_ValueChanged);
             this.ixsafenEditableListBox.Changed += new System.EventHandler(this.ixsafenEditableListBox_Changed);
             // 
             // MultivalueEditorControl

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using DevExpress.XtraGrid;
-using DevExpress.XtraGrid.Helpers;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraPrinting;
@@ -17,9 +16,7 @@ using Calculation.Service;
 using Calculation.Interfaces;
 using DevExpress.XtraEditors;
 using Calculation.Database.Service;
-using DevExpress.Printing.Core;
 using System.Drawing.Printing;
-using DevExpress.XtraPrinting.Drawing;
 using System.Data;
 using System.Drawing;
 using Service;
@@ -27,7 +24,6 @@ using System.Threading.Tasks;
 using DevExpress.XtraGrid.Columns;
 using System.Runtime.Remoting.Messaging;
 using Calculation.Controls.DataGrid.Editor;
-using DevExpress.XtraGrid.Selection;
 
 namespace Calculation.Controls
 {

@@ -5,10 +5,8 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.ComponentModel;
 
-using Calculation.UI;
 using Calculation.BaseControls;
 
-using Calculation.ClassesForPriceTable;
 using Calculation.Database;
 using Calculation.Database.Filters;
 using Calculation.Service;

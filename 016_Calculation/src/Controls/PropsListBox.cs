@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using Calculation.Database.Service;
-using DevExpress.XtraEditors.DXErrorProvider;
 using System.Drawing.Design;
 
 

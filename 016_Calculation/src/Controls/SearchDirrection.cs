@@ -16,6 +16,7 @@ namespace Calculation.Controls
         /// <summary>
         /// Полный поиск документа
         /// </summary>
-        EntireDocSearch
+        EntireDocSearch,
+        All = EntireDocSearch
     }
 }

@@ -3,7 +3,6 @@ using Calculation.BaseControls;
 using Calculation.Database;
 using Calculation.Controls.Dialogs;
 using DevExpress.XtraEditors.Controls;
-using DevExpress.XtraEditors.DXErrorProvider;
 using DevExpress.XtraEditors.Drawing;
 
 namespace Calculation.Controls

@@ -3,8 +3,6 @@ using System.Windows.Forms;
 using DevExpress.XtraTreeList.Nodes;
 using Calculation.Database;
 using Calculation.BaseControls;
-using DevExpress.XtraGrid.Views.Layout;
-using Calculation.ExportToWord.ConvertToHtml;
 using Calculation.Controls.Filters;
 using Calculation.Database.Filters;
 

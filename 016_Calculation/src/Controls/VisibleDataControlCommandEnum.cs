@@ -21,6 +21,7 @@ namespace Calculation.Controls
         Find = 32,
         SelectAll = 64,
         Add = 128,
-        Remove = 256
+        Remove = 256,
+        Default = All
     }
 }

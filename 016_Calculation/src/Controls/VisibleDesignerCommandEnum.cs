@@ -13,6 +13,7 @@ namespace Calculation.Controls
     public enum VisibleDesignerCommandEnum
     {
         All = 0,
+        None = All,
         AddRow = 1,
         AddLink = 2,
         Remove = 4,

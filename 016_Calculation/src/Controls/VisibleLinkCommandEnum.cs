@@ -13,6 +13,7 @@ namespace Calculation.Controls
     public enum VisibleLinkCommandEnum
     {
         All = 0,
+        None = All,
         CreateRow = 1,
         CreateVersion = 2,
         AddRow = 4,

@@ -9,6 +9,8 @@ namespace Calculation.Controls
         XP,
         Win9x,
         DoubleDots,
-        Lines
+        Lines,
+        Windows2000,
+        Default = Mozilla
     }
 }

@@ -8,7 +8,6 @@ using DevExpress.XtraBars;
 using Calculation.Database;
 using DevExpress.XtraEditors;
 using System.Diagnostics;
-using DevExpress.XtraNavBar;
 using System.Drawing;
 using DevExpress.XtraTreeList;
 using Service;

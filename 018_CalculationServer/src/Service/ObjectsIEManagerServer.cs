@@ -2,17 +2,13 @@ using System;
 using System.Windows.Forms;
 using Calculation.Database;
 using System.Data.Common;
-using Calculation.Enums;
 using Calculation.Service;
 using Calculation.Controls;
 using CalculationServer.Properties;
 using Calculation.Dialogs;
 using CalculationServer.Services;
-using Calculation.Service.Logger;
-using CalculationServer.GSM;
 using Service;
 using Calculation.Interfaces;
-using Calculation.Interfaces.Services;
 using Calculation.Controls.Service;
 
 namespace CalculationServer.Service

@@ -3,10 +3,7 @@ using Calculation.Controls.Setting;
 using Calculation.Controls.Service;
 using Calculation.Database;
 using Calculation.Dialogs;
-using Calculation.Enums;
 using Calculation.Interfaces;
-using Calculation.Interfaces.Services;
-using Calculation.Interfaces.Settings;
 using Calculation.Service;
 using CalculationServer.Properties;
 using Service;
@@ -195,7 +192,7 @@ namespace CalculationServer.Services
                     {
                         // For a substituted drive, the letter is replaced by its target, e.g.
                         // "X:\bak" with X defined as "C:\Backups" gives "C:\Backups\bak".
-                        string ddName = GetDriveMapping(path[0]);
+                        string ddName = Environment.OSVersion.Platform == PlatformID.Win32NT ? GetDriveMapping(path[0]) : "";
                         if (ddName.Length > 1 && ddName[1] == ':')
                         {
                             path = path.Remove(0, 2);
@@ -297,6 +294,19 @@ namespace CalculationServer.Services
                         }
                        
                     }
+                    // MariaDB: a dump of each database made by mysqldump.
+                    if (DatabaseHelper.DBType == DBType.MySql)
+                    {
+                        newName = folder + String.Format("\\{0}({1}).sql", Settings.Default.DatabaseName, DateTime.Now.ToString("dd.MM.yyyy HH.mm.ss"));
+                        result += newName;
+                        DumpDatabase(Settings.Default.DatabaseName, newName);
+                        if ((BackUpOptions.Instance.BackUpAll | all) && !String.IsNullOrEmpty(Settings.Default.RecycleDatabaseName) && (DataSchema.Instance.Connector as LocalConnector).Connection1 != null)
+                        {
+                            newName = folder + String.Format("\\{0}({1}).sql", Settings.Default.RecycleDatabaseName, DateTime.Now.ToString("dd.MM.yyyy HH.mm.ss"));
+                            result += Environment.NewLine + newName;
+                            DumpDatabase(Settings.Default.RecycleDatabaseName, newName);
+                        }
+                    }
                     // Recorded after every run in an existing folder, even when no copy was made.
                     IUserPropertiesService propertyService = (DataSchema.Instance.Connector as LocalConnector).Services.GetService<IUserPropertiesService>();
                     propertyService.SetProperty(0, "BackUpDate", DateTime.Now.ToString(CultureInfo.InvariantCulture));
@@ -315,6 +325,28 @@ namespace CalculationServer.Services
                 throw;
             }
 
+        }
+
+        /// <summary>
+        /// Writes the dump of a MariaDB database of the settings' server into a file.
+        /// </summary>
+        private static void DumpDatabase(string databaseName, string fileName)
+        {
+            // The program's paths join with '\'; the tool gets the file name of this system.
+            fileName = fileName.Replace('\\', Path.DirectorySeparatorChar);
+            System.Diagnostics.ProcessStartInfo info = new System.Diagnostics.ProcessStartInfo("mysqldump",
+                String.Format("-h {0} -u {1} --single-transaction --result-file=\"{2}\" {3}", Settings.Default.Server, Settings.Default.DatabaseUserName, fileName, databaseName));
+            info.UseShellExecute = false;
+            info.RedirectStandardError = true;
+            info.EnvironmentVariables["MYSQL_PWD"] = SecureIt.DecryptString(Settings.Default.DataBasePassword);
+            using (System.Diagnostics.Process process = System.Diagnostics.Process.Start(info))
+            {
+                string error = process.StandardError.ReadToEnd();
+                process.WaitForExit();
+                if (process.ExitCode != 0)
+                    throw new Exception("mysqldump: " + error);
+            }
+            LogManager.Add("Создана резервная копия " + fileName);
         }
 
         void bw_DoWork(object sender, DoWorkEventArgs e)

@@ -4,7 +4,6 @@ using System.Data.Common;
 using System.Data.SqlClient;
 using Calculation.Database;
 using Calculation.Database.Interfaces;
-using Calculation.Enums;
 using Calculation.Interfaces;
 using Calculation.Service;
 using CalculationServer.Service;

@@ -29,9 +29,9 @@ namespace CalculationServer.Services
 
 				List<object> vals = new List<object>();
 
-				using (Calculation.Database.RemoteServerConnector c =
+				using (RemoteServerConnector c =
 
-					new Calculation.Database.RemoteServerConnector(Connector))
+					new RemoteServerConnector(Connector))
 
 				{
 

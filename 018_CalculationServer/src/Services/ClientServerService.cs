@@ -6,6 +6,7 @@ using System.Linq;
 
 
 using Service = global::Calculation.Service;
+using Calculation.Controls.Service;
 
 namespace CalculationServer.Services
 {

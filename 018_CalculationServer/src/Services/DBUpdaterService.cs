@@ -1,17 +1,10 @@
 using System;
 using System.Data;
 using System.Data.Common;
-using Zyan;
-using Zyan.Communication;
-using Zyan.Communication.Notification;
-using Zyan.Communication.ObjectLifetime.Lease;
 using Calculation.Interfaces;
 using Calculation.Service;
 using Calculation.Database;
 using Calculation.Database.Interfaces;
-using Calculation.Windows.Service;
-using Calculation.CalcServer;
-using Calculation.CalcServer.Services;
 using Calculation.Controls.Service;
 using CalculationServer;
 using CalculationServer.Services;
@@ -21,7 +14,7 @@ namespace CalculationServer.Services
 	/// <summary>
     /// <copydoc cref="Calculation.Interfaces.IDBUpdaterService" />
 	/// </summary>
-	internal class DBUpdaterService : Calculation.CalcServer.ServerService, Calculation.Interfaces.IDBUpdaterService
+	internal class DBUpdaterService : ServerService, Calculation.Interfaces.IDBUpdaterService
 	{
 		LocalConnector connector = null;
         public LocalConnector Connector
@@ -183,7 +176,7 @@ namespace CalculationServer.Services
                     string commande = "UPDATE Objects SET ParentObjId = 0 WHERE ParentObjId IS NULL";
                     DbCommand command1 = Connector.LC.CreateCommand();
                     command1.Connection = connection;
-                    command1.CommandText = Connector.LC.SetCommandText(commande);
+                    command1.CommandText = Connector.LC.SetCommandText(DBUpdater.MySqlDialect(commande));
                     command1.ExecuteNonQuery1();
 
                     command1 = Connector.LC.CreateCommand();
@@ -221,7 +214,7 @@ namespace CalculationServer.Services
                         + " FROM {0} t1 INNER JOIN Objects t2 on t1.ParentObjId = t2.Id ",
                                 tablename);
                         command1.Connection = connection;
-                        command1.CommandText = Connector.LC.SetCommandText(commande);
+                        command1.CommandText = Connector.LC.SetCommandText(DBUpdater.MySqlDialect(commande));
                         // res is the count of custom rows that found a matching Objects row.
                         int res = command1.ExecuteNonQuery1();
                         LogManager.Add(string.Format("Перенесено {0} записей из таблицы {1} ", res, tablename), false);
@@ -256,7 +249,7 @@ namespace CalculationServer.Services
                         ,
                                 tablename);
                         command1.Connection = connection;
-                        command1.CommandText = Connector.LC.SetCommandText(commande);
+                        command1.CommandText = Connector.LC.SetCommandText(DBUpdater.MySqlDialect(commande));
                         object o = command1.ExecuteScalar();
                         if (o != null)
                         {
@@ -267,7 +260,7 @@ namespace CalculationServer.Services
                               " WHERE Properties.ParentType = 'Objects' AND Properties.ParentObjId IN (SELECT Id FROM {0})",
                                     tablename);
                             command1.Connection = connection;
-                            command1.CommandText = Connector.LC.SetCommandText(commande);
+                            command1.CommandText = Connector.LC.SetCommandText(DBUpdater.MySqlDialect(commande));
                             int res = command1.ExecuteNonQuery1();
                             LogManager.Add(string.Format("Перенесено {0} свойств из таблицы {1} ", res, tablename), false);
                         }
@@ -361,7 +354,7 @@ namespace CalculationServer.Services
                         command.Parameters.Add(LocalConnectorHelper.CreateParam(DbType.Guid, "@ParentChapterId",
                                                            lt.ParentChapter.ProductId));
                         command.Parameters.Add(LocalConnectorHelper.CreateParam(DbType.Guid, "@ChildChapterId", lt.ChildChapterId));
-                        command.CommandText = Connector.LC.SetCommandText(commande);
+                        command.CommandText = Connector.LC.SetCommandText(DBUpdater.MySqlDialect(commande));
                         res = command.ExecuteNonQuery1();
                         LogManager.Add(string.Format("Создано {0} новых записей в таблице {1} ", res, tablename2), false);
 
@@ -388,7 +381,7 @@ namespace CalculationServer.Services
                         + " FROM {0} t1 INNER JOIN Links t2 on t1.ParentObjId = t2.Id",
                                 tablename2);
                         command.Connection = connection;
-                        command.CommandText = Connector.LC.SetCommandText(commande);
+                        command.CommandText = Connector.LC.SetCommandText(DBUpdater.MySqlDialect(commande));
                         res = command.ExecuteNonQuery1();
                         LogManager.Add(string.Format("Перенесено {0} записей из таблицы {1} ", res, tablename2), false);
                     }
@@ -485,7 +478,7 @@ namespace CalculationServer.Services
                             + " FROM {0} t1 INNER JOIN {1} t2 on t1.ObjectId = t2.ChildObjId",
                                 tablename, tablename2);
                     command.Connection = connection;
-                    command.CommandText = Connector.LC.SetCommandText(commande);
+                    command.CommandText = Connector.LC.SetCommandText(DBUpdater.MySqlDialect(commande));
                     int res = command.ExecuteNonQuery1();
                 }
             }
@@ -559,7 +552,7 @@ namespace CalculationServer.Services
            "ID_" + tablename, tablename
             );
             command.Connection = connection;
-            command.CommandText = this.Connector.LC.SetCommandText(commande);
+            command.CommandText = this.Connector.LC.SetCommandText(DBUpdater.MySqlDialect(commande));
             int res = command.ExecuteNonQuery1();
 
             foreach (LinkTemplate lt in ce.ConsistedChapters)
@@ -573,11 +566,35 @@ namespace CalculationServer.Services
                    "ID_" + tablename2, tablename2
                     );
                     command.Connection = connection;
-                    command.CommandText = Connector.LC.SetCommandText(commande);
+                    command.CommandText = Connector.LC.SetCommandText(DBUpdater.MySqlDialect(commande));
                     res = command.ExecuteNonQuery1();
                 }
             }
             LogManager.Add("Shrink " + ce.TableName, true);
+        }
+
+        /// <summary>
+        /// Runs ClearChapter over the element chapters of every part, on both databases.
+        /// </summary>
+        public void ClearDatabase()
+        {
+            if (DataSchema.Instance != null)
+            {
+                foreach (Part part in DataSchema.Instance.Parts)
+                {
+                    if (part.Config.AllChapters == null)
+                        continue;
+                    BaseChapterList chapters = part.Config.AllChapters.GetAllChapters();
+                    foreach (BaseChapter bc in chapters)
+                    {
+                        if (!(bc is ChapterElement) || (bc is KoefChapter))
+                            continue;
+                        ClearChapter(bc as ChapterElement, this.Connector.Connection);
+                        if (Connector.Connection1 != null)
+                            ClearChapter(bc as ChapterElement, Connector.Connection1);
+                    }
+                }
+            }
         }
 
         /// <copydoc cref="Calculation.Interfaces.IDBUpdaterService.ClearChapter" />
@@ -599,7 +616,7 @@ namespace CalculationServer.Services
                         commande = string.Format("ALTER TABLE {0} ALTER COLUMN {1} tinyint NULL",
                         tablename, pt.Name + "_F");
                         command.Connection = connection;
-                        command.CommandText = Connector.LC.SetCommandText(commande);
+                        command.CommandText = Connector.LC.SetCommandText(DBUpdater.MySqlDialect(commande));
                         res = command.ExecuteNonQuery1();
                     }
                 }
@@ -616,35 +633,35 @@ namespace CalculationServer.Services
                     commande = string.Format("UPDATE {0} SET ReplacedId = {1} WHERE ReplacedId = {2}",
                     tablename2, LocalConnectorHelper.CreateParam(DbType.Guid, DBNull.Value), LocalConnectorHelper.CreateParam(DbType.Guid, Guid.Empty));
                     command.Connection = connection;
-                    command.CommandText = Connector.LC.SetCommandText(commande);
+                    command.CommandText = Connector.LC.SetCommandText(DBUpdater.MySqlDialect(commande));
                     res = command.ExecuteNonQuery1();
 
                     command = Connector.LC.CreateCommand();
                     commande = string.Format("UPDATE {0} SET SubstituteId = {1} WHERE SubstituteId = {2}",
                     tablename2, LocalConnectorHelper.CreateParam(DbType.Guid, DBNull.Value), LocalConnectorHelper.CreateParam(DbType.Guid, Guid.Empty));
                     command.Connection = connection;
-                    command.CommandText = Connector.LC.SetCommandText(commande);
+                    command.CommandText = Connector.LC.SetCommandText(DBUpdater.MySqlDialect(commande));
                     res = command.ExecuteNonQuery1();
 
                     command = Connector.LC.CreateCommand();
                     commande = string.Format("UPDATE {0} SET ObjectFlags = {1} WHERE ObjectFlags = {2}",
                     tablename2, LocalConnectorHelper.CreateParam(DbType.Guid, DBNull.Value), LocalConnectorHelper.CreateParam(DbType.Int32, 0));
                     command.Connection = connection;
-                    command.CommandText = Connector.LC.SetCommandText(commande);
+                    command.CommandText = Connector.LC.SetCommandText(DBUpdater.MySqlDialect(commande));
                     res = command.ExecuteNonQuery1();
 
                     command = Connector.LC.CreateCommand();
                     commande = string.Format("UPDATE {0} SET DocumentID = {1} WHERE DocumentID = {2}",
                     tablename2, LocalConnectorHelper.CreateParam(DbType.Guid, DBNull.Value), LocalConnectorHelper.CreateParam(DbType.Guid, Guid.Empty));
                     command.Connection = connection;
-                    command.CommandText = Connector.LC.SetCommandText(commande);
+                    command.CommandText = Connector.LC.SetCommandText(DBUpdater.MySqlDialect(commande));
                     res = command.ExecuteNonQuery1();
 
                     command = Connector.LC.CreateCommand();
                     commande = string.Format("UPDATE {0} SET DocumentType = {1} WHERE DocumentType = {2}",
                     tablename2, LocalConnectorHelper.CreateParam(DbType.Guid, DBNull.Value), LocalConnectorHelper.CreateParam(DbType.Guid, Guid.Empty));
                     command.Connection = connection;
-                    command.CommandText = Connector.LC.SetCommandText(commande);
+                    command.CommandText = Connector.LC.SetCommandText(DBUpdater.MySqlDialect(commande));
                     res = command.ExecuteNonQuery1();
 
                     foreach (PropertyTemplate pt in lt.Properties)
@@ -661,7 +678,7 @@ namespace CalculationServer.Services
                                 commande = string.Format("UPDATE {0} SET {1} = {2} WHERE {1} = {3}",
                                 tablename2, pt.Name, LocalConnectorHelper.CreateParam(DbType.Guid, DBNull.Value), LocalConnectorHelper.CreateParam(o2));
                                 command.Connection = connection;
-                                command.CommandText = Connector.LC.SetCommandText(commande);
+                                command.CommandText = Connector.LC.SetCommandText(DBUpdater.MySqlDialect(commande));
                                 res = command.ExecuteNonQuery1();
                             }
 
@@ -672,14 +689,14 @@ namespace CalculationServer.Services
                                 commande = string.Format("UPDATE {0} SET {1} = {2} WHERE {1} = {3}",
                                 tablename2, pt.Name + "_F", LocalConnectorHelper.CreateParam(DbType.Guid, DBNull.Value), LocalConnectorHelper.CreateParam(DbType.Int32, 0));
                                 command.Connection = connection;
-                                command.CommandText = Connector.LC.SetCommandText(commande);
+                                command.CommandText = Connector.LC.SetCommandText(DBUpdater.MySqlDialect(commande));
                                 res = command.ExecuteNonQuery1();
 
                                 command = Connector.LC.CreateCommand();
                                 commande = string.Format("ALTER TABLE {0} ALTER COLUMN {1} tinyint NULL",
                                 tablename2, pt.Name + "_F");
                                 command.Connection = connection;
-                                command.CommandText = Connector.LC.SetCommandText(commande);
+                                command.CommandText = Connector.LC.SetCommandText(DBUpdater.MySqlDialect(commande));
                                 res = command.ExecuteNonQuery1();
                             }
                         }
@@ -713,14 +730,14 @@ namespace CalculationServer.Services
             // a row with Id -5 becomes 5 only after the copy with Id 5 is gone.
             string commande = string.Format("DELETE FROM {0} WHERE UserId <> 0 AND Id > 0", tablename);
             command.Connection = connection;
-            command.CommandText = Connector.LC.SetCommandText(commande);
+            command.CommandText = Connector.LC.SetCommandText(DBUpdater.MySqlDialect(commande));
             int res = command.ExecuteNonQuery1();
 
             command = Connector.LC.CreateCommand();
             // Negated Id and cleared UserId mark the rows as checked in again.
             commande = string.Format("UPDATE {0} SET Id = -Id, UserId = 0 WHERE Id < 0", tablename);
             command.Connection = connection;
-            command.CommandText = Connector.LC.SetCommandText(commande);
+            command.CommandText = Connector.LC.SetCommandText(DBUpdater.MySqlDialect(commande));
             res = command.ExecuteNonQuery1();
         }
     }

@@ -79,9 +79,9 @@ namespace CalculationServer.Services
 				string outname = "";
 
 				if (fb2 != null && fb2.UseService)
-					return fb2.GetAssembly(df, ref outname, false);
+					return fb2.GetAssembly(df, out outname, false);
 				else
-					return fb.GetAssembly(df, ref outname, false);
+					return fb.GetAssembly(df, out outname, false);
 
 			}
 			else

@@ -4,13 +4,11 @@ using System.ComponentModel;
 using System.Windows.Forms;
 
 using Calculation;
-using Calculation.Helpers;
 using Calculation.Database;
 using Calculation.Controls.CommonControls;
 
 
 using DevExpress.Data;
-using DevExpress.Data.Filtering;
 using DevExpress.XtraGrid.Columns;
 
 

@@ -33,7 +33,7 @@ namespace Calculation.Editors
             Bitmap bitmap = null;
             try
             {
-                Service.IxsafenStream stream = new Service.IxsafenStream();
+                global::Service.IxsafenStream stream = new global::Service.IxsafenStream();
                 doc.CopyToStream(stream);
                 bitmap = new System.Drawing.Bitmap(stream);
             }

@@ -7,7 +7,6 @@ using Calculation.Controls;
 using Calculation.Controls.Dialogs;
 using Calculation.Controls.Service;
 using Calculation.Database;
-using Calculation.Controls.Service.Actions;
 using Calculation.Interfaces;
 using Calculation.Properties;
 using DevExpress.XtraBars;
@@ -86,11 +85,11 @@ namespace Calculation.Forms
                     {
                         var objectBase = obj as ObjectBase;
                         if (objectBase.Chapter != null)
-                            image = objectBase.Chapter.Image;
+                            image = objectBase.Chapter.Image as Image;
                         // A chapter item shows its own image, which takes priority over the image
                         // of the chapter it belongs to.
                         if (objectBase is BaseChapter)
-                            image = (objectBase as BaseChapter).Image;
+                            image = (objectBase as BaseChapter).Image as Image;
                     }
                     if (image != null) 
                         imgItem.ImageIndex = ((ImageList)this.ixsafenListBox.ImageList).Images.Add(image, Color.Transparent);

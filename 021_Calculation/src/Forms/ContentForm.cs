@@ -11,7 +11,6 @@ using Calculation.BaseControls;
 using Calculation.Controls.Interfaces;
 using Service;
 using Calculation.Database.Interfaces;
-using Calculation.Database.Configurator;
 using Calculation.HelperClasses;
 using Calculation.Common;
 using Calculation.Controls.Service;
@@ -22,7 +21,6 @@ using Calculation.Controls.Forms;
 using DevExpress.XtraBars;
 using Calculation.Database.Service;
 using System.Drawing;
-using Calculation.Controls.Grid.HelperClasses;
 using Calculation.Service;
 using Calculation.Dialogs;
 using Calculation.Interfaces;
@@ -30,7 +28,6 @@ using Calculation.Controls.Filters;
 
 using SampleDesignerApplication;
 using Calculation.Controls.FormsDesigner;
-using Calculation.Tasks;
 using Calculation.Controls.FormsDesigner.Controls;
 using Controls.Selections;
 using System.ComponentModel;
@@ -1732,7 +1729,7 @@ namespace Calculation.Forms
 							if (!save || (rm.ResaveReport(obj)))
 							{
 								string errors = null;
-								rm.CompileReport(obj, ref errors);
+								rm.CompileReport(obj, out errors);
 								if ((errors != null) && (errors != string.Empty))
 								{
 									API.PrintOutput(obj.Caption + Environment.NewLine + errors);
@@ -1775,7 +1772,7 @@ namespace Calculation.Forms
 								rm.ResaveReport(obj);
 							}
 							string errors = null;
-							rm.CompileReport(obj, ref errors);
+							rm.CompileReport(obj, out errors);
 							if ((errors != null) && (errors != string.Empty))
 							{
 								API.PrintOutput(obj.Caption + Environment.NewLine + errors);
@@ -3111,7 +3108,7 @@ namespace Calculation.Forms
 				// For real views, window repainting is frozen during the control swap to prevent
 				// flicker. EmptyView, which Dispose assigns, skips the lock, because the handle
 				// may already be going away.
-				if (!(value is EmptyView)) Service.Win32.WinLockWindowUpdate(Handle);
+				if (!(value is EmptyView)) global::Service.Win32.WinLockWindowUpdate(Handle);
 
 				splitContainer2.BeginInit();
 
@@ -3168,7 +3165,7 @@ namespace Calculation.Forms
 
 				// Releases the repaint freeze taken at the start of the setter. Any path that
 				// returns early must do the same.
-				if (!(value is EmptyView)) Service.Win32.WinLockWindowUpdate(IntPtr.Zero);
+				if (!(value is EmptyView)) global::Service.Win32.WinLockWindowUpdate(IntPtr.Zero);
 
 				splitContainer2.Panel1.ResumeLayout(false);
 				splitContainer2.Panel1.PerformLayout();

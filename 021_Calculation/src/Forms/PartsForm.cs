@@ -13,6 +13,7 @@ using Calculation.Service;
 using Service;
 
 using Interfaces;
+using Calculation.Interfaces;
 using DevExpress.XtraEditors;
 using DevExpress.XtraBars;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using Calculation.BaseControls;
-using Calculation.Constants;
 using Service;
 using Calculation.Interfaces;
 using Calculation.Database;

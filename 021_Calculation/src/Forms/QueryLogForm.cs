@@ -10,7 +10,7 @@ namespace Calculation.Forms
 {
 	public class QueryLogForm : IxsafenToolWindow
 	{
-		public static OutputForm Instance;
+		public static QueryLogForm Instance;
 		private IxsafenDataGridView grid;
 
         private System.ComponentModel.IContainer components = null;

@@ -2,7 +2,6 @@ using Calculation;
 using Calculation.Controls;
 using Calculation.Controls.FormsDesigner.Controls;
 using Calculation.Database;
-using Calculation.Database.Raws;
 using System;
 
 using System.Windows.Forms;
@@ -16,8 +15,6 @@ using System.ServiceProcess;
 using System.Resources;
 using System.Management;
 using Zyan.Communication;
-using ZyanCSCalculationControlObject;
-using ImplementationCalculationControl;
 using System.Windows.Forms.DataVisualization.Charting;
 using DevExpress.LookAndFeel;
 

@@ -5,12 +5,8 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using Calculation.Controls;
 using Calculation.Controls.FormsDesigner.Controls;
-using Calculation.BaseLogic;
-using Calculation.Logic;
 using Calculation.Forms;
 using Calculation;
-using Calculation.daFactory;
-using Calculation.DataAccess;
 
 namespace NamespaceShedulleForm
 {

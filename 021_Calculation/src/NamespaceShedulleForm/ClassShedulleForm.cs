@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using Calculation.Interfaces;
 using Calculation.Database;
-using Calculation.Database.Providers;
 using Calculation.Controls;
 using Service;
 using Calculation.Controls.FormsDesigner.Controls;

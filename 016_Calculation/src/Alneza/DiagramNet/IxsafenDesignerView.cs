@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using Calculation.Database;
 using Calculation.Database .Interfaces;
-using Calculation.Database.Objects;
 using Calculation.Controls;
 
 namespace Alneza.DiagramNet

@@ -44,7 +44,7 @@ namespace Calculation.Configurator.Controls
 			BaseChapterList ret= new BaseChapterList();
 			for (int i = 0; i < ixsafenListBox3.Items.Count; i++)
 			{
-				BaseChapter bc= ixsafenListBox3.Items[i].Value as BaseChapter;
+				BaseChapter bc= ixsafenListBox3.Items[i] as BaseChapter;
 				ret.Add(bc);
 			}
 			return ret;

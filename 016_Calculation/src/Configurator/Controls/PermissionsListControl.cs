@@ -5,7 +5,6 @@ using Calculation.BaseControls;
 using Calculation.Controls;
 using Calculation.Database;
 
-using Calculation.Grid.Grid;
 using Calculation.Interfaces;
 
 namespace Calculation.Configurator.Controls

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using Calculation.BaseControls;
 
-using Calculation.Grid.Grid;
 
 using DevExpress.XtraEditors.Filtering;
 namespace Calculation.Configurator.Controls

@@ -2,7 +2,6 @@ using System;
 using DevExpress.XtraPrinting.BarCode;
 using System.Windows.Forms;
 using DevExpress.XtraReports.UI;
-using DevExpress.XtraReports.Native;
 using DevExpress.XtraPrinting.BarCode.Native;
 
 namespace Calculation.Controls.BarCodes

@@ -10,8 +10,6 @@ using Calculation.Controls;
 using Calculation.BaseControls;
 using Calculation.Service;
 using Calculation.Database;
-using Calculation.Utils;
-using Calculation.Connector;
 using Calculation.Database.Service;
 
 using Service;

@@ -12,7 +12,6 @@ using Calculation.BaseControls;
 using Calculation.Service;
 using Calculation.Database;
 using Calculation.Database.Service;
-using Calculation.Utils;
 
 using DevExpress.XtraBars;
 

@@ -99,7 +99,7 @@ namespace Calculation.Controls.CardViews
 		/// </summary>
 		/// <param name="sender">Команда</param>
 		/// <returns>True - команда доступна, False - команда недоступна</returns>
-		public override bool CanShowInContextMenu(Interfaces.ICommand sender)
+		public override bool CanShowInContextMenu(global::Calculation.Interfaces.ICommand sender)
 		{
 			switch(sender.CommandName)
 			{
@@ -114,7 +114,7 @@ namespace Calculation.Controls.CardViews
 		/// </summary>
 		/// <param name="sender">Команда</param>
 		/// <returns></returns>
-		public override bool Status(Interfaces.ICommand sender)
+		public override bool Status(global::Calculation.Interfaces.ICommand sender)
 		{
 			switch(sender.CommandName)
 			{
@@ -129,7 +129,7 @@ namespace Calculation.Controls.CardViews
 		/// </summary>
 		/// <param name="sender">Команда</param>
 		/// <returns></returns>
-		public override bool Execute(Interfaces.ICommand sender)
+		public override bool Execute(global::Calculation.Interfaces.ICommand sender)
 		{
 			switch(sender.CommandName)
 			{
@@ -315,7 +315,7 @@ namespace Calculation.Controls.CardViews
 		/// </summary>
 		/// <param name="sender">Команда</param>
 		/// <returns>True - команда доступна, False - команда недоступна</returns>
-		public override bool CanShowInContextMenu(Interfaces.ICommand sender)
+		public override bool CanShowInContextMenu(global::Calculation.Interfaces.ICommand sender)
 		{
 			switch(sender.CommandName)
 			{
@@ -330,7 +330,7 @@ namespace Calculation.Controls.CardViews
 		/// </summary>
 		/// <param name="sender">Команда</param>
 		/// <returns></returns>
-		public override bool Status(Interfaces.ICommand sender)
+		public override bool Status(global::Calculation.Interfaces.ICommand sender)
 		{
 			switch(sender.CommandName)
 			{
@@ -346,7 +346,7 @@ namespace Calculation.Controls.CardViews
 		/// </summary>
 		/// <param name="sender">Команда</param>
 		/// <returns></returns>
-		public override bool Execute(Interfaces.ICommand sender)
+		public override bool Execute(global::Calculation.Interfaces.ICommand sender)
 		{
 			switch(sender.CommandName)
 			{
@@ -500,7 +500,7 @@ namespace Calculation.Controls.CardViews
 		{
 			base.ShowView();
 
-			Interfaces.IHistory hh = DatabaseHelper.Connector.GetService<Interfaces.IHistory>();
+			global::Calculation.Interfaces.IHistory hh = DatabaseHelper.Connector.GetService<global::Calculation.Interfaces.IHistory>();
 			DataTable tb = hh.GetHistory(Objects[0].ObjectId);
 
 
@@ -519,12 +519,12 @@ namespace Calculation.Controls.CardViews
 
 			// Rows are ordered by change date.
 			ch.SortName = "Date";
-			ch.Filter.VisibleFields.Add(new Filters.Prop("User", false));
-			ch.Filter.VisibleFields.Add(new Filters.Prop("Change", false));
-			ch.Filter.VisibleFields.Add(new Filters.Prop("OldValue", false));
-			ch.Filter.VisibleFields.Add(new Filters.Prop("NewValue", false));
-			ch.Filter.VisibleFields.Add(new Filters.Prop("Date", false));
-            ch.Filter.VisibleFields.Add(new Filters.Prop("Connection", false));
+			ch.Filter.VisibleFields.Add(new Calculation.Database.Filters.Prop("User", false));
+			ch.Filter.VisibleFields.Add(new Calculation.Database.Filters.Prop("Change", false));
+			ch.Filter.VisibleFields.Add(new Calculation.Database.Filters.Prop("OldValue", false));
+			ch.Filter.VisibleFields.Add(new Calculation.Database.Filters.Prop("NewValue", false));
+			ch.Filter.VisibleFields.Add(new Calculation.Database.Filters.Prop("Date", false));
+            ch.Filter.VisibleFields.Add(new Calculation.Database.Filters.Prop("Connection", false));
 
 
 			var list = new ObjectBaseList();
@@ -595,7 +595,7 @@ namespace Calculation.Controls.CardViews
 		/// </summary>
 		/// <param name="sender">Команда</param>
 		/// <returns>True - команда доступна, False - команда недоступна</returns>
-		public override bool CanShowInContextMenu(Interfaces.ICommand sender)
+		public override bool CanShowInContextMenu(global::Calculation.Interfaces.ICommand sender)
 		{
 			switch(sender.CommandName)
 			{
@@ -610,7 +610,7 @@ namespace Calculation.Controls.CardViews
 		/// </summary>
 		/// <param name="sender">Команда</param>
 		/// <returns></returns>
-		public override bool Status(Interfaces.ICommand sender)
+		public override bool Status(global::Calculation.Interfaces.ICommand sender)
 		{
 			switch(sender.CommandName)
 			{
@@ -626,7 +626,7 @@ namespace Calculation.Controls.CardViews
 		/// </summary>
 		/// <param name="sender">Команда</param>
 		/// <returns></returns>
-		public override bool Execute(Interfaces.ICommand sender)
+		public override bool Execute(global::Calculation.Interfaces.ICommand sender)
 		{
 			switch(sender.CommandName)
 			{

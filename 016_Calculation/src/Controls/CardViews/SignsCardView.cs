@@ -97,10 +97,10 @@ namespace Calculation.Controls.CardViews
             ch.Properties.Add(new PropertyTemplate("ActualS", "Актуальность") { Type = PropertyType.Text });
 
             ch.SortName = "SignGraph";
-            ch.Filter.VisibleFields.Add(new Filters.Prop("Signer", false));
-            ch.Filter.VisibleFields.Add(new Filters.Prop("SignGraph", false));
-            ch.Filter.VisibleFields.Add(new Filters.Prop("Date", false));
-            ch.Filter.VisibleFields.Add(new Filters.Prop("ActualS", false));
+            ch.Filter.VisibleFields.Add(new Calculation.Database.Filters.Prop("Signer", false));
+            ch.Filter.VisibleFields.Add(new Calculation.Database.Filters.Prop("SignGraph", false));
+            ch.Filter.VisibleFields.Add(new Calculation.Database.Filters.Prop("Date", false));
+            ch.Filter.VisibleFields.Add(new Calculation.Database.Filters.Prop("ActualS", false));
 
 
             var list = new ObjectBaseList();
@@ -142,7 +142,7 @@ namespace Calculation.Controls.CardViews
         /// </summary>
         /// <param name="sender">Команда</param>
         /// <returns>True - команда доступна, False - команда недоступна</returns>
-        public override bool CanShowInContextMenu(Interfaces.ICommand sender)
+        public override bool CanShowInContextMenu(global::Calculation.Interfaces.ICommand sender)
         {
             switch (sender.CommandName)
             {
@@ -158,7 +158,7 @@ namespace Calculation.Controls.CardViews
         /// </summary>
         /// <param name="sender">Команда</param>
         /// <returns></returns>
-        public override bool Status(Interfaces.ICommand sender)
+        public override bool Status(global::Calculation.Interfaces.ICommand sender)
         {
             switch (sender.CommandName)
             {
@@ -176,7 +176,7 @@ namespace Calculation.Controls.CardViews
         /// </summary>
         /// <param name="sender">Команда</param>
         /// <returns></returns>
-        public override bool Execute(Interfaces.ICommand sender)
+        public override bool Execute(global::Calculation.Interfaces.ICommand sender)
         {
             switch (sender.CommandName)
             {

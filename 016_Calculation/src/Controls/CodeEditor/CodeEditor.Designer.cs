@@ -40,8 +40,8 @@ namespace Calculation.Controls.CodeEditor
             this.elementHost1 = new System.Windows.Forms.Integration.ElementHost();
             this.panel2 = new System.Windows.Forms.Panel();
             this.lbErrors = new Calculation.BaseControls.IxsafenListBox();
-            this.collapsibleSplitter2 = new Calculation.Controls.CodeEditor.CollapsibleSplitter();
-            this.collapsibleSplitter1 = new Calculation.Controls.CodeEditor.CollapsibleSplitter();
+            this.collapsibleSplitter2 = new Calculation.Controls.CollapsibleSplitter();
+            this.collapsibleSplitter1 = new Calculation.Controls.CollapsibleSplitter();
             this.barManager = new DevExpress.XtraBars.BarManager(this.components);
             this.popupMenu = new DevExpress.XtraBars.PopupMenu(this.components);
             this.barButtonItem1 = new DevExpress.XtraBars.BarButtonItem();
@@ -132,7 +132,7 @@ namespace Calculation.Controls.CodeEditor
             this.collapsibleSplitter2.TabIndex = 4;
             this.collapsibleSplitter2.TabStop = false;
             this.collapsibleSplitter2.UseAnimations = false;
-            this.collapsibleSplitter2.VisualStyle = Calculation.Controls.CodeEditor.VisualStyles.Mozilla;
+            this.collapsibleSplitter2.VisualStyle = Calculation.Controls.VisualStyles.Mozilla;
             // 
             // collapsibleSplitter1
             // 
@@ -147,7 +147,7 @@ namespace Calculation.Controls.CodeEditor
             this.collapsibleSplitter1.TabIndex = 1;
             this.collapsibleSplitter1.TabStop = false;
             this.collapsibleSplitter1.UseAnimations = false;
-            this.collapsibleSplitter1.VisualStyle = Calculation.Controls.CodeEditor.VisualStyles.Mozilla;
+            this.collapsibleSplitter1.VisualStyle = Calculation.Controls.VisualStyles.Mozilla;
             // 
             // barManager
             // 

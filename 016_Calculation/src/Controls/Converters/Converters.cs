@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using Calculation;
-using CBN=Calculation.BaseControls.IxsafenComboBoxNumeric;
 using Calculation.Database;
 using System.Drawing.Design;
 using System.Windows.Forms.Design;

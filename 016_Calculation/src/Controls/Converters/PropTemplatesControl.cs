@@ -7,7 +7,6 @@ using DevExpress.XtraBars;
 using System.Collections.Generic;
 using Calculation.BaseControls;
 using Calculation.Database;
-using Calculation.Engine;
 using Calculation.Controls.Dialogs;
 using Service;
 using Calculation.Interfaces;
@@ -575,7 +574,7 @@ namespace Calculation.Controls.Converters
             this.popupMenu1.LinksPersistInfo.AddRange(new DevExpress.XtraBars.LinkPersistInfo[] {
             new DevExpress.XtraBars.LinkPersistInfo(this.bCopy),
             new DevExpress.XtraBars.LinkPersistInfo(this.bPaste)});
-            this.popupMenu1.Manager = this.barManager1;
+            this.popupMenu1.Manager = this.ck;
             this.popupMenu1.Name = "popupMenu1";
             // 
             // bCopy
@@ -631,7 +630,7 @@ namespace Calculation.Controls.Converters
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.MinimumSize = new System.Drawing.Size(401, 0);
             this.Name = "PropTemplatesControl";
-            this.barManager1.SetPopupContextMenu(this, this.contextMenu);
+            this.ck.SetPopupContextMenu(this, this.contextMenu);
             this.Size = new System.Drawing.Size(948, 637);
             ((System.ComponentModel.ISupportInitialize)(this.panel1)).EndInit();
             this.panel1.ResumeLayout(false);

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using Calculation;
-using CBN=Calculation.BaseControls.IxsafenComboBoxNumeric;
 using Calculation.Database;
 using System.Drawing.Design;
 using System.Windows.Forms.Design;

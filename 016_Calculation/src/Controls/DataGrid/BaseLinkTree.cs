@@ -13,7 +13,6 @@ using DevExpress.XtraTreeList.Nodes;
 using DevExpress.XtraTreeList.Data;
 using DevExpress.XtraEditors;
 using Service;
-using DevExpress.Data.Helpers;
 using DevExpress.XtraEditors.Repository;
 using System.Drawing;
 using DevExpress.XtraTreeList.Menu;
@@ -28,10 +27,8 @@ using Controls.Filters;
 using DevExpress.Utils;
 using DevExpress.Utils.Menu;
 using DevExpress.XtraBars;
-using DevExpress.Printing;
 using Calculation.Controls.DataGrid.Editor;
 using DevExpress.XtraEditors.Mask;
-using DevExpress.Data.Filtering;
 using System.CodeDom;
 using System.Data;
 using Link = Calculation.Database.Link;
@@ -111,7 +108,7 @@ namespace Calculation.Controls.DataGrid
 
 					int result = 0;
 
-					bool filteringChapters = Service.Options.Instance.ViewOptions.GroupChapters;
+					bool filteringChapters = global::Calculation.Service.Options.Instance.ViewOptions.GroupChapters;
 					ObjectsGridViewComparer c = Comparer as ObjectsGridViewComparer;
 					if (c != null)
 						{
@@ -2178,8 +2175,8 @@ namespace Calculation.Controls.DataGrid
 					column.OptionsColumn.AllowSort = true;
 					column.SortMode = DevExpress.XtraGrid.ColumnSortMode.Custom;
 
-					if(prop.Frozen != FixedStyle.None)
-						column.Fixed = prop.Frozen;
+					if(prop.Frozen != FrozenType.None)
+						column.Fixed = (FixedStyle)prop.Frozen;
 
 					if (prop.Caption == string.Empty)
 						{
@@ -2248,8 +2245,8 @@ namespace Calculation.Controls.DataGrid
 				column.Caption = prop.Caption;
 				column.OptionsColumn.AllowSort = true;
 
-				if (prop.Frozen != FixedStyle.None)
-					column.Fixed = prop.Frozen;
+				if (prop.Frozen != FrozenType.None)
+					column.Fixed = (FixedStyle)prop.Frozen;
 
 				if (prop.Caption == string.Empty)
 					{
@@ -2337,8 +2334,8 @@ namespace Calculation.Controls.DataGrid
 						fixedWidth = false;
 						}
 
-					if (prop.Frozen != FixedStyle.None)
-						newBand.Fixed = prop.Frozen;
+					if (prop.Frozen != FrozenType.None)
+						newBand.Fixed = (FixedStyle)prop.Frozen;
 					}
 				else
 					{

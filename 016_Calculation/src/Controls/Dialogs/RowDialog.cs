@@ -7,7 +7,6 @@ using Calculation.BaseControls;
 using Calculation.Controls.CardViews;
 using Calculation.Controls.FormsDesigner.Controls;
 using Calculation.Controls.RowEditor;
-using Calculation.Controls.RowEditor.RowDisplayers;
 using Calculation.Database;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid;
@@ -29,7 +28,7 @@ namespace Calculation.Controls.Dialogs
         Image image;
         bool setted = false;
         bool changeable = false;
-        public CardObjectTag(string name, Image im, string text, bool setted, bool changeable)
+        public CardObjectTag(string name, Image im, string text, bool setted = false, bool changeable = false)
         {
             Name = name;
             Image = im;

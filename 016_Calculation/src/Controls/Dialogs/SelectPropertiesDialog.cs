@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using Calculation.BaseControls;
 using Calculation.Database;
 using Calculation.Database.Filters;
+using Controls.Filters;
 
 namespace Controls.Dialogs
 {

@@ -9,10 +9,11 @@ using System.Windows.Forms;
 using DevExpress.XtraBars;
 
 using Calculation.Service;
+using Service;
 
 namespace Calculation.Controls.Forms
 {
-	public partial class CardViewForm : Calculation.Controls.Forms.IxsafenToolWindow, global::Calculation.Interfaces.IDBObjectSelected, Calculation.Controls.Dialogs.ICardForm
+	public partial class CardViewForm : Calculation.Controls.IxsafenToolWindow, global::Calculation.Interfaces.IDBObjectSelected, Calculation.Controls.Dialogs.ICardForm
 	{
 
 		private Card card;
@@ -34,7 +35,7 @@ namespace Calculation.Controls.Forms
 			this.SetStyle(ControlStyles.DoubleBuffer, true);
 			this.SetStyle(ControlStyles.AllPaintingInWmPaint, true);
 			InitializeComponent();
-			DockableAreas = DevExpress.XtraBars.Docking.DockAreas.Document;
+			DockableAreas = Calculation.Controls.DockAreas.Document;
 		}
 
 		#region Методы работы с формой

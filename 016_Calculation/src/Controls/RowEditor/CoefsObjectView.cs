@@ -291,12 +291,12 @@ namespace Calculation.Controls.RowEditor
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
-            this.koefTree = new Calculation.Controls.RowEditor.KoefTree();
-            this.collapsibleSplitter1 = new BaseControls.CollapsibleSplitter();
+            this.koefTree = new Calculation.Controls.KoefTree();
+            this.collapsibleSplitter1 = new Calculation.Controls.CollapsibleSplitter();
             this.okCancelBar = new BaseControls.OKCancelBar();
             this.Grid = new Calculation.Controls.RowEditor.CoefCardViewGrid();
-            this.collapsibleSplitter2 = new BaseControls.CollapsibleSplitter();
-            this.ixsafenPanel1 = new BaseControls.IxsafenPanel();
+            this.collapsibleSplitter2 = new Calculation.Controls.CollapsibleSplitter();
+            this.ixsafenPanel1 = new Calculation.Controls.IxsafenPanel();
             this.coefEditor = new Calculation.Controls.FormsDesigner.SystemControls.CoefEditor();
             ((System.ComponentModel.ISupportInitialize)(this.popupMenu)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.Grid)).BeginInit();
@@ -341,7 +341,7 @@ namespace Calculation.Controls.RowEditor
             this.collapsibleSplitter1.TabIndex = 6;
             this.collapsibleSplitter1.TabStop = false;
             this.collapsibleSplitter1.UseAnimations = false;
-            this.collapsibleSplitter1.VisualStyle = BaseControls.VisualStyles.Mozilla;
+            this.collapsibleSplitter1.VisualStyle = VisualStyles.Mozilla;
             // 
             // okCancelBar
             // 
@@ -397,7 +397,7 @@ namespace Calculation.Controls.RowEditor
             this.collapsibleSplitter2.TabIndex = 14;
             this.collapsibleSplitter2.TabStop = false;
             this.collapsibleSplitter2.UseAnimations = false;
-            this.collapsibleSplitter2.VisualStyle = BaseControls.VisualStyles.Mozilla;
+            this.collapsibleSplitter2.VisualStyle = VisualStyles.Mozilla;
             // 
             // ixsafenPanel1
             // 

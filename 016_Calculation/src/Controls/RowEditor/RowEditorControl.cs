@@ -67,7 +67,7 @@ namespace Calculation.Controls.RowEditor
         /// Count of locking update
         /// </summary>
         private int lockUpdate=0;
-        Forms.Task UpdateControlStatusTask;
+        global::Calculation.Forms.Task UpdateControlStatusTask;
         bool updateStatus = false;
         bool updatedStatus = false;
         Row treeSelectedRow = null;
@@ -1036,7 +1036,7 @@ namespace Calculation.Controls.RowEditor
             // loop picks that up within about 50 ms.
             if (UpdateControlStatusTask == null)
             {
-                UpdateControlStatusTask = Forms.Task.StartHidedTask(UpdateControlStatusThread, UpdateControlStatusThreadCompleted, null);
+                UpdateControlStatusTask = global::Calculation.Forms.Task.StartHidedTask(UpdateControlStatusThread, UpdateControlStatusThreadCompleted, null);
                 UpdateControlStatusTask.ProgressChanged += UpdateControlStatusTask_ProgressChanged;
             }
         }
@@ -1577,7 +1577,7 @@ namespace Calculation.Controls.RowEditor
             this.Controls.Add(this.collapsibleSplitter1);
             this.Controls.Add(this.tree);
             this.Name = "RowEditorControl";
-            this.barManager.SetPopupContextMenu(this, this.contextMenu);
+            this.ck.SetPopupContextMenu(this, this.contextMenu);
             this.Size = new System.Drawing.Size(901, 545);
             this.Controls.SetChildIndex(this.panel1, 0);
             this.Controls.SetChildIndex(this.tree, 0);

@@ -8,7 +8,6 @@ using Calculation.Database;
 using Calculation.BaseControls;
 using Calculation.Controls;
 using Calculation.Controls.FormsDesigner.Controls;
-using Controls.PluginNodes.Editors;
 using Button = System.Windows.Forms.Button;
 using Controls.Selections.EditorElement;
 using Controls.Dialogs;

@@ -83,7 +83,7 @@ namespace Calculation.Controls.Service
 
         public static void SaveLog(DBObject obj, string path)
         {
-            BinaryProperty prop = DatabaseHelper.Connector.LoadProperty(obj, "WorkLog") as BinaryProperty;
+            BinaryProperty prop = DatabaseHelper.Connector.LoadProperty(obj, "WorkLog", obj.ObjectType) as BinaryProperty;
             // Nothing is written when the record has no WorkLog data; otherwise FileMode.Create
             // overwrites any existing file at path.
             if (prop!=null && prop.DataValue!=null)

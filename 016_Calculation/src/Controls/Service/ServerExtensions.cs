@@ -45,6 +45,10 @@ namespace Calculation.Controls.Service
         {
             try
             {
+                // MariaDB allows one open reader per connection, and readers are not always closed
+                // before the next command: the result is read at once.
+                if (com is MySqlConnector.MySqlCommand)
+                    return new BufferedDataReader(com.ExecuteReader());
                 return com.ExecuteReader();
             }
             catch (Exception ex)

@@ -88,9 +88,9 @@ namespace Calculation.Controls.Setting
 		{
 			get
 			{
-				if (Service.Options.Instance != null && Service.Options.Instance.Branchs != null && Service.Options.Instance.Branchs.ContainsKey("BackUpOptions"))
+				if (Calculation.Service.Options.Instance != null && Calculation.Service.Options.Instance.Branchs != null && Calculation.Service.Options.Instance.Branchs.ContainsKey("BackUpOptions"))
 				{
-					return Service.Options.Instance.Branchs["BackUpOptions"] as BackUpOptions;
+					return Calculation.Service.Options.Instance.Branchs["BackUpOptions"] as BackUpOptions;
 				}
 				return null;
 			}

@@ -292,9 +292,9 @@ namespace Calculation.Controls.Setting
 		{
 			get
 			{
-				if (Service.Options.Instance != null && Service.Options.Instance.Branchs != null && Service.Options.Instance.Branchs.ContainsKey("BarCodeOptions"))
+				if (Calculation.Service.Options.Instance != null && Calculation.Service.Options.Instance.Branchs != null && Calculation.Service.Options.Instance.Branchs.ContainsKey("BarCodeOptions"))
 				{
-					return Service.Options.Instance.Branchs["BarCodeOptions"] as BarCodeOptions;
+					return Calculation.Service.Options.Instance.Branchs["BarCodeOptions"] as BarCodeOptions;
 				}
 				return null;
 			}

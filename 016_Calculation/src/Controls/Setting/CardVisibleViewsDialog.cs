@@ -61,11 +61,11 @@ namespace Calculation.Controls.Setting
             get
             {
                 string result = string.Empty;
-                foreach (DevExpress.XtraEditors.Controls.CheckedListBoxItem item in alnezaCheckedListBox1.Items)
+                for (int i = 0; i < alnezaCheckedListBox1.Items.Count; i++)
                 {
-                    if(item.CheckState != System.Windows.Forms.CheckState.Checked)
+                    if(alnezaCheckedListBox1.GetItemCheckState(i) != System.Windows.Forms.CheckState.Checked)
                     {
-                        object ob = item.Value;
+                        object ob = alnezaCheckedListBox1.Items[i];
                         result += ob.GetType().Name + ";";
                     }
                 }

@@ -129,12 +129,12 @@ namespace Calculation.Controls.Setting
 		{
 			get
 			{
-				if (Service.Options.Instance != null &&
-					Service.Options.Instance.Branchs != null &&
-					Service.Options.Instance.Branchs.ContainsKey("ServerOptions"))
+				if (Calculation.Service.Options.Instance != null &&
+					Calculation.Service.Options.Instance.Branchs != null &&
+					Calculation.Service.Options.Instance.Branchs.ContainsKey("ServerOptions"))
 				{
 					// The "as" cast also gives null if the branch holds a different type.
-					return Service.Options.Instance.Branchs["ServerOptions"] as ServerOptions;
+					return Calculation.Service.Options.Instance.Branchs["ServerOptions"] as ServerOptions;
 				}
 				else
 					return null;

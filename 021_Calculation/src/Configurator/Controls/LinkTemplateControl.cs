@@ -194,8 +194,8 @@ namespace Calculation.Configurator.Controls
             this.formulaControlBeforeDelete = new Calculation.Controls.FormulaControl();
             this.formulaControlAfterSave = new Calculation.Controls.FormulaControl();
             this.formulaControlBeforeSave = new Calculation.Controls.FormulaControl();
-            this.formulaControlFormName = new Calculation.Configurator.FormulaControlScript();
-            this.formulaControlScriptScriptName = new Calculation.Configurator.FormulaControlScript();
+            this.formulaControlFormName = new Calculation.Configurator.Controls.FormulaControlScript();
+            this.formulaControlScriptScriptName = new Calculation.Configurator.Controls.FormulaControlScript();
             this.ixsafenTabPage3 = new Calculation.Controls.IxsafenTabPage();
             this.propertyCheckBoxCreateByDocuments = new Calculation.BaseControls.PropertyCheckBox();
             this.propertyCheckBoxCanReplace = new Calculation.BaseControls.PropertyCheckBox();

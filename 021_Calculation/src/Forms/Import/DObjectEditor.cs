@@ -4,7 +4,6 @@ using Calculation.Database;
 using Service;
 using Calculation.Service;
 using System.IO;
-using Calculation.Constants;
 
 namespace Calculation.Forms.Import
 {

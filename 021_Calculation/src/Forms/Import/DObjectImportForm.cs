@@ -214,7 +214,7 @@ namespace Calculation.Forms.Import
 			: base(form)
 		{
 			InitializeComponent();
-			this.AddCommand("InvertSelection","Обратить выделение","",false);
+			this.AddCommand("InvertSelection","Обратить выделение","",false, null, true, null, false, null, this);
 		}
 		/// <summary>
 		/// Drops references to the package and grid object on close so they are not kept alive by

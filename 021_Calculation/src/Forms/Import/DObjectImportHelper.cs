@@ -1,5 +1,4 @@
 using System;
-using Calculation.Controls.Setup;
 using Calculation.Database;
 using Calculation.Database.Service.Import;
 using Calculation.Service;

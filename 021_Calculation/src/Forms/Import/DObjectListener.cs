@@ -5,7 +5,6 @@ using System.Threading;
 using Calculation.Database;
 using Calculation.Database.Service;
 using Calculation.Service;
-using Calculation.Setup;
 using Service;
 
 namespace Calculation.Forms.Import

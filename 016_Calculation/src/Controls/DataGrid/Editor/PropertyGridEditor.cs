@@ -9,7 +9,6 @@ using System.Windows.Forms.Design;
 using System.Windows.Forms.PropertyGridInternal;
 using Calculation.Database;
 using DevExpress.XtraEditors;
-using Calculation.Controls.DataGrid.Report;
 
 namespace Calculation.Controls.DataGrid.Editor
 {

@@ -6,11 +6,8 @@ using System.ComponentModel;
 
 using DevExpress.Data;
 using DevExpress.XtraTreeList.ViewInfo;
-using DevExpress.XtraTreeList.Painter;
 using DevExpress.XtraTreeList.Nodes;
 using DevExpress.XtraTreeList.Nodes.Operations;
-using DevExpress.XtraTreeList.Registrator;
-using DevExpress.XtraTreeList.StyleFormatConditions;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.ViewInfo;

@@ -4,12 +4,9 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using Calculation.BaseControls;
-using Calculation.BaseControls.ActiproTextBox;
 using Calculation.Service;
 using Calculation.Controls.FormsDesigner.Controls.Converters;
 using Calculation.Database;
-using Calculation.ScriptLanguage;
-using Calculation.ScriptLanguage.AST.Expression;
 
 namespace Calculation.Controls.FormsDesigner.Controls
 {

@@ -8,7 +8,6 @@ using DevExpress.Utils.Menu;
 using DevExpress.XtraEditors;
 using DevExpress.Utils.Controls;
 using Calculation.Service;
-using Calculation.BaseControls.XtraDialogs.XtraValues;
 
 namespace Calculation.Controls.FormsDesigner.Controls
 {

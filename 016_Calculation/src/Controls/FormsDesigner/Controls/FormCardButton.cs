@@ -19,7 +19,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
     /// property.
     /// </summary>
     [ToolboxBitmap(typeof(FormCardButton), "ToolBox.Card16.png")]
-    public class FormCardButton : BaseFormControl, Calculation.Controls.Interfaces.IDataFormElement, Calculation.Controls.Interfaces.IShowElement, IShowCard, IXtraResizableControl
+    public class FormCardButton : BaseFormControl, IDataFormElement, IShowElement, IShowCard, IXtraResizableControl
     {
         FormTypeDescriptorContext context;
         FormServiceProvider service;
@@ -90,7 +90,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
         /// Unlike the grid, a list too short for Index leaves obj and the button state unchanged
         /// instead of clearing them.
         /// </summary>
-        void Calculation.Controls.Interfaces.IDataFormElement.SetObjects(DBObjectList objs)
+        void IDataFormElement.SetObjects(DBObjectList objs)
         {
             try
             {
@@ -122,7 +122,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
             finally { }
         }
 
-        bool Calculation.Controls.Interfaces.IDataFormElement.ObjectSetted
+        bool IDataFormElement.ObjectSetted
         {
             get
             {
@@ -214,14 +214,14 @@ namespace Calculation.Controls.FormsDesigner.Controls
         /// <summary>
         /// Replaces only the element at this control's Index; other indexes are ignored.
         /// </summary>
-        void Calculation.Controls.Interfaces.IDataFormElement.SetObject(DBObject obj, int index)
+        void IDataFormElement.SetObject(DBObject obj, int index)
         {
             if (objects != null && objects.Count > index)
             {
                 if (index == Index)
                 {
                     objects[index] = obj;
-                    ((Calculation.Controls.Interfaces.IDataFormElement)this).SetObjects(objects);
+                    ((IDataFormElement)this).SetObjects(objects);
                 }
             }
         }

@@ -7,9 +7,7 @@ using System.Design;
 using Calculation.Controls.FormsDesigner.Controls.Converters;
 using System.Drawing.Design;
 using Calculation.BaseControls;
-using Calculation.Controls.FormsDesigner.Controls.TypeEditors;
 using System.Drawing;
-using Calculation.Scripting;
 
 namespace Calculation.Controls.FormsDesigner.Controls
 {

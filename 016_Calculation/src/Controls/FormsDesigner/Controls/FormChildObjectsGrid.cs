@@ -21,9 +21,9 @@ namespace Calculation.Controls.FormsDesigner.Controls
     /// most members forward either to Grid or to its inner view, Tree.
     /// </summary>
     [ToolboxBitmap(typeof(FormChildObjectsGrid), "ToolBox.Grid-Group By.png")]
-    public class FormChildObjectsGrid : BaseFormControl, Calculation.Controls.Interfaces.IDataFormElement, 
-        Calculation.Controls.Interfaces.IShowElement, 
-        Calculation.Controls.Interfaces.IDataFormSaveable, IShowCard, Calculation.Controls.Interfaces.ISelectedItems
+    public class FormChildObjectsGrid : BaseFormControl, IDataFormElement, 
+        IShowElement, 
+        IDataFormSaveable, IShowCard, Calculation.Controls.Interfaces.ISelectedItems
     {
         DBObjectList objects;
         bool lockChanged = false;
@@ -519,7 +519,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
         /// Stores the list and picks the element at Index; if the list is null or too short, obj
         /// becomes null and the grid gets a null row.
         /// </summary>
-        void Calculation.Controls.Interfaces.IDataFormElement.SetObjects(DBObjectList objs)
+        void IDataFormElement.SetObjects(DBObjectList objs)
         {
             try
             {
@@ -536,7 +536,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
             finally { }
         }
 
-        bool Calculation.Controls.Interfaces.IDataFormElement.ObjectSetted
+        bool IDataFormElement.ObjectSetted
         {
             get
             {
@@ -717,14 +717,14 @@ namespace Calculation.Controls.FormsDesigner.Controls
         /// Replaces only this control's element; indexes other than Index, or out of range, are
         /// ignored.
         /// </summary>
-        void Calculation.Controls.Interfaces.IDataFormElement.SetObject(DBObject obj, int index)
+        void IDataFormElement.SetObject(DBObject obj, int index)
         {
             if (objects != null && objects.Count > index)
             {
                 if (index == Index)
                 {
                     objects[index] = obj;
-                    ((Calculation.Controls.Interfaces.IDataFormElement)this).SetObjects(objects);
+                    ((IDataFormElement)this).SetObjects(objects);
                 }
             }
         }
@@ -774,7 +774,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
 
         #region IDataFormSaveable Members
 
-        void Calculation.Controls.Interfaces.IDataFormSaveable.Save()
+        void IDataFormSaveable.Save()
         {
         }
 

@@ -12,15 +12,11 @@ using Interfaces;
 using System.Drawing;
 using Calculation.Interfaces;
 using Calculation.BaseControls;
-using Calculation.Command;
 using Calculation.Editors;
-using Calculation.Controls.Commands;
-using Calculation.Connectors;
 using Calculation.Controls.Interfaces;
 using System.Drawing.Design;
 using Calculation.Database.Interfaces;
 using Calculation.Database.Service;
-using Calculation.BaseControls.MessageBox;
 
 namespace Calculation.Controls.FormsDesigner.Controls
 {
@@ -274,6 +270,16 @@ namespace Calculation.Controls.FormsDesigner.Controls
 
         }
         #endregion
+
+        public virtual string GetBarCode(object row)
+        {
+            return null;
+        }
+
+        public virtual dynamic CheckBarCode(string barcode)
+        {
+            return null;
+        }
 
         #region protected override void OnPaint(PaintEventArgs e)
         protected override void OnPaint(PaintEventArgs e)

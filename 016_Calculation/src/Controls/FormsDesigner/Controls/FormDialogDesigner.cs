@@ -1,4 +1,3 @@
-using Calculation.CodeDomForm;
 using System.Windows.Forms.Design;
 using System.ComponentModel.Design;
 

@@ -1,9 +1,5 @@
 using System.Windows.Forms;
-using Calculation.Controls.FormsDesigner.Main;
-using DevExpress.XtraCharts.Native;
 using DevExpress.XtraCharts;
-using DevExpress.XtraGrid.Views.Layout;
-using DevExpress.XtraCharts.Design.Internal.NewUI;
 using DevExpress.XtraBars;
 
 

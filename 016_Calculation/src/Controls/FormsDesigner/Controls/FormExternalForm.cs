@@ -4,11 +4,8 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Drawing;
 using DevExpress.XtraEditors;
-using DevExpress.XtraLayout.Filtering;
 using DevExpress.XtraLayout;
-using DevExpress.Data.Filtering;
 using Calculation.Database.Filters;
-using Calculation.Database.Forms;
 using Calculation.Database;
 
 namespace Calculation.Controls.FormsDesigner.Controls
@@ -40,7 +37,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
                     return;
                 // When no form has that name, an empty placeholder is shown instead of an empty
                 // area.
-                contr = Calculation.Database.Forms.FormManager.Instance.GetFormByName(propName);
+                contr = Calculation.Controls.FormManager.Instance.GetFormByName(propName);
                 if (contr != null)
                 {
                     Controls.Clear();

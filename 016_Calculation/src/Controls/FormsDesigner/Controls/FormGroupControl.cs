@@ -2,13 +2,10 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Repository;
 using Calculation.Controls.Interfaces;
-using DevExpress.XtraLayout.Filtering;
 using DevExpress.XtraLayout;
 using DevExpress.Utils;
-using DevExpress.Data.Filtering;
 using Calculation.Database;
 using Calculation.Database.Filters;
-using Calculation.Database.Forms;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 
 namespace Calculation.Controls.FormsDesigner.Controls

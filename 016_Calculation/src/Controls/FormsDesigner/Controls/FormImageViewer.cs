@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using Calculation.Controls.FormsDesigner.Main;
 using Service;
 using System.Drawing;
 using Calculation.BaseControls;

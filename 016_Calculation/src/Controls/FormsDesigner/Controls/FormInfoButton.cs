@@ -31,13 +31,13 @@ namespace Calculation.Controls.FormsDesigner.Controls
         }
 
         /// <summary>
-        /// Edited in the designer through FormInfoEditor and FormInfoConverter; ShowHelp loads the
+        /// Edited in the designer through ConfigInfoEditor and ConfigInfoConverter; ShowHelp loads the
         /// stored string as RTF.
         /// </summary>
         [DisplayName("Текст справки")]
         [Category("Данные")]
-        [Editor(typeof(Converters.FormInfoEditor), typeof(System.Drawing.Design.UITypeEditor))]
-        [TypeConverter(typeof(Converters.FormInfoConverter))]
+        [Editor(typeof(Calculation.Controls.Converters.ConfigInfoEditor), typeof(System.Drawing.Design.UITypeEditor))]
+        [TypeConverter("Calculation.Database.Service.ConfigInfoConverter, Database")]
         public string Info
         {
             get { return info; }

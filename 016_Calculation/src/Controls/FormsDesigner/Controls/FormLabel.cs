@@ -4,12 +4,10 @@ using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
 
-using Calculation.AppContext;
 using Calculation.Database;
 using System.Collections.Generic;
 using DevExpress.Utils.Controls;
 using DevExpress.XtraEditors;
-using DevExpress.XtraEditors.DXErrorProvider;
 using Service;
 
 namespace Calculation.Controls.FormsDesigner.Controls

@@ -19,8 +19,8 @@ namespace Calculation.Controls.FormsDesigner.Controls
             : base()
         {
             this.OptionsView.EnableTransparentBackColor = true;
-            this.Padding = new Padding(0);
-            this.Margin = new Padding(0);
+            this.Padding = new System.Windows.Forms.Padding(0);
+            this.Margin = new System.Windows.Forms.Padding(0);
         }
 
         /// <summary>

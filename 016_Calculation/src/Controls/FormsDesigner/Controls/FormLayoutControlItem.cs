@@ -179,7 +179,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
             {
                 // The global caption auto-size option overrides any alignment stored on the item;
                 // the setter still stores the value, which comes back once the option is off.
-                if (Service.Options.Instance.ViewOptions.AutoSizeCaptions)
+                if (Calculation.Service.Options.Instance.ViewOptions.AutoSizeCaptions)
                 {
                     return TextAlignModeItem.AutoSize;
                 }

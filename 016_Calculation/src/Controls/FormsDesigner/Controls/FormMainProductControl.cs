@@ -6,16 +6,10 @@ using System.Drawing;
 using System.ComponentModel;
 using Calculation.BaseControls;
 using Calculation.Database;
-using Calculation.Controls.ObjectEditors;
-using Calculation.Controls.ObjectSelectors;
 using System.ComponentModel.Design;
 using System.Windows.Forms.Design;
 using Calculation.Controls.Dialogs;
 using Service;
-using Calculation.Controls.Dialogs.Edit;
-using Calculation.BaseControls.FilterForm;
-using Calculation.Database.Helpers;
-using Calculation.BaseControls.Edits;
 
 namespace Calculation.Controls.FormsDesigner.Controls
 {

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using Calculation.Database;
 using System.Drawing;
 using System.ComponentModel;
-using Calculation.ControlsService;
+using DevExpress.XtraEditors;
 using Calculation.Controls.FormsDesigner.Controls.Converters;
 using System.Reflection;
 using System.Drawing.Design;

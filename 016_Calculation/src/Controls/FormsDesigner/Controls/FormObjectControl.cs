@@ -7,6 +7,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Calculation.Controls.FormsDesigner.Designer.UI;
+using DevExpress.XtraEditors;
 using Calculation.Database;
 using Calculation.Controls.FormsDesigner.Controls;
 

@@ -3,38 +3,28 @@ using System.ComponentModel.Design;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using Calculation.ExtendedGrid;
 using Calculation.Database;
-using Calculation.LogicalCalculation.Objects;
-using Calculation.LogicalCalculation;
-using Calculation.LogicalCalculation.Structures;
 using Calculation.Database.Filters;
 using Calculation.Database.Service;
 using Service;
-using DevExpress.XtraGrid.Views.Layout.ViewInfo;
 using System.ComponentModel;
 using Calculation.Controls.Converters;
 using DevXtr = DevExpress.XtraGrid;
-using LogicForm = Calculation.LogicalCalculation.LogicForm;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
-using DevExpress.XtraGrid.Views.Base.ViewInfo;
 using DevExpress.XtraGrid.Views.Grid;
 using Calculation.Controls.Interfaces;
 using DevExpress.Utils.Controls;
 using DevExpress.XtraGrid.Drawing;
-using Calculation.Database.Validations;
 using DevExpress.XtraEditors.ViewInfo;
 using Calculation.Controls;
-using Calculation.Controls.ExtendedGrid;
 using Calculation.Controls.FormsDesigner.Controls.Converters;
-using Calculation.Database.Connections;
 
 namespace Calculation.Controls.FormsDesigner.Controls
 {
     [ToolboxBitmap(typeof(FormObjectGrid), "ToolBox.Grid-2.png")]
-    public class FormObjectGrid : BaseFormControl, Interfaces.IDataFormSaveable, Interfaces.IShowCard, DevExpress.Utils.Controls.IXtraResizableControl,
-        ISelectedItems, IShowElement, Interfaces.IDataFormElement, Interfaces.IPropertyDescriptorItem
+    public class FormObjectGrid : BaseFormControl, IDataFormSaveable, IShowCard, DevExpress.Utils.Controls.IXtraResizableControl,
+        ISelectedItems, IShowElement, IDataFormElement, IPropertyDescriptorItem
     {
         private bool lockChanged;
         private DBObject obj;
@@ -639,7 +629,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
                 UpdateControls();
         }
 
-        void Interfaces.IDataFormSaveable.Save()
+        void IDataFormSaveable.Save()
         {
         }
 

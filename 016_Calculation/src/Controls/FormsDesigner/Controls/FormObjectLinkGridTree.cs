@@ -9,13 +9,8 @@ using DevExpress.XtraTreeList;
 using Calculation.Database;
 using Calculation.Database.Filters;
 using Calculation.Database.Service;
-using Calculation.Database.Forms;
-using Calculation.Database.Forms.Controls;
-using Calculation.Database.Commands.ObjectLink;
-using Calculation.Controls.Commands.ObjectLink;
 using Calculation.Controls.Converters;
 using Calculation.Controls.Service;
-using Calculation.Controls.WorkAreaElements;
 using DevExpress.XtraEditors;
 
 namespace Calculation.Controls.FormsDesigner.Controls
@@ -730,6 +725,16 @@ namespace Calculation.Controls.FormsDesigner.Controls
         }
 
         #endregion
+        #region IDataFormSaveable Members
+
+        /// <summary>
+        /// Link edits go straight into the row through the tree, so there is nothing left to save.
+        /// </summary>
+        void IDataFormSaveable.Save()
+        {
+        }
+
+        #endregion
         #region IShowCard Members
 
         bool IShowCard.ShowCachedCard 
@@ -780,7 +785,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
         /// </summary>
         private void InitializeComponent()
         {
-            this.Grid = new Calculation.Controls.Service.IxsafenObjectLinkDataControl();
+            this.Grid = new Calculation.Controls.IxsafenObjectLinkDataControl();
             ((System.ComponentModel.ISupportInitialize)(this.Grid)).BeginInit();
             this.SuspendLayout();
             // 
@@ -809,6 +814,6 @@ namespace Calculation.Controls.FormsDesigner.Controls
         }
         #endregion
 
-        private Calculation.Controls.Service.IxsafenObjectLinkDataControl Grid;
+        private Calculation.Controls.IxsafenObjectLinkDataControl Grid;
 }
 }

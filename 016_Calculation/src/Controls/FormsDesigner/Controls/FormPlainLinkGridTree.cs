@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using Service;
 using DevExpress.XtraBars;
-using DevExpress.Printing.Core;
 using DevExpress.LookAndFeel;
 using Calculation.Controls.Interfaces;
 using Calculation.Database;
@@ -795,9 +794,9 @@ namespace Calculation.Controls.FormsDesigner.Controls
 
         #region IDataFormSaveable
         /// <summary>
-        /// Rebuilds the object list as the own object at Index, followed by the first right-part
-        /// object of every checked link. Objects are kept once by ObjectId. Links with no right
-        /// part are skipped. Nothing changes when Index is out of range.
+        /// Rebuilds the object list as the own object at Index, followed by the child row of every
+        /// checked link. Objects are kept once by ObjectId. Links with no child row are skipped.
+        /// Nothing changes when Index is out of range.
         /// </summary>
         void IDataFormSaveable.Save()
         {
@@ -807,20 +806,20 @@ namespace Calculation.Controls.FormsDesigner.Controls
                 objs.Add(objects[this.Index]);
                 foreach (BaseLink link in Tree.GetCheckedLinks())
                 {
-                    if (link.RightPart != null && link.RightPart.Count != 0 && link.RightPart[0] != null)
+                    if (link.ChildRow != null)
                     {
                         bool val = false;
                         foreach (DBObject o in objs)
                         {
                             // Duplicates are found by ObjectId and not by reference, so the same
                             // record loaded twice is still added only once.
-                            if (o != null && o.ObjectId == link.RightPart[0].ObjectId) 
+                            if (o != null && o.ObjectId == link.ChildRow.ObjectId) 
                             {
                                 val = true;
                                 break;
                             }
                         }
-                        if (!val) objs.Add(link.RightPart[0]);
+                        if (!val) objs.Add(link.ChildRow);
                     }
 
                 }
@@ -833,10 +832,10 @@ namespace Calculation.Controls.FormsDesigner.Controls
             if (objects != null && obj != null && objects.Count > Index)
             {
                 foreach (ObjectBase o in objects)
-                    if (!o.IsNew && o.HasChanged)
+                    if (!o.IsNew && o.IsChanged)
                         return;
                 foreach (ObjectBase o in objects)
-                    if (o.IsNew && o.HasChanged)
+                    if (o.IsNew && o.IsChanged)
                         return;
             }
         }

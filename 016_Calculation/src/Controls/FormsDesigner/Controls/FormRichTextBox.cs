@@ -7,8 +7,6 @@ using System.ComponentModel;
 using Calculation.Database;
 using System.Drawing.Design;
 using Calculation.Controls.FormsDesigner.Controls.Converters;
-using Calculation.Controls.FormsDesigner.Controls.TypeEditors;
-using Calculation.Scripting;
 using Calculation.BaseControls;
 
 namespace Calculation.Controls.FormsDesigner.Controls

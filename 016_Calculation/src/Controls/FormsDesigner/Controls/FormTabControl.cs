@@ -2,7 +2,6 @@ using System;
 using System.Security.Permissions;
 using System.ComponentModel.Design;
 using System.Diagnostics.CodeAnalysis;
-using System.Windows.Forms.Internal;
 using System.Windows.Forms.Layout;
 using System.Windows.Forms.Design;
 using Calculation.BaseControls;

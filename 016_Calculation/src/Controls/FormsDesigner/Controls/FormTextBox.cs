@@ -238,7 +238,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
 		/// is null or too short, the control is unbound and UpdateControls hides it at run time.
 		/// needChanged is cleared so the rebuild is not reported as a user edit.
 		/// </summary>
-		void IDataFormElement.SetObjects(DBObjectList objs)
+		public void SetObjects(DBObjectList objs)
 		{
 			try
 			{

@@ -8,7 +8,6 @@ using Calculation.Database;
 using System.Data;
 using System.ComponentModel;
 using DevExpress.Utils;
-using Calculation.Helpers.Enums;
 
 namespace Calculation.Controls.FormsDesigner.Controls
 {

@@ -1,4 +1,3 @@
-using Calculation.Database.Forms;
 using System.Windows.Forms;
 using Calculation.Database;
 

@@ -19,7 +19,6 @@ using System.Reflection;
 using Calculation.Service;
 using Service;
 using Calculation.Controls.CardViews;
-using Calculation.Controls.Text;
 using Calculation.Controls.RowEditor;
 using Calculation.Editors;
 using Calculation.Controls.Forms;
@@ -1320,7 +1319,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
         [Description(@"Свойства данных формы")]
         [Category("Данные")]
         [Editor(typeof(PropertyTemplatesEditor), typeof(UITypeEditor)),
-            TypeConverter(typeof(PropertyTemplatesConverter))]
+            TypeConverter(typeof(Calculation.Controls.Converters.PropertyTemplatesConverter))]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public PropertyTemplateList Properties
         {
@@ -1446,10 +1445,10 @@ namespace Calculation.Controls.FormsDesigner.Controls
                         formRows = new List<FormRow>();
                         IContainer cont = null;
 
-                        FieldInfo field = this.GetType().GetField("components", BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.GetField);
-                        if (field != null)
+                        FieldInfo @field = this.GetType().GetField("components", BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.GetField);
+                        if (@field != null)
                         {
-                            cont = field.GetValue(this) as IContainer;
+                            cont = @field.GetValue(this) as IContainer;
                         }
 
                         if (cont != null)
@@ -2284,6 +2283,16 @@ namespace Calculation.Controls.FormsDesigner.Controls
         }
 
         public virtual Calculation.Database.Row CreateDocument(Calculation.Database.ChapterElement docType, Calculation.Database.ObjectBase obj)
+        {
+            return null;
+        }
+
+        public virtual string GetBarCode(object row)
+        {
+            return null;
+        }
+
+        public virtual dynamic CheckBarCode(string barcode)
         {
             return null;
         }

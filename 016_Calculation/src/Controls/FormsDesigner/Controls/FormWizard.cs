@@ -1,14 +1,12 @@
 using System.Drawing;
 using System.Windows.Forms;
 using Calculation.BaseControls;
-using Calculation.BaseControls.ActiproTextBox;
 using Calculation.Service;
 using Calculation.Controls.FormsDesigner.Controls.Converters;
 using System.Xml.Serialization;
 using Calculation.Database;
-using Calculation.ScriptLanguage;
-using Calculation.ScriptLanguage.AST.Expression;
 using System.Drawing.Design;
+using DevExpress.XtraWizard;
 
 namespace Calculation.Controls.FormsDesigner.Controls
 {

@@ -13,9 +13,7 @@ using Service;
 using Calculation;
 using Calculation.Database;
 using Calculation.Database.Filters;
-using Calculation.Database.Engines.Excel;
 using Calculation.Controls.Dialogs;
-using Calculation.Controls.Grid;
 
 namespace Calculation.Controls.FormsDesigner.SystemControls
 {
@@ -27,7 +25,7 @@ namespace Calculation.Controls.FormsDesigner.SystemControls
 	{		
 		System.ComponentModel.IContainer components = null;
 		ChapterElement chapterFields = null;
-		Calculation.Controls.Grid.ObjectsGridView grid;
+		Calculation.Controls.ObjectsGridView grid;
 
 		Row row = null;
 
@@ -543,7 +541,7 @@ namespace Calculation.Controls.FormsDesigner.SystemControls
 		
 		private void InitializeComponent()
 		{
-			this.grid = new Calculation.Controls.Grid.ObjectsGridView();
+			this.grid = new Calculation.Controls.ObjectsGridView();
 			((System.ComponentModel.ISupportInitialize)(this.panel1)).BeginInit();
 			this.panel1.SuspendLayout();
 			((System.ComponentModel.ISupportInitialize)(this.contextMenu)).BeginInit();
@@ -589,14 +587,14 @@ namespace Calculation.Controls.FormsDesigner.SystemControls
 			this.grid.Size = new System.Drawing.Size(467, 307);
 			this.grid.TabIndex = 0;
 			this.grid.UseCachedObject = false;
-			this.grid.СompareChapters = Calculation.Controls.Grid.CompareChaptersEnum.Default;
+			this.grid.СompareChapters = Calculation.Controls.CompareChaptersEnum.Default;
 			// 
 			// AdditionalPropertiesEditor
 			// 
 			this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
 			this.Name = "AdditionalPropertiesEditor";
-			this.barManager.SetPopupContextMenu(this, this.contextMenu);
+			this.ck.SetPopupContextMenu(this, this.contextMenu);
 			this.Size = new System.Drawing.Size(467, 359);
 			((System.ComponentModel.ISupportInitialize)(this.panel1)).EndInit();
 			this.panel1.ResumeLayout(false);

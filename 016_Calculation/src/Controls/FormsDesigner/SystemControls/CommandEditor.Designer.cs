@@ -1,11 +1,9 @@
-using Calculation.BusinessLogic;
 using Calculation.Controls.FormsDesigner.Controls;
-using DevExpress.Charts.Native;
-using DevExpress.Utils.CodedUISupport;
 using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
+using Calculation.Configurator.Controls;
 
 namespace Calculation.Controls.FormsDesigner.SystemControls
 {

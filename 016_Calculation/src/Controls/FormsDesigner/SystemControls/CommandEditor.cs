@@ -1,6 +1,3 @@
-using Calculation.BusinessLogic;
-using DevExpress.Charts.Native;
-using DevExpress.Utils.CodedUISupport;
 using System.Windows.Forms;
 
 namespace Calculation.Controls.FormsDesigner.SystemControls

@@ -125,9 +125,9 @@ namespace Calculation.Controls.FormsDesigner.SystemControls
       this.formCheckBox1 = new Calculation.Controls.FormsDesigner.Controls.FormCheckBox();
       this.formCheckBox2 = new Calculation.Controls.FormsDesigner.Controls.FormCheckBox();
       this.formTabControl1 = new Calculation.Controls.FormsDesigner.Controls.FormTabControl();
-      this.ixsafenTabPage2 = new Calculation.Controls.FormsDesigner.Controls.IxsafenTabPage();
-      this.ixsafenDataGridView1 = new Calculation.Controls.FormsDesigner.Controls.IxsafenDataGridView();
-      this.ixsafenTabPage1 = new Calculation.Controls.FormsDesigner.Controls.IxsafenTabPage();
+      this.ixsafenTabPage2 = new Calculation.Controls.IxsafenTabPage();
+      this.ixsafenDataGridView1 = new Calculation.Controls.IxsafenDataGridView();
+      this.ixsafenTabPage1 = new Calculation.Controls.IxsafenTabPage();
       ((System.ComponentModel.ISupportInitialize)(this.formTabControl1)).BeginInit();
       this.formTabControl1.SuspendLayout();
       this.ixsafenTabPage2.SuspendLayout();
@@ -152,8 +152,8 @@ namespace Calculation.Controls.FormsDesigner.SystemControls
       this.formTextBox1.Size = new System.Drawing.Size(560, 20);
       this.formTextBox1.TabIndex = 0;
       this.formTextBox1.VisibleEditor = true;
-      this.formTextBox1.EditButtonClick += new Calculation.Controls.FormsDesigner.Controls.ValueChangingEventHandler(this.formTextBox1_EditButtonClick);
-      this.formTextBox1.GetViewValue += new Calculation.Controls.FormsDesigner.Controls.ValueChangingEventHandler(this.formTextBox1_GetViewValue);
+      this.formTextBox1.EditButtonClick += new Calculation.Controls.ValueChangingEventHandler(this.formTextBox1_EditButtonClick);
+      this.formTextBox1.GetViewValue += new Calculation.Controls.ValueChangingEventHandler(this.formTextBox1_GetViewValue);
       // 
       // formTextBox2
       // 
@@ -270,9 +270,9 @@ namespace Calculation.Controls.FormsDesigner.SystemControls
       this.ixsafenDataGridView1.TabIndex = 0;
       this.ixsafenDataGridView1.UseCachedObject = true;
       this.ixsafenDataGridView1.UseCachedRows = true;
-      this.ixsafenDataGridView1.VisibleCommands = Calculation.Controls.FormsDesigner.Controls.VisibleDataControlCommandEnum.All;
-      this.ixsafenDataGridView1.СompareChapters = Calculation.Controls.FormsDesigner.Controls.CompareChaptersEnum.Default;
-      this.ixsafenDataGridView1.BeforeObjectDeleted += new Calculation.Controls.FormsDesigner.Controls.ObjectEventHandler(this.ixsafenDataGridView1_BeforeObjectDeleted);
+      this.ixsafenDataGridView1.VisibleCommands = Calculation.Controls.VisibleDataControlCommandEnum.All;
+      this.ixsafenDataGridView1.СompareChapters = Calculation.Controls.CompareChaptersEnum.Default;
+      this.ixsafenDataGridView1.BeforeObjectDeleted += new Calculation.Controls.ObjectEventHandler(this.ixsafenDataGridView1_BeforeObjectDeleted);
       // 
       // ixsafenTabPage1
       // 

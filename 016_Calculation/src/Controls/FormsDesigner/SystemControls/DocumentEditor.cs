@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using Calculation.Controls.FormsDesigner.Main;
 using ActiproSoftware.Text;
 using Calculation.Controls.FormsDesigner.Controls;
 

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using Calculation.Database.Filters;
 using Calculation.Controls.FormsDesigner.Controls;
+using Calculation.Configurator.Controls;
 
 namespace Calculation.Controls.FormsDesigner.SystemControls
 {

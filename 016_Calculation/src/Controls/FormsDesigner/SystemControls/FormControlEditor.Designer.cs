@@ -1,7 +1,4 @@
-using Calculation.BusinessLogic;
 using Calculation.Controls.FormsDesigner.Controls;
-using DevExpress.Charts.Native;
-using DevExpress.Utils.CodedUISupport;
 using System;
 using System.ComponentModel;
 using System.Drawing;

@@ -211,7 +211,7 @@ namespace Calculation.Controls.FormsDesigner.SystemControls
             this.ixsafenListBox3.Size = new System.Drawing.Size(268, 238);
             this.ixsafenListBox3.TabIndex = 12;
             this.ixsafenListBox3.SelectedIndexChanged += new EventHandler(this.ixsafenListBox3_SelectedIndexChanged);
-            this.bRemove.Image = Properties.Resources.bRemove_Values_Image;
+            this.bRemove.Image = Calculation.Controls.Properties.Resources.bRemove_Values_Image;
             this.bRemove.ImageLocation = DevExpress.XtraEditors.ImageLocation.MiddleCenter;
             this.bRemove.Location = new System.Drawing.Point(39, 154);
             this.bRemove.Name = "bRemove";
@@ -219,7 +219,7 @@ namespace Calculation.Controls.FormsDesigner.SystemControls
             this.bRemove.TabIndex = 13;
             this.bRemove.Text = "ixsafenButton1";
             this.bRemove.Click += new EventHandler(this.bRemove_Click);
-            this.bAdd.Image = Properties.Resources.bAdd_Values_Image;
+            this.bAdd.Image = Calculation.Controls.Properties.Resources.bAdd_Values_Image;
             this.bAdd.ImageLocation = DevExpress.XtraEditors.ImageLocation.MiddleCenter;
             this.bAdd.Location = new System.Drawing.Point(17, 154);
             this.bAdd.Name = "bAdd";

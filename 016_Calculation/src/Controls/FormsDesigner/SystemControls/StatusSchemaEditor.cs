@@ -74,7 +74,7 @@ namespace Calculation.Controls.FormsDesigner.SystemControls
     {
       this.formTextBox1 = new Calculation.Controls.FormsDesigner.Controls.FormTextBox();
       this.formTextBox2 = new Calculation.Controls.FormsDesigner.Controls.FormTextBox();
-      this.designer = new Calculation.Controls.FormsDesigner.Controls.IxsafenDataDesignerView();
+      this.designer = new Calculation.Controls.IxsafenDataDesignerView();
       ((System.ComponentModel.ISupportInitialize)(this.designer)).BeginInit();
       this.SuspendLayout();
       // 
@@ -135,9 +135,9 @@ namespace Calculation.Controls.FormsDesigner.SystemControls
       this.designer.TabIndex = 2;
       this.designer.UseCachedObject = false;
       this.designer.UseCachedRows = true;
-      this.designer.VisibleCommands = ((Calculation.Controls.FormsDesigner.Controls.VisibleDesignerCommandEnum)(((Calculation.Controls.FormsDesigner.Controls.VisibleDesignerCommandEnum.AddRow | Calculation.Controls.FormsDesigner.Controls.VisibleDesignerCommandEnum.AddLink) 
-            | Calculation.Controls.FormsDesigner.Controls.VisibleDesignerCommandEnum.Remove) 
-            | Calculation.Controls.FormsDesigner.Controls.VisibleDesignerCommandEnum.SelectAll));
+      this.designer.VisibleCommands = ((Calculation.Controls.VisibleDesignerCommandEnum)(((Calculation.Controls.VisibleDesignerCommandEnum.AddRow | Calculation.Controls.VisibleDesignerCommandEnum.AddLink) 
+            | Calculation.Controls.VisibleDesignerCommandEnum.Remove) 
+            | Calculation.Controls.VisibleDesignerCommandEnum.SelectAll));
       // 
       // StatusSchemaEditor
       // 

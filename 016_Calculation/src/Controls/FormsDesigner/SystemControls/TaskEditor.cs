@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using Calculation.Controls.FormsDesigner.Controls;
 using Calculation.Database;
 using Calculation.Database.Service;
+using Calculation.Configurator.Controls;
 
 #endregion
 

@@ -1,6 +1,5 @@
 namespace Calculation.Controls.FormsDesigner.Controls.Converters
 {
-	using Calculation.Controls.Forms.Controls;
 	using System;
 	using System.ComponentModel;
 	using System.Drawing.Design;

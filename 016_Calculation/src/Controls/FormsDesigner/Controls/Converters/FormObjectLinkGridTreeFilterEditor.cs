@@ -1,7 +1,6 @@
 namespace Calculation.Controls.FormsDesigner.Controls.Converters
 {
 	using Calculation.Controls;
-	using Calculation.Controls.Forms.Controls;
 	using Calculation.Database;
 	using System;
 	using System.ComponentModel;

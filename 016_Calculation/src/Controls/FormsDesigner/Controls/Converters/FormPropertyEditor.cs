@@ -19,10 +19,10 @@ namespace Calculation.Controls.FormsDesigner.Controls.Converters
 		{
 			// With a multi-selection in the property grid, the instance is an array and only its
 			// first element supplies the control.
-			var formControl = context.Instance as Forms.Controls.BaseFormControl;
+			var formControl = context.Instance as FormsDesigner.Controls.BaseFormControl;
 			if (context.Instance is Array)
 			{
-				formControl = (context.Instance as Array).GetValue(0) as Forms.Controls.BaseFormControl;
+				formControl = (context.Instance as Array).GetValue(0) as FormsDesigner.Controls.BaseFormControl;
 			}
 
 			BaseChapter chapter = null;
@@ -39,7 +39,7 @@ namespace Calculation.Controls.FormsDesigner.Controls.Converters
 			}
 			// The dialog is modal and opened directly, not through the editor service from the
 			// provider.
-			var dialog = new SelectPropertiesDialog(Part.ActivePart, row, null, SelectType.All, chapter);
+			var dialog = new SelectPropertiesDialog(Part.ActivePart, row, null, global::Controls.Filters.SelectType.All, chapter);
 			dialog.SystemDialog = true;
 			// Cancel or an empty selection leaves the property value unchanged; otherwise only the
 			// first selected property's name is stored.

@@ -1,7 +1,6 @@
 namespace Calculation.Controls.FormsDesigner.Controls.Designers
 {
 	using Calculation.Controls;
-	using Calculation.Controls.Forms.Controls;
 	using System.ComponentModel;
 	using System.ComponentModel.Design;
 	using System.Drawing.Design;

@@ -1,6 +1,5 @@
 namespace Calculation.Controls.FormsDesigner.Controls.Designers
 {
-	using Calculation.Controls.Forms.Controls;
 	using System.ComponentModel;
 	using System.ComponentModel.Design;
 

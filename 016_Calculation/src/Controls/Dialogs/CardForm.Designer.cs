@@ -1,4 +1,4 @@
-namespace Calculation.Test.Dialogs
+namespace Calculation.Controls.Dialogs
 {
     partial class CardForm
     {
@@ -18,7 +18,7 @@ namespace Calculation.Test.Dialogs
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(CardForm));
             Calculation.Controls.ControlCommandList controlCommandList1 = new Calculation.Controls.ControlCommandList();
             this.ixsafenGroupControl = new Calculation.BaseControls.IxsafenGroupControl();
-            this.Card = new Calculation.Controls.Test.Card();
+            this.Card = new Calculation.Controls.Card();
             this.panel1.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.ixsafenGroupControl)).BeginInit();
             this.ixsafenGroupControl.SuspendLayout();
@@ -73,6 +73,6 @@ namespace Calculation.Test.Dialogs
         }
 
         private Calculation.BaseControls.IxsafenGroupControl ixsafenGroupControl;
-        private Calculation.Controls.Test.Card Card;
+        public Calculation.Controls.Card Card;
     }
 }

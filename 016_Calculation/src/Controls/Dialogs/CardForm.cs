@@ -13,13 +13,12 @@ using Calculation.Database;
 using Calculation.Database.Service;
 using Calculation.Editors;
 using Calculation.Interfaces;
-using Calculation.Test.Controls;
 using DevExpress.XtraBars;
 using DevExpress.XtraEditors;
-using Calculation.Database.API;
+using static Calculation.Database.API;
 using Service;
 
-namespace Calculation.Test.Dialogs
+namespace Calculation.Controls.Dialogs
 {
     public partial class CardForm : BaseForm, ICardForm
     {
@@ -585,6 +584,16 @@ namespace Calculation.Test.Dialogs
             {
                 card.Show();
             }
+        }
+
+        /// <summary>
+        /// The card's values for its views (for example the link the object was opened from).
+        /// </summary>
+        [DesignerSerializationVisibilityAttribute(DesignerSerializationVisibility.Hidden)]
+        [Browsable(false)]
+        public Dictionary<string, object> CurrentObjectsDict
+        {
+            get { return Card.CurrentObjectsDict; }
         }
 
         [DesignerSerializationVisibilityAttribute(DesignerSerializationVisibility.Hidden)]

@@ -50,7 +50,7 @@ namespace Calculation.Configurator.Controls
             // bCard
             // 
             this.bCard.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
-            this.bCard.Image = global::Calculation.Properties.Resources.bCard_Values_Image;
+            this.bCard.Image = global::Calculation.Controls.Properties.Resources.bCard_Values_Image;
             this.bCard.ImageLocation = DevExpress.XtraEditors.ImageLocation.MiddleCenter;
             this.bCard.Location = new System.Drawing.Point(441, 0);
             this.bCard.Name = "bCard";
@@ -62,7 +62,7 @@ namespace Calculation.Configurator.Controls
             // bAdd
             // 
             this.bAdd.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
-            this.bAdd.Image = global::Calculation.Properties.Resources.bAdd_Values_Image;
+            this.bAdd.Image = global::Calculation.Controls.Properties.Resources.bAdd_Values_Image;
             this.bAdd.ImageLocation = DevExpress.XtraEditors.ImageLocation.MiddleCenter;
             this.bAdd.Location = new System.Drawing.Point(463, 0);
             this.bAdd.Name = "bAdd";
@@ -74,7 +74,7 @@ namespace Calculation.Configurator.Controls
             // bRemove
             // 
             this.bRemove.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
-            this.bRemove.Image = global::Calculation.Properties.Resources.bRemove_Values_Image;
+            this.bRemove.Image = global::Calculation.Controls.Properties.Resources.bRemove_Values_Image;
             this.bRemove.ImageLocation = DevExpress.XtraEditors.ImageLocation.MiddleCenter;
             this.bRemove.Location = new System.Drawing.Point(485, 0);
             this.bRemove.Name = "bRemove";

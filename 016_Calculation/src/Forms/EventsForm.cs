@@ -1,0 +1,68 @@
+using System.Drawing;
+using System.Windows.Forms;
+using Calculation.Interfaces;
+
+namespace Calculation.Forms
+{
+    /// <summary>
+    /// List of the events of an import (errors, warnings, messages); one window for the whole program.
+    /// </summary>
+    public class EventsForm : Form
+    {
+        private static EventsForm instance;
+        private ListBox lEvents;
+
+        public EventsForm()
+        {
+            this.lEvents = new ListBox();
+            this.lEvents.Dock = DockStyle.Fill;
+            this.lEvents.MouseDoubleClick += (sender, e) => OnMouseDoubleClick(e);
+            this.Controls.Add(this.lEvents);
+            this.ClientSize = new Size(600, 300);
+            this.Text = "События";
+        }
+
+        public static EventsForm Instance
+        {
+            get
+            {
+                if (instance == null || instance.IsDisposed)
+                    instance = new EventsForm();
+                return instance;
+            }
+        }
+
+        /// <summary>
+        /// The event selected in the list, or null.
+        /// </summary>
+        public ImportEvent SelectedImportEvent
+        {
+            get { return lEvents.SelectedItem is EventItem ? (lEvents.SelectedItem as EventItem).Event : null; }
+        }
+
+        /// <summary>
+        /// Adds an event to the list; with show the window is brought up.
+        /// </summary>
+        public static void CreateLogItem(ImportEvent item, bool show)
+        {
+            Instance.lEvents.Items.Add(new EventItem(item));
+            if (show && !Instance.Visible)
+                Instance.Show();
+        }
+
+        private class EventItem
+        {
+            public ImportEvent Event;
+
+            public EventItem(ImportEvent e)
+            {
+                Event = e;
+            }
+
+            public override string ToString()
+            {
+                return Event.Result + ": " + Event.Text;
+            }
+        }
+    }
+}

@@ -1,0 +1,5 @@
+using System.Reflection;
+
+// The server reports this version to its clients, which compare it with their own (Database.dll).
+[assembly: AssemblyTitle("VelraTro")]
+[assembly: AssemblyVersion("4.12.0.209")]

@@ -1,0 +1,321 @@
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+
+using Calculation.Controls;
+using Calculation.Database;
+using Calculation.Dialogs;
+using Calculation.Editors;
+using Calculation.Forms;
+using Calculation.Interfaces;
+using Calculation.Service;
+using Service;
+
+namespace Calculation
+{
+	/// <summary>
+	/// Главное окно клиента: меню и панели инструментов, окна и документы в доке, строка
+	/// состояния. Подключается к серверу, загружает схему данных и плагины.
+	/// </summary>
+	public class MainForm : BaseForm
+	{
+		private static PluginsList plugins = new PluginsList();
+		private static readonly string[] editCommands = { "Save", "Undo", "Redo", "Cut", "Copy", "Paste", "Delete" };
+		private PartsForm partsForm;
+		private bool projectOpened = false;
+
+		public MainForm()
+		{
+			InitializeComponent();
+
+			ServiceManager.Instance = new ClientServiceManager();
+			ServiceManager.Instance.MainForm = this;
+
+			CreateCommands();
+		}
+
+		/// <summary>
+		/// Загруженные клиентские плагины
+		/// </summary>
+		public static PluginsList Plugins
+		{
+			get { return plugins; }
+		}
+
+		public PartsForm PartsForm
+		{
+			get { return partsForm; }
+		}
+
+		private void CreateCommands()
+		{
+			Command file = AddCommand("File", "Файл", null, true, null, false, null, false, null, this);
+			AddCommand("App_Import", "Импорт", null, true, file.GetMenuButton(), false, null, false, null, this);
+			AddCommand("Briefcase", "Портфель", LoadImage("briefcase.png"), true, file.GetMenuButton(), false, null, false, null, this);
+			AddCommand("Exit", "Выход", null, true, true, file.GetMenuButton(), false, null, false, null, this);
+
+			Command edit = AddCommand("Edit", "Правка", null, true, null, false, null, false, null, this);
+			AddCommand("Save", "Сохранить", LoadImage("save.png"), true, edit.GetMenuButton(), false, null, false, null, this);
+			AddCommand("Undo", "Отменить", LoadImage("undo.png"), true, true, edit.GetMenuButton(), false, null, false, null, this);
+			AddCommand("Redo", "Повторить", LoadImage("redo.png"), true, edit.GetMenuButton(), false, null, false, null, this);
+			AddCommand("Cut", "Вырезать", LoadImage("cut.png"), true, true, edit.GetMenuButton(), false, null, false, null, this);
+			AddCommand("Copy", "Копировать", LoadImage("copy.png"), true, edit.GetMenuButton(), false, null, false, null, this);
+			AddCommand("Paste", "Вставить", LoadImage("paste.png"), true, edit.GetMenuButton(), false, null, false, null, this);
+			AddCommand("Delete", "Удалить", LoadImage("delete.png"), true, edit.GetMenuButton(), false, null, false, null, this);
+
+			AddCommand("Applications", "Приложения", null, true, null, false, null, false, null, this);
+			AddCommand("Integrators", "Интеграция", null, true, null, false, null, false, null, this);
+
+			Command plugins = AddCommand("Plugins", "Плагины", null, true, null, false, null, false, null, this);
+			AddCommand("PluginsConfig", "Настройка плагинов", null, true, plugins.GetMenuButton(), false, null, false, null, this);
+
+			Command service = AddCommand("Service", "Сервис", null, true, null, false, null, false, null, this);
+			AddCommand("Options", "Настройки", LoadImage("options.png"), true, service.GetMenuButton(), false, null, false, null, this);
+
+			AddCommand("MainContent_Admin", "Администрирование", null, true, null, false, null, false, null, this);
+			AddCommand("MainContent_Programmer", "Разработка", null, true, null, false, null, false, null, this);
+			AddCommand("Help", "Справка", null, true, null, false, null, false, null, this);
+
+			AddToolStrip("QuickOptions", "Быстрый доступ", new Point(0, 1));
+			AddToolStrip("Elements", "Элементы", new Point(1, 1));
+			AddToolStrip("Configurator", "Конфигуратор", new Point(2, 1));
+			AddToolStrip("CustomElements", "Панель быстрого запуска", new Point(0, 2));
+		}
+
+		/// <summary>
+		/// Подготовка клиента до подключения: библиотека контролов, просмотрщики документов,
+		/// вызовы второго запуска и плагины.
+		/// </summary>
+		public new void Load()
+		{
+			DataTypesRegister.RegisterTypes();
+			global::Controls.ControlsRegister.Init();
+			DocEditor.Instance.AddEditor(new ImageViewer());
+			DocEditor.Instance.AddEditor(new ViewerVideo());
+			// Only the first client takes the calls of later starts.
+			if (Program.FirstInstance)
+				ClientRemote.Register(Options.Instance.ConnectOptions.PortClient);
+
+			DataSchema.Instance = new DataSchema();
+			DataSchema.Instance.ActivePartChanged += new EventHandler(DataSchema_ActivePartChanged);
+			LoadPlugins();
+		}
+
+		/// <summary>
+		/// Загрузка плагинов Plugins\*.Client.dll
+		/// </summary>
+		private static void LoadPlugins()
+		{
+			DirectoryInfo directoryInfo = new DirectoryInfo(ApplicationOptions.PluginsPath);
+			if (!directoryInfo.Exists)
+				return;
+			foreach (FileInfo fileInfo in directoryInfo.GetFiles("*.Client.dll"))
+			{
+				try
+				{
+					Assembly assembly = Assembly.LoadFrom(fileInfo.FullName);
+					foreach (Type type in assembly.GetExportedTypes())
+					{
+						if (!type.IsAbstract && typeof(IPlugin).IsAssignableFrom(type))
+						{
+							IPlugin plugin = (IPlugin)Activator.CreateInstance(type);
+							plugin.InitPlugin();
+							Plugins.Add(plugin);
+						}
+					}
+				}
+				catch (Exception ex)
+				{
+					LogManager.Add("Плагин " + fileInfo.Name + " не загружен", true);
+					LogManager.Add(ex);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Подключение к серверу и загрузка схемы данных. Без имени пользователя оно
+		/// запрашивается; false, когда пользователь отказался от входа.
+		/// </summary>
+		public bool OpenProject(string userCaption, string password, bool ismd5)
+		{
+			if (string.IsNullOrEmpty(userCaption) && ApplicationOptions.ShowUI)
+			{
+				LoginDialog dialog = new LoginDialog();
+				if (dialog.ShowDialog(this) != DialogResult.OK)
+					return false;
+				userCaption = dialog.UserCaption;
+				password = dialog.Password;
+				ismd5 = false;
+			}
+
+			// A refused connection leaves the schema with the connector it had.
+			RemoteConnector connector = new RemoteConnector(null);
+			connector.Connect(userCaption, password, ismd5);
+			DataSchema.Instance.Connector = connector;
+			DatabaseHelper.Connector = connector;
+			projectOpened = true;
+
+			Options.Instance.LoadDBOptions();
+			DataSchema.Instance.Load();
+
+			if (ApplicationOptions.ShowUI)
+			{
+				partsForm = new PartsForm(this);
+				AddDockControl(partsForm, DockState.DockLeft);
+				partsForm.CustomizeParts();
+			}
+			UpdateCaption();
+			return true;
+		}
+
+		public void AfterOpenProject()
+		{
+			foreach (IPlugin plugin in Plugins)
+			{
+				IPlugin1 plugin1 = plugin as IPlugin1;
+				if (plugin1 != null)
+					plugin1.AfterOpenProject();
+			}
+			UpdateCaption();
+			UpdateStatus();
+		}
+
+		/// <summary>
+		/// Заголовок окна и строка состояния: пользователь и открытый раздел
+		/// </summary>
+		public void UpdateCaption()
+		{
+			string user = User.CurrentUser != null ? User.CurrentUser.UserCaption : "";
+			Part part = DataSchema.Instance != null ? DataSchema.Instance.ActivePart : null;
+			string text = "Alneza";
+			if (user != "")
+				text += " - " + user;
+			if (part != null)
+				text += " - " + part.Caption;
+			Text = text;
+
+			SetStatus("User", "Пользователь: " + user, null, null);
+			SetStatus("Part", part != null ? "Раздел: " + part.Caption : "", null, null);
+		}
+
+		public IxsafenToolWindow GetApplication(Type type)
+		{
+			return ServiceManager.Instance.GetApplication(type);
+		}
+
+		private void DataSchema_ActivePartChanged(object sender, EventArgs e)
+		{
+			if (DataSchema.Instance.ActivePart != null && ApplicationOptions.ShowUI)
+				MainMenuCommandsHelper.Instance.CreateCommands(this);
+			UpdateCaption();
+		}
+
+		protected override void OnLoad(EventArgs e)
+		{
+			base.OnLoad(e);
+			// In simple mode Program opens the project before the window is shown.
+			if (projectOpened)
+				return;
+			Load();
+			while (!projectOpened)
+			{
+				try
+				{
+					if (!OpenProject("", "", false))
+					{
+						Close();
+						return;
+					}
+				}
+				catch (Exception ex)
+				{
+					// The server's refusal is shown and the user is asked again.
+					ex.Show("");
+				}
+			}
+			AfterOpenProject();
+		}
+
+		protected override void OnClosed(EventArgs e)
+		{
+			AlnezaClient.Close();
+			base.OnClosed(e);
+		}
+
+		public override bool Execute(ICommand sender)
+		{
+			// Commands of tool windows and plugins go to their own managers.
+			if (sender.Manager != null && sender.Manager != this)
+				return sender.Manager.Execute(sender);
+
+			switch (sender.CommandName)
+			{
+				case "Exit":
+					Close();
+					return true;
+				case "Briefcase":
+					BriefcaseForm.Execute();
+					return true;
+				case "PluginsConfig":
+					new PluginsConfig().ShowDialog(this);
+					return true;
+				case "Options":
+					new OptionsDialog().ShowDialog(this);
+					return true;
+			}
+			// Edit commands act on the active window.
+			IxsafenToolWindow w = ServiceManager.Instance.ActiveWindow;
+			return Array.IndexOf(editCommands, sender.CommandName) != -1 && w != null && w.Execute(sender);
+		}
+
+		public override bool Status(ICommand sender)
+		{
+			if (sender.Manager != null && sender.Manager != this)
+				return sender.Manager.Status(sender);
+
+			bool isSU = User.CurrentUser != null && User.CurrentUser.IsAdmin;
+			switch (sender.CommandName)
+			{
+				case "MainContent_Admin":
+				case "MainContent_Programmer":
+					sender.Visible = isSU;
+					sender.Enabled = isSU;
+					return true;
+				case "Briefcase":
+					sender.Visible = true;
+					sender.Enabled = DatabaseHelper.Connector != null;
+					return true;
+			}
+			if (Array.IndexOf(editCommands, sender.CommandName) != -1)
+			{
+				IxsafenToolWindow w = ServiceManager.Instance.ActiveWindow;
+				sender.Enabled = false;
+				if (w != null)
+					w.Status(sender);
+				return true;
+			}
+			sender.Visible = true;
+			sender.Enabled = true;
+			return true;
+		}
+
+		private void InitializeComponent()
+		{
+			this.SuspendLayout();
+			// 
+			// MainForm
+			// 
+			this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+			this.ClientSize = new System.Drawing.Size(1024, 700);
+			this.Name = "MainForm";
+			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
+			this.Text = "Alneza";
+			this.WindowState = System.Windows.Forms.FormWindowState.Maximized;
+			this.ResumeLayout(false);
+		}
+	}
+}

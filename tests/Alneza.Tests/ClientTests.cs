@@ -1,0 +1,66 @@
+using System;
+using Calculation;
+using Calculation.Controls;
+using Calculation.Database;
+using Calculation.Forms;
+using Calculation.Interfaces;
+using Xunit;
+
+/// <summary>
+/// The client's main window against the running server: login, parts, the content explorer and plugins.
+/// </summary>
+[Collection("client")]
+public class ClientTests
+{
+    private readonly MainForm form;
+
+    public ClientTests(ClientFixture fixture)
+    {
+        form = fixture.Form;
+        if (DatabaseHelper.Connector == null)
+            Assert.True(form.OpenProject("Admin", ClientFixture.AdminPassword, true));
+    }
+
+    [Fact]
+    public void AdminIsConnectedAndShownInCaption()
+    {
+        form.AfterOpenProject();
+        Assert.True(DatabaseHelper.Connector.Connected);
+        Assert.Equal("Admin", User.CurrentUser.UserCaption);
+        Assert.Contains("Admin", form.Text);
+        Assert.NotNull(form.PartsForm);
+    }
+
+    [Fact]
+    public void WrongPasswordGivesServersMessageAndKeepsTheSession()
+    {
+        IDatabaseConnector connected = DatabaseHelper.Connector;
+        Exception error = Assert.ThrowsAny<Exception>(() => form.OpenProject("Admin", "wrong", false));
+        Assert.Contains("Неверный пароль", error.ToString());
+        Assert.Same(connected, DatabaseHelper.Connector);
+    }
+
+    [Fact]
+    public void PartOpensInContentExplorerAndCloses()
+    {
+        AlnezaClient.OpenPart(2);
+        Assert.Equal(2, DataSchema.Instance.ActivePart.Id);
+        Assert.IsType<ContentForm>(form.GetApplication(typeof(ContentForm)));
+        Assert.Contains(DataSchema.Instance.ActivePart.Caption, form.Text);
+
+        form.Execute(form.FindCommand("Part_Close"));
+        Assert.Null(DataSchema.Instance.ActivePart);
+        Assert.Null(form.GetApplication(typeof(ContentForm)));
+    }
+
+    [Fact]
+    public void PluginIsLoadedListedAndToldOfTheOpenProject()
+    {
+        IPlugin plugin = Assert.Single(MainForm.Plugins);
+        Assert.Equal("Test plugin", plugin.PluginName);
+        form.AfterOpenProject();
+        Assert.Contains("Init;AfterOpenProject;", (string)plugin.GetType().GetField("Calls").GetValue(null));
+        using (PluginsConfig config = new PluginsConfig())
+            Assert.Equal(1, ((DevExpress.XtraEditors.ListBoxControl)config.Controls.Find("listBox", true)[0]).Items.Count);
+    }
+}

@@ -1,0 +1,73 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using Calculation.Controls;
+using Calculation.Database;
+using Xunit;
+
+namespace Controls.Tests
+{
+  public class CardTests
+  {
+    /// <summary>
+    /// A connector of an empty database: the administrator is logged in and every query answers
+    /// an empty result.
+    /// </summary>
+    private class EmptyConnector : RealProxy
+    {
+      private readonly User user = new User { Id = 1 };
+
+      public EmptyConnector() : base(typeof(IDatabaseConnector))
+      {
+      }
+
+      public override IMessage Invoke(IMessage msg)
+      {
+        IMethodCallMessage call = (IMethodCallMessage)msg;
+        Type type = ((MethodInfo)call.MethodBase).ReturnType;
+        object result = null;
+        if (call.MethodName == "get_CurrentUser")
+          result = user;
+        else if (type.IsValueType && type != typeof(void))
+          result = Activator.CreateInstance(type);
+        else if (type.IsClass && type != typeof(string) && !type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null)
+          result = Activator.CreateInstance(type);
+        return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
+      }
+    }
+
+    private static List<string> Tabs(Card card, Link openedFrom)
+    {
+      card.UseCachedObject = true;
+      if (openedFrom != null) card.CurrentObjectsDict["Link"] = openedFrom;
+      Row row = new Row();
+      row.Connector = DatabaseHelper.Connector;
+      row.Chapter = new ChapterElement { Caption = "Изделия" };
+      card.CurrentObjects = new ObjectBaseList(row);
+
+      List<string> tabs = new List<string>();
+      for (int i = 0; card.GetView(i) != null; i++)
+        tabs.Add(card.GetView(i).ToString());
+      return tabs;
+    }
+
+    [Fact]
+    public void ACardShowsTheTabsOfARowAndTheLinkTabOnlyWhenOpenedFromALink()
+    {
+      DataSchema.Instance = new DataSchema();
+      DatabaseHelper.Connector = (IDatabaseConnector)new EmptyConnector().GetTransparentProxy();
+
+      using (Card card = new Card())
+      {
+        List<string> tabs = Tabs(card, null);
+        Assert.Equal("Свойства", tabs[0]);
+        Assert.DoesNotContain("Свойства связи", tabs);
+        Assert.DoesNotContain("Документы", tabs);
+      }
+      using (Card card = new Card())
+        Assert.Contains("Свойства связи", Tabs(card, new Link()));
+    }
+  }
+}

@@ -1,0 +1,102 @@
+using System;
+using Calculation.Database;
+using Calculation.Database.Interfaces;
+using Calculation.Interfaces;
+using MySqlConnector;
+using Service;
+using Xunit;
+
+/// <summary>
+/// VelraTro.exe -silent on a new, empty database, reached by the client connector over the Zyan stand-in.
+/// </summary>
+[Collection("VelraTro server")]
+public class ServerTests
+{
+    private readonly ServerFixture server;
+
+    public ServerTests(ServerFixture server)
+    {
+        this.server = server;
+        ApplicationOptions.Address = "127.0.0.1";
+        ApplicationOptions.Port = ServerFixture.Port;
+        // the client's start-up: its data schema and the types the server's answers are read into
+        DataTypesRegister.RegisterTypes();
+        DataSchema.Instance = new DataSchema();
+    }
+
+    private static object Scalar(string sql)
+    {
+        using (MySqlConnection connection = ServerFixture.Open("velratro_test"))
+            return new MySqlCommand(sql, connection).ExecuteScalar();
+    }
+
+    [Fact]
+    public void NewDatabaseGetsSchemaAdminAndDefaultConfiguration()
+    {
+        Assert.Equal("Admin", Scalar("SELECT Caption FROM Users WHERE Id = 1"));
+        Assert.Equal(2, Convert.ToInt32(Scalar("SELECT Id FROM Parts")));
+        // the root chapter of the default configuration and the users' chapter with its own table
+        Assert.Equal(1L, Scalar("SELECT COUNT(*) FROM Objects WHERE ProductId = '" + GuidHelper.AllChapter + "'"));
+        Assert.Equal(1L, Scalar("SELECT COUNT(*) FROM information_schema.TABLES WHERE TABLE_SCHEMA = 'velratro_test' AND TABLE_NAME = 'CH_2_Users'"));
+        // the database of deleted objects gets the system tables too
+        using (MySqlConnection connection = ServerFixture.Open("velratro_test_recycler"))
+            Assert.Equal(1L, new MySqlCommand("SELECT COUNT(*) FROM information_schema.TABLES WHERE TABLE_SCHEMA = 'velratro_test_recycler' AND TABLE_NAME = 'Objects'", connection).ExecuteScalar());
+    }
+
+    [Fact]
+    public void AdminConnectsOverLoopbackAndWrongPasswordIsRefused()
+    {
+        RemoteConnector wrong = new RemoteConnector(null);
+        Exception error = Assert.ThrowsAny<Exception>(() => wrong.Connect("Admin", "wrong password"));
+        Assert.Contains("Неверный пароль", error.ToString());
+
+        // A new database keeps the Admin's default password, which the server checks as the client sends it.
+        RemoteConnector admin = new RemoteConnector(null);
+        Assert.True(admin.Connect("Admin", "<default-admin-password>", true));
+        Assert.Equal("Admin", admin.CurrentUser.UserCaption);
+    }
+
+    [Fact]
+    public void SessionServicesAnswerThroughGetService()
+    {
+        RemoteConnector admin = new RemoteConnector(null);
+        admin.Connect("Admin", "<default-admin-password>", true);
+
+        // the server's version is the client's, so the client does not ask to be updated
+        Assert.Equal(typeof(RemoteConnector).Assembly.GetName().Version, admin.GetService<ICurrentVersionService>().GetCurrentVersion());
+
+        DateTime serverTime = admin.GetService<IServerTimeService>().GetServerTime();
+        Assert.True(Math.Abs((serverTime - DateTime.Now).TotalMinutes) < 1);
+
+        IUserPropertiesService properties = admin.GetService<IUserPropertiesService>();
+        properties.SetProperty(1, "TestKey", "значение");
+        Assert.Equal("значение", properties.GetProperty(1, "TestKey"));
+
+        // a counter counts on from what it stored
+        ICounterGenerator counters = admin.GetService<ICounterGenerator>();
+        Assert.Equal("№001", counters.GenerateCounter("№{T999}", "TestCounter").Value);
+        Assert.Equal("№002", counters.GenerateCounter("№{T999}", "TestCounter").Value);
+
+        // the session's debug mode is switched on the server's connector
+        IConnectorProperties connectorProperties = admin.GetService<IConnectorProperties>();
+        connectorProperties.DebugMode = true;
+        Assert.True(connectorProperties.DebugMode);
+
+        // no licence: the server runs unlicensed
+        Assert.Equal(LicenseStatus.Invalid, admin.GetService<ILicenseService>().GetLicenseStatus());
+    }
+
+    [Fact]
+    public void BackUpDumpsTheDatabase()
+    {
+        RemoteConnector admin = new RemoteConnector(null);
+        admin.Connect("Admin", "<default-admin-password>", true);
+        // the default backup folder is DataBase beside the program
+        System.IO.Directory.CreateDirectory(System.IO.Path.Combine(server.Directory, "DataBase"));
+
+        string file = admin.GetService<IBackUpService>().BackUp(true, false, false).Replace('\\', '/');
+
+        Assert.Contains("velratro_test(", file);
+        Assert.Contains("CREATE TABLE `Objects`", System.IO.File.ReadAllText(file));
+    }
+}
