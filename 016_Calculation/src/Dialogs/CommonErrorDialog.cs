@@ -1,4 +1,6 @@
 using System;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using System.Text;
 using System.Windows.Forms;
@@ -13,6 +15,7 @@ namespace Calculation.Dialogs
     {
         private Exception exception;
         private string additionalText;
+        private byte[] screenshot;
 
         public CommonErrorDialog(Exception e, string additionalText)
         {
@@ -29,7 +32,24 @@ namespace Calculation.Dialogs
         }
 
         /// <summary>
-        /// Writes the report in UTF-8: the additional text, the error (if any) and the program's log.
+        /// Takes a picture of the primary screen for the report.
+        /// </summary>
+        public void CreateScreenshot()
+        {
+            Rectangle bounds = Screen.PrimaryScreen.Bounds;
+            using (Bitmap bitmap = new Bitmap(bounds.Width, bounds.Height))
+            using (MemoryStream ms = new MemoryStream())
+            {
+                using (Graphics g = Graphics.FromImage(bitmap))
+                    g.CopyFromScreen(bounds.Location, Point.Empty, bounds.Size);
+                bitmap.Save(ms, ImageFormat.Png);
+                screenshot = ms.ToArray();
+            }
+        }
+
+        /// <summary>
+        /// Writes the report in UTF-8: the additional text, the error (if any), the program's log and the
+        /// screenshot, if one was taken, as a Base64 PNG line.
         /// </summary>
         public void Save(Stream stream)
         {
@@ -45,6 +65,8 @@ namespace Calculation.Dialogs
                 using (StreamReader reader = new StreamReader(fs))
                     sb.Append(reader.ReadToEnd());
             }
+            if (screenshot != null)
+                sb.AppendLine().Append("Screenshot: ").AppendLine(Convert.ToBase64String(screenshot));
             byte[] bytes = Encoding.UTF8.GetBytes(sb.ToString());
             stream.Write(bytes, 0, bytes.Length);
         }

@@ -122,6 +122,16 @@ namespace DevExpress.XtraTreeList
 
         public TreeListOptionsSelection OptionsSelection { get; } = new TreeListOptionsSelection();
 
+        public TreeListOptionsFilter OptionsFilter { get; } = new TreeListOptionsFilter();
+
+        public TreeListFilterHelper FilterHelper { get; } = new TreeListFilterHelper();
+
+        // Cells are selected with their whole node in the stand-in.
+        public bool IsCellSelected(TreeListNode node, TreeListColumn column)
+        {
+            return Selection.Contains(node);
+        }
+
         public string KeyFieldName { get; set; } = "ID";
 
         public string ParentFieldName { get; set; } = "ParentID";
