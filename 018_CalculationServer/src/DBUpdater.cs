@@ -3268,6 +3268,7 @@ CREATE TABLE {0} (
                     break;
                 case PropertyType.Time:
                 case PropertyType.Date:
+                case PropertyType.DateTime:
                     if (DatabaseHelper.DBType == DBType.Access) res = "DATETIME";
                     if (DatabaseHelper.DBType == DBType.Firebird || DatabaseHelper.DBType == DBType.SQLServer || DatabaseHelper.DBType == DBType.MySql) res = "datetime";
                     break;

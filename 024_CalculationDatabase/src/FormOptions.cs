@@ -53,32 +53,7 @@ namespace Calculation.Database
 
             // The DevExpress entries must match the suite version that ships beside the program.
             // When the version changes, move the old names into GetRemovedReferences.
-            result.Add("%ProgramPath%DevExpress.Charts.v15.2.Core.dll");
-            result.Add("%ProgramPath%DevExpress.Data.v15.2.dll");
-            result.Add("%ProgramPath%DevExpress.Design.v15.2.dll");
-            result.Add("%ProgramPath%DevExpress.Printing.v15.2.Core.dll");
-            result.Add("%ProgramPath%DevExpress.XtraPrinting.v15.2.dll");
-            result.Add("%ProgramPath%DevExpress.RichEdit.v15.2.Core.dll");
-            result.Add("%ProgramPath%DevExpress.Utils.v15.2.dll");
-            result.Add("%ProgramPath%DevExpress.XtraBars.v15.2.Design.dll");
-            result.Add("%ProgramPath%DevExpress.XtraBars.v15.2.dll");
-            result.Add("%ProgramPath%DevExpress.XtraCharts.v15.2.Design.dll");
-            result.Add("%ProgramPath%DevExpress.XtraCharts.v15.2.dll");
-            result.Add("%ProgramPath%DevExpress.XtraCharts.v15.2.Extensions.dll");
-            result.Add("%ProgramPath%DevExpress.XtraCharts.v15.2.UI.dll");
-            result.Add("%ProgramPath%DevExpress.XtraEditors.v15.2.Design.dll");
-            result.Add("%ProgramPath%DevExpress.XtraEditors.v15.2.dll");
-            result.Add("%ProgramPath%DevExpress.XtraGrid.v15.2.Design.dll");
-            result.Add("%ProgramPath%DevExpress.XtraGrid.v15.2.dll");
-            result.Add("%ProgramPath%DevExpress.XtraLayout.v15.2.Design.dll");
-            result.Add("%ProgramPath%DevExpress.XtraLayout.v15.2.dll");
-            result.Add("%ProgramPath%DevExpress.XtraNavBar.v15.2.Design.dll");
-            result.Add("%ProgramPath%DevExpress.XtraNavBar.v15.2.dll");
-            result.Add("%ProgramPath%DevExpress.XtraRichEdit.v15.2.Design.dll");
-            result.Add("%ProgramPath%DevExpress.XtraRichEdit.v15.2.dll");
-            result.Add("%ProgramPath%DevExpress.XtraRichEdit.v15.2.Extensions.dll");
-            result.Add("%ProgramPath%DevExpress.XtraTreeList.v15.2.Design.dll");
-            result.Add("%ProgramPath%DevExpress.XtraTreeList.v15.2.dll");
+            result.Add("%ProgramPath%DevExpress.dll");
         }
         return result;
     }
@@ -179,6 +154,32 @@ namespace Calculation.Database
 		list.Add("%ProgramPath%DevExpress.XtraRichEdit.v15.1.Extensions.dll");
 		list.Add("%ProgramPath%DevExpress.XtraTreeList.v15.1.Design.dll");
 		list.Add("%ProgramPath%DevExpress.XtraTreeList.v15.1.dll");
+		list.Add("%ProgramPath%DevExpress.Charts.v15.2.Core.dll");
+		list.Add("%ProgramPath%DevExpress.Data.v15.2.dll");
+		list.Add("%ProgramPath%DevExpress.Design.v15.2.dll");
+		list.Add("%ProgramPath%DevExpress.Printing.v15.2.Core.dll");
+		list.Add("%ProgramPath%DevExpress.XtraPrinting.v15.2.dll");
+		list.Add("%ProgramPath%DevExpress.RichEdit.v15.2.Core.dll");
+		list.Add("%ProgramPath%DevExpress.Utils.v15.2.dll");
+		list.Add("%ProgramPath%DevExpress.XtraBars.v15.2.Design.dll");
+		list.Add("%ProgramPath%DevExpress.XtraBars.v15.2.dll");
+		list.Add("%ProgramPath%DevExpress.XtraCharts.v15.2.Design.dll");
+		list.Add("%ProgramPath%DevExpress.XtraCharts.v15.2.dll");
+		list.Add("%ProgramPath%DevExpress.XtraCharts.v15.2.Extensions.dll");
+		list.Add("%ProgramPath%DevExpress.XtraCharts.v15.2.UI.dll");
+		list.Add("%ProgramPath%DevExpress.XtraEditors.v15.2.Design.dll");
+		list.Add("%ProgramPath%DevExpress.XtraEditors.v15.2.dll");
+		list.Add("%ProgramPath%DevExpress.XtraGrid.v15.2.Design.dll");
+		list.Add("%ProgramPath%DevExpress.XtraGrid.v15.2.dll");
+		list.Add("%ProgramPath%DevExpress.XtraLayout.v15.2.Design.dll");
+		list.Add("%ProgramPath%DevExpress.XtraLayout.v15.2.dll");
+		list.Add("%ProgramPath%DevExpress.XtraNavBar.v15.2.Design.dll");
+		list.Add("%ProgramPath%DevExpress.XtraNavBar.v15.2.dll");
+		list.Add("%ProgramPath%DevExpress.XtraRichEdit.v15.2.Design.dll");
+		list.Add("%ProgramPath%DevExpress.XtraRichEdit.v15.2.dll");
+		list.Add("%ProgramPath%DevExpress.XtraRichEdit.v15.2.Extensions.dll");
+		list.Add("%ProgramPath%DevExpress.XtraTreeList.v15.2.Design.dll");
+		list.Add("%ProgramPath%DevExpress.XtraTreeList.v15.2.dll");
 		
 		return list;
 	}

@@ -38,8 +38,9 @@ namespace Controls.Tests
     private static void UseTempFolder()
     {
       ApplicationOptions.TempPath = Path.Combine(Path.GetTempPath(), "formbuilder-" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
-      ApplicationOptions.ProgramPath = AppDomain.CurrentDomain.BaseDirectory;
-      ApplicationOptions.DataPath = AppDomain.CurrentDomain.BaseDirectory;
+      string program = AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+      ApplicationOptions.ProgramPath = program;
+      ApplicationOptions.DataPath = program;
       ApplicationOptions.DebugMode = true;
       Directory.CreateDirectory(ApplicationOptions.TempPath);
     }

@@ -33,10 +33,8 @@ namespace Controls.Selections
                     ops.Add(RelationalOperators.NotSubstring);
                     break;
                 case PropertyType.Integer:
-                case PropertyType.Int:
                 case PropertyType.Long:
                 case PropertyType.Double:
-                case PropertyType.Real:
                 case PropertyType.Date:
                 case PropertyType.DateTime:
                 case PropertyType.Time:

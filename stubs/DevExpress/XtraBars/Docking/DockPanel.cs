@@ -138,6 +138,14 @@ namespace DevExpress.XtraBars.Docking
             OnActivate();
         }
 
+        // A control put on the panel goes into its client area, below the caption.
+        protected override void OnControlAdded(ControlEventArgs e)
+        {
+            base.OnControlAdded(e);
+            if (ControlContainer != null && e.Control != ControlContainer && e.Control != header)
+                ControlContainer.Controls.Add(e.Control);
+        }
+
         protected override void OnEnter(EventArgs e)
         {
             base.OnEnter(e);
