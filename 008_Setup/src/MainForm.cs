@@ -12,6 +12,7 @@ using System.ServiceProcess;
 using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Win32;
+using Calculation.Service;
 using Setup.Elements;
 using Setup.Properties;
 using System.Security.Principal;

@@ -1,6 +1,7 @@
 using Microsoft.Deployment.Compression;
 using Microsoft.Deployment.Compression.Cab;
 using Microsoft.Win32;
+using Calculation.Service;
 using Setup.Elements;
 using System;
 using System.Collections.Generic;
@@ -444,7 +445,7 @@ namespace Setup
                             // is read as a list of connected users, so the user can confirm
                             // closing while others are connected.
                             b = pc.Send(new byte[1] { (byte)1 }, "VelraTroClose_" + pr.Id, 0);
-                            var o = GARVARENCommon.DObject.Load(b);
+                            var o = Calculation.Service.DObject.Load(b);
 
                             if (o != null)
                             {
