@@ -1,5 +1,4 @@
 using System;
-using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using System.Reflection;
@@ -12,6 +11,7 @@ using Calculation.Editors;
 using Calculation.Forms;
 using Calculation.Interfaces;
 using Calculation.Service;
+using DevExpress.XtraBars.Docking;
 using Service;
 
 namespace Calculation
@@ -35,6 +35,7 @@ namespace Calculation
 			ServiceManager.Instance.MainForm = this;
 
 			CreateCommands();
+			dockManager.ClosedPanel += new DockPanelEventHandler(dockManager_ClosedPanel);
 		}
 
 		/// <summary>
@@ -211,6 +212,19 @@ namespace Calculation
 			if (DataSchema.Instance.ActivePart != null && ApplicationOptions.ShowUI)
 				MainMenuCommandsHelper.Instance.CreateCommands(this);
 			UpdateCaption();
+		}
+
+		/// <summary>
+		/// Команды закрытого окна убираются из меню и панелей
+		/// </summary>
+		private void dockManager_ClosedPanel(object sender, DockPanelEventArgs e)
+		{
+			IxsafenDockPanel panel = e.Panel as IxsafenDockPanel;
+			if (panel == null || panel.IxsafenToolWindow == null)
+				return;
+			foreach (Command command in commandHelper.Commands.ToArray())
+				if (command.Manager == panel.IxsafenToolWindow)
+					commandHelper.Commands.RemoveCommand(command);
 		}
 
 		protected override void OnLoad(EventArgs e)

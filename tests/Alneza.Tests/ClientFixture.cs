@@ -49,7 +49,15 @@ public class ClientFixture : IDisposable
         var start = new ProcessStartInfo("mono", "\"" + Path.Combine(Folder, "VelraTro.exe") + "\" -silent") { UseShellExecute = false, WorkingDirectory = Folder };
         start.EnvironmentVariables["MONO_IOMAP"] = "all";
         Server = Process.Start(start);
-        WaitForPort(Port + 101, 180);
+        try
+        {
+            WaitForPort(Port + 101, 180);
+        }
+        catch
+        {
+            Server.Kill();
+            throw;
+        }
 
         ApplicationOptions.Address = "127.0.0.1";
         ApplicationOptions.Port = Port;
@@ -111,8 +119,14 @@ public class TestPlugin : Calculation.Interfaces.IPlugin, Calculation.Interfaces
 
     public void Dispose()
     {
-        AlnezaClient.Close();
-        if (Server != null && !Server.HasExited)
-            Server.Kill();
+        try
+        {
+            AlnezaClient.Close();
+        }
+        finally
+        {
+            if (Server != null && !Server.HasExited)
+                Server.Kill();
+        }
     }
 }

@@ -139,6 +139,11 @@ namespace Calculation.Controls
             commandHelper.UpdateStatus(list);
         }
 
+        public void UpdateStatus(CommandList commands)
+        {
+            commandHelper.UpdateStatus(commands);
+        }
+
         /// <summary>
         /// Обновление состояния системных команд (копировать, вставить...) after the focus moved
         /// </summary>

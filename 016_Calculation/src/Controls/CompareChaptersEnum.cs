@@ -13,5 +13,6 @@ namespace Calculation.Controls
         Yes,
         [Description("По умолчанию")]
         No,
+        None,
     }
 }

@@ -35,6 +35,7 @@ namespace Calculation.Controls
         /// <summary>
         /// Can be docked in the center
         /// </summary>
-        Document = 0x20
+        Document = 0x20,
+        AllExceptDocumented = Float | DockLeft | DockRight | DockTop | DockBottom
     }
 }

@@ -34,6 +34,10 @@ namespace Calculation.Controls
             set { hidded = value; }
         }
 
+        public string ScriptName { get; set; }
+
+        public Calculation.Database.Service.EventType EventType { get; set; }
+
         public FormulaControl()
         {
             InitializeComponent();
@@ -54,7 +58,7 @@ namespace Calculation.Controls
         /// The lookup matches PropName exactly among browsable properties and the first match wins,
         /// so PropName must be set beforehand. A null object clears and disables the field.
         /// </summary>
-        internal void SetObject(object obj)
+        public void SetObject(object obj)
         {
             
             try

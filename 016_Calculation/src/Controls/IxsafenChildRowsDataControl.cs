@@ -56,6 +56,9 @@ namespace Calculation.Controls
             Find = 0x00000020,
             SelectAll = 0x00000040,
             OpenCard = 0x00000080,
+            Edit = 0x00000100,
+            Delete = Remove,
+            ChangeChild = 0x00000200,
         }
 
 

@@ -22,6 +22,11 @@ namespace Calculation.Controls
         SelectAll = 64,
         Add = 128,
         Remove = 256,
-        Default = All
+        Default = All,
+        None = 512,
+        Edit = 1024,
+        Delete = Remove,
+        Filter = 2048,
+        FilterByObject = 4096
     }
 }

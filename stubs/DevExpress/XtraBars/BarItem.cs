@@ -114,6 +114,15 @@ namespace DevExpress.XtraBars
             links.Add(link);
         }
 
+        // A disposed item leaves the bars and menus that show it.
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                foreach (BarItemLink link in links.ToArray())
+                    link.Links.Remove(link);
+            base.Dispose(disposing);
+        }
+
         internal void RemoveLink(BarItemLink link)
         {
             links.Remove(link);

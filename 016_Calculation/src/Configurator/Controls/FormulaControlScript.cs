@@ -147,7 +147,7 @@ namespace Calculation.Configurator.Controls
         /// <summary>
         /// устанавливает объект контрола
         /// </summary>
-        internal void SetObject(object obj)
+        public void SetObject(object obj)
         {
             try
             {

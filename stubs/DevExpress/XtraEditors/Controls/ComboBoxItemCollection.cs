@@ -9,6 +9,15 @@ namespace DevExpress.XtraEditors.Controls
     {
         public event EventHandler CollectionChanged;
 
+        /// <summary>
+        /// Adds an item and returns its index, as the DevExpress collection does.
+        /// </summary>
+        public new int Add(object item)
+        {
+            base.Add(item);
+            return Count - 1;
+        }
+
         public void AddRange(ICollection items)
         {
             foreach (object item in items) Items.Add(item);

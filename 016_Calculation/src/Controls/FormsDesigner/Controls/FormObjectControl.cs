@@ -23,7 +23,10 @@ namespace Calculation.Controls.FormsDesigner.Controls
             AddNew=1,
             Add=2,
             Remove=4,
-            OpenCard=8
+            OpenCard=8,
+            CommandSelect=16,
+            CommandClear=32,
+            CommandOpen=OpenCard
         }
 
         public FormObjectControl()

@@ -11,6 +11,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
         Top, 
         Bottom, 
         Left, 
-        Right
+        Right,
+        General
     }
 }
