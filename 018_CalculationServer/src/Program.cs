@@ -119,6 +119,8 @@ namespace CalculationServer
                     {
                         if (args[0] == "-silent") {
                             loadHided = true;
+                            // no window, so no message boxes either
+                            global::Service.ApplicationOptions.ShowUI = false;
                         }
                     }
                 LogManager.Add("loadHided " + loadHided.ToString(), false);

@@ -53,7 +53,7 @@ namespace CalculationServer
                             // Contains is a substring match: for "calc.mdf", both "calc_log.ldf"
                             // and "oldcalc.ldf" match, and the last match wins the selection.
                             if (fileName.Contains(Path.GetFileNameWithoutExtension(openFileDialog.FileName)))
-                                { selIndex = pcbDBLogFile.Properties.Items.Count; pcbDBLogFile.Properties.Items.Add(fileName); }
+                                selIndex = pcbDBLogFile.Properties.Items.Add(fileName);
                             else
                                 pcbDBLogFile.Properties.Items.Add(fileName);
                         }
@@ -89,7 +89,7 @@ namespace CalculationServer
                         {
                             string fileName = Path.GetFileName(file);
                             if (fileName.Contains(Path.GetFileNameWithoutExtension(openFileDialog.FileName)))
-                                { selIndex = pcbRecycleLogFile.Properties.Items.Count; pcbRecycleLogFile.Properties.Items.Add(fileName); }
+                                selIndex = pcbRecycleLogFile.Properties.Items.Add(fileName);
                             else
                                 pcbRecycleLogFile.Properties.Items.Add(fileName);
                         }

@@ -45,12 +45,10 @@ namespace CalculationServer
         {
             CalculationServerForm.SetupMode = setupMode;
             DataTypesRegister.RegisterTypes();
-            ServiceProvider.AddService<ILocalConnectorBuilder>(new LocalConnectorBuilder());
-            // The settings branches the server reads (backup, history).
-            if (!Options.Instance.Branchs.ContainsKey("BackUpOptions"))
-                Options.Instance.AddBranch("BackUpOptions", new Calculation.Controls.Setting.BackUpOptions());
-            if (!Options.Instance.Branchs.ContainsKey("ServerOptions"))
-                Options.Instance.AddBranch("ServerOptions", new Calculation.Controls.Setting.ServerOptions());
+            // Controls.dll's services (form and row class builders, connector builder) and the
+            // settings branches the server reads (backup, server); registered once per process.
+            if (ServiceProvider.GetService<IDBWrapperCreator>() == null)
+                global::Controls.ControlsRegister.Init();
 
             connector = new LocalConnector();
             DataSchema.Instance = new DataSchema();
@@ -113,6 +111,9 @@ namespace CalculationServer
             LogToDelegate("Обновление структуры базы данных", MessageType.StatusMessage);
             DBUpdater updater = new DBUpdater(connector);
             updater.UpdateConfiguration(null);
+            // The row classes of each part (Part_<id>.dll), which the clients fetch through IGetAssembies.
+            foreach (Part part in DataSchema.Instance.Parts)
+                DBWrapperCreator.UpdateData(part);
         }
 
         /// <summary>

@@ -31,6 +31,7 @@ namespace Calculation.Database
 			// ObjectIds of the gathered objects, separated by ';'.
 			prop = new PropertyTemplate("DataCollector_Objects", "Объекты");
 			prop.Type = PropertyType.Text;
+			prop.DigitsCount = 100000000;
 			this.Properties.Add(prop);
 			ChapterEditMode = EditMode.InBase;
 			Type = "DataCollector";

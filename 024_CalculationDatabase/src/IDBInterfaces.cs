@@ -94,7 +94,8 @@ namespace Calculation.Database
 		AllForbidden = 2,
 		none = 3,
 		Single = 4,
-		User = 5,
+		[Description("Необходимо взять объект на изменение")]
+		User = CheckOut,
 		EditOnly = 6,
 		InChanges = 7,
 		Export = 8,
@@ -572,7 +573,8 @@ namespace Calculation.Database
 		Abstract = 2,
 		[Description("Неверсионный")]
 		Normal = NonVersionable,
-		Document = 3,
+		[Description("Версионный")]
+		Document = Versionable,
 		Simple = 4,
 		Element = 5,
 		Collection = 6,
@@ -587,7 +589,8 @@ namespace Calculation.Database
 		Object = 15,
 		Plugin = 16,
 		Base = 17,
-		Product = 18
+		[Description("Версионный")]
+		Product = Versionable
 	}
 
 	/// <summary>

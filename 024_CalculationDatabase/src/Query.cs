@@ -823,8 +823,8 @@ namespace Calculation.Database
 
 		private string GetString(PropertyCondition pc, string propertyTable, out List<DbParameter> parametrs, int index, int paramIndex)
 		{
-			// This flag is always true here, so every branch inlines the value text from
-			// CreateParam(value) and the parameter list stays empty.
+			// This flag is always true here, so the Access and SQL Server branches inline the value
+			// text from CreateParam(value); only the MariaDB branch fills the parameter list.
 			bool linkAsString = true;
 			parametrs = new List<DbParameter>();
 			var result = new StringBuilder();
@@ -1136,6 +1136,49 @@ namespace Calculation.Database
 						result.AppendFormat(" NOT LIKE '%{0}%'", CreateParam(pc.Value).Trim('\''));
 						break;
 
+				}
+			}
+			if (DatabaseHelper.DBType == DBType.MySql)
+			{
+				// MariaDB gets every value as a parameter.
+				string op = null;
+				switch (pc.RelationalOperator)
+				{
+					case RelationalOperators.Equal: op = " = {0}"; break;
+					case RelationalOperators.NotEqual: op = " <> {0}"; break;
+					case RelationalOperators.Less: op = " < {0}"; break;
+					case RelationalOperators.LessOrEqual: op = " <= {0}"; break;
+					case RelationalOperators.Greater: op = " > {0}"; break;
+					case RelationalOperators.GreaterOrEqual: op = " >= {0}"; break;
+					case RelationalOperators.StartString: op = " LIKE CONCAT({0}, '%')"; break;
+					case RelationalOperators.EndString: op = " LIKE CONCAT('%', {0})"; break;
+					case RelationalOperators.Substring: op = " LIKE CONCAT('%', {0}, '%')"; break;
+					case RelationalOperators.NotStartString: op = " NOT LIKE CONCAT({0}, '%')"; break;
+					case RelationalOperators.NotEndString: op = " NOT LIKE CONCAT('%', {0})"; break;
+					case RelationalOperators.NotSubstring: op = " NOT LIKE CONCAT('%', {0}, '%')"; break;
+
+					case RelationalOperators.Between:
+						result.AppendFormat(" BETWEEN {0}_b1 AND {0}_b2", paramStr);
+						parametrs.Add(CreateParam(paramStr + "_b1", pc.Value));
+						parametrs.Add(CreateParam(paramStr + "_b2", pc.Value2));
+						break;
+
+					case RelationalOperators.In:
+						Array values = pc.Value as Array ?? new object[] { pc.Value };
+						result.Append(" IN ( ");
+						for (var i = 0; i < values.Length; i++)
+						{
+							if (i != 0) result.Append(" , ");
+							result.AppendFormat("{0}_in{1}", paramStr, i);
+							parametrs.Add(CreateParam(paramStr + "_in" + i, values.GetValue(i)));
+						}
+						result.Append(" ) ");
+						break;
+				}
+				if (op != null)
+				{
+					result.AppendFormat(op, paramStr);
+					parametrs.Add(CreateParam(paramStr, pc.Value));
 				}
 			}
 			result.Append(")");

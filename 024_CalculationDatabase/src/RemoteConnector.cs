@@ -445,7 +445,8 @@ namespace Calculation.Database
             if (ServerMode)
                 return true;
             bool res = server.Disconnect(ConnectionGuid);
-            Local.Disconnect();
+            if (Local != null)
+                Local.Disconnect();
             return res;
         }
 

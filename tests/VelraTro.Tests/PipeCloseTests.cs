@@ -40,7 +40,7 @@ public class PipeCloseTests
         CloseThroughPipe(ServerFixture.Start(server.CopyProgram("velratro-pipe-test", port), port));
     }
 
-    [Fact(Skip = "waits for DevExpress.XtraTab.XtraTabControl : ISupportInitialize in stubs/DevExpress (the window's InitializeComponent casts it)")]
+    [Fact]
     public void ServerStartsWithItsWindowAndClosesThroughThePipe()
     {
         int port = ServerFixture.Port + 60;

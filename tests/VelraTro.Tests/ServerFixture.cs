@@ -80,6 +80,12 @@ public class ServerFixture : IDisposable
         return connection;
     }
 
+    public static object Scalar(string sql, string database = "velratro_test")
+    {
+        using (MySqlConnection connection = Open(database))
+            return new MySqlCommand(sql, connection).ExecuteScalar();
+    }
+
     private static void ResetDatabase(string database)
     {
         using (var connection = new MySqlConnection("Server=localhost;User ID=velratro"))

@@ -145,9 +145,9 @@ namespace CalculationServer
             // EndsWith checks see it, and WHERE is tested before AND and OR so "WHERE" alone
             // disappears. Each keyword is removed at most once.
             text = text.Trim();
-            if (text.EndsWith("WHERE")) text = text.Remove(text.Length - 5, 5);
-            if (text.EndsWith("AND")) text = text.Remove(text.Length - 3, 3);
-            if (text.EndsWith("OR")) text = text.Remove(text.Length - 2, 2);
+            if (text.EndsWith(" WHERE")) text = text.Remove(text.Length - 5, 5);
+            if (text.EndsWith(" AND")) text = text.Remove(text.Length - 3, 3);
+            if (text.EndsWith(" OR")) text = text.Remove(text.Length - 2, 2);
             return text;
         }
 
@@ -292,10 +292,11 @@ namespace CalculationServer
                             // MaxTime before formatting.
                             if (value is System.DateTime && (System.DateTime)value < Service.IxsafenDateTime.MinDataBaseValue) value = Service.IxsafenDateTime.MinDataBaseValue;
                             if (value is System.DateTime && (System.DateTime)value > Service.IxsafenDateTime.MaxTime) value = Service.IxsafenDateTime.MaxTime;
-                            result = string.Format("'{0}.{1}'", ((DateTime)value).ToString("s", CultureInfo.InvariantCulture), ((DateTime)value).Millisecond.ToString());
+                            result = string.Format("'{0}.{1}'", ((DateTime)value).ToString("s", CultureInfo.InvariantCulture), ((DateTime)value).Millisecond.ToString("000"));
                             break;
                         case DbType.AnsiStringFixedLength:
-                            result = string.Format("'{0}'", Convert.ToString(value).Replace("'", "''"));
+                            // MariaDB reads a backslash in a literal as an escape, so it is doubled too.
+                            result = string.Format("'{0}'", Convert.ToString(value).Replace("\\", "\\\\").Replace("'", "''"));
                             break;
                         case DbType.SByte:
                             break;

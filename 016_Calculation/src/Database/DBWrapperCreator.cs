@@ -562,6 +562,7 @@ namespace Calculation.Database
                         castType = "ToDouble";
                         break;
                     case PropertyType.Date:
+                    case PropertyType.DateTime:
                     case PropertyType.Time:
                         propType = typeof(DateTime);
                         castType = "ToDateTime";
@@ -2124,6 +2125,7 @@ namespace Calculation.Database
                     propType = typeof(double);
                     break;
                 case PropertyType.Date:
+                case PropertyType.DateTime:
                 case PropertyType.Time:
                     propType = typeof(DateTime);
                     break;
@@ -2163,6 +2165,7 @@ namespace Calculation.Database
                     propType = typeof(double);
                     break;
                 case PropertyType.Date:
+                case PropertyType.DateTime:
                 case PropertyType.Time:
                     propType = typeof(DateTime);
                     break;
@@ -2232,6 +2235,7 @@ namespace Calculation.Database
                         castType = "double";
                     break;
                 case PropertyType.Date:
+                case PropertyType.DateTime:
                 case PropertyType.Time:
                     if (pt.MultiValue)
                     {
@@ -2347,6 +2351,7 @@ namespace Calculation.Database
                         if (def == null) def = (double)0;
                         break;
                     case PropertyType.Date:
+                    case PropertyType.DateTime:
                     case PropertyType.Time:
                         if (pt.MultiValue)
                             propType = typeof(MultiValueDate);

@@ -24,7 +24,6 @@ namespace Controls.Selections
             switch (prop.Type)
             {
                 case PropertyType.String:
-                case PropertyType.Text:
                     ops.Add(RelationalOperators.StartString);
                     ops.Add(RelationalOperators.EndString);
                     ops.Add(RelationalOperators.Substring);
@@ -49,7 +48,6 @@ namespace Controls.Selections
                 case PropertyType.ProductLink:
                 case PropertyType.LinkList:
                 case PropertyType.Enum:
-                case PropertyType.Chapter:
                 case PropertyType.BaseChapter:
                     ops.Add(RelationalOperators.In);
                     break;

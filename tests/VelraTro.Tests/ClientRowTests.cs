@@ -1,0 +1,215 @@
+using System;
+using System.IO;
+using System.Linq;
+using Calculation.Database;
+using Calculation.Interfaces;
+using MySqlConnector;
+using Service;
+using Xunit;
+
+/// <summary>
+/// Rows made, changed and read by a client connector: the client takes the server's row classes
+/// (Part_&lt;id&gt;.dll) as its start-up does, then works on the part's chapters.
+/// </summary>
+[Collection("VelraTro server")]
+public class ClientRowTests
+{
+    private readonly ServerFixture server;
+
+    public ClientRowTests(ServerFixture server)
+    {
+        this.server = server;
+        ApplicationOptions.Address = "127.0.0.1";
+        ApplicationOptions.Port = ServerFixture.Port;
+        DataTypesRegister.RegisterTypes();
+    }
+
+    /// <summary>
+    /// Connects as Admin, loads the parts and the row classes the server built for them.
+    /// </summary>
+    public static RemoteConnector OpenClient()
+    {
+        DataSchema.Instance = new DataSchema();
+        RemoteConnector connector = new RemoteConnector(null);
+        Assert.True(connector.Connect("Admin", "<default-admin-password>", true));
+        DataSchema.Instance.Connector = connector;
+        DatabaseHelper.Connector = connector;
+        DataSchema.Instance.Load();
+
+        string dataPath = Path.Combine(Path.GetTempPath(), "velratro-client-data") + Path.DirectorySeparatorChar;
+        Directory.CreateDirectory(dataPath);
+        ApplicationOptions.DataPath = dataPath;
+        ReloadRowClasses(connector);
+        return connector;
+    }
+
+    /// <summary>
+    /// Takes the row classes the server built (again, after a configuration change).
+    /// </summary>
+    public static void ReloadRowClasses(RemoteConnector connector)
+    {
+        IGetAssembies assemblies = connector.GetService<IGetAssembies>();
+        foreach (string name in assemblies.GetDataAssemblies())
+            File.WriteAllBytes(ApplicationOptions.DataPath + name, assemblies.GetAssembly(name));
+        DataTypes.LoadTypes();
+    }
+
+    /// <summary>
+    /// A chapter made in the client's configuration, as the configurator makes one: its
+    /// properties, saved, then the server is told to update the tables and row classes.
+    /// </summary>
+    public static ChapterElement CreateChapter(RemoteConnector connector, Part part, string type, string caption, ChapterType chapterType)
+    {
+        ChapterElement chapter = part.FindChapter(type) as ChapterElement;
+        if (chapter != null)
+            return chapter;
+        chapter = new ChapterElement(part.FindChapter("Main"), type, caption);
+        chapter.Connector = connector;
+        chapter.InitNew();
+        chapter.Part = part;
+        chapter.ProductId = Guid.NewGuid();
+        chapter.VersionId = Guid.NewGuid();
+        chapter.ObjectId = chapter.VersionId;
+        chapter.ChapterType = chapterType;
+        chapter.ChapterEditMode = EditMode.CheckOut;
+        chapter.OptimizationOptions.CanLock = true;
+        chapter.Properties.Add(new PropertyTemplate("Nomer", "Номер") { Type = PropertyType.String });
+        chapter.Properties.Add(new PropertyTemplate("Summa", "Сумма") { Type = PropertyType.Double, DigitsCount = 2 });
+        chapter.Properties.Add(new PropertyTemplate("Data", "Дата") { Type = PropertyType.DateTime });
+        chapter.Properties.Add(new PropertyTemplate("Kolvo", "Количество") { Type = PropertyType.Integer });
+        part.FindChapter("Main").Chapters.Add(chapter);
+        chapter.Create();
+        connector.GetService<IConfigChanged>().ReloadConfig(part.Id);
+        ReloadRowClasses(connector);
+        return chapter;
+    }
+
+    private static Part PartOf()
+    {
+        Part part = DataSchema.Instance.Parts.FindById(SystemConsts.ProizvodstvoPart) as Part;
+        part.Load();
+        return part;
+    }
+
+    [Fact]
+    public void RowCreatedByAClientIsSavedAndReadBack()
+    {
+        RemoteConnector client = OpenClient();
+        Part part = PartOf();
+        Row row = part.FindChapter(GuidHelper.Sotrudnik).CreateObject() as Row;
+        Assert.NotNull(row);
+        row["Name"] = "Иванов";
+        row.Create();
+        Assert.True(row.Id > 0);
+
+        row["Profession"] = "Токарь";
+        Assert.True(row.Save());
+
+        using (MySqlConnection connection = ServerFixture.Open("velratro_test"))
+            Assert.Equal("Токарь", new MySqlCommand("SELECT Profession FROM CH_2_Sotrudnik WHERE Id = " + row.Id, connection).ExecuteScalar());
+
+        Row loaded = client.LoadObject(row.ObjectId, null, true, row.Chapter) as Row;
+        Assert.Equal("Иванов", loaded["Name"]);
+        Assert.Equal("Токарь", loaded["Profession"]);
+
+        // another connection finds the row by a property value (a property condition on MariaDB)
+        RemoteConnector other = new RemoteConnector(null);
+        Assert.True(other.Connect("Admin", "<default-admin-password>", true));
+        Query query = new Query(new[] { new FieldCondition(Fields.PartId, LogicalOperators.NONE, RelationalOperators.Equal, part.Id) },
+            new[] { new PropertyCondition("Profession", part.Id, new[] { "Sotrudnik" }, LogicalOperators.NONE, RelationalOperators.Equal, PropertyType.String, "Токарь") },
+            null, ObjectType.Normal);
+        query.ChapterGuid = GuidHelper.Sotrudnik;
+        query.PartId = part.Id;
+        ObjectBaseList found = other.LoadRows(query);
+        Assert.Single(found);
+        Assert.Equal(row.ObjectId, found[0].ObjectId);
+    }
+
+    [Fact]
+    public void ChapterMadeByAClientGetsItsTableAndVersionedRows()
+    {
+        RemoteConnector client = OpenClient();
+        Part part = PartOf();
+        ChapterElement chapter = CreateChapter(client, part, "Izdelie", "Изделия", ChapterType.Versionable);
+        Assert.Equal(1L, ServerFixture.Scalar("SELECT COUNT(*) FROM information_schema.COLUMNS WHERE TABLE_SCHEMA = 'velratro_test' AND TABLE_NAME = 'CH_2_Izdelie' AND COLUMN_NAME = 'Summa'"));
+
+        Row row = chapter.CreateObject() as Row;
+        row["Nomer"] = "И-1";
+        row["Summa"] = 12.5;
+        row.Create();
+
+        Assert.True(row.CheckOut());
+        row["Summa"] = 20.0;
+        Assert.True(row.Save());
+        Assert.True(row.CheckIn(true));
+
+        ObjectBase version = row.CreateVersion();
+        Assert.Equal(row.ProductId, version.ProductId);
+        Assert.NotEqual(row.ObjectId, version.ObjectId);
+
+        // the row's history, kept by the server, lists its creation
+        System.Data.DataTable history = client.GetService<IHistory>().GetHistory(row.ObjectId);
+        Assert.Contains(history.Rows.Cast<System.Data.DataRow>(), r => string.Join(" ", r.ItemArray).Contains("Создание объекта"));
+
+        Assert.True(client.LockRow(row));
+        Assert.True(client.UnLockRow(row));
+
+        Assert.True(row.Delete());
+        Assert.Equal(1L, ServerFixture.Scalar("SELECT COUNT(*) FROM CH_2_Izdelie WHERE ObjectId = '" + row.ObjectId + "'", "velratro_test_recycler"));
+        Assert.NotNull(client.UndoDelete(row, new ObjectCreateOptions()));
+        Assert.Equal(20.0, Convert.ToDouble(ServerFixture.Scalar("SELECT Summa FROM CH_2_Izdelie WHERE ObjectId = '" + row.ObjectId + "'")));
+    }
+
+    /// <summary>
+    /// Unlicensed (no licence file), the server keeps at most the rows its check allows in
+    /// chapter "Zakaz": once it holds more than 10, the next one is refused.
+    /// </summary>
+    [Fact]
+    public void UnlicensedServerRefusesOrdersBeyondTen()
+    {
+        RemoteConnector client = OpenClient();
+        Part part = PartOf();
+        ChapterElement zakaz = CreateChapter(client, part, "Zakaz", "Заказы", ChapterType.NonVersionable);
+        while (Convert.ToInt32(ServerFixture.Scalar("SELECT COUNT(*) FROM CH_2_Zakaz")) <= 10)
+            zakaz.CreateObject().Create();
+
+        Exception refused = Assert.ThrowsAny<Exception>(() => zakaz.CreateObject().Create());
+        Assert.Contains("Не активирована лицензия", refused.ToString());
+        Assert.Equal(11L, ServerFixture.Scalar("SELECT COUNT(*) FROM CH_2_Zakaz"));
+    }
+
+    [Fact]
+    public void LinkBetweenRowsIsSavedAndSeenByAnotherConnection()
+    {
+        RemoteConnector client = OpenClient();
+        Part part = PartOf();
+        ChapterElement orders = CreateChapter(client, part, "Naryad", "Наряды", ChapterType.NonVersionable);
+        if (orders.ConsistedChapters.FindByChildChapterId(GuidHelper.Sotrudnik, true) == null)
+        {
+            LinkTemplate template = new LinkTemplate();
+            template.ChildChapterId = GuidHelper.Sotrudnik;
+            orders.ConsistedChapters.Add(template);
+            orders.IsChanged = true;
+            orders.Save();
+            client.GetService<IConfigChanged>().ReloadConfig(part.Id);
+            ReloadRowClasses(client);
+        }
+        Row order = orders.CreateObject() as Row;
+        order["Nomer"] = "Н-1";
+        order.Create();
+        Row worker = part.FindChapter(GuidHelper.Sotrudnik).CreateObject() as Row;
+        worker["Name"] = "Петров";
+        worker.Create();
+
+        // links of a row are changed while it is checked out
+        Assert.True(order.CheckOut());
+        Link link = order.AddLink(worker);
+        Assert.True(client.SaveLink(link));
+        Assert.True(order.CheckIn(false));
+
+        RemoteConnector other = new RemoteConnector(null);
+        Assert.True(other.Connect("Admin", "<default-admin-password>", true));
+        LinkList links = other.LoadLinks(order.Id, Guid.Empty, orders, 0, ObjectType.Normal);
+        Assert.Contains(links.Cast<BaseLink>(), l => l.ChildRowId == worker.ObjectId);
+    }
+}
