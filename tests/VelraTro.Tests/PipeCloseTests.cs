@@ -37,13 +37,13 @@ public class PipeCloseTests
     public void SetupsPipeMessageClosesTheServer()
     {
         int port = ServerFixture.Port + 50;
-        CloseThroughPipe(ServerFixture.Start(server.CopyProgram("velratro-pipe-test", port), port));
+        CloseThroughPipe(ServerFixture.Start(ServerFixture.CopyProgram("velratro-pipe-test", port), port));
     }
 
     [Fact]
     public void ServerStartsWithItsWindowAndClosesThroughThePipe()
     {
         int port = ServerFixture.Port + 60;
-        CloseThroughPipe(ServerFixture.Start(server.CopyProgram("velratro-window-test", port), port, true));
+        CloseThroughPipe(ServerFixture.Start(ServerFixture.CopyProgram("velratro-window-test", port), port, true));
     }
 }

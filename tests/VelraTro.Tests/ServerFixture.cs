@@ -33,11 +33,11 @@ public class ServerFixture : IDisposable
     /// <summary>
     /// A copy of the program in a folder of its own whose settings name another port.
     /// </summary>
-    public string CopyProgram(string name, int port)
+    public static string CopyProgram(string name, int port)
     {
         string dir = Path.Combine(Path.GetTempPath(), name);
         System.IO.Directory.CreateDirectory(dir);
-        foreach (string file in System.IO.Directory.GetFiles(Directory))
+        foreach (string file in System.IO.Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory))
             if (file.EndsWith(".dll") || file.EndsWith(".exe") || file.EndsWith(".config"))
                 File.Copy(file, Path.Combine(dir, Path.GetFileName(file)), true);
         string config = Path.Combine(dir, "VelraTro.exe.config");
@@ -68,7 +68,7 @@ public class ServerFixture : IDisposable
         return process;
     }
 
-    private static void Set(System.Xml.XmlDocument doc, string name, string value)
+    internal static void Set(System.Xml.XmlDocument doc, string name, string value)
     {
         Calculation.Service.IxsafenSettingProviderHelper.FindSettingInXML(doc, "CalculationServer", name).SelectSingleNode("value").InnerText = value;
     }
@@ -86,7 +86,7 @@ public class ServerFixture : IDisposable
             return new MySqlCommand(sql, connection).ExecuteScalar();
     }
 
-    private static void ResetDatabase(string database)
+    internal static void ResetDatabase(string database)
     {
         using (var connection = new MySqlConnection("Server=localhost;User ID=velratro"))
         {
@@ -96,7 +96,7 @@ public class ServerFixture : IDisposable
         }
     }
 
-    private static bool PortOpen(int port)
+    internal static bool PortOpen(int port)
     {
         try
         {
