@@ -94,6 +94,8 @@ namespace Calculation
 		{
 			DataTypesRegister.RegisterTypes();
 			global::Controls.ControlsRegister.Init();
+			// Background work (the content explorer's rows) runs through the task window's service.
+			ServiceProvider.AddService(typeof(ITaskForm), TaskForm.Instance);
 			DocEditor.Instance.AddEditor(new ImageViewer());
 			DocEditor.Instance.AddEditor(new ViewerVideo());
 			// Only the first client takes the calls of later starts.
@@ -161,6 +163,12 @@ namespace Calculation
 
 			Options.Instance.LoadDBOptions();
 			DataSchema.Instance.Load();
+			// The row classes of the parts (Part_<id>.dll) are built by the server and kept in the data folder.
+			Directory.CreateDirectory(ApplicationOptions.DataPath);
+			IGetAssembies assemblies = connector.GetService<IGetAssembies>();
+			foreach (string name in assemblies.GetDataAssemblies())
+				File.WriteAllBytes(ApplicationOptions.DataPath + name, assemblies.GetAssembly(name));
+			DataTypes.LoadTypes();
 
 			if (ApplicationOptions.ShowUI)
 			{

@@ -913,7 +913,8 @@ namespace Calculation
                     Process[] processes = Process.GetProcesses();
                     foreach (Process p in processes)
                     {
-                        if (p.ProcessName == "VelraTro")
+                        // Under Mono the server is a mono process; its command line names VelraTro.exe.
+                        if (p.ProcessName == "VelraTro" || (Type.GetType("Mono.Runtime") != null && File.Exists("/proc/" + p.Id + "/cmdline") && File.ReadAllText("/proc/" + p.Id + "/cmdline").Contains("VelraTro.exe")))
                         {
                             // If several VelraTro processes exist, the last one listed is the
                             // one watched.

@@ -862,7 +862,8 @@ namespace Calculation.Database
                 }
                 lastRead = currTime;
 
-                if (coefs == null) coefs = new CoefList(this.Config.KoefChapter.ReloadRows(null));
+                // A part not configured yet has no coefficients chapter, hence no coefficients.
+                if (coefs == null) coefs = this.Config.KoefChapter == null ? new CoefList() : new CoefList(this.Config.KoefChapter.ReloadRows(null));
                 return coefs;
             }                        
         }

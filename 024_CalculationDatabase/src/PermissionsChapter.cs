@@ -25,6 +25,16 @@ namespace Calculation.Database
 			Type = "Permissions";
 			Caption = "Разрешения";
 			ProductId = GuidHelper.Permissions;
+			// The fields of a permission row that HasPermission and the permission editor read.
+			PropertyTemplate p = new PropertyTemplate("Permission_Name", "Наименование");
+			p.Type = PropertyType.String;
+			Properties.Add(p);
+			p = new PropertyTemplate("Permission_Caption", "Заголовок");
+			p.Type = PropertyType.String;
+			Properties.Add(p);
+			p = new PropertyTemplate("Permission_Description", "Описание");
+			p.Type = PropertyType.String;
+			Properties.Add(p);
 		}
 
 		int IType.TypeId

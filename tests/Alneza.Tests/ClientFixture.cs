@@ -69,9 +69,21 @@ public class ClientFixture : IDisposable
         Directory.CreateDirectory(ApplicationOptions.TempPath);
         CompilePlugin(ApplicationOptions.PluginsPath + "Test.Plugin.Client.dll");
         ApplicationOptions.ShowUI = true;
+        // as Program.Main does for a start with the window
+        ServiceProvider.AddService(typeof(IIxsafenMessageProvider), new Calculation.Controls.Service.IxsafenXtraMessageBox());
 
         Form = new MainForm();
         Form.Load();
+    }
+
+    /// <summary>
+    /// The main window, logged in as Admin once for all the client's tests.
+    /// </summary>
+    public MainForm LoggedIn()
+    {
+        if (Calculation.Database.DatabaseHelper.Connector == null)
+            Xunit.Assert.True(Form.OpenProject("Admin", AdminPassword, true));
+        return Form;
     }
 
     // A client plugin that notes each call the program makes on it.

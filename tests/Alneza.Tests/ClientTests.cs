@@ -16,9 +16,7 @@ public class ClientTests
 
     public ClientTests(ClientFixture fixture)
     {
-        form = fixture.Form;
-        if (DatabaseHelper.Connector == null)
-            Assert.True(form.OpenProject("Admin", ClientFixture.AdminPassword, true));
+        form = fixture.LoggedIn();
     }
 
     [Fact]

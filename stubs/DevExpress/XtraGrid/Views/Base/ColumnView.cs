@@ -580,7 +580,7 @@ namespace DevExpress.XtraGrid.Views.Base
                     DataGridViewTextBoxColumn dc = new DataGridViewTextBoxColumn();
                     dc.HeaderText = GetColumnHeader(c);
                     dc.Name = c.Name ?? c.FieldName;
-                    dc.Width = c.Width;
+                    dc.Width = Math.Max(c.Width, dc.MinimumWidth);
                     dc.Frozen = c.Fixed == FixedStyle.Left;
                     dc.Resizable = c.OptionsColumn.FixedWidth ? DataGridViewTriState.False : DataGridViewTriState.NotSet;
                     dc.ReadOnly = !c.OptionsColumn.AllowEdit || c.OptionsColumn.ReadOnly;

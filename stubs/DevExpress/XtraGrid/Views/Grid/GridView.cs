@@ -340,7 +340,8 @@ namespace DevExpress.XtraGrid.Views.Grid
             if (grid == null || GridControl.MainView != this) return;
             grid.RowHeadersVisible = OptionsView.ShowIndicator;
             grid.ColumnHeadersVisible = OptionsView.ShowColumnHeaders;
-            grid.AutoSizeColumnsMode = OptionsView.ColumnAutoWidth ? DataGridViewAutoSizeColumnsMode.Fill : DataGridViewAutoSizeColumnsMode.None;
+            // WinForms refuses Fill while a column is frozen (a fixed column of the view).
+            grid.AutoSizeColumnsMode = OptionsView.ColumnAutoWidth && !grid.Columns.Cast<DataGridViewColumn>().Any(c => c.Frozen) ? DataGridViewAutoSizeColumnsMode.Fill : DataGridViewAutoSizeColumnsMode.None;
         }
     }
 }
