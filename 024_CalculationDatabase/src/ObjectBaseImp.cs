@@ -13,7 +13,6 @@ namespace Calculation.Database
 	public class ObjectBaseImp : ObjectBase
 	{
 		Guid versionId = Guid.Empty;
-		Guid chapterId = Guid.Empty;
 		Guid parentId = Guid.Empty;
 		Guid replacedId = Guid.Empty;
 		Guid docId = Guid.Empty;
@@ -36,18 +35,6 @@ namespace Calculation.Database
 		{
 			get { return versionId; }
 			set { versionId = value; }
-		}
-
-		[Browsable(false)]
-		public override Guid ChapterId
-		{
-			get
-			{
-				if (chapter != null)
-					return chapter.ProductId;
-				return chapterId;
-			}
-			set { chapterId = value; }
 		}
 
 		[Browsable(false)]
