@@ -6,12 +6,13 @@ using System.Windows.Forms;
 using Calculation.Database;
 using CalculationServer;
 using DevExpress.XtraEditors;
+using Calculation.Interfaces;
 using Service;
 
 /// <summary>
 /// VelraTro.exe with its window, run by its own Main inside the test process, in an application domain of
 /// its own (the server's statics stay apart from the client's) on the database velratro_test_window and
-/// port 34800. Clients connect from a second domain.
+/// port 34800, with a test server plugin in its Plugins folder. Clients connect from a second domain.
 /// </summary>
 public class ServerWindowFixture : IDisposable
 {
@@ -40,6 +41,8 @@ public class ServerWindowFixture : IDisposable
         ServerFixture.Set(doc, "Port", Port.ToString());
         doc.Save(config);
 
+        CompilePlugin(Path.Combine(Directory, "Plugins", "Test.Server.dll"));
+
         var setup = new AppDomainSetup { ApplicationBase = Directory, ConfigurationFile = config };
         serverDomain = AppDomain.CreateDomain("VelraTro window", null, setup);
         clientDomain = AppDomain.CreateDomain("VelraTro window client", null, setup);
@@ -67,6 +70,23 @@ public class ServerWindowFixture : IDisposable
         var client = (WindowClient)clientDomain.CreateInstanceAndUnwrap(typeof(WindowClient).Assembly.FullName, typeof(WindowClient).FullName);
         error = client.Connect(password, md5);
         return error == null ? client : null;
+    }
+
+    // A server plugin that tells whether the program called its InitPlugin.
+    private static void CompilePlugin(string file)
+    {
+        System.IO.Directory.CreateDirectory(Path.GetDirectoryName(file));
+        string source = @"
+public class TestServerPlugin : Calculation.Interfaces.IServerPlugin
+{
+    public bool Initialized;
+    public void InitPlugin() { Initialized = true; }
+    public override string ToString() { return ""TestServerPlugin "" + Initialized; }
+}";
+        var parameters = new System.CodeDom.Compiler.CompilerParameters(new[] { typeof(IServerPlugin).Assembly.Location }, file);
+        var results = new Microsoft.CSharp.CSharpCodeProvider().CompileAssemblyFromSource(parameters, source);
+        if (results.Errors.HasErrors)
+            throw new Exception(results.Errors[0].ToString());
     }
 
     public void Dispose()
@@ -209,6 +229,78 @@ public class ServerWindow : MarshalByRefObject
             ((Button)Find(form, "bUpdateConfig")).PerformClick();
             return true;
         });
+    }
+
+    /// <summary>
+    /// Presses a button of the settings page; a modal window it opens is handed to answer, which
+    /// closes it. Returns the caption of that window, or null when none opened.
+    /// </summary>
+    private static string Press(string button, Action<Form> answer)
+    {
+        return On(form =>
+        {
+            ShowPage(form, "pOptions");
+            string shown = null;
+            var timer = new System.Windows.Forms.Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                Form open = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.Modal);
+                if (open == null)
+                    return;
+                timer.Stop();
+                shown = open.Text;
+                answer(open);
+            };
+            timer.Start();
+            ((Button)Find(form, button)).PerformClick();
+            timer.Dispose();
+            return shown;
+        });
+    }
+
+    /// <summary>
+    /// A new employee row of the Proizvodstvo part written into a briefcase file by the code's own
+    /// exporter, then deleted.
+    /// </summary>
+    public void ExportEmployee(string name, string file)
+    {
+        On(form =>
+        {
+            Part part = (Part)DataSchema.Instance.Parts.FindById(SystemConsts.ProizvodstvoPart);
+            Row row = (Row)part.FindChapter(GuidHelper.Sotrudnik).CreateObject();
+            row["Name"] = name;
+            row.Create();
+            new Calculation.Controls.Service.ObjectsIEManager().Export(file, new DBObjectList { row });
+            return DataSchema.Instance.Connector.DeleteObject(row);
+        });
+    }
+
+    /// <summary>
+    /// Presses "Импортировать данные" and picks the file in the file dialog as its user does.
+    /// </summary>
+    public void Import(string file)
+    {
+        Press("bClear", dialog =>
+        {
+            dialog.Controls.OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
+            ((Button)dialog.AcceptButton).PerformClick();
+        });
+    }
+
+    /// <summary>
+    /// Presses "Сжать базу данных"; returns the caption of the error message it shows, or null.
+    /// </summary>
+    public string Shrink()
+    {
+        return Press("bShrink", dialog => dialog.DialogResult = DialogResult.OK);
+    }
+
+    /// <summary>
+    /// The server plugins the window's server loaded.
+    /// </summary>
+    public string[] Plugins()
+    {
+        return CalculationServerForm.Plugins.Select(p => p.ToString()).ToArray();
     }
 
     /// <summary>

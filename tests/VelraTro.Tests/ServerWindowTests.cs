@@ -88,4 +88,30 @@ public class ServerWindowTests : IClassFixture<ServerWindowFixture>
         Assert.Equal(0, window.Window.CheckIdle(11, out disconnected));
         Assert.True(disconnected);
     }
+
+    [Fact]
+    public void ImportBringsAnExportedRowBackIntoTheDatabase()
+    {
+        string file = Path.Combine(Path.GetTempPath(), "velratro-window" + Calculation.Controls.Service.ObjectsIEManager.Extension);
+        window.Window.ExportEmployee("Сидоров", file);
+        string count = "SELECT COUNT(*) FROM CH_2_Sotrudnik WHERE Name = 'Сидоров'";
+        Assert.Equal(0L, ServerFixture.Scalar(count, "velratro_test_window"));
+
+        window.Window.Import(file);
+        Assert.Equal(1L, ServerFixture.Scalar(count, "velratro_test_window"));
+    }
+
+    [Fact]
+    public void ShrinkRunsWithoutErrorAndTheDatabaseStillServes()
+    {
+        Assert.Null(window.Window.Shrink());
+        string error;
+        Assert.True(window.Connect(out error) != null, error);
+    }
+
+    [Fact]
+    public void ServerPluginFromThePluginsFolderIsLoadedAndInitialized()
+    {
+        Assert.Contains("TestServerPlugin True", window.Window.Plugins());
+    }
 }
