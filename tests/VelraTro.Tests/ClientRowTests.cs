@@ -212,4 +212,54 @@ public class ClientRowTests
         LinkList links = other.LoadLinks(order.Id, Guid.Empty, orders, 0, ObjectType.Normal);
         Assert.Contains(links.Cast<BaseLink>(), l => l.ChildRowId == worker.ObjectId);
     }
+
+    /// <summary>
+    /// A read-only "BarCode" property is numbered by the server when its row is created, and the
+    /// session's bar-code service numbers it anew; each code is kept in Alneza_BarCodes.
+    /// </summary>
+    [Fact]
+    public void BarCodeOfARowIsNumberedByTheServer()
+    {
+        RemoteConnector client = OpenClient();
+        Part part = PartOf();
+        ChapterElement workers = part.FindChapter(GuidHelper.Sotrudnik) as ChapterElement;
+        if (workers.Properties.FindPropertyTemplate("BarCode") == null)
+        {
+            workers.Properties.Add(new PropertyTemplate("BarCode", "Штрихкод") { Type = PropertyType.String, ReadOnly = true });
+            workers.IsChanged = true;
+            workers.Save();
+            client.GetService<IConfigChanged>().ReloadConfig(part.Id);
+            ReloadRowClasses(client);
+        }
+        // the code is written while the save goes on to the data collectors on the same connection
+        Row row = null;
+        for (int i = 0; i < 10; i++)
+        {
+            row = workers.CreateObject() as Row;
+            row.Create();
+        }
+        string code = Convert.ToString((client.LoadObject(row.ObjectId, null, true, workers) as Row)["BarCode"]);
+        Assert.Equal(code, ServerFixture.Scalar("SELECT Code FROM Alneza_BarCodes WHERE ObjectId = '" + row.ObjectId + "'"));
+
+        string next = client.GetService<Calculation.Database.Interfaces.IBarCodeNumberService>().SaveBarCode(row, true, true);
+        Assert.Equal(long.Parse(code) + 1, long.Parse(next));
+        Assert.Equal(next, ServerFixture.Scalar("SELECT Code FROM Alneza_BarCodes WHERE ObjectId = '" + row.ObjectId + "'"));
+    }
+
+    /// <summary>
+    /// The bytes of a file property go to the server's file service and come back from it.
+    /// </summary>
+    [Fact]
+    public void FilePropertyBytesAreStoredAndReadBackThroughTheServer()
+    {
+        RemoteConnector client = OpenClient();
+        Row row = PartOf().FindChapter(GuidHelper.Sotrudnik).CreateObject() as Row;
+        row.Create();
+        byte[] bytes = System.Text.Encoding.UTF8.GetBytes("скан паспорта");
+        FilePathProperty file = new FilePathProperty { Name = "Document.Scan", Parent = row };
+        file.SaveFile(new MemoryStream(bytes));
+
+        FilePathProperty loaded = client.LoadProperty(row, "Document.Scan", ObjectType.Normal) as FilePathProperty;
+        Assert.Equal(bytes, loaded.LoadFile().ToArray());
+    }
 }
