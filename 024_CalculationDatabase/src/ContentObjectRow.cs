@@ -2455,7 +2455,13 @@ namespace Calculation.Database
 				DBCache.Dispose();
 			}
 			GC.Collect();
-			GC.WaitForFullGCComplete();
+			try
+			{
+				GC.WaitForFullGCComplete();
+			}
+			catch (NotImplementedException)
+			{
+			}
 		}
 		#region Nested type: POpersLevelSorter
 

@@ -10,7 +10,7 @@ namespace Calculation.Database
 	/// looked up); each is loaded on first read and written by DBSave.
 	/// </summary>
 	[Serializable]
-	public class FormBase : Row, IUserSaveLoad
+	public class FormBase : ObjectBaseImp, IUserSaveLoad
 	{
 		private string name;
 		private string formCaption;
@@ -290,6 +290,37 @@ namespace Calculation.Database
 		public override string Caption
 		{
 			get { return Name; }
+		}
+
+		/// <summary>
+		/// The values read or set travel with the object; Read takes them in the same order.
+		/// </summary>
+		public override void Write(SerializationWriter writer)
+		{
+			base.Write(writer);
+			writer.Write(name);
+			writer.Write(formCaption);
+			writer.Write(chapterType);
+			writer.Write(isBaseScript);
+			writer.Write(scriptBody);
+			writer.Write(scriptText);
+			writer.Write(designScriptBody);
+			writer.Write(body);
+			writer.Write(resources);
+		}
+
+		public override void Read(SerializationReader reader)
+		{
+			base.Read(reader);
+			name = reader.ReadString();
+			formCaption = reader.ReadString();
+			chapterType = reader.ReadString();
+			isBaseScript = reader.ReadString();
+			scriptBody = reader.ReadByteArray();
+			scriptText = reader.ReadByteArray();
+			designScriptBody = reader.ReadByteArray();
+			body = reader.ReadByteArray();
+			resources = reader.ReadByteArray();
 		}
 	}
 }

@@ -161,6 +161,25 @@ public class ClientRowTests
     }
 
     /// <summary>
+    /// A script of the configuration (a form row of the scripts chapter, found by its name) run
+    /// on the server for a form of the client, which gets the method's result.
+    /// </summary>
+    [Fact]
+    public void ScriptMethodRunsOnTheServer()
+    {
+        RemoteConnector client = OpenClient();
+        client.CurrentPart = PartOf(); // the opened part, in which the server runs the script
+        DataForm script = client.CurrentPart.FindChapter(GuidHelper.ScriptForms).CreateObject() as DataForm;
+        script.Name = "ServerCalc";
+        script.DesignScriptBody = System.Text.Encoding.Unicode.GetBytes("namespace scriptNamespace { public class Script1 : " +
+            "Calculation.Controls.FormsDesigner.Controls.FormUserControl { public int Sum(int a, int b) { return a + b; } } }");
+        script.Create();
+
+        var form = new Calculation.Controls.FormsDesigner.Controls.FormUserControl { DataFormName = "ServerCalc", Connector = client };
+        Assert.Equal(5, form.ExecuteMethodServer("Sum", new object[] { 2, 3 }));
+    }
+
+    /// <summary>
     /// Unlicensed (no licence file), the server keeps at most the rows its check allows in
     /// chapter "Zakaz": once it holds more than 10, the next one is refused.
     /// </summary>

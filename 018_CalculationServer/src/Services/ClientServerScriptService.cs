@@ -29,9 +29,9 @@ namespace CalculationServer.Services
 
 				List<object> vals = new List<object>();
 
-				using (RemoteServerConnector c =
+				RemoteServerConnector c =
 
-					new RemoteServerConnector(Connector))
+					new RemoteServerConnector(Connector);
 
 				{
 
