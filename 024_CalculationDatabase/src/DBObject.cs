@@ -1376,10 +1376,42 @@ namespace Calculation.Database
 
 		public virtual void GetObjectData(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
 		{
+			// A row class of a part travels by its part type name, as in DBObjectList: the formatter binds
+			// Part_<id> by name to the copy loaded first, which lacks the chapters added since.
+			if (GetTypeName() != null)
+			{
+				info.SetType(typeof(PartObject));
+				info.AddValue("PartTypeName", GetTypeName());
+			}
 			using (SerializationWriter writer = SerializationWriter.GetWriter(100))
 			{
 				writer.WriteRemotableObject(this);
 				writer.AddToInfo(info);
+			}
+		}
+
+		/// <summary>
+		/// Stands for a row of a part class in the formatter's stream; the row is made from the newest
+		/// class of that part type name.
+		/// </summary>
+		[Serializable]
+		private class PartObject : ISerializable, IObjectReference
+		{
+			private DBObject obj;
+
+			private PartObject(SerializationInfo info, StreamingContext context)
+			{
+				obj = (DBObject)Activator.CreateInstance(DataTypes.GetPartType(info.GetString("PartTypeName")));
+				obj.SetObjectData(info, context);
+			}
+
+			public object GetRealObject(StreamingContext context)
+			{
+				return obj;
+			}
+
+			public void GetObjectData(SerializationInfo info, StreamingContext context)
+			{
 			}
 		}
 

@@ -137,6 +137,10 @@ public class ClientRowTests
         row["Nomer"] = "И-1";
         row["Summa"] = 12.5;
         row.Create();
+        // another connection reads it back into the class of the rebuilt Part_2
+        RemoteConnector other = new RemoteConnector(null);
+        Assert.True(other.Connect("Admin", "<default-admin-password>", true));
+        Assert.Equal("И-1", (other.LoadObject(row.ObjectId, null, true, chapter) as Row)["Nomer"]);
 
         Assert.True(row.CheckOut());
         row["Summa"] = 20.0;
@@ -162,7 +166,8 @@ public class ClientRowTests
 
     /// <summary>
     /// A script of the configuration (a form row of the scripts chapter, found by its name) run
-    /// on the server for a form of the client, which gets the method's result.
+    /// on the server for a form of the client, which gets the method's result; one method takes
+    /// a row of a chapter added after the server started.
     /// </summary>
     [Fact]
     public void ScriptMethodRunsOnTheServer()
@@ -172,11 +177,17 @@ public class ClientRowTests
         DataForm script = client.CurrentPart.FindChapter(GuidHelper.ScriptForms).CreateObject() as DataForm;
         script.Name = "ServerCalc";
         script.DesignScriptBody = System.Text.Encoding.Unicode.GetBytes("namespace scriptNamespace { public class Script1 : " +
-            "Calculation.Controls.FormsDesigner.Controls.FormUserControl { public int Sum(int a, int b) { return a + b; } } }");
+            "Calculation.Controls.FormsDesigner.Controls.FormUserControl { public int Sum(int a, int b) { return a + b; } " +
+            "public object Nomer(Calculation.Database.Row row) { return row[\"Nomer\"]; } } }");
         script.Create();
 
         var form = new Calculation.Controls.FormsDesigner.Controls.FormUserControl { DataFormName = "ServerCalc", Connector = client };
         Assert.Equal(5, form.ExecuteMethodServer("Sum", new object[] { 2, 3 }));
+
+        Row row = CreateChapter(client, client.CurrentPart, "Izdelie", "Изделия", ChapterType.Versionable).CreateObject() as Row;
+        row["Nomer"] = "И-2";
+        row.Create();
+        Assert.Equal("И-2", form.ExecuteMethodServer("Nomer", new object[] { row }));
     }
 
     /// <summary>
