@@ -269,11 +269,14 @@ public class ClientRowTests
             row.Create();
         }
         string code = Convert.ToString((client.LoadObject(row.ObjectId, null, true, workers) as Row)["BarCode"]);
-        Assert.Equal(code, ServerFixture.Scalar("SELECT Code FROM Alneza_BarCodes WHERE ObjectId = '" + row.ObjectId + "'"));
+        // the server writes the code on a thread of its own
+        string sql = "SELECT Code FROM Alneza_BarCodes WHERE ObjectId = '" + row.ObjectId + "'";
+        Func<string, bool> stored = value => { for (int i = 0; i < 50 && !value.Equals(ServerFixture.Scalar(sql)); i++) System.Threading.Thread.Sleep(100); return value.Equals(ServerFixture.Scalar(sql)); };
+        Assert.True(stored(code));
 
         string next = client.GetService<Calculation.Database.Interfaces.IBarCodeNumberService>().SaveBarCode(row, true, true);
         Assert.Equal(long.Parse(code) + 1, long.Parse(next));
-        Assert.Equal(next, ServerFixture.Scalar("SELECT Code FROM Alneza_BarCodes WHERE ObjectId = '" + row.ObjectId + "'"));
+        Assert.True(stored(next));
     }
 
     /// <summary>

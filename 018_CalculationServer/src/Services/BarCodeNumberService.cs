@@ -202,9 +202,6 @@ namespace CalculationServer.Services
 
 			t.Start();
 
-			// The connector's connection takes one command at a time and the caller goes on using it.
-			t.Join();
-
 		}
 
 		void DeleteBarCodeDB(string barCode, Guid chapterId, Guid childChapterId, Guid objectId)

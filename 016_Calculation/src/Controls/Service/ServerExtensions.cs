@@ -18,6 +18,10 @@ namespace Calculation.Controls.Service
         {
             try
             {
+                // MariaDB has no multiple active result sets: the threads that share a connection take turns.
+                if (com is MySqlConnector.MySqlCommand)
+                    lock (com.Connection)
+                        return com.ExecuteNonQuery();
                 return com.ExecuteNonQuery();
             }
             catch (Exception ex)
@@ -46,9 +50,10 @@ namespace Calculation.Controls.Service
             try
             {
                 // MariaDB allows one open reader per connection, and readers are not always closed
-                // before the next command: the result is read at once.
+                // before the next command: the result is read at once, in the connection's turn.
                 if (com is MySqlConnector.MySqlCommand)
-                    return new BufferedDataReader(com.ExecuteReader());
+                    lock (com.Connection)
+                        return new BufferedDataReader(com.ExecuteReader());
                 return com.ExecuteReader();
             }
             catch (Exception ex)
