@@ -75,6 +75,7 @@ namespace Calculation
 
 			Command service = AddCommand("Service", "Сервис", null, true, null, false, null, false, null, this);
 			AddCommand("Options", "Настройки", LoadImage("options.png"), true, service.GetMenuButton(), false, null, false, null, this);
+			AddCommand("Options_ShowDeleted", "Корзина", null, true, service.GetMenuButton(), false, null, false, null, this);
 
 			AddCommand("MainContent_Admin", "Администрирование", null, true, null, false, null, false, null, this);
 			AddCommand("MainContent_Programmer", "Разработка", null, true, null, false, null, false, null, this);
@@ -223,16 +224,23 @@ namespace Calculation
 		}
 
 		/// <summary>
-		/// Команды закрытого окна убираются из меню и панелей
+		/// Команды закрытого окна переходят к открытому окну того же типа (они общие), иначе
+		/// убираются из меню и панелей
 		/// </summary>
 		private void dockManager_ClosedPanel(object sender, DockPanelEventArgs e)
 		{
 			IxsafenDockPanel panel = e.Panel as IxsafenDockPanel;
 			if (panel == null || panel.IxsafenToolWindow == null)
 				return;
+			IxsafenToolWindow other = ServiceManager.Instance.AllWindows.Find(w => w != panel.IxsafenToolWindow && w.GetType() == panel.IxsafenToolWindow.GetType());
 			foreach (Command command in commandHelper.Commands.ToArray())
 				if (command.Manager == panel.IxsafenToolWindow)
-					commandHelper.Commands.RemoveCommand(command);
+				{
+					if (other != null)
+						command.Manager = other;
+					else
+						commandHelper.Commands.RemoveCommand(command);
+				}
 		}
 
 		protected override void OnLoad(EventArgs e)
@@ -286,6 +294,13 @@ namespace Calculation
 					return true;
 				case "Options":
 					new OptionsDialog().ShowDialog(this);
+					return true;
+				case "Options_ShowDeleted":
+					// The deleted objects of the active part, in an explorer of their own.
+					ContentForm recycler = new ContentForm(this);
+					recycler.Part = DataSchema.Instance.ActivePart;
+					recycler.RecycleMode = true;
+					AddDockControl(recycler, DockState.Document);
 					return true;
 			}
 			// Edit commands act on the active window.
