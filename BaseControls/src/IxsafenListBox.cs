@@ -10,7 +10,7 @@ namespace Calculation.BaseControls
     /// List box of image items (IxsafenListBoxItem): each row shows the ImageList image of the
     /// item and its text. SelectedValue is the object behind the selected item.
     /// </summary>
-    public class IxsafenListBox : ListBox
+    public class IxsafenListBox : ListBox, ISupportInitialize
     {
         private ImageList imageList = new ImageList();
 
@@ -80,6 +80,15 @@ namespace Calculation.BaseControls
             Rectangle text = new Rectangle(x, e.Bounds.Y, e.Bounds.Right - x, e.Bounds.Height);
             TextRenderer.DrawText(e.Graphics, Convert.ToString(item), e.Font, text, e.ForeColor, TextFormatFlags.VerticalCenter | TextFormatFlags.NoPrefix);
             e.DrawFocusRectangle();
+        }
+
+        // Designer code wraps its settings in BeginInit/EndInit; the list box needs nothing there.
+        public void BeginInit()
+        {
+        }
+
+        public void EndInit()
+        {
         }
     }
 }

@@ -22,11 +22,7 @@ public class ContentTests
     public ContentTests(ClientFixture fixture)
     {
         form = fixture.LoggedIn();
-        // Opening the part again reloads its chapters, which the explorer already shown does not take.
-        if (DataSchema.Instance.ActivePart == null || DataSchema.Instance.ActivePart.Id != SystemConsts.ProizvodstvoPart)
-            AlnezaClient.OpenPart(SystemConsts.ProizvodstvoPart);
-        content = (ContentForm)form.GetApplication(typeof(ContentForm));
-        content.SelectedChapter = DataSchema.Instance.ActivePart.FindChapter(GuidHelper.Sotrudnik);
+        content = fixture.Explorer();
     }
 
     private void Run(string command)

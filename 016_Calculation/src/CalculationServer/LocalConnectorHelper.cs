@@ -477,6 +477,8 @@ namespace CalculationServer
                         mtype = MySqlConnector.MySqlDbType.Int16;
                         break;
                     case DbType.Double:
+                        // MariaDB stores no NaN, the value of a property without a number.
+                        if (value is double && double.IsNaN((double)value)) value = DBNull.Value;
                         mtype = MySqlConnector.MySqlDbType.Double;
                         break;
                     case DbType.Boolean:

@@ -180,7 +180,7 @@ namespace DevExpress.XtraGrid.Views.Base
                 if (shownGrid != null && value >= 0 && value < shownGrid.RowCount && shownGrid.ColumnCount > 0)
                 {
                     syncing = true;
-                    try { shownGrid.CurrentCell = shownGrid.Rows[value].Cells[FocusedColumnIndex()]; }
+                    try { SetCurrentCell(shownGrid.Rows[value].Cells[FocusedColumnIndex()]); }
                     finally { syncing = false; }
                 }
             }
@@ -197,7 +197,7 @@ namespace DevExpress.XtraGrid.Views.Base
             {
                 int index = VisibleColumns().IndexOf(value);
                 if (shownGrid != null && index >= 0 && focusedRowHandle >= 0 && focusedRowHandle < shownGrid.RowCount)
-                    shownGrid.CurrentCell = shownGrid.Rows[focusedRowHandle].Cells[index];
+                    SetCurrentCell(shownGrid.Rows[focusedRowHandle].Cells[index]);
             }
         }
 
@@ -539,6 +539,14 @@ namespace DevExpress.XtraGrid.Views.Base
             return ListBindingHelper.GetListItemProperties(list).Find(fieldName, true);
         }
 
+        // Mono's DataGridView, once the cell is current, scrolls a grid that shows no row (no height) from row -1 and
+        // throws; the cell stays current, as on Windows.
+        private void SetCurrentCell(DataGridViewCell cell)
+        {
+            try { shownGrid.CurrentCell = cell; }
+            catch (ArgumentOutOfRangeException) when (shownGrid.DisplayedRowCount(false) == 0) { }
+        }
+
         private void SetFocusedRow(int rowHandle)
         {
             if (rowHandle == focusedRowHandle) return;
@@ -595,7 +603,7 @@ namespace DevExpress.XtraGrid.Views.Base
                 BuildOrder();
                 if (grid.ColumnCount > 0) grid.RowCount = DataRowCount;
                 ApplyRowFilter(grid);
-                if (IsValidRowHandle(focusedRowHandle) && grid.ColumnCount > 0) grid.CurrentCell = grid.Rows[focusedRowHandle].Cells[0];
+                if (IsValidRowHandle(focusedRowHandle) && grid.ColumnCount > 0) SetCurrentCell(grid.Rows[focusedRowHandle].Cells[0]);
             }
             finally { syncing = false; }
             SetFocusedRow(grid.CurrentCell != null ? grid.CurrentCell.RowIndex : (DataRowCount > 0 && grid.ColumnCount > 0 ? 0 : GridControl.InvalidRowHandle));
