@@ -218,6 +218,9 @@ namespace Calculation
 
 		private void DataSchema_ActivePartChanged(object sender, EventArgs e)
 		{
+			// The server runs the session's scripts in the part the client has open.
+			if (DataSchema.Instance.Connector != null && DataSchema.Instance.Connector.Connected)
+				DataSchema.Instance.Connector.CurrentPart = DataSchema.Instance.ActivePart;
 			if (DataSchema.Instance.ActivePart != null && ApplicationOptions.ShowUI)
 				MainMenuCommandsHelper.Instance.CreateCommands(this);
 			UpdateCaption();

@@ -45,6 +45,8 @@ public class ClientTests
         Assert.Equal(2, DataSchema.Instance.ActivePart.Id);
         Assert.IsType<ContentForm>(form.GetApplication(typeof(ContentForm)));
         Assert.Contains(DataSchema.Instance.ActivePart.Caption, form.Text);
+        // the session's part on the server, in which form scripts run there
+        Assert.Equal(2, ((RemoteConnector)DataSchema.Instance.Connector).ConnectorData.CurrentPart.Id);
 
         form.Execute(form.FindCommand("Part_Close"));
         Assert.Null(DataSchema.Instance.ActivePart);

@@ -1090,7 +1090,7 @@ namespace CalculationServer
                 command.Parameters.Add(CreateParam(DbType.AnsiStringFixedLength, "@PropName", prop.Name));
                 command.Parameters.Add(CreateParam(DbType.Binary, "@PropValue", (object)prop.DataValue ?? DBNull.Value));
                 command.Parameters.Add(CreateParam(DbType.AnsiStringFixedLength, "@PropStringValue", (object)prop.StringValue ?? DBNull.Value));
-                command.Parameters.Add(CreateParam(DbType.Double, "@PropDoubleValue", double.IsNaN(prop.DoubleValue) ? (object)DBNull.Value : prop.DoubleValue));
+                command.Parameters.Add(CreateParam(DbType.Double, "@PropDoubleValue", prop.DoubleValue));
                 command.Parameters.Add(CreateParam(DbType.Guid, "@PropLinkValue", prop.LinkValue));
                 command.Parameters.Add(CreateParam(DbType.Int32, "@ObjectFlags", (int)prop.PropertyFlags));
                 command.Parameters.Add(CreateParam(DbType.DateTime, "@PropDateValue", prop.DateValue));
