@@ -347,8 +347,7 @@ namespace Calculation.Database
 		/// </summary>
 		ParentLinkId,
 		Object = 25,
-		ParentObject = 26,
-		StartDate = 27
+		ParentObject = 26
 	}
 
 	/// <summary>

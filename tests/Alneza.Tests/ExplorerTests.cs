@@ -108,19 +108,32 @@ public class ExplorerTests
         Assert.Equal("Выборка 2", ((BaseChapter)DatabaseHelper.Connector.LoadObject(selection.Id, selection.GetType(), true, selection.ObjectType, null)).Caption);
     }
 
-    // Not here: links (shown only for chapters that consist of others), versions and history (see the report).
+    // Links are shown only for chapters that consist of others: a status schema consists of statuses.
     [Fact]
     public void CardTabsShowTheObject()
     {
         Row row = Add("Смирнов");
         Run("MainContent_Card");
         CardForm card = Application.OpenForms.OfType<CardForm>().Last();
-        foreach (Type tab in new[] { typeof(ObjectPropsCardView), typeof(ChildsCardView) })
+        foreach (Type tab in new[] { typeof(ObjectPropsCardView), typeof(ChildsCardView), typeof(VersionsCardView), typeof(HistoryCardView) })
         {
             card.Card.ShowView(tab);
             Assert.IsType(tab, card.Card.SelectedView);
             Assert.Equal(row.ObjectId, card.Card.SelectedView.Objects[0].ObjectId);
         }
+        DBObjectList history = Dialogs.All(card.Card.SelectedView).OfType<IxsafenDataGridView>().Single().RowSource;
+        Assert.Contains(history.Cast<Row>(), r => (string)r["Change"] == "Создание объекта");
+        card.Close();
+
+        content.SelectedChapter = DataSchema.Instance.ActivePart.FindChapter(GuidHelper.StatusSchema);
+        Row schema = (Row)content.SelectedChapter.CreateObject();
+        schema["Schema_Name"] = "Схема";
+        schema.Create();
+        content.ReloadGrid(schema.ObjectId);
+        Run("MainContent_Card");
+        card = Application.OpenForms.OfType<CardForm>().Last();
+        card.Card.ShowView(typeof(LinksCardView));
+        Assert.Equal(schema.ObjectId, Assert.IsType<LinksCardView>(card.Card.SelectedView).Objects[0].ObjectId);
         card.Close();
     }
 

@@ -593,6 +593,8 @@ namespace DevExpress.XtraTreeList
 
         internal object GetNodeValue(TreeListNode node, TreeListColumn column, object columnID)
         {
+            // DevExpress asks a virtual tree for cells of its columns only.
+            if (node.IsVirtual && column == null) return null;
             if (node.IsVirtual)
             {
                 VirtualTreeGetCellValueInfo info = new VirtualTreeGetCellValueInfo(node.Data, column);

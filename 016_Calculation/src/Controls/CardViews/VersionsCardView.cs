@@ -88,7 +88,7 @@ namespace Calculation.Controls.CardViews
 			List<PropertyCondition> propertyList = new List<PropertyCondition>();
 
 			List<SortCondition> sortList = new List<SortCondition>();
-			sortList.Add(new SortCondition(Fields.StartDate, SortOrders.Descending));
+			sortList.Add(new SortCondition(Fields.CreationTime, SortOrders.Descending));
 
 			// The chapter's product and part ids scope the load to the chapter the selected item
 			// belongs to.
