@@ -195,7 +195,8 @@ namespace Calculation.Database
 		[Browsable(false)]
 		public virtual bool Versionable
 		{
-			get { return !FlagExist(ObjectFlags.Virtual); }
+			// versions are rows of the object's chapter: an object in no chapter (a chapter itself) has none
+			get { return Chapter != null && !FlagExist(ObjectFlags.Virtual); }
 		}
 
 		[DisplayName("Время создания")]

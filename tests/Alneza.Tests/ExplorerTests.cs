@@ -10,6 +10,7 @@ using Calculation.Controls.Forms;
 using Calculation.Controls.Service;
 using Calculation.Database;
 using Calculation.Dialogs;
+using Calculation.Interfaces;
 using Calculation.Forms;
 using Controls.Selections;
 using Service;
@@ -54,7 +55,6 @@ public class ExplorerTests
         return ((ObjectBase)DatabaseHelper.Connector.LoadObject(row.Id, typeof(ObjectBase), true, row.Chapter)).FlagExist(ObjectFlags.Hidden);
     }
 
-    // Lock and unlock are not here: the default chapters do not allow locking (OptimizationOptions.CanLock).
     [Fact]
     public void ElementIsHiddenAndShown()
     {
@@ -144,5 +144,52 @@ public class ExplorerTests
         Row first = Add("Первый");
         Add("Второй");
         Assert.NotNull(content.Grid.RowSource.FindByObjectId(first.ObjectId));
+    }
+
+    // Locking is saved only for chapters that allow it: the test switches it on in the chapter's options.
+    [Fact]
+    public void ElementIsLockedAndUnlocked()
+    {
+        ChapterElement chapter = (ChapterElement)content.SelectedChapter;
+        if (!chapter.OptimizationOptions.CanLock)
+        {
+            chapter.OptimizationOptions.CanLock = true;
+            chapter.IsChanged = true;
+            chapter.Save();
+            DatabaseHelper.Connector.GetService<IConfigChanged>().ReloadConfig(chapter.Part.Id);
+            IGetAssembies assemblies = DatabaseHelper.Connector.GetService<IGetAssembies>();
+            foreach (string name in assemblies.GetDataAssemblies())
+                File.WriteAllBytes(ApplicationOptions.DataPath + name, assemblies.GetAssembly(name));
+            DataTypes.LoadTypes();
+        }
+        Row row = Add("Соколов");
+        Run("App_Lock");
+        Assert.NotEqual(0, ((ObjectBase)DatabaseHelper.Connector.LoadObject(row.Id, typeof(ObjectBase), true, row.Chapter)).Locked);
+        Run("App_Unlock");
+        Assert.Equal(0, ((ObjectBase)DatabaseHelper.Connector.LoadObject(row.Id, typeof(ObjectBase), true, row.Chapter)).Locked);
+    }
+
+    [Fact]
+    public void SelectionIsDeleted()
+    {
+        BaseChapter chapter = content.SelectedChapter;
+        Dialogs.Answer<SelectionChapterEditor>(DialogResult.OK, d => d.Chapter.Caption = "Удаляемая");
+        Run("MainContent_CreateSelection");
+        SelectionChapter selection = chapter.Chapters.OfType<SelectionChapter>().Single(c => c.Caption == "Удаляемая");
+        content.SelectedChapter = selection;
+        Dialogs.AnswerMessage(DialogResult.Yes);
+        Run("MainContent_DeleteSelection");
+        Assert.DoesNotContain(selection, chapter.Chapters.Cast<BaseChapter>());
+        Assert.Null(DatabaseHelper.Connector.LoadObject(selection.Id, selection.GetType(), true, selection.ObjectType, null));
+    }
+
+    [Fact]
+    public void ChapterOpensInNewWindow()
+    {
+        BaseChapter chapter = content.SelectedChapter;
+        int count = ServiceManager.Instance.AllDocumentWindows.OfType<ContentForm>().Count(c => c.SelectedChapter == chapter);
+        content.ActiveControl = null;
+        Run("MainContent_OpenInWindow");
+        Assert.Equal(count + 1, ServiceManager.Instance.AllDocumentWindows.OfType<ContentForm>().Count(c => c.SelectedChapter == chapter));
     }
 }

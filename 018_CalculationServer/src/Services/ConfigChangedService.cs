@@ -18,6 +18,8 @@ namespace CalculationServer.Services
 			{
 
 				Calculation.Database.DataSchema.Instance.UpdateParts();
+				// the stored columns of the changed chapters (lock, permissions...) are worked out anew
+				(DataSchema.Instance.Connector as LocalConnector).LC.Clear();
 
 				DBUpdater u = new DBUpdater(DataSchema.Instance.Connector as LocalConnector);
 
