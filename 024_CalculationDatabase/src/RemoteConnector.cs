@@ -1198,6 +1198,10 @@ namespace Calculation.Database
                     chapterId = chapter.ProductId;
 
                 }
+                // A row class of a part is not sent: the server binds Part_<id> by name to the copy loaded first,
+                // which lacks the chapters added since; the chapter gives the server the row's class.
+                if (type != null && chapter != null && type.Assembly.GetName().Name.StartsWith("Part_"))
+                    type = null;
                 res = ExecuteWait<DBObject>(() => { return server.LoadObject(id, type, loadData, partId, chapterId, ConnectionGuid).Value; }, 10 * 60 * 1000);
             }
             if (cache && res is ObjectBase && loadData)
