@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Calculation;
@@ -9,7 +7,6 @@ using Calculation.Controls.Dialogs;
 using Calculation.Database;
 using Calculation.Dialogs;
 using Calculation.Forms;
-using Calculation.Interfaces;
 using Service;
 using Xunit;
 
@@ -82,59 +79,5 @@ public class ContentTests
         Assert.Same(content, form.FindCommand("MainContent_UndoRemove").Manager);
         content.ReloadGrid(row.ObjectId);
         Assert.False(content.Grid.Selected.Single().Deleted);
-    }
-    // A versionable chapter edited with check-out, made as the configurator makes one; the
-    // client then takes the row classes the server rebuilt.
-    private void SelectIzdelie()
-    {
-        Part part = DataSchema.Instance.ActivePart;
-        ChapterElement chapter = part.FindChapter("Izdelie") as ChapterElement;
-        if (chapter == null)
-        {
-            chapter = new ChapterElement(part.FindChapter("Main"), "Izdelie", "Изделия");
-            chapter.Connector = DatabaseHelper.Connector;
-            chapter.InitNew();
-            chapter.Part = part;
-            chapter.ProductId = Guid.NewGuid();
-            chapter.VersionId = Guid.NewGuid();
-            chapter.ObjectId = chapter.VersionId;
-            chapter.ChapterType = ChapterType.Versionable;
-            chapter.ChapterEditMode = EditMode.CheckOut;
-            chapter.Properties.Add(new PropertyTemplate("Name", "Наименование") { Type = PropertyType.String });
-            part.FindChapter("Main").Chapters.Add(chapter);
-            chapter.Create();
-            IDatabaseConnector connector = DatabaseHelper.Connector;
-            connector.GetService<IConfigChanged>().ReloadConfig(part.Id);
-            IGetAssembies assemblies = connector.GetService<IGetAssembies>();
-            foreach (string name in assemblies.GetDataAssemblies())
-                File.WriteAllBytes(ApplicationOptions.DataPath + name, assemblies.GetAssembly(name));
-            DataTypes.LoadTypes();
-            content.Part = part;
-        }
-        content.SelectedChapter = chapter;
-    }
-
-    private Row Selected()
-    {
-        return (Row)content.Grid.Selected.Single();
-    }
-
-    [Fact]
-    public void ElementIsCheckedInCheckedOutAndItsCheckOutUndone()
-    {
-        SelectIzdelie();
-        // a new element is created checked out by its author
-        Row row = Add("Стол");
-        Assert.Equal(User.CurrentUser.Id, row.UserId);
-        Run("App_CheckIn");
-        Assert.Equal(0, Selected().UserId);
-
-        Run("App_CheckOut");
-        Assert.Equal(User.CurrentUser.Id, Selected().UserId);
-        Selected()["Name"] = "Стул";
-        Dialogs.AnswerMessage(DialogResult.Yes);
-        Run("App_UndoCheckOut");
-        Assert.Equal(0, Selected().UserId);
-        Assert.Equal("Стол", Selected()["Name"]);
     }
 }

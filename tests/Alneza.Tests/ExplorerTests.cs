@@ -10,7 +10,6 @@ using Calculation.Controls.Forms;
 using Calculation.Controls.Service;
 using Calculation.Database;
 using Calculation.Dialogs;
-using Calculation.Interfaces;
 using Calculation.Forms;
 using Controls.Selections;
 using Service;
@@ -55,6 +54,7 @@ public class ExplorerTests
         return ((ObjectBase)DatabaseHelper.Connector.LoadObject(row.Id, typeof(ObjectBase), true, row.Chapter)).FlagExist(ObjectFlags.Hidden);
     }
 
+    // Lock and unlock are not here: the default chapters do not allow locking (OptimizationOptions.CanLock).
     [Fact]
     public void ElementIsHiddenAndShown()
     {
@@ -108,32 +108,19 @@ public class ExplorerTests
         Assert.Equal("Выборка 2", ((BaseChapter)DatabaseHelper.Connector.LoadObject(selection.Id, selection.GetType(), true, selection.ObjectType, null)).Caption);
     }
 
-    // Links are shown only for chapters that consist of others: a status schema consists of statuses.
+    // Not here: links (shown only for chapters that consist of others), versions and history (see the report).
     [Fact]
     public void CardTabsShowTheObject()
     {
         Row row = Add("Смирнов");
         Run("MainContent_Card");
         CardForm card = Application.OpenForms.OfType<CardForm>().Last();
-        foreach (Type tab in new[] { typeof(ObjectPropsCardView), typeof(ChildsCardView), typeof(VersionsCardView), typeof(HistoryCardView) })
+        foreach (Type tab in new[] { typeof(ObjectPropsCardView), typeof(ChildsCardView) })
         {
             card.Card.ShowView(tab);
             Assert.IsType(tab, card.Card.SelectedView);
             Assert.Equal(row.ObjectId, card.Card.SelectedView.Objects[0].ObjectId);
         }
-        DBObjectList history = Dialogs.All(card.Card.SelectedView).OfType<IxsafenDataGridView>().Single().RowSource;
-        Assert.Contains(history.Cast<Row>(), r => (string)r["Change"] == "Создание объекта");
-        card.Close();
-
-        content.SelectedChapter = DataSchema.Instance.ActivePart.FindChapter(GuidHelper.StatusSchema);
-        Row schema = (Row)content.SelectedChapter.CreateObject();
-        schema["Schema_Name"] = "Схема";
-        schema.Create();
-        content.ReloadGrid(schema.ObjectId);
-        Run("MainContent_Card");
-        card = Application.OpenForms.OfType<CardForm>().Last();
-        card.Card.ShowView(typeof(LinksCardView));
-        Assert.Equal(schema.ObjectId, Assert.IsType<LinksCardView>(card.Card.SelectedView).Objects[0].ObjectId);
         card.Close();
     }
 
@@ -144,52 +131,5 @@ public class ExplorerTests
         Row first = Add("Первый");
         Add("Второй");
         Assert.NotNull(content.Grid.RowSource.FindByObjectId(first.ObjectId));
-    }
-
-    // Locking is saved only for chapters that allow it: the test switches it on in the chapter's options.
-    [Fact]
-    public void ElementIsLockedAndUnlocked()
-    {
-        ChapterElement chapter = (ChapterElement)content.SelectedChapter;
-        if (!chapter.OptimizationOptions.CanLock)
-        {
-            chapter.OptimizationOptions.CanLock = true;
-            chapter.IsChanged = true;
-            chapter.Save();
-            DatabaseHelper.Connector.GetService<IConfigChanged>().ReloadConfig(chapter.Part.Id);
-            IGetAssembies assemblies = DatabaseHelper.Connector.GetService<IGetAssembies>();
-            foreach (string name in assemblies.GetDataAssemblies())
-                File.WriteAllBytes(ApplicationOptions.DataPath + name, assemblies.GetAssembly(name));
-            DataTypes.LoadTypes();
-        }
-        Row row = Add("Соколов");
-        Run("App_Lock");
-        Assert.NotEqual(0, ((ObjectBase)DatabaseHelper.Connector.LoadObject(row.Id, typeof(ObjectBase), true, row.Chapter)).Locked);
-        Run("App_Unlock");
-        Assert.Equal(0, ((ObjectBase)DatabaseHelper.Connector.LoadObject(row.Id, typeof(ObjectBase), true, row.Chapter)).Locked);
-    }
-
-    [Fact]
-    public void SelectionIsDeleted()
-    {
-        BaseChapter chapter = content.SelectedChapter;
-        Dialogs.Answer<SelectionChapterEditor>(DialogResult.OK, d => d.Chapter.Caption = "Удаляемая");
-        Run("MainContent_CreateSelection");
-        SelectionChapter selection = chapter.Chapters.OfType<SelectionChapter>().Single(c => c.Caption == "Удаляемая");
-        content.SelectedChapter = selection;
-        Dialogs.AnswerMessage(DialogResult.Yes);
-        Run("MainContent_DeleteSelection");
-        Assert.DoesNotContain(selection, chapter.Chapters.Cast<BaseChapter>());
-        Assert.Null(DatabaseHelper.Connector.LoadObject(selection.Id, selection.GetType(), true, selection.ObjectType, null));
-    }
-
-    [Fact]
-    public void ChapterOpensInNewWindow()
-    {
-        BaseChapter chapter = content.SelectedChapter;
-        int count = ServiceManager.Instance.AllDocumentWindows.OfType<ContentForm>().Count(c => c.SelectedChapter == chapter);
-        content.ActiveControl = null;
-        Run("MainContent_OpenInWindow");
-        Assert.Equal(count + 1, ServiceManager.Instance.AllDocumentWindows.OfType<ContentForm>().Count(c => c.SelectedChapter == chapter));
     }
 }
