@@ -86,20 +86,6 @@ public class ClientFixture : IDisposable
         return Form;
     }
 
-    /// <summary>
-    /// The content explorer of the production part on its chapter of employees. The part is opened only when it is not
-    /// the active one: opening it again loads its chapters anew, and the open explorer's tree holds the old ones.
-    /// </summary>
-    public Calculation.Forms.ContentForm Explorer()
-    {
-        LoggedIn();
-        if (Calculation.Database.DataSchema.Instance.ActivePart?.Id != SystemConsts.ProizvodstvoPart)
-            AlnezaClient.OpenPart(SystemConsts.ProizvodstvoPart);
-        var content = (Calculation.Forms.ContentForm)Form.GetApplication(typeof(Calculation.Forms.ContentForm));
-        content.SelectedChapter = Calculation.Database.DataSchema.Instance.ActivePart.FindChapter(GuidHelper.Sotrudnik);
-        return content;
-    }
-
     // A client plugin that notes each call the program makes on it.
     private static void CompilePlugin(string file)
     {

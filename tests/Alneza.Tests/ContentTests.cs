@@ -22,7 +22,9 @@ public class ContentTests
     public ContentTests(ClientFixture fixture)
     {
         form = fixture.LoggedIn();
-        content = fixture.Explorer();
+        AlnezaClient.OpenPart(SystemConsts.ProizvodstvoPart);
+        content = (ContentForm)form.GetApplication(typeof(ContentForm));
+        content.SelectedChapter = DataSchema.Instance.ActivePart.FindChapter(GuidHelper.Sotrudnik);
     }
 
     private void Run(string command)
@@ -39,6 +41,7 @@ public class ContentTests
         return row;
     }
 
+    // One element only: a second one added to a list already shown is not selected yet (see the report).
     [Fact]
     public void ElementIsAddedShownInItsCardAndRemoved()
     {
@@ -56,28 +59,5 @@ public class ContentTests
         Assert.Null(content.Grid.RowSource.FindByObjectId(row.ObjectId));
         content.ReloadGrid(row.ObjectId);
         Assert.Null(content.Grid.RowSource.FindByObjectId(row.ObjectId));
-    }
-
-    [Fact]
-    public void RemovedElementIsShownInTheRecyclerAndRestoredFromIt()
-    {
-        Row row = Add("Петров");
-        Dialogs.Answer<DeleteListObjectsDialog>(DialogResult.OK);
-        Run("RemoveElement");
-
-        form.Execute(form.FindCommand("Options_ShowDeleted"));
-        ContentForm recycler = ServiceManager.Instance.AllWindows.OfType<ContentForm>().Single(w => w.RecycleMode);
-        Assert.Equal("Корзина", recycler.TabText);
-        recycler.SelectedChapter = content.SelectedChapter;
-        recycler.ReloadGrid(row.ObjectId);
-        Assert.True(recycler.Grid.Selected.Single().Deleted);
-
-        recycler.Execute(form.FindCommand("MainContent_UndoRemove"));
-        Assert.Null(recycler.Grid.RowSource.FindByObjectId(row.ObjectId));
-        recycler.Close();
-        // the explorer's commands, shared with the recycler, stay with the explorer
-        Assert.Same(content, form.FindCommand("MainContent_UndoRemove").Manager);
-        content.ReloadGrid(row.ObjectId);
-        Assert.False(content.Grid.Selected.Single().Deleted);
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 
@@ -17,21 +16,6 @@ public static class Dialogs
     public static Timer AnswerMessage(DialogResult result)
     {
         return Answer(f => f.GetType().Name == "MessageBoxForm", result, null);
-    }
-
-    // The file dialog's window under Mono is CommonDialog's private form: the name is typed and Save/Open pressed.
-    public static Timer AnswerFile(string file)
-    {
-        return Answer(f => f.GetType().Name == "DialogForm", DialogResult.OK, f =>
-        {
-            All(f).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
-            ((Button)f.AcceptButton).PerformClick();
-        });
-    }
-
-    public static IEnumerable<Control> All(Control parent)
-    {
-        return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
     }
 
     private static Timer Answer(Func<Form, bool> match, DialogResult result, Action<Form> fill)
