@@ -40,13 +40,13 @@ namespace DevExpress.XtraBars
         public virtual string Caption
         {
             get { return caption; }
-            set { caption = value; UpdateLinks(); }
+            set { if (Equals(caption, value)) return; caption = value; UpdateLinks(); }
         }
 
         public virtual Image Glyph
         {
             get { return glyph; }
-            set { glyph = value; UpdateLinks(); }
+            set { if (Equals(glyph, value)) return; glyph = value; UpdateLinks(); }
         }
 
         public Image LargeGlyph
@@ -64,25 +64,25 @@ namespace DevExpress.XtraBars
         public string Hint
         {
             get { return hint; }
-            set { hint = value; UpdateLinks(); }
+            set { if (Equals(hint, value)) return; hint = value; UpdateLinks(); }
         }
 
         public bool Enabled
         {
             get { return enabled; }
-            set { enabled = value; UpdateLinks(); }
+            set { if (Equals(enabled, value)) return; enabled = value; UpdateLinks(); }
         }
 
         public BarItemVisibility Visibility
         {
             get { return visibility; }
-            set { visibility = value; UpdateLinks(); }
+            set { if (Equals(visibility, value)) return; visibility = value; UpdateLinks(); }
         }
 
         public BarItemPaintStyle PaintStyle
         {
             get { return paintStyle; }
-            set { paintStyle = value; UpdateLinks(); }
+            set { if (Equals(paintStyle, value)) return; paintStyle = value; UpdateLinks(); }
         }
 
         public BarShortcut ItemShortcut

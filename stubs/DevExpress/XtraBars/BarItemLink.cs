@@ -24,13 +24,13 @@ namespace DevExpress.XtraBars
         public bool BeginGroup
         {
             get { return beginGroup; }
-            set { beginGroup = value; Links.OnChanged(); }
+            set { if (beginGroup == value) return; beginGroup = value; Links.OnChanged(); }
         }
 
         public bool Visible
         {
             get { return visible; }
-            set { visible = value; Links.OnChanged(); }
+            set { if (visible == value) return; visible = value; Links.OnChanged(); }
         }
 
         public string UserCaption
