@@ -6,6 +6,7 @@ using System.Net.Sockets;
 using System.Threading;
 using System.Xml;
 using Calculation;
+using Calculation.Database;
 using Calculation.Interfaces;
 using Microsoft.CSharp;
 using MySqlConnector;
@@ -84,6 +85,63 @@ public class ClientFixture : IDisposable
         if (Calculation.Database.DatabaseHelper.Connector == null)
             Xunit.Assert.True(Form.OpenProject("Admin", AdminPassword, true));
         return Form;
+    }
+
+    private bool configured;
+
+    /// <summary>
+    /// The content explorer of the production part on its chapter of employees. The part is opened only when it is not
+    /// the active one: opening it again loads its chapters anew, and the open explorer's tree holds the old ones.
+    /// </summary>
+    public Calculation.Forms.ContentForm Explorer()
+    {
+        LoggedIn();
+        if (DataSchema.Instance.ActivePart?.Id != SystemConsts.ProizvodstvoPart)
+        {
+            AlnezaClient.OpenPart(SystemConsts.ProizvodstvoPart);
+            if (!configured)
+            {
+                Configure(DataSchema.Instance.ActivePart);
+                configured = true;
+                Form.Execute(Form.FindCommand("Part_Close"));
+                AlnezaClient.OpenPart(SystemConsts.ProizvodstvoPart);
+            }
+        }
+        var content = (Calculation.Forms.ContentForm)Form.GetApplication(typeof(Calculation.Forms.ContentForm));
+        content.SelectedChapter = DataSchema.Instance.ActivePart.FindChapter(GuidHelper.Sotrudnik);
+        return content;
+    }
+
+    // The production part as the configurator leaves it for the explorer's tests, once before the first of them:
+    // employees may be locked, and a versionable chapter "Izdelie" is edited with check-out. The client then takes the
+    // row classes the server rebuilt.
+    private static void Configure(Part part)
+    {
+        ChapterElement employees = (ChapterElement)part.FindChapter(GuidHelper.Sotrudnik);
+        employees.OptimizationOptions.CanLock = true;
+        employees.IsChanged = true;
+        employees.Save();
+
+        BaseChapter main = part.FindChapter("Main");
+        ChapterElement chapter = new ChapterElement(main, "Izdelie", "Изделия");
+        chapter.Connector = DatabaseHelper.Connector;
+        chapter.InitNew();
+        chapter.Part = part;
+        chapter.ProductId = Guid.NewGuid();
+        chapter.VersionId = Guid.NewGuid();
+        chapter.ObjectId = chapter.VersionId;
+        chapter.ChapterType = ChapterType.Versionable;
+        chapter.ChapterEditMode = EditMode.CheckOut;
+        chapter.Properties.Add(new PropertyTemplate("Name", "Наименование") { Type = PropertyType.String });
+        main.Chapters.Add(chapter);
+        chapter.Create();
+
+        IDatabaseConnector connector = DatabaseHelper.Connector;
+        connector.GetService<IConfigChanged>().ReloadConfig(part.Id);
+        IGetAssembies assemblies = connector.GetService<IGetAssembies>();
+        foreach (string name in assemblies.GetDataAssemblies())
+            File.WriteAllBytes(ApplicationOptions.DataPath + name, assemblies.GetAssembly(name));
+        DataTypes.LoadTypes();
     }
 
     // A client plugin that notes each call the program makes on it.

@@ -41,6 +41,9 @@ public class ClientTests
     [Fact]
     public void PartOpensInContentExplorerAndCloses()
     {
+        // the explorer's tests leave their part open
+        if (DataSchema.Instance.ActivePart != null)
+            form.Execute(form.FindCommand("Part_Close"));
         AlnezaClient.OpenPart(2);
         Assert.Equal(2, DataSchema.Instance.ActivePart.Id);
         Assert.IsType<ContentForm>(form.GetApplication(typeof(ContentForm)));

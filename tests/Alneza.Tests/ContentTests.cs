@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Calculation;
@@ -7,6 +9,7 @@ using Calculation.Controls.Dialogs;
 using Calculation.Database;
 using Calculation.Dialogs;
 using Calculation.Forms;
+using Calculation.Interfaces;
 using Service;
 using Xunit;
 
@@ -22,14 +25,12 @@ public class ContentTests
     public ContentTests(ClientFixture fixture)
     {
         form = fixture.LoggedIn();
-        AlnezaClient.OpenPart(SystemConsts.ProizvodstvoPart);
-        content = (ContentForm)form.GetApplication(typeof(ContentForm));
-        content.SelectedChapter = DataSchema.Instance.ActivePart.FindChapter(GuidHelper.Sotrudnik);
+        content = fixture.Explorer();
     }
 
     private void Run(string command)
     {
-        content.Execute(form.FindCommand(command));
+        Dialogs.Run(() => content.Execute(form.FindCommand(command)));
     }
 
     private Row Add(string name)
@@ -41,7 +42,6 @@ public class ContentTests
         return row;
     }
 
-    // One element only: a second one added to a list already shown is not selected yet (see the report).
     [Fact]
     public void ElementIsAddedShownInItsCardAndRemoved()
     {
@@ -59,5 +59,57 @@ public class ContentTests
         Assert.Null(content.Grid.RowSource.FindByObjectId(row.ObjectId));
         content.ReloadGrid(row.ObjectId);
         Assert.Null(content.Grid.RowSource.FindByObjectId(row.ObjectId));
+    }
+
+    [Fact]
+    public void RemovedElementIsShownInTheRecyclerAndRestoredFromIt()
+    {
+        Row row = Add("Петров");
+        Dialogs.Answer<DeleteListObjectsDialog>(DialogResult.OK);
+        Run("RemoveElement");
+
+        Dialogs.Run(() => form.Execute(form.FindCommand("Options_ShowDeleted")));
+        ContentForm recycler = ServiceManager.Instance.AllWindows.OfType<ContentForm>().Single(w => w.RecycleMode);
+        Assert.Equal("Корзина", recycler.TabText);
+        recycler.SelectedChapter = content.SelectedChapter;
+        recycler.ReloadGrid(row.ObjectId);
+        Assert.True(recycler.Grid.Selected.Single().Deleted);
+
+        Dialogs.Run(() => recycler.Execute(form.FindCommand("MainContent_UndoRemove")));
+        Assert.Null(recycler.Grid.RowSource.FindByObjectId(row.ObjectId));
+        recycler.Close();
+        // the explorer's commands, shared with the recycler, stay with the explorer
+        Assert.Same(content, form.FindCommand("MainContent_UndoRemove").Manager);
+        content.ReloadGrid(row.ObjectId);
+        Assert.False(content.Grid.Selected.Single().Deleted);
+    }
+    // The versionable chapter edited with check-out that the fixture adds (ClientFixture.Configure).
+    private void SelectIzdelie()
+    {
+        content.SelectedChapter = DataSchema.Instance.ActivePart.FindChapter("Izdelie");
+    }
+
+    private Row Selected()
+    {
+        return (Row)content.Grid.Selected.Single();
+    }
+
+    [Fact]
+    public void ElementIsCheckedInCheckedOutAndItsCheckOutUndone()
+    {
+        SelectIzdelie();
+        // a new element is created checked out by its author
+        Row row = Add("Стол");
+        Assert.Equal(User.CurrentUser.Id, row.UserId);
+        Run("App_CheckIn");
+        Assert.Equal(0, Selected().UserId);
+
+        Run("App_CheckOut");
+        Assert.Equal(User.CurrentUser.Id, Selected().UserId);
+        Selected()["Name"] = "Стул";
+        Dialogs.AnswerMessage(DialogResult.Yes);
+        Run("App_UndoCheckOut");
+        Assert.Equal(0, Selected().UserId);
+        Assert.Equal("Стол", Selected()["Name"]);
     }
 }

@@ -1,36 +1,123 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
+using Xunit;
 
 /// <summary>
-/// Answers the next modal window of a kind the way a user would: fills it and closes it with a result.
+/// Answers the modal windows a command shows the way a user would: each expected one is filled and closed with a result.
+/// A modal window nobody expects is closed with Cancel after a while, and the command's run fails on it, as it does on an
+/// expected window that never came.
 /// </summary>
 public static class Dialogs
 {
-    public static Timer Answer<T>(DialogResult result, Action<T> fill = null) where T : Form
+    private class Expected
     {
-        return Answer(f => f is T, result, f => fill?.Invoke((T)f));
+        public string Name;
+        public Func<Form, bool> Match;
+        public DialogResult Result;
+        public Action<Form> Fill;
+    }
+
+    private static readonly List<Expected> expected = new List<Expected>();
+    private static readonly List<string> unexpected = new List<string>();
+    private static readonly Dictionary<Form, DateTime> seen = new Dictionary<Form, DateTime>();
+
+    public static void Answer<T>(DialogResult result, Action<T> fill = null) where T : Form
+    {
+        Expect(typeof(T).Name, f => f is T, result, f => fill?.Invoke((T)f));
     }
 
     // MessageBox's window under Mono is a private form type.
-    public static Timer AnswerMessage(DialogResult result)
+    public static void AnswerMessage(DialogResult result)
     {
-        return Answer(f => f.GetType().Name == "MessageBoxForm", result, null);
+        Expect("message box", f => f.GetType().Name == "MessageBoxForm", result, null);
     }
 
-    private static Timer Answer(Func<Form, bool> match, DialogResult result, Action<Form> fill)
+    // The file dialog's window under Mono is CommonDialog's private form: the name is typed and Save/Open pressed.
+    public static void AnswerFile(string file)
     {
-        var timer = new Timer { Interval = 100 };
-        timer.Tick += (s, e) =>
+        Expect("file dialog", f => f.GetType().Name == "DialogForm", DialogResult.OK, f =>
         {
-            Form open = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.Modal && match(f));
-            if (open == null)
-                return;
-            timer.Stop();
-            fill?.Invoke(open);
-            open.DialogResult = result;
+            All(f).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
+            ((Button)f.AcceptButton).PerformClick();
+        });
+    }
+
+    public static IEnumerable<Control> All(Control parent)
+    {
+        return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+    }
+
+    private static void Expect(string name, Func<Form, bool> match, DialogResult result, Action<Form> fill)
+    {
+        expected.Add(new Expected { Name = name, Match = match, Result = result, Fill = fill });
+    }
+
+    /// <summary>
+    /// Runs a command of the program on this thread, answering the windows expected before it.
+    /// </summary>
+    public static void Run(Action command)
+    {
+        using (var timer = new Timer { Interval = 100 })
+        {
+            timer.Tick += (s, e) => Tick();
+            timer.Start();
+            try
+            {
+                command();
+            }
+            finally
+            {
+                timer.Stop();
+            }
+        }
+        string missed = string.Join(", ", expected.Select(x => x.Name));
+        string other = string.Join(", ", unexpected);
+        expected.Clear();
+        unexpected.Clear();
+        seen.Clear();
+        Assert.True(missed == "" && other == "", "not shown: " + missed + "; not expected: " + other);
+    }
+
+    // Only the top window waits for the user; the ones under it wait for it. It is answered once its modal loop runs,
+    // on a tick after the one that first saw it.
+    private static void Tick()
+    {
+        Form top = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Modal);
+        if (top == null)
+            return;
+        if (!seen.ContainsKey(top))
+            seen[top] = DateTime.Now;
+        TimeSpan waited = DateTime.Now - seen[top];
+        Expected next = expected.FirstOrDefault(x => x.Match(top));
+        if (next != null && waited > TimeSpan.FromMilliseconds(300))
+        {
+            expected.Remove(next);
+            seen.Remove(top);
+            Later(() =>
+            {
+                next.Fill?.Invoke(top);
+                top.DialogResult = next.Result;
+            });
+        }
+        else if (waited > TimeSpan.FromSeconds(20))
+        {
+            unexpected.Add(top.GetType().Name + " \"" + top.Text + "\"");
+            seen.Remove(top);
+            Later(() => top.DialogResult = DialogResult.Cancel);
+        }
+    }
+
+    // On a timer of its own: a tick does not come again while it runs, and a window the answer opens must be answered too.
+    private static void Later(Action answer)
+    {
+        var once = new Timer { Interval = 1 };
+        once.Tick += (s, e) =>
+        {
+            once.Dispose();
+            answer();
         };
-        timer.Start();
-        return timer;
+        once.Start();
     }
 }

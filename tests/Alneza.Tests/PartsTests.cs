@@ -19,6 +19,11 @@ public class PartsTests
         form = fixture.LoggedIn();
     }
 
+    private void Run(string command)
+    {
+        Dialogs.Run(() => form.Execute(form.FindCommand(command)));
+    }
+
     private static Part Find(string caption)
     {
         return DataSchema.Instance.Parts.Cast<Part>().SingleOrDefault(p => p.Caption == caption);
@@ -29,27 +34,27 @@ public class PartsTests
     {
         PartsForm parts = form.PartsForm;
         Dialogs.Answer<PartDialog>(DialogResult.OK, d => { d.Current.Caption = "Склад"; d.Current.Category = "Учёт"; });
-        form.Execute(form.FindCommand("Part_Add"));
+        Run("Part_Add");
         Part part = Find("Склад");
         Assert.NotNull(part);
 
         parts.SelectedPart = part;
         Dialogs.Answer<PartDialog>(DialogResult.OK, d => d.Current.Caption = "Склад 2");
-        form.Execute(form.FindCommand("Part_Edit"));
-        form.Execute(form.FindCommand("Part_Reload"));
+        Run("Part_Edit");
+        Run("Part_Reload");
         part = Find("Склад 2");
         Assert.NotNull(part);
         Assert.Equal("Учёт", part.Category);
 
         parts.SelectedPart = part;
-        form.Execute(form.FindCommand("Part_Open"));
+        Run("Part_Open");
         Assert.Equal(part.Id, DataSchema.Instance.ActivePart.Id);
-        form.Execute(form.FindCommand("Part_Close"));
+        Run("Part_Close");
 
         parts.SelectedPart = part;
         Dialogs.AnswerMessage(DialogResult.Yes);
-        form.Execute(form.FindCommand("Part_Remove"));
-        form.Execute(form.FindCommand("Part_Reload"));
+        Run("Part_Remove");
+        Run("Part_Reload");
         Assert.Null(Find("Склад 2"));
     }
 
@@ -64,7 +69,7 @@ public class PartsTests
             Dialogs.AnswerMessage(DialogResult.OK);
             Dialogs.Answer<PartDialog>(DialogResult.Cancel);
         });
-        form.Execute(form.FindCommand("Part_Add"));
+        Run("Part_Add");
         Assert.Equal(count, DataSchema.Instance.Parts.Count);
     }
 }

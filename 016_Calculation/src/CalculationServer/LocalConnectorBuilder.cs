@@ -14,8 +14,8 @@ namespace CalculationServer
     {
       LocalConnectorHelper res = null;
       if (connector is LocalConnectorBase) res = (connector as LocalConnectorBase).LC;
-      // A remote connector is served through its Local connector's helper.
-      if (connector is RemoteConnector) res = ((connector as RemoteConnector).Local as LocalConnectorBase).LC;
+      // A remote connector is served through its Local connector's helper; a client without one gets a helper without a connector (descriptions only, as in Load).
+      if (connector is RemoteConnector) res = ((connector as RemoteConnector).Local as LocalConnectorBase)?.LC ?? new LocalConnectorHelper(null);
 
       return res;
     }

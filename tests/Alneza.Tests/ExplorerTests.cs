@@ -1,0 +1,171 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Calculation;
+using Calculation.Controls;
+using Calculation.Controls.CardViews;
+using Calculation.Controls.Dialogs;
+using Calculation.Controls.Forms;
+using Calculation.Controls.Service;
+using Calculation.Database;
+using Calculation.Dialogs;
+using Calculation.Interfaces;
+using Calculation.Forms;
+using Controls.Selections;
+using Service;
+using Xunit;
+
+/// <summary>
+/// The content explorer's other element commands: lock, hide, new window, selections, briefcase, and the card's tabs.
+/// </summary>
+[Collection("client")]
+public class ExplorerTests
+{
+    private readonly MainForm form;
+    private readonly ContentForm content;
+
+    public ExplorerTests(ClientFixture fixture)
+    {
+        form = fixture.LoggedIn();
+        content = fixture.Explorer();
+    }
+
+    private void Run(string command)
+    {
+        Dialogs.Run(() => content.Execute(form.FindCommand(command)));
+    }
+
+    private ObjectBase Selected
+    {
+        get { return Assert.Single(content.Grid.Selected.Cast<ObjectBase>()); }
+    }
+
+    private Row Add(string name)
+    {
+        Dialogs.Answer<RowDialog>(DialogResult.OK, d => ((Row)d.CurrentRow)["Name"] = name);
+        Run("AddElement");
+        Row row = (Row)Selected;
+        Assert.Equal(name, row["Name"]);
+        return row;
+    }
+
+    private bool Hidden(Row row)
+    {
+        return ((ObjectBase)DatabaseHelper.Connector.LoadObject(row.Id, typeof(ObjectBase), true, row.Chapter)).FlagExist(ObjectFlags.Hidden);
+    }
+
+    [Fact]
+    public void ElementIsHiddenAndShown()
+    {
+        Row row = Add("Петров");
+        Dialogs.AnswerMessage(DialogResult.Yes);
+        Run("App_Hide");
+        Assert.True(Hidden(row));
+        content.ReloadGrid(row.ObjectId);
+        Dialogs.AnswerMessage(DialogResult.Yes);
+        Run("App_Show");
+        Assert.False(Hidden(row));
+    }
+
+    [Fact]
+    public void ElementOpensInNewWindow()
+    {
+        Row row = Add("Иванов");
+        content.ActiveControl = (Control)content.Grid;
+        Run("MainContent_OpenInWindow");
+        Assert.Equal(row.ObjectId, ServiceManager.Instance.AllDocumentWindows.OfType<CardViewForm>().Last().CurrentObject.ObjectId);
+    }
+
+    [Fact]
+    public void SelectionIsCreatedFilledAndEditedAndItsElementExportedFromBriefcase()
+    {
+        Row row = Add("Кузнецов");
+        BaseChapter chapter = content.SelectedChapter;
+        Dialogs.Answer<SelectionChapterEditor>(DialogResult.OK, d => d.Chapter.Caption = "Выборка");
+        Run("MainContent_CreateSelection");
+        SelectionChapter selection = chapter.Chapters.OfType<SelectionChapter>().Single(c => c.Caption == "Выборка");
+
+        content.SelectedChapter = selection;
+        Dialogs.Answer<LinkDialog>(DialogResult.OK, d =>
+        {
+            ListBox list = Dialogs.All(d).OfType<ListBox>().Single();
+            list.SelectedItem = list.Items.Cast<ObjectBase>().Single(o => o.ObjectId == row.ObjectId);
+        });
+        Run("MainContent_AddToSelection");
+        content.ReloadGrid(row.ObjectId);
+        Assert.Equal(row.ObjectId, Selected.ObjectId);
+
+        string file = Path.Combine(ApplicationOptions.TempPath, "briefcase" + ObjectsIEManager.Extension);
+        Run("MainContent_ToBriefcase");
+        Dialogs.Run(() => form.Execute(form.FindCommand("Briefcase")));
+        Dialogs.AnswerFile(file);
+        Dialogs.Run(() => Dialogs.All(BriefcaseForm.Instance).OfType<ToolStrip>().SelectMany(s => s.Items.Cast<ToolStripItem>()).Single(i => i.Text == "Экспортировать").PerformClick());
+        Assert.NotNull(((IEObject)SerializeHelper.Load(file, typeof(IEObject))).Objects.FindByObjectId(row.ObjectId));
+
+        Dialogs.Answer<SelectionChapterEditor>(DialogResult.OK, d => d.Chapter.Caption = "Выборка 2");
+        Run("MainContent_EditSelection");
+        Assert.Equal("Выборка 2", ((BaseChapter)DatabaseHelper.Connector.LoadObject(selection.Id, selection.GetType(), true, selection.ObjectType, null)).Caption);
+    }
+
+    [Fact]
+    public void CardTabsShowTheObject()
+    {
+        Row row = Add("Смирнов");
+        Run("MainContent_Card");
+        CardForm card = Application.OpenForms.OfType<CardForm>().Last();
+        foreach (Type tab in new[] { typeof(ObjectPropsCardView), typeof(ChildsCardView), typeof(VersionsCardView), typeof(HistoryCardView) })
+        {
+            card.Card.ShowView(tab);
+            Assert.IsType(tab, card.Card.SelectedView);
+            Assert.Equal(row.ObjectId, card.Card.SelectedView.Objects[0].ObjectId);
+        }
+        DBObjectList history = Dialogs.All(card.Card.SelectedView).OfType<IxsafenDataGridView>().Single().RowSource;
+        Assert.Contains(history.Cast<Row>(), r => (string)r["Change"] == "Создание объекта");
+        card.Close();
+    }
+
+    // Each test opens the explorer again (ClientFixture.Explorer); an element added there must be the one selected.
+    [Fact]
+    public void SecondElementAddedIsSelected()
+    {
+        Row first = Add("Первый");
+        Add("Второй");
+        Assert.NotNull(content.Grid.RowSource.FindByObjectId(first.ObjectId));
+    }
+
+    // Locking is saved only for chapters that allow it: the fixture switches it on for employees.
+    [Fact]
+    public void ElementIsLockedAndUnlocked()
+    {
+        Row row = Add("Соколов");
+        Run("App_Lock");
+        Assert.NotEqual(0, ((ObjectBase)DatabaseHelper.Connector.LoadObject(row.Id, typeof(ObjectBase), true, row.Chapter)).Locked);
+        Run("App_Unlock");
+        Assert.Equal(0, ((ObjectBase)DatabaseHelper.Connector.LoadObject(row.Id, typeof(ObjectBase), true, row.Chapter)).Locked);
+    }
+
+    [Fact]
+    public void SelectionIsDeleted()
+    {
+        BaseChapter chapter = content.SelectedChapter;
+        Dialogs.Answer<SelectionChapterEditor>(DialogResult.OK, d => d.Chapter.Caption = "Удаляемая");
+        Run("MainContent_CreateSelection");
+        SelectionChapter selection = chapter.Chapters.OfType<SelectionChapter>().Single(c => c.Caption == "Удаляемая");
+        content.SelectedChapter = selection;
+        Dialogs.AnswerMessage(DialogResult.Yes);
+        Run("MainContent_DeleteSelection");
+        Assert.DoesNotContain(selection, chapter.Chapters.Cast<BaseChapter>());
+        Assert.Null(DatabaseHelper.Connector.LoadObject(selection.Id, selection.GetType(), true, selection.ObjectType, null));
+    }
+
+    [Fact]
+    public void ChapterOpensInNewWindow()
+    {
+        BaseChapter chapter = content.SelectedChapter;
+        int count = ServiceManager.Instance.AllDocumentWindows.OfType<ContentForm>().Count(c => c.SelectedChapter == chapter);
+        content.ActiveControl = null;
+        Run("MainContent_OpenInWindow");
+        Assert.Equal(count + 1, ServiceManager.Instance.AllDocumentWindows.OfType<ContentForm>().Count(c => c.SelectedChapter == chapter));
+    }
+}
