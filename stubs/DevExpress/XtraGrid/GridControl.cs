@@ -35,6 +35,23 @@ namespace DevExpress.XtraGrid
             Controls.Add(grid);
         }
 
+        // Mono's DataGridView drops its current cell when its binding context changes (the grid moved to another parent);
+        // the real grid keeps its focused row and selection then.
+        internal bool Rebinding { get; private set; }
+
+        protected override void OnBindingContextChanged(EventArgs e)
+        {
+            Rebinding = true;
+            try
+            {
+                base.OnBindingContextChanged(e);
+            }
+            finally
+            {
+                Rebinding = false;
+            }
+        }
+
         public ViewRepositoryCollection ViewCollection { get; } = new ViewRepositoryCollection();
 
         // The views on screen: the stand-in shows the main view only.

@@ -664,13 +664,13 @@ namespace DevExpress.XtraGrid.Views.Base
 
         private void Grid_CurrentCellChanged(object sender, EventArgs e)
         {
-            if (syncing) return;
+            if (syncing || GridControl?.Rebinding == true) return;
             SetFocusedRow(shownGrid.CurrentCell != null ? shownGrid.CurrentCell.RowIndex : GridControl.InvalidRowHandle);
         }
 
         private void Grid_SelectionChanged(object sender, EventArgs e)
         {
-            if (syncing) return;
+            if (syncing || GridControl?.Rebinding == true) return;
             if (selectionLock > 0)
             {
                 selectionChangedWhileLocked = true;
