@@ -71,13 +71,13 @@ namespace Calculation.Database
 		}
 
 		/// <summary>
-		/// Id of the version; objects that keep no own value use their ObjectId.
+		/// Id of the version; objects that keep no own value keep it in their ObjectId.
 		/// </summary>
 		[Browsable(false)]
 		public virtual Guid VersionId
 		{
 			get { return ObjectId; }
-			set { }
+			set { ObjectId = value; }
 		}
 
 		[Browsable(false)]
@@ -936,7 +936,9 @@ namespace Calculation.Database
 			{
 				ver = reader.ReadByte();
 			}
-			ProductId = reader.ReadGuid();
+			// into the field: a row class of a versionable chapter has read its own ids, and its ProductId
+			// setter would set VersionId to the ProductId again
+			productId = reader.ReadGuid();
 			PrevId = reader.ReadGuid();
 			NextId = reader.ReadGuid();
 			base.Read(reader);

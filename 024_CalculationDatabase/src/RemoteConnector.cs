@@ -1273,6 +1273,9 @@ namespace Calculation.Database
                     chapterId = chapter.ProductId;
 
                 }
+                // A row class of a part is not sent, as in LoadObject by id.
+                if (type != null && chapter != null && type.Assembly.GetName().Name.StartsWith("Part_"))
+                    type = null;
                 res = ExecuteWait<DBObject>(() => { return server.LoadObject(objectId, type, loadData, partId, chapterId, ConnectionGuid).Value; }, 10 * 60 * 1000);
             }
             if (cache && loadData)

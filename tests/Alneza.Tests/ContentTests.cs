@@ -112,4 +112,31 @@ public class ContentTests
         Assert.Equal(0, Selected().UserId);
         Assert.Equal("Стол", Selected()["Name"]);
     }
+
+    [Fact]
+    public void ElementIsCopied()
+    {
+        Row row = Add("Иванов");
+        Dialogs.AnswerMessage(DialogResult.Yes);
+        Run("MainContent_CreateCopy");
+        Row copy = Selected();
+        Assert.NotEqual(row.ObjectId, copy.ObjectId);
+        Row saved = (Row)DatabaseHelper.Connector.LoadObject(copy.ObjectId, copy.GetType(), true, copy.Chapter);
+        Assert.Equal("Иванов", saved["Name"]);
+    }
+
+    [Fact]
+    public void ElementGetsANewVersion()
+    {
+        SelectIzdelie();
+        Row row = Add("Шкаф");
+        Run("App_CheckIn");
+        Dialogs.Answer<CreateVersionDialog>(DialogResult.OK);
+        Run("MainContent_NewVersion");
+        Row version = Selected();
+        Row saved = (Row)DatabaseHelper.Connector.LoadObject(version.ObjectId, version.GetType(), true, version.Chapter);
+        Assert.Equal(row.ProductId, saved.ProductId);
+        Assert.NotEqual(row.VersionId, saved.VersionId);
+        Assert.Equal("Шкаф", saved["Name"]);
+    }
 }
