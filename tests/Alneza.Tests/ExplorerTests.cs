@@ -123,6 +123,17 @@ public class ExplorerTests
         DBObjectList history = Dialogs.All(card.Card.SelectedView).OfType<IxsafenDataGridView>().Single().RowSource;
         Assert.Contains(history.Cast<Row>(), r => (string)r["Change"] == "Создание объекта");
         card.Close();
+
+        content.SelectedChapter = DataSchema.Instance.ActivePart.FindChapter(GuidHelper.StatusSchema);
+        Row schema = (Row)content.SelectedChapter.CreateObject();
+        schema["Schema_Name"] = "Схема";
+        schema.Create();
+        content.ReloadGrid(schema.ObjectId);
+        Run("MainContent_Card");
+        card = Application.OpenForms.OfType<CardForm>().Last();
+        card.Card.ShowView(typeof(LinksCardView));
+        Assert.Equal(schema.ObjectId, Assert.IsType<LinksCardView>(card.Card.SelectedView).Objects[0].ObjectId);
+        card.Close();
     }
 
     // Each test opens the explorer again (ClientFixture.Explorer); an element added there must be the one selected.

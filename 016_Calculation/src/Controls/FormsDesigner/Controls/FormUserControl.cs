@@ -1233,7 +1233,15 @@ namespace Calculation.Controls.FormsDesigner.Controls
 
                     Type type = null;
                     if(chapter.Type != null)
-                        type = this.GetType().Assembly.GetTypes().FirstOrDefault(x => x.Name == chapter.Type || x.Name == "FormUserControlChapter");
+                        try
+                        {
+                            type = this.GetType().Assembly.GetTypes().FirstOrDefault(x => x.Name == chapter.Type || x.Name == "FormUserControlChapter");
+                        }
+                        catch (ReflectionTypeLoadException ex)
+                        {
+                            // Under Mono the types built on WPF do not load (it has no PresentationFramework): the others are searched.
+                            type = ex.Types.FirstOrDefault(x => x != null && (x.Name == chapter.Type || x.Name == "FormUserControlChapter"));
+                        }
                     if(type!=null)
                         chapter.RowsType = type;
                 }
