@@ -478,7 +478,8 @@ namespace Calculation.Database
 		/// Запрет на загрузку дочерний разделов объекта
 		/// </summary>
 		DisableLoadChildChapters = 16,
-		DontHasParent = DisableParent,
+		// Its rows keep no parent: a flag of its own, as every chapter reports DisableParent (ParentCopy links).
+		DontHasParent = 262144,
 		DontHasReplaced = DisableReplace,
 		GetObject = 32,
 		LinksSetParent = 64,

@@ -139,4 +139,23 @@ public class ContentTests
         Assert.NotEqual(row.VersionId, saved.VersionId);
         Assert.Equal("Шкаф", saved["Name"]);
     }
+
+    [Fact]
+    public void ElementTakesTheParentChosenForIt()
+    {
+        SelectIzdelie();
+        Row parent = Add("Шкаф");
+        Run("App_CheckIn");
+        // checked in, the element is checked out, given its parent, saved and checked in by the command
+        Row row = Add("Шкаф-купе");
+        Run("App_CheckIn");
+        Dialogs.Answer<LinkDialog>(DialogResult.OK, d =>
+        {
+            ListBox list = Dialogs.All(d).OfType<ListBox>().Single();
+            list.SelectedItem = list.Items.Cast<ObjectBase>().Single(o => o.ObjectId == parent.ObjectId);
+        });
+        Run("AddElementWithParent");
+        content.ReloadGrid(row.ObjectId);
+        Assert.Equal(parent.ObjectId, Selected().ParentId);
+    }
 }
