@@ -16,30 +16,11 @@ using Xunit;
 /// <summary>
 /// The content explorer of the production part: its element commands on the server's objects.
 /// </summary>
-[Collection("client")]
-public class ContentTests
+public class ContentTests : ExplorerTestBase
 {
-    private readonly MainForm form;
-    private readonly ContentForm content;
-
     public ContentTests(ClientFixture fixture)
+        : base(fixture)
     {
-        form = fixture.LoggedIn();
-        content = fixture.Explorer();
-    }
-
-    private void Run(string command)
-    {
-        Dialogs.Run(() => content.Execute(form.FindCommand(command)));
-    }
-
-    private Row Add(string name)
-    {
-        Dialogs.Answer<RowDialog>(DialogResult.OK, d => ((Row)d.CurrentRow)["Name"] = name);
-        Run("AddElement");
-        Row row = (Row)content.Grid.Selected[0];
-        Assert.Equal(name, row["Name"]);
-        return row;
     }
 
     [Fact]
@@ -87,11 +68,6 @@ public class ContentTests
     private void SelectIzdelie()
     {
         content.SelectedChapter = DataSchema.Instance.ActivePart.FindChapter("Izdelie");
-    }
-
-    private Row Selected()
-    {
-        return (Row)content.Grid.Selected.Single();
     }
 
     [Fact]
@@ -149,11 +125,7 @@ public class ContentTests
         // checked in, the element is checked out, given its parent, saved and checked in by the command
         Row row = Add("Шкаф-купе");
         Run("App_CheckIn");
-        Dialogs.Answer<LinkDialog>(DialogResult.OK, d =>
-        {
-            ListBox list = Dialogs.All(d).OfType<ListBox>().Single();
-            list.SelectedItem = list.Items.Cast<ObjectBase>().Single(o => o.ObjectId == parent.ObjectId);
-        });
+        AnswerLink(parent);
         Run("AddElementWithParent");
         content.ReloadGrid(row.ObjectId);
         Assert.Equal(parent.ObjectId, Selected().ParentId);

@@ -19,35 +19,11 @@ using Xunit;
 /// <summary>
 /// The content explorer's other element commands: lock, hide, new window, selections, briefcase, and the card's tabs.
 /// </summary>
-[Collection("client")]
-public class ExplorerTests
+public class ExplorerTests : ExplorerTestBase
 {
-    private readonly MainForm form;
-    private readonly ContentForm content;
-
     public ExplorerTests(ClientFixture fixture)
+        : base(fixture)
     {
-        form = fixture.LoggedIn();
-        content = fixture.Explorer();
-    }
-
-    private void Run(string command)
-    {
-        Dialogs.Run(() => content.Execute(form.FindCommand(command)));
-    }
-
-    private ObjectBase Selected
-    {
-        get { return Assert.Single(content.Grid.Selected.Cast<ObjectBase>()); }
-    }
-
-    private Row Add(string name)
-    {
-        Dialogs.Answer<RowDialog>(DialogResult.OK, d => ((Row)d.CurrentRow)["Name"] = name);
-        Run("AddElement");
-        Row row = (Row)Selected;
-        Assert.Equal(name, row["Name"]);
-        return row;
     }
 
     private bool Hidden(Row row)
@@ -87,14 +63,10 @@ public class ExplorerTests
         SelectionChapter selection = chapter.Chapters.OfType<SelectionChapter>().Single(c => c.Caption == "Выборка");
 
         content.SelectedChapter = selection;
-        Dialogs.Answer<LinkDialog>(DialogResult.OK, d =>
-        {
-            ListBox list = Dialogs.All(d).OfType<ListBox>().Single();
-            list.SelectedItem = list.Items.Cast<ObjectBase>().Single(o => o.ObjectId == row.ObjectId);
-        });
+        AnswerLink(row);
         Run("MainContent_AddToSelection");
         content.ReloadGrid(row.ObjectId);
-        Assert.Equal(row.ObjectId, Selected.ObjectId);
+        Assert.Equal(row.ObjectId, Selected().ObjectId);
 
         string file = Path.Combine(ApplicationOptions.TempPath, "briefcase" + ObjectsIEManager.Extension);
         Run("MainContent_ToBriefcase");
