@@ -169,6 +169,17 @@ namespace Calculation.Database
         {
         }
 
+        /// <summary>
+        /// A row class of a part is not sent with a chapter: the server binds Part_&lt;id&gt; by name to the copy loaded
+        /// first, which lacks the chapters added since; the chapter gives the server the row's class.
+        /// </summary>
+        private static Type TypeToSend(Type type, BaseChapter chapter)
+        {
+            if (type != null && chapter != null && type.Assembly.GetName().Name.StartsWith("Part_"))
+                return null;
+            return type;
+        }
+
         private bool LocalAccess
         {
             get
@@ -1198,10 +1209,7 @@ namespace Calculation.Database
                     chapterId = chapter.ProductId;
 
                 }
-                // A row class of a part is not sent: the server binds Part_<id> by name to the copy loaded first,
-                // which lacks the chapters added since; the chapter gives the server the row's class.
-                if (type != null && chapter != null && type.Assembly.GetName().Name.StartsWith("Part_"))
-                    type = null;
+                type = TypeToSend(type, chapter);
                 res = ExecuteWait<DBObject>(() => { return server.LoadObject(id, type, loadData, partId, chapterId, ConnectionGuid).Value; }, 10 * 60 * 1000);
             }
             if (cache && res is ObjectBase && loadData)
@@ -1273,9 +1281,7 @@ namespace Calculation.Database
                     chapterId = chapter.ProductId;
 
                 }
-                // A row class of a part is not sent, as in LoadObject by id.
-                if (type != null && chapter != null && type.Assembly.GetName().Name.StartsWith("Part_"))
-                    type = null;
+                type = TypeToSend(type, chapter);
                 res = ExecuteWait<DBObject>(() => { return server.LoadObject(objectId, type, loadData, partId, chapterId, ConnectionGuid).Value; }, 10 * 60 * 1000);
             }
             if (cache && loadData)
