@@ -23,25 +23,30 @@ public class ClientCollection : Xunit.ICollectionFixture<ClientFixture>
 
 public class ClientFixture : IDisposable
 {
-    // The port the client program connects to when started on its own.
-    public const int Port = 33000;
+    // The port the client program connects to when started on its own; a plugin's tests take a port and databases of their own.
+    public readonly int Port;
     public const string AdminPassword = "<default-admin-password>";
     public static readonly string Folder = AppDomain.CurrentDomain.BaseDirectory;
     public Process Server;
     public MainForm Form;
 
-    public ClientFixture()
+    public ClientFixture() : this(33000, "velratro_alneza")
     {
+    }
+
+    protected ClientFixture(int port, string database)
+    {
+        Port = port;
         using (var connection = new MySqlConnection("Server=localhost;User ID=velratro"))
         {
             connection.Open();
-            foreach (string db in new[] { "velratro_alneza", "velratro_alneza_recycler" })
+            foreach (string db in new[] { database, database + "_recycler" })
                 new MySqlCommand("DROP DATABASE IF EXISTS " + db + "; CREATE DATABASE " + db + " CHARACTER SET utf8mb4", connection).ExecuteNonQuery();
         }
         string config = Path.Combine(Folder, "VelraTro.exe.config");
         var doc = new XmlDocument();
         doc.Load(config);
-        foreach (var setting in new[] { "DatabaseName=velratro_alneza", "RecycleDatabaseName=velratro_alneza_recycler", "Port=" + Port })
+        foreach (var setting in new[] { "DatabaseName=" + database, "RecycleDatabaseName=" + database + "_recycler", "Port=" + Port })
         {
             string[] pair = setting.Split('=');
             Calculation.Service.IxsafenSettingProviderHelper.FindSettingInXML(doc, "CalculationServer", pair[0]).SelectSingleNode("value").InnerText = pair[1];
