@@ -223,7 +223,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
 					// The row type is resolved by its simple class name in the form's assembly.
 					// The first match is taken, so a name used in two namespaces is ambiguous.
 					if (chapter.Type != null && FormUserControl!=null)
-						t = FormUserControl.GetType().Assembly.GetTypes().FirstOrDefault(x => x.Name == chapter.Type);
+						t = FormUserControl.LoadableTypes(FormUserControl.GetType().Assembly).FirstOrDefault(x => x.Name == chapter.Type);
 					if (t != null)
 						chapter.RowsType = t;
 				}
@@ -251,7 +251,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
                 // stays null and is looked up again on the next read.
                 Type t = Chapter.RowsType;
                 if(t == null && Chapter.Type != null && FormUserControl!=null)
-                    t = FormUserControl.GetType().Assembly.GetTypes().FirstOrDefault(x=>x.Name== Chapter.Type);
+                    t = FormUserControl.LoadableTypes(FormUserControl.GetType().Assembly).FirstOrDefault(x=>x.Name== Chapter.Type);
 
                 if (t == null)
                     t = DBWrapperCreator.GetCodeType(Chapter);

@@ -1233,19 +1233,24 @@ namespace Calculation.Controls.FormsDesigner.Controls
 
                     Type type = null;
                     if(chapter.Type != null)
-                        try
-                        {
-                            type = this.GetType().Assembly.GetTypes().FirstOrDefault(x => x.Name == chapter.Type || x.Name == "FormUserControlChapter");
-                        }
-                        catch (ReflectionTypeLoadException ex)
-                        {
-                            // Under Mono the types built on WPF do not load (it has no PresentationFramework): the others are searched.
-                            type = ex.Types.FirstOrDefault(x => x != null && (x.Name == chapter.Type || x.Name == "FormUserControlChapter"));
-                        }
+                        type = LoadableTypes(this.GetType().Assembly).FirstOrDefault(x => x.Name == chapter.Type || x.Name == "FormUserControlChapter");
                     if(type!=null)
                         chapter.RowsType = type;
                 }
                 return chapter;
+            }
+        }
+
+        // Under Mono the types built on WPF do not load (it has no PresentationFramework): the others are searched.
+        internal static Type[] LoadableTypes(Assembly assembly)
+        {
+            try
+            {
+                return assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException ex)
+            {
+                return ex.Types.Where(x => x != null).ToArray();
             }
         }
 
@@ -2200,7 +2205,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
 
                         if (Chapter.Type != null)
 
-                            rc = this.GetType().Assembly.GetTypes().FirstOrDefault(x => x.Name == Chapter.Type || x.Name == "FormUserControlChapter");
+                            rc = LoadableTypes(this.GetType().Assembly).FirstOrDefault(x => x.Name == Chapter.Type || x.Name == "FormUserControlChapter");
 
 
                         if (rc == null)
