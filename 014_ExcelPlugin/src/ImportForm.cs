@@ -5,7 +5,7 @@ using Calculation.Database.Filters;
 using Calculation.Database.Service;
 using Calculation.Service;
 using DevExpress.XtraEditors.Controls;
-using Excel.Plugin.Controls.Dialogs;
+using Controls.Dialogs;
 using Calculation.BaseControls;
 using OfficeOpenXml;
 
