@@ -7,6 +7,8 @@ using Service;
 using CalculationServer.Service;
 using System.ComponentModel;
 using Setup.Elements;
+using File = System.IO.File;
+using Directory = System.IO.Directory;
 
 namespace Setup
 {

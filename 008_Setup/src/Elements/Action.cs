@@ -6,7 +6,6 @@ using Alneza;
 using System.ComponentModel;
 using System.Management;
 using System.ServiceProcess;
-using static GARVARENCommon.Constants;
 
 namespace Setup.Elements
 {

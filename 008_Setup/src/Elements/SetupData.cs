@@ -1,4 +1,3 @@
-using Setup.Elements.Custom;
 
 namespace Setup.Elements
 {

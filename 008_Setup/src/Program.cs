@@ -1,0 +1,41 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
+
+namespace Setup
+{
+    static class Program
+    {
+        /// <summary>
+        /// Arguments Name=Value set the setup's settings (as Props.txt does), "u" uninstalls (the
+        /// uninstall shortcut passes it), "build" builds the setup data from SourceDir. Otherwise the
+        /// wizard runs; with AutomaticUpdate=True it installs at once and closes.
+        /// </summary>
+        [STAThread]
+        static void Main(string[] args)
+        {
+            Application.EnableVisualStyles();
+            Application.SetCompatibleTextRenderingDefault(false);
+            foreach (string arg in args)
+            {
+                string[] propVal = arg.Split(new char[] { '=' }, 2);
+                if (propVal.Length == 2)
+                {
+                    SettingsFile.Default[propVal[0]] = Convert.ChangeType(propVal[1], SettingsFile.Default[propVal[0]].GetType());
+                }
+            }
+            if (args.Contains("u"))
+            {
+                new Uninstaller().Uninstall();
+                return;
+            }
+            if (args.Contains("build"))
+            {
+                Application.Run(new BuildForm());
+                return;
+            }
+            MainForm.Instance = new MainForm();
+            Application.Run(MainForm.Instance);
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Setup
+{
+    enum SetupProcessTagType
+    {
+        StatusMessage,
+        StatusMessage1,
+        CompletedMessage,
+        ErrorMessage
+    }
+}
