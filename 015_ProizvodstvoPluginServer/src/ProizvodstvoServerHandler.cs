@@ -55,7 +55,7 @@ namespace Proizvodstvo.Plugin.Server
                 if (niz == null)
                 {
                     // Вытягиваем приоритет из цеха
-                    niz = GetVisualPrioretet(((dynamic)((DBObject)oper).ParentObject).Prioretet);
+                    niz = GetVisualPrioretet(((dynamic)((Row)oper).ParentObject).Prioretet);
                     current[0] = niz[2];
                 }
             }
