@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Calculation;
 using Calculation.Controls;
 using Calculation.Database;
@@ -54,6 +55,17 @@ public class ClientTests
         form.Execute(form.FindCommand("Part_Close"));
         Assert.Null(DataSchema.Instance.ActivePart);
         Assert.Null(form.GetApplication(typeof(ContentForm)));
+    }
+
+    [Fact]
+    public void ConfiguratorOpensOnTheActivePart()
+    {
+        if (DataSchema.Instance.ActivePart == null)
+            AlnezaClient.OpenPart(2);
+        Dialogs.Run(() => form.Execute(form.FindCommand("Confige")));
+        ConfiguratorForm configurator = Dialogs.All(form).OfType<ConfiguratorForm>().Single();
+        Assert.Same(DataSchema.Instance.ActivePart, configurator.Part);
+        configurator.Close();
     }
 
     [Fact]

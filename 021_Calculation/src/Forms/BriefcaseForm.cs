@@ -368,7 +368,7 @@ namespace Calculation.Forms
             // bExport
             // 
             this.bExport.Caption = "Экспортировать";
-            this.bExport.Glyph = ImageLoader.LoadImage("briefcase_out.png");
+            this.bExport.Glyph = ((System.Drawing.Image)(resources.GetObject("bExport.Glyph")));
             this.bExport.Id = 0;
             this.bExport.Name = "bExport";
             // 
@@ -382,7 +382,7 @@ namespace Calculation.Forms
             // bImport
             // 
             this.bImport.Caption = "Импортировать";
-            this.bImport.Glyph = ImageLoader.LoadImage("briefcase_into.png");
+            this.bImport.Glyph = ((System.Drawing.Image)(resources.GetObject("bImport.Glyph")));
             this.bImport.Id = 2;
             this.bImport.Name = "bImport";
             this.bImport.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.bImport_ItemClick);
@@ -397,7 +397,7 @@ namespace Calculation.Forms
             // bDelete
             // 
             this.bDelete.Caption = "Удалить из списка";
-            this.bDelete.Glyph = ImageLoader.LoadImage("remove.png");
+            this.bDelete.Glyph = ((System.Drawing.Image)(resources.GetObject("bDelete.Glyph")));
             this.bDelete.Id = 4;
             this.bDelete.Name = "bDelete";
             // 
@@ -432,7 +432,7 @@ namespace Calculation.Forms
             // bClean
             // 
             this.bClean.Caption = "Очистить";
-            this.bClean.Glyph = ImageLoader.LoadImage("clear.png");
+            this.bClean.Glyph = ((System.Drawing.Image)(resources.GetObject("bClean.Glyph")));
             this.bClean.Id = 5;
             this.bClean.Name = "bClean";
             // 

@@ -28,7 +28,7 @@ namespace Calculation.Controls.Forms
 			// 
 			this.ixsafenGroupControl.Appearance.Font = new System.Drawing.Font("Tahoma", 12F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
 			this.ixsafenGroupControl.Appearance.Options.UseFont = true;
-			this.ixsafenGroupControl.CaptionImage = ImageLoader.LoadImage("Card.png");
+			this.ixsafenGroupControl.CaptionImage = ((System.Drawing.Image)(resources.GetObject("ixsafenGroupControl.CaptionImage")));
 			this.ixsafenGroupControl.ShowCaption = false;
 			this.ixsafenGroupControl.CaptionImagePadding = new System.Windows.Forms.Padding(0, 4, 4, 4);
 			this.ixsafenGroupControl.CaptionLocation = DevExpress.Utils.Locations.Right;

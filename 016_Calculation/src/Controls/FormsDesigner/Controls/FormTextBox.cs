@@ -1159,7 +1159,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
 			// 
 			// pictureBox
 			// 
-			this.pictureBox.Image = ImageLoader.LoadImage("pictureBox.png");
+			this.pictureBox.Image = ((System.Drawing.Image)(resources.GetObject("pictureBox.Image")));
 			this.pictureBox.Location = new System.Drawing.Point(0, 20);
 			this.pictureBox.Name = "pictureBox";
 			this.pictureBox.Size = new System.Drawing.Size(20, 20);
