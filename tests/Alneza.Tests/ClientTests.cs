@@ -1,8 +1,10 @@
 using System;
 using System.Linq;
+using System.Windows.Forms;
 using Calculation;
 using Calculation.Controls;
 using Calculation.Database;
+using Calculation.Dialogs;
 using Calculation.Forms;
 using Calculation.Interfaces;
 using Xunit;
@@ -66,6 +68,22 @@ public class ClientTests
         ConfiguratorForm configurator = Dialogs.All(form).OfType<ConfiguratorForm>().Single();
         Assert.Same(DataSchema.Instance.ActivePart, configurator.Part);
         configurator.Close();
+    }
+
+    [Fact]
+    public void ErrorDialogShowsTheMessageAndItsButtonClosesIt()
+    {
+        string text = null;
+        DialogResult pressed = DialogResult.None;
+        Dialogs.Answer<CommonErrorDialog>(DialogResult.OK, d =>
+        {
+            text = Dialogs.All(d).OfType<TextBox>().Single().Text;
+            Dialogs.All(d).OfType<Button>().Single(b => b.Visible && b.DialogResult == DialogResult.OK).PerformClick();
+            pressed = d.DialogResult;
+        });
+        Dialogs.Run(() => new InvalidOperationException("Сбой в окне").Show());
+        Assert.Contains("Сбой в окне", text);
+        Assert.Equal(DialogResult.OK, pressed);
     }
 
     [Fact]

@@ -4,23 +4,40 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Text;
 using System.Windows.Forms;
+using Calculation.BaseControls;
 using Calculation.Service;
 
 namespace Calculation.Dialogs
 {
     /// <summary>
-    /// Error dialog of the program. Its report (the error with the program's log) can be saved.
+    /// Error dialog of the program: the error's message and details, and OK that closes it. Its report (the error
+    /// with the program's log) can be saved.
     /// </summary>
-    public class CommonErrorDialog : Form
+    public class CommonErrorDialog : OKCancelDialog
     {
         private Exception exception;
         private string additionalText;
         private byte[] screenshot;
+        private TextBox tbError;
 
         public CommonErrorDialog(Exception e, string additionalText)
         {
             this.exception = e;
             this.additionalText = additionalText;
+            tbError = new TextBox();
+            tbError.Dock = DockStyle.Fill;
+            tbError.Multiline = true;
+            tbError.ReadOnly = true;
+            tbError.ScrollBars = ScrollBars.Both;
+            tbError.WordWrap = false;
+            if (!string.IsNullOrEmpty(additionalText))
+                tbError.Text = additionalText + Environment.NewLine;
+            if (e != null)
+                tbError.Text += e.Message + Environment.NewLine + Environment.NewLine + GetErrorText(e);
+            panel1.Controls.Add(tbError);
+            okCancelBar.ShowCancel = false;
+            ClientSize = new Size(600, 400);
+            Text = "Ошибка";
         }
 
         /// <summary>
