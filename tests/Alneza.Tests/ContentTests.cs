@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -21,6 +22,25 @@ public class ContentTests : ExplorerTestBase
     public ContentTests(ClientFixture fixture)
         : base(fixture)
     {
+    }
+
+    // A control's bounds in the main window's client area.
+    private Rectangle Within(Control control)
+    {
+        Rectangle bounds = new Rectangle(Point.Empty, control.Size);
+        for (Control c = control; c != form; c = c.Parent)
+            bounds.Offset(c.Location);
+        return bounds;
+    }
+
+    [Fact]
+    public void ChapterTreeIsNotCoveredByTheDockedPartsWindow()
+    {
+        form.PerformLayout();
+        Rectangle tree = Within(Dialogs.All(content).OfType<ConfigTree>().Single());
+        Rectangle parts = Within(form.PartsForm.DockPanel);
+        Assert.True(tree.Width > 0 && parts.Width > 0);
+        Assert.False(tree.IntersectsWith(parts), tree + " under " + parts);
     }
 
     [Fact]

@@ -2,6 +2,7 @@
 using System.Drawing;
 using System.Windows.Forms;
 using System;
+using System.Linq;
 using DevExpress.XtraBars.Docking2010;
 
 namespace DevExpress.XtraBars.Docking
@@ -138,6 +139,12 @@ namespace DevExpress.XtraBars.Docking
             OnActivate();
         }
 
+        protected override void OnLayout(LayoutEventArgs levent)
+        {
+            closeButton.Visible = Options.ShowCloseButton;
+            base.OnLayout(levent);
+        }
+
         // A control put on the panel goes into its client area, below the caption.
         protected override void OnControlAdded(ControlEventArgs e)
         {
@@ -224,7 +231,13 @@ namespace DevExpress.XtraBars.Docking
             if (form != null && Parent != form)
             {
                 form.Controls.Add(this);
-                if (dock != DockingStyle.Fill) BringToFront();
+                if (dock != DockingStyle.Fill)
+                {
+                    // Docked inside the bars; the form's filled controls (the documents' area) take the room left.
+                    BringToFront();
+                    foreach (Control c in form.Controls.Cast<Control>().Where(c => c.Dock == System.Windows.Forms.DockStyle.Fill).ToList())
+                        c.BringToFront();
+                }
             }
         }
     }
