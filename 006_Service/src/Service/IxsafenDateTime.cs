@@ -38,6 +38,14 @@ namespace Service
         }
 
         /// <summary>
+        /// Date and time with the fraction of a second to the tick, for unique file names.
+        /// </summary>
+        public static string ToDateTimeStringWithTicks(this DateTime date)
+        {
+            return date.ToString("yyyy.MM.dd HH.mm.ss.fffffff");
+        }
+
+        /// <summary>
         /// Дата загрузки: незаданная дата означает без ограничения
         /// </summary>
         public static DateTime GetDate(DateTime date)

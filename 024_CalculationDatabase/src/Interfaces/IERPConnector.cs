@@ -8,5 +8,11 @@ namespace Calculation.Database.Interfaces
 	public interface IERPConnector
 	{
 		DObject ExecuteMethod(string name, DObject obj, bool wait, bool visible = false);
+		void ExecuteMethod(string name, DObject obj, MethodExecutedDelegate meth);
+		void AddMethod(string name, MethodDelegate meth);
+		bool CanExecuteMethod(string name, DObject obj);
+		DObject CommonObjectMethod(string name, DObject obj);
+		string CommonStringMethod(string name, string value, bool wait);
+		void CommonMethod(string name);
 	}
 }

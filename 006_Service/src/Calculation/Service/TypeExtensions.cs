@@ -9,6 +9,18 @@ namespace Calculation.Service
     public static class TypeExtensions
     {
         /// <summary>
+        /// Characters a path may not hold, and a colon past the drive, become '_'.
+        /// </summary>
+        public static string ReplaceInvalidPathSymbols(this string path)
+        {
+            char[] chars = path.ToCharArray();
+            for (int i = 0; i < chars.Length; i++)
+                if (Array.IndexOf(System.IO.Path.GetInvalidPathChars(), chars[i]) >= 0 || (chars[i] == ':' && i != 1))
+                    chars[i] = '_';
+            return new string(chars);
+        }
+
+        /// <summary>
         /// Each pair becomes key, '║', value, '█'; {1:"a", 2:"b"} gives "1║a█2║b█". Keys or values
         /// containing either character do not round-trip.
         /// </summary>

@@ -9,7 +9,6 @@ using Calculation.BaseControls;
 using Calculation.Service;
 using System.IO;
 using System.Drawing.Printing;
-using Calculation.Library;
 using Calculation.Forms;
 using Service;
 
@@ -202,6 +201,23 @@ namespace C1.Plugin
         protected override void Dispose(bool disposing)
         {
             base.Dispose(disposing);
+        }
+
+        /// <summary>
+        /// Opens the package in a new window docked at the bottom; with createRow it is also
+        /// recorded as a journal row (AutoLoad).
+        /// </summary>
+        public static C1ImportForm Execute(DObject obj, bool createRow)
+        {
+            if (ServiceManager.Instance.MainForm.InvokeRequired)
+                return ServiceManager.Instance.MainForm.Invoke(new Func<DObject, bool, C1ImportForm>(Execute), obj, createRow) as C1ImportForm;
+            C1ImportForm form = new C1ImportForm(ServiceManager.Instance.MainForm);
+            if (createRow)
+                form.AutoLoad(obj);
+            else if (obj != null)
+                form.Object = obj;
+            ServiceManager.Instance.MainForm.AddDockControl(form, DockState.DockBottom);
+            return form;
         }
 
 

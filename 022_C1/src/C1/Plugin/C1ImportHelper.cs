@@ -7,17 +7,13 @@ using Calculation.Service;
 using Calculation.Forms;
 using Calculation.Forms.Import;
 using Calculation;
-using Calculation.Results;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 
-using Alneza.Forms.Excel;
 using System.ComponentModel;
-using Alneza.Parameters;
 using System.Xml.Linq;
 using Calculation.Interfaces;
-using C8Connector;
 
 namespace C1.Plugin
 {

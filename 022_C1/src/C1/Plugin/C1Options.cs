@@ -5,7 +5,6 @@ using Calculation.Database;
 using Calculation.Service;
 using Service;
 using System.Windows.Forms;
-using Calculation.Service.XLS;
 using System.Xml;
 using Calculation.Interfaces;
 using System.ComponentModel;

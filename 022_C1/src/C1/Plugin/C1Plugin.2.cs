@@ -1,17 +1,8 @@
 using System;
 using Calculation.Database;
-using Calculation.Classes;
-using Calculation.Objects;
-using Calculation.Structures;
-using Calculation.IO;
-using Calculation.Classes.Components;
 using Calculation.Service;
 using Calculation;
-using Calculation.Project;
 using System.Runtime.InteropServices;
-using Calculation.Raport;
-using Calculation.Objects.Properties;
-using Calculation.ParametriseObjects;
 
 namespace C1.Plugin
 {

@@ -1,9 +1,5 @@
 using System.ComponentModel;
 using Calculation.Database;
-using Calculation.Structures;
-using Calculation.Objects;
-using Calculation.Objects.Properties;
-using Calculation.Common.Classes;
 using Calculation.Service;
 using Calculation.Common;
 using Calculation.Forms;

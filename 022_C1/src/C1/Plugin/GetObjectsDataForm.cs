@@ -10,12 +10,8 @@ using Calculation.Database;
 using Calculation.Service;
 using Calculation.Controls;
 using Service;
-using C8Connector;
-using Calculation.WorksheetData;
 using Alneza;
-using Controls.Service;
 using C1Common;
-using ReferenceData.Client;
 using DevExpress.XtraEditors;
 
 namespace C1.Plugin

@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using Calculation.Service;
 using Calculation.Database;
+using Service;
 
 namespace C1.Plugin
 {
