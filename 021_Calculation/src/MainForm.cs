@@ -161,6 +161,8 @@ namespace Calculation
 			DataSchema.Instance.Connector = connector;
 			DatabaseHelper.Connector = connector;
 			projectOpened = true;
+			// the user whose plugin options are loaded and saved
+			ApplicationOptions.CurrentUser = User.CurrentUser.UserCaption;
 
 			Options.Instance.LoadDBOptions();
 			DataSchema.Instance.Load();

@@ -38,6 +38,10 @@ namespace C1.Plugin
                 // command.
                 Command c = ServiceManager.Instance.MainForm.AddCommand("1СPlugin", "Плагин 1С", ImageHelper.LoadImage(GetType(), p + "S1.png"), true, cE.GetMenuButton(), false, null, false, null, this);
                 Command c1 = ServiceManager.Instance.MainForm.AddCommand("1C_TestImport", "Импорт из файла 1С", ImageHelper.LoadImage(GetType(), p + "S1.png"), true, c.GetMenuButton(), false, null, false, null, this);
+                ServiceManager.Instance.MainForm.AddCommand("1C_Chapter", "Получение данных из 1С", ImageHelper.LoadImage(GetType(), p + "S1.png"), true, c.GetMenuButton(), false, null, false, null, this);
+                ServiceManager.Instance.MainForm.AddCommand("1C_Refresh", "Обновление цен из 1С", ImageHelper.LoadImage(GetType(), p + "S1.png"), true, c.GetMenuButton(), false, null, false, null, this);
+                ServiceManager.Instance.MainForm.AddCommand("1C_ImportForm", "Импорт из 1C", ImageHelper.LoadImage(GetType(), p + "S1.png"), true, c.GetMenuButton(), false, null, false, null, this);
+                ServiceManager.Instance.MainForm.AddCommand("1CDisconnect", "Отключиться от 1С", ImageHelper.LoadImage(GetType(), p + "S1.png"), true, c.GetMenuButton(), false, null, false, null, this);
             }
             // Registered even without UI, so headless runs can still call the connector.
             ServiceManager.Instance.AddService(typeof(IERPConnector), new C1Connector());            
