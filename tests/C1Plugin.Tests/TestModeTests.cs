@@ -1,0 +1,90 @@
+using System;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using C1.Plugin;
+using Calculation;
+using Calculation.Database;
+using Calculation.Forms.Import;
+using Calculation.Service;
+using Service;
+using Xunit;
+
+/// <summary>
+/// The exchange with 1C in test mode: the answer of 1C is the exchange file test.dobj in the data folder.
+/// </summary>
+[Collection("c1")]
+public class TestModeTests
+{
+    private readonly MainForm form;
+
+    public TestModeTests(C1Fixture fixture)
+    {
+        form = fixture.LoggedIn();
+        C1Plugin.Instance.Options.TestMode = true;
+        C1Plugin.Instance.Options.ConnectType = C1ConnectType.None;
+        if (DataSchema.Instance.ActivePart == null)
+            AlnezaClient.OpenPart(SystemConsts.ProizvodstvoPart);
+    }
+
+    // The answer of 1C: an assembly of the semi-finished group with a part in it.
+    private static void WriteAnswer()
+    {
+        dynamic answer = new DObject();
+        dynamic assembly = answer.AddChild();
+        assembly.Code = "ПФ-001";
+        assembly.Name = "Заготовка А12 СБ Рама";
+        assembly.GroupCode = "ПФ";
+        dynamic part = assembly.AddChild();
+        part.Code = "ПФ-002";
+        part.Name = "К5 Вал";
+        part.GroupCode = "ПФ";
+        part.Kolvo = 2;
+        ((DObject)answer).Save(ApplicationOptions.DataPath + "test.dobj");
+    }
+
+    // The import window the finished task opens, once the client's queue has run it.
+    private static DObjectImportForm ImportWindow(DObjectImportForm before)
+    {
+        DateTime deadline = DateTime.Now.AddSeconds(30);
+        while (DateTime.Now < deadline)
+        {
+            Application.DoEvents();
+            var window = Dialogs.All(Calculation.Controls.ServiceManager.Instance.MainForm).OfType<DObjectImportForm>().LastOrDefault();
+            if (window != null && window != before)
+                return window;
+            Thread.Sleep(50);
+        }
+        throw new TimeoutException("no import window");
+    }
+
+    private static void AssertPrepared(DObject answer)
+    {
+        DObject assembly = answer.Childs.Single();
+        Assert.Equal("Рама", assembly.GetValue("Name"));
+        Assert.Equal("А12", assembly.GetValue("Description"));
+        Assert.Equal("Sb", assembly.GetValue("ObjectType"));
+        DObject part = assembly.Childs.Single();
+        Assert.Equal("Вал", part.GetValue("Name"));
+        Assert.Equal("К5", part.GetValue("Description"));
+        Assert.Equal("1C", answer.GetValue("FileType"));
+    }
+
+    [Fact]
+    public void ChapterDataFromExchangeFileIsShownForImport()
+    {
+        WriteAnswer();
+        form.AfterOpenProject();
+        var before = Dialogs.All(form).OfType<DObjectImportForm>().LastOrDefault();
+        Dialogs.Answer<GetChapterDataForm>(DialogResult.OK, f => ((Button)f.Controls.Find("bGet", true)[0]).PerformClick());
+        Dialogs.Run(() => form.Execute(form.FindCommand("1C_Chapter")));
+
+        DObjectImportForm window = ImportWindow(before);
+        AssertPrepared(window.Object);
+        // what was asked of 1C, also kept in its log under the method's name
+        Assert.Equal("Материалы", DObject.Load(ApplicationOptions.DataPath + "to1c.dobj").GetValue("Chapter"));
+        Assert.Single(System.IO.Directory.GetFiles(ApplicationOptions.DataPath + "1CLog", "to1c.GetChapter_*.dobj"));
+
+        form.Execute(form.FindCommand("1CDisconnect"));
+    }
+}
