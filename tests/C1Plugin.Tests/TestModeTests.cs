@@ -43,15 +43,20 @@ public class TestModeTests
         ((DObject)answer).Save(ApplicationOptions.DataPath + "test.dobj");
     }
 
+    private static DObjectImportForm[] Windows()
+    {
+        return Dialogs.All(Calculation.Controls.ServiceManager.Instance.MainForm).OfType<DObjectImportForm>().ToArray();
+    }
+
     // The import window the finished task opens, once the client's queue has run it.
-    private static DObjectImportForm ImportWindow(DObjectImportForm before)
+    private static DObjectImportForm ImportWindow(DObjectImportForm[] before)
     {
         DateTime deadline = DateTime.Now.AddSeconds(30);
         while (DateTime.Now < deadline)
         {
             Application.DoEvents();
-            var window = Dialogs.All(Calculation.Controls.ServiceManager.Instance.MainForm).OfType<DObjectImportForm>().LastOrDefault();
-            if (window != null && window != before)
+            var window = Windows().Except(before).FirstOrDefault();
+            if (window != null)
                 return window;
             Thread.Sleep(50);
         }
@@ -75,7 +80,7 @@ public class TestModeTests
     {
         WriteAnswer();
         form.AfterOpenProject();
-        var before = Dialogs.All(form).OfType<DObjectImportForm>().LastOrDefault();
+        var before = Windows();
         Dialogs.Answer<GetChapterDataForm>(DialogResult.OK, f => ((Button)f.Controls.Find("bGet", true)[0]).PerformClick());
         Dialogs.Run(() => form.Execute(form.FindCommand("1C_Chapter")));
 
@@ -86,5 +91,37 @@ public class TestModeTests
         Assert.Single(System.IO.Directory.GetFiles(ApplicationOptions.DataPath + "1CLog", "to1c.GetChapter_*.dobj"));
 
         form.Execute(form.FindCommand("1CDisconnect"));
+    }
+
+    [Fact]
+    public void OrderDataFromExchangeFileIsShownForImport()
+    {
+        WriteAnswer();
+        var before = Windows();
+        Dialogs.Answer<GetObjectsDataForm>(DialogResult.OK, f =>
+        {
+            f.Code = "З-17";
+            f.Zakaz = true;
+            ((Button)f.Controls.Find("bGet", true)[0]).PerformClick();
+        });
+        Dialogs.Run(() => new GetObjectsDataForm().ShowDialog());
+
+        AssertPrepared(ImportWindow(before).Object);
+        DObject request = DObject.Load(ApplicationOptions.DataPath + "to1c.dobj");
+        Assert.Equal("З-17", request.Childs.Single().GetValue("Code"));
+        Assert.Single(System.IO.Directory.GetFiles(ApplicationOptions.DataPath + "1CLog", "to1c.NormiZakaz_*.dobj"));
+    }
+
+    [Fact]
+    public void PriceRefreshForChosenDatesFindsNoConnectionTo1C()
+    {
+        Dialogs.Answer<C1SelectDateDialog>(DialogResult.OK, f =>
+        {
+            f.DateTimePicker.Value = new DateTime(2026, 1, 1);
+            ((Button)f.Controls.Find("bRefresh", true)[0]).PerformClick();
+            Assert.Empty(((ListBox)f.Controls.Find("eventsControl1", true)[0].Controls[0]).Items);
+        });
+        Dialogs.Run(() => form.Execute(form.FindCommand("1C_Refresh")));
+        Assert.False(C1Plugin.Instance.GetC1Connector().Connected);
     }
 }

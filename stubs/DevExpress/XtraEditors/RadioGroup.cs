@@ -8,6 +8,11 @@ namespace DevExpress.XtraEditors
     {
         private int selectedIndex = -1;
 
+        public RadioGroup()
+        {
+            SetStyle(ControlStyles.SupportsTransparentBackColor, true);
+        }
+
         public new RepositoryItemRadioGroup Properties
         {
             get { return (RepositoryItemRadioGroup)base.Properties; }

@@ -315,6 +315,7 @@ namespace C1.Plugin
             // 
             // ixsafenPanel2
             // 
+            this.ixsafenPanel2.Controls.Add(this.eventsControl1);
             this.ixsafenPanel2.Dock = DockStyle.Fill;
             this.ixsafenPanel2.Location = new System.Drawing.Point(0, 107);
             this.ixsafenPanel2.Name = "ixsafenPanel2";

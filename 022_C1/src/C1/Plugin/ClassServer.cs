@@ -31,7 +31,9 @@ namespace C1.Plugin
             System.GC.Collect();
             System.GC.GetTotalMemory(true);
             System.GC.WaitForPendingFinalizers();
-            System.GC.WaitForFullGCComplete();
+            // Mono does not implement full GC notifications.
+            if (Type.GetType("Mono.Runtime") == null)
+                System.GC.WaitForFullGCComplete();
         }
         private object Connect()
         {
