@@ -703,8 +703,11 @@ namespace Excel.Plugin
                                         row[kk.Key.Name] = kk.Value;
                                 }
 
+                                bool created = row.IsNew;
                                 row.Save(false);
-                                row.CheckIn(false);
+                                // Saving a new row creates it checked in already; only a checked-out row is checked in.
+                                if (!created)
+                                    row.CheckIn(false);
                             }
                         }
 

@@ -44,7 +44,7 @@ namespace Calculation.Database
 		Object = 21,
 		SpecialChapter = 22,
 		BaseChapter = 23,
-		Number = 24,
+		Number = 1,
 		Decimal = 2,
 		Float = 26,
 		Money = 27,

@@ -74,6 +74,7 @@ public class ClientFixture : IDisposable
         Directory.CreateDirectory(ApplicationOptions.DataPath);
         Directory.CreateDirectory(ApplicationOptions.TempPath);
         CompilePlugin(ApplicationOptions.PluginsPath + "Test.Plugin.Client.dll");
+        AddPlugins(ApplicationOptions.PluginsPath);
         ApplicationOptions.ShowUI = true;
         // as Program.Main does for a start with the window
         ServiceProvider.AddService(typeof(IIxsafenMessageProvider), new Calculation.Controls.Service.IxsafenXtraMessageBox());
@@ -147,6 +148,11 @@ public class ClientFixture : IDisposable
         foreach (string name in assemblies.GetDataAssemblies())
             File.WriteAllBytes(ApplicationOptions.DataPath + name, assemblies.GetAssembly(name));
         DataTypes.LoadTypes();
+    }
+
+    // A plugin's tests put its files into the client's Plugins folder here, before the main window loads them.
+    protected virtual void AddPlugins(string folder)
+    {
     }
 
     // A client plugin that notes each call the program makes on it.
