@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Data;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -6,6 +8,8 @@ using Calculation;
 using Calculation.BaseControls;
 using Calculation.Controls;
 using Calculation.Database;
+using Calculation.Forms;
+using Calculation.Service;
 using OfficeOpenXml;
 using Xunit;
 
@@ -27,13 +31,21 @@ public class ExcelImportTests
     // A workbook of one sheet with these rows, the first one the header.
     private static string Workbook(params object[][] rows)
     {
+        return Workbook(new Dictionary<string, object[][]> { { "Лист1", rows } });
+    }
+
+    private static string Workbook(Dictionary<string, object[][]> sheets)
+    {
         string file = Path.Combine(Path.GetTempPath(), "office-" + Guid.NewGuid().ToString("N") + ".xlsx");
         using (var package = new ExcelPackage(new FileInfo(file)))
         {
-            ExcelWorksheet sheet = package.Workbook.Worksheets.Add("Лист1");
-            for (int r = 0; r < rows.Length; r++)
-                for (int c = 0; c < rows[r].Length; c++)
-                    sheet.Cells[r + 1, c + 1].Value = rows[r][c];
+            foreach (KeyValuePair<string, object[][]> rows in sheets)
+            {
+                ExcelWorksheet sheet = package.Workbook.Worksheets.Add(rows.Key);
+                for (int r = 0; r < rows.Value.Length; r++)
+                    for (int c = 0; c < rows.Value[r].Length; c++)
+                        sheet.Cells[r + 1, c + 1].Value = rows.Value[r][c];
+            }
             package.Save();
         }
         return file;
@@ -98,5 +110,82 @@ public class ExcelImportTests
         Assert.Equal(kg.ObjectId, ((ObjectBase)created["Unit"]).ObjectId);
         // the row without a key is left out
         Assert.Null(Find(fixture.Goods, "Name", "Шайба"));
+    }
+
+    [Fact]
+    public void WithoutAKeyColumnTheImportIsRefusedAndNothingIsCreated()
+    {
+        string file = Workbook(new object[] { "Код", "Наименование" }, new object[] { "K1", "Без ключа" });
+
+        NotifyException error = Assert.Throws<NotifyException>(() => Import(file, new[] { "Код", "", "" }, new[] { "Наименование", "", "" }));
+
+        Assert.StartsWith("Ключевое поле не выбрано", error.Message);
+        Assert.Null(Find(fixture.Goods, "Code", "K1"));
+    }
+
+    // A chapter script as the configurator gives one: it takes over the import and is handed every sheet.
+    private class ImportScript : Interfaces.IScript, Interfaces.IScript2
+    {
+        public List<DataTable> Tables;
+        public ObjectBaseList Objects;
+
+        public string DataFormName { get; set; }
+
+        public bool HasMethod(string name)
+        {
+            return name == "CanImportFromExcel" || name == "ExcelHasHeaders" || name == "ImportFromExcel";
+        }
+
+        public object ExecuteMethod(string name, params object[] parameters)
+        {
+            if (name == "ExcelHasHeaders")
+                return (string)parameters[0] == "Шапка";
+            if (name == "ImportFromExcel")
+            {
+                Tables = (List<DataTable>)parameters[0];
+                Objects = (ObjectBaseList)parameters[1];
+            }
+            return true;
+        }
+
+        public object ExecuteMethodServer(string name, params object[] parameters) { throw new NotSupportedException(); }
+        public void Execute(params object[] values) { }
+        public string GetBarCode(object row) { return null; }
+        public dynamic CheckBarCode(string barcode) { return null; }
+    }
+
+    [Fact]
+    public void AChapterScriptWithImportFromExcelGetsEverySheetAsATable()
+    {
+        string file = Workbook(new Dictionary<string, object[][]>
+        {
+            { "Шапка", new[] { new object[] { "Код", "Наименование" }, new object[] { "S1", "Винт" }, new object[] { "S2", "Шуруп" } } },
+            { "Данные", new[] { new object[] { "S3", "Гвоздь" } } },
+        });
+        var script = new ImportScript();
+        Calculation.Database.Service.ScriptManager scripts = DatabaseHelper.Connector.ConnectorData.ScriptManager;
+        scripts.AddScript("ExcelGoodsImport", script);
+        fixture.Goods.ScriptName = "ExcelGoodsImport";
+        scripts.ResetForms();
+        try
+        {
+            var content = (ContentForm)form.GetApplication(typeof(ContentForm));
+            content.SelectedChapter = fixture.Goods;
+            ServiceManager.Instance.ActivateDocument(content);
+            Dialogs.AnswerFile(file);
+            Dialogs.Run(() => form.Execute(form.FindCommand("App_ImportExcel")));
+        }
+        finally
+        {
+            fixture.Goods.ScriptName = "";
+            scripts.ResetForms();
+        }
+
+        Assert.Equal(2, script.Tables.Count);
+        Assert.Equal(new[] { "Код", "Наименование" }, script.Tables[0].Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+        Assert.Equal(new object[] { "S2", "Шуруп" }, script.Tables[0].Rows[1].ItemArray);
+        Assert.Equal("Column 1", script.Tables[1].Columns[0].ColumnName);
+        Assert.Equal(new object[] { "S3", "Гвоздь" }, script.Tables[1].Rows[0].ItemArray);
+        Assert.NotNull(script.Objects);
     }
 }
