@@ -97,6 +97,9 @@ namespace Calculation
 			global::Controls.ControlsRegister.Init();
 			// Background work (the content explorer's rows) runs through the task window's service.
 			ServiceProvider.AddService(typeof(ITaskForm), TaskForm.Instance);
+			// The watchdog's restart service (ServerRestarter on the server's port + 102), asked by Part.SaveConfig.
+			ServiceProvider.AddService(typeof(IRestartService), new Zyan.Communication.ZyanConnection($"tcpex://{ApplicationOptions.Address}:{ApplicationOptions.Port + 102}/RemoteRestarterService",
+				new Zyan.Communication.Protocols.Tcp.TcpDuplexClientProtocolSetup()).CreateProxy<IRestartService>());
 			DocEditor.Instance.AddEditor(new ImageViewer());
 			DocEditor.Instance.AddEditor(new ViewerVideo());
 			// Only the first client takes the calls of later starts.
