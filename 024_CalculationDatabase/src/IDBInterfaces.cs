@@ -480,7 +480,8 @@ namespace Calculation.Database
 		DisableLoadChildChapters = 16,
 		// Its rows keep no parent: a flag of its own, as every chapter reports DisableParent (ParentCopy links).
 		DontHasParent = 262144,
-		DontHasReplaced = DisableReplace,
+		// Its rows keep no replacement: a flag of its own, as every chapter reports DisableReplace (Replace links).
+		DontHasReplaced = 524288,
 		GetObject = 32,
 		LinksSetParent = 64,
 		LinksReplace = 128,
