@@ -44,6 +44,17 @@ public class ExplorerTests : ExplorerTestBase
         Assert.False(Hidden(row));
     }
 
+    // The grid holds a reloaded copy of the hidden element: that copy stays selected.
+    [Fact]
+    public void HiddenElementStaysSelected()
+    {
+        Add("Орлов");
+        Row row = Add("Волков");
+        Dialogs.AnswerMessage(DialogResult.Yes);
+        Run("App_Hide");
+        Assert.Equal(row.ObjectId, Selected().ObjectId);
+    }
+
     [Fact]
     public void ElementOpensInNewWindow()
     {

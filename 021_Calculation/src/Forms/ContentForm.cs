@@ -435,13 +435,14 @@ namespace Calculation.Forms
 		}
 
 		/// <summary>
-		/// The returned object is the freshly loaded instance. ReplaceObject is called with the
-		/// object that was passed in, and the selection uses the reloaded one.
+		/// The returned object is the reloaded instance the grid holds in place of the one passed in,
+		/// so that the selection finds it.
 		/// </summary>
 		private ObjectBase ReloadObject(ObjectBase obj, bool select, bool refresh)
 		{
 			ObjectBase result = DatabaseHelper.Connector.LoadObject(obj.Id, typeof(ObjectBase), true, obj.Chapter) as ObjectBase;
 			Grid.ReplaceObject(obj);
+			result = Grid.RowSource.FindByObjectId(obj.ObjectId) as ObjectBase ?? result;
 			if (select) SelectRow(result, refresh);
 			return result;
 		}
