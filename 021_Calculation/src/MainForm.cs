@@ -20,7 +20,7 @@ namespace Calculation
 	/// Главное окно клиента: меню и панели инструментов, окна и документы в доке, строка
 	/// состояния. Подключается к серверу, загружает схему данных и плагины.
 	/// </summary>
-	public class MainForm : BaseForm
+	public class MainForm : BaseForm, global::Interfaces.IDockHost
 	{
 		private static PluginsList plugins = new PluginsList();
 		private static readonly string[] editCommands = { "Save", "Undo", "Redo", "Cut", "Copy", "Paste", "Delete" };
@@ -77,7 +77,11 @@ namespace Calculation
 			AddCommand("Options", "Настройки", LoadImage("options.png"), true, service.GetMenuButton(), false, null, false, null, this);
 			AddCommand("Options_ShowDeleted", "Корзина", null, true, service.GetMenuButton(), false, null, false, null, this);
 
-			AddCommand("MainContent_Admin", "Администрирование", null, true, null, false, null, false, null, this);
+			Command admin = AddCommand("MainContent_Admin", "Администрирование", null, true, null, false, null, false, null, this);
+			AddCommand("Users", "Пользователи", null, true, admin.GetMenuButton(), false, null, false, null, this);
+			AddCommand("QueryLog", "Запросы", null, true, admin.GetMenuButton(), false, null, false, null, this);
+			AddCommand("TaskManager", "Фоновые процессы", null, true, admin.GetMenuButton(), false, null, false, null, this);
+			AddCommand("SavePDB", "Сохранить PDB", null, true, admin.GetMenuButton(), false, null, false, null, this);
 			AddCommand("MainContent_Programmer", "Разработка", null, true, null, false, null, false, null, this);
 			AddCommand("Help", "Справка", null, true, null, false, null, false, null, this);
 
@@ -97,6 +101,8 @@ namespace Calculation
 			global::Controls.ControlsRegister.Init();
 			// Background work (the content explorer's rows) runs through the task window's service.
 			ServiceProvider.AddService(typeof(ITaskForm), TaskForm.Instance);
+			// Windows that API.AddDocument opens (the task manager) are documents of this window.
+			ServiceProvider.AddService(typeof(global::Interfaces.IDockHost), this);
 			// The watchdog's restart service (ServerRestarter on the server's port + 102), asked by Part.SaveConfig.
 			ServiceProvider.AddService(typeof(IRestartService), new Zyan.Communication.ZyanConnection($"tcpex://{ApplicationOptions.Address}:{ApplicationOptions.Port + 102}/RemoteRestarterService",
 				new Zyan.Communication.Protocols.Tcp.TcpDuplexClientProtocolSetup()).CreateProxy<IRestartService>());
@@ -281,6 +287,11 @@ namespace Calculation
 			base.OnClosed(e);
 		}
 
+		public void AddDocument(object control)
+		{
+			AddDockControl((IxsafenToolWindow)control, DockState.Document);
+		}
+
 		public override bool Execute(ICommand sender)
 		{
 			// Commands of tool windows and plugins go to their own managers.
@@ -300,6 +311,23 @@ namespace Calculation
 					return true;
 				case "Options":
 					new OptionsDialog().ShowDialog(this);
+					return true;
+				case "Users":
+					UsersConfig users = new UsersConfig();
+					users.Users = DatabaseHelper.Connector.LoadUsers();
+					users.ShowDialog(this);
+					return true;
+				case "QueryLog":
+					// The server's latest queries.
+					QueryLogForm log = new QueryLogForm(this);
+					log.Fill(DatabaseHelper.Connector.GetService<IServerQueryService>().GetQueryLog());
+					AddDockControl(log, DockState.Document);
+					return true;
+				case "TaskManager":
+					TaskManagerForm.Execute();
+					return true;
+				case "SavePDB":
+					new HelperClasses.SavePDBHelper().Save();
 					return true;
 				case "Options_ShowDeleted":
 					// The deleted objects of the active part, in an explorer of their own.
