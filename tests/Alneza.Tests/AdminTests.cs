@@ -6,6 +6,7 @@ using Calculation.Database;
 using Calculation.Controls;
 using Calculation.Dialogs;
 using Calculation.Forms;
+using Calculation.Interfaces;
 using Service;
 using Xunit;
 
@@ -92,5 +93,33 @@ public class AdminTests
         // the window is a document of the main window (the DB form "TasksForm" it hosts is not in a new database)
         TaskManagerForm tasks = Assert.Single(ServiceManager.Instance.AllDocumentWindows.OfType<TaskManagerForm>());
         tasks.Close();
+    }
+
+    // A client option is saved and read back as the program reads it at its next start.
+    [Fact]
+    public void OptionIsSavedAndReadBack()
+    {
+        Dialogs.Answer<OptionsDialog>(DialogResult.OK, d =>
+        {
+            var tree = Dialogs.All(d).OfType<Calculation.BaseControls.CustomTreeView>().Single();
+            ((Calculation.Service.CameraOptions)tree.Nodes.Cast<Calculation.BaseControls.IxsafenTreeNode>().Select(n => n.Tag).OfType<Calculation.Service.CameraOptions>().Single()).Brightness = 77;
+        });
+        Run("Options");
+        Assert.Equal(77, ((Calculation.Service.CameraOptions)new Calculation.Service.Options(true).Branchs["CameraOptions"]).Brightness);
+    }
+
+    [Fact]
+    public void PluginOptionsAreEditedAndSaved()
+    {
+        IPlugin plugin = MainForm.Plugins.Cast<IPlugin>().Single(p => p.PluginName == "Test plugin");
+        Dialogs.Answer<PluginsConfig>(DialogResult.OK, d =>
+        {
+            var list = Dialogs.All(d).OfType<DevExpress.XtraEditors.ListBoxControl>().Single();
+            list.SelectedIndex = list.Items.Count - 1;
+            var grid = Dialogs.All(d).OfType<Calculation.BaseControls.BasePropertyGrid>().Single();
+            grid.SelectedObject.GetType().GetProperty("Greeting").SetValue(grid.SelectedObject, "Привет");
+        });
+        Run("PluginsConfig");
+        Assert.Equal("Привет", BasePluginOptions.Load(plugin).GetType().GetProperty("Greeting").GetValue(BasePluginOptions.Load(plugin)));
     }
 }

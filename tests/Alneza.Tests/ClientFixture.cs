@@ -149,7 +149,7 @@ public class ClientFixture : IDisposable
         DataTypes.LoadTypes();
     }
 
-    // A client plugin that notes each call the program makes on it.
+    // A client plugin that notes each call the program makes on it, with options of its own.
     private static void CompilePlugin(string file)
     {
         Directory.CreateDirectory(Path.GetDirectoryName(file));
@@ -159,12 +159,17 @@ public class TestPlugin : Calculation.Interfaces.IPlugin, Calculation.Interfaces
     public static string Calls = """";
     public void InitPlugin() { Calls += ""Init;""; }
     public string PluginName { get { return ""Test plugin""; } }
-    public object OptionsObject { get { return null; } }
-    public System.Type OptionsType { get { return null; } }
+    private TestOptions options;
+    public object OptionsObject { get { return options ?? (options = new TestOptions { Plugin = this }); } }
+    public System.Type OptionsType { get { return typeof(TestOptions); } }
     public void AfterOpenProject() { Calls += ""AfterOpenProject;""; }
     public void ClosePlugin() { Calls += ""Close;""; }
+}
+public class TestOptions : Service.BasePluginOptions
+{
+    public string Greeting { get; set; }
 }";
-        var parameters = new CompilerParameters(new[] { typeof(IPlugin).Assembly.Location }, file);
+        var parameters = new CompilerParameters(new[] { typeof(IPlugin).Assembly.Location, typeof(BasePluginOptions).Assembly.Location, "System.Xml.dll" }, file);
         CompilerResults results = new CSharpCodeProvider().CompileAssemblyFromSource(parameters, source);
         if (results.Errors.HasErrors)
             throw new Exception(results.Errors[0].ToString());
