@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using Calculation.Controls;
 using Calculation.Controls.CommonControls;
 using Calculation.Controls.Forms;
-using Calculation.Controls.Grid;
 using Calculation.Database;
 using Calculation.Forms;
 using Mail.Plugin.Server;

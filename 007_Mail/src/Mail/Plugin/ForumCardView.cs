@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using Calculation.Controls;
 using Calculation.Controls.CardViews;
 using Calculation.Controls.CommonControls;
-using Calculation.Controls.Grid;
 using Calculation.Controls.FormsDesigner.Controls;
 using Calculation.Database;
 using System.Drawing;
