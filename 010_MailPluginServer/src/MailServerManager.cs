@@ -116,6 +116,7 @@ namespace Mail.Plugin.Server
 
                             if (sendEmail)
                             {
+                                SendEMail(mail);
                             }
                         }
                     }

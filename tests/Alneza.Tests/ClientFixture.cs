@@ -74,6 +74,10 @@ public class ClientFixture : IDisposable
         Directory.CreateDirectory(ApplicationOptions.DataPath);
         Directory.CreateDirectory(ApplicationOptions.TempPath);
         CompilePlugin(ApplicationOptions.PluginsPath + "Test.Plugin.Client.dll");
+        // A plugin's test project puts its client plugin into Plugins beside the tests.
+        if (Directory.Exists(Path.Combine(Folder, "Plugins")))
+            foreach (string file in Directory.GetFiles(Path.Combine(Folder, "Plugins"), "*.Client.dll"))
+                File.Copy(file, ApplicationOptions.PluginsPath + Path.GetFileName(file));
         ApplicationOptions.ShowUI = true;
         // as Program.Main does for a start with the window
         ServiceProvider.AddService(typeof(IIxsafenMessageProvider), new Calculation.Controls.Service.IxsafenXtraMessageBox());

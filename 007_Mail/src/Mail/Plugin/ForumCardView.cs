@@ -175,6 +175,9 @@ namespace Mail.Plugin
 
             ixsafenWebBrowser.Navigate("about:blank");
             HtmlDocument doc = ixsafenWebBrowser.Document;
+            // Mono's WebBrowser has no HTML engine and gives no document: the messages are not drawn there.
+            if (doc == null)
+                return;
             doc.Write("<HTML><BODY></BODY></HTML>");
             do
             {
@@ -286,7 +289,8 @@ namespace Mail.Plugin
 
         private void bSend_Click(object sender, EventArgs e)
         {
-            string Body = newMessageControl.HtmlDocument.GetElementsByTagName("BODY")[0].InnerHtml;
+            // Without an HTML engine (Mono) the editor has no document and holds the text itself.
+            string Body = newMessageControl.HtmlDocument != null ? newMessageControl.HtmlDocument.GetElementsByTagName("BODY")[0].InnerHtml : newMessageControl.MessageText;
 
             if (Body == null || Body == string.Empty)
                 return;

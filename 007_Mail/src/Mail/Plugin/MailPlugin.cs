@@ -23,11 +23,9 @@ namespace Mail.Plugin
         public void InitPlugin()
         {
             inst = this;
-            // The chapters and rows of mail and discussion are the server half's classes.
-            DataTypes.AddType(typeof(MailChapter));
-            DataTypes.AddType(typeof(ForumChapter));
-            DataTypes.AddType(typeof(MailRow));
-            DataTypes.AddType(typeof(ForumRow));
+            // The chapters and rows of mail and discussion are the server half's classes, and so is the
+            // mail service that events run in the client send through.
+            new MailServerPlugin().InitPlugin();
             ViewsManager.AddType("Mails", typeof(AllMailGrid));
             Card.GetViewsStatic += new GetViews_EventHandler(Card_GetViewsStatic);
         }
