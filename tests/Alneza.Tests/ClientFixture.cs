@@ -150,9 +150,13 @@ public class ClientFixture : IDisposable
         DataTypes.LoadTypes();
     }
 
-    // A plugin's tests put its files into the client's Plugins folder here, before the main window loads them.
+    // A plugin's tests put its files into the client's Plugins folder here, before the main window loads them; by default
+    // the client plugins a plugin's test project puts into Plugins beside the tests.
     protected virtual void AddPlugins(string folder)
     {
+        if (Directory.Exists(Path.Combine(Folder, "Plugins")))
+            foreach (string file in Directory.GetFiles(Path.Combine(Folder, "Plugins"), "*.Client.dll"))
+                File.Copy(file, folder + Path.GetFileName(file));
     }
 
     // A client plugin that notes each call the program makes on it, with options of its own.
