@@ -49,3 +49,14 @@ namespace SampleDesignerHost
         }
     }
 }
+
+namespace SampleDesignerApplication
+{
+    /// <summary>
+    /// Stands in for the designer sample's toolbox pane: the extra control types plugins offer in the forms designer's toolbox.
+    /// </summary>
+    public static class ToolboxPane
+    {
+        public static readonly System.Collections.Generic.List<System.Type> AdditionalTypes = new System.Collections.Generic.List<System.Type>();
+    }
+}

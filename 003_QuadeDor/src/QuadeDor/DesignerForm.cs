@@ -7,6 +7,7 @@ using QuadeDor.Controls;
 using QuadeDor.Items.Converters;
 using QuadeDor.TypeEditors;
 using System.Drawing.Printing;
+using ReportsPlugin.PrintDialog;
 using System.Drawing.Design;
 using System.ComponentModel;
 using System.CodeDom.Compiler;
@@ -63,65 +64,65 @@ namespace QuadeDor
                 string basePath = @"Reports.Plugin.Resources.";
 
                 ch.AddCommand("Open", "Открыть",
-                    Service.ImageHelper.LoadImage(GetType(), basePath + @"Open.png"), true, false, null, false, null,
+                    global::Service.ImageHelper.LoadImage(GetType(), basePath + @"Open.png"), true, false, null, false, null,
                     true, toolBarMain, this);
 
                 ch.AddCommand("SaveAs", "Сохранить",
-                    Service.ImageHelper.LoadImage(GetType(), basePath + @"disk_blue.png"), false, null, false, null, true,
+                    global::Service.ImageHelper.LoadImage(GetType(), basePath + @"disk_blue.png"), false, null, false, null, true,
                     toolBarMain, this);
 
                 ch.AddCommand("ViewDoc", "Показать документ",
-                    Service.ImageHelper.LoadImage(GetType(), basePath), false, null, false, null, true, toolBarMain, this);
+                    global::Service.ImageHelper.LoadImage(GetType(), basePath), false, null, false, null, true, toolBarMain, this);
 
                 ch.AddCommand("AddRow", "Добавить строку",
-                    Service.ImageHelper.LoadImage(GetType(), basePath), false, null, true, null, false, null, this);
+                    global::Service.ImageHelper.LoadImage(GetType(), basePath), false, null, true, null, false, null, this);
 
                 ch.AddCommand("AddColumn", "Добавить колонку",
-                    Service.ImageHelper.LoadImage(GetType(), basePath), false, null, true, null, false, null, this);
+                    global::Service.ImageHelper.LoadImage(GetType(), basePath), false, null, true, null, false, null, this);
 
                 ch.AddCommand("Table_ContinueTable", "Продолжить таблицу",
-                    Service.ImageHelper.LoadImage(GetType(), basePath), false, null, true, null, false, null, this);
+                    global::Service.ImageHelper.LoadImage(GetType(), basePath), false, null, true, null, false, null, this);
 
                 ch.AddCommand("Table_SelectColumns", "Выбрать колонки из другой таблицы",
-                    Service.ImageHelper.LoadImage(GetType(), basePath), false, null, true, null, false, null, this);
+                    global::Service.ImageHelper.LoadImage(GetType(), basePath), false, null, true, null, false, null, this);
 
                 ch.AddCommand("Table_SelectAllColumns", "Выбрать все колонки из другой таблицы",
-                    Service.ImageHelper.LoadImage(GetType(), basePath), false, null, true, null, false, null, this);
+                    global::Service.ImageHelper.LoadImage(GetType(), basePath), false, null, true, null, false, null, this);
 
                 ch.AddCommand("NewPage", "Добавить страницу",
-                    Service.ImageHelper.LoadImage(GetType(), basePath), false, null, true, null, false, null, this);
+                    global::Service.ImageHelper.LoadImage(GetType(), basePath), false, null, true, null, false, null, this);
 
                 ch.AddCommand("RemovePage", "Удалить страницу",
-                    Service.ImageHelper.LoadImage(GetType(), basePath), false, null, true, null, false, null, this);
+                    global::Service.ImageHelper.LoadImage(GetType(), basePath), false, null, true, null, false, null, this);
 
                 ch.AddCommand("PageNumber", "Вставить номер страницы",
-                    Service.ImageHelper.LoadImage(GetType(), basePath), false, null, true, null, false, null, this);
+                    global::Service.ImageHelper.LoadImage(GetType(), basePath), false, null, true, null, false, null, this);
 
                 ch.AddCommand("Up", "Вверх",
-                    Service.ImageHelper.LoadImage(GetType(), basePath), false, null, true, null, false, null, this);
+                    global::Service.ImageHelper.LoadImage(GetType(), basePath), false, null, true, null, false, null, this);
 
                 ch.AddCommand("Down", "Вниз",
-                    Service.ImageHelper.LoadImage(GetType(), basePath), false, null, true, null, false, null, this);
+                    global::Service.ImageHelper.LoadImage(GetType(), basePath), false, null, true, null, false, null, this);
 
                 ch.AddCommand("Move", "Изменить расположение/размер",
-                        Service.ImageHelper.LoadImage(GetType(), basePath), false, null, true, null, false, null, this);
+                        global::Service.ImageHelper.LoadImage(GetType(), basePath), false, null, true, null, false, null, this);
 
                 ch.AddCommand("Scale", "Масштабировать",
-                    Service.ImageHelper.LoadImage(GetType(), basePath), false, null, true, null, false, null, this);           
+                    global::Service.ImageHelper.LoadImage(GetType(), basePath), false, null, true, null, false, null, this);           
 
                 // ToolBar инструментов
 
-                Image img = Service.ImageHelper.LoadImage(GetType(), basePath + @"font.png");
+                Image img = global::Service.ImageHelper.LoadImage(GetType(), basePath + @"font.png");
                 ch.AddCommand("Font", "Шрифт",
-                    Service.ImageHelper.LoadImage(GetType(), basePath + @"font.png"), false, null, false, null, true,
+                    global::Service.ImageHelper.LoadImage(GetType(), basePath + @"font.png"), false, null, false, null, true,
                     toolbarFormat, this);
 
                 ch.AddCommand("Fill", "Заливка",
-                    Service.ImageHelper.LoadImage(GetType(), basePath + @"Fill.png"), false, null, false, null, true,
+                    global::Service.ImageHelper.LoadImage(GetType(), basePath + @"Fill.png"), false, null, false, null, true,
                     toolbarFormat, this);
 
                 ch.AddCommand("Border", "Граница",
-                    Service.ImageHelper.LoadImage(GetType(), basePath + @"Borders and Shading.png"), false, null, false, null, true,
+                    global::Service.ImageHelper.LoadImage(GetType(), basePath + @"Borders and Shading.png"), false, null, false, null, true,
                     toolbarFormat, this);
                 
                 ch.AddCommand("ForeColor", "Цвет текста",
@@ -129,7 +130,7 @@ namespace QuadeDor
                     toolbarFormat, this);
 
                 ch.AddCommand("SelectAllTextItems", "Выбрать текстовые элементы",
-                    Service.ImageHelper.LoadImage(GetType(), basePath + @"selection.png"), false, null, false, null, true,
+                    global::Service.ImageHelper.LoadImage(GetType(), basePath + @"selection.png"), false, null, false, null, true,
                     toolbarFormat, this);
 
                 QuadeDor.ToolStrip.ToolStripAlignSelector itemAlignSelector = new ToolStrip.ToolStripAlignSelector();

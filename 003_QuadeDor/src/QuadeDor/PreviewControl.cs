@@ -9,6 +9,7 @@ using Calculation.BaseControls;
 using QuadeDor.Items;
 using DevExpress.XtraBars;
 using System.Drawing.Printing;
+using ReportsPlugin.PrintDialog;
 using System.IO;
 using Calculation.Controls;
 using Calculation.Database;

@@ -3,10 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Reports.Plugin;
 using QuadeDor.Items;
-using Interfaces.AlnezaModule;
-using QuadeDor.Items.Parser;
-using static QuadeDor.Items.Parser.Expression;
-using Reports.Plugin.Forms;
 
 namespace QuadeDor
 {

@@ -6,11 +6,9 @@ using System.Drawing;
 using System.Drawing.Printing;
 using System.Runtime.InteropServices;
 using Calculation.BaseControls;
+using BaseControls;
 using QuadeDor;
 using QuadeDor.Items;
-using Calculation.BaseControls.BaseEditors;
-using Calculation.BaseControls.Editors;
-using Calculation.Helpers;
 using Calculation.Interfaces;
 
 namespace QuadeDor

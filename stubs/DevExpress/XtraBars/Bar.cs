@@ -135,6 +135,16 @@ namespace DevExpress.XtraBars
 
         public object Tag { get; set; }
 
+        public void BeginUpdate()
+        {
+            ToolStrip.SuspendLayout();
+        }
+
+        public void EndUpdate()
+        {
+            ToolStrip.ResumeLayout();
+        }
+
         public BarCanDockStyle CanDockStyle { get; set; } = BarCanDockStyle.All;
     }
 }

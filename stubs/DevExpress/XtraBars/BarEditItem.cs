@@ -26,6 +26,12 @@ namespace DevExpress.XtraBars
             }
         }
 
+        public int EditWidth
+        {
+            get { return Width; }
+            set { Width = value; }
+        }
+
         public int Width
         {
             get { return width; }

@@ -10,6 +10,17 @@ namespace DevExpress.XtraBars
 
         public int Width { get; set; }
 
+        public BarStaticItemSize AutoSize { get; set; }
+
+        /// <summary>
+        /// The size of a fixed-size item; its width is the item's width.
+        /// </summary>
+        public Size Size
+        {
+            get { return new Size(Width, 0); }
+            set { Width = value.Width; }
+        }
+
         internal override ToolStripItem CreateToolStripItem(BarItemLink link, bool inMenu)
         {
             ToolStripLabel label = new ToolStripLabel();

@@ -47,6 +47,8 @@ namespace DevExpress.XtraBars
 
         public string Name { get; set; }
 
+        public bool ShowCaption { get; set; }
+
         public BarItemLinkCollection ItemLinks { get; }
 
         public LinksInfo LinksPersistInfo { get; }
@@ -94,7 +96,7 @@ namespace DevExpress.XtraBars
             if (strip != null && strip.Visible) strip.Close();
         }
 
-        internal ContextMenuStrip CreateStrip()
+        internal virtual ContextMenuStrip CreateStrip()
         {
             ContextMenuStrip menu = new ContextMenuStrip();
             ItemLinks.Fill(menu.Items, true);

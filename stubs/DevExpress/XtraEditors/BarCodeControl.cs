@@ -19,6 +19,14 @@ namespace DevExpress.XtraEditors
 
         public bool ShowText { get; set; } = true;
 
+        public double Module { get; set; } = 1;
+
+        public new DevExpress.XtraEditors.Controls.BorderStyles BorderStyle { get; set; }
+
+        public DevExpress.Utils.HorzAlignment HorizontalAlignment { get; set; }
+
+        public DevExpress.Utils.VertAlignment VerticalAlignment { get; set; }
+
         public BarCodeGeneratorBase Symbology
         {
             get { return symbology; }

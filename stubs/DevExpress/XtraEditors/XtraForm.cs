@@ -5,5 +5,6 @@ namespace DevExpress.XtraEditors
 {
     public class XtraForm : Form
     {
+        public DevExpress.Utils.AppearanceObject Appearance { get; } = new DevExpress.Utils.AppearanceObject();
     }
 }

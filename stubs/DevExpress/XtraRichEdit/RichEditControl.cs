@@ -3,7 +3,7 @@ using System.Windows.Forms;
 
 namespace DevExpress.XtraRichEdit
 {
-    public class RichEditControl : RichTextBox
+    public partial class RichEditControl : RichTextBox
     {
         public RichEditControl()
         {

@@ -29,6 +29,32 @@ namespace DevExpress.XtraTab
 
         public event TabPageChangedEventHandler SelectedPageChanged;
 
+        public event ViewInfo.CustomHeaderButtonEventHandler CustomHeaderButtonClick;
+
+        /// <summary>
+        /// Buttons of the tab header; a click on the tab strip beyond the last tab raises CustomHeaderButtonClick for the first one.
+        /// </summary>
+        public System.Collections.Generic.List<Buttons.CustomHeaderButton> CustomHeaderButtons { get; } = new System.Collections.Generic.List<Buttons.CustomHeaderButton>();
+
+        protected override void OnMouseClick(MouseEventArgs e)
+        {
+            base.OnMouseClick(e);
+            if (CustomHeaderButtons.Count == 0 || CustomHeaderButtonClick == null || TabCount == 0) return;
+            System.Drawing.Rectangle last = GetTabRect(TabCount - 1);
+            if (e.Y <= last.Bottom && e.X > last.Right)
+                CustomHeaderButtonClick(this, new ViewInfo.CustomHeaderButtonEventArgs(CustomHeaderButtons[0]));
+        }
+
+        public void BeginUpdate()
+        {
+            SuspendLayout();
+        }
+
+        public void EndUpdate()
+        {
+            ResumeLayout();
+        }
+
         public event TabPageChangingEventHandler SelectedPageChanging;
 
         public new event TabPageCancelEventHandler Selecting;

@@ -8,7 +8,6 @@ using System.Drawing;
 using QuadeDor.UI;
 using QuadeDor.Export;
 using OfficeOpenXml.Style;
-using Calculation.Evaluator;
 
 namespace QuadeDor.Export
 {

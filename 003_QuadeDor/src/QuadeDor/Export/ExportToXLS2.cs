@@ -7,7 +7,6 @@ using System.IO;
 using OfficeOpenXml;
 using OfficeOpenXml.Style;
 using Tools;
-using BaseForms;
 using Calculation.Database.Service;
 
 namespace QuadeDor.Export
@@ -258,7 +257,7 @@ namespace QuadeDor.Export
 
 			double ndb = 0;
 			// Text that parses as a number is stored as a number so Excel treats it as numeric.
-			if (IxsafenDoubleConverter.TryParse(text.Text, ref ndb))
+			if (IxsafenDoubleConverter.TryParse(text.Text, out ndb))
 			{
 				cell.Value = ndb;
 			}

@@ -8,7 +8,6 @@ using System.Drawing;
 using QuadeDor.UI;
 using QuadeDor.Export;
 using OfficeOpenXml.Style;
-using Calculation.Evaluator;
 
 namespace QuadeDor.Export
 {
@@ -315,7 +314,7 @@ namespace QuadeDor.Export
 
 			if (bl.Style == LineStyle.Dash)
 			{
-				es = OfficeOpenXml.Style.ExcelBorderStyle.DashedThin;
+				es = OfficeOpenXml.Style.ExcelBorderStyle.Dashed;
 			}
 			if (bl.Style == LineStyle.DashDot)
 			{
@@ -413,7 +412,7 @@ namespace QuadeDor.Export
 
 			if (border.Style == LineStyle.Dash)
 			{
-				es = OfficeOpenXml.Style.ExcelBorderStyle.DashedThin;
+				es = OfficeOpenXml.Style.ExcelBorderStyle.Dashed;
 			}
 			if (border.Style == LineStyle.DashDot)
 			{

@@ -2,7 +2,6 @@ using System;
 using System.Drawing.Imaging;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using pc;
 
 namespace QuadeDor.Export
 {

@@ -5,13 +5,7 @@ using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Runtime.InteropServices;
 using System.IO;
-using QuadeDor.Report;
-using QuadeDor.Control;
 using System.Windows.Forms;
-using QuadeDor.Exception;
-using pc = QuadeDor.Export.PdfConstants;
-using cv = QuadeDor.CustomMessageCode;
-using dd_file = QuadeDor.Domain.File;
 
 #endregion
 

@@ -4,7 +4,6 @@ using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Runtime.InteropServices;
 
-using pc = QuadeDor.ImClass;
 
 namespace QuadeDor.Export{
 

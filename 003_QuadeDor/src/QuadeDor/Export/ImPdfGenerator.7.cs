@@ -9,15 +9,8 @@ namespace QuadeDor.Export
     /// Writes the PDF objects for embedded fonts, their Unicode CMaps, link annotations, colour
     /// operators and images into the output held by pPdf.
     /// </summary>
-    public class ImPdfGenerator : COp
+    public partial class ImPdfGenerator : COp
         {
-        internal pc.StrPdfHlink[] PdfLnk;
-        internal pc.ClsPdfFont[] font;
-        internal pc.ClsFontFile[] FontFile;
-        private int TotalPdfLnks;
-        internal pc.ClsPdfOut pPdf;
-        internal bool DoAes;
-        internal bool encrypt;
         /// <summary>
         /// Writes a ToUnicode CMap for one embedded font file as its own stream object and returns
         /// that object's number, which is also stored in CMapObjNbr.

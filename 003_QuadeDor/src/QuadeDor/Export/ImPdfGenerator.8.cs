@@ -9,7 +9,6 @@ using System.Runtime.InteropServices;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Windows.Forms.DataVisualization.Charting;
-using System.Windows.Forms.DataVisualization.Charting.ChartTypeRegistries;
 using System.ComponentModel.Design;
 
 namespace QuadeDor.Export {

@@ -4,19 +4,10 @@ using System.ComponentModel;
 using System.IO;
 using System.Windows.Forms;
 using Calculation.Database.Service;
-using Calculation.Generic;
 using DevExpress.XtraPrinting;
 using DevExpress.XtraRichEdit;
 using QuadeDor.Forms;
-using QuadeDor.Generic.Form;
-using QuadeDor.Interface;
 using QuadeDor.Service;
-using QuadeDor.Service.Enum;
-using Project;
-using Project.Forms;
-using Project.Service;
-using Project.Service.Invokes;
-using Project.Service.WaitingForm;
 
 #endregion
 

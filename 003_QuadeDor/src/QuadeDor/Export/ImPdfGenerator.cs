@@ -4,7 +4,7 @@ using System.Drawing.Imaging;
 using System.Runtime.InteropServices;
 namespace QuadeDor.Export
 {
-    public class ImPdfGenerator : COp
+    public partial class ImPdfGenerator : COp
     {
         internal RECT ClipRect;
         internal bool CropPict;

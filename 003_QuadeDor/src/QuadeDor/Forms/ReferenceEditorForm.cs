@@ -3,11 +3,9 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using QuadeDor.Items;
-using QuadeDor.Engine;
 using QuadeDor.Controls;
 using System.Drawing.Drawing2D;
 using System.Drawing.Design;
-using ExpressInterface;
 
 using Calculation.Controls;
 using Calculation.BaseControls;
@@ -44,17 +42,17 @@ namespace QuadeDor.Forms {
         private PageControlPage pnGlass;
 
         private ReferenceToCard ReferenceToCard {
-            get { return FFills[0] as ReferenceToCard; }
+            get { return FFills[1] as ReferenceToCard; }
             set { FFills[1] = value; }
         }
 
         private ReferenceToReport ReferenceToReport {
-            get { return FFills[1] as ReferenceToReport; }
+            get { return FFills[2] as ReferenceToReport; }
             set { FFills[2] = value; }
         }
 
         private ReferenceToSign ReferenceToSign {
-            get { return FFills[2] as ReferenceToSign; }
+            get { return FFills[3] as ReferenceToSign; }
             set { FFills[3] = value; }
         }
 

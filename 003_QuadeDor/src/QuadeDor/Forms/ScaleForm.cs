@@ -104,7 +104,7 @@ namespace QuadeDor.Forms
 
             // Empty or unparsable text keeps the last parsed value, so Value can differ from Text.
             float f = float.NaN;
-            if (Text != "" && Calculation.Database.Service.IxsafenDoubleConverter.TryParse(Text, ref f))
+            if (Text != "" && Calculation.Database.Service.IxsafenDoubleConverter.TryParse(Text, out f))
             {
                 value = f;
             }

@@ -444,7 +444,7 @@ namespace QuadeDor.Import
 			border.LeftLine = GetBorder(cell, Microsoft.Office.Interop.Excel.XlBordersIndex.xlEdgeLeft);
 			border.RightLine = GetBorder(cell, Microsoft.Office.Interop.Excel.XlBordersIndex.xlEdgeRight);
 
-			BaseItem item = new TableItem();
+			TableItem item = new TableItem();
 			item.Bounds = rect;
 			item.Border = border;
 			item.Locked = true;

@@ -40,7 +40,7 @@ namespace QuadeDor.Items
                     image = GetImage(typeof(BarCodeItem));
                     if (image == null)
                     {
-                        base.Image = Service.ImageHelper.LoadImage(GetType(), "Reports.Plugin.Resources.Bar Code.png");
+                        base.Image = global::Service.ImageHelper.LoadImage(GetType(), "Reports.Plugin.Resources.Bar Code.png");
                         SetImage(typeof(BarCodeItem), image);
                     }
                 }

@@ -289,7 +289,7 @@ namespace QuadeDor.Items
 				this.Mask = Reports.Plugin.QuadeDor.Items.Service.Mask.Default;
 				// A cell with a precision of zero or more gets a numeric mask, otherwise a string
 				// mask.
-				Reports.Plugin.QuadeDor.Items.Service.MaskType type = (cell.Precision != null && cell.Precision >= 0) ? MaskType.Numeric : MaskType.String;
+				Reports.Plugin.QuadeDor.Items.Service.MaskType type = (cell.Precision != null && cell.Precision >= 0) ? MaskType.Number : MaskType.Text;
 				this.Mask.MaskString = Reports.Plugin.QuadeDor.Items.Service.Mask.GetString(cell.Mask, type);
 				this.Mask.MaskType = type;
 			}

@@ -52,11 +52,11 @@ namespace QuadeDor.Items
 				{
 					// The icon is cached per type under ChartItem, so every chart item shares one
 					// image after the first load.
-					this.image = BaseItem.GetImage(typeof(Calculation.Database.ChartItem));
+					this.image = GetImage(typeof(Calculation.Database.ChartItem));
 					if (this.image == null)
 					{
-						this.Image = Service.ImageHelper.LoadImage(this.GetType(), "Reports.Plugin.Resources.chart_pie.png");
-						BaseItem.SetImage(typeof(ChartItem), this.image);
+						this.Image = global::Service.ImageHelper.LoadImage(this.GetType(), "Reports.Plugin.Resources.chart_pie.png");
+						SetImage(typeof(ChartItem), this.image);
 					}
 				}
 				return base.Image;
@@ -154,7 +154,7 @@ namespace QuadeDor.Items
 
       // The chart is stored as Base64 text of its full serializer output inside a ChartData
       // element.
-      using (Service.IxsafenStream ms = new Service.IxsafenStream())
+      using (global::Service.IxsafenStream ms = new global::Service.IxsafenStream())
       {
         this.Chart.Serializer.Content = SerializationContents.All;
         this.Chart.Serializer.Save(ms);
@@ -176,7 +176,7 @@ namespace QuadeDor.Items
           {
             try
             {
-              using (Service.IxsafenStream ms = new Service.IxsafenStream(Convert.FromBase64String(str)))
+              using (global::Service.IxsafenStream ms = new global::Service.IxsafenStream(Convert.FromBase64String(str)))
               {
                 this.Chart.Serializer.Content = SerializationContents.All;
                 // Reset clears the current chart state before loading, so properties missing from
@@ -203,7 +203,7 @@ namespace QuadeDor.Items
       // drawn.
       if (this.GetBounds() == RectangleF.Empty) return;
       if (this.Template != null && !this.Visible) return;
-      if (e.PaintMode == Reports.Plugin.PaintMode.Print && !this.Print) return;
+      if (e.PaintMode == PaintMode.Print && !this.Print) return;
       RectangleF rt = this.GetBounds();
       Graphics gr = e.Graphics;
       // Graphics state and transform are saved because PageUnit and ScaleTransform are changed
@@ -270,7 +270,7 @@ namespace QuadeDor.Items
     {
       base.CopyParams(source);
       DataChartItem s = source as DataChartItem;
-      using (Service.IxsafenStream ms = new Service.IxsafenStream())
+      using (global::Service.IxsafenStream ms = new global::Service.IxsafenStream())
       {
         s.Chart.Serializer.Content = SerializationContents.All;
         s.Chart.Serializer.Save(ms);

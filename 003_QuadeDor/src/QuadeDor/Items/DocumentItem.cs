@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Xml;
 using Service;
 using Reports.Plugin;
-using Reports.Plugin.QuadeDor.UI;
 using Reports.Plugin.QuadeDor.Items.Service;
 using System.ComponentModel;
 using System.Drawing.Printing;

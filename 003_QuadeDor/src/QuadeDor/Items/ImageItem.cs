@@ -11,15 +11,11 @@ using System.IO;
 using System.Xml.Serialization;
 using System.Xml;
 using Reports.Plugin;
-using Reports.Plugin.QuadeDor.Forms;
 using Reports.Plugin.QuadeDor.Service;
 using Service;
 using Calculation.BaseControls;
 using Reports.Plugin.QuadeDor.Items;
 using Reports.Plugin.QuadeDor.Items.Service;
-using Reports.Plugin.QuadeDor.Service.DataProvider;
-using Reports.Plugin.QuadeDor.UI;
-using Reports.Plugin.QuadeDor.Items.Controls;
 
 
 

@@ -3,9 +3,7 @@ using System.Windows.Forms.Design;
 using System.Drawing.Design;
 using System.Windows.Forms;
 using System.Xml.Serialization;
-using Reports.Plugin.QuadeDor.Forms;
 using Reports.Plugin.QuadeDor.Service;
-using Reports.Plugin.QuadeDor.Forms.Config;
 using Service;
 using Reports.Plugin.QuadeDor.Items;
 

@@ -12,14 +12,10 @@ using System.Windows.Forms.Design;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 using System.Xml;
-using Reports.Plugin.QuadeDor.Forms;
 using Reports.Plugin.QuadeDor.Service;
 using Service;
 using Reports.Plugin.QuadeDor.Items;
 using Reports.Plugin.QuadeDor.Items.Service;
-using Reports.Plugin.QuadeDor.Service.DataProvider;
-using Reports.Plugin.QuadeDor.UI;
-using Reports.Plugin.QuadeDor.Items.Controls;
 using System.Runtime.InteropServices;
 
 namespace QuadeDor.Items

@@ -214,34 +214,34 @@ namespace QuadeDor.Items
             var itemBounds = Bounds;
             var resultBounds = Bounds;
 
-            if (Anchor.FlagExist(AnchorStyles.Left))
+            if (FlagsHelper.FlagExist(Anchor, AnchorStyles.Left))
             {
                 resultBounds.X = itemBounds.Left +
                     ((newBounds.Left) - (oldBounds.Left));
             }
-            if (Anchor.FlagExist(AnchorStyles.Top))
+            if (FlagsHelper.FlagExist(Anchor, AnchorStyles.Top))
             {
                 resultBounds.Y = itemBounds.Top +
                     ((newBounds.Top) - (oldBounds.Top));
             }
-            if (Anchor.FlagExist(AnchorStyles.Right))
+            if (FlagsHelper.FlagExist(Anchor, AnchorStyles.Right))
             {
                 // Left and Right together stretch the width by the change of the parent's right
                 // edge. With Right only, the item moves. For example, a parent right edge going
                 // from 100 to 120 widens an item anchored on both sides by 20, or shifts one
                 // anchored only right by 20.
-                if (Anchor.FlagExist(AnchorStyles.Left))
+                if (FlagsHelper.FlagExist(Anchor, AnchorStyles.Left))
                     resultBounds.Width = itemBounds.Width +
                     ((newBounds.Right) - (oldBounds.Right));
                 else
                     resultBounds.X = itemBounds.Left +
                     ((newBounds.Right) - (oldBounds.Right));
             }
-            if (Anchor.FlagExist(AnchorStyles.Bottom))
+            if (FlagsHelper.FlagExist(Anchor, AnchorStyles.Bottom))
             {
                 // The same rule applies vertically: Top and Bottom together change the height,
                 // Bottom alone moves the item.
-                if (Anchor.FlagExist(AnchorStyles.Top))
+                if (FlagsHelper.FlagExist(Anchor, AnchorStyles.Top))
                     resultBounds.Height = itemBounds.Height +
                     ((newBounds.Bottom) - (oldBounds.Bottom));
                 else

@@ -6,7 +6,6 @@ using Reports.Plugin;
 using QuadeDor.UI;
 using QuadeDor.Designer;
 using QuadeDor.Types;
-using Calculation.DPanel;
 
 namespace QuadeDor.Items
 {

@@ -1,10 +1,6 @@
 using DevExpress.XtraEditors;
 using DevExpress.XtraRichEdit;
 using DevExpress.XtraRichEdit.API.Native;
-using Reports.Plugin.QuadeDor.Designer.IO;
-using Reports.Plugin.QuadeDor.Designer.XtraUI.View;
-using ReportsPlugin.Designer.Controls;
-using ReportsPlugin.Designer.Controls.ContextMenu;
 using Service;
 using System;
 using System.ComponentModel;
@@ -71,7 +67,7 @@ namespace QuadeDor.Items
         {
             base.Paint(e);
 
-            if ((e.LayoutType != Layout.Horizontal)) return;
+            if ((e.LayoutType != LayoutType.Content)) return;
             if (GetBounds() == RectangleF.Empty) return;
             if (Template != null && ((!Visible))) return;
 
@@ -88,7 +84,7 @@ namespace QuadeDor.Items
             RectangleF textBounds = this.GetTextBounds(this.GetBounds());
             // Item bounds are in millimetres. When printing they are used as they are; otherwise
             // they are converted to pixels.
-            if ((e.PaintMode != Reports.Plugin.QuadeDor.Designer.Items.PaintMode.Print))
+            if ((e.PaintMode != PaintMode.Print))
             {
                 // Макет в пикселах
                 textBounds = Page.Converter.ConvertMMToPixelsF(textBounds);
@@ -107,7 +103,7 @@ namespace QuadeDor.Items
                 var x0 = Left;
                 var x1 = Right;
 
-                if (e.PaintMode != Reports.Plugin.QuadeDor.Designer.Items.PaintMode.Print)
+                if (e.PaintMode != PaintMode.Print)
                 {
                     x0 = Page.Converter.ConvertMMToPixelsF(x0);
                     x1 = Page.Converter.ConvertMMToPixelsF(x1);
@@ -118,7 +114,7 @@ namespace QuadeDor.Items
                 while (v < (Bottom - Padding.Bottom))
                 {
                     var v1 = v;
-                    if (e.PaintMode != Reports.Plugin.QuadeDor.Designer.Items.PaintMode.Print)
+                    if (e.PaintMode != PaintMode.Print)
                         v1 = Page.Converter.ConvertMMToPixelsF(v1);
                     HorzLine.Draw(e, x0, v1, x1, v1, false, false, false, true);
                     v += LineHeigth;

@@ -11,7 +11,6 @@ using QuadeDor.Items.Converters;
 using QuadeDor.Service;
 using QuadeDor.UI;
 using Service;
-using DControls;
 
 namespace QuadeDor.Items
 {
@@ -36,7 +35,7 @@ namespace QuadeDor.Items
 					image = GetImage(typeof(SimpleTextItem));
 					if (image == null)
 					{
-						base.Image = ImageHelper.LoadImage(GetType(), "Reports.Plugin.Resources.Text Box.png");
+						base.Image = global::Service.ImageHelper.LoadImage(GetType(), "Reports.Plugin.Resources.Text Box.png");
 						SetImage(typeof(SimpleTextItem), image);
 					}
 				}
@@ -93,7 +92,7 @@ namespace QuadeDor.Items
 		{
 			base.Paint (e);
 			// Text is drawn only on the pass with no layout type.
-			if (e.LayoutType != PaintLayoutType.None) return;
+			if (e.LayoutType != LayoutType.Content) return;
 			if (GetBounds() == RectangleF.Empty) return;
 
             if (this.Template != null && !this.Visible)

@@ -455,7 +455,7 @@ namespace QuadeDor.Items
             public override void Paint(PaintArgs e)
         {
             base.Paint(e);
-            if (e.LayoutType != DataLayoutTypeEnum.Normal)
+            if (e.LayoutType != LayoutType.Content)
                 return;
             if (this.GetBounds() == RectangleF.Empty)
             {

@@ -10,7 +10,6 @@ using System.Drawing.Design;
 using QuadeDor.UI;
 using QuadeDor.Items.Converters;
 using Service;
-using DControls;
 
 namespace QuadeDor.Items
 {
@@ -229,7 +228,7 @@ namespace QuadeDor.Items
 					image = GetImage(typeof(TableRowItem));
 					if (image == null)
 					{
-						base.Image = ImageHelper.LoadImage(GetType(), "Reports.Plugin.Resources.Grid-Select Row-2.png");
+						base.Image = global::Service.ImageHelper.LoadImage(GetType(), "Reports.Plugin.Resources.Grid-Select Row-2.png");
 						SetImage(typeof(TableRowItem), image);
 					}
 				}

@@ -2,8 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Text;
 using System.Drawing.Design;
-using Reports.Plugin.QuadeDor.Designer.Med;
-using Reports.Plugin.QuadeDor.Items.Dcard;
 
 namespace QuadeDor.TypeEditors
 {

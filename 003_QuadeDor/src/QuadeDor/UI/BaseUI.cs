@@ -9,10 +9,8 @@ using System.Drawing.Drawing2D;
 using QuadeDor.Designer;
 
 using QuadeDor.Designer.Controls;
-using Calculation.ReportsManager;
 using Calculation;
 using System.Collections.Generic;
-using QuadeDor.Designer.ReportsManager;
 
 namespace QuadeDor.UI
 {

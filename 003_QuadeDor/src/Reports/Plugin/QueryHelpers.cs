@@ -7,14 +7,10 @@ using Calculation.Database;
 using Calculation.Controls;
 using Calculation.Controls.Interfaces;
 using Calculation.Controls.CommonControls;
-using Calculation.Permissions;
 using Calculation.HelperClasses;
 
-using DBQueryForms;
 using Calculation.Forms;
 
-using Calculation.Database.Common;
-using Calculation.Database.QueryEditor;
 
 using Reports.Plugin.Server;
 
@@ -305,7 +301,7 @@ namespace Reports.Plugin
 
 			var chReports = Part.ActivePart.FindChapter("ReportsTemplates");
 			
-			var rows = chReports.ReloadRows();
+			var rows = chReports.ReloadRows(null);
 			
 			// Every row of the template chapter is cast to ReportTemplate; a row of another type
 			// would throw here.

@@ -13,7 +13,6 @@ using System.ComponentModel;
 using Calculation.Forms;
 using Calculation.Interfaces;
 using System.IO;
-using ActiproSoftware.Text.Parsing.LLParser;
 using ActiproSoftware.Text;
 using Calculation.Service.FasterReflect;
 
@@ -357,7 +356,7 @@ namespace Reports.Plugin
             if (!IsQuadeDor)
             {
                 Execute();
-                DocEditor.Instance.EditDoc(Document);
+                DocEditor.Instance.EditDoc(Document, false, false);
             }
             else
             {
@@ -430,7 +429,7 @@ namespace Reports.Plugin
             if (!IsQuadeDor)
             {
                 Execute();
-                DocEditor.Instance.EditDoc(Document);
+                DocEditor.Instance.EditDoc(Document, false, false);
             }
             else
             {

@@ -19,14 +19,14 @@ namespace Reports.Plugin
 
         public void OpenDocument(Document doc)
         {
-            QuadeDor.PreviewControl view = null;
+            global::QuadeDor.PreviewControl view = null;
             // The first child is reused as the preview; the control only ever adds one preview
             // itself.
             if (Controls.Count > 0)
-                view = Controls[0] as QuadeDor.PreviewControl;
+                view = Controls[0] as global::QuadeDor.PreviewControl;
             else
             {
-                view = new QuadeDor.PreviewControl();
+                view = new global::QuadeDor.PreviewControl();
                 view.Dock = DockStyle.Fill;
 
                 Controls.Add(view);

@@ -4,7 +4,6 @@ namespace Reports.Plugin
     using System.Dynamic;
     using Calculation.Database;
     using Calculation.Controls;
-    using Calculation.Database.MetaDatasets;
     using Service;
     using System.Drawing;
 

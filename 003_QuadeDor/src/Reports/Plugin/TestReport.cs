@@ -1,6 +1,4 @@
 using Calculation.Database;
-using Calculation.Database.MetaDatasets;
-using Calculation.Helpers;
 
 
 namespace Reports.Plugin

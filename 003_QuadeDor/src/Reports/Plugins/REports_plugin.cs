@@ -186,7 +186,7 @@ namespace Reports.Plugins
                     reports.Image = ImageHelper.LoadImage(GetType(), "Reports.Plugin.Resources.docTemplate.png");
 
                     mainDocs.Chapters.Add(reports);
-                    DatabaseHelper.Connector.CreateRow(reports);
+                    DatabaseHelper.Connector.CreateRow(reports, false);
                 }
 
                 TemplateDocumentsChapter tmplDocs = DataSchema.Instance.ActivePart.FindChapter(new Guid("{999609AD-43A9-4aff-88A7-1361400B9BFC}")) as TemplateDocumentsChapter;
@@ -203,7 +203,7 @@ namespace Reports.Plugins
                     tmpl.Image = ImageHelper.LoadImage(GetType(), "Reports.Plugin.Resources.docTemplate.png");
 
                     tmplDocs.Chapters.Add(tmpl);
-                    DatabaseHelper.Connector.CreateRow(tmpl);
+                    DatabaseHelper.Connector.CreateRow(tmpl, false);
                 }
             }
         }
@@ -241,14 +241,14 @@ namespace Reports.Plugins
                                     report.MainObject = obj;
                                     reportManager.CreateReport(report);
                                     if (report.Document != null)
-                                        DatabaseHelper.Connector.CreateRow(report.Document);
+                                        DatabaseHelper.Connector.CreateRow(report.Document, false);
                                 }
                             }
                             else
                             {
                                 Document res = API.CreateComplect(null, null, new ObjectBaseList(dbsel), new string[] { template.Name });
                                 if ( res != null)
-                                    DatabaseHelper.Connector.CreateRow(res);
+                                    DatabaseHelper.Connector.CreateRow(res, false);
                             }
                         }
                     }

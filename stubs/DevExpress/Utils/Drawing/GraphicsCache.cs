@@ -5,6 +5,10 @@ namespace DevExpress.Utils.Drawing
 {
     public class GraphicsCache
     {
+        public GraphicsCache(System.Windows.Forms.PaintEventArgs e) : this(e.Graphics)
+        {
+        }
+
         public GraphicsCache(Graphics graphics)
         {
             Graphics = graphics;

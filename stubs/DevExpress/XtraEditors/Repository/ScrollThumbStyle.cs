@@ -5,6 +5,7 @@ namespace DevExpress.XtraEditors.Repository
     {
         Rectangle,
         ArrowDownLeft,
-        ArrowUpRight
+        ArrowUpRight,
+        ArrowDownRight
     }
 }

@@ -215,12 +215,12 @@ namespace Reports.Plugin.ReportEditor
                     }
                 case ("ReportEditor.Comment"):
                     {
-                        codeEditor1.ExecuteAppAction(Calculation.Controls.CodeEditor.CodeEditor.AppAction.BlockCommentToggleLines);
+                        codeEditor1.ExecuteAppAction(Calculation.Controls.CodeEditor.CodeEditor.AppAction.EditCommentSelection);
                         return true;
                     }
                 case ("ReportEditor.Uncomment"):
                     {
-                        codeEditor1.ExecuteAppAction(Calculation.Controls.CodeEditor.CodeEditor.AppAction.BlockUncommentLines);
+                        codeEditor1.ExecuteAppAction(Calculation.Controls.CodeEditor.CodeEditor.AppAction.EditUncommentSelection);
                         return true;
                     }
                 case ("Save"):

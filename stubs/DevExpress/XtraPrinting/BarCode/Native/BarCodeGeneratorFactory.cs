@@ -12,6 +12,7 @@ namespace DevExpress.XtraPrinting.BarCode.Native
                 case BarCodeSymbology.QRCode: return new QRCodeGenerator();
                 case BarCodeSymbology.DataMatrix: return new DataMatrixGenerator();
                 case BarCodeSymbology.DataMatrixGS1: return new DataMatrixGS1Generator();
+                case BarCodeSymbology.UPCA: return new UPCAGenerator();
                 default: throw new ArgumentOutOfRangeException(nameof(symbology));
             }
         }

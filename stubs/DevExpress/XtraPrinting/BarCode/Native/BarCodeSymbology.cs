@@ -6,6 +6,7 @@ namespace DevExpress.XtraPrinting.BarCode.Native
     {
         QRCode = 0,
         DataMatrix = 1,
-        DataMatrixGS1 = 2
+        DataMatrixGS1 = 2,
+        UPCA = 3
     }
 }

@@ -13,8 +13,8 @@ namespace Reports.Plugin.QuadeDor.UndoRedo
     {
          public  BaseUndoRedoObject(global::QuadeDor.Items.BaseItem data, global::QuadeDor.Items.BaseItem parentItem)
         {
-            Service.IxsafenStream ms = new Service.IxsafenStream();
-            Service.SerializeHelper.Save(ms, data);
+            global::Service.IxsafenStream ms = new global::Service.IxsafenStream();
+            global::Service.SerializeHelper.Save(ms, data);
             byte[] buf = ms.GetBuffer();
             ObjectData = buf;
             parent = parentItem;
@@ -66,8 +66,8 @@ namespace Reports.Plugin.QuadeDor.UndoRedo
         public override BaseUndoRedoObject UndoRedo()
         {
             BaseUndoRedoObject undoObject = null;
-            Service.IxsafenStream ms = new Service.IxsafenStream(ObjectData);
-            PageItem page = Service.SerializeHelper.Load(ms, typeof(PageItem)) as PageItem;
+            global::Service.IxsafenStream ms = new global::Service.IxsafenStream(ObjectData);
+            PageItem page = global::Service.SerializeHelper.Load(ms, typeof(PageItem)) as PageItem;
             var doc = parent as DocumentItem;
             if (doc != null)
             {
@@ -100,8 +100,8 @@ namespace Reports.Plugin.QuadeDor.UndoRedo
         public override BaseUndoRedoObject UndoRedo()
         {
             BaseUndoRedoObject undoObject = null;
-            Service.IxsafenStream ms = new Service.IxsafenStream(ObjectData);
-            DocumentItem doc = Service.SerializeHelper.Load(ms, typeof(DocumentItem)) as DocumentItem;
+            global::Service.IxsafenStream ms = new global::Service.IxsafenStream(ObjectData);
+            DocumentItem doc = global::Service.SerializeHelper.Load(ms, typeof(DocumentItem)) as DocumentItem;
             var document = parent as DocumentItem;
             // The snapshot is applied only to the document it was taken from.
             if (document != null && document.Id == doc.Id)

@@ -64,7 +64,7 @@ namespace Reports.Plugin.QuadeDor.Designer.Forms
 			//fill datatypes
 			foreach (Enum item in enums)
 			{
-				cbDataType.Properties.Items.Add(Service.EnumCustomConverter.GetEnumDescription(item));
+				cbDataType.Properties.Items.Add(global::Service.EnumCustomConverter.GetEnumDescription(item));
 			}
 			// Combo index equals the enum value minus one, so MaskType values must start at 1 and
 			// follow declaration order with no gaps.

@@ -1,0 +1,4 @@
+namespace QuadeDor.Items
+{
+    public delegate void BaseItemEventHandler(object sender, BaseItemEventArgs e);
+}
