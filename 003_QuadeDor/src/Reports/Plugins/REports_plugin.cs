@@ -162,7 +162,7 @@ namespace Reports.Plugins
             {
                 // The direct cast throws when the chapter found under this id is of another type;
                 // the as-casts below give null instead.
-                MainDocumentsChapter mainDocs = (MainDocumentsChapter)DataSchema.Instance.ActivePart.FindChapter(new Guid("{D1987917-2564-4798-95C1-73D04273E763}"));
+                MainDocumentsChapter mainDocs = (MainDocumentsChapter)DataSchema.Instance.ActivePart.FindChapter(GuidHelper.Documents);
                 ReportsChapter reports = DataSchema.Instance.ActivePart.FindChapter("Reports") as ReportsChapter;
                 // A chapter saved under the name "Reports" keeps its name and only has its Type
                 // set to "Report".
@@ -189,7 +189,7 @@ namespace Reports.Plugins
                     DatabaseHelper.Connector.CreateRow(reports, false);
                 }
 
-                TemplateDocumentsChapter tmplDocs = DataSchema.Instance.ActivePart.FindChapter(new Guid("{999609AD-43A9-4aff-88A7-1361400B9BFC}")) as TemplateDocumentsChapter;
+                TemplateDocumentsChapter tmplDocs = DataSchema.Instance.ActivePart.FindChapter(GuidHelper.DocTemplates) as TemplateDocumentsChapter;
                 ReportTemplateChapter tmpl = DataSchema.Instance.ActivePart.FindChapter("ReportsTemplates") as ReportTemplateChapter;
                 // Created under the same rule as the reports chapter: only when missing and only
                 // when the parent exists.

@@ -43,6 +43,24 @@ namespace Reports.Plugin.ReportEditor
             return base.CanView(obj);
         }
 
+        /// <summary>
+        /// Opens the template in a report editor window, or brings forward the one already open on it.
+        /// </summary>
+        public override void Edit(DBObject obj)
+        {
+            ReportEditorForm form = FindEditor((obj as Server.ReportTemplate).Name);
+            if (form == null)
+            {
+                form = new ReportEditorForm(Calculation.Controls.ServiceManager.Instance.MainForm);
+                Calculation.Controls.ServiceManager.Instance.MainForm.AddDockControl(form, Calculation.Controls.DockState.Document);
+                form.LoaquadeDor(obj as Server.ReportTemplate);
+            }
+            else
+            {
+                form.Activate();
+            }
+        }
+
         public override void View(DBObject obj)
         {
             ;

@@ -36,32 +36,7 @@ namespace Reports.Plugin.Server
             lstRef.Add("Microsoft.CSharp.dll");
 
 
-            lstRef.Add("%ProgramPath%DevExpress.Charts.v15.2.Core.dll");
-            lstRef.Add("%ProgramPath%DevExpress.Data.v15.2.dll");
-            lstRef.Add("%ProgramPath%DevExpress.Design.v15.2.dll");
-            lstRef.Add("%ProgramPath%DevExpress.Printing.v15.2.Core.dll");
-            lstRef.Add("%ProgramPath%DevExpress.XtraPrinting.v15.2.dll");
-            lstRef.Add("%ProgramPath%DevExpress.RichEdit.v15.2.Core.dll");
-            lstRef.Add("%ProgramPath%DevExpress.Utils.v15.2.dll");
-            lstRef.Add("%ProgramPath%DevExpress.XtraBars.v15.2.Design.dll");
-            lstRef.Add("%ProgramPath%DevExpress.XtraBars.v15.2.dll");
-            lstRef.Add("%ProgramPath%DevExpress.XtraCharts.v15.2.Design.dll");
-            lstRef.Add("%ProgramPath%DevExpress.XtraCharts.v15.2.dll");
-            lstRef.Add("%ProgramPath%DevExpress.XtraCharts.v15.2.Extensions.dll");
-            lstRef.Add("%ProgramPath%DevExpress.XtraCharts.v15.2.UI.dll");
-            lstRef.Add("%ProgramPath%DevExpress.XtraEditors.v15.2.Design.dll");
-            lstRef.Add("%ProgramPath%DevExpress.XtraEditors.v15.2.dll");
-            lstRef.Add("%ProgramPath%DevExpress.XtraGrid.v15.2.Design.dll");
-            lstRef.Add("%ProgramPath%DevExpress.XtraGrid.v15.2.dll");
-            lstRef.Add("%ProgramPath%DevExpress.XtraLayout.v15.2.Design.dll");
-            lstRef.Add("%ProgramPath%DevExpress.XtraLayout.v15.2.dll");
-            lstRef.Add("%ProgramPath%DevExpress.XtraNavBar.v15.2.Design.dll");
-            lstRef.Add("%ProgramPath%DevExpress.XtraNavBar.v15.2.dll");
-            lstRef.Add("%ProgramPath%DevExpress.XtraRichEdit.v15.2.Design.dll");
-            lstRef.Add("%ProgramPath%DevExpress.XtraRichEdit.v15.2.dll");
-            lstRef.Add("%ProgramPath%DevExpress.XtraRichEdit.v15.2.Extensions.dll");
-            lstRef.Add("%ProgramPath%DevExpress.XtraTreeList.v15.2.Design.dll");
-            lstRef.Add("%ProgramPath%DevExpress.XtraTreeList.v15.2.dll");
+            lstRef.Add("%ProgramPath%DevExpress.dll");
             return lstRef;
         }
 
@@ -154,6 +129,32 @@ namespace Reports.Plugin.Server
             lstRef.Add("%ProgramPath%DevExpress.XtraRichEdit.v15.1.Extensions.dll");
             lstRef.Add("%ProgramPath%DevExpress.XtraTreeList.v15.1.Design.dll");
             lstRef.Add("%ProgramPath%DevExpress.XtraTreeList.v15.1.dll");
+            lstRef.Add("%ProgramPath%DevExpress.Charts.v15.2.Core.dll");
+            lstRef.Add("%ProgramPath%DevExpress.Data.v15.2.dll");
+            lstRef.Add("%ProgramPath%DevExpress.Design.v15.2.dll");
+            lstRef.Add("%ProgramPath%DevExpress.Printing.v15.2.Core.dll");
+            lstRef.Add("%ProgramPath%DevExpress.XtraPrinting.v15.2.dll");
+            lstRef.Add("%ProgramPath%DevExpress.RichEdit.v15.2.Core.dll");
+            lstRef.Add("%ProgramPath%DevExpress.Utils.v15.2.dll");
+            lstRef.Add("%ProgramPath%DevExpress.XtraBars.v15.2.Design.dll");
+            lstRef.Add("%ProgramPath%DevExpress.XtraBars.v15.2.dll");
+            lstRef.Add("%ProgramPath%DevExpress.XtraCharts.v15.2.Design.dll");
+            lstRef.Add("%ProgramPath%DevExpress.XtraCharts.v15.2.dll");
+            lstRef.Add("%ProgramPath%DevExpress.XtraCharts.v15.2.Extensions.dll");
+            lstRef.Add("%ProgramPath%DevExpress.XtraCharts.v15.2.UI.dll");
+            lstRef.Add("%ProgramPath%DevExpress.XtraEditors.v15.2.Design.dll");
+            lstRef.Add("%ProgramPath%DevExpress.XtraEditors.v15.2.dll");
+            lstRef.Add("%ProgramPath%DevExpress.XtraGrid.v15.2.Design.dll");
+            lstRef.Add("%ProgramPath%DevExpress.XtraGrid.v15.2.dll");
+            lstRef.Add("%ProgramPath%DevExpress.XtraLayout.v15.2.Design.dll");
+            lstRef.Add("%ProgramPath%DevExpress.XtraLayout.v15.2.dll");
+            lstRef.Add("%ProgramPath%DevExpress.XtraNavBar.v15.2.Design.dll");
+            lstRef.Add("%ProgramPath%DevExpress.XtraNavBar.v15.2.dll");
+            lstRef.Add("%ProgramPath%DevExpress.XtraRichEdit.v15.2.Design.dll");
+            lstRef.Add("%ProgramPath%DevExpress.XtraRichEdit.v15.2.dll");
+            lstRef.Add("%ProgramPath%DevExpress.XtraRichEdit.v15.2.Extensions.dll");
+            lstRef.Add("%ProgramPath%DevExpress.XtraTreeList.v15.2.Design.dll");
+            lstRef.Add("%ProgramPath%DevExpress.XtraTreeList.v15.2.dll");
 
             return lstRef;
         }
