@@ -361,7 +361,7 @@ namespace Setup
             if (!SettingsFile.Default.ClientInstall && !SettingsFile.Default.AutomaticUpdate)
             {
                 bool hasService = false;
-                foreach (ServiceController sc in ServiceController.GetServices())
+                foreach (ServiceController sc in SetupProcess.GetServices())
                 {
                     if (sc.ServiceName == "VelraTroService")
                     {
@@ -401,7 +401,7 @@ namespace Setup
                     }
                 }
                 hasService = false;
-                foreach (ServiceController sc in ServiceController.GetServices())
+                foreach (ServiceController sc in SetupProcess.GetServices())
                 {
                     if (sc.ServiceName == "AlnezaClientService")
                     {
@@ -421,7 +421,7 @@ namespace Setup
                 }
 
                 hasService = false;
-                foreach (ServiceController sc in ServiceController.GetServices())
+                foreach (ServiceController sc in SetupProcess.GetServices())
                 {
                     if (sc.ServiceName == "AlnezaRestartService")
                     {

@@ -1493,6 +1493,22 @@ namespace Setup
         }
 
         /// <summary>
+        /// The installed Windows services; none where there is no service manager (Mono on Linux
+        /// throws NotImplementedException).
+        /// </summary>
+        public static ServiceController[] GetServices()
+        {
+            try
+            {
+                return ServiceController.GetServices();
+            }
+            catch (NotImplementedException)
+            {
+                return new ServiceController[0];
+            }
+        }
+
+        /// <summary>
         /// Stops every service with this name unless it is already stopped. It does not wait for
         /// the service to reach the stopped state.
         /// </summary>
@@ -1500,7 +1516,7 @@ namespace Setup
         {
             LogManager.AddLine("StopAutoUpdateService");
             ServiceController[] scServices;
-            scServices = ServiceController.GetServices();
+            scServices = SetupProcess.GetServices();
             foreach (ServiceController scTemp in scServices)
             {
                 if (scTemp.ServiceName == "AlnezaAutoUpdateService")
@@ -1519,7 +1535,7 @@ namespace Setup
                 return false;
             LogManager.AddLine("StartAutoUpdateService");
             ServiceController[] scServices;
-            scServices = ServiceController.GetServices();
+            scServices = SetupProcess.GetServices();
             foreach (ServiceController scTemp in scServices)
             {
                 if (scTemp.ServiceName == "AlnezaAutoUpdateService")
@@ -1542,7 +1558,7 @@ namespace Setup
             bool result = true;
 
             ServiceController[] scServices;
-            scServices = ServiceController.GetServices();
+            scServices = SetupProcess.GetServices();
             foreach (ServiceController scTemp in scServices)
             {
                 if (scTemp.ServiceName == "AlnezaAutoUpdateService")
@@ -1570,7 +1586,7 @@ namespace Setup
                     bw.ReportProgress(0, new SetupProcessTag("Удалили сервис автообновления", SetupProcessTagType.CompletedMessage));
                     result = true;
                     ServiceController[] scServices2;
-                    scServices2 = ServiceController.GetServices();
+                    scServices2 = SetupProcess.GetServices();
                     foreach (ServiceController scTemp3 in scServices2)
                     {
                         if (scTemp3.ServiceName == "AlnezaAutoUpdateService")
@@ -1677,7 +1693,7 @@ namespace Setup
                                 // not by installutil's output.
                                 instance = false;
                                 ServiceController[] scServices;
-                                scServices = ServiceController.GetServices();
+                                scServices = SetupProcess.GetServices();
                                 foreach (ServiceController scTemp in scServices)
                                 {
                                     if (scTemp.ServiceName == "AlnezaAutoUpdateService")

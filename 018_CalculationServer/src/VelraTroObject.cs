@@ -56,6 +56,7 @@ namespace CalculationServer
 
             pipeServer = new AsyncPipeServer();
             pipeServer.PipeMessage += PipeMessage;
+            pipeServer.Answer = PipeAnswer;
             pipeServer.Listen(PipeName);
             LogManager.Add("Сервер запущен на порту " + (Settings.Default.Port + 101), false);
         }
@@ -82,6 +83,26 @@ namespace CalculationServer
             {
                 LogManager.Add(ex);
             }
+        }
+
+        /// <summary>
+        /// Setup's command 1 asks for the connected users (a DObject with a child per session,
+        /// its Name the user's); command 2 is answered with 1, the server agreeing to close.
+        /// </summary>
+        private byte[] PipeAnswer(byte[] buffer)
+        {
+            if (buffer[0] == 2)
+                return new byte[] { 1 };
+            DObject users = new DObject();
+            if (buffer[0] == 1)
+            {
+                foreach (ConnectorInfo info in ServerConnector.Instance.Connectors.Values)
+                {
+                    if (info.Connector != null && info.Connector.CurrentUser != null)
+                        users.AddChild().SetValue("Name", (info.Connector.CurrentUser as DBObject).Caption);
+                }
+            }
+            return users.SaveBuffer();
         }
 
         /// <summary>

@@ -49,7 +49,7 @@ namespace Setup.Elements
             LogManager.AddLine(st);
             proc.WaitForExit();
             bool bExist = false;
-            foreach (ServiceController s in ServiceController.GetServices())
+            foreach (ServiceController s in SetupProcess.GetServices())
             {
                 if (s.ServiceName == servicename)
                 {
@@ -73,7 +73,7 @@ namespace Setup.Elements
 
             bool bExist = false;
 
-            foreach (ServiceController s in ServiceController.GetServices())
+            foreach (ServiceController s in SetupProcess.GetServices())
             {
                 if (s.ServiceName == servicename)
                 {
@@ -142,7 +142,7 @@ namespace Setup.Elements
 
                 bExist = false;
 
-                foreach (ServiceController s in ServiceController.GetServices())
+                foreach (ServiceController s in SetupProcess.GetServices())
                 {
                     if (s.ServiceName == servicename)
                     {
