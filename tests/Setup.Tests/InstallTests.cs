@@ -1,0 +1,78 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Setup;
+using Xunit;
+
+[Collection("Setup")]
+public class InstallTests
+{
+    /// <summary>
+    /// The server's install log beside the running setup, as a client setup finds it in the server's setup folder.
+    /// </summary>
+    private static void ServerLog()
+    {
+        var log = new SetupLog(SetupRun.Program + "InstallLog.xml");
+        log.SetProperty("installversion", "7");
+        log.SaveLog();
+    }
+
+    [Fact]
+    public void ClientInstallCopiesTheFilesAndWritesTheLogTheClientReads()
+    {
+        string setupFolder = SetupRun.BuildSetupData("server-setup");
+        ServerLog();
+        string target = SetupRun.NewFolder("client");
+
+        var messages = SetupRun.ClientInstall(setupFolder, target);
+
+        Assert.Equal("Установка завершена", messages.Last());
+        Assert.True(File.Exists(target + "Service.dll"));
+        Assert.True(File.Exists(target + "VelraTro.exe") == false, "server files stay out of a client install");
+        // The client's start reads the log from its Setup folder (Calculation.Database.SetupLog).
+        var log = new Calculation.Database.SetupLog(target + "Setup/InstallLog.xml");
+        Assert.Equal("7", log.GetProperty("installversion"));
+        Assert.Equal(Helper.CheckPath(setupFolder), log.GetProperty("installdirectory"));
+        Assert.Equal("Admin", log.GetProperty("defaultuser"));
+        Assert.Equal("client", log.GetProperty("instancename"));
+    }
+
+    [Fact]
+    public void UninstallRemovesWhatTheInstallPutThere()
+    {
+        string setupFolder = SetupRun.BuildSetupData("server-setup");
+        ServerLog();
+        string target = SetupRun.NewFolder("uninstalled");
+        SetupRun.ClientInstall(setupFolder, target);
+        string data = Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments) + "\\Alneza\\uninstalled";
+        Assert.True(Directory.Exists(data));
+        Assert.True(File.Exists(target + "Service.dll"));
+
+        // The uninstaller works on the install around the folder it runs from (INSTALLLOCATION\Setup).
+        foreach (string file in Directory.GetFiles(SetupRun.Program))
+            File.Copy(file, target + "Setup/" + Path.GetFileName(file), true);
+        AppDomain domain = AppDomain.CreateDomain("uninstall", null, new AppDomainSetup { ApplicationBase = target + "Setup/" });
+        try
+        {
+            domain.DoCallBack(Uninstall);
+            Assert.Equal(true, domain.GetData("result"));
+        }
+        finally
+        {
+            AppDomain.Unload(domain);
+        }
+
+        Assert.Equal(new[] { "Setup" }, Directory.GetFileSystemEntries(target).Select(Path.GetFileName));
+        Assert.Equal(new[] { "Setup.exe" }, Directory.GetFileSystemEntries(target + "Setup").Select(Path.GetFileName));
+        Assert.False(Directory.Exists(data));
+    }
+
+    private static void Uninstall()
+    {
+        bool result = false;
+        Dialogs.AnswerMessage(DialogResult.Yes);
+        Dialogs.Run(() => result = new Uninstaller().Uninstall());
+        AppDomain.CurrentDomain.SetData("result", result);
+    }
+}

@@ -1,0 +1,117 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.IO;
+using MySqlConnector;
+using Setup;
+
+/// <summary>
+/// Runs the setup's steps on temp folders the way its wizard does: the settings set, then a step on a
+/// background worker whose messages are kept.
+/// </summary>
+public static class SetupRun
+{
+    public const int Port = 36000;
+    public static readonly string Program = AppDomain.CurrentDomain.BaseDirectory;
+
+    public static string NewFolder(string name)
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "setup-tests", name);
+        if (Directory.Exists(dir))
+            Directory.Delete(dir, true);
+        Directory.CreateDirectory(dir);
+        return dir + Path.DirectorySeparatorChar;
+    }
+
+    /// <summary>
+    /// Runs a step and returns its messages; errors are prefixed with "!".
+    /// </summary>
+    public static List<string> Run(Action<BackgroundWorker> step)
+    {
+        var messages = new List<string>();
+        var bw = new BackgroundWorker { WorkerReportsProgress = true };
+        bw.ProgressChanged += (s, e) =>
+        {
+            var tag = e.UserState as SetupProcessTag;
+            if (tag != null)
+                lock (messages)
+                    messages.Add((tag.Type == SetupProcessTagType.ErrorMessage ? "!" : "") + tag.Caption);
+        };
+        step(bw);
+        return messages;
+    }
+
+    /// <summary>
+    /// The setup data of the built program (this folder) in a server's setup folder, as the build form makes it.
+    /// </summary>
+    public static string BuildSetupData(string name)
+    {
+        string setupFolder = NewFolder(name);
+        SettingsFile.Default.SourceDir = Program;
+        SettingsFile.Default.SetupFolder = setupFolder;
+        SettingsFile.Default.SetupDataFolder = setupFolder + "SetupData" + Path.DirectorySeparatorChar;
+        try
+        {
+            Run(bw => new SetupBuilder().Build(bw));
+        }
+        catch (FileNotFoundException)
+        {
+            // Files of the product that this build has no counterpart for (DevExpress v15.2, the COM bridges...).
+        }
+        return setupFolder;
+    }
+
+    /// <summary>
+    /// A new client install into target from the setup folder of a server, answering the wizard's steps
+    /// (default user, simple mode, no auto-update service).
+    /// </summary>
+    public static List<string> ClientInstall(string setupFolder, string target)
+    {
+        SettingsFile s = SettingsFile.Default;
+        s.ClientInstall = true;
+        s.INSTALL_NEW = true;
+        s.AutomaticUpdate = false;
+        s.InstallAutoUpdateService = false;
+        s.INSTALLLOCATION = target;
+        s.AutoUpdatePath = setupFolder;
+        s.DefaultUser = "Admin";
+        s.SimpleMode = true;
+        Setup.Elements.Fragment fr = Setup.Elements.SetupData.GetData();
+        foreach (Setup.Elements.Feature f in fr.Features)
+            f.Install = f.DefaultInstall;
+        return Run(bw => SetupProcess.ProcessSetup(fr, bw));
+    }
+
+    /// <summary>
+    /// A copy of the server's settings in folder, on the test databases and port.
+    /// </summary>
+    public static void ServerConfig(string folder)
+    {
+        string config = File.ReadAllText(Path.Combine(Program, "VelraTro.exe.config"))
+            .Replace("<value>velratro</value>", "<value>velratro_setup</value>")
+            .Replace("<value>velratro_recycler</value>", "<value>velratro_setup_recycler</value>")
+            .Replace("<value>33000</value>", "<value>" + Port + "</value>");
+        File.WriteAllText(Path.Combine(folder, "VelraTro.exe.config"), config);
+    }
+
+    public static void ResetDatabases()
+    {
+        using (var connection = new MySqlConnection("Server=localhost;User ID=velratro"))
+        {
+            connection.Open();
+            foreach (string database in new[] { "velratro_setup", "velratro_setup_recycler" })
+            {
+                new MySqlCommand("DROP DATABASE IF EXISTS " + database, connection).ExecuteNonQuery();
+                new MySqlCommand("CREATE DATABASE " + database + " CHARACTER SET utf8mb4", connection).ExecuteNonQuery();
+            }
+        }
+    }
+}
+
+/// <summary>
+/// The setup's settings are one instance per process: its tests run one after another.
+/// </summary>
+[Xunit.CollectionDefinition("Setup")]
+public class SetupCollection
+{
+}
