@@ -28,6 +28,7 @@ namespace Proizvodstvo.Plugin.Server
         /// </summary>
         public static List<Connection> connections = new List<Connection>();
         private static TcpListener myList;
+        private static ZyanComponentHost host;
 
         public class Connection
         {
@@ -90,9 +91,7 @@ namespace Proizvodstvo.Plugin.Server
                 int port = Convert.ToInt32(OptionsFile.GetProperty("PORT"));
 
                 TcpDuplexServerProtocolSetup protocol = new TcpDuplexServerProtocolSetup(port);
-                // The host is a local variable, so nothing here keeps a reference to it for later
-                // disposal.
-                var host = new ZyanComponentHost("ZyanDemo", protocol);
+                host = new ZyanComponentHost("ZyanDemo", protocol);
                 host.RegisterComponent<IZyanConnection, ProizvodstvoZyanConnection>();
 
                 host.ClientLoggedOn += host_ClientLoggedOn;
@@ -189,6 +188,8 @@ namespace Proizvodstvo.Plugin.Server
         {
             StopServer = true;
             if (myList != null) myList.Stop();
+            if (host != null) host.Dispose();
+            host = null;
         }
 
         public static bool StopServer

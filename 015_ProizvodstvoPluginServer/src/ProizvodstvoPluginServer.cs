@@ -10,7 +10,7 @@ using Zyan.Communication.Protocols;
 namespace Proizvodstvo.Plugin.Server
 {
     /// <summary>
-    /// Plugin entry points; both hooks are currently empty.
+    /// Plugin entry points: the mobile server starts with the plugin and stops with it.
     /// </summary>
     public class ProizvodstvoPluginServer : IServerPlugin, IClosePlugin
     {
@@ -18,10 +18,12 @@ namespace Proizvodstvo.Plugin.Server
 
         void IServerPlugin.InitPlugin()
         {
+            MobileServer.Init();
         }
 
         void IClosePlugin.ClosePlugin()
         {
+            MobileServer.Stop();
         }
     }
 }

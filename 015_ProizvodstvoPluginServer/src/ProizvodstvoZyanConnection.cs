@@ -7,7 +7,8 @@ using System.Security.Cryptography;
 
 namespace Proizvodstvo.Plugin.Server
 {
-    class ProizvodstvoZyanConnection : Proizvodstvo.MobileServer.Interfaces.IZyanConnection
+    // A MarshalByRefObject, as the Zyan stand-in publishes components through Remoting.
+    class ProizvodstvoZyanConnection : MarshalByRefObject, Proizvodstvo.MobileServer.Interfaces.IZyanConnection
     {
         private static byte[] m_Hash = null;
         private static DateTime m_HashTime = DateTime.MinValue;
