@@ -9,7 +9,6 @@ namespace Proizvodstvo.Plugin.Client
 {
     public partial class PShedulle : DBW_Schedule
     {
-        public ContentObjectRow ContentObjectRow { get; set; }
 
         /// <summary>
         /// Rows go into both the list and a dictionary keyed by the operation's ObjectId, or by the

@@ -12,7 +12,7 @@ using Calculation.Service;
 
 namespace Proizvodstvo.Plugin.Client
 {
-    public class PShedulle : DBW_Schedule
+    public partial class PShedulle : DBW_Schedule
     {
         /// <summary>
         /// Handler for row change notifications. Logs a separator, a caption and the current stack

@@ -15,7 +15,6 @@ namespace Proizvodstvo.Plugin.Client
 {
     public partial class PShedulle : DBW_Schedule
     {
-        public ContentObjectRow ContentObjectRow { get; set; }
 
         internal void SetCount(Guid guid, PsheduleCountData count)
         {

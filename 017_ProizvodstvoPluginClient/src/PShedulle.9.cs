@@ -12,7 +12,6 @@ namespace Proizvodstvo.Plugin.Client
 {
     public partial class PShedulle : DBW_Schedule
     {
-        public ContentObjectRow ContentObjectRow { get; set; }
 
         private void SetChildCounts(Row izdelie, PIzdPartia partia, Dictionary<Guid, int> countDictPartias, int parentCount)
         {

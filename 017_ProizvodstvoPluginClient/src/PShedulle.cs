@@ -19,8 +19,6 @@ namespace Proizvodstvo.Plugin.Client
     {
         internal ShedulerData SD;
         public ShedulerOptions SO;
-        public ObjectBaseList DocPlanes { get; set; }
-        public ContentObjectRow ContentObjectRow { get; set; }
         public Dictionary<Guid, POperTime> virtualOperTimes = new Dictionary<Guid, POperTime>();
         private ObjectBaseList operRowsVirtual = new ObjectBaseList();
         private Dictionary<Guid, Row> operRowsVirtualDict = new Dictionary<Guid, Row>();

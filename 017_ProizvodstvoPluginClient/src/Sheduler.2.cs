@@ -13,12 +13,6 @@ namespace Proizvodstvo.Plugin.Client
 {
     public partial class Sheduler
     {
-        internal ShedulerData SD;
-        Dictionary<Guid, POper> executableopers;
-
-        internal ShedulerOptions SO;
-
-        public ShedulerStrategy Strategy { get; set; }
 
         #region CreateItems
 

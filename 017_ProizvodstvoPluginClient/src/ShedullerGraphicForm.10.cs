@@ -26,12 +26,6 @@ namespace Proizvodstvo.Plugin.Client
 {
     public partial class ShedullerGraphicForm : IxsafenToolWindow, ICustomCreateReports, ICustomCreateDocuments
     {
-        class SelectionTag
-        {
-            public object Tag;
-            public bool MainSelected;
-        };
-
         /// <summary>
         /// This overload only looks up the series. It still clears the current chart selection
         /// first, even when nothing is found.

@@ -37,15 +37,6 @@ namespace Proizvodstvo.Plugin.Client
 {
     public partial class ShedullerGraphicForm : IxsafenToolWindow, ICustomCreateReports, ICustomCreateDocuments
     {
-        private List<PZakaz> filter;
-        /// <summary>
-		/// Данные расписания
-		/// </summary>
-		internal ShedulerData sd { get; set; }
-
-        private List<POperTime> selectedOperTimes = new List<POperTime>();
-        
-        FormObjectGrid grid;
         /// <summary>
         /// Rebuilds the table from the schedule data, keeping expanded groups and the selection.
         /// Does nothing unless structure is true; calculate only matters when it is.

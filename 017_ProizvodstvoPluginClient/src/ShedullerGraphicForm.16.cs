@@ -24,6 +24,7 @@ namespace Proizvodstvo.Plugin.Client
         private enum ChangeItemType
         {
             Selected,
+            Group = Selected,
             RabMestoLeft,
             RabMestoRigth,
             AllLeft,

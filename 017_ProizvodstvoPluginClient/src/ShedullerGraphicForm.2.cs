@@ -659,8 +659,6 @@ namespace Proizvodstvo.Plugin.Client
             return false;
         }
 
-        enum ChangeItemType { Group, RabMestoLeft, RabMestoRigth, AllLeft, AllRigth }
-        enum ChangeType { Calculated, DisCalculated, Completed, DisCompleted }
 
         /// <summary>
         /// Collects the chart elements chosen by itemType, then sets or clears the status of each

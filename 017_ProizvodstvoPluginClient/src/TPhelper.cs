@@ -6,7 +6,7 @@ using Calculation.Database.Service;
 
 namespace Proizvodstvo.Plugin.Client
 {
-    public class TPHelper
+    public partial class TPHelper
     {
         public Row PasteObject(Row obj, Row destination)
         {
@@ -109,7 +109,7 @@ namespace Proizvodstvo.Plugin.Client
             return objs;
         }
 
-        private class TPCloneHelper : CloneHelper
+        private partial class TPCloneHelper : CloneHelper
         {
             private Row izdelie = null;
             private Row newVersionObject = null;

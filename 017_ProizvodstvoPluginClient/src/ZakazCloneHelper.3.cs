@@ -3,7 +3,7 @@ using Calculation.Database;
 
 namespace Proizvodstvo.Plugin.Client
 {
-    public class ZakazCloneHelper : CloneHelper
+    public partial class ZakazCloneHelper : CloneHelper
     {
         public Row FindClonedIzdelie(Row izdelie)
         {

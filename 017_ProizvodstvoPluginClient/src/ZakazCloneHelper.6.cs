@@ -3,13 +3,8 @@ using Calculation.Database.Service;
 
 namespace Proizvodstvo.Plugin.Client
 {
-    public class ZakazCloneHelper : CloneHelper
+    public partial class ZakazCloneHelper : CloneHelper
     {
-        /// <summary>
-        /// When false, every link gets the base copy.
-        /// </summary>
-        public bool ImportedIzdelie { get; set; }
-
         protected override void CopyProperties(Link source, Link dest)
         {
             // Imported items copy properties only onto links flagged Readonly; other links keep

@@ -14,20 +14,8 @@ namespace Proizvodstvo.Plugin.Client
     /// <summary>
     /// Клон конфигурационных данных
     /// </summary>
-    public class ZakazCloneHelper : CloneHelper
+    public partial class ZakazCloneHelper : CloneHelper
     {
-        //родительское изделие у входящих в загрузку данных
-        Row ParentIzdelie;
-        //изменяемое изделие
-        Row UpdatingIzdelie;
-        //данные по изделиям в целом
-        ObjectBaseList allizdelie;
-        //загружаемое изделие
-        public bool ImportedIzdelie { get; set; }
-
-        //разрешен апдейт детей
-        public bool UpdateChilds { get; set; }
-
         protected void BeforeCloneRow(Link oldLink, Row oldChild)
         {
                 

@@ -12,7 +12,7 @@ using Calculation.Database.Interfaces;
 
 namespace Proizvodstvo.Plugin.Client
 {
-    public class ZakazCloneHelper : CloneHelper
+    public partial class ZakazCloneHelper : CloneHelper
     {
         public override bool CheckCloneRow(Row row)
         {

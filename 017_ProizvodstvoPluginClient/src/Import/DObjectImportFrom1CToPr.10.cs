@@ -12,7 +12,7 @@ using System.Collections.Generic;
 
 namespace Proizvodstvo.Plugin.Client.Import
 {
-	public class DObjectImportFrom1CToPr : DObjectImportBase
+	public partial class DObjectImportFrom1CToPr : DObjectImportBase
 	{
 		/// <summary>
 		/// Filled lazily from the Descriptions table on first call and reused for every later row;

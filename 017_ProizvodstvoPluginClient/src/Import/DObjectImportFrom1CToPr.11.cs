@@ -7,7 +7,7 @@ using Calculation.Service;
 
 namespace Proizvodstvo.Plugin.Client.Import
 {
-    public class DObjectImportFrom1CToPr : DObjectImportBase
+    public partial class DObjectImportFrom1CToPr : DObjectImportBase
     {
         /// <summary>
         /// Sets the row's parent and registers it by item number, then reuses or creates its

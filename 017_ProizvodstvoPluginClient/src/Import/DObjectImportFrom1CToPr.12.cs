@@ -13,7 +13,7 @@ namespace Proizvodstvo.Plugin.Client.Import
     /// Import rules for moving accounting-system order data into a production plan; each predicate
     /// decides whether a link is created, reused or removed for one row.
     /// </summary>
-    public class DObjectImportFrom1CToPr : DObjectImportBase
+    public partial class DObjectImportFrom1CToPr : DObjectImportBase
     {       
         public bool RemoveProductLink(Link lnk, DObject obj)
         {

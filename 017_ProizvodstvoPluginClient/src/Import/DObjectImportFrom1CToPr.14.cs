@@ -9,9 +9,8 @@ namespace Proizvodstvo.Plugin.Client.Import
     /// <summary>
     /// Скрипт для импорта объектов из 1С в Производство
     /// </summary>
-    public class DObjectImportFrom1CToPr : Calculation.Database.Service.Import.DObjectImportBase
+    public partial class DObjectImportFrom1CToPr : Calculation.Database.Service.Import.DObjectImportBase
     {
-        Interfaces.IScript2 updateStript;
 
         public override void BeforeSave(DObject obj)
         {

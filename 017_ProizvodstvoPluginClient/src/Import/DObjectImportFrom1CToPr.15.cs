@@ -11,7 +11,7 @@ using Service.Proxy;
 
 namespace Proizvodstvo.Plugin.Client.Import
 {
-    public class DObjectImportFrom1CToPr : DObjectImportBase
+    public partial class DObjectImportFrom1CToPr : DObjectImportBase
     {
         public override void Prepare(DObject obj)
         {

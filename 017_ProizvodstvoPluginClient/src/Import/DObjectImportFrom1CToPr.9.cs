@@ -13,14 +13,8 @@ using System.Collections.Generic;
 
 namespace Proizvodstvo.Plugin.Client.Import
 {
-    public class DObjectImportFrom1CToPr : DObjectImportBase
+    public partial class DObjectImportFrom1CToPr : DObjectImportBase
     {
-        Dictionary<string, ObjectBase> operTypesDict;
-        Dictionary<string, ObjectBase> materialGroupDict;
-        Dictionary<string, ObjectBase> rabMestoDict;
-        Dictionary<string, Row> izdelia;
-        ObjectBaseList zakazs;
-        Dictionary<string, string> izdDescriptions;
 
         public void SetSubZakazObject(Row parentRow, Row row, DObject obj)
         {

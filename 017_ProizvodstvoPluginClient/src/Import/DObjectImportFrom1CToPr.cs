@@ -319,8 +319,6 @@ namespace Proizvodstvo.Plugin.Client.Import
             Add(rabMesto);
         }
 
-        Dictionary<string, string> izdDescriptions = null;
-
         IScript2 UpdateStript
         {
             get { return updateStript; }

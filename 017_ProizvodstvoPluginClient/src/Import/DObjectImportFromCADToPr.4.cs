@@ -12,7 +12,7 @@ using System.IO;
 
 namespace Proizvodstvo.Plugin.Client.Import
 {
-    public class DObjectImportFromCADToPr : DObjectImportBase
+    public partial class DObjectImportFromCADToPr : DObjectImportBase
     {
         /// <summary>
         /// Finds or builds the operation row for a CAD object in chapter ch, fills it and its

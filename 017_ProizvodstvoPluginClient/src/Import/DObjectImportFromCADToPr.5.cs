@@ -8,14 +8,9 @@ namespace Proizvodstvo.Plugin.Client.Import
 	using System.Data;
 	using Calculation.Server.Math.Common;
 
-	public class DObjectImportFromCADToPr : DObjectImportBase
+	public partial class DObjectImportFromCADToPr : DObjectImportBase
 	{
 
-		/// <summary>
-		/// Subclasses can override this to match Waste and purchased items by Code alone. For
-		/// purchased items, a version number still enables the other keys.
-		/// </summary>
-		protected virtual bool FindOnlyByCode => false;
 
 		public Row SetZagotovka(Row parentRow, DObject obj, BaseChapter ch, string objtype)
 		{

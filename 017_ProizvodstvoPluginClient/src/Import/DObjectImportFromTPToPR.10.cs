@@ -4,7 +4,7 @@ namespace Proizvodstvo.Plugin.Client.Import
   using System;
   using System.Collections.Generic;
 
-    public class DObjectImportFromTPToPR : Calculation.Database.Service.Import.DObjectImportBase
+    public partial class DObjectImportFromTPToPR : Calculation.Database.Service.Import.DObjectImportBase
     {
         /// <summary>
         /// Post-order pass: children are processed before this node, so a nested "Sb"/"Det" merged

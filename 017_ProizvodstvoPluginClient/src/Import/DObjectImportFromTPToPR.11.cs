@@ -12,7 +12,7 @@ namespace Proizvodstvo.Plugin.Client.Import
   /// <summary>
   /// Имопрт дерева из старого формата ТП
   /// </summary>
-  public class DObjectImportFromTPToPR : DObjectImportBase
+  public partial class DObjectImportFromTPToPR : DObjectImportBase
   {
     /// <summary>
     /// Подготовка объектов после импорта

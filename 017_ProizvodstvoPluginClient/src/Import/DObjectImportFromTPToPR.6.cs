@@ -9,7 +9,7 @@ using Calculation.Database.Document;
 
 namespace Proizvodstvo.Plugin.Client.Import
 {
-    public class DObjectImportFromTPToPR : DObjectImportBase
+    public partial class DObjectImportFromTPToPR : DObjectImportBase
     {
 
         /// <summary>

@@ -23,7 +23,7 @@ namespace Proizvodstvo.Plugin.Client.Shedule {
 	/// <summary>
 	/// Форма с таблицей нормосмен.
 	/// </summary>
-	public class PSheduleTableView : IxsafenUserControl {
+	public partial class PSheduleTableView : IxsafenUserControl {
 
 		/// <summary>
 		/// Обновляет содержимое таблицы.

@@ -10,13 +10,8 @@ using System.Windows.Forms;
 
 namespace Proizvodstvo.Plugin.Client.Shedule
 {
-    public class PSheduleTableView : IxsafenUserControl
+    public partial class PSheduleTableView : IxsafenUserControl
     {
-        ShedullerGraphicForm form;
-        internal FormUserControl tableView;
-        internal FormObjectGrid grid;
-
-         System.ComponentModel.IContainer components = null;
 
          public POperTime GetSelectedOperTime()
          {

@@ -29,7 +29,6 @@ namespace Proizvodstvo.Plugin.Client.Shedule
     public partial class PSheduleTableView : Calculation.Controls.IxsafenUserControl
     {
         ShedullerGraphicForm form;
-        public ShedullerGraphicForm Form { get; set; }
         DevExpress.XtraGrid.Views.Grid.ViewInfo.GridHitInfo downHitInfo = null;
         bool autoSave = true;
         internal FormUserControl tableView = null;

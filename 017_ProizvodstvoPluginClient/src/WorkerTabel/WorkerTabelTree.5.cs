@@ -10,7 +10,7 @@ namespace Proizvodstvo.Plugin.Client.WorkerTabel
     /// <summary>
     /// Класс представляющий таблицу-дерево объектов
     /// </summary>
-    public class WorkerTabelTree : Calculation.Controls.ObjectLinkTree
+    public partial class WorkerTabelTree : Calculation.Controls.ObjectLinkTree
     {
         /// <summary>
         /// Список всех Подразделений

@@ -9,7 +9,7 @@ namespace Proizvodstvo.Plugin.Client.WorkerTabel
     /// <summary>
     /// Keeps the standard column set and only pins one column.
     /// </summary>
-    public class WorkerTabelTree : ObjectLinkTree
+    public partial class WorkerTabelTree : ObjectLinkTree
     {
         protected override void CreateColumns(bool createTypeColumn, bool createStatusColumn, BaseObjectLinkColumnFilter filter, IComparer<DBObject> comparer, List<ColumnInfo> userColumns)
         {
