@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using Proizvodstvo.ObjectTypes;
 using Calculation.Service;
 using Calculation.BaseControls;
-using Calculation.Log;
 using Calculation;
 using Service;
 using Calculation.Controls;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Calculation.ObjectTypes;
 using Calculation.Service;
 using Calculation.Database;
 using Proizvodstvo.ObjectTypes;

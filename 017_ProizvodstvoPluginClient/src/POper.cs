@@ -6,7 +6,6 @@ using System.Linq;
 using Calculation.Database;
 using Calculation.Interfaces;
 using Calculation.Service;
-using Calculation.UI.Managers;
 
 using Proizvodstvo.ObjectTypes;
 using PartNamespace2;

@@ -7,12 +7,7 @@ using PartNamespace2;
 using Proizvodstvo.Enums;
 using System.Windows.Forms;
 using Proizvodstvo.ObjectTypes;
-using Calculation.Database.Projection;
-using Part_2.Plugin.ObjectTypes;
 using Controls;
-using Calculation.Forms.Base;
-using Part_2;
-using Proizvodstvo.Plugin.ObjectTypes;
 
 namespace Proizvodstvo.Plugin.Client
 {

@@ -4,10 +4,8 @@ using Calculation;
 using Calculation.Database;
 using BaseControls;
 using Controls;
-using Controls.Service;
 using Service;
 using PartNamespace2;
-using C1Plugin.Client;
 using Calculation.Service;
 
 namespace Proizvodstvo.Plugin.Client

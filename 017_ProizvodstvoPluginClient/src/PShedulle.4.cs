@@ -3,7 +3,6 @@ using Calculation.Database;
 using Calculation.Service;
 using PartNamespace2;
 using Proizvodstvo.Plugin.Client.Shedule;
-using Proizvodstvo.Plugin.Helpers;
 using Service;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 
-using Part_2;
 using Calculation.Database;
 
 namespace Proizvodstvo.Plugin.Client

@@ -4,9 +4,7 @@ using System.Linq;
 using Calculation.Database;
 using PartNamespace2;
 using Proizvodstvo.ObjectTypes;
-using PartNamespace;
 using Proizvodstvo.Plugin.Server;
-using Calculation.CalculationXML;
 
 namespace Proizvodstvo.Plugin.Client
 {

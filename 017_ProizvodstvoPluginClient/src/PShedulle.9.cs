@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Proizvodstvo.Common;
 using PartNamespace2;
 using Calculation.Database;
 using Proizvodstvo.Plugin.Server;

@@ -1,17 +1,13 @@
 using Calculation;
 using Calculation.Controls;
 using Calculation.Controls.FormsDesigner.Controls;
-using Calculation.Data;
 using Calculation.Database;
 using PartNamespace2;
 using Proizvodstvo.ObjectTypes;
 using Proizvodstvo.Plugin.Client.Shedule;
-using ProizvodstvoExt;
 using Service;
-using Service.Tools;
 using System;
 using System.Collections.Generic;
-using static Proizvodstvo.ObjectTypes.Un.UnNamespace;
 
 namespace Proizvodstvo.Plugin.Client
 {

@@ -1,12 +1,9 @@
-using Calculation.Helpers;
 using Calculation;
 using Calculation.Database;
 using System.Windows.Forms;
 using Calculation.BaseControls;
 using Calculation.Controls.Dialogs;
-using Calculation.Documents;
 using Proizvodstvo.ObjectTypes;
-using Calculation.Logging;
 using Interfaces;
 using Service;
 

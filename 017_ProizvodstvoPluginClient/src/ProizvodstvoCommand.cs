@@ -1,5 +1,4 @@
 using Calculation.Database;
-using Calculation.Database.Commands;
 using Calculation.BaseControls;
 
 namespace Proizvodstvo.Plugin.Client

@@ -10,7 +10,6 @@ using Proizvodstvo.Plugin.Client.Shedule;
 using Proizvodstvo.Plugin.Server;
 using System.Linq;
 using Calculation.Interfaces;
-using Calculation.Database.Components;
 using DevExpress.XtraTreeList.Data;
 
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Calculation.Forms;
 using Calculation.Database;
-using Calculation.Database.AppStart;
 using Calculation.Interfaces;
 using Calculation.Controls;
 using System.Drawing;

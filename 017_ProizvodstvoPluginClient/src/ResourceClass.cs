@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Calculation.Proizvodstvo.Plugin.Server;
 using Calculation.Database;
 
 namespace Proizvodstvo.Plugin.Client

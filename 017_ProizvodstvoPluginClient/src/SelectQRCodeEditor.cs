@@ -2,8 +2,6 @@ using System.Drawing.Design;
 using System;
 using Calculation.Database;
 using Service;
-using Calculation.Database.Interrop;
-using Calculation.Database.GanttChartSerialization;
 using System.Windows.Forms;
 
 namespace Proizvodstvo.Plugin.Client

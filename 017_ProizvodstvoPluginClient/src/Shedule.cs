@@ -8,22 +8,15 @@ using Calculation.Database;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraTreeList.Nodes;
 using DevExpress.XtraTreeList;
-using Calculation.PropertyEditors;
 using Proizvodstvo.Plugin.Client;
 using Proizvodstvo.Plugin.Client.Shedule;
-using Service.Raports;
-using Calculation.Database.GarbageCollector;
-using Calculation.Database.OperationMessages;
-using OpenOffice.Report;
 using System.Windows.Forms.VisualStyles;
 using DevExpress.XtraTreeList.Columns;
 using DevExpress.XtraGrid;
-using DevExpress.XtraTreeList.Drawing;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraEditors.ViewInfo;
 using Proizvodstvo.Plugin.Server;
-using OpenOffice.Report.Data.DevExpress;
 using DevExpress.XtraGrid.Views.BandedGrid;
 
 namespace Proizvodstvo.Plugin.Client

@@ -1,10 +1,7 @@
 using Calculation.Database;
 using Calculation.Service;
 using Controls;
-using Controls.Service;
-using makeConst;
 using Proizvodstvo;
-using Proizvodstvo.Service;
 using Service;
 using System;
 using System.Data.Common;

@@ -5,18 +5,13 @@ using Calculation;
 using Calculation.Forms;
 using DevExpress.XtraEditors;
 using DevExpress.XtraTreeList.Nodes;
-using Calculation.Logic.Bases;
 using System.Windows.Forms;
-using BaseControls.Common;
 using Calculation.Database;
-using Calculation.Logic.Interfaces;
 using Proizvodstvo.Plugin.Server;
-using Proizvodstvo.Plugin.Client.Admin;
 using Service;
 using Proizvodstvo.Plugin.Client;
 using Proizvodstvo.Plugin.Client.Shedule;
 using DevExpress.XtraTreeList;
-using Calculation.Logic.Globals;
 
 namespace Proizvodstvo.Plugin.Client
 {

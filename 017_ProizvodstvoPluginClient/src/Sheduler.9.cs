@@ -1,17 +1,12 @@
 using System;
 using System.Collections.Generic;
 
-using Calculation.Plugins;
 using Calculation;
 using Calculation.Database;
-using Calculation.Providers;
 using Calculation.Controls;
-using Calculation.Constants;
 using Calculation.Interfaces;
-using Calculation.Database.Business;
 
 using Proizvodstvo.Plugin.Client.Shedule;
-using Calculation.MainService;
 using Calculation.Forms;
 using DevExpress.XtraEditors;
 using System.Windows.Forms;

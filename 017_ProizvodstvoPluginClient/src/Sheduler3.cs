@@ -7,28 +7,20 @@ using System.Windows.Forms;
 using System.Threading;
 using System.Threading.Tasks;
 using Calculation;
-using Calculation.Calculate;
-using Calculation.UniDB;
 using Service;
 using Calculation.Database;
-using Calculation.Database.Configuration;
 using Proizvodstvo.Enums;
 
-using Calculation.Calculate.Materials;
 
-using Calculation.Forms.Calculation;
 using Proizvodstvo;
 using Proizvodstvo.ObjectTypes;
-using Service.Managers;
 using Calculation.Forms;
 #if !FORD
 using Proizvodstvo.Plugin.Client;
 using Calculation.Controls;
-using Calculation.Controls.Control2;
 using DevExpress.XtraBars;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraGrid;
-using Calculation.Controls.Control2.MyGridControl;
 using Proizvodstvo.Plugin.Client.Shedule;
 
 namespace Proizvodstvo.Plugin.Client

@@ -4,23 +4,17 @@ using Calculation.Controls;
 using GanttChart;
 using Calculation.Database;
 using Calculation.Controls.Forms;
-using DockGlobals;
-using DockManager;
-using DockManager.Controls;
 using Proizvodstvo.Plugin.Client.Shedule;
 using System.Windows.Forms;
 using Calculation.Database.Interfaces;
 using Calculation.Database.Service;
 using Calculation.Controls.Interfaces;
 using DevExpress.XtraTreeList;
-using Calculation.Controls.UserControls;
 using Calculation;
 using System.Linq;
 using DevExpress.XtraEditors;
-using Calculation.EPPlusIntegration;
 using OfficeOpenXml;
 using OfficeOpenXml.Style;
-using GanttChart.Filter;
 
 namespace Proizvodstvo.Plugin.Client
 {

@@ -3,35 +3,19 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using Calculation.BaseControls.CellEditors;
-using Calculation.BaseControls.Checklist;
-using Calculation.BaseControls.Lookup;
 using Calculation.Controls;
 using Calculation.Controls.FormsDesigner.Controls;
 using Calculation.Controls.Interfaces;
 using Calculation.Controls.FormsDesigner;
 using Calculation.Database;
 using Calculation.Database.Interfaces;
-using Calculation.RPEFilter;
 using DevExpress.XtraEditors;
 using DevExpress.XtraTreeList;
 using Calculation.BaseControls;
-using Proizvodstvo.ORM;
-using Calculation.BaseControls.InternalServices;
-using Calculation.Services.FormsDesigner.ControlsCopy;
-using Calculation.Controls.FormsDesigner.Commands;
-using Calculation.Controls.FormsDesigner.ServiceForms;
-using Calculation.BaseControls.ObjectTreeList;
-using Calculation.Controls.FormsDesigner.InternalServices;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraTreeList.Nodes;
-using Calculation.Database.ObjectWrappers;
-using Calculation.BaseControls.ExcelServices;
-using Calculation.BaseControls.ColumnSelection;
 using DevExpress.XtraBars;
-using Calculation.Controls.FormsDesigner.Wrappers;
-using Calculation.Controls.FormsDesigner.Forms;
 
 namespace Proizvodstvo.Plugin.Client
 {

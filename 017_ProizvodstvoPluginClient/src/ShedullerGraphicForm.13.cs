@@ -4,14 +4,9 @@ using Calculation.Controls.FormsDesigner;
 using Calculation.Controls.FormsDesigner.Controls;
 using Calculation.Controls.Interfaces;
 using Proizvodstvo.Plugin.Client.Shedule;
-using Proizvodstvo.Plugin.Logic;
 using Calculation.Database;
 using Calculation.Database.Interfaces;
-using Calculation.Database.Server;
-using Calculation.Database.WorkModel;
 using Proizvodstvo.ObjectTypes;
-using PluginClientHelper;
-using PluginClientHelper.Calc;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -20,7 +15,6 @@ using System.Windows;
 using System.Windows.Forms;
 using GanttChart;
 using Service;
-using Calculation.Database.Printing;
 
 namespace Proizvodstvo.Plugin.Client
 {

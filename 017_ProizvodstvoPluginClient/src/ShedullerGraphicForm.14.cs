@@ -1,21 +1,14 @@
 using Calculation.Controls;
 using Calculation.Controls.Dialogs;
 using Calculation.Controls.FormsDesigner.Controls;
-using Calculation.Controls.FormsDesigner.Schema;
-using Calculation.Controls.FormsDesigner.Schema.Controls;
-using Calculation.Controls.FormsDesigner.Serializer;
 using Calculation.Controls.Interfaces;
-using Calculation.Core.Common;
 using Calculation.Database;
 using Calculation.Database.Interfaces;
 using Proizvodstvo.Plugin.Client.Shedule;
-using Proizvodstvo.Plugin.Server.Shedule;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using Calculation.Controls.SimpleControls;
 using System.Windows.Forms;
-using Calculation.Server.Module;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.Data;
 

@@ -11,7 +11,6 @@ using Calculation.Database.Service;
 using GanttChart;
 using System.ComponentModel;
 using System.Collections;
-using Calculation.Forms.Views;
 using Proizvodstvo.Plugin.Client.Shedule;
 
 

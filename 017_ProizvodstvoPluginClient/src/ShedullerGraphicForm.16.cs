@@ -1,15 +1,10 @@
 using System.Windows.Forms;
 using Calculation.BaseControls;
-using Calculation.BaseControls.IerarhyGridView;
 using Calculation.Controls;
 using Calculation.Controls.FormsDesigner.Controls;
-using Calculation.Controls.IerarhyGridView;
-using Calculation.CustomSerializing;
 using Calculation.Database;
 using Calculation.Database.Interfaces;
-using Calculation.Formulas;
 using Calculation.Service;
-using Calculation.Utils;
 
 using Calculation.Controls.Interfaces;
 

@@ -1,13 +1,8 @@
-using C1.Win.C1FlexGrid;
 using Calculation.Controls;
 using Calculation.Controls.Interfaces;
 using Calculation.Controls.FormsDesigner.Controls;
 using Calculation.Controls.FormsDesigner;
 using Calculation.Database;
-using Calculation.Helpers;
-using Calculation.UI;
-using Calculation.Controls.FormsDesigner.Data;
-using Calculation.Controls.IntKernel;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Base;
@@ -25,7 +20,6 @@ using Calculation.Database.Service;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Columns;
 using Proizvodstvo.Plugin.Client.Shedule;
-using Calculation.Controls.IntKernel.Tree;
 namespace Proizvodstvo.Plugin.Client
 {
     public partial class ShedullerGraphicForm : IxsafenToolWindow, Calculation.Database.Interfaces.ICustomCreateReports, ICustomCreateDocuments

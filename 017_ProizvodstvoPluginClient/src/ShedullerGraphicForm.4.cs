@@ -6,18 +6,14 @@ using System.Linq.Expressions;
 
 using Calculation;
 using Calculation.BaseControls;
-using Calculation.Calculator;
 using Calculation.Interfaces;
 using Calculation.Database;
 using Calculation.Database.Interfaces;
-using Calculation.Server;
-using Calculation.LinqToCalc;
 using Calculation.Controls;
 using Calculation.Controls.Dialogs;
 using Calculation.Controls.Service;
 using Calculation.Controls.FormsDesigner;
 using Calculation.Controls.FormsDesigner.Controls;
-using Calculation.Controls.StandartDialogs;
 using Calculation.Service;
 using Service;
 
@@ -29,8 +25,6 @@ using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraGrid.Columns;
 
 using GanttChart;
-using GanttChart.PlanItems;
-using GanttChart.PlanLinks;
 
 using Proizvodstvo.Plugin.Editor;
 

@@ -9,11 +9,6 @@ using Calculation.Controls.Forms;
 using Calculation.BaseControls;
 using Calculation.Database;
 using Calculation.Service;
-using Calculation.Plugin;
-using Calculation.Controls.DevExpressSvgImages;
-using Proizvodstvo.Plugin.Server.Objects;
-using Calculation.Controls.DataManager;
-using Calculation.Controls.SpreadsheetControl;
 using Proizvodstvo.Plugin.Client.Shedule;
 
 using GanttChart;

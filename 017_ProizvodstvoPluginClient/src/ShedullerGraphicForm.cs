@@ -8,9 +8,7 @@ using Calculation.Database;
 using Calculation.BaseControls;
 using Proizvodstvo.Plugin.Client.Shedule;
 using Calculation.Controls;
-using Calculation.Controls.EditorsRepository;
 using Proizvodstvo.Plugin.Server;
-using Calculation.Database.SimpleGridFilter;
 using Calculation.Service;
 using DevExpress.Utils;
 using DevExpress.XtraBars;
@@ -21,12 +19,8 @@ using DevExpress.XtraTreeList;
 using Calculation.Interfaces;
 using System.Windows.Forms;
 using GanttChart;
-using Calculation.BaseControls.ButtonsEditor;
 using Calculation.Database.Service;
-using Proizvodstvo.Plugin.Client.Resources;
 using System.ComponentModel;
-using Calculation.ExpressionService;
-using Calculation.BaseControls.GridFilter;
 
 namespace Proizvodstvo.Plugin.Client
 {

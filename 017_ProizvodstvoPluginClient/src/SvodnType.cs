@@ -1,5 +1,4 @@
 using Proizvodstvo.ObjectTypes;
-using Service.Grid;
 using Calculation.Database;
 
 namespace Proizvodstvo.Plugin.Client

@@ -2,8 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using Calculation.Database;
-using Calculation.Database.Logic;
-using Calculation.Database.Output;
 using BaseControls;
 
 

@@ -1,8 +1,4 @@
 using System;
-using Base;
-using Base.Service;
-using Base.DBObjects;
-using Calculation.DBObjects;
 using Calculation.Service;
 using System.Windows.Forms;
 using System.Data.Common;
@@ -13,8 +9,6 @@ using DevExpress.XtraTreeList.Columns;
 using Controls;
 using Calculation.Database;
 using Calculation.Database.Service;
-using Calculation.Equipment;
-using C1.NativeControls;
 
 namespace Proizvodstvo.Plugin.Client
 {

@@ -3,14 +3,11 @@ using System.Collections.Generic;
 
 using Service;
 using Calculation;
-using C1.Client;
 using Calculation.Database;
 using System.ComponentModel;
 using System.Data.SqlClient;
 using Proizvodstvo.Plugin.Client.Shedule;
 using Proizvodstvo.ObjectTypes;
-using Calculation.Proizvodstvo;
-using DBOperations;
 
 namespace Proizvodstvo.Plugin.Client
 {

@@ -4,7 +4,6 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 using System.Collections.Generic;
-using Calculation.Database.Operation;
 using System.Runtime.InteropServices;
 using Controls;
 

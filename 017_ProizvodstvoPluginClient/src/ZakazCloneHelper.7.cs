@@ -3,11 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Calculation.Database;
 using Calculation.Database.Service;
-using Calculation.Database.View;
-using Calculation.Manager;
-using Calculation.FastReport;
-using Proizvodstvo.Plugin.Client.Service;
-using Calculation.Database.Service.Loader;
 
 namespace Proizvodstvo.Plugin.Client
 {

@@ -1,12 +1,10 @@
 using System.Linq;
 using System.Windows.Forms;
 using Calculation;
-using Calculation.Classes;
 using Calculation.Database;
 using Calculation.Database.Service;
 using Controls;
 using Service;
-using Message = Controls.Service.Message;
 using Proizvodstvo.Plugin.Server;
 using Calculation.Database.Interfaces;
 

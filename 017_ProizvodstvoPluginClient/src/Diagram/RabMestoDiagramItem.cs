@@ -8,7 +8,6 @@ using Calculation.Controls.Dialogs;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Drawing.Design;
-using Calculation.Entities;
 using System.Resources;
 using Service;
 

@@ -5,7 +5,6 @@ using Calculation.Forms;
 using Calculation.Forms.Import;
 using Calculation.Service;
 using Service;
-using Service.Filter;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

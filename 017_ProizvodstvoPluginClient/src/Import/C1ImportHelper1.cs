@@ -4,12 +4,10 @@ using Calculation.Forms.Import;
 using Calculation.Forms;
 using System.ComponentModel;
 using Calculation.Service;
-using Calculation.UsersManagement.Database;
 using Calculation.Database;
 using Calculation.Database.Interfaces;
 using Proizvodstvo.Plugin.Server;
 using System.Windows.Forms;
-using Calculation.Forms.Graph;
 
 namespace Proizvodstvo.Plugin.Client.Import
 {

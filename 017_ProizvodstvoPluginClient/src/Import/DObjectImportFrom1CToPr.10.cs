@@ -1,13 +1,6 @@
-using Calculation.BaseForms;
-using Calculation.Common.Math;
 using Calculation.Database;
-using Calculation.Database.Service.Import.Attributes;
 using Calculation.Database.Service.Import;
 using Calculation.Service;
-using Calculation.Service.DefiningObject;
-using Calculation.Service.ExportOperation;
-using Calculation.Service.ExportOperation.Global;
-using Proizvodstvo.Plugin.Client.Packing;
 using System.Collections.Generic;
 
 namespace Proizvodstvo.Plugin.Client.Import

@@ -5,7 +5,6 @@ using DevExpress.XtraBars;
 using System;
 using System.Linq;
 using System.Windows.Forms;
-using Alneza.SQLAccess;
 
 namespace Proizvodstvo.Plugin.Client.Import
 {

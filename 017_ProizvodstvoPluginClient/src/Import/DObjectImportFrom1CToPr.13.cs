@@ -1,10 +1,8 @@
 using System;
 using System.Dynamic;
-using Calculation.Service.Import;
 using Calculation.Database.Service.Import;
 using Calculation.Database.Service;
 using Calculation.Service;
-using Calculation.Scripting;
 using Interfaces;
 using Calculation.Database;
 using Calculation.Database.Interfaces;

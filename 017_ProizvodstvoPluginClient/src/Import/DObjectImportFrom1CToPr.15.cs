@@ -7,7 +7,6 @@ using Calculation.Database.Service;
 using System.Data;
 using Service;
 using Calculation.Database;
-using Service.Proxy;
 
 namespace Proizvodstvo.Plugin.Client.Import
 {

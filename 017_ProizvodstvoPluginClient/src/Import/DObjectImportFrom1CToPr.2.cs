@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using Calculation.DataTransfer.ImportData1C;
 using Calculation.Service;
 using Calculation.Database;
-using Calculation.Service.Import;
 using Calculation.Database.Service.Import;
 using ObjectTypes = Proizvodstvo.ObjectTypes;
 using System.IO;

@@ -1,10 +1,8 @@
 using System;
-using Calculation.Database.Service.Report;
 using Calculation.Service;
 using Calculation.Database;
 using Calculation.Database.Service.Import;
 using Service;
-using Service.Data;
 using Calculation.Database.Service;
 using Proizvodstvo.ObjectTypes;
 

@@ -1,12 +1,8 @@
 using System;
 using Calculation.Database;
-using Calculation.Logger;
-using Calculation.Database.Service.Interfaces.Import;
-using Calculation.Database.Service.Import.DatabaseObjectImport;
 using System.Windows.Forms;
 using Calculation.Service;
 using Calculation.Database.Service.Import;
-using Calculation.Database.Configuration;
 
 namespace Proizvodstvo.Plugin.Client.Import
 {

@@ -5,26 +5,15 @@ using OfficeOpenXml.Style;
 
 using Calculation.Database;
 using Calculation.Database.Service;
-using Calculation.Database.Service.Selection;
 using Calculation.Database.Service.Import;
-using Calculation.Database.Service.Export;
-using Calculation.Database.Serialize;
-using Calculation.Database.Service.Dialog;
 using Calculation.Service;
-using Calculation.Service.Ui.Reporting;
 
-using Part_2;
 using DevExpress.XtraEditors;
-using DevExpress.Spreadsheet.Export;
 using DevExpress.XtraGrid.Views.Grid;
 using OfficeOpenXml;
-using DevExpress.XtraRichEdit.Layout;
 using DevExpress.XtraPrinting.Preview;
 using DevExpress.XtraPrinting;
-using DevExpress.XtraPrinting.Export.Pdf;
 using DevExpress.XtraRichEdit;
-using DevExpress.Office;
-using Controls.Service.Ui;
 using DevExpress.XtraTreeList.Columns;
 namespace Proizvodstvo.Plugin.Client.Import
 {

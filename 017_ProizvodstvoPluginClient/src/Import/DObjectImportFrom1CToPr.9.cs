@@ -1,12 +1,6 @@
 using Calculation.Database;
 using Calculation.Database.Service.Import;
-using Calculation.Database.Service.Search;
-using Calculation.Exceptions;
 using Calculation.Service;
-using Proizvodstvo.Extensions;
-using Proizvodstvo.Plugin.Client.Export;
-using Proizvodstvo.Plugin.Server.Service.Export;
-using Service.Service;
 using System;
 using System.Collections.Generic;
 

@@ -4,11 +4,7 @@ using Interfaces;
 using Calculation.Database.Service.Import;
 using Calculation.Service;
 using Calculation.Database;
-using Calculation.Service.Client;
-using CalculationViewClient.Printing;
-using Localization.Database;
 using Proizvodstvo.Plugin.Server;
-using Calculation.Service.Server;
 using System.Windows.Forms;
 
 namespace Proizvodstvo.Plugin.Client.Import

@@ -8,21 +8,8 @@ using Calculation.Service;
 using Calculation.Forms;
 using Calculation.Interfaces;
 using Calculation.Database.Service.Import;
-using Calculation.Database.Service.Export.Slk;
-using Alneza.FileIO;
-using Alneza.FileIO.SimpleContainerIO;
-using Alneza.FileIO.SimpleContainerIO.IFString;
-using Alneza.Files.Unit;
-using static Calculation.Database.ObjectRegion;
-using static Calculation.Database.Service.Selection;
 using System.IO.Compression;
-using static Calculation.Forms.WaitForm;
-using static Calculation.Database.Service.TexturesMergeManager;
 
-using Calculation.Database.Service.Export.Unit;
-using Calculation.Database.Service.Export.Izgib;
-using CommonService.Network;
-using CommonService.Tasks;
 using Proizvodstvo.Plugin.Server;
 
 namespace Proizvodstvo.Plugin.Client.Import

@@ -4,14 +4,11 @@ using System;
 using System.Collections.Generic;
 
 
-using XFormulas;
 
 using Calculation.Service;
 using Calculation.Database.Service.Import;
-using Calculation.Service.Import.TechDocs.Manager;
 
 using Calculation.Database;
-using Calculation.Database.Report;
 
 using DevExpress.XtraEditors;
 using Calculation.Database.Service;

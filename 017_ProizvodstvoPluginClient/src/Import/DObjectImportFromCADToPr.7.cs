@@ -1,21 +1,14 @@
 using System;
 using System.Data;
 using System.Linq;
-using Calculation.CalculationProcess;
 using Calculation.Database;
 using Calculation.Service;
 using Calculation.Database.Service.Import;
-using Calculation.Service.ArticleClassifier;
 using System.Windows.Forms;
 using DevExpress.XtraBars;
 using Calculation;
 using GanttChart;
-using Calculation.Database.Service.GroupProcess;
-using Calculation.Database.Service.Filter;
-using Calculation.Properties.Plugins;
-using Calculation.Database.Service.Schedule;
 using Calculation.Database.Service;
-using C1Plugin.Client;
 
 namespace Proizvodstvo.Plugin.Client.Import
 {

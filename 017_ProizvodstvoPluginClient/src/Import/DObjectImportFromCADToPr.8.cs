@@ -1,6 +1,5 @@
 using Calculation.Database;
 using Calculation.Database.Service.Import;
-using Calculation.Localization;
 using Calculation.Service;
 using Excel;
 using System;

@@ -9,8 +9,6 @@ using BaseControls;
 using Calculation.Database.Service;
 using DevExpress.Utils;
 using System.Data;
-using Calculation.Database.Service.Bso;
-using Calculation.Service.Xml;
 using Interfaces;
 using Service;
 

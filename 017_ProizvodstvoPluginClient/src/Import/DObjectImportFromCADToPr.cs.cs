@@ -2,7 +2,6 @@ using System;
 using Calculation.Database;
 using Calculation.Database.Service.Import;
 using Calculation.Service;
-using Calculation.Alneza;
 
 namespace Proizvodstvo.Plugin.Client.Import
 {

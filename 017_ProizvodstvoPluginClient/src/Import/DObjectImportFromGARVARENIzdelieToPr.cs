@@ -4,7 +4,6 @@ using Calculation.Database;
 using Calculation.Forms.Import;
 using Calculation.Forms;
 using System.Windows.Forms;
-using Proizvodstvo.Plugin.Server.Service;
 
 namespace Proizvodstvo.Plugin.Client.Import
 {

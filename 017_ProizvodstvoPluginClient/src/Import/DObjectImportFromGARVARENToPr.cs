@@ -4,7 +4,6 @@ using System.Linq;
 using Calculation.Service;
 using Calculation.Database;
 using Calculation.Database.Service.Import;
-using ImportServices.Macros;
 using Proizvodstvo.ObjectTypes;
 using Calculation.Interfaces;
 using Calculation.Forms;

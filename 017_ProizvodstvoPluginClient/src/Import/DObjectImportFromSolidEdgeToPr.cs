@@ -1,4 +1,3 @@
-using Base.UI;
 using Calculation.Database;
 using Calculation.Service;
 using DevExpress.XtraEditors;

@@ -1,6 +1,5 @@
 using System;
 using Calculation.Database;
-using Calculation.Database.Filter;
 using Calculation.Database.Service.Import;
 using Calculation.Interfaces;
 using Calculation.Service;

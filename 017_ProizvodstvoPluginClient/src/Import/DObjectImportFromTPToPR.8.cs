@@ -6,7 +6,6 @@ using OfficeOpenXml;
 using Calculation.Database.Service;
 
 using Calculation.Database;
-using Calculation.Database.Service.Decorations;
 
 namespace Proizvodstvo.Plugin.Client.Import
 {

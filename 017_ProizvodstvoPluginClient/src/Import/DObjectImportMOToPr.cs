@@ -3,7 +3,6 @@ using System.Linq;
 using Calculation.Database;
 using Calculation.Service;
 using Calculation.Forms;
-using Calculation.UserException;
 using Calculation.Database.Service.Import;
 
 namespace Proizvodstvo.Plugin.Client.Import

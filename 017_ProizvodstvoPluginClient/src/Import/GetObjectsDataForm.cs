@@ -6,9 +6,7 @@ using DevExpress.XtraTreeList.Nodes;
 using Calculation.BaseControls;
 using Calculation.Service;
 using Calculation.Database;
-using Calculation.Calculate;
 using Calculation.Database.Interfaces;
-using Calculation.Service.Settings;
 using System.Collections.Generic;
 using DevExpress.XtraEditors.Controls;
 

@@ -1,19 +1,11 @@
 using System;
-using Calculation.Classes;
-using Calculation.Classes.Import;
 using Calculation.Database;
 using Calculation.Database.Service;
-using Calculation.Forms.Combobox;
 using Calculation.Forms.Import;
 using Calculation.Service;
 using Alneza;
 using Interfaces;
-using Part_2;
-using Part_2.DataSets;
 using Proizvodstvo.Plugin.Server;
-using Proizvodstvo.Services;
-using cyderia.TechSostav;
-using DObjectHelper = Calculation.Database.DObjectHelper;
 
 namespace Proizvodstvo.Plugin.Client.Import
 {

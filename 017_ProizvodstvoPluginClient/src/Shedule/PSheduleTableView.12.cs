@@ -4,7 +4,6 @@ using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Menu;
 using DevExpress.XtraGrid.Views.Grid;
-using DevExpress.XtraGrid.Views.Grid.Handler;
 using DevExpress.XtraPrinting;
 using Proizvodstvo.Plugin.Server;
 using Service;

@@ -7,7 +7,6 @@ using Calculation.Interfaces;
 using Calculation.Service;
 using DevExpress.XtraGrid.Views.Grid;
 using Proizvodstvo.ObjectTypes;
-using Proizvodstvo.Types;
 using Service;
 using System.Windows.Forms;
 

@@ -2,34 +2,20 @@ using System;
 using System.Windows.Forms;
 
 using DevExpress.Utils.Drawing;
-using DevExpress.Utils.Paint;
 using DevExpress.XtraEditors;
-using DevExpress.XtraEditors.Design;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Nodes;
 using DevExpress.XtraTreeList.ViewInfo;
-using DevExpress.XtraTreeList.StyleFormatConditions;
 using DevExpress.XtraPrinting;
 
 using Proizvodstvo.Plugin.Server;
 using Calculation.Database;
-using Calculation.Interface;
 using Calculation.Controls;
-using Calculation.Controls.View;
-using IxsafenClientService = Calculation.Services.IxsafenClientService;
 using Service;
-using Calculation.DatabaseDesigner.ViewProperty;
-using BaseControls.Controls;
-using Calculation.InterfaceDescription;
 using Calculation.Controls.FormsDesigner;
-using Calculation.Controls.FormsDesigner.Toolbox;
-using Calculation.Controls.FormsDesigner.Forms;
 using Calculation.Controls.FormsDesigner.Controls;
-using Calculation.Controls.FormsDesigner.Actions;
 using GanttChart;
-using Controls.WorkCalendar;
 using DevExpress.XtraGrid.Columns;
-using J_Shedule;
 namespace Proizvodstvo.Plugin.Client.Shedule
 {
     /// <summary>

@@ -1,10 +1,8 @@
 using Calculation;
-using Calculation.Actions;
 using Calculation.Controls;
 using Calculation.Controls.FormsDesigner.Controls;
 using Calculation.Database;
 using Calculation.Database.Service;
-using Calculation.UniversalAction;
 using Proizvodstvo.ObjectTypes;
 using Service;
 using System;

@@ -9,7 +9,6 @@ using Calculation;
 using Calculation.Controls;
 using Calculation.Database;
 using Calculation.Interfaces;
-using Calculation.Tools;
 using PartNamespace2;
 using Proizvodstvo.Plugin.Server;
 using DevExpress.Utils;

@@ -2,9 +2,7 @@ using System;
 using System.Windows.Forms;
 using Calculation;
 using Service;
-using Proizvodstvo.Plugin.Service;
 using Calculation.Database;
-using Proizvodstvo.Plugin.Server.Shedule;
 using Calculation.Controls;
 
 namespace Proizvodstvo.Plugin.Client.Shedule

@@ -5,23 +5,14 @@ using Calculation.Database;
 using Calculation;
 using DevExpress.XtraBars;
 using DevExpress.XtraTreeList;
-using Calculation.Forms.FilterGlobal;
 using System.Linq.Expressions;
 using Calculation.Controls;
-using Calculation.Forms.Help;
 using DevExpress.XtraPrinting;
 
 using Service;
-using Service.Query;
 
 using Calculation.Interfaces;
-using Calculation.Packages;
-using Proizvodstvo.Database;
-using Calculation.Spreads;
 using BaseControls;
-using StandardPackages;
-using DevExpress.XtraPrinting.Localization;
-using DevExpress.XtraPrintingLinks;
 using Calculation.Properties;
 
 namespace Proizvodstvo.Plugin.Client.Shedule

@@ -13,7 +13,6 @@ using Calculation.Database.Filters;
 using Calculation.Controls.Interfaces;
 using DevExpress.Utils;
 using System.Windows.Forms.Design;
-using Interface.Enterprise;
 
 namespace Proizvodstvo.Plugin.Client.Shedule
 {

@@ -1,8 +1,4 @@
-using Calculation.Controls.FormsDesigner.Objects;
 using Calculation.Database;
-using Calculation.Formats;
-using Calculation.Model.Planning;
-using Calculation.Model.Production;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using Microsoft.CSharp.RuntimeBinder;

@@ -1,5 +1,4 @@
 using Calculation.Database;
-using Calculation.Output;
 using Proizvodstvo.Plugin.Server;
 using Service;
 using System.Collections.Generic;

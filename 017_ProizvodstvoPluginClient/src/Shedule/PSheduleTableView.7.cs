@@ -11,14 +11,8 @@ using DevExpress.XtraTreeList.Nodes;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
-using Calculation.Database.EventServices;
 using System.Timers;
-using Calculation.AppLib;
 
-using Proizvodstvo.Plugin.Client.Performance;
-using Proizvodstvo.Plugin.Shedule;
-using ganttchartnet;
-using GeneratedCode.Metadata;
 
 namespace Proizvodstvo.Plugin.Client.Shedule
 {

@@ -1,10 +1,7 @@
 using System.Collections.Concurrent;
 using System.Linq;
-using Calculation.Classes;
 using Calculation.Database;
-using Calculation.Database.Dates;
 using System.Windows.Forms;
-using Calculation.Controls.FormObjects.Rows;
 
 namespace Proizvodstvo.Plugin.Client.Shedule
 {

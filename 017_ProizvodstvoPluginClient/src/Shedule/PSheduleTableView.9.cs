@@ -9,9 +9,6 @@ using Calculation.Controls.FormsDesigner;
 using Calculation.Controls.FormsDesigner.Controls;
 using Service;
 using DevExpress.XtraPrinting.Native;
-using MathLibrary;
-using C1.Win.C1FlexGrid.Util;
-using Calculation.ControlConstructor;
 using Proizvodstvo.ObjectTypes;
 
 namespace Proizvodstvo.Plugin.Client.Shedule

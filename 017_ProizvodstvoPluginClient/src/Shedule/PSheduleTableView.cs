@@ -15,14 +15,7 @@ using Proizvodstvo.Plugin.Client;
 using DevExpress.XtraBars;
 using Proizvodstvo.Plugin.Server;
 using DevExpress.XtraGrid;
-using Proizvodstvo.Plugin.Client.Plane;
-using Calculation.Controls.FormsDesigner.Forms;
 using DevExpress.XtraGrid.Views.Base;
-using Proizvodstvo.Plugin.Client.RabMesto;
-using Proizvodstvo.Plugin.Client.Schedule;
-using Proizvodstvo.Plugin.Client.Order;
-using Proizvodstvo.Plugin.Client.Analysis;
-using C1Plugin.Client;
 
 namespace Proizvodstvo.Plugin.Client.Shedule
 {

@@ -1,23 +1,14 @@
 using System;
 using Calculation;
-using Calculation.Controller;
 using Calculation.Controls;
-using Calculation.Controls.BackForm;
 using Calculation.Controls.FormsDesigner.Controls;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using Calculation.Database;
-using Calculation.Plugins;
-using Calculation.Service.Helpers;
-using DevExpress.Data.PivotGrid;
 using DevExpress.XtraBars;
 using DevExpress.XtraGrid;
-using Calculation.Reports.PageDesigner.AllControls;
-using Proizvodstvo.Plugin.Server.Shedule;
-using Proizvodstvo.Plugin.Server.Shedule.Documents;
 using DevExpress.XtraGrid.Columns;
-using DevExpress.XtraGrid.Repository;
 
 namespace Proizvodstvo.Plugin.Client.Shedule
 {

@@ -6,16 +6,13 @@ using System.Linq;
 using System.Windows.Forms;
 using DevExpress.LookAndFeel;
 using DevExpress.Utils.Drawing;
-using DevExpress.Utils.Paint;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Drawing;
 using DevExpress.XtraEditors.ViewInfo;
 using Calculation.BaseControls;
-using Calculation.Code;
 using Calculation.Controls;
 using Calculation.Controls.FormsDesigner.Controls;
 using Calculation.Database;
-using Proizvodstvo.Shedule;
 using GanttChart;
 
 namespace Proizvodstvo.Plugin.Client.Shedule

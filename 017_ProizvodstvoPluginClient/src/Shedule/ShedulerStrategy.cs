@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Proizvodstvo.Database;
 using Calculation.Database;
 using System.Windows.Forms;
-using Proizvodstvo.Interfaces;
 using Service;
 
 

@@ -4,7 +4,6 @@ using Calculation.Database.Filters;
 using Calculation.Database;
 using System.Drawing;
 using System.Windows.Forms;
-using Velnoro.Devexpress.ExpressionEditor;
 using Calculation.Controls.DataGrid;
 
 namespace Proizvodstvo.Plugin.Client.Shedule

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Calculation.Controls;
 using Calculation.Database;
-using Calculation.Types;
 using Calculation.Service;
 
 

@@ -2,21 +2,14 @@ using System;
 using Calculation.Database;
 using Calculation.Controls;
 using System.Windows.Forms;
-using Calculation.Classes;
 using Calculation;
 using System.Drawing;
-using DevExpress.Printing;
 using Service;
-using Proizvodstvo.Plugin.Client.Properties;
 using Alneza;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Nodes.Operations;
 using System.Data.OleDb;
 using DevExpress.XtraEditors;
-using Gantt_Chart.Main;
-using GanttChart.Client;
-using Calculation.Controls.Editors;
-using C1Plugin.Client;
 using DevExpress.XtraPrinting;
 
 namespace Proizvodstvo.Plugin.Client.WorkerTabel
