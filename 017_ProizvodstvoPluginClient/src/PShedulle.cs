@@ -1,17 +1,13 @@
 using Calculation;
 using Calculation.Controls;
 using Calculation.Controls.FormsDesigner.Controls;
-using Calculation.Data;
 using Calculation.Database;
 using PartNamespace2;
 using Proizvodstvo.ObjectTypes;
 using Proizvodstvo.Plugin.Client.Shedule;
-using ProizvodstvoExt;
 using Service;
-using Service.Tools;
 using System;
 using System.Collections.Generic;
-using static Proizvodstvo.ObjectTypes.Un.UnNamespace;
 
 namespace Proizvodstvo.Plugin.Client
 {
@@ -19,8 +15,6 @@ namespace Proizvodstvo.Plugin.Client
     {
         internal ShedulerData SD;
         public ShedulerOptions SO;
-        public ObjectBaseList DocPlanes { get; set; }
-        public ContentObjectRow ContentObjectRow { get; set; }
         public Dictionary<Guid, POperTime> virtualOperTimes = new Dictionary<Guid, POperTime>();
         private ObjectBaseList operRowsVirtual = new ObjectBaseList();
         private Dictionary<Guid, Row> operRowsVirtualDict = new Dictionary<Guid, Row>();

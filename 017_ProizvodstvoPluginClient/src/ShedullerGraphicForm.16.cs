@@ -1,15 +1,10 @@
 using System.Windows.Forms;
 using Calculation.BaseControls;
-using Calculation.BaseControls.IerarhyGridView;
 using Calculation.Controls;
 using Calculation.Controls.FormsDesigner.Controls;
-using Calculation.Controls.IerarhyGridView;
-using Calculation.CustomSerializing;
 using Calculation.Database;
 using Calculation.Database.Interfaces;
-using Calculation.Formulas;
 using Calculation.Service;
-using Calculation.Utils;
 
 using Calculation.Controls.Interfaces;
 
@@ -24,6 +19,7 @@ namespace Proizvodstvo.Plugin.Client
         private enum ChangeItemType
         {
             Selected,
+            Group = Selected,
             RabMestoLeft,
             RabMestoRigth,
             AllLeft,
