@@ -291,7 +291,8 @@ namespace Calculation
 
 		public void AddDocument(object control)
 		{
-			AddDockControl((IxsafenToolWindow)control, DockState.Document);
+			// a control that is no tool window (a report's preview) is shown in an application window
+			AddDockControl(control as IxsafenToolWindow ?? new Calculation.Controls.CommonControls.AppWindow(this) { Child = (Control)control }, DockState.Document);
 		}
 
 		public override bool Execute(ICommand sender)

@@ -902,6 +902,9 @@ namespace Calculation.Database
 			writer.WriteAttributeString("ProductId", ProductId.ToString());
 			if ((int)ObjectFlags != 0)
 				writer.WriteAttributeString("ObjectFlags", ((int)ObjectFlags).ToString());
+			// the chapter of a row sent as XML (a document of a sub-chapter keeps no static chapter id)
+			if (ChapterId != Guid.Empty)
+				writer.WriteAttributeString("ChapterId", ChapterId.ToString());
 		}
 
 		public override void ReadAttributes(XmlReader reader)
@@ -913,6 +916,9 @@ namespace Calculation.Database
 			val = reader.GetAttribute("ObjectFlags");
 			if (val != null)
 				ObjectFlags = (ObjectFlags)int.Parse(val);
+			val = reader.GetAttribute("ChapterId");
+			if (val != null)
+				ChapterId = new Guid(val);
 		}
 
 		/// <summary>

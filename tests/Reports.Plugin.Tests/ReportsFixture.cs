@@ -1,11 +1,11 @@
-using System.Reflection;
+using System.IO;
+using Calculation.Interfaces;
 using Calculation;
 using Calculation.Database;
 using Service;
 
 /// <summary>
-/// The client fixture on the port and databases of the reports tests, with the reports plugins loaded: the server's
-/// from Plugins beside VelraTro.exe, the client's from the output folder, which becomes the client's plugins folder.
+/// The client with the reports plugin against a server with its server half, on port 35600 and databases velratro_reports*.
 /// </summary>
 [Xunit.CollectionDefinition("reports")]
 public class ReportsCollection : Xunit.ICollectionFixture<ReportsFixture>
@@ -16,9 +16,15 @@ public class ReportsFixture : ClientFixture
 {
     public ReportsFixture() : base(35600, "velratro_reports")
     {
-        ApplicationOptions.PluginsPath = Folder;
-        // the program's own loading of Plugins\*.Client.dll, as the main window does at its start
-        typeof(MainForm).GetMethod("LoadPlugins", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+        // as Program.Main sets it; report scripts are compiled against the program's libraries found there
+        ApplicationOptions.ProgramPath = Folder + "\\";
+    }
+
+    // with the script a new template starts with, which the plugin reads from its folder
+    protected override void AddPlugins(string folder)
+    {
+        base.AddPlugins(folder);
+        File.Copy(Path.Combine(Folder, "Plugins", "ReportTemplate.txt"), folder + "ReportTemplate.txt");
     }
 
     /// <summary>
@@ -28,7 +34,24 @@ public class ReportsFixture : ClientFixture
     {
         LoggedIn();
         if (DataSchema.Instance.ActivePart?.Id != SystemConsts.ProizvodstvoPart)
+        {
             AlnezaClient.OpenPart(SystemConsts.ProizvodstvoPart);
+            if (!reloaded)
+            {
+                // the chapters the plugin has just added get their row classes from the server, as at the next login
+                reloaded = true;
+                IDatabaseConnector connector = DatabaseHelper.Connector;
+                connector.GetService<IConfigChanged>().ReloadConfig(SystemConsts.ProizvodstvoPart);
+                IGetAssembies assemblies = connector.GetService<IGetAssembies>();
+                foreach (string name in assemblies.GetDataAssemblies())
+                    File.WriteAllBytes(ApplicationOptions.DataPath + name, assemblies.GetAssembly(name));
+                DataTypes.LoadTypes();
+                Form.Execute(Form.FindCommand("Part_Close"));
+                AlnezaClient.OpenPart(SystemConsts.ProizvodstvoPart);
+            }
+        }
         return DataSchema.Instance.ActivePart;
     }
+
+    private bool reloaded;
 }

@@ -14,8 +14,22 @@ namespace DevExpress.XtraBars
             BeginGroup = beginGroup;
         }
 
+        // The entry of a link already in the bar: its BeginGroup is the link's.
+        internal LinkPersistInfo(BarItemLink link)
+            : this(link.Item, link.BeginGroup)
+        {
+            this.link = link;
+        }
+
+        private readonly BarItemLink link;
+        private bool beginGroup;
+
         public BarItem Item { get; }
 
-        public bool BeginGroup { get; set; }
+        public bool BeginGroup
+        {
+            get { return beginGroup; }
+            set { beginGroup = value; if (link != null) link.BeginGroup = value; }
+        }
     }
 }

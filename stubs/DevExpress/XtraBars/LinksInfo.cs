@@ -12,6 +12,14 @@ namespace DevExpress.XtraBars
             this.links = links;
         }
 
+        /// <summary>
+        /// The entry of the owner's link at the index, whichever way the link was added.
+        /// </summary>
+        public new LinkPersistInfo this[int index]
+        {
+            get { return new LinkPersistInfo(links[index]); }
+        }
+
         public void AddRange(LinkPersistInfo[] infos)
         {
             foreach (LinkPersistInfo info in infos) Add(info);
