@@ -152,7 +152,9 @@ namespace QuadeDor.Export
 
 			excelPackage.SaveAs(new FileInfo(filename));
 
-			System.Diagnostics.Process.Start(filename);
+			// opened by the program the shell associates with .xlsx; Mono has no such association on Linux
+			if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+				System.Diagnostics.Process.Start(filename);
 		}
 
 		private void ExportItem(ExcelWorksheet sheet, BaseItem item, List<decimal> x, List<decimal> y, int index)
