@@ -290,7 +290,9 @@ namespace QuadeDor
             barItems.ItemLinks.Add(ctxItem);
 
             DataChartItem chartItem = new DataChartItem();
-            chartItem.InitNew(true);
+            // the menu takes only its name and image; Mono's charting library throws NotImplementedException on a series
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                chartItem.InitNew(true);
             ctxItem = new DevExpress.XtraBars.BarButtonItem();
             ctxItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(item_ItemClick);
             ctxItem.Glyph = chartItem.Image;
