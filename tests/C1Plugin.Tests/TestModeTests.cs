@@ -43,13 +43,13 @@ public class TestModeTests
         ((DObject)answer).Save(ApplicationOptions.DataPath + "test.dobj");
     }
 
-    private static DObjectImportForm[] Windows()
+    internal static DObjectImportForm[] Windows()
     {
         return Dialogs.All(Calculation.Controls.ServiceManager.Instance.MainForm).OfType<DObjectImportForm>().ToArray();
     }
 
     // The import window the finished task opens, once the client's queue has run it.
-    private static DObjectImportForm ImportWindow(DObjectImportForm[] before)
+    internal static DObjectImportForm ImportWindow(DObjectImportForm[] before)
     {
         DateTime deadline = DateTime.Now.AddSeconds(30);
         while (DateTime.Now < deadline)

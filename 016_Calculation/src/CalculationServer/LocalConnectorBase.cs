@@ -1077,8 +1077,8 @@ namespace CalculationServer
                 throw new Exception("Попытка сохранить свойство объекта взятого на изменение другим пользователем");
             string parentType = DatabaseHelper.GetTableNameForObject(parent);
             DeleteProperty(prop, false, connection, properties);
-            if (prop.ObjectId == Guid.Empty)
-                prop.ObjectId = Guid.NewGuid();
+            // One record per parent and name: a copy saved under another parent (check-in) takes an id of its own.
+            prop.ObjectId = Guid.NewGuid();
             string text = "INSERT INTO `Properties` (`Id`, `ParentObjId`, `ParentType`, `TypeId`, `PropName`, `PropValue`, `PropStringValue`, `PropDoubleValue`, `PropLinkValue`, `ObjectFlags`, `PropDateValue`) " +
                 "VALUES (@Id, @ParentObjId, @ParentType, @TypeId, @PropName, @PropValue, @PropStringValue, @PropDoubleValue, @PropLinkValue, @ObjectFlags, @PropDateValue)";
             using (DbCommand command = LC.CreateCommand(text, connection))

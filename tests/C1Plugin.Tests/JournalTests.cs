@@ -1,0 +1,78 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using C1.Plugin;
+using Calculation;
+using Calculation.Database;
+using Calculation.Forms.Import;
+using Calculation.Interfaces;
+using Calculation.Service;
+using Service;
+using Xunit;
+
+/// <summary>
+/// The journal of imports (chapter ImportChanges): a package from 1C is kept as a row with the package on it.
+/// </summary>
+[Collection("c1")]
+public class JournalTests
+{
+    private readonly MainForm form;
+
+    public JournalTests(C1Fixture fixture)
+    {
+        form = fixture.LoggedIn();
+        C1Plugin.Instance.Options.TestMode = true;
+        C1Plugin.Instance.Options.ConnectType = C1ConnectType.None;
+        if (DataSchema.Instance.ActivePart == null)
+            AlnezaClient.OpenPart(SystemConsts.ProizvodstvoPart);
+        if (Part.ActivePart.FindChapter(GuidHelper.ImportChanges) == null)
+            AddJournal(Part.ActivePart);
+    }
+
+    // The journal chapter as the configurator makes it; the client then takes the row classes the server rebuilt.
+    private static void AddJournal(Part part)
+    {
+        BaseChapter main = part.FindChapter("Main");
+        ChapterElement chapter = new ChapterElement(main, "ImportChanges", "Журнал импорта");
+        chapter.Connector = DatabaseHelper.Connector;
+        chapter.InitNew();
+        chapter.Part = part;
+        chapter.ProductId = GuidHelper.ImportChanges;
+        chapter.VersionId = Guid.NewGuid();
+        chapter.ObjectId = chapter.VersionId;
+        chapter.ChapterEditMode = EditMode.CheckOut;
+        chapter.Properties.Add(new PropertyTemplate("Name", "Наименование") { Type = PropertyType.String });
+        chapter.Properties.Add(new PropertyTemplate("ImportType", "Тип импорта") { Type = PropertyType.String });
+        chapter.Properties.Add(new PropertyTemplate("Applyed", "Применен") { Type = PropertyType.Bool });
+        main.Chapters.Add(chapter);
+        chapter.Create();
+        IDatabaseConnector connector = DatabaseHelper.Connector;
+        connector.GetService<IConfigChanged>().ReloadConfig(part.Id);
+        IGetAssembies assemblies = connector.GetService<IGetAssembies>();
+        foreach (string name in assemblies.GetDataAssemblies())
+            File.WriteAllBytes(ApplicationOptions.DataPath + name, assemblies.GetAssembly(name));
+        DataTypes.LoadTypes();
+    }
+
+    [Fact]
+    public void PackageFrom1CIsKeptAsAJournalRow()
+    {
+        dynamic answer = new DObject();
+        dynamic material = answer.AddChild();
+        material.Code = "А-7";
+        material.Name = "Лист 2мм";
+        ((DObject)answer).Save(ApplicationOptions.DataPath + "test.dobj");
+        var before = TestModeTests.Windows();
+        Dialogs.Answer<GetChapterDataForm>(DialogResult.OK, f => ((Button)f.Controls.Find("bGet", true)[0]).PerformClick());
+        Dialogs.Run(() => form.Execute(form.FindCommand("1C_Chapter")));
+
+        Row row = TestModeTests.ImportWindow(before).ImportRow;
+        Assert.Equal("1C", row["ImportType"]);
+        Assert.Equal("А-7 - Лист 2мм", row["Name"]);
+        // the package is kept on the checked-in row as the journal's editor reads it
+        BaseProperty body = DatabaseHelper.Connector.LoadProperty(row, DObjectImportForm.ImportBody, ObjectType.Row);
+        DObject package = DObject.Load(new DataFile(new IxsafenStream(body.DataValue)).MemoryStream);
+        Assert.Equal("А-7", package.Childs.Single().GetValue("Code"));
+    }
+}
