@@ -15,6 +15,15 @@ namespace Microsoft.Office.Interop.Excel
         void Quit();
     }
 
+    public interface Workbook
+    {
+        object ActiveSheet { get; }
+    }
+
+    public interface Worksheet : _Worksheet
+    {
+    }
+
     public interface _Worksheet
     {
         string Name { get; set; }
@@ -30,5 +39,6 @@ namespace Microsoft.Office.Interop.Excel
         object Value2 { get; set; }
         Range this[object RowIndex, object ColumnIndex] { get; }
         object get_Value(object RangeValueDataType);
+        object ClearContents();
     }
 }
