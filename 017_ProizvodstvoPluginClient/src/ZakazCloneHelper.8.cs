@@ -1,18 +1,16 @@
 using System.Linq;
 using System.Windows.Forms;
 using Calculation;
-using Calculation.Classes;
 using Calculation.Database;
 using Calculation.Database.Service;
 using Controls;
 using Service;
-using Message = Controls.Service.Message;
 using Proizvodstvo.Plugin.Server;
 using Calculation.Database.Interfaces;
 
 namespace Proizvodstvo.Plugin.Client
 {
-    public class ZakazCloneHelper : CloneHelper
+    public partial class ZakazCloneHelper : CloneHelper
     {
         public override bool CheckCloneRow(Row row)
         {
