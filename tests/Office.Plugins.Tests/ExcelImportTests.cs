@@ -118,6 +118,8 @@ public class ExcelImportTests
         string file = Workbook(new object[] { "Код", "Наименование" }, new object[] { "K1", "Без ключа" });
 
         NotifyException error = Assert.Throws<NotifyException>(() => Import(file, new[] { "Код", "", "" }, new[] { "Наименование", "", "" }));
+        // the message comes out of the dialog's closing, which leaves it shown
+        Application.OpenForms.Cast<Form>().Single(f => f.Visible && f.Modal).Dispose();
 
         Assert.StartsWith("Ключевое поле не выбрано", error.Message);
         Assert.Null(Find(fixture.Goods, "Code", "K1"));
