@@ -183,7 +183,9 @@ namespace Mail.Plugin.Server
                 if (string.IsNullOrEmpty(login))
                 {
                     LogManager.Add("Используем пользователя по умолчанию");
-                    smtpClient.UseDefaultCredentials = true;
+                    // Mono has no default credentials (setting them throws): there the message goes without any.
+                    if (Type.GetType("Mono.Runtime") == null)
+                        smtpClient.UseDefaultCredentials = true;
                 }
                 else
                 {
