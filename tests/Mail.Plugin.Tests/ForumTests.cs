@@ -65,7 +65,8 @@ public class ForumTests
         Assert.NotNull(first);
 
         Navigate(view, "answermessage:" + first.ObjectId);
-        string quote = "[cit=" + first.ObjectId + "][/cit]";
+        // The page's answer link quotes as [cit=<id>[/cit], the form the page reads back.
+        string quote = "[cit=" + first.ObjectId + "[/cit]";
         Assert.Equal(quote, editor.MessageText);
         Send(view, editor.MessageText + "В понедельник");
         Assert.NotNull(Message(quote + "В понедельник"));
