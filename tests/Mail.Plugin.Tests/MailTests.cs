@@ -72,7 +72,10 @@ public class MailTests
         // as the card's links tab adds a user to the event
         DatabaseHelper.Connector.SaveLink(ev.AddLink(DatabaseHelper.Connector.CurrentUser.UserObject));
 
-        Assert.True(events.DoAction("Прием", null, new EventData(employee)));
+        // The event's users are found through its links, which a content cache resolves (as the script connector's does).
+        Row loaded = events.ReloadRows(null).Cast<Row>().Single(r => (string)r["Name"] == "Прием");
+        var cached = (EventRow)new ContentObjectRow().AddAllRows(loaded, false, true);
+        Assert.True(cached.DoAction(null, new List<EventData> { new EventData(employee) }));
         MailRow row = Assert.Single(Mails("Принят"));
         Assert.StartsWith("Принят сотрудник", row.Body);
         Assert.Contains("obj:" + ((ObjectBase)employee.Chapter.IChapter).ProductId + "." + employee.ObjectId, row.Body);
