@@ -161,6 +161,8 @@ namespace Calculation
 			DataSchema.Instance.Connector = connector;
 			DatabaseHelper.Connector = connector;
 			projectOpened = true;
+			// The user the plugins' options are kept for (BasePluginOptions).
+			ApplicationOptions.CurrentUser = userCaption;
 
 			Options.Instance.LoadDBOptions();
 			DataSchema.Instance.Load();

@@ -27,9 +27,6 @@ public class MailFixture : ClientFixture
 
     public ContentForm MailExplorer()
     {
-        // Plugin options are kept per user; the client sets the name at login on another branch (issue of the client).
-        if (ApplicationOptions.CurrentUser == "")
-            ApplicationOptions.CurrentUser = User.CurrentUser.UserCaption;
         ContentForm content = Explorer();
         if (!mailConfigured)
         {
