@@ -1,7 +1,6 @@
 using System;
 using Calculation.Controls;
 using Calculation.Controls.CommonControls;
-using Calculation.Database;
 using Calculation.Interfaces;
 using Mail.Plugin.Server;
 using Service;
