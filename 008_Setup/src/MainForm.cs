@@ -13,7 +13,10 @@ using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using Calculation.Service;
+using Calculation.Database;
 using Setup.Elements;
+using File = System.IO.File;
+using Directory = System.IO.Directory;
 using Setup.Properties;
 using System.Security.Principal;
 using System.Net.NetworkInformation;
@@ -358,7 +361,7 @@ namespace Setup
             if (!SettingsFile.Default.ClientInstall && !SettingsFile.Default.AutomaticUpdate)
             {
                 bool hasService = false;
-                foreach (ServiceController sc in ServiceController.GetServices())
+                foreach (ServiceController sc in SetupProcess.GetServices())
                 {
                     if (sc.ServiceName == "VelraTroService")
                     {
@@ -398,7 +401,7 @@ namespace Setup
                     }
                 }
                 hasService = false;
-                foreach (ServiceController sc in ServiceController.GetServices())
+                foreach (ServiceController sc in SetupProcess.GetServices())
                 {
                     if (sc.ServiceName == "AlnezaClientService")
                     {
@@ -418,7 +421,7 @@ namespace Setup
                 }
 
                 hasService = false;
-                foreach (ServiceController sc in ServiceController.GetServices())
+                foreach (ServiceController sc in SetupProcess.GetServices())
                 {
                     if (sc.ServiceName == "AlnezaRestartService")
                     {

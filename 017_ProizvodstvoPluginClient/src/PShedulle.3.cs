@@ -4,15 +4,13 @@ using Calculation;
 using Calculation.Database;
 using BaseControls;
 using Controls;
-using Controls.Service;
 using Service;
 using PartNamespace2;
-using C1Plugin.Client;
 using Calculation.Service;
 
 namespace Proizvodstvo.Plugin.Client
 {
-    public class PShedulle : DBW_Schedule
+    public partial class PShedulle : DBW_Schedule
     {
         /// <summary>
         /// Handler for row change notifications. Logs a separator, a caption and the current stack

@@ -7,11 +7,10 @@ using Calculation.Database.Service;
 using System.Data;
 using Service;
 using Calculation.Database;
-using Service.Proxy;
 
 namespace Proizvodstvo.Plugin.Client.Import
 {
-    public class DObjectImportFrom1CToPr : DObjectImportBase
+    public partial class DObjectImportFrom1CToPr : DObjectImportBase
     {
         public override void Prepare(DObject obj)
         {

@@ -1,26 +1,14 @@
 using Calculation.Database;
 using Calculation.Database.Service.Import;
-using Calculation.Database.Service.Search;
-using Calculation.Exceptions;
 using Calculation.Service;
-using Proizvodstvo.Extensions;
-using Proizvodstvo.Plugin.Client.Export;
-using Proizvodstvo.Plugin.Server.Service.Export;
-using Service.Service;
 using System;
 using System.Collections.Generic;
 
 
 namespace Proizvodstvo.Plugin.Client.Import
 {
-    public class DObjectImportFrom1CToPr : DObjectImportBase
+    public partial class DObjectImportFrom1CToPr : DObjectImportBase
     {
-        Dictionary<string, ObjectBase> operTypesDict;
-        Dictionary<string, ObjectBase> materialGroupDict;
-        Dictionary<string, ObjectBase> rabMestoDict;
-        Dictionary<string, Row> izdelia;
-        ObjectBaseList zakazs;
-        Dictionary<string, string> izdDescriptions;
 
         public void SetSubZakazObject(Row parentRow, Row row, DObject obj)
         {
