@@ -158,5 +158,8 @@ public class MailTests
         }
         ListViewItem item = list1.Items.Cast<ListViewItem>().Single(x => x.Text == "Входящие");
         Assert.Equal("1", item.SubItems[1].Text);
+        // A folder picked in the list opens in the explorer.
+        item.Selected = true;
+        Assert.Same(folder, content.SelectedChapter);
     }
 }
