@@ -1,18 +1,11 @@
-using Calculation.BaseForms;
-using Calculation.Common.Math;
 using Calculation.Database;
-using Calculation.Database.Service.Import.Attributes;
 using Calculation.Database.Service.Import;
 using Calculation.Service;
-using Calculation.Service.DefiningObject;
-using Calculation.Service.ExportOperation;
-using Calculation.Service.ExportOperation.Global;
-using Proizvodstvo.Plugin.Client.Packing;
 using System.Collections.Generic;
 
 namespace Proizvodstvo.Plugin.Client.Import
 {
-	public class DObjectImportFrom1CToPr : DObjectImportBase
+	public partial class DObjectImportFrom1CToPr : DObjectImportBase
 	{
 		/// <summary>
 		/// Filled lazily from the Descriptions table on first call and reused for every later row;
