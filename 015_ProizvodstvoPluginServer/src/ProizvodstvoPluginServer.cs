@@ -1,6 +1,8 @@
 using System.Threading;
 using Calculation.Interfaces;
 using Calculation.Service;
+using Calculation.Database;
+using Service;
 using System.Net.Sockets;
 using Proizvodstvo.MobileServer.Interfaces;
 using Zyan.Communication.Protocols.Tcp;
@@ -10,7 +12,8 @@ using Zyan.Communication.Protocols;
 namespace Proizvodstvo.Plugin.Server
 {
     /// <summary>
-    /// Plugin entry points: the mobile server starts with the plugin and stops with it.
+    /// Plugin entry points: the production part is configured and the mobile server started with the plugin; the
+    /// mobile server stops with it.
     /// </summary>
     public class ProizvodstvoPluginServer : IServerPlugin, IClosePlugin
     {
@@ -18,6 +21,9 @@ namespace Proizvodstvo.Plugin.Server
 
         void IServerPlugin.InitPlugin()
         {
+            // In the server, the production part gets what it lacks of the plugin's configuration.
+            if (DataSchema.Instance != null && DataSchema.Instance.Server && DataSchema.Instance.Parts.FindById(SystemConsts.ProizvodstvoPart) is Part part)
+                PartConfiguration.Apply(part, DataSchema.Instance.Connector);
             MobileServer.Init();
         }
 

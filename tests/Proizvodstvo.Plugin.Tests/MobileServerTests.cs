@@ -23,29 +23,6 @@ public class MobileServerTests
         this.server = server;
     }
 
-    // A chapter of part 2 with string properties, as the configurator makes one.
-    private static ChapterElement Chapter(RemoteConnector connector, Part part, string type, params string[] properties)
-    {
-        ChapterElement chapter = part.FindChapter(type) as ChapterElement;
-        if (chapter != null)
-            return chapter;
-        chapter = new ChapterElement(part.FindChapter("Main"), type, type);
-        chapter.Connector = connector;
-        chapter.InitNew();
-        chapter.Part = part;
-        chapter.ProductId = Guid.NewGuid();
-        chapter.VersionId = Guid.NewGuid();
-        chapter.ObjectId = chapter.VersionId;
-        chapter.ChapterType = ChapterType.NonVersionable;
-        foreach (string name in properties)
-            chapter.Properties.Add(new PropertyTemplate(name, name) { Type = PropertyType.String });
-        part.FindChapter("Main").Chapters.Add(chapter);
-        chapter.Create();
-        connector.GetService<IConfigChanged>().ReloadConfig(part.Id);
-        ProductionServerFixture.ReloadRowClasses(connector);
-        return chapter;
-    }
-
     private static void Add(ChapterElement chapter, string name, string barCode)
     {
         Row row = chapter.CreateObject() as Row;
@@ -60,8 +37,9 @@ public class MobileServerTests
         RemoteConnector client = server.OpenClient();
         Part part = DataSchema.Instance.Parts.FindById(SystemConsts.ProizvodstvoPart) as Part;
         part.Load();
-        ChapterElement rabMesto = Chapter(client, part, "RabMesto", "Name", "BarCode");
-        ChapterElement worker = Chapter(client, part, "Worker", "Name", "BarCode");
+        // the chapters come with the plugin's configuration of the part
+        var rabMesto = (ChapterElement)part.FindChapter("RabMesto");
+        var worker = (ChapterElement)part.FindChapter("Worker");
         Add(rabMesto, "Станок 1", "RM2");
         Add(worker, "Петров", "W1");
         Add(rabMesto, "Станок 2", "");

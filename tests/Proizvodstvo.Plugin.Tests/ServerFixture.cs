@@ -57,7 +57,7 @@ public class ProductionServerFixture : IDisposable
         try
         {
             WaitForPort(Port + 101, 180);
-            WaitForPort(MobilePort, 60);
+            WaitForPort(MobilePort, 180);
         }
         catch
         {

@@ -362,6 +362,8 @@ namespace Calculation.Database
             if (part != null)
                 if (part.Code != null && part.Code != string.Empty && !isVirt)
                 {
+                    // the namespaces below import System.Drawing, which Mono's compiler does not reference by default
+                    re.ReferencedAssemblies.Add("System.Drawing.dll");
                     nms = new System.CodeDom.CodeNamespace(part.Code);
                     nms.Imports.Add(new System.CodeDom.CodeNamespaceImport("System"));
                     nms.Imports.Add(new System.CodeDom.CodeNamespaceImport("System.Reflection"));

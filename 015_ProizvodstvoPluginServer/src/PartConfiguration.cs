@@ -1,0 +1,120 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using Calculation.Database;
+using Calculation.Interfaces;
+using Service;
+
+namespace Proizvodstvo.Plugin.Server
+{
+    /// <summary>
+    /// The configuration of the production part that the plugins read (Part_2.xml, embedded in this assembly): the part's
+    /// code, its enums with their items and its chapters with their properties. What the part lacks of it is added.
+    /// </summary>
+    public static class PartConfiguration
+    {
+        public static XDocument Load()
+        {
+            using (Stream stream = typeof(PartConfiguration).Assembly.GetManifestResourceStream("Proizvodstvo.Plugin.Server.Part_2.xml"))
+                return XDocument.Load(stream);
+        }
+
+        /// <summary>
+        /// Adds the missing enums, chapters, properties and enum items to the part, then has the server update the
+        /// tables and row classes. Returns false when nothing was missing.
+        /// </summary>
+        public static bool Apply(Part part, IDatabaseConnector connector)
+        {
+            XElement root = Load().Root;
+            bool changed = false;
+            if (string.IsNullOrEmpty(part.Code))
+            {
+                part.Code = (string)root.Attribute("Code");
+                connector.SavePart(part);
+                changed = true;
+            }
+            var created = new List<ChapterElement>();
+            if (part.Config.EnumChapter == null)
+            {
+                var enums = new MainEnumChapter(part.Config.AllChapters, "Enums", "Перечисления");
+                enums.Connector = connector;
+                enums.InitNew();
+                enums.Part = part;
+                enums.ProductId = GuidHelper.MainEnum;
+                enums.VersionId = Guid.NewGuid();
+                enums.ObjectId = enums.VersionId;
+                part.Config.AllChapters.Chapters.Add(enums);
+                enums.Create();
+            }
+            foreach (XElement e in root.Elements("Enum"))
+                if (part.FindChapter((string)e.Attribute("Type")) == null)
+                    created.Add(NewChapter(new EnumChapter(), part.Config.EnumChapter, e, part, connector));
+            foreach (XElement e in root.Elements("Chapter"))
+                if (part.FindChapter((string)e.Attribute("Type")) == null)
+                    created.Add(NewChapter(new ChapterElement(), (string)e.Attribute("Kind") == "Document" ? part.Config.JournalsChapter : part.Config.MainChapter, e, part, connector));
+            Func<string, BaseChapter> find = type => (BaseChapter)created.Find(c => c.Type == type) ?? part.FindChapter(type);
+            foreach (XElement e in root.Elements("Chapter"))
+            {
+                var chapter = (ChapterElement)find((string)e.Attribute("Type"));
+                foreach (XElement p in e.Elements("Property"))
+                    if (chapter.Properties[(string)p.Attribute("Name")] == null)
+                    {
+                        var template = new PropertyTemplate((string)p.Attribute("Name"), (string)p.Attribute("Caption") ?? (string)p.Attribute("Name"));
+                        template.Type = (PropertyType)Enum.Parse(typeof(PropertyType), (string)p.Attribute("Type"));
+                        if (p.Attribute("Chapter") != null)
+                            template.PropertyChapter = find((string)p.Attribute("Chapter"));
+                        chapter.Properties.Add(template);
+                        if (!created.Contains(chapter))
+                        {
+                            chapter.IsChanged = true;
+                            chapter.Save();
+                        }
+                        changed = true;
+                    }
+            }
+            foreach (ChapterElement chapter in created)
+                chapter.Create();
+            if (changed || created.Count > 0)
+            {
+                ServiceProvider.GetService<IConfigChanged>().ReloadConfig(part.Id);
+                // the server loads its parts anew
+                part = (Part)DataSchema.Instance.Parts.FindById(part.Id);
+            }
+            foreach (XElement e in root.Elements("Enum"))
+            {
+                var chapter = (EnumChapter)part.FindChapter((string)e.Attribute("Type"));
+                foreach (XElement item in e.Elements("Item"))
+                    if (chapter.GetValue((string)item.Attribute("Name")) == -1)
+                    {
+                        var row = (EnumRow)chapter.CreateObject(connector);
+                        row["Enum_Name"] = (string)item.Attribute("Name");
+                        row["Enum_Caption"] = (string)item.Attribute("Caption");
+                        row.Create();
+                        changed = true;
+                    }
+            }
+            if (changed || created.Count > 0)
+                ServiceProvider.GetService<IConfigChanged>().ReloadConfig(part.Id);
+            return changed || created.Count > 0;
+        }
+
+        private static ChapterElement NewChapter(ChapterElement chapter, BaseChapter parent, XElement e, Part part, IDatabaseConnector connector)
+        {
+            chapter.ParentChapter = parent;
+            chapter.Connector = connector;
+            chapter.InitNew();
+            chapter.Type = (string)e.Attribute("Type");
+            chapter.Caption = (string)e.Attribute("Caption");
+            chapter.Part = part;
+            chapter.ProductId = new Guid((string)e.Attribute("Id"));
+            chapter.VersionId = Guid.NewGuid();
+            chapter.ObjectId = chapter.VersionId;
+            if (!(chapter is EnumChapter))
+                chapter.ChapterType = ChapterType.NonVersionable;
+            parent.Chapters.Add(chapter);
+            return chapter;
+        }
+    }
+}
