@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Calculation.Service;
 using Calculation.Database;
+using PartNamespace2;
 using Proizvodstvo.ObjectTypes;
 using Proizvodstvo.Plugin.Client;
 using Service;

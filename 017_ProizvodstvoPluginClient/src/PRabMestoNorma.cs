@@ -1,4 +1,5 @@
 using Calculation.Database;
+using PartNamespace2;
 
 namespace Proizvodstvo.Plugin.Client
 {

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using PartNamespace2;
 
 namespace Proizvodstvo.Plugin.Client
 {

@@ -12,21 +12,21 @@ namespace Proizvodstvo.Plugin.Client
 {
 	public partial class Sheduler
 	{
-		private void MergeOpersOld(Proizvodstvo.POper curOper)
+		private void MergeOpersOld(Proizvodstvo.Plugin.Client.POper curOper)
 		{
-			System.Collections.Generic.List<Proizvodstvo.POper.Step1RabMestoClass> list = System.Linq.Enumerable.ToList<Proizvodstvo.POper.Step1RabMestoClass>(curOper.Step1RabMesta.Values);
-			System.Collections.Generic.Dictionary<Proizvodstvo.PRabMesto, System.Collections.Generic.List<Proizvodstvo.POperTime>> dictionary = new System.Collections.Generic.Dictionary<Proizvodstvo.PRabMesto, System.Collections.Generic.List<Proizvodstvo.POperTime>>();
-			System.Collections.Generic.Dictionary<Proizvodstvo.PRabMesto, System.Collections.Generic.List<Proizvodstvo.POperTime>> dictionary2 = new System.Collections.Generic.Dictionary<Proizvodstvo.PRabMesto, System.Collections.Generic.List<Proizvodstvo.POperTime>>();
+			System.Collections.Generic.List<Proizvodstvo.Plugin.Client.POper.Step1RabMestoClass> list = System.Linq.Enumerable.ToList<Proizvodstvo.Plugin.Client.POper.Step1RabMestoClass>(curOper.Step1RabMesta.Values);
+			System.Collections.Generic.Dictionary<Proizvodstvo.Plugin.Client.PRabMesto, System.Collections.Generic.List<Proizvodstvo.Plugin.Client.POperTime>> dictionary = new System.Collections.Generic.Dictionary<Proizvodstvo.Plugin.Client.PRabMesto, System.Collections.Generic.List<Proizvodstvo.Plugin.Client.POperTime>>();
+			System.Collections.Generic.Dictionary<Proizvodstvo.Plugin.Client.PRabMesto, System.Collections.Generic.List<Proizvodstvo.Plugin.Client.POperTime>> dictionary2 = new System.Collections.Generic.Dictionary<Proizvodstvo.Plugin.Client.PRabMesto, System.Collections.Generic.List<Proizvodstvo.Plugin.Client.POperTime>>();
 			int num = 0;
-			foreach (Proizvodstvo.POper.Step1RabMestoClass current in list)
+			foreach (Proizvodstvo.Plugin.Client.POper.Step1RabMestoClass current in list)
 			{
 				int num2 = 0;
-				Proizvodstvo.PRabMesto mesto = current.Mesto;
-				dictionary2[mesto] = new System.Collections.Generic.List<Proizvodstvo.POperTime>();
-				dictionary[mesto] = new System.Collections.Generic.List<Proizvodstvo.POperTime>();
-				System.Collections.Generic.List<Proizvodstvo.POperTime> value = new System.Collections.Generic.List<Proizvodstvo.POperTime>();
+				Proizvodstvo.Plugin.Client.PRabMesto mesto = current.Mesto;
+				dictionary2[mesto] = new System.Collections.Generic.List<Proizvodstvo.Plugin.Client.POperTime>();
+				dictionary[mesto] = new System.Collections.Generic.List<Proizvodstvo.Plugin.Client.POperTime>();
+				System.Collections.Generic.List<Proizvodstvo.Plugin.Client.POperTime> value = new System.Collections.Generic.List<Proizvodstvo.Plugin.Client.POperTime>();
 				dictionary[mesto] = value;
-				foreach (Proizvodstvo.POperTime current2 in curOper.GetTempOperTimes1(mesto))
+				foreach (Proizvodstvo.Plugin.Client.POperTime current2 in curOper.GetTempOperTimes1(mesto))
 				{
 					value.Add(current2);
 					num2 += current2.Kolvo;
@@ -41,22 +41,22 @@ namespace Proizvodstvo.Plugin.Client
 				int num3 = 0;
 				while (num3 < num)
 				{
-					System.Nullable<System.Collections.Generic.KeyValuePair<Proizvodstvo.PRabMesto, System.Collections.Generic.List<Proizvodstvo.POperTime>>> nullable = this.FindFirstMergedOperTime(dictionary);
+					System.Nullable<System.Collections.Generic.KeyValuePair<Proizvodstvo.Plugin.Client.PRabMesto, System.Collections.Generic.List<Proizvodstvo.Plugin.Client.POperTime>>> nullable = this.FindFirstMergedOperTime(dictionary);
 					if (nullable.HasValue)
 					{
-						System.Collections.Generic.KeyValuePair<Proizvodstvo.PRabMesto, System.Collections.Generic.List<Proizvodstvo.POperTime>> value = nullable.Value;
-						Proizvodstvo.POperTime pOperTime = value.Value[0];
+						System.Collections.Generic.KeyValuePair<Proizvodstvo.Plugin.Client.PRabMesto, System.Collections.Generic.List<Proizvodstvo.Plugin.Client.POperTime>> value = nullable.Value;
+						Proizvodstvo.Plugin.Client.POperTime pOperTime = value.Value[0];
 						dictionary2[value.Key].Add(pOperTime);
 						value.Value.RemoveAt(0);
 						num3 += pOperTime.Kolvo;
 					}
 				}
 				num = 0;
-				foreach (System.Collections.Generic.KeyValuePair<Proizvodstvo.PRabMesto, System.Collections.Generic.List<Proizvodstvo.POperTime>> current3 in dictionary2)
+				foreach (System.Collections.Generic.KeyValuePair<Proizvodstvo.Plugin.Client.PRabMesto, System.Collections.Generic.List<Proizvodstvo.Plugin.Client.POperTime>> current3 in dictionary2)
 				{
 					for (int num4 = current3.Value.Count - 1; num4 >= 0; num4--)
 					{
-						Proizvodstvo.POperTime pOperTime2 = current3.Value[num4];
+						Proizvodstvo.Plugin.Client.POperTime pOperTime2 = current3.Value[num4];
 						if (pOperTime2.OperTimeType == 1)
 						{
 							current3.Value.RemoveAt(num4);
@@ -68,11 +68,11 @@ namespace Proizvodstvo.Plugin.Client
 					}
 					if (current3.Value.Count > 0)
 					{
-						Proizvodstvo.POperTime pOperTime3 = current3.Value[0];
+						Proizvodstvo.Plugin.Client.POperTime pOperTime3 = current3.Value[0];
 						int num6 = 0;
 						for (int i = 0; i < current3.Value.Count; i++)
 						{
-							Proizvodstvo.POperTime pOperTime4 = null;
+							Proizvodstvo.Plugin.Client.POperTime pOperTime4 = null;
 							if (i != current3.Value.Count - 1)
 							{
 								pOperTime4 = current3.Value[i + 1];
@@ -81,7 +81,7 @@ namespace Proizvodstvo.Plugin.Client
 							{
 								for (int j = num6 + 1; j <= i; j++)
 								{
-									Proizvodstvo.POperTime pOperTime5 = current3.Value[j];
+									Proizvodstvo.Plugin.Client.POperTime pOperTime5 = current3.Value[j];
 									pOperTime3.Kolvo += pOperTime5.Kolvo;
 									pOperTime3.TimeEnd = pOperTime5.TimeEnd;
 									// This older variant also sums Length. The newer one leaves
@@ -103,12 +103,12 @@ namespace Proizvodstvo.Plugin.Client
 				}
 			}
 		}
-		private void MergeOpers(Proizvodstvo.POper curOper)
+		private void MergeOpers(Proizvodstvo.Plugin.Client.POper curOper)
 		{
 			// Only workplaces already marked Closed take part in the merge.
-			System.Collections.Generic.List<Proizvodstvo.POper.Step1RabMestoClass> list = System.Linq.Enumerable.ToList<Proizvodstvo.POper.Step1RabMestoClass>(System.Linq.Enumerable.Where<Proizvodstvo.POper.Step1RabMestoClass>(curOper.Step1RabMesta.Values, (Proizvodstvo.POper.Step1RabMestoClass x) => x.Closed));
-			System.Collections.Generic.Dictionary<Proizvodstvo.PRabMesto, Sheduler.MergeRabMestoClass> dictionary = new System.Collections.Generic.Dictionary<Proizvodstvo.PRabMesto, Sheduler.MergeRabMestoClass>();
-			System.Collections.Generic.Dictionary<Proizvodstvo.PRabMesto, System.Collections.Generic.List<Proizvodstvo.Plugin.Client.Shedule.OperItem>> dictionary2 = new System.Collections.Generic.Dictionary<Proizvodstvo.PRabMesto, System.Collections.Generic.List<Proizvodstvo.Plugin.Client.Shedule.OperItem>>();
+			System.Collections.Generic.List<Proizvodstvo.Plugin.Client.POper.Step1RabMestoClass> list = System.Linq.Enumerable.ToList<Proizvodstvo.Plugin.Client.POper.Step1RabMestoClass>(System.Linq.Enumerable.Where<Proizvodstvo.Plugin.Client.POper.Step1RabMestoClass>(curOper.Step1RabMesta.Values, (Proizvodstvo.Plugin.Client.POper.Step1RabMestoClass x) => x.Closed));
+			System.Collections.Generic.Dictionary<Proizvodstvo.Plugin.Client.PRabMesto, Sheduler.MergeRabMestoClass> dictionary = new System.Collections.Generic.Dictionary<Proizvodstvo.Plugin.Client.PRabMesto, Sheduler.MergeRabMestoClass>();
+			System.Collections.Generic.Dictionary<Proizvodstvo.Plugin.Client.PRabMesto, System.Collections.Generic.List<Proizvodstvo.Plugin.Client.Shedule.OperItem>> dictionary2 = new System.Collections.Generic.Dictionary<Proizvodstvo.Plugin.Client.PRabMesto, System.Collections.Generic.List<Proizvodstvo.Plugin.Client.Shedule.OperItem>>();
 			int num = 0;
 			bool flag = this.Get_NextOper(curOper) == Proizvodstvo.Enums.Enum_NextOper.ПередачаПартиями;
 			System.Collections.Generic.List<Proizvodstvo.Plugin.Client.Shedule.CreatedCount> list2 = new System.Collections.Generic.List<Proizvodstvo.Plugin.Client.Shedule.CreatedCount>();
@@ -130,10 +130,10 @@ namespace Proizvodstvo.Plugin.Client
 			}
 			double num4 = 2.0;
 			int num5 = 0;
-			foreach (Proizvodstvo.POper.Step1RabMestoClass current in list)
+			foreach (Proizvodstvo.Plugin.Client.POper.Step1RabMestoClass current in list)
 			{
 				int num6 = 0;
-				Proizvodstvo.PRabMesto mesto = current.Mesto;
+				Proizvodstvo.Plugin.Client.PRabMesto mesto = current.Mesto;
 				dictionary2[mesto] = new System.Collections.Generic.List<Proizvodstvo.Plugin.Client.Shedule.OperItem>();
 				Sheduler.MergeRabMestoClass mergeRabMestoClass = new Sheduler.MergeRabMestoClass(mesto);
 				dictionary[mesto] = mergeRabMestoClass;
@@ -209,12 +209,12 @@ namespace Proizvodstvo.Plugin.Client
 				// once num pieces are placed or no item is left.
 				while (num9 < num)
 				{
-					System.Nullable<System.Collections.Generic.KeyValuePair<Proizvodstvo.PRabMesto, Sheduler.MergeRabMestoClass>> nullable = this.FindFirstMergedOperItem(dictionary);
+					System.Nullable<System.Collections.Generic.KeyValuePair<Proizvodstvo.Plugin.Client.PRabMesto, Sheduler.MergeRabMestoClass>> nullable = this.FindFirstMergedOperItem(dictionary);
 					if (!nullable.HasValue)
 					{
 						break;
 					}
-					System.Collections.Generic.KeyValuePair<Proizvodstvo.PRabMesto, Sheduler.MergeRabMestoClass> value = nullable.Value;
+					System.Collections.Generic.KeyValuePair<Proizvodstvo.Plugin.Client.PRabMesto, Sheduler.MergeRabMestoClass> value = nullable.Value;
 					Proizvodstvo.Plugin.Client.Shedule.OperItem operItem = value.Value.Items[0];
 					value.Value.Items.RemoveAt(0);
 					// Items that start before the current batch arrives are discarded and not
@@ -243,11 +243,11 @@ namespace Proizvodstvo.Plugin.Client
 					}
 				}
 				num = 0;
-				using (System.Collections.Generic.Dictionary<Proizvodstvo.PRabMesto, System.Collections.Generic.List<Proizvodstvo.Plugin.Client.Shedule.OperItem>>.Enumerator enumerator5 = dictionary2.GetEnumerator())
+				using (System.Collections.Generic.Dictionary<Proizvodstvo.Plugin.Client.PRabMesto, System.Collections.Generic.List<Proizvodstvo.Plugin.Client.Shedule.OperItem>>.Enumerator enumerator5 = dictionary2.GetEnumerator())
 				{
 					while (enumerator5.MoveNext())
 					{
-						System.Collections.Generic.KeyValuePair<Proizvodstvo.PRabMesto, System.Collections.Generic.List<Proizvodstvo.Plugin.Client.Shedule.OperItem>> current4 = enumerator5.Current;
+						System.Collections.Generic.KeyValuePair<Proizvodstvo.Plugin.Client.PRabMesto, System.Collections.Generic.List<Proizvodstvo.Plugin.Client.Shedule.OperItem>> current4 = enumerator5.Current;
 						// Trailing items of ItemType 1 are dropped, so a run never ends on one.
 						for (int num10 = current4.Value.Count - 1; num10 >= 0; num10--)
 						{
@@ -288,7 +288,7 @@ namespace Proizvodstvo.Plugin.Client
 									}
 									num += operItem3.Kolvo;
 									// Each merged run becomes one operation time on the operation.
-									Proizvodstvo.POperTime oper = this.CreateOperTime(curOper, operItem3);
+									Proizvodstvo.Plugin.Client.POperTime oper = this.CreateOperTime(curOper, operItem3);
 									curOper.AddOperTime(oper, true, true);
 									operItem3 = operItem4;
 									num12 = i + 1;
@@ -299,7 +299,7 @@ namespace Proizvodstvo.Plugin.Client
 						// workplace, which can belong to another operation.
 						if (current4.Key.OperTimes.Count > 0)
 						{
-							Proizvodstvo.POperTime pOperTime = current4.Key.OperTimes[current4.Key.OperTimes.Count - 1];
+							Proizvodstvo.Plugin.Client.POperTime pOperTime = current4.Key.OperTimes[current4.Key.OperTimes.Count - 1];
 							current4.Key.Step1Last = pOperTime.TimeEnd;
 							current4.Key.LastAffected = pOperTime;
 						}
@@ -307,16 +307,16 @@ namespace Proizvodstvo.Plugin.Client
 				}
 			}
 		}
-		private void ListenWaitDictionaryOld(Proizvodstvo.PRabMesto mesto, Proizvodstvo.POper curOper, System.DateTime curTime)
+		private void ListenWaitDictionaryOld(Proizvodstvo.Plugin.Client.PRabMesto mesto, Proizvodstvo.Plugin.Client.POper curOper, System.DateTime curTime)
 		{
 		}
-		private void AfterFirstCalculateOper(Proizvodstvo.PRabMesto mesto, Proizvodstvo.POper curOper, System.DateTime curTime)
+		private void AfterFirstCalculateOper(Proizvodstvo.Plugin.Client.PRabMesto mesto, Proizvodstvo.Plugin.Client.POper curOper, System.DateTime curTime)
 		{
 			// With several workplaces, each one sleeps after it finishes and is tagged with the
 			// operation. The merge runs only when all are closed, and then all are woken first.
 			if (curOper.Step1RabMesta.ContainsKey(mesto))
 			{
-				Proizvodstvo.POper.Step1RabMestoClass step1RabMestoClass = curOper.Step1RabMesta[mesto];
+				Proizvodstvo.Plugin.Client.POper.Step1RabMestoClass step1RabMestoClass = curOper.Step1RabMesta[mesto];
 				if (step1RabMestoClass != null)
 				{
 					if (curOper.Step1RabMesta.Count > 1)
@@ -324,7 +324,7 @@ namespace Proizvodstvo.Plugin.Client
 						step1RabMestoClass.Closed = true;
 						step1RabMestoClass.Mesto.Sleep = true;
 						bool flag2 = true;
-						foreach (Proizvodstvo.POper.Step1RabMestoClass current2 in curOper.Step1RabMesta.Values)
+						foreach (Proizvodstvo.Plugin.Client.POper.Step1RabMestoClass current2 in curOper.Step1RabMesta.Values)
 						{
 							current2.Mesto.SleepBy = curOper;
 							if (!current2.Closed)
@@ -334,7 +334,7 @@ namespace Proizvodstvo.Plugin.Client
 						}
 						if (flag2)
 						{
-							foreach (Proizvodstvo.POper.Step1RabMestoClass current3 in curOper.Step1RabMesta.Values)
+							foreach (Proizvodstvo.Plugin.Client.POper.Step1RabMestoClass current3 in curOper.Step1RabMesta.Values)
 							{
 								current3.Mesto.Sleep = false;
 								current3.Mesto.SleepBy = null;
@@ -342,7 +342,7 @@ namespace Proizvodstvo.Plugin.Client
 							// The merge has to run while the workplaces are still awake and
 							// untagged, and each is marked Closed again afterwards.
 							this.MergeOpers(curOper);
-							foreach (Proizvodstvo.POper.Step1RabMestoClass current4 in curOper.Step1RabMesta.Values)
+							foreach (Proizvodstvo.Plugin.Client.POper.Step1RabMestoClass current4 in curOper.Step1RabMesta.Values)
 							{
 								current4.Closed = true;
 							}
@@ -361,7 +361,7 @@ namespace Proizvodstvo.Plugin.Client
 		/// Without a PSchedule, the count is the assembly count when includeSbor is set and an
 		/// assembly exists, and otherwise Kolvo.
 		/// </summary>
-		public int GetCount1(Proizvodstvo.POper oper, bool includeSbor)
+		public int GetCount1(Proizvodstvo.Plugin.Client.POper oper, bool includeSbor)
 		{
 			if (this.SD.PSchedule == null)
 			{
@@ -378,7 +378,7 @@ namespace Proizvodstvo.Plugin.Client
 		/// StartOper set to ИзОбщегоПорядка takes the default of the operation's highest priority.
 		/// If that priority has no entry, the value is returned unchanged.
 		/// </summary>
-		public Proizvodstvo.Enums.Enum_StartOper Get_StartOper(Proizvodstvo.POper oper)
+		public Proizvodstvo.Enums.Enum_StartOper Get_StartOper(Proizvodstvo.Plugin.Client.POper oper)
 		{
 			Proizvodstvo.Enums.Enum_StartOper enum_StartOper = (Proizvodstvo.Enums.Enum_StartOper)oper.POperOptions.StartOper;
 			if (enum_StartOper == Proizvodstvo.Enums.Enum_StartOper.ИзОбщегоПорядка)
@@ -391,14 +391,14 @@ namespace Proizvodstvo.Plugin.Client
 			}
 			return enum_StartOper;
 		}
-		public bool Get_CanSplitOper(Proizvodstvo.POper oper)
+		public bool Get_CanSplitOper(Proizvodstvo.Plugin.Client.POper oper)
 		{
 			return oper.POperOptions.CanSplitOper;
 		}
 		/// <summary>
 		/// NextOper set to Стандартная falls back to the priority default in the same way.
 		/// </summary>
-		public Proizvodstvo.Enums.Enum_NextOper Get_NextOper(Proizvodstvo.POper oper)
+		public Proizvodstvo.Enums.Enum_NextOper Get_NextOper(Proizvodstvo.Plugin.Client.POper oper)
 		{
 			Proizvodstvo.Enums.Enum_NextOper enum_NextOper = (Proizvodstvo.Enums.Enum_NextOper)oper.POperOptions.NextOper;
 			if (enum_NextOper == Proizvodstvo.Enums.Enum_NextOper.Стандартная)
@@ -414,7 +414,7 @@ namespace Proizvodstvo.Plugin.Client
 		/// <summary>
 		/// -1 means "use the priority default". It stays -1 when the priority has no entry.
 		/// </summary>
-		public int Get_RabMestoKolvo(Proizvodstvo.POper oper)
+		public int Get_RabMestoKolvo(Proizvodstvo.Plugin.Client.POper oper)
 		{
 			int num = oper.POperOptions.RabMestoKolvo;
 			if (num == -1)
@@ -430,7 +430,7 @@ namespace Proizvodstvo.Plugin.Client
 		/// <summary>
 		/// Without a PSchedule, the batch's own Kolvo is used.
 		/// </summary>
-		public int GetCount1(Proizvodstvo.PIzdPartia partia)
+		public int GetCount1(Proizvodstvo.Plugin.Client.PIzdPartia partia)
 		{
 			if (this.SD.PSchedule == null)
 				return partia.Kolvo;

@@ -12,17 +12,11 @@ using Proizvodstvo.ObjectTypes;
 namespace Proizvodstvo.Plugin.Client
 {
   using Plugin;
-  using Plugin.Setting;
 
   using Calculation.Database;
-  using Calculation.Proizvodstvo;
   using Proizvodstvo.ObjectTypes;
   using DevExpress.XtraPrinting;
-  using DateConverter = Calculation.Proizvodstvo.DateConverter;
 
-  using ProductionCalc;
-  using Proizvodstvo.Plugin.Client.УправлениеПоставками;
-  using DBOperations;
 
   /// <summary>
   /// Используется для упаковки объектов в обертки.

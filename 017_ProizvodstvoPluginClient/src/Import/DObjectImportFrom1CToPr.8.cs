@@ -4,14 +4,12 @@ using Proizvodstvo.Plugin.Server;
 using System;
 using System.Collections.Generic;
 using System.Data;
-using Database = Calculation.Database;
-using Service = Calculation.Service;
 
 namespace Proizvodstvo.Plugin.Client.Import
 {
   public partial class DObjectImportFrom1CToPr : DObjectImportBase
   {
-    public void SetZakazObject(Database.Row parentRow, Database.Row row, Service.DObject obj)
+    public void SetZakazObject(Calculation.Database.Row parentRow, Calculation.Database.Row row, Calculation.Service.DObject obj)
     {
       // добавляем заказ в список обработанных
       if (zakazs.FindByObjectId(row.ObjectId) == null)
@@ -23,7 +21,7 @@ namespace Proizvodstvo.Plugin.Client.Import
       if (UpdateIzdelie) return;
 
       object importProject = ((dynamic)obj).ProjectCode;
-      Database.Row project = null;
+      Calculation.Database.Row project = null;
       if (importProject != null)
       {
         string projectCode = (string)importProject;
@@ -31,10 +29,10 @@ namespace Proizvodstvo.Plugin.Client.Import
         {
           string projectName = ((dynamic)obj).ProjectName;
           // Projects are matched by code. If several rows share a code, only the first is updated.
-          project = Database.Query.CreateNormal("SELECT * FROM Project WHERE Code = ?", projectCode).LoadRows().First as Database.Row;
+          project = Calculation.Database.Query.CreateNormal("SELECT * FROM Project WHERE Code = ?", projectCode).LoadRows().First as Calculation.Database.Row;
           if (project == null)
           {
-            project = Database.Part.ActivePart.FindChapter("Project").CreateObject() as Database.Row;
+            project = Calculation.Database.Part.ActivePart.FindChapter("Project").CreateObject() as Calculation.Database.Row;
           }
           ((dynamic)project).Code = projectCode;
           ((dynamic)project).Name = projectName;
@@ -42,8 +40,8 @@ namespace Proizvodstvo.Plugin.Client.Import
           // numbers are linked to.
           project.Save(false);
 
-          var projectNumberObjects = Service.DObject.FindByValue(obj.Childs, "ObjectType", "ProjectNumber");
-          Database.ObjectBaseList projectNumbers = Database.Query.CreateNormal(
+          var projectNumberObjects = Calculation.Service.DObject.FindByValue(obj.Childs, "ObjectType", "ProjectNumber");
+          Calculation.Database.ObjectBaseList projectNumbers = Calculation.Database.Query.CreateNormal(
             "SELECT * FROM Project.ProjectNumber WHERE Parent.Id = ?", project.Id).
             LoadLinks().ToObjectsList();
           if (projectNumberObjects.Count > 0)
@@ -58,8 +56,8 @@ namespace Proizvodstvo.Plugin.Client.Import
 
               if (worker == null)
               {
-                worker = Database.Part.ActivePart.FindChapter("ProjectNumber").CreateObject();
-                (worker as Database.Row).ParentLinkId = project.Id;
+                worker = Calculation.Database.Part.ActivePart.FindChapter("ProjectNumber").CreateObject();
+                (worker as Calculation.Database.Row).ParentLinkId = project.Id;
               }
               else
                 projectNumbers.Remove(worker);
@@ -77,8 +75,8 @@ namespace Proizvodstvo.Plugin.Client.Import
         }
       }
       ((dynamic)row).Project = project;
-      var zakazNumbers = Service.DObject.FindByValue(obj.Childs, "ObjectType", "ZakazNumber");
-      Database.ObjectBaseList numbers = Database.Query.CreateNormal(
+      var zakazNumbers = Calculation.Service.DObject.FindByValue(obj.Childs, "ObjectType", "ZakazNumber");
+      Calculation.Database.ObjectBaseList numbers = Calculation.Database.Query.CreateNormal(
         "SELECT * FROM ZakazNumber WHERE ParentObjId = ?", row.Id).
         LoadRows();
       if (zakazNumbers.Count > 0)
@@ -88,9 +86,9 @@ namespace Proizvodstvo.Plugin.Client.Import
           dynamic worker = numbers.Find(x => ((dynamic)x).MainNumber == zakazNumberObj.MainNumber);
           if (worker == null)
           {
-            worker = Database.Part.ActivePart.FindChapter("ZakazNumber").CreateObject();
-            (worker as Database.Row).ParentObject = row;
-            (worker as Database.Row).ParentLinkId = row.Id;
+            worker = Calculation.Database.Part.ActivePart.FindChapter("ZakazNumber").CreateObject();
+            (worker as Calculation.Database.Row).ParentObject = row;
+            (worker as Calculation.Database.Row).ParentLinkId = row.Id;
             row.AddLink(worker);
           }
           else

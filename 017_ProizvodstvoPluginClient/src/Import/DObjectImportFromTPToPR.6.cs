@@ -5,7 +5,6 @@ using Calculation.Service;
 using Calculation.Database.Service.Import;
 using INTF = Calculation.Interfaces;
 using Controls;
-using Calculation.Database.Document;
 
 namespace Proizvodstvo.Plugin.Client.Import
 {

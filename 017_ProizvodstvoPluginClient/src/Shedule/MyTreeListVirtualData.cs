@@ -1,5 +1,4 @@
 using DevExpress.XtraTreeList.Data;
-using DevExpress.XtraTreeList.TreeList;
 using DevExpress.XtraTreeList.Nodes;
 using DevExpress.XtraTreeList;
 

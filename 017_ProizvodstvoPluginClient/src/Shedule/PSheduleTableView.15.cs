@@ -4,7 +4,6 @@ using Calculation.BaseControls;
 using Calculation.Controls;
 using Calculation.Controls.FormsDesigner.Controls;
 using Calculation.Database;
-using Calculation.Database.API;
 using Calculation.Database.Service;
 using Calculation.Interfaces;
 using Interfaces;

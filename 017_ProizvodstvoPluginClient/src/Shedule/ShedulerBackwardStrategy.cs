@@ -6,13 +6,9 @@ namespace Proizvodstvo.Plugin.Client.Shedule
     using System.Linq;
     using BaseControls;
     using Calculation;
-    using Calculation.Calculate;
-    using Calculation.Computations;
     using Calculation.Controls;
     using Calculation.Database;
     using Calculation.Dialogs;
-    using Calculation.LogicalTree;
-    using Calculation.Reports;
     using Calculation.Service;
     using Controls;
     using Enums = Proizvodstvo.Enums;

@@ -23,7 +23,7 @@ namespace Proizvodstvo.Plugin.Client.Shedule
     /// </summary>
     public class ShedullerRabMestoOpersComparer
     {
-        protected Proizvodstvo.Shedule.ShedulerData SD;
+        protected Proizvodstvo.Plugin.Client.ShedulerData SD;
         protected ShedulerOptions SO;
         protected PRabMesto mesto = null;
         /// <summary>
@@ -31,7 +31,7 @@ namespace Proizvodstvo.Plugin.Client.Shedule
         /// </summary>
         /// <param name="sd"></param>
         /// <param name="so"></param>
-        public ShedullerRabMestoOpersComparer(Proizvodstvo.Shedule.ShedulerData sd, ShedulerOptions so, PRabMesto mesto)
+        public ShedullerRabMestoOpersComparer(Proizvodstvo.Plugin.Client.ShedulerData sd, ShedulerOptions so, PRabMesto mesto)
         {
             SD = sd;
             SO = so;
@@ -289,7 +289,7 @@ namespace Proizvodstvo.Plugin.Client.Shedule
     //Сравниватель изделий в составе
     class ShedullerPartiaComparer : ISorter<PIzdPartia>
     {
-        private Proizvodstvo.Shedule.ShedulerData SD;
+        private Proizvodstvo.Plugin.Client.ShedulerData SD;
         private ShedulerOptions SO;
         bool checkOperTimes;
 
@@ -299,7 +299,7 @@ namespace Proizvodstvo.Plugin.Client.Shedule
         }
 
         //Сравниватель изделий в составе
-        public ShedullerPartiaComparer(Proizvodstvo.Shedule.ShedulerData sd, ShedulerOptions so)
+        public ShedullerPartiaComparer(Proizvodstvo.Plugin.Client.ShedulerData sd, ShedulerOptions so)
         {
             SD = sd;
             SO = so;

@@ -15,7 +15,6 @@ using Calculation.Database.Filters;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Nodes;
 using Calculation.Interfaces;
-using Calculation.MainForm;
 namespace Proizvodstvo.Plugin.Client.WorkerTabel
 {
     /// <summary>
