@@ -11,7 +11,8 @@ namespace Proizvodstvo.Plugin.Server
 {
     /// <summary>
     /// The configuration of the production part that the plugins read (Part_2.xml, embedded in this assembly): the part's
-    /// code, its enums with their items and its chapters with their properties. What the part lacks of it is added.
+    /// code, its enums with their items and its chapters (objects, documents, registers) with their properties. What the
+    /// part lacks of it is added.
     /// </summary>
     public static class PartConfiguration
     {
@@ -51,9 +52,27 @@ namespace Proizvodstvo.Plugin.Server
             foreach (XElement e in root.Elements("Enum"))
                 if (part.FindChapter((string)e.Attribute("Type")) == null)
                     created.Add(NewChapter(new EnumChapter(), part.Config.EnumChapter, e, part, connector));
+            if (part.Config.RegistrChapter == null)
+            {
+                var registers = new MainRegistrChapter(part.Config.AllChapters, "Registrs", "Регистры");
+                registers.Connector = connector;
+                registers.InitNew();
+                registers.Part = part;
+                registers.ProductId = GuidHelper.MainRegistr;
+                registers.VersionId = Guid.NewGuid();
+                registers.ObjectId = registers.VersionId;
+                part.Config.AllChapters.Chapters.Add(registers);
+                registers.Create();
+            }
             foreach (XElement e in root.Elements("Chapter"))
                 if (part.FindChapter((string)e.Attribute("Type")) == null)
-                    created.Add(NewChapter(new ChapterElement(), (string)e.Attribute("Kind") == "Document" ? part.Config.JournalsChapter : part.Config.MainChapter, e, part, connector));
+                {
+                    string kind = (string)e.Attribute("Kind");
+                    if (kind == "Register")
+                        created.Add(NewChapter(new RegistrChapter(), part.Config.RegistrChapter, e, part, connector));
+                    else
+                        created.Add(NewChapter(new ChapterElement(), kind == "Document" ? part.Config.JournalsChapter : part.Config.MainChapter, e, part, connector));
+                }
             Func<string, BaseChapter> find = type => (BaseChapter)created.Find(c => c.Type == type) ?? part.FindChapter(type);
             foreach (XElement e in root.Elements("Chapter"))
             {
@@ -111,7 +130,7 @@ namespace Proizvodstvo.Plugin.Server
             chapter.ProductId = new Guid((string)e.Attribute("Id"));
             chapter.VersionId = Guid.NewGuid();
             chapter.ObjectId = chapter.VersionId;
-            if (!(chapter is EnumChapter))
+            if (!(chapter is EnumChapter) && !(chapter is RegistrChapter))
                 chapter.ChapterType = ChapterType.NonVersionable;
             parent.Chapters.Add(chapter);
             return chapter;
