@@ -4,9 +4,7 @@ namespace Proizvodstvo.Plugin.Client.Import
 	using Calculation.Database;
 	using Calculation.Service;
 	using Calculation.Database.Service.Import;
-	using Calculation.Common.Data;
 	using System.Data;
-	using Calculation.Server.Math.Common;
 
 	public partial class DObjectImportFromCADToPr : DObjectImportBase
 	{
