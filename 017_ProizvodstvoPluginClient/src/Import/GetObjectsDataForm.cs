@@ -4,6 +4,7 @@ using DevExpress.XtraBars;
 using DevExpress.XtraEditors;
 using DevExpress.XtraTreeList.Nodes;
 using Calculation.BaseControls;
+using BaseControls;
 using Calculation.Service;
 using Calculation.Database;
 using Calculation.Database.Interfaces;
