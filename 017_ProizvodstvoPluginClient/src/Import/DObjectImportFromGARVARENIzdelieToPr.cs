@@ -1,6 +1,7 @@
 using System;
 using Calculation.Service;
 using Calculation.Database;
+using Service;
 using Calculation.Forms.Import;
 using Calculation.Forms;
 using System.Windows.Forms;

@@ -1,5 +1,6 @@
 using System;
 using Calculation.Database;
+using Service;
 using Calculation.Service;
 using Calculation.Forms.Import;
 using Calculation.Database.Service;

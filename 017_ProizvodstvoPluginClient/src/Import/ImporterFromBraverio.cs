@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Calculation.Database;
+using Service;
 using Calculation.Service;
 using Calculation.Forms.Import;
 using Calculation.Database.Service;
@@ -9,6 +10,7 @@ using System.IO;
 using System.Text;
 
 using OfficeOpenXml;
+using Excel.Plugin;
 using System.Data;
 
 namespace Proizvodstvo.Plugin.Client.Import
