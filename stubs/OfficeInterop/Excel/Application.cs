@@ -151,6 +151,7 @@ namespace Microsoft.Office.Interop.Excel
         Range EntireRow { get; }
         Range this[object RowIndex, object ColumnIndex] { get; }
         object get_Value(object RangeValueDataType);
+        object ClearContents();
         object Activate();
         object Select();
         void Merge(object Across = null);
