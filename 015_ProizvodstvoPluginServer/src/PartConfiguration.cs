@@ -52,6 +52,7 @@ namespace Proizvodstvo.Plugin.Server
             foreach (XElement e in root.Elements("Enum"))
                 if (part.FindChapter((string)e.Attribute("Type")) == null)
                     created.Add(NewChapter(new EnumChapter(), part.Config.EnumChapter, e, part, connector));
+            Func<string, BaseChapter> find = type => (BaseChapter)created.Find(c => c.Type == type) ?? part.FindChapter(type);
             if (part.Config.RegistrChapter == null)
             {
                 var registers = new MainRegistrChapter(part.Config.AllChapters, "Registrs", "Регистры");
@@ -70,10 +71,11 @@ namespace Proizvodstvo.Plugin.Server
                     string kind = (string)e.Attribute("Kind");
                     if (kind == "Register")
                         created.Add(NewChapter(new RegistrChapter(), part.Config.RegistrChapter, e, part, connector));
+                    else if (e.Attribute("Parent") != null)
+                        created.Add(NewChapter(new ChapterElement(), find((string)e.Attribute("Parent")), e, part, connector));
                     else
                         created.Add(NewChapter(new ChapterElement(), kind == "Document" ? part.Config.JournalsChapter : part.Config.MainChapter, e, part, connector));
                 }
-            Func<string, BaseChapter> find = type => (BaseChapter)created.Find(c => c.Type == type) ?? part.FindChapter(type);
             foreach (XElement e in root.Elements("Chapter"))
             {
                 var chapter = (ChapterElement)find((string)e.Attribute("Type"));
