@@ -411,7 +411,17 @@ namespace Setup
             Process[] prs = Process.GetProcesses();
             foreach (Process pr in prs)
             {
-                if (pr.ProcessName == "VelraTro")
+                string processName;
+                try
+                {
+                    processName = pr.ProcessName;
+                }
+                catch (InvalidOperationException)
+                {
+                    // The process has exited since the list was taken.
+                    continue;
+                }
+                if (processName == "VelraTro")
                 {
                     if (SettingsFile.Default.ClientInstall)
                     {
@@ -555,7 +565,7 @@ namespace Setup
                     }
                 }
                 else
-                    if (pr.ProcessName == "Alneza")
+                    if (processName == "Alneza")
                 {
                     LogManager.AddLine("Закрыли клиент");
                     if (!pr.HasExited)

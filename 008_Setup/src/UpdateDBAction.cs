@@ -25,6 +25,8 @@ namespace Setup
             // The import and server code run with the install folder as the current directory; the
             // old value is put back at the end, but only if no step throws.
             Environment.CurrentDirectory = SettingsFile.Default.INSTALLLOCATION;
+            // The server's code reads its settings (VelraTro.exe.config) from its program folder.
+            ApplicationOptions.ProgramPath = SettingsFile.Default.INSTALLLOCATION;
 
 
             bw.ReportProgress(0, new SetupProcessTag("CurrentDirectory " + Environment.CurrentDirectory, SetupProcessTagType.CompletedMessage));

@@ -64,7 +64,8 @@ public class InstallTests
         }
 
         Assert.Equal(new[] { "Setup" }, Directory.GetFileSystemEntries(target).Select(Path.GetFileName));
-        Assert.Equal(new[] { "Setup.exe" }, Directory.GetFileSystemEntries(target + "Setup").Select(Path.GetFileName));
+        // The uninstaller itself and the setup stay (LocalSetup.exe, Setup.exe).
+        Assert.Equal(new[] { "LocalSetup.exe", "Setup.exe" }, Directory.GetFileSystemEntries(target + "Setup").Select(Path.GetFileName).OrderBy(n => n));
         Assert.False(Directory.Exists(data));
     }
 

@@ -35,10 +35,7 @@ public class PipeTests
     public void ServerListsItsUsersAndClosesOnSetupsPipe()
     {
         SetupRun.ResetDatabases();
-        string dir = SetupRun.NewFolder("pipe-server");
-        foreach (string file in Directory.GetFiles(SetupRun.Program))
-            File.Copy(file, dir + Path.GetFileName(file));
-        SetupRun.ServerConfig(dir);
+        string dir = SetupRun.ServerProgram("pipe-server");
         var start = new ProcessStartInfo("mono", "\"" + dir + "VelraTro.exe\" -silent") { UseShellExecute = false, WorkingDirectory = dir };
         start.EnvironmentVariables["MONO_IOMAP"] = "all";
         Process server = Process.Start(start);

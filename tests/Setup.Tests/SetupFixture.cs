@@ -12,7 +12,7 @@ using Setup;
 public static class SetupRun
 {
     public const int Port = 36000;
-    public static readonly string Program = AppDomain.CurrentDomain.BaseDirectory;
+    public static readonly string Program = Path.GetFullPath(AppDomain.CurrentDomain.BaseDirectory + "/");
 
     public static string NewFolder(string name)
     {
@@ -83,15 +83,25 @@ public static class SetupRun
     }
 
     /// <summary>
-    /// A copy of the server's settings in folder, on the test databases and port.
+    /// A server's install folder: the built program with its settings on the test databases and port.
     /// </summary>
-    public static void ServerConfig(string folder)
+    public static string ServerProgram(string name)
     {
-        string config = File.ReadAllText(Path.Combine(Program, "VelraTro.exe.config"))
-            .Replace("<value>velratro</value>", "<value>velratro_setup</value>")
-            .Replace("<value>velratro_recycler</value>", "<value>velratro_setup_recycler</value>")
-            .Replace("<value>33000</value>", "<value>" + Port + "</value>");
-        File.WriteAllText(Path.Combine(folder, "VelraTro.exe.config"), config);
+        string folder = NewFolder(name);
+        foreach (string file in Directory.GetFiles(Program))
+            File.Copy(file, folder + Path.GetFileName(file));
+        var doc = new System.Xml.XmlDocument();
+        doc.Load(Path.Combine(Program, "VelraTro.exe.config"));
+        Set(doc, "DatabaseName", "velratro_setup");
+        Set(doc, "RecycleDatabaseName", "velratro_setup_recycler");
+        Set(doc, "Port", Port.ToString());
+        doc.Save(Path.Combine(folder, "VelraTro.exe.config"));
+        return folder;
+    }
+
+    private static void Set(System.Xml.XmlDocument doc, string name, string value)
+    {
+        Calculation.Service.IxsafenSettingProviderHelper.FindSettingInXML(doc, "CalculationServer", name).SelectSingleNode("value").InnerText = value;
     }
 
     public static void ResetDatabases()

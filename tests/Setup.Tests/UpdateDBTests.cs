@@ -1,3 +1,4 @@
+using System.Linq;
 using Setup;
 using Xunit;
 
@@ -8,15 +9,15 @@ public class UpdateDBTests
     public void UpdateDBBuildsTheServersDatabaseThroughItsPatchSteps()
     {
         SetupRun.ResetDatabases();
-        string install = SetupRun.NewFolder("server");
-        SetupRun.ServerConfig(install);
+        string install = SetupRun.ServerProgram("server");
         SettingsFile s = SettingsFile.Default;
         s.ClientInstall = false;
         s.INSTALL_NEW = true;
         s.INSTALLLOCATION = install;
         s.SetupTempFolder = install + "SetupTempFolder/";
 
-        var messages = SetupRun.Run(bw => SetupProcess.UpdateDB(Setup.Elements.SetupData.GetData(), bw));
+        System.Collections.Generic.List<string> messages = null;
+        Dialogs.Run(() => messages = SetupRun.Run(bw => SetupProcess.UpdateDB(Setup.Elements.SetupData.GetData(), bw)));
 
         Assert.DoesNotContain(messages, m => m.StartsWith("!"));
         Assert.Contains("Патч БД после обновления", messages);
