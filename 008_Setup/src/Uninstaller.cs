@@ -32,7 +32,17 @@ namespace Setup
             Process[] pList = Process.GetProcesses();
             foreach (Process proc in pList)
             {
-                if (proc.ProcessName == "Alneza")
+                string processName;
+                try
+                {
+                    processName = proc.ProcessName;
+                }
+                catch (InvalidOperationException)
+                {
+                    // The process has exited since the list was taken.
+                    continue;
+                }
+                if (processName == "Alneza")
                 {
                     if (!proc.HasExited)
                         proc.Kill();

@@ -99,7 +99,7 @@ namespace CalculationServer
                 foreach (ConnectorInfo info in ServerConnector.Instance.Connectors.Values)
                 {
                     if (info.Connector != null && info.Connector.CurrentUser != null)
-                        users.AddChild().SetValue("Name", (info.Connector.CurrentUser as DBObject).Caption);
+                        users.AddChild().SetValue("Name", info.Connector.CurrentUser.UserCaption);
                 }
             }
             return users.SaveBuffer();

@@ -50,6 +50,7 @@ public class PipeTests
             global::Service.ApplicationOptions.Address = "127.0.0.1";
             global::Service.ApplicationOptions.Port = SetupRun.Port;
             DataTypesRegister.RegisterTypes();
+            DataSchema.Instance = new DataSchema();
             Assert.True(new RemoteConnector(null).Connect("Admin", "<default-admin-password>", true));
 
             var pipe = new GARVARENCommon.PipeClient();
