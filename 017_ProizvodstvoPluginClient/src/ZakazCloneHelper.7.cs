@@ -3,31 +3,14 @@ using System.Collections.Generic;
 using System.Linq;
 using Calculation.Database;
 using Calculation.Database.Service;
-using Calculation.Database.View;
-using Calculation.Manager;
-using Calculation.FastReport;
-using Proizvodstvo.Plugin.Client.Service;
-using Calculation.Database.Service.Loader;
 
 namespace Proizvodstvo.Plugin.Client
 {
     /// <summary>
     /// Клон конфигурационных данных
     /// </summary>
-    public class ZakazCloneHelper : CloneHelper
+    public partial class ZakazCloneHelper : CloneHelper
     {
-        //родительское изделие у входящих в загрузку данных
-        Row ParentIzdelie;
-        //изменяемое изделие
-        Row UpdatingIzdelie;
-        //данные по изделиям в целом
-        ObjectBaseList allizdelie;
-        //загружаемое изделие
-        public bool ImportedIzdelie { get; set; }
-
-        //разрешен апдейт детей
-        public bool UpdateChilds { get; set; }
-
         protected void BeforeCloneRow(Link oldLink, Row oldChild)
         {
                 

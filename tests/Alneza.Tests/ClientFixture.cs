@@ -74,6 +74,7 @@ public class ClientFixture : IDisposable
         Directory.CreateDirectory(ApplicationOptions.DataPath);
         Directory.CreateDirectory(ApplicationOptions.TempPath);
         CompilePlugin(ApplicationOptions.PluginsPath + "Test.Plugin.Client.dll");
+        AddPlugins(ApplicationOptions.PluginsPath);
         ApplicationOptions.ShowUI = true;
         // as Program.Main does for a start with the window
         ServiceProvider.AddService(typeof(IIxsafenMessageProvider), new Calculation.Controls.Service.IxsafenXtraMessageBox());
@@ -149,7 +150,16 @@ public class ClientFixture : IDisposable
         DataTypes.LoadTypes();
     }
 
-    // A client plugin that notes each call the program makes on it.
+    // A plugin's tests put its files into the client's Plugins folder here, before the main window loads them; by default
+    // the client plugins a plugin's test project puts into Plugins beside the tests.
+    protected virtual void AddPlugins(string folder)
+    {
+        if (Directory.Exists(Path.Combine(Folder, "Plugins")))
+            foreach (string file in Directory.GetFiles(Path.Combine(Folder, "Plugins"), "*.Client.dll"))
+                File.Copy(file, folder + Path.GetFileName(file));
+    }
+
+    // A client plugin that notes each call the program makes on it, with options of its own.
     private static void CompilePlugin(string file)
     {
         Directory.CreateDirectory(Path.GetDirectoryName(file));
@@ -159,12 +169,17 @@ public class TestPlugin : Calculation.Interfaces.IPlugin, Calculation.Interfaces
     public static string Calls = """";
     public void InitPlugin() { Calls += ""Init;""; }
     public string PluginName { get { return ""Test plugin""; } }
-    public object OptionsObject { get { return null; } }
-    public System.Type OptionsType { get { return null; } }
+    private TestOptions options;
+    public object OptionsObject { get { return options ?? (options = new TestOptions { Plugin = this }); } }
+    public System.Type OptionsType { get { return typeof(TestOptions); } }
     public void AfterOpenProject() { Calls += ""AfterOpenProject;""; }
     public void ClosePlugin() { Calls += ""Close;""; }
+}
+public class TestOptions : Service.BasePluginOptions
+{
+    public string Greeting { get; set; }
 }";
-        var parameters = new CompilerParameters(new[] { typeof(IPlugin).Assembly.Location }, file);
+        var parameters = new CompilerParameters(new[] { typeof(IPlugin).Assembly.Location, typeof(BasePluginOptions).Assembly.Location, "System.Xml.dll" }, file);
         CompilerResults results = new CSharpCodeProvider().CompileAssemblyFromSource(parameters, source);
         if (results.Errors.HasErrors)
             throw new Exception(results.Errors[0].ToString());
