@@ -887,13 +887,13 @@ namespace Calculation.Controls
             get
             {
                 // An explicitly set name wins. Otherwise the name is the ChapterType plus
-                // "_DataGrid", taken from the first row or else from Chapter. The result is an
+                // "_DataGrid", taken from the first row when it has one, else from Chapter. The result is an
                 // empty string when neither supplies a type.
                 if (base.FilterName != string.Empty && base.FilterName != null) return base.FilterName;
                 else
                 {
                     DBObject obj = null; ;
-                    if (RowSource != null && RowSource.Count > 0) obj = RowSource[0];
+                    if (RowSource != null && RowSource.Count > 0 && RowSource[0] is IChapterType) obj = RowSource[0];
                     else
                     {
                         if (Chapter != null) obj = Chapter;

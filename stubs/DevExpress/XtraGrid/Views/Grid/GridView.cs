@@ -342,6 +342,10 @@ namespace DevExpress.XtraGrid.Views.Grid
             grid.ColumnHeadersVisible = OptionsView.ShowColumnHeaders;
             // WinForms refuses Fill while a column is frozen (a fixed column of the view).
             grid.AutoSizeColumnsMode = OptionsView.ColumnAutoWidth && !grid.Columns.Cast<DataGridViewColumn>().Any(c => c.Frozen) ? DataGridViewAutoSizeColumnsMode.Fill : DataGridViewAutoSizeColumnsMode.None;
+            // Under auto width the columns of fixed width keep it and the others share the room left.
+            foreach (DataGridViewColumn c in grid.Columns)
+                if (OptionsView.ColumnAutoWidth && !c.Frozen && c.Tag is GridColumn)
+                    c.AutoSizeMode = ((GridColumn)c.Tag).OptionsColumn.FixedWidth ? DataGridViewAutoSizeColumnMode.None : DataGridViewAutoSizeColumnMode.Fill;
         }
     }
 }
