@@ -444,6 +444,21 @@ namespace CalculationServer
 			RestoreDatabaseForm restoreDatabaseForm = new RestoreDatabaseForm();
 			if (restoreDatabaseForm.ShowDialog() == DialogResult.OK)
 			{
+				Wait.ShowWaitForm();
+				try
+				{
+					BackUpService.Instance.Restore(restoreDatabaseForm.DBFile, restoreDatabaseForm.RecycleFile);
+					// the parts and their row classes are read again from the restored database
+					DataSchema.Instance.UpdateParts();
+					VelraTro.UpdateDatabase();
+					Wait.HideWaitForm();
+					IxsafenMessage.ShowInformation("База данных восстановлена");
+				}
+				catch (Exception ex)
+				{
+					Wait.HideWaitForm();
+					ex.Show("");
+				}
 			}
 		}
 

@@ -120,6 +120,7 @@ namespace CalculationServer
             this.pbRestore.Size = new System.Drawing.Size(148, 23);
             this.pbRestore.TabIndex = 9;
             this.pbRestore.Text = "Восстановить";
+            this.pbRestore.DialogResult = System.Windows.Forms.DialogResult.OK;
             // 
             // RestoreDatabaseForm
             // 

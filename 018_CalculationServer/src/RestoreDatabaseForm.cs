@@ -19,13 +19,26 @@ namespace CalculationServer
         }
 
         /// <summary>
+        /// The chosen backup of the database and of the recycle bin ("" when none).
+        /// </summary>
+        public string DBFile
+        {
+            get { return ptbDBFIle.Text; }
+        }
+
+        public string RecycleFile
+        {
+            get { return ptbRecycleFile.Text; }
+        }
+
+        /// <summary>
         /// Lets the user pick the database file, then lists the .ldf files in the same folder and
         /// preselects the one whose name contains the chosen file's base name.
         /// </summary>
         private void ptbDBFIle_ButtonClick(object sender, ButtonPressedEventArgs e)
         {
             OpenFileDialog openFileDialog = new OpenFileDialog();
-            openFileDialog.Filter = "Резервная копия БД (*.bak)|*.bak|Файл БД (*.mdf)|*.mdf";
+            openFileDialog.Filter = "Резервная копия БД (*.bak;*.sql)|*.bak;*.sql|Файл БД (*.mdf)|*.mdf";
             // With name validation off, the dialog may return a path that does not exist, so the
             // File.Exists check below is needed.
             openFileDialog.ValidateNames = false;
@@ -71,7 +84,7 @@ namespace CalculationServer
         private void ptbRecycleFile_ButtonClick(object sender, ButtonPressedEventArgs e)
         {
             OpenFileDialog openFileDialog = new OpenFileDialog();
-            openFileDialog.Filter = "Резервная копия БД (*.bak)|*.bak|Файл БД (*.mdf)|*.mdf";
+            openFileDialog.Filter = "Резервная копия БД (*.bak;*.sql)|*.bak;*.sql|Файл БД (*.mdf)|*.mdf";
             openFileDialog.ValidateNames = false;
             if (openFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {

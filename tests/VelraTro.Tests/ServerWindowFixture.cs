@@ -154,6 +154,11 @@ public class ServerWindow : MarshalByRefObject
         return parent.Controls.Find(name, true)[0];
     }
 
+    private static System.Collections.Generic.IEnumerable<Control> All(Control parent)
+    {
+        return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+    }
+
     private static void ShowPage(CalculationServerForm form, string page)
     {
         ((TabControl)Find(form, "alnezaNavigator1")).SelectedTab = (TabPage)Find(form, page);
@@ -284,6 +289,58 @@ public class ServerWindow : MarshalByRefObject
         {
             dialog.Controls.OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
             ((Button)dialog.AcceptButton).PerformClick();
+        });
+    }
+
+    /// <summary>
+    /// A new employee row of the Proizvodstvo part, a backup with it (into the default folder, as the backup service
+    /// makes it), then the row deleted; returns the backup's file.
+    /// </summary>
+    public string BackUpEmployeeAndDelete(string name)
+    {
+        return On(form =>
+        {
+            Part part = (Part)DataSchema.Instance.Parts.FindById(SystemConsts.ProizvodstvoPart);
+            Row row = (Row)part.FindChapter(GuidHelper.Sotrudnik).CreateObject();
+            row["Name"] = name;
+            row.Create();
+            string file = DataSchema.Instance.Connector.GetService<IBackUpService>().BackUp(true, false, false);
+            DataSchema.Instance.Connector.DeleteObject(row);
+            return file;
+        });
+    }
+
+    /// <summary>
+    /// Presses "Восстановить базу данных", types the file into its window and presses "Восстановить"; returns the
+    /// caption of the window shown after it (with the text of an error).
+    /// </summary>
+    public string Restore(string file)
+    {
+        return On(form =>
+        {
+            ShowPage(form, "pOptions");
+            string shown = null;
+            bool picked = false;
+            var timer = new System.Windows.Forms.Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                Form open = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Modal);
+                if (open is RestoreDatabaseForm && !picked)
+                {
+                    picked = true;
+                    Find(open, "ptbDBFIle").Text = file;
+                    ((Button)Find(open, "pbRestore")).PerformClick();
+                }
+                else if (open != null && !(open is RestoreDatabaseForm))
+                {
+                    shown = open.Text + string.Concat(All(open).OfType<TextBox>().Select(t => ": " + t.Text));
+                    open.DialogResult = DialogResult.OK;
+                }
+            };
+            timer.Start();
+            ((Button)Find(form, "pbRestoreDB")).PerformClick();
+            timer.Dispose();
+            return shown;
         });
     }
 

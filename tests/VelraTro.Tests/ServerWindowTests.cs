@@ -67,6 +67,22 @@ public class ServerWindowTests : IClassFixture<ServerWindowFixture>
     }
 
     [Fact]
+    public void RestoreOfABackupBringsBackADeletedRow()
+    {
+        // the default backup folder is DataBase beside the program
+        Directory.CreateDirectory(Path.Combine(window.Directory, "DataBase"));
+        string file = window.Window.BackUpEmployeeAndDelete("Восстановленный").Replace('\\', '/');
+        System.Func<long> count = () => (long)ServerFixture.Scalar("SELECT COUNT(*) FROM CH_2_Sotrudnik WHERE Name = 'Восстановленный'", "velratro_test_window");
+        Assert.Equal(0L, count());
+
+        Assert.Equal("Информация", window.Window.Restore(file));
+        Assert.Equal(1L, count());
+        // the server goes on serving
+        string error;
+        Assert.True(window.Connect(out error) != null, error);
+    }
+
+    [Fact]
     public void TrayMenuHidesAndShowsTheWindow()
     {
         Assert.False(window.Window.TrayMenu("Скрыть"));

@@ -349,6 +349,44 @@ namespace CalculationServer.Services
             LogManager.Add("Создана резервная копия " + fileName);
         }
 
+        /// <summary>
+        /// Restores the databases from the files a backup wrote (on MariaDB the dumps of BackUp): the main database from
+        /// file, the recycle database from recycleFile when one is chosen.
+        /// </summary>
+        public void Restore(string file, string recycleFile)
+        {
+            if (DatabaseHelper.DBType != DBType.MySql)
+                return;
+            RestoreDatabase(Settings.Default.DatabaseName, file);
+            if (!String.IsNullOrEmpty(recycleFile) && !String.IsNullOrEmpty(Settings.Default.RecycleDatabaseName))
+                RestoreDatabase(Settings.Default.RecycleDatabaseName, recycleFile);
+        }
+
+        /// <summary>
+        /// Reads a dump into a MariaDB database of the settings' server.
+        /// </summary>
+        private static void RestoreDatabase(string databaseName, string fileName)
+        {
+            fileName = fileName.Replace('\\', Path.DirectorySeparatorChar);
+            System.Diagnostics.ProcessStartInfo info = new System.Diagnostics.ProcessStartInfo("mysql",
+                String.Format("-h {0} -u {1} {2}", Settings.Default.Server, Settings.Default.DatabaseUserName, databaseName));
+            info.UseShellExecute = false;
+            info.RedirectStandardInput = true;
+            info.RedirectStandardError = true;
+            info.EnvironmentVariables["MYSQL_PWD"] = SecureIt.DecryptString(Settings.Default.DataBasePassword);
+            using (System.Diagnostics.Process process = System.Diagnostics.Process.Start(info))
+            {
+                var error = process.StandardError.ReadToEndAsync();
+                using (FileStream dump = File.OpenRead(fileName))
+                    dump.CopyTo(process.StandardInput.BaseStream);
+                process.StandardInput.Close();
+                process.WaitForExit();
+                if (process.ExitCode != 0)
+                    throw new Exception("mysql: " + error.Result);
+            }
+            LogManager.Add("Восстановлена база данных " + databaseName + " из " + fileName);
+        }
+
         void bw_DoWork(object sender, DoWorkEventArgs e)
         {
             try
