@@ -1,8 +1,12 @@
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Calculation;
 using Calculation.Controls.Dialogs;
+using Calculation.Controls.Service;
 using Calculation.Database;
+using Calculation.Forms;
+using Service;
 using Xunit;
 
 /// <summary>
@@ -27,5 +31,46 @@ public class ExplorerCommandTests : ExplorerTestBase
         Run("MainContent_ReplaceView");
         Assert.Equal(other.ObjectId, Application.OpenForms.OfType<CardForm>().Last().CurrentObject.ObjectId);
         Application.OpenForms.OfType<CardForm>().Last().Close();
+    }
+
+    private static Row Load(Row row)
+    {
+        return (Row)DatabaseHelper.Connector.LoadObject(row.Id, typeof(ObjectBase), true, row.Chapter);
+    }
+
+    // Resaving checks each element out, appends "1" to its name and checks it in: an element of a chapter edited with check-out.
+    [Fact]
+    public void ElementIsResaved()
+    {
+        content.SelectedChapter = DataSchema.Instance.ActivePart.FindChapter("Izdelie");
+        Row row = Add("Тумба");
+        Run("App_CheckIn");
+        Run("MainContent_ReSave");
+        content.ReloadGrid(row.ObjectId);
+        Assert.Equal("Тумба1", Selected()["Name"]);
+    }
+
+    // Only the file's INSERT/UPDATE/DELETE lines go to the server, one at a time.
+    [Fact]
+    public void ScriptFileIsExecutedOnTheServer()
+    {
+        Row row = Add("Носов");
+        string file = Path.Combine(ApplicationOptions.TempPath, "script.sql");
+        File.WriteAllLines(file, new[] { "-- rename", "UPDATE " + RemoteConnector.GetTableName(content.SelectedChapter) + " SET Name = 'Носков' WHERE Id = " + row.Id });
+        Dialogs.AnswerFile(file);
+        Dialogs.AnswerMessage(DialogResult.OK);
+        Run("MainContent_ExecuteScript");
+        Assert.Equal("Носков", Load(row)["Name"]);
+    }
+
+    [Fact]
+    public void ElementIsAddedToTheDataCollectorOfItsChapter()
+    {
+        var collector = (DataCollectorRow)DataSchema.Instance.ActivePart.FindChapter(GuidHelper.DataCollector).CreateObject();
+        collector.CollectedChapterType = content.SelectedChapter.IChapter.Type;
+        collector.Create();
+        Row row = Add("Зайцев");
+        Run("MainContent_ToDataCollector");
+        Assert.Contains(row.ObjectId, ((DataCollectorRow)DatabaseHelper.Connector.LoadObject(collector.Id, typeof(ObjectBase), true, collector.Chapter)).ObjectIds);
     }
 }
