@@ -5,7 +5,7 @@ using Calculation.Database.Filters;
 using Calculation.Database.Service;
 using Calculation.Service;
 using DevExpress.XtraEditors.Controls;
-using Excel.Plugin.Controls.Dialogs;
+using Controls.Dialogs;
 using Calculation.BaseControls;
 using OfficeOpenXml;
 
@@ -703,8 +703,11 @@ namespace Excel.Plugin
                                         row[kk.Key.Name] = kk.Value;
                                 }
 
+                                bool created = row.IsNew;
                                 row.Save(false);
-                                row.CheckIn(false);
+                                // Saving a new row creates it checked in already; only a checked-out row is checked in.
+                                if (!created)
+                                    row.CheckIn(false);
                             }
                         }
 

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using Calculation.Database;
 using PartNamespace2;
 using Service;
-using Part_2;
 using Controls;
 using Calculation;
-using Calculation.Libruary2;
 using Proizvodstvo.ObjectTypes;
 using Proizvodstvo.Plugin.Client.Shedule;
 using Calculation.Database.Service;
@@ -15,7 +13,6 @@ namespace Proizvodstvo.Plugin.Client
 {
     public partial class PShedulle : DBW_Schedule
     {
-        public ContentObjectRow ContentObjectRow { get; set; }
 
         internal void SetCount(Guid guid, PsheduleCountData count)
         {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Proizvodstvo.Common;
 using PartNamespace2;
 using Calculation.Database;
 using Proizvodstvo.Plugin.Server;
@@ -12,7 +11,6 @@ namespace Proizvodstvo.Plugin.Client
 {
     public partial class PShedulle : DBW_Schedule
     {
-        public ContentObjectRow ContentObjectRow { get; set; }
 
         private void SetChildCounts(Row izdelie, PIzdPartia partia, Dictionary<Guid, int> countDictPartias, int parentCount)
         {

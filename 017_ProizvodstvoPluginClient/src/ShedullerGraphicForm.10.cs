@@ -4,34 +4,22 @@ using Calculation.Controls;
 using GanttChart;
 using Calculation.Database;
 using Calculation.Controls.Forms;
-using DockGlobals;
-using DockManager;
-using DockManager.Controls;
 using Proizvodstvo.Plugin.Client.Shedule;
 using System.Windows.Forms;
 using Calculation.Database.Interfaces;
 using Calculation.Database.Service;
 using Calculation.Controls.Interfaces;
 using DevExpress.XtraTreeList;
-using Calculation.Controls.UserControls;
 using Calculation;
 using System.Linq;
 using DevExpress.XtraEditors;
-using Calculation.EPPlusIntegration;
 using OfficeOpenXml;
 using OfficeOpenXml.Style;
-using GanttChart.Filter;
 
 namespace Proizvodstvo.Plugin.Client
 {
     public partial class ShedullerGraphicForm : IxsafenToolWindow, ICustomCreateReports, ICustomCreateDocuments
     {
-        class SelectionTag
-        {
-            public object Tag;
-            public bool MainSelected;
-        };
-
         /// <summary>
         /// This overload only looks up the series. It still clears the current chart selection
         /// first, even when nothing is found.

@@ -6,7 +6,6 @@ using Alneza;
 using System.ComponentModel;
 using System.Management;
 using System.ServiceProcess;
-using static GARVARENCommon.Constants;
 
 namespace Setup.Elements
 {
@@ -50,7 +49,7 @@ namespace Setup.Elements
             LogManager.AddLine(st);
             proc.WaitForExit();
             bool bExist = false;
-            foreach (ServiceController s in ServiceController.GetServices())
+            foreach (ServiceController s in SetupProcess.GetServices())
             {
                 if (s.ServiceName == servicename)
                 {
@@ -74,7 +73,7 @@ namespace Setup.Elements
 
             bool bExist = false;
 
-            foreach (ServiceController s in ServiceController.GetServices())
+            foreach (ServiceController s in SetupProcess.GetServices())
             {
                 if (s.ServiceName == servicename)
                 {
@@ -143,7 +142,7 @@ namespace Setup.Elements
 
                 bExist = false;
 
-                foreach (ServiceController s in ServiceController.GetServices())
+                foreach (ServiceController s in SetupProcess.GetServices())
                 {
                     if (s.ServiceName == servicename)
                     {

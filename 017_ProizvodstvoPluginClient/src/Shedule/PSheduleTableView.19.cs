@@ -9,7 +9,6 @@ using Calculation;
 using Calculation.Controls;
 using Calculation.Database;
 using Calculation.Interfaces;
-using Calculation.Tools;
 using PartNamespace2;
 using Proizvodstvo.Plugin.Server;
 using DevExpress.Utils;
@@ -23,7 +22,7 @@ namespace Proizvodstvo.Plugin.Client.Shedule {
 	/// <summary>
 	/// Форма с таблицей нормосмен.
 	/// </summary>
-	public class PSheduleTableView : IxsafenUserControl {
+	public partial class PSheduleTableView : IxsafenUserControl {
 
 		/// <summary>
 		/// Обновляет содержимое таблицы.
