@@ -1,9 +1,14 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using Calculation;
+using Calculation.Controls;
 using Calculation.Database;
+using Calculation.Dialogs;
+using Calculation.Interfaces;
+using Service;
 using Xunit;
 
 /// <summary>
@@ -14,34 +19,62 @@ public class ConfiguratorTests
 {
     private readonly ClientFixture fixture;
     private readonly MainForm form;
+    private readonly ConfiguratorForm configurator;
+    private readonly ConfigTree tree;
 
     public ConfiguratorTests(ClientFixture fixture)
     {
         this.fixture = fixture;
         form = fixture.LoggedIn();
         fixture.Explorer();
+        Dialogs.Run(() => form.Execute(form.FindCommand("Confige")));
+        configurator = Dialogs.All(form).OfType<ConfiguratorForm>().Last();
+        tree = Dialogs.All(configurator).OfType<ConfigTree>().Single();
     }
 
-    // A configuration saved with its copies reloaded asks the watchdog (ServerRestarter.exe) to restart the server: the
-    // call reaches it (without it the proxy's call fails) and comes back with what it could not do here (no Windows services).
-    [Fact]
-    public void SavedConfigurationAsksTheWatchdogToRestartTheServer()
+    private void Run(string command)
     {
+        Dialogs.Run(() => configurator.Execute(form.FindCommand(command)));
+    }
+
+    // A chapter added with a property of its own is saved with the configuration's copies reloaded: the save asks the
+    // watchdog (ServerRestarter.exe) to restart the server (the call reaches it: without it the proxy's call fails), and
+    // with the row classes the server rebuilt (as the client takes them at its next login) the chapter's rows keep it.
+    [Fact]
+    public void ChapterAddedWithAPropertyIsSavedAndItsRowsKeepIt()
+    {
+        tree.SelectedChapter = configurator.Config.Part.FindChapter("Main");
+        Run("Config_AddChapter");
+        var chapter = (ChapterElement)tree.SelectedChapter;
+        chapter.Type = "Sklad";
+        chapter.Caption = "Склады";
+        chapter.Properties.Add(new PropertyTemplate("Address", "Адрес") { Type = PropertyType.String });
+
         var start = new ProcessStartInfo("mono", "\"" + Path.Combine(ClientFixture.Folder, "ServerRestarter.exe") + "\"") { UseShellExecute = false, WorkingDirectory = ClientFixture.Folder };
         start.EnvironmentVariables["MONO_IOMAP"] = "all";
         Process watchdog = Process.Start(start);
         try
         {
             ClientFixture.WaitForPort(fixture.Port + 102, 60);
-            Part part = DataSchema.Instance.ActivePart;
-            Version version = part.Config.AllChapters.ConfigVersion;
             Dialogs.AnswerMessage(DialogResult.Yes);
-            Dialogs.Run(() => part.SaveConfig());
-            Assert.NotEqual(version, part.Config.AllChapters.ConfigVersion);
+            Run("Save");
         }
         finally
         {
             watchdog.Kill();
+            configurator.Close();
         }
+
+        IGetAssembies assemblies = DatabaseHelper.Connector.GetService<IGetAssembies>();
+        foreach (string name in assemblies.GetDataAssemblies())
+            File.WriteAllBytes(ApplicationOptions.DataPath + name, assemblies.GetAssembly(name));
+        DataTypes.LoadTypes();
+        form.Execute(form.FindCommand("Part_Close"));
+        AlnezaClient.OpenPart(SystemConsts.ProizvodstvoPart);
+        BaseChapter saved = DataSchema.Instance.ActivePart.FindChapter("Sklad");
+        Row row = (Row)saved.CreateObject();
+        row["Address"] = "Лесная, 5";
+        row.Create();
+        Assert.Equal("Лесная, 5", ((Row)DatabaseHelper.Connector.LoadObject(row.Id, typeof(ObjectBase), true, saved))["Address"]);
     }
 }
