@@ -77,4 +77,65 @@ public class ConfiguratorTests
         row.Create();
         Assert.Equal("Лесная, 5", ((Row)DatabaseHelper.Connector.LoadObject(row.Id, typeof(ObjectBase), true, saved))["Address"]);
     }
+
+    // A folder and a sub-chapter are added where they are chosen and deleted again (the tree edits the part's configuration).
+    [Fact]
+    public void FolderAndSubChapterAreAddedAndDeleted()
+    {
+        BaseChapter main = configurator.Config.Part.FindChapter("Main");
+        tree.SelectedChapter = main;
+        Dialogs.Answer<NewChapterForm>(DialogResult.OK, d =>
+        {
+            Dialogs.All(d).Single(c => c.Name == "tType").Text = "Papka";
+            Dialogs.All(d).Single(c => c.Name == "tCaption").Text = "Папка";
+        });
+        Run("Config_AddFolder");
+        BaseChapter folder = Assert.IsType<FolderChapter>(tree.SelectedChapter);
+        Assert.Same(main, folder.ParentChapter);
+        Dialogs.AnswerMessage(DialogResult.Yes);
+        Run("Config_DeleteChapter");
+        Assert.DoesNotContain(folder, main.Chapters.Cast<BaseChapter>());
+
+        BaseChapter employees = configurator.Config.Part.FindChapter(GuidHelper.Sotrudnik);
+        tree.SelectedChapter = employees;
+        Run("Config_AddSubChapter");
+        BaseChapter sub = tree.SelectedChapter;
+        Assert.Same(employees, sub.ParentChapter);
+        Assert.Equal(employees.Caption, sub.Caption);
+        Dialogs.AnswerMessage(DialogResult.Yes);
+        Run("Config_DeleteChapter");
+        Assert.DoesNotContain(sub, employees.Chapters.Cast<BaseChapter>());
+        configurator.Close();
+    }
+
+    [Fact]
+    public void SettingsIconAndChaptersGoOut()
+    {
+        object edited = null;
+        Dialogs.Answer<ConfigSettingsForm>(DialogResult.OK, d => edited = Dialogs.All(d).OfType<PropertyGrid>().Single().SelectedObject);
+        Run("Config_Settings");
+        Assert.Same(configurator.Config.AllChapters, edited);
+
+        BaseChapter employees = configurator.Config.Part.FindChapter(GuidHelper.Sotrudnik);
+        tree.SelectedChapter = employees;
+        string icon = Path.Combine(ApplicationOptions.TempPath, "icon.png");
+        Dialogs.AnswerFile(icon);
+        Run("Config_CopyIcon");
+        using (var image = System.Drawing.Image.FromFile(icon))
+            Assert.Equal(System.Drawing.Imaging.ImageFormat.Png, image.RawFormat);
+
+        // the chapter checked in the export dialog goes to the briefcase, written to a file from there
+        Dialogs.Answer<ExportChaptersDialog>(DialogResult.OK, d =>
+        {
+            var list = Dialogs.All(d).OfType<CheckedListBox>().Single();
+            list.SetItemChecked(list.Items.IndexOf(employees), true);
+        });
+        Run("Config_ToBriefcase");
+        Dialogs.Run(() => form.Execute(form.FindCommand("Briefcase")));
+        string file = Path.Combine(ApplicationOptions.TempPath, "chapters" + Calculation.Controls.Service.ObjectsIEManager.Extension);
+        Dialogs.AnswerFile(file);
+        Dialogs.Run(() => Dialogs.All(Calculation.Forms.BriefcaseForm.Instance).OfType<ToolStrip>().SelectMany(t => t.Items.Cast<ToolStripItem>()).Single(i => i.Text == "Экспортировать").PerformClick());
+        Assert.NotNull(((Calculation.Controls.Service.IEObject)SerializeHelper.Load(file, typeof(Calculation.Controls.Service.IEObject))).Objects.FindByObjectId(employees.ObjectId));
+        configurator.Close();
+    }
 }
