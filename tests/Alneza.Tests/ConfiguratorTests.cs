@@ -1,9 +1,14 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using Calculation;
+using Calculation.Controls;
 using Calculation.Database;
+using Calculation.Dialogs;
+using Calculation.Interfaces;
+using Service;
 using Xunit;
 
 /// <summary>
@@ -14,34 +19,123 @@ public class ConfiguratorTests
 {
     private readonly ClientFixture fixture;
     private readonly MainForm form;
+    private readonly ConfiguratorForm configurator;
+    private readonly ConfigTree tree;
 
     public ConfiguratorTests(ClientFixture fixture)
     {
         this.fixture = fixture;
         form = fixture.LoggedIn();
         fixture.Explorer();
+        Dialogs.Run(() => form.Execute(form.FindCommand("Confige")));
+        configurator = Dialogs.All(form).OfType<ConfiguratorForm>().Last();
+        tree = Dialogs.All(configurator).OfType<ConfigTree>().Single();
     }
 
-    // A configuration saved with its copies reloaded asks the watchdog (ServerRestarter.exe) to restart the server: the
-    // call reaches it (without it the proxy's call fails) and comes back with what it could not do here (no Windows services).
-    [Fact]
-    public void SavedConfigurationAsksTheWatchdogToRestartTheServer()
+    private void Run(string command)
     {
+        Dialogs.Run(() => configurator.Execute(form.FindCommand(command)));
+    }
+
+    // A chapter added with a property of its own is saved with the configuration's copies reloaded: the save asks the
+    // watchdog (ServerRestarter.exe) to restart the server (the call reaches it: without it the proxy's call fails), and
+    // with the row classes the server rebuilt (as the client takes them at its next login) the chapter's rows keep it.
+    [Fact]
+    public void ChapterAddedWithAPropertyIsSavedAndItsRowsKeepIt()
+    {
+        tree.SelectedChapter = configurator.Config.Part.FindChapter("Main");
+        Run("Config_AddChapter");
+        var chapter = (ChapterElement)tree.SelectedChapter;
+        chapter.Type = "Sklad";
+        chapter.Caption = "Склады";
+        chapter.Properties.Add(new PropertyTemplate("Address", "Адрес") { Type = PropertyType.String });
+
         var start = new ProcessStartInfo("mono", "\"" + Path.Combine(ClientFixture.Folder, "ServerRestarter.exe") + "\"") { UseShellExecute = false, WorkingDirectory = ClientFixture.Folder };
         start.EnvironmentVariables["MONO_IOMAP"] = "all";
         Process watchdog = Process.Start(start);
         try
         {
             ClientFixture.WaitForPort(fixture.Port + 102, 60);
-            Part part = DataSchema.Instance.ActivePart;
-            Version version = part.Config.AllChapters.ConfigVersion;
             Dialogs.AnswerMessage(DialogResult.Yes);
-            Dialogs.Run(() => part.SaveConfig());
-            Assert.NotEqual(version, part.Config.AllChapters.ConfigVersion);
+            Run("Save");
         }
         finally
         {
             watchdog.Kill();
+            configurator.Close();
         }
+
+        IGetAssembies assemblies = DatabaseHelper.Connector.GetService<IGetAssembies>();
+        foreach (string name in assemblies.GetDataAssemblies())
+            File.WriteAllBytes(ApplicationOptions.DataPath + name, assemblies.GetAssembly(name));
+        DataTypes.LoadTypes();
+        form.Execute(form.FindCommand("Part_Close"));
+        AlnezaClient.OpenPart(SystemConsts.ProizvodstvoPart);
+        BaseChapter saved = DataSchema.Instance.ActivePart.FindChapter("Sklad");
+        Row row = (Row)saved.CreateObject();
+        row["Address"] = "Лесная, 5";
+        row.Create();
+        Assert.Equal("Лесная, 5", ((Row)DatabaseHelper.Connector.LoadObject(row.Id, typeof(ObjectBase), true, saved))["Address"]);
+    }
+
+    // A folder and a sub-chapter are added where they are chosen and deleted again (the tree edits the part's configuration).
+    [Fact]
+    public void FolderAndSubChapterAreAddedAndDeleted()
+    {
+        BaseChapter main = configurator.Config.Part.FindChapter("Main");
+        tree.SelectedChapter = main;
+        Dialogs.Answer<NewChapterForm>(DialogResult.OK, d =>
+        {
+            Dialogs.All(d).Single(c => c.Name == "tType").Text = "Papka";
+            Dialogs.All(d).Single(c => c.Name == "tCaption").Text = "Папка";
+        });
+        Run("Config_AddFolder");
+        BaseChapter folder = Assert.IsType<FolderChapter>(tree.SelectedChapter);
+        Assert.Same(main, folder.ParentChapter);
+        Dialogs.AnswerMessage(DialogResult.Yes);
+        Run("Config_DeleteChapter");
+        Assert.DoesNotContain(folder, main.Chapters.Cast<BaseChapter>());
+
+        BaseChapter employees = configurator.Config.Part.FindChapter(GuidHelper.Sotrudnik);
+        tree.SelectedChapter = employees;
+        Run("Config_AddSubChapter");
+        BaseChapter sub = tree.SelectedChapter;
+        Assert.Same(employees, sub.ParentChapter);
+        Assert.Equal(employees.Caption, sub.Caption);
+        Dialogs.AnswerMessage(DialogResult.Yes);
+        Run("Config_DeleteChapter");
+        Assert.DoesNotContain(sub, employees.Chapters.Cast<BaseChapter>());
+        configurator.Close();
+    }
+
+    [Fact]
+    public void SettingsIconAndChaptersGoOut()
+    {
+        object edited = null;
+        Dialogs.Answer<ConfigSettingsForm>(DialogResult.OK, d => edited = Dialogs.All(d).OfType<PropertyGrid>().Single().SelectedObject);
+        Run("Config_Settings");
+        Assert.Same(configurator.Config.AllChapters, edited);
+
+        BaseChapter employees = configurator.Config.Part.FindChapter(GuidHelper.Sotrudnik);
+        tree.SelectedChapter = employees;
+        string icon = Path.Combine(ApplicationOptions.TempPath, "icon.png");
+        Dialogs.AnswerFile(icon);
+        Run("Config_CopyIcon");
+        using (var image = System.Drawing.Image.FromFile(icon))
+            Assert.Equal(System.Drawing.Imaging.ImageFormat.Png, image.RawFormat);
+
+        // the chapter checked in the export dialog goes to the briefcase, written to a file from there
+        Dialogs.Answer<ExportChaptersDialog>(DialogResult.OK, d =>
+        {
+            var list = Dialogs.All(d).OfType<CheckedListBox>().Single();
+            list.SetItemChecked(list.Items.IndexOf(employees), true);
+        });
+        Run("Config_ToBriefcase");
+        Dialogs.Run(() => form.Execute(form.FindCommand("Briefcase")));
+        string file = Path.Combine(ApplicationOptions.TempPath, "chapters" + Calculation.Controls.Service.ObjectsIEManager.Extension);
+        Dialogs.AnswerFile(file);
+        Dialogs.Run(() => Dialogs.All(Calculation.Forms.BriefcaseForm.Instance).OfType<ToolStrip>().SelectMany(t => t.Items.Cast<ToolStripItem>()).Single(i => i.Text == "Экспортировать").PerformClick());
+        Assert.NotNull(((Calculation.Controls.Service.IEObject)SerializeHelper.Load(file, typeof(Calculation.Controls.Service.IEObject))).Objects.FindByObjectId(employees.ObjectId));
+        configurator.Close();
     }
 }
