@@ -91,10 +91,15 @@ namespace scriptNamespace
     [Fact]
     public void CardFormTabShowsTheChaptersFormForTheObject()
     {
-        ChapterElement orders = fixture.Orders();
-        fixture.StoreForm(GuidHelper.Forms, "Test.Zakaz", FormRuntimeTests.Design, FormRuntimeTests.Script);
-        Row row = orders.CreateObject() as Row;
-        row["Name"] = "Заказ в карточке";
+        // a chapter the server knew at its start (the row types of a chapter added later do not load on the server)
+        fixture.Explorer();
+        ChapterElement employees = (ChapterElement)DataSchema.Instance.ActivePart.FindChapter(GuidHelper.Sotrudnik);
+        employees.FormName = "Test.Card";
+        employees.IsChanged = true;
+        employees.Save();
+        fixture.StoreForm(GuidHelper.Forms, "Test.Card", FormRuntimeTests.Design, FormRuntimeTests.Script);
+        Row row = employees.CreateObject() as Row;
+        row["Name"] = "Петров";
         row.Create();
 
         using (var window = new Form())
@@ -102,14 +107,17 @@ namespace scriptNamespace
         {
             window.Controls.Add(card);
             window.Show();
+            var output = new Output();
+            ServiceProvider.AddService(typeof(Interfaces.IOutput), output);
             card.CurrentObj = row;
             card.ShowView(typeof(FormCardView));
-            Assert.Equal("Test.Zakaz", orders.FormName);
+            ServiceProvider.AddService(typeof(Interfaces.IOutput), null);
+            Assert.True(output.Lines.Count == 0, string.Join("\n", output.Lines));
             Assert.IsType<FormCardView>(card.SelectedView);
 
             FormUserControl form = ((FormCardView)card.SelectedView).FormControl;
-            Assert.Equal("Test.Zakaz", form.DataFormName);
-            Assert.Equal("Заказ в карточке", FormRuntimeTests.Find<FormTextBox>(form, "formTextBox1").TextBox.Text);
+            Assert.Equal("Test.Card", form.DataFormName);
+            Assert.Equal("Петров", FormRuntimeTests.Find<FormTextBox>(form, "formTextBox1").TextBox.Text);
         }
     }
 
@@ -125,9 +133,11 @@ namespace scriptNamespace
     public void CheckingFormsReportsAScriptThatDoesNotCompileWithTheCompilersMessage()
     {
         Calculation.Forms.ContentForm content = fixture.Explorer();
-        DataForm form = fixture.StoreForm(GuidHelper.Forms, "Test.Broken", FormRuntimeTests.Design,
-            FormRuntimeTests.Script.Replace("InitializeComponent();", "InitializeComponent()"));
-        form.CheckOut(); // only forms that may be changed are checked
+        // a new form, not saved yet: only forms that may be changed are checked
+        DataForm form = DataSchema.Instance.ActivePart.FindChapter(GuidHelper.Forms).CreateObject() as DataForm;
+        form.Name = "Test.Broken";
+        form.DesignScriptBody = System.Text.Encoding.Unicode.GetBytes(FormRuntimeTests.Design);
+        form.ScriptBody = System.Text.Encoding.Unicode.GetBytes(FormRuntimeTests.Script.Replace("InitializeComponent();", "InitializeComponent()"));
         var output = new Output();
         ServiceProvider.AddService(typeof(Interfaces.IOutput), output);
 
@@ -140,6 +150,6 @@ namespace scriptNamespace
             ServiceProvider.AddService(typeof(Interfaces.IOutput), null);
         }
 
-        Assert.Contains("; expected", output.Lines.Single());
+        Assert.Contains(output.Lines, line => line.Contains("Line: ") && line.Contains("expected"));
     }
 }
