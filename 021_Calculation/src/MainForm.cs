@@ -291,7 +291,8 @@ namespace Calculation
 
 		public void AddDocument(object control)
 		{
-			AddDockControl((IxsafenToolWindow)control, DockState.Document);
+			// A document editor's viewer control is shown in an AppWindow.
+			AddDockControl(control as IxsafenToolWindow ?? new Calculation.Controls.CommonControls.AppWindow(this) { Child = (Control)control }, DockState.Document);
 		}
 
 		public override bool Execute(ICommand sender)

@@ -550,6 +550,12 @@ namespace Calculation.Database
 			return Connector != null && Connector.CurrentUser != null && UserId == Connector.CurrentUser.Id && !IsNew;
 		}
 
+		// An object of a chapter edited in the base is not checked out: the server refuses it (LocalConnector.CheckOut).
+		public override bool CanCheckOut()
+		{
+			return base.CanCheckOut() && EditMode != EditMode.Edit;
+		}
+
 		public virtual bool CanLock()
 		{
 			return Locked == 0 && !IsNew;

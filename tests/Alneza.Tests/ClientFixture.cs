@@ -73,6 +73,8 @@ public class ClientFixture : IDisposable
         ApplicationOptions.PluginsPath = data + "Plugins" + Path.DirectorySeparatorChar;
         Directory.CreateDirectory(ApplicationOptions.DataPath);
         Directory.CreateDirectory(ApplicationOptions.TempPath);
+        ApplicationOptions.FilePath = data + "Files" + Path.DirectorySeparatorChar;
+        Directory.CreateDirectory(ApplicationOptions.FilePath);
         CompilePlugin(ApplicationOptions.PluginsPath + "Test.Plugin.Client.dll");
         AddPlugins(ApplicationOptions.PluginsPath);
         ApplicationOptions.ShowUI = true;

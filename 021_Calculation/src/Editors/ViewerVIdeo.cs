@@ -13,14 +13,14 @@ namespace Calculation.Editors
     {
         #region IDocumentEditor Members
 
-        /// <summary>
-        /// The empty list means this editor is never selected by extension.
-        /// </summary>
         List<string> IDocumentEditor.Extensions
         {
             get
             {
                 List<string> list = new List<string>();
+                list.Add(".avi");
+                list.Add(".mp4");
+                list.Add(".wmv");
                 return list;
             }
         }

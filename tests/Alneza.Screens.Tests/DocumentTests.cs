@@ -1,0 +1,76 @@
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using Calculation;
+using Calculation.Database;
+using Service;
+using Calculation.Editors;
+using Xunit;
+
+/// <summary>
+/// Stored documents opened from the client: an outside program's file written back, an image and a video shown in the main window.
+/// </summary>
+[Collection("screens")]
+public class DocumentTests
+{
+    private readonly MainForm form;
+
+    public DocumentTests(ScreensFixture fixture)
+    {
+        form = fixture.Opened();
+    }
+
+    private static Document Stored(string name, byte[] body)
+    {
+        Document doc = (Document)DataSchema.Instance.ActivePart.FindChapter(GuidHelper.Documents).CreateObject();
+        doc.DocName = name;
+        doc.CopyFromStream(new MemoryStream(body));
+        doc.Create();
+        return doc;
+    }
+
+    private static byte[] Body(Document doc)
+    {
+        var stream = new MemoryStream();
+        ((Document)DatabaseHelper.Connector.LoadObject(doc.Id, typeof(Document), true, doc.ObjectType, doc.Chapter)).CopyToStream(stream);
+        return stream.ToArray();
+    }
+
+    // No program is associated with .txt here (no xdg-open): the start fails quietly, as the code has it, and the file an
+    // outside program would change is saved back to the document as it changes.
+    [Fact]
+    public void EditedFileIsSavedBack()
+    {
+        Document doc = Stored("notes.txt", Encoding.UTF8.GetBytes("first"));
+        EditorHelper.Instance.GetEditor(doc.GetType(), doc).Edit(doc);
+        Assert.Equal("first", File.ReadAllText(doc.FileName));
+
+        File.WriteAllText(doc.FileName, "second");
+        string saved = "";
+        for (int i = 0; i < 100 && saved != "second"; i++, Thread.Sleep(100))
+            saved = Encoding.UTF8.GetString(Body(doc));
+        Assert.Equal("second", saved);
+    }
+
+    [Fact]
+    public void ImageAndVideoAreShown()
+    {
+        var png = new MemoryStream();
+        new Bitmap(3, 2).Save(png, ImageFormat.Png);
+        Document image = Stored("picture.png", png.ToArray());
+        Document video = Stored("film.mp4", new byte[] { 1, 2, 3 });
+
+        DocEditor.Instance.View(image);
+        DocEditor.Instance.View(video);
+
+        var viewer = Dialogs.All(form).OfType<Calculation.BaseControls.KpImageViewer>().Last();
+        Assert.Equal(new Size(3, 2), viewer.Image.Size);
+        var player = Dialogs.All(form).OfType<AxWMPLib.AxWindowsMediaPlayer>().Last();
+        Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(player.URL));
+    }
+}
