@@ -291,8 +291,9 @@ namespace Calculation
 
 		public void AddDocument(object control)
 		{
-			// A document editor's viewer control is shown in an AppWindow.
-			AddDockControl(control as IxsafenToolWindow ?? new Calculation.Controls.CommonControls.AppWindow(this) { Child = (Control)control }, DockState.Document);
+			// A plain control (a document viewer) goes into a window of its own.
+			IxsafenToolWindow window = control as IxsafenToolWindow ?? new Calculation.Controls.CommonControls.AppWindow(this) { Child = (Control)control };
+			AddDockControl(window, DockState.Document);
 		}
 
 		public override bool Execute(ICommand sender)

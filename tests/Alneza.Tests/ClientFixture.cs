@@ -71,9 +71,9 @@ public class ClientFixture : IDisposable
         ApplicationOptions.DataPath = data + "Project" + Path.DirectorySeparatorChar;
         ApplicationOptions.TempPath = data + "Temp" + Path.DirectorySeparatorChar;
         ApplicationOptions.PluginsPath = data + "Plugins" + Path.DirectorySeparatorChar;
+        ApplicationOptions.FilePath = data + "Files" + Path.DirectorySeparatorChar;
         Directory.CreateDirectory(ApplicationOptions.DataPath);
         Directory.CreateDirectory(ApplicationOptions.TempPath);
-        ApplicationOptions.FilePath = data + "Files" + Path.DirectorySeparatorChar;
         Directory.CreateDirectory(ApplicationOptions.FilePath);
         CompilePlugin(ApplicationOptions.PluginsPath + "Test.Plugin.Client.dll");
         AddPlugins(ApplicationOptions.PluginsPath);
