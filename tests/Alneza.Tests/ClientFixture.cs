@@ -141,7 +141,12 @@ public class ClientFixture : IDisposable
         chapter.Properties.Add(new PropertyTemplate("Name", "Наименование") { Type = PropertyType.String });
         main.Chapters.Add(chapter);
         chapter.Create();
+        TakeRowClasses(part);
+    }
 
+    // The server rebuilds the part's row classes after a change of its chapters; the client takes them.
+    public static void TakeRowClasses(Part part)
+    {
         IDatabaseConnector connector = DatabaseHelper.Connector;
         connector.GetService<IConfigChanged>().ReloadConfig(part.Id);
         IGetAssembies assemblies = connector.GetService<IGetAssembies>();
