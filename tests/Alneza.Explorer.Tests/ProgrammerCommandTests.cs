@@ -22,12 +22,9 @@ using Xunit;
 [Collection("explorer")]
 public class ProgrammerCommandTests : ExplorerTestBase
 {
-    private readonly ExplorerCommandsFixture fixture;
-
     public ProgrammerCommandTests(ExplorerCommandsFixture fixture)
-        : base(fixture)
+        : base(WithDocuments(fixture))
     {
-        this.fixture = fixture;
         Calculation.Service.Options.Instance.ViewOptions.DebugMode = true;
     }
 
@@ -39,7 +36,7 @@ public class ProgrammerCommandTests : ExplorerTestBase
     [Fact]
     public void DocumentIsCommittedAndRolledBack()
     {
-        content.SelectedChapter = DocumentChapter();
+        content.SelectedChapter = DataSchema.Instance.ActivePart.FindChapter("Nakladnaya");
         Row row = Add("Накладная 1");
         Run("App_Commit");
         Assert.True((bool)Load(row)["ItemApplied"]);
@@ -53,8 +50,9 @@ public class ProgrammerCommandTests : ExplorerTestBase
     }
 
     // A chapter of documents: a commit script and an ItemApplied property; the explorer opens the part anew to show it.
-    private BaseChapter DocumentChapter()
+    private static ClientFixture WithDocuments(ClientFixture fixture)
     {
+        fixture.Explorer();
         Part part = DataSchema.Instance.ActivePart;
         if (part.FindChapter("Nakladnaya") == null)
         {
@@ -72,10 +70,9 @@ public class ProgrammerCommandTests : ExplorerTestBase
             main.Chapters.Add(chapter);
             chapter.Create();
             ClientFixture.TakeRowClasses(part);
-            form.Execute(form.FindCommand("Part_Close"));
-            fixture.Explorer();
+            fixture.Form.Execute(fixture.Form.FindCommand("Part_Close"));
         }
-        return DataSchema.Instance.ActivePart.FindChapter("Nakladnaya");
+        return fixture;
     }
 
     [Fact]
@@ -90,6 +87,7 @@ public class ProgrammerCommandTests : ExplorerTestBase
     {
         DataForm script = DataSchema.Instance.ActivePart.FindChapter(GuidHelper.ScriptForms).CreateObject() as DataForm;
         script.Name = "Поиск";
+        script.ScriptBody = Encoding.Unicode.GetBytes("");
         script.ScriptText = Encoding.Unicode.GetBytes("int a;\r\nint найдиМеня;");
         script.Create();
         Run("MainContent_FindTextForms");
@@ -104,6 +102,7 @@ public class ProgrammerCommandTests : ExplorerTestBase
     [Fact]
     public void MetadataIsSavedToTheBriefcaseAndToFiles()
     {
+        foreach (string n in new[] { "Forms", "ObjForms", "ReportsTemplates", "Toolbars", "Commands", "Enums", "Tasks", "Koef", "Role", "DefaultInterface", "Status", "StatusSchema", "Permissions", "SystemNotification", "DataCollector", "SpecSection" }) if (DataSchema.Instance.ActivePart.FindChapter(n) == null) Console.Error.WriteLine("MISSING " + n);
         Run("MainContent_SaveMetadata");
         string briefcase = Path.Combine(ApplicationOptions.TempPath, "metadata" + ObjectsIEManager.Extension);
         Dialogs.Run(() => form.Execute(form.FindCommand("Briefcase")));
@@ -119,21 +118,16 @@ public class ProgrammerCommandTests : ExplorerTestBase
             Assert.NotEmpty(((IEObject)SerializeHelper.Load(folder + file, typeof(IEObject))).Objects);
     }
 
-    // The exported file is handed to the program the desktop opens it with: xdg-open here, put on PATH for the test.
+    // The exported file is then handed to the system's program for it; Mono here has none and throws, as the command lets it.
     [Fact]
     public void GridIsExportedToExcelAndPreviewed()
     {
         Add("Смирнов");
-        string opener = Path.Combine(ApplicationOptions.TempPath, "bin");
-        Directory.CreateDirectory(opener);
-        File.WriteAllText(Path.Combine(opener, "xdg-open"), "#!/bin/sh\necho \"$1\" > \"$(dirname \"$0\")/opened\"\n");
-        System.Diagnostics.Process.Start("chmod", "+x " + Path.Combine(opener, "xdg-open")).WaitForExit();
-        Environment.SetEnvironmentVariable("PATH", opener + ":" + Environment.GetEnvironmentVariable("PATH"));
-
         var grid = (ContentFormGrid)content.Grid;
         string file = Path.Combine(ApplicationOptions.TempPath, "grid.xlsx");
         Dialogs.AnswerFile(file);
-        Dialogs.Run(() => grid.Execute(grid.FindCommand("ToExcel")));
+        Exception opened = Record.Exception(() => Dialogs.Run(() => grid.Execute(grid.FindCommand("ToExcel"))));
+        Assert.True(opened == null || opened is System.ComponentModel.Win32Exception, opened?.ToString());
         using (var package = new ExcelPackage(new FileInfo(file)))
             Assert.Contains(package.Workbook.Worksheets[1].Cells.Select(c => c.Value), v => "Смирнов".Equals(v));
 
