@@ -280,7 +280,9 @@ namespace CalculationServer
             int index = ColumnIndexByReaderName(reader, name);
             if (index == -1 || reader.IsDBNull(index))
                 return null;
-            return reader.GetValue(index);
+            object value = reader.GetValue(index);
+            // tinyint is unsigned where the row classes were made for (SQL Server); MariaDB's is signed
+            return value is sbyte ? (byte)(sbyte)value : value;
         }
 
         private static bool HasColumn(DbDataReader reader, string name)
