@@ -138,4 +138,19 @@ public class ConfiguratorTests
         Assert.NotNull(((Calculation.Controls.Service.IEObject)SerializeHelper.Load(file, typeof(Calculation.Controls.Service.IEObject))).Objects.FindByObjectId(employees.ObjectId));
         configurator.Close();
     }
+
+    // On the page of the configuration's common properties a property is added, selected and deleted again.
+    [Fact]
+    public void CommonPropertyIsAddedAndDeleted()
+    {
+        var page = Dialogs.All(configurator).OfType<DevExpress.XtraTab.XtraTabPage>().First(c => c.Name == "tabProps");
+        ((IxsafenNavigator)page.Parent).SelectedPage = page;
+        PropertyTemplateList props = configurator.Config.AllChapters.DefaultProps;
+        int count = props.Count;
+        Run("AddProperty");
+        Assert.Equal(count + 1, props.Count);
+        Run("DeleteProperty");
+        Assert.Equal(count, props.Count);
+        configurator.Close();
+    }
 }
