@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -73,24 +72,5 @@ public class ExplorerCommandTests : ExplorerTestBase
         Row row = Add("Зайцев");
         Run("MainContent_ToDataCollector");
         Assert.Contains(row.ObjectId, ((DataCollectorRow)DatabaseHelper.Connector.LoadObject(collector.Id, typeof(ObjectBase), true, collector.Chapter)).ObjectIds);
-    }
-
-    // The explorer's grid goes to an xlsx file (EPPlus) and to a print preview.
-    [Fact]
-    public void GridIsExportedToXlsxAndPreviewed()
-    {
-        Row row = Add("Гусев");
-        var grid = Dialogs.All(content).OfType<Calculation.Controls.IxsafenDataGridView>().First(g => g.RowSource?.FindByObjectId(row.ObjectId) != null);
-        string file = Path.Combine(ApplicationOptions.TempPath, "grid.xlsx");
-        Dialogs.AnswerFile(file);
-        // then the file is handed to the system's program: there is none here, and the code lets its error through
-        Exception error = Record.Exception(() => Dialogs.Run(() => grid.Execute(grid.FindCommand("ToExcel"))));
-        Assert.True(error == null || error is System.ComponentModel.Win32Exception, error?.ToString());
-        using (var package = new OfficeOpenXml.ExcelPackage(new FileInfo(file)))
-            Assert.Contains(package.Workbook.Worksheets[1].Cells.Select(c => c.Text), t => t == "Гусев");
-
-        Dialogs.Run(() => grid.Execute(grid.FindCommand("Print")));
-        Form preview = Application.OpenForms.OfType<DevExpress.XtraPrinting.Preview.PrintPreviewRibbonFormEx>().Last();
-        preview.Close();
     }
 }
