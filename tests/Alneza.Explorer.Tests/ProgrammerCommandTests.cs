@@ -122,14 +122,15 @@ public class ProgrammerCommandTests : ExplorerTestBase
     [Fact]
     public void GridIsExportedToExcelAndPreviewed()
     {
-        Add("Смирнов");
+        content.SelectedChapter = DataSchema.Instance.ActivePart.FindChapter("Nakladnaya");
+        Add("Накладная 2");
         var grid = (ContentFormGrid)content.Grid;
         string file = Path.Combine(ApplicationOptions.TempPath, "grid.xlsx");
         Dialogs.AnswerFile(file);
         Exception opened = Record.Exception(() => Dialogs.Run(() => grid.Execute(grid.FindCommand("ToExcel"))));
         Assert.True(opened == null || opened is System.ComponentModel.Win32Exception, opened?.ToString());
         using (var package = new ExcelPackage(new FileInfo(file)))
-            Assert.Contains(package.Workbook.Worksheets[1].Cells.Select(c => c.Value), v => "Смирнов".Equals(v));
+            Assert.Contains(package.Workbook.Worksheets[1].Cells.Select(c => c.Value), v => "Накладная 2".Equals(v));
 
         Dialogs.Run(() => grid.Execute(grid.FindCommand("Print")));
         PrintPreviewRibbonFormEx preview = Application.OpenForms.OfType<PrintPreviewRibbonFormEx>().Last();
