@@ -49,7 +49,8 @@ public class ProgrammerCommandTests : ExplorerTestBase
         return (Row)DatabaseHelper.Connector.LoadObject(row.Id, typeof(ObjectBase), true, row.Chapter);
     }
 
-    // A chapter of documents: a commit script and an ItemApplied property; the explorer opens the part anew to show it.
+    // A chapter of documents (a commit script and an ItemApplied property) and the chapters the metadata commands save:
+    // enumerations (the production plugin's server makes them) and specification sections. The explorer opens the part anew.
     private static ClientFixture WithDocuments(ClientFixture fixture)
     {
         fixture.Explorer();
@@ -57,22 +58,39 @@ public class ProgrammerCommandTests : ExplorerTestBase
         if (part.FindChapter("Nakladnaya") == null)
         {
             BaseChapter main = part.FindChapter("Main");
-            ChapterElement chapter = new ChapterElement(main, "Nakladnaya", "Накладные");
-            chapter.Connector = DatabaseHelper.Connector;
-            chapter.InitNew();
-            chapter.Part = part;
-            chapter.ProductId = Guid.NewGuid();
-            chapter.VersionId = Guid.NewGuid();
-            chapter.ObjectId = chapter.VersionId;
-            chapter.CommitScript = "// применение";
-            chapter.Properties.Add(new PropertyTemplate("Name", "Наименование") { Type = PropertyType.String });
-            chapter.Properties.Add(new PropertyTemplate("ItemApplied", "Применен") { Type = PropertyType.Boolean });
-            main.Chapters.Add(chapter);
-            chapter.Create();
+            ChapterElement chapter = Create(part, main, new ChapterElement(main, "Nakladnaya", "Накладные"), c =>
+            {
+                c.CommitScript = "// применение";
+                c.Properties.Add(new PropertyTemplate("ItemApplied", "Применен") { Type = PropertyType.Boolean });
+            });
+            Create(part, main, new ChapterElement(main, "SpecSection", "Разделы спецификации"), c => { });
+            var enums = new MainEnumChapter(part.Config.AllChapters, "Enums", "Перечисления");
+            enums.Connector = DatabaseHelper.Connector;
+            enums.InitNew();
+            enums.Part = part;
+            enums.VersionId = Guid.NewGuid();
+            enums.ObjectId = enums.VersionId;
+            part.Config.AllChapters.Chapters.Add(enums);
+            enums.Create();
             ClientFixture.TakeRowClasses(part);
             fixture.Form.Execute(fixture.Form.FindCommand("Part_Close"));
         }
         return fixture;
+    }
+
+    private static ChapterElement Create(Part part, BaseChapter parent, ChapterElement chapter, Action<ChapterElement> set)
+    {
+        chapter.Connector = DatabaseHelper.Connector;
+        chapter.InitNew();
+        chapter.Part = part;
+        chapter.ProductId = Guid.NewGuid();
+        chapter.VersionId = Guid.NewGuid();
+        chapter.ObjectId = chapter.VersionId;
+        chapter.Properties.Add(new PropertyTemplate("Name", "Наименование") { Type = PropertyType.String });
+        set(chapter);
+        parent.Chapters.Add(chapter);
+        chapter.Create();
+        return chapter;
     }
 
     [Fact]
@@ -102,7 +120,6 @@ public class ProgrammerCommandTests : ExplorerTestBase
     [Fact]
     public void MetadataIsSavedToTheBriefcaseAndToFiles()
     {
-        foreach (string n in new[] { "Forms", "ObjForms", "ReportsTemplates", "Toolbars", "Commands", "Enums", "Tasks", "Koef", "Role", "DefaultInterface", "Status", "StatusSchema", "Permissions", "SystemNotification", "DataCollector", "SpecSection" }) if (DataSchema.Instance.ActivePart.FindChapter(n) == null) Console.Error.WriteLine("MISSING " + n);
         Run("MainContent_SaveMetadata");
         string briefcase = Path.Combine(ApplicationOptions.TempPath, "metadata" + ObjectsIEManager.Extension);
         Dialogs.Run(() => form.Execute(form.FindCommand("Briefcase")));
@@ -110,7 +127,8 @@ public class ProgrammerCommandTests : ExplorerTestBase
         Dialogs.Run(() => Dialogs.All(BriefcaseForm.Instance).OfType<ToolStrip>().SelectMany(s => s.Items.Cast<ToolStripItem>()).Single(i => i.Text == "Экспортировать").PerformClick());
         Assert.NotEmpty(((IEObject)SerializeHelper.Load(briefcase, typeof(IEObject))).Objects);
 
-        string folder = "Y:\\Calculation2\\SetupProject\\Data\\";
+        // Mono takes the Windows path as one relative to the working folder
+        string folder = "Y:/Calculation2/SetupProject/Data/";
         Directory.CreateDirectory(folder);
         Dialogs.AnswerMessage(DialogResult.OK);
         Run("MainContent_SaveAllMetadata");
