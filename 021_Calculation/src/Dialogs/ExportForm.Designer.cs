@@ -152,7 +152,7 @@ namespace Calculation.Dialogs
       if (tbName.Text != System.String.Empty)
       {
         Calculation.Controls.Service.ObjectsIEManager manager = new Calculation.Controls.Service.ObjectsIEManager();
-        manager.Export(tbName.Text, gOutput.RowSource as ObjectBaseList, null);
+        manager.Export(tbName.Text, gOutput.RowSource as DBObjectList, null);
       }
     }
 
