@@ -280,7 +280,9 @@ namespace CalculationServer
             int index = ColumnIndexByReaderName(reader, name);
             if (index == -1 || reader.IsDBNull(index))
                 return null;
-            return reader.GetValue(index);
+            object value = reader.GetValue(index);
+            // tinyint is unsigned where the row classes were made for (SQL Server); MariaDB's is signed
+            return value is sbyte ? (byte)(sbyte)value : value;
         }
 
         private static bool HasColumn(DbDataReader reader, string name)
@@ -1077,8 +1079,8 @@ namespace CalculationServer
                 throw new Exception("Попытка сохранить свойство объекта взятого на изменение другим пользователем");
             string parentType = DatabaseHelper.GetTableNameForObject(parent);
             DeleteProperty(prop, false, connection, properties);
-            if (prop.ObjectId == Guid.Empty)
-                prop.ObjectId = Guid.NewGuid();
+            // One record per parent and name: a copy saved under another parent (check-in) takes an id of its own.
+            prop.ObjectId = Guid.NewGuid();
             string text = "INSERT INTO `Properties` (`Id`, `ParentObjId`, `ParentType`, `TypeId`, `PropName`, `PropValue`, `PropStringValue`, `PropDoubleValue`, `PropLinkValue`, `ObjectFlags`, `PropDateValue`) " +
                 "VALUES (@Id, @ParentObjId, @ParentType, @TypeId, @PropName, @PropValue, @PropStringValue, @PropDoubleValue, @PropLinkValue, @ObjectFlags, @PropDateValue)";
             using (DbCommand command = LC.CreateCommand(text, connection))
