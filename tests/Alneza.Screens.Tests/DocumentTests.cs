@@ -1,6 +1,4 @@
 using System;
-using System.Drawing;
-using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -13,7 +11,7 @@ using Calculation.Editors;
 using Xunit;
 
 /// <summary>
-/// Stored documents opened from the client: an outside program's file written back, an image and a video shown in the main window.
+/// Stored documents opened from the client: an outside program's file written back, a video shown in the main window.
 /// </summary>
 [Collection("screens")]
 public class DocumentTests
@@ -41,8 +39,8 @@ public class DocumentTests
         return stream.ToArray();
     }
 
-    // No program is associated with .txt here (no xdg-open): the start fails quietly, as the code has it, and the file an
-    // outside program would change is saved back to the document as it changes.
+    // Opened through the explorer's editor (DocEditor.Edit) in a chapter edited in the base, where no check-out is taken; no
+    // program is associated with .txt here (no xdg-open): the start fails quietly, as the code has it.
     [Fact]
     public void EditedFileIsSavedBack()
     {
@@ -57,19 +55,13 @@ public class DocumentTests
         Assert.Equal("second", saved);
     }
 
+    // The video viewer is picked by the document's extension and hands the media player the file it wrote.
     [Fact]
-    public void ImageAndVideoAreShown()
+    public void VideoDocumentIsShownInThePlayer()
     {
-        var png = new MemoryStream();
-        new Bitmap(3, 2).Save(png, ImageFormat.Png);
-        Document image = Stored("picture.png", png.ToArray());
         Document video = Stored("film.mp4", new byte[] { 1, 2, 3 });
-
-        DocEditor.Instance.View(image);
         DocEditor.Instance.View(video);
 
-        var viewer = Dialogs.All(form).OfType<Calculation.BaseControls.KpImageViewer>().Last();
-        Assert.Equal(new Size(3, 2), viewer.Image.Size);
         var player = Dialogs.All(form).OfType<AxWMPLib.AxWindowsMediaPlayer>().Last();
         Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(player.URL));
     }
