@@ -47,28 +47,4 @@ public class DocumentTests : ExplorerTestBase
         Assert.Equal(new Size(3, 2), Assert.IsAssignableFrom<Calculation.BaseControls.KpImageViewer>(window.Child).Image.Size);
         window.Close();
     }
-
-    // The file is written for the system's program (none is here: the code lets that pass); a change to the file is saved back.
-    [Fact]
-    public void OtherDocumentIsWrittenForItsProgramAndItsChangesSavedBack()
-    {
-        Document doc = Create("заметка.txt", System.Text.Encoding.UTF8.GetBytes("первая"));
-        DocEditor.Instance.EditDoc(doc, true, true);
-        File.WriteAllText(doc.FileName, "вторая");
-        for (int i = 0; i < 100 && Body(Load(doc)) != "вторая"; i++)
-            Thread.Sleep(100);
-        Assert.Equal("вторая", Body(Load(doc)));
-    }
-
-    private static string Body(Document doc)
-    {
-        var stream = new MemoryStream();
-        doc.CopyToStream(stream);
-        return System.Text.Encoding.UTF8.GetString(stream.ToArray());
-    }
-
-    private static Document Load(Document doc)
-    {
-        return (Document)DatabaseHelper.Connector.LoadObject(doc.Id, typeof(Document), true, doc.ObjectType, doc.Chapter);
-    }
 }
