@@ -78,7 +78,9 @@ public class ClientFixture : IDisposable
         CompilePlugin(ApplicationOptions.PluginsPath + "Test.Plugin.Client.dll");
         AddPlugins(ApplicationOptions.PluginsPath);
         ApplicationOptions.ShowUI = true;
-        // as Program.Main does for a start with the window
+        // as Program.Main does for a start with the window: an exception in a window message is logged (without a handler
+        // Mono's Application.OnThreadException exits the application, and every later test finds its windows disposed)
+        System.Windows.Forms.Application.ThreadException += (sender, e) => Calculation.Service.LogManager.Add(e.Exception);
         ServiceProvider.AddService(typeof(IIxsafenMessageProvider), new Calculation.Controls.Service.IxsafenXtraMessageBox());
 
         Form = new MainForm();
