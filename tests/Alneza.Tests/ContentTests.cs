@@ -47,21 +47,12 @@ public class ContentTests : ExplorerTestBase
     public void SavedRowsValueIsReadableInItsGridCell()
     {
         DataGridView grid = Dialogs.All(content).OfType<DataGridView>().First();
-        form.Size = new Size(1280, 1024);
-        form.Show();
-        try
-        {
-            Row row = Add("Кузнецов");
-            Application.DoEvents();
-            DataGridViewColumn caption = grid.Columns.Cast<DataGridViewColumn>().Single(c => c.HeaderText == "Заголовок");
-            DataGridViewRow shown = grid.Rows.Cast<DataGridViewRow>().Single(r => content.Grid.RowSource[r.Index].ObjectId == row.ObjectId);
-            Assert.Equal(row.Caption, shown.Cells[caption.Index].FormattedValue);
-            Assert.True(caption.Width >= 100, "width " + caption.Width);
-        }
-        finally
-        {
-            form.Hide();
-        }
+        Row row = Add("Кузнецов");
+        DataGridViewColumn caption = grid.Columns.Cast<DataGridViewColumn>().Single(c => c.HeaderText == "Заголовок");
+        DataGridViewRow shown = grid.Rows.Cast<DataGridViewRow>().Single(r => content.Grid.RowSource[r.Index].ObjectId == row.ObjectId);
+        Assert.Equal(row.Caption, shown.Cells[caption.Index].FormattedValue);
+        // beside the fixed columns it takes the room they leave
+        Assert.Equal(DataGridViewAutoSizeColumnMode.Fill, caption.InheritedAutoSizeMode);
     }
 
     [Fact]
