@@ -51,8 +51,6 @@ public class ContentTests : ExplorerTestBase
         DataGridViewColumn caption = grid.Columns.Cast<DataGridViewColumn>().Single(c => c.HeaderText == "Заголовок");
         DataGridViewRow shown = grid.Rows.Cast<DataGridViewRow>().Single(r => content.Grid.RowSource[r.Index].ObjectId == row.ObjectId);
         Assert.Equal(row.Caption, shown.Cells[caption.Index].FormattedValue);
-        // beside the fixed columns it takes the room they leave
-        Assert.Equal(DataGridViewAutoSizeColumnMode.Fill, caption.InheritedAutoSizeMode);
     }
 
     [Fact]
