@@ -69,4 +69,19 @@ public class TemplateTests
         Assert.NotNull(preview);
         Assert.Same(report.DocumentItem, preview.Document);
     }
+    [Fact]
+    public void ExistingTemplateIsChangedAndSaved()
+    {
+        Part part = fixture.OpenPart();
+        ReportTemplate template = Assert.IsAssignableFrom<ReportTemplate>(part.FindChapter("ReportsTemplates").CreateObject());
+        template.DocName = "Акт.drep";
+        template.Create();
+
+        template.ReportOptions.Script = "// changed";
+        // as the template editor saves it (ReportEditorForm.SaveReport)
+        DatabaseHelper.Connector.SaveRow(template);
+
+        var saved = Assert.IsAssignableFrom<ReportTemplate>(part.FindChapter("ReportsTemplates").LoadObject(template.ObjectId));
+        Assert.Equal("// changed", saved.ReportOptions.Script);
+    }
 }

@@ -386,14 +386,18 @@ namespace CalculationServer
                 t = DataTypes.GetType(typeId);
             if ((t == null || t == typeof(Row)) && chapter != null)
             {
-                ObjectBase obj = chapter.IChapter.CreateEmptyObject(this);
+                // a record of a sub-chapter is made by its own chapter (FillObject sets it too), not by its parent element
+                Guid chapterId = GetGuid(reader, "ChapterId");
+                BaseChapter own = chapterId != Guid.Empty && chapter.Part != null ? chapter.Part.FindChapter(chapterId) : null;
+                BaseChapter ich = own ?? chapter.IChapter;
+                ObjectBase obj = ich.CreateEmptyObject(this);
                 if (obj != null)
                 {
                     obj.ResetFlag(ObjectFlags.Virtual);
                     return obj;
                 }
                 if (t == null)
-                    t = chapter.IChapter.GetDataType();
+                    t = ich.GetDataType();
             }
             if (t == null && type != null && !type.IsAbstract && type != typeof(ObjectBase))
                 t = type;
