@@ -69,6 +69,7 @@ public class TemplateTests
         Assert.NotNull(preview);
         Assert.Same(report.DocumentItem, preview.Document);
     }
+
     [Fact]
     public void ExistingTemplateIsChangedAndSaved()
     {
@@ -83,5 +84,24 @@ public class TemplateTests
 
         var saved = Assert.IsAssignableFrom<ReportTemplate>(part.FindChapter("ReportsTemplates").LoadObject(template.ObjectId));
         Assert.Equal("// changed", saved.ReportOptions.Script);
+    }
+    [Fact]
+    public void StoredTemplateIsResavedAndCompiled()
+    {
+        Part part = fixture.OpenPart();
+        ReportTemplate template = (ReportTemplate)part.FindChapter("ReportsTemplates").CreateObject();
+        template.DocName = "Накладная.drep";
+        template.ReportOptions.Script = File.ReadAllText(ApplicationOptions.PluginsPath + "ReportTemplate.txt");
+        template.ReportOptions.References.Add("%PluginsPath%Reports.Plugin.Client.dll");
+        template.Create();
+
+        var stored = (ReportTemplate)part.FindChapter("ReportsTemplates").LoadObject(template.ObjectId);
+        var manager = (IReportManager)ServiceManager.Instance.GetService(typeof(IReportManager));
+        bool resaved = false;
+        Dialogs.Run(() => resaved = manager.ResaveReport(stored));
+        Assert.True(resaved);
+        string errors;
+        manager.CompileReport((ObjectBase)part.FindChapter("ReportsTemplates").LoadObject(template.ObjectId), out errors);
+        Assert.True(errors == string.Empty, errors);
     }
 }
