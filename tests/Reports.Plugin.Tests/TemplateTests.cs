@@ -69,4 +69,39 @@ public class TemplateTests
         Assert.NotNull(preview);
         Assert.Same(report.DocumentItem, preview.Document);
     }
+
+    [Fact]
+    public void ExistingTemplateIsChangedAndSaved()
+    {
+        Part part = fixture.OpenPart();
+        ReportTemplate template = Assert.IsAssignableFrom<ReportTemplate>(part.FindChapter("ReportsTemplates").CreateObject());
+        template.DocName = "Акт.drep";
+        template.Create();
+
+        template.ReportOptions.Script = "// changed";
+        // as the template editor saves it (ReportEditorForm.SaveReport)
+        DatabaseHelper.Connector.SaveRow(template);
+
+        var saved = Assert.IsAssignableFrom<ReportTemplate>(part.FindChapter("ReportsTemplates").LoadObject(template.ObjectId));
+        Assert.Equal("// changed", saved.ReportOptions.Script);
+    }
+    [Fact]
+    public void StoredTemplateIsResavedAndCompiled()
+    {
+        Part part = fixture.OpenPart();
+        ReportTemplate template = (ReportTemplate)part.FindChapter("ReportsTemplates").CreateObject();
+        template.DocName = "Накладная.drep";
+        template.ReportOptions.Script = File.ReadAllText(ApplicationOptions.PluginsPath + "ReportTemplate.txt");
+        template.ReportOptions.References.Add("%PluginsPath%Reports.Plugin.Client.dll");
+        template.Create();
+
+        var stored = (ReportTemplate)part.FindChapter("ReportsTemplates").LoadObject(template.ObjectId);
+        var manager = (IReportManager)ServiceManager.Instance.GetService(typeof(IReportManager));
+        bool resaved = false;
+        Dialogs.Run(() => resaved = manager.ResaveReport(stored));
+        Assert.True(resaved);
+        string errors;
+        manager.CompileReport((ObjectBase)part.FindChapter("ReportsTemplates").LoadObject(template.ObjectId), out errors);
+        Assert.True(errors == string.Empty, errors);
+    }
 }
