@@ -89,8 +89,8 @@ namespace Calculation.Database
 		emCheckedIn = CheckOut,
 		[Description("Объект редактируется без взятия на изменение")]
 		Edit = InBase,
-		[Description("Объект редактируется без взятия на изменение")]
-		Full = InBase,
+		[Description("Необходимо взять объект на изменение")]
+		Full = CheckOut,
 		AllForbidden = 2,
 		none = 3,
 		Single = 4,

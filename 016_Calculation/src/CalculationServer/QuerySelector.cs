@@ -882,7 +882,7 @@ namespace CalculationServer
         /// <summary>
         /// Builds INSERT…SELECT that copies the links of an object under negated ids, which
         /// produces a draft owned by userId. Negating ParentObjId and Id keeps the copies apart
-        /// from the source rows. Flags is left out of both column lists.
+        /// from the source rows. Flags and the old Object column are left out of both column lists.
         /// </summary>
         public string GetCheckOutLinksString(int objId, out List<DbParameter> parametrs, int userId)
         {
@@ -895,7 +895,7 @@ namespace CalculationServer
             linksSB.Append("(");
             for (int i = 0; i < names.Length; i++)
             {
-                if (names[i] == LinkFields.Flags.ToString()) continue;
+                if (names[i] == LinkFields.Flags.ToString() || names[i] == LinkFields.Object.ToString()) continue;
                 // This skips the comma only for index 0. If Flags is the first enum name, the list
                 // starts with ", ".
                 if(i != 0) linksSB.Append(", ");
@@ -906,7 +906,7 @@ namespace CalculationServer
             for (int i = 0; i < names.Length; i++)
             {
                 string value = names[i];
-                if (value == LinkFields.Flags.ToString()) continue;
+                if (value == LinkFields.Flags.ToString() || value == LinkFields.Object.ToString()) continue;
 
                 if (i != 0) linksSB.Append(", ");
 
@@ -996,7 +996,7 @@ namespace CalculationServer
             linksSB.Append("(");
             for (int i = 0; i < names.Length; i++)
             {
-                if (names[i] == LinkFields.Flags.ToString()) continue;
+                if (names[i] == LinkFields.Flags.ToString() || names[i] == LinkFields.Object.ToString()) continue;
                 if (i != 0) linksSB.Append(", ");
                 linksSB.Append(names[i]);
             }
@@ -1006,7 +1006,7 @@ namespace CalculationServer
             {
                 string value = names[i];
 
-                if (value == LinkFields.Flags.ToString()) continue;
+                if (value == LinkFields.Flags.ToString() || value == LinkFields.Object.ToString()) continue;
 
                 if (i != 0) linksSB.Append(", ");
 

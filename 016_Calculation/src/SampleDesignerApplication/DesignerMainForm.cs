@@ -266,8 +266,7 @@ namespace SampleDesignerApplication
         /// </summary>
         public void SaveForm()
         {
-            // a form of a chapter edited without check-out is saved as it is (the server refuses its check-out)
-            bool ochin = dataForm.EditMode != EditMode.Edit && dataForm.CheckOut();
+            bool ochin = dataForm.CheckOut();
             dataForm.ScriptBody = Encoding.Unicode.GetBytes(ScriptText);
             if (Host != null && Host.RootComponent != null && Host.Container.Components.Count > 1)
                 dataForm.DesignScriptBody = Encoding.Unicode.GetBytes(DesignText());
