@@ -1,3 +1,5 @@
+using Calculation.BaseControls;
+
 namespace Setup
 {
     partial class MainForm

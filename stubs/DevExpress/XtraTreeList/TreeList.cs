@@ -174,7 +174,37 @@ namespace DevExpress.XtraTreeList
         public TreeListColumn FocusedColumn
         {
             get { return focusedColumn ?? VisibleColumns().FirstOrDefault(); }
-            set { focusedColumn = value; }
+            set { SetFocusedColumn(value); }
+        }
+
+        private void SetFocusedColumn(TreeListColumn column)
+        {
+            TreeListColumn old = focusedColumn;
+            focusedColumn = column;
+            if (old != column) FocusedColumnChanged?.Invoke(this, new FocusedColumnChangedEventArgs(old, column));
+        }
+
+        public event FocusedColumnChangedEventHandler FocusedColumnChanged;
+
+        // Asked for each node's height; the TreeView shows one height for all rows, so RowHeight wins.
+        public event CalcNodeHeightEventHandler CalcNodeHeight;
+
+        private DevExpress.XtraTreeList.Data.TreeListData data;
+
+        // The cell values of the nodes as the tree reads them.
+        public DevExpress.XtraTreeList.Data.TreeListData Data
+        {
+            get { return data ?? (data = CreateData()); }
+        }
+
+        protected DevExpress.XtraTreeList.Data.TreeListVirtualDataHelper VirtualDataHelper
+        {
+            get { return new DevExpress.XtraTreeList.Data.TreeListVirtualDataHelper(this); }
+        }
+
+        protected virtual DevExpress.XtraTreeList.Data.TreeListData CreateData()
+        {
+            return new DevExpress.XtraTreeList.Data.TreeListVirtualData(new DevExpress.XtraTreeList.Data.TreeListDataHelper(this), VirtualDataHelper);
         }
 
         internal TreeView View
@@ -744,7 +774,7 @@ namespace DevExpress.XtraTreeList
         private void View_NodeMouseClick(object sender, TreeNodeMouseClickEventArgs e)
         {
             TreeListNode node = e.Node.Tag as TreeListNode;
-            if (node != null) focusedColumn = ColumnAt(node, e.X) ?? focusedColumn;
+            if (node != null) SetFocusedColumn(ColumnAt(node, e.X) ?? focusedColumn);
             if (node == null || !OptionsSelection.MultiSelect) return;
             if ((ModifierKeys & Keys.Control) != 0)
             {

@@ -15,7 +15,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
     /// type's assembly and namespace.
     /// </summary>
     [ToolboxBitmap(typeof(FormTextBox), "ToolBox.Wizard.png")]
-    public class FormWizard : WizardControl
+    public class FormWizard : DevExpress.XtraWizard.WizardControl
     {
         public FormWizard()
             : base()

@@ -3,7 +3,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Windows.Forms;
 
-namespace Setup
+namespace Calculation.BaseControls
 {
     /// <summary>
     /// Step-by-step wizard: shows one step of WizardSteps at a time above a row of buttons. Next

@@ -1,7 +1,7 @@
 using System.Drawing;
 using System.Windows.Forms;
 
-namespace Setup
+namespace Calculation.BaseControls
 {
     /// <summary>
     /// One page of the wizard: a banner with the title and subtitle above the page's own controls.
@@ -51,6 +51,7 @@ namespace Setup
 
     public class IntermediateStep : WizardStep
     {
+        public ColorPair HeaderPair { get; set; }
     }
 
     public class FinishStep : WizardStep

@@ -1,0 +1,5 @@
+// Stands in for DevExpress.XtraTreeList.FocusedColumnChangedEventHandler.
+namespace DevExpress.XtraTreeList
+{
+    public delegate void FocusedColumnChangedEventHandler(object sender, FocusedColumnChangedEventArgs e);
+}
