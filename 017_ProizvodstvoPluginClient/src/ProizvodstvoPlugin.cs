@@ -135,14 +135,14 @@ namespace Proizvodstvo.Plugin.Client
 
             // The diagram document must know these item types so it can create and restore
             // workplace, zone, section and storage items.
-            Document.SetType(typeof(RabMestoDiagramItem));
-            Document.SetType(typeof(RabZoneDiagramItem));
-            Document.SetType(typeof(DynamicRabMestoDiagramItem));
-            Document.SetType(typeof(UchastokDiagramItem));
-            Document.SetType(typeof(SkladItem));
-            Document.SetType(typeof(RackItem));
-            Document.SetType(typeof(ShelfItem));
-            Document.SetType(typeof(CellItem));
+            Alneza.DiagramNet.Document.SetType(typeof(RabMestoDiagramItem));
+            Alneza.DiagramNet.Document.SetType(typeof(RabZoneDiagramItem));
+            Alneza.DiagramNet.Document.SetType(typeof(DynamicRabMestoDiagramItem));
+            Alneza.DiagramNet.Document.SetType(typeof(UchastokDiagramItem));
+            Alneza.DiagramNet.Document.SetType(typeof(SkladItem));
+            Alneza.DiagramNet.Document.SetType(typeof(RackItem));
+            Alneza.DiagramNet.Document.SetType(typeof(ShelfItem));
+            Alneza.DiagramNet.Document.SetType(typeof(CellItem));
             
         }
 

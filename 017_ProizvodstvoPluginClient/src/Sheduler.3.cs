@@ -108,10 +108,10 @@ namespace Proizvodstvo.Plugin.Client
 			// Only workplaces already marked Closed take part in the merge.
 			System.Collections.Generic.List<Proizvodstvo.Plugin.Client.POper.Step1RabMestoClass> list = System.Linq.Enumerable.ToList<Proizvodstvo.Plugin.Client.POper.Step1RabMestoClass>(System.Linq.Enumerable.Where<Proizvodstvo.Plugin.Client.POper.Step1RabMestoClass>(curOper.Step1RabMesta.Values, (Proizvodstvo.Plugin.Client.POper.Step1RabMestoClass x) => x.Closed));
 			System.Collections.Generic.Dictionary<Proizvodstvo.Plugin.Client.PRabMesto, Sheduler.MergeRabMestoClass> dictionary = new System.Collections.Generic.Dictionary<Proizvodstvo.Plugin.Client.PRabMesto, Sheduler.MergeRabMestoClass>();
-			System.Collections.Generic.Dictionary<Proizvodstvo.Plugin.Client.PRabMesto, System.Collections.Generic.List<Proizvodstvo.Plugin.Client.Shedule.OperItem>> dictionary2 = new System.Collections.Generic.Dictionary<Proizvodstvo.Plugin.Client.PRabMesto, System.Collections.Generic.List<Proizvodstvo.Plugin.Client.Shedule.OperItem>>();
+			System.Collections.Generic.Dictionary<Proizvodstvo.Plugin.Client.PRabMesto, System.Collections.Generic.List<Proizvodstvo.Plugin.Client.OperItem>> dictionary2 = new System.Collections.Generic.Dictionary<Proizvodstvo.Plugin.Client.PRabMesto, System.Collections.Generic.List<Proizvodstvo.Plugin.Client.OperItem>>();
 			int num = 0;
 			bool flag = this.Get_NextOper(curOper) == Proizvodstvo.Enums.Enum_NextOper.ПередачаПартиями;
-			System.Collections.Generic.List<Proizvodstvo.Plugin.Client.Shedule.CreatedCount> list2 = new System.Collections.Generic.List<Proizvodstvo.Plugin.Client.Shedule.CreatedCount>();
+			System.Collections.Generic.List<Proizvodstvo.Plugin.Client.CreatedCount> list2 = new System.Collections.Generic.List<Proizvodstvo.Plugin.Client.CreatedCount>();
 			bool flag2 = curOper.TempCreatedCount != null && curOper.TempCreatedCount.Count > 0;
 			double num2 = 0.0;
 			double num3 = 0.0;
@@ -134,11 +134,11 @@ namespace Proizvodstvo.Plugin.Client
 			{
 				int num6 = 0;
 				Proizvodstvo.Plugin.Client.PRabMesto mesto = current.Mesto;
-				dictionary2[mesto] = new System.Collections.Generic.List<Proizvodstvo.Plugin.Client.Shedule.OperItem>();
+				dictionary2[mesto] = new System.Collections.Generic.List<Proizvodstvo.Plugin.Client.OperItem>();
 				Sheduler.MergeRabMestoClass mergeRabMestoClass = new Sheduler.MergeRabMestoClass(mesto);
 				dictionary[mesto] = mergeRabMestoClass;
-				System.Collections.Generic.List<Proizvodstvo.Plugin.Client.Shedule.OperItem> items = mergeRabMestoClass.Items;
-				foreach (Proizvodstvo.Plugin.Client.Shedule.OperItem current2 in curOper.GetOperItems(mesto))
+				System.Collections.Generic.List<Proizvodstvo.Plugin.Client.OperItem> items = mergeRabMestoClass.Items;
+				foreach (Proizvodstvo.Plugin.Client.OperItem current2 in curOper.GetOperItems(mesto))
 				{
 					items.Add(current2);
 					num6 += current2.Kolvo;
@@ -215,7 +215,7 @@ namespace Proizvodstvo.Plugin.Client
 						break;
 					}
 					System.Collections.Generic.KeyValuePair<Proizvodstvo.Plugin.Client.PRabMesto, Sheduler.MergeRabMestoClass> value = nullable.Value;
-					Proizvodstvo.Plugin.Client.Shedule.OperItem operItem = value.Value.Items[0];
+					Proizvodstvo.Plugin.Client.OperItem operItem = value.Value.Items[0];
 					value.Value.Items.RemoveAt(0);
 					// Items that start before the current batch arrives are discarded and not
 					// counted toward num9.
@@ -243,15 +243,15 @@ namespace Proizvodstvo.Plugin.Client
 					}
 				}
 				num = 0;
-				using (System.Collections.Generic.Dictionary<Proizvodstvo.Plugin.Client.PRabMesto, System.Collections.Generic.List<Proizvodstvo.Plugin.Client.Shedule.OperItem>>.Enumerator enumerator5 = dictionary2.GetEnumerator())
+				using (System.Collections.Generic.Dictionary<Proizvodstvo.Plugin.Client.PRabMesto, System.Collections.Generic.List<Proizvodstvo.Plugin.Client.OperItem>>.Enumerator enumerator5 = dictionary2.GetEnumerator())
 				{
 					while (enumerator5.MoveNext())
 					{
-						System.Collections.Generic.KeyValuePair<Proizvodstvo.Plugin.Client.PRabMesto, System.Collections.Generic.List<Proizvodstvo.Plugin.Client.Shedule.OperItem>> current4 = enumerator5.Current;
+						System.Collections.Generic.KeyValuePair<Proizvodstvo.Plugin.Client.PRabMesto, System.Collections.Generic.List<Proizvodstvo.Plugin.Client.OperItem>> current4 = enumerator5.Current;
 						// Trailing items of ItemType 1 are dropped, so a run never ends on one.
 						for (int num10 = current4.Value.Count - 1; num10 >= 0; num10--)
 						{
-							Proizvodstvo.Plugin.Client.Shedule.OperItem operItem2 = current4.Value[num10];
+							Proizvodstvo.Plugin.Client.OperItem operItem2 = current4.Value[num10];
 							if (operItem2.ItemType == 1)
 							{
 								current4.Value.RemoveAt(num10);
@@ -263,11 +263,11 @@ namespace Proizvodstvo.Plugin.Client
 						}
 						if (current4.Value.Count > 0)
 						{
-							Proizvodstvo.Plugin.Client.Shedule.OperItem operItem3 = current4.Value[0];
+							Proizvodstvo.Plugin.Client.OperItem operItem3 = current4.Value[0];
 							int num12 = 0;
 							for (int i = 0; i < current4.Value.Count; i++)
 							{
-								Proizvodstvo.Plugin.Client.Shedule.OperItem operItem4 = null;
+								Proizvodstvo.Plugin.Client.OperItem operItem4 = null;
 								if (i != current4.Value.Count - 1)
 								{
 									operItem4 = current4.Value[i + 1];
@@ -282,7 +282,7 @@ namespace Proizvodstvo.Plugin.Client
 									// pieces that ends at the third item's end.
 									for (int j = num12 + 1; j <= i; j++)
 									{
-										Proizvodstvo.Plugin.Client.Shedule.OperItem operItem5 = current4.Value[j];
+										Proizvodstvo.Plugin.Client.OperItem operItem5 = current4.Value[j];
 										operItem3.Kolvo += operItem5.Kolvo;
 										operItem3.TimeEnd = operItem5.TimeEnd;
 									}

@@ -246,7 +246,7 @@ namespace Proizvodstvo.Plugin.Client
 
                             CheckMaterials(izd);
                            
-                            if (Get_NextOper(oper) == Enum_NextOper.Alternative)
+                            if (Get_NextOper(oper) == Proizvodstvo.Enums.Enum_NextOper.Alternative)
                             {
                                 if (!SO.CheckPrevCompleted)
                                 {

@@ -9,6 +9,7 @@ using Calculation.Controls.Forms;
 using Calculation.BaseControls;
 using Calculation.Database;
 using Calculation.Service;
+using Service;
 using Proizvodstvo.Plugin.Client.Shedule;
 
 using GanttChart;

@@ -10,6 +10,7 @@ using Proizvodstvo.Plugin.Client.Shedule;
 using Calculation.Controls;
 using Proizvodstvo.Plugin.Server;
 using Calculation.Service;
+using Service;
 using DevExpress.Utils;
 using DevExpress.XtraBars;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;

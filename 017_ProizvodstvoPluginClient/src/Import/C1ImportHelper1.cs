@@ -95,7 +95,7 @@ namespace Proizvodstvo.Plugin.Client.Import
                 task.TaskCompleted -= new RunWorkerCompletedEventHandler(task_TaskCompleted);
             }
 
-            C1ImportHelper importhelper = new C1.Plugin.C1ImportHelper();
+            C1.Plugin.C1ImportHelper importhelper = new C1.Plugin.C1ImportHelper();
 
             // Prepare runs even when the window is not shown.
             importhelper.Prepare(e.Result as DObject);

@@ -278,7 +278,7 @@ namespace Proizvodstvo.Plugin.Client.Import
                 SetProperty(newRow, "UseSameGroups", add);
             }
             var val = false;
-            if (Calculation.Service.ApplicationOptions.ScriptCode == "AD")
+            if (global::Service.ApplicationOptions.ScriptCode == "AD")
             {
                 dynamic t = obj.Parent.Parent;
                 if (t.HasValue("ChangeTM"))

@@ -3,6 +3,7 @@ namespace Proizvodstvo.Plugin.Client.Import
 	using System;
 	using Calculation.Database;
 	using Calculation.Service;
+	using Calculation.Interfaces;
 	using Calculation.Database.Service.Import;
 	using System.Data;
 

@@ -19,7 +19,7 @@ namespace Proizvodstvo.Plugin.Client.Import
         {
             // Applies only inside the production part, and only when the root object's FileType or
             // FileType1 is "GARVARENZakazSpecification".
-            bool result = Part.ActivePart.Id == Proizvodstvo.Plugin.Server.Service.SystemConsts.ProizvodstvoPart &&
+            bool result = Part.ActivePart.Id == global::Service.SystemConsts.ProizvodstvoPart &&
                 (Convert.ToString(obj.TopParent.GetValue("FileType")) == "GARVARENZakazSpecification" ||
                 Convert.ToString(obj.TopParent.GetValue("FileType1")) == "GARVARENZakazSpecification");
             return result;

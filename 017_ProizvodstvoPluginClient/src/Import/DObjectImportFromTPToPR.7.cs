@@ -22,7 +22,7 @@ namespace Proizvodstvo.Plugin.Client.Import
         {
             // Import is allowed only inside the production part and only when either file-type
             // field of the top parent equals "1C"; every other case returns false.
-            if (Database.Part.ActivePart.Id == SystemConsts.ProizvodstvoPart && 
+            if (Calculation.Database.Part.ActivePart.Id == SystemConsts.ProizvodstvoPart && 
                 (Convert.ToString(obj.TopParent.GetValue("FileType")) == "1C" ||
                  Convert.ToString(obj.TopParent.GetValue("FileType1")) == "1C"))
             {

@@ -85,7 +85,7 @@ namespace Proizvodstvo.Plugin.Client.Shedule
                             text += tag.End.ToString("dd.MM HH:mm") + Environment.NewLine;
                             text += "Всего: " + tag.KolvoInOper.ToString() + " на раб. месте " + tag.Kolvo.ToString() + Environment.NewLine;
                             text += "Вып. " + tag.Completed.ToString() + "  Выдано " + tag.KolvoStarted.ToString();
-                            object toolTipObj = new DevExpress.XtraTreeList.ViewInfo.TreeListCellToolTipInfo(hit.Node, hit.Column, null);
+                            object toolTipObj = new DevExpress.XtraTreeList.TreeListCellToolTipInfo(hit.Node, hit.Column, null);
                             e.Info = new DevExpress.Utils.ToolTipControlInfo(toolTipObj, text);
                         }
                     }

@@ -83,17 +83,17 @@ namespace Proizvodstvo.Plugin.Client.WorkerTabel
                 // such entry ends up null on the summary row.
                 if (!subRow.Deleted && subRow.Worker != null)
                 {
-                    switch ((Enum_Smena)subRow.Smena)
+                    switch ((Proizvodstvo.Enums.Enum_Smena)subRow.Smena)
                     {
-                        case Enum_Smena.Smena1:
+                        case Proizvodstvo.Enums.Enum_Smena.Smena1:
                             s1Worker = subRow.Worker;
                             s1Row = subRow;
                             break;
-                        case Enum_Smena.Smena2:
+                        case Proizvodstvo.Enums.Enum_Smena.Smena2:
                             s2Worker = subRow.Worker;
                             s2Row = subRow;
                             break;
-                        case Enum_Smena.Smena3:
+                        case Proizvodstvo.Enums.Enum_Smena.Smena3:
                             s3Worker = subRow.Worker;
                             s3Row = subRow;
                             break;
