@@ -1,7 +1,7 @@
 namespace Proizvodstvo.Plugin.Client
 {
     /// <summary>
-    /// Members take implicit values 0 to 4. Inserting one renumbers those after it.
+    /// Members take implicit values 0 to 5. Inserting one renumbers those after it.
     /// </summary>
     public enum Mode
     {
@@ -9,6 +9,7 @@ namespace Proizvodstvo.Plugin.Client
         ZakazTree,
         Chart,
         Table,
-        DocPlanes
+        DocPlanes,
+        All
     }
 }

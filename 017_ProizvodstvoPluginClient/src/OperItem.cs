@@ -25,6 +25,13 @@ namespace Proizvodstvo.Plugin.Client
         // Тип
         public byte ItemType = 0;
 
+        // Values of ItemType.
+        public static class OperItemType
+        {
+            public const byte Work = 0;
+            public const byte OneStankoOfTwoAndMore = 1;
+        }
+
         public OperItem()
         {
         }

@@ -12,5 +12,6 @@ namespace Proizvodstvo.Plugin.Client
         Pocup,
         Oper,
         Product,
+        Material = Materials,
     }
 }

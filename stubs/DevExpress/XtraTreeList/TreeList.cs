@@ -189,6 +189,13 @@ namespace DevExpress.XtraTreeList
         // Asked for each node's height; the TreeView shows one height for all rows, so RowHeight wins.
         public event CalcNodeHeightEventHandler CalcNodeHeight;
 
+        // The height of every row.
+        public int RowHeight
+        {
+            get { return view.ItemHeight; }
+            set { view.ItemHeight = value; }
+        }
+
         private DevExpress.XtraTreeList.Data.TreeListData data;
 
         // The cell values of the nodes as the tree reads them.
