@@ -1,5 +1,6 @@
 using Calculation;
 using Calculation.Controls;
+using Calculation.Service;
 using Calculation.Controls.Interfaces;
 using Calculation.Database;
 using Calculation.Database.Interfaces;
