@@ -196,7 +196,7 @@ namespace Proizvodstvo.Plugin.Client
         /// returns DateTime.MaxValue when the recorded quantity falls short or nothing is recorded
         /// for objectId. With decreaseCount, the amounts are consumed.
         /// </summary>
-        internal DateTime GetCompletedDateTime(Guid objectId, Guid izdId, double count, bool decreaseCount, bool partia)
+        internal DateTime GetCompletedDateTime(Guid objectId, Guid izdId, double count, bool decreaseCount = true, bool partia = false)
         {
             var c = partia ? this.endTimesPartia : this.endTimes;
             DateTime result = DateTime.MaxValue;

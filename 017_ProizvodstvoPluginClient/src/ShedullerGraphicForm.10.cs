@@ -407,7 +407,7 @@ namespace Proizvodstvo.Plugin.Client
         /// The counter never goes below zero, so extra unlock calls do nothing. A pending flush
         /// runs only when the outermost lock is released and update is true.
         /// </summary>
-        public void UnLockUpdateStructure(bool update)
+        public void UnLockUpdateStructure(bool update = true)
         {
             if (lockUpdateStructure > 0)
                 lockUpdateStructure--;

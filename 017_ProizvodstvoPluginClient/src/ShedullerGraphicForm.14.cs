@@ -50,7 +50,7 @@ namespace Proizvodstvo.Plugin.Client
         /// </summary>
         /// <param name="calculate"></param>
         /// <param name="needUpdateStructure"></param>
-        internal void UpdateChart(bool calculate, bool needUpdateStructure, List<DBWrapper> objects)
+        internal void UpdateChart(bool calculate = false, bool needUpdateStructure = true, List<DBWrapper> objects = null)
         {
             // The changed-structure flag is cleared even when the locked check below returns
             // early.

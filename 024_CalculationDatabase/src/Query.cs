@@ -632,6 +632,11 @@ namespace Calculation.Database
             return Create(command, ObjectType.Normal, values);
         }
 
+        public static Query Create(string command)
+        {
+            return CreateNormal(command);
+        }
+
     	/// <summary>
 		/// Данный метод возвращает строку order by в запросе SQL
 		/// </summary>
