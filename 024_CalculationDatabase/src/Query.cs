@@ -632,9 +632,9 @@ namespace Calculation.Database
             return Create(command, ObjectType.Normal, values);
         }
 
-        public static Query Create(string command)
+        public static Query Create(string command, params object[] values)
         {
-            return CreateNormal(command);
+            return CreateNormal(command, values);
         }
 
     	/// <summary>

@@ -559,7 +559,7 @@ namespace Calculation.Controls.Dialogs
             set { Card.UseCachedObject = value; }
         }
 
-        public static void Execute(Calculation.Database.DBObject obj, bool useCached)
+        public static void Execute(Calculation.Database.DBObject obj, bool useCached = false)
         {
             CardForm card = new CardForm();
             card.UseCachedObject = useCached;
