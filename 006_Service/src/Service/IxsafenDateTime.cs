@@ -46,6 +46,22 @@ namespace Service
         }
 
         /// <summary>
+        /// Date and time as the user reads them.
+        /// </summary>
+        public static string ToDateTimeString(this DateTime date)
+        {
+            return date.ToString("dd.MM.yyyy HH:mm");
+        }
+
+        /// <summary>
+        /// A date is set when it lies after the smallest date the database keeps.
+        /// </summary>
+        public static bool IsNotNull(this DateTime date)
+        {
+            return date > MinDataBaseValue;
+        }
+
+        /// <summary>
         /// Дата загрузки: незаданная дата означает без ограничения
         /// </summary>
         public static DateTime GetDate(DateTime date)
