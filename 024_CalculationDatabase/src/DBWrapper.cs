@@ -84,6 +84,15 @@ namespace Calculation.Database
 			}
 		}
 
+		// The caption of the wrapped row.
+		public string Caption
+		{
+			get
+			{
+				return Row != null ? Row.Caption : null;
+			}
+		}
+
 		/// <summary>
 		/// ToRow and FromRow do nothing here; subclasses copy data between the wrapper and the row.
 		/// </summary>
