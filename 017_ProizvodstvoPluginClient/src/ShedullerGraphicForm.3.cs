@@ -125,7 +125,7 @@ namespace Proizvodstvo.Plugin.Client
             dialogByName.ShowDialog();
         }
 
-        public void Save(bool updateChart, bool update = true)
+        public void Save(bool updateChart = true, bool update = true)
         {
             // Messages and structure updates stay locked while saving. The finally block releases
             // them even if a save throws.

@@ -24,7 +24,7 @@ namespace Proizvodstvo.Plugin.Client.Import
             return cs.CanImport();
         }
 
-        public string GetCaption(Row izdelie, bool tree)
+        public string GetCaption(Row izdelie = null, bool tree = false)
         {
             var script = ScriptManager.Instance.GetScriptByName("ImportTechSostav", true);
             if (script == null) return "_______";
@@ -35,7 +35,7 @@ namespace Proizvodstvo.Plugin.Client.Import
             return cs.GetCaption(izdelie, tree);
         }
 
-        public bool CanImportIzdelie(Row izdelie, bool tree)
+        public bool CanImportIzdelie(Row izdelie, bool tree = false)
         {
             var script = ScriptManager.Instance.GetScriptByName("ImportTechSostav", true);
             if (script == null) return false;
