@@ -56,5 +56,7 @@ namespace Calculation.Controls
         /// The object is hidden
         /// </summary>
         Hidden = 11,
+        Floating = Float,
+        Top = DockTop,
     }
 }
