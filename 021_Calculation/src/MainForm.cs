@@ -106,6 +106,10 @@ namespace Calculation
 			// The watchdog's restart service (ServerRestarter on the server's port + 102), asked by Part.SaveConfig.
 			ServiceProvider.AddService(typeof(IRestartService), new Zyan.Communication.ZyanConnection($"tcpex://{ApplicationOptions.Address}:{ApplicationOptions.Port + 102}/RemoteRestarterService",
 				new Zyan.Communication.Protocols.Tcp.TcpDuplexClientProtocolSetup()).CreateProxy<IRestartService>());
+			// Object selection and creation dialogs (API.SelectObject, API.CreateObject).
+			var selectObjects = new Calculation.Controls.CommonControls.SelectObjectService();
+			ServiceProvider.AddService(typeof(Calculation.Database.Interfaces.ISelectObjectService), selectObjects);
+			ServiceProvider.AddService(typeof(Calculation.Database.Interfaces.ICreateObjectService), selectObjects);
 			DocEditor.Instance.AddEditor(new ImageViewer());
 			DocEditor.Instance.AddEditor(new ViewerVideo());
 			// Only the first client takes the calls of later starts.

@@ -266,7 +266,7 @@ namespace SampleDesignerApplication
         /// </summary>
         public void SaveForm()
         {
-            bool ochin = dataForm.CheckOut();
+            bool ochin = dataForm.CanCheckOut() && dataForm.CheckOut();
             dataForm.ScriptBody = Encoding.Unicode.GetBytes(ScriptText);
             if (Host != null && Host.RootComponent != null && Host.Container.Components.Count > 1)
                 dataForm.DesignScriptBody = Encoding.Unicode.GetBytes(DesignText());
