@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using Calculation;
+using Calculation.Controls.Dialogs;
 using Calculation.Controls.RowEditor;
 using Calculation.Database;
 using Service;
@@ -78,7 +79,12 @@ namespace scriptNamespace
     {
         Row kept = Add("Кузнецов");
         Row twin = Add("Кузнецов (дубль)");
-        AnswerLink(kept);
+        // employees are a child chapter: its rows are chosen from a list
+        Dialogs.Answer<SelectChildRowsDialog>(DialogResult.OK, d =>
+        {
+            ListBox list = Dialogs.All(d).OfType<ListBox>().Single();
+            list.SelectedItem = list.Items.Cast<ObjectBase>().Single(o => o.ObjectId == kept.ObjectId);
+        });
         Dialogs.AnswerMessage(DialogResult.Yes);
         Run("App_ReplaceObject");
         Assert.True(Load(twin).FlagExist(ObjectFlags.MarkDeleted));
@@ -130,9 +136,9 @@ namespace scriptNamespace
     {
         DataForm form = Store("Test.Broken", Design, Script.Replace("InitializeComponent();", "InitializeComponent()"));
         content.SelectedChapter = DataSchema.Instance.ActivePart.FindChapter(GuidHelper.Forms);
-        content.ReloadGrid(form.ObjectId);
         // only a form checked out by the user is compiled
         form.CheckOut();
+        content.ReloadGrid(form.ObjectId);
         int before = Log().Length;
         Run("MainContent_CheckForms");
         string output = Log().Substring(before);
@@ -149,16 +155,19 @@ namespace scriptNamespace
         Row row = Add("Стол");
         Run("App_CheckIn");
         chapter.Options.UseEditor = true;
+        // the tree of its child rows (its links are shown with settings of the production part it has not)
+        chapter.Options.ChildRowsMode = true;
         try
         {
-            Dialogs.Answer<Calculation.Controls.Dialogs.SelectDateDialog>(DialogResult.OK);
+            Dialogs.Answer<SelectDateDialog>(DialogResult.OK);
             Run("MainContent_Edit");
         }
         finally
         {
             chapter.Options.UseEditor = false;
+            chapter.Options.ChildRowsMode = false;
         }
-        RowEditorForm editor = Application.OpenForms.OfType<RowEditorForm>().Last();
+        RowEditorForm editor = Dialogs.All(form).OfType<RowEditorForm>().Last();
         try
         {
             RowEditorControl control = editor.EditorControl;
