@@ -47,6 +47,8 @@ namespace Calculation
             this.AddCommand1("Config_Settings", "Настройки конфигурации", form.LoadImage("configSettings.png"), false, null, false, null, true, conf, this);
             this.AddCommand1("Config_Default", "Конфигурация по умолчанию", form.LoadImage("package.png"), false, null, false, null, true, conf, this);
             this.AddCommand1("Config_CopyIcon", "Копировать иконку", form.LoadImage(""), false, null, true, null, false, conf, this);
+            this.AddCommand1("ExportConfig", "Экспорт конфигурации", form.LoadImage(""), false, null, false, null, true, conf, this);
+            this.AddCommand1("ImportConfig", "Импорт конфигурации", form.LoadImage(""), false, null, false, null, true, conf, this);
 
             configTree.ShowChapterName = true;
             configTree.AllowDrop = true;
@@ -693,6 +695,12 @@ namespace Calculation
 
                 case "Cut":
                     sender.Enabled = false;
+                    return true;
+
+                case "ExportConfig":
+                case "ImportConfig":
+                    sender.Enabled = true;
+                    sender.Visible = Calculation.Controls.ServiceManager.Instance.ActiveDocumentWindow is ConfiguratorForm;
                     return true;
 
                 case "Config_Default":

@@ -29,7 +29,7 @@ namespace Calculation.Database
 
         public Config()
         {
-            this.Part = part;
+            this.Part = Part.ActivePart;
         }
 
         /// <summary>
