@@ -33,7 +33,7 @@ public class ConfigFileTests
     // A common property added in the configurator goes out with the file, and the configuration read from it (into the
     // active part) has it; the explorer then opens the part anew.
     [Fact]
-    public void ConfigurationIsExportedImportedAndSaved()
+    public void ConfigurationIsExportedAndImported()
     {
         ConfiguratorForm configurator = Open();
         MainConfigChapter root = configurator.Config.AllChapters;
