@@ -146,13 +146,11 @@ namespace scriptNamespace
         Assert.Contains("Проверка завершена", output);
     }
 
-    // The editor checks the element out; its check-in saves the edited row.
-    [Fact]
-    public void ElementIsEditedInTheRowEditor()
+    // The row editor on a new element of the products: it checks the element out.
+    private RowEditorForm Edit(ChapterElement chapter, string name)
     {
-        var chapter = (ChapterElement)DataSchema.Instance.ActivePart.FindChapter("Izdelie");
         content.SelectedChapter = chapter;
-        Row row = Add("Стол");
+        Add(name);
         Run("App_CheckIn");
         chapter.Options.UseEditor = true;
         // the tree of its child rows (its links are shown with settings of the production part it has not)
@@ -168,12 +166,22 @@ namespace scriptNamespace
             chapter.Options.ChildRowsMode = false;
         }
         RowEditorForm editor = Dialogs.All(form).OfType<RowEditorForm>().Last();
+        RowEditorControl control = editor.EditorControl;
+        control.Selected = control.Object.BaseRow;
+        return editor;
+    }
+
+    // The editor's check-in saves the edited row.
+    [Fact]
+    public void ElementIsEditedInTheRowEditor()
+    {
+        var chapter = (ChapterElement)DataSchema.Instance.ActivePart.FindChapter("Izdelie");
+        RowEditorForm editor = Edit(chapter, "Стол");
+        Row row = editor.EditorControl.Selected;
         try
         {
-            RowEditorControl control = editor.EditorControl;
-            control.Selected = control.Object.BaseRow;
-            control.Selected["Name"] = "Стол письменный";
-            Dialogs.Run(() => control.Execute(form.FindCommand("App_CheckIn")));
+            row["Name"] = "Стол письменный";
+            Dialogs.Run(() => editor.EditorControl.Execute(form.FindCommand("App_CheckIn")));
         }
         finally
         {
