@@ -38,33 +38,13 @@ namespace Proizvodstvo.Plugin.Server
             }
             var created = new List<ChapterElement>();
             if (part.Config.EnumChapter == null)
-            {
-                var enums = new MainEnumChapter(part.Config.AllChapters, "Enums", "Перечисления");
-                enums.Connector = connector;
-                enums.InitNew();
-                enums.Part = part;
-                enums.ProductId = GuidHelper.MainEnum;
-                enums.VersionId = Guid.NewGuid();
-                enums.ObjectId = enums.VersionId;
-                part.Config.AllChapters.Chapters.Add(enums);
-                enums.Create();
-            }
+                AddMainChapter(new MainEnumChapter(part.Config.AllChapters, "Enums", "Перечисления"), GuidHelper.MainEnum, part, connector);
             foreach (XElement e in root.Elements("Enum"))
                 if (part.FindChapter((string)e.Attribute("Type")) == null)
                     created.Add(NewChapter(new EnumChapter(), part.Config.EnumChapter, e, part, connector));
             Func<string, BaseChapter> find = type => (BaseChapter)created.Find(c => c.Type == type) ?? part.FindChapter(type);
             if (part.Config.RegistrChapter == null)
-            {
-                var registers = new MainRegistrChapter(part.Config.AllChapters, "Registrs", "Регистры");
-                registers.Connector = connector;
-                registers.InitNew();
-                registers.Part = part;
-                registers.ProductId = GuidHelper.MainRegistr;
-                registers.VersionId = Guid.NewGuid();
-                registers.ObjectId = registers.VersionId;
-                part.Config.AllChapters.Chapters.Add(registers);
-                registers.Create();
-            }
+                AddMainChapter(new MainRegistrChapter(part.Config.AllChapters, "Registrs", "Регистры"), GuidHelper.MainRegistr, part, connector);
             foreach (XElement e in root.Elements("Chapter"))
                 if (part.FindChapter((string)e.Attribute("Type")) == null)
                 {
@@ -119,6 +99,18 @@ namespace Proizvodstvo.Plugin.Server
             if (changed || created.Count > 0)
                 ServiceProvider.GetService<IConfigChanged>().ReloadConfig(part.Id);
             return changed || created.Count > 0;
+        }
+
+        private static void AddMainChapter(MainChapter chapter, Guid productId, Part part, IDatabaseConnector connector)
+        {
+            chapter.Connector = connector;
+            chapter.InitNew();
+            chapter.Part = part;
+            chapter.ProductId = productId;
+            chapter.VersionId = Guid.NewGuid();
+            chapter.ObjectId = chapter.VersionId;
+            part.Config.AllChapters.Chapters.Add(chapter);
+            chapter.Create();
         }
 
         private static ChapterElement NewChapter(ChapterElement chapter, BaseChapter parent, XElement e, Part part, IDatabaseConnector connector)
