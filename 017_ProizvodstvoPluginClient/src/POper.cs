@@ -1074,7 +1074,7 @@ namespace Proizvodstvo.Plugin.Client
       {
         podrazdOperTime = value;
         if (podrazdOperTime != null)
-          podrazdOperTime.Row.LockChanged();
+          ((global::Calculation.Interfaces.ILockChanged)podrazdOperTime.Row).LockChanged();
       }
     }
     #endregion

@@ -134,7 +134,7 @@ namespace Proizvodstvo.Plugin.Client
                 {
                     // In mode 2 the link from this assembly to its first operation carries the
                     // per-assembly ratio used to scale every copied slot.
-                    double kolvo = (double)ps.Row.OwnLinks.FindByChildRowId((ps.Opers[0].Row as Row).ObjectId).First.SborKolvo;
+                    double kolvo = (double)((dynamic)ps.Row.OwnLinks.FindByChildRowId((ps.Opers[0].Row as Row).ObjectId).First).SborKolvo;
 
                     List<POperTime> opt = ps.Opers[0].OperTimes.ToList();
 
@@ -253,7 +253,7 @@ namespace Proizvodstvo.Plugin.Client
 
                     if (ps.SborKolvo == 2)
                     {
-                        double prk = (double)ps.Row.OwnLinks.FindByChildRowId((oper.Row as Row).ObjectId).First.SborKolvo;
+                        double prk = (double)((dynamic)ps.Row.OwnLinks.FindByChildRowId((oper.Row as Row).ObjectId).First).SborKolvo;
                         // Mode 2 scales the assembly quantity by the per-link ratio, e.g. 5
                         // assemblies at 2 each gives 10.
                         temp = kolvoCalculated * prk;

@@ -24,7 +24,7 @@ namespace Proizvodstvo.Plugin.Client
                 var script = Calculation.Database.Service.ScriptManager.Instance.GetScriptByName("P.TableShedulleView", true);
                 // Rows are handled per plan and in SortIndex order, so each plan's start times are
                 // computed only from its own rows.
-                foreach (var rows in DocPlaneRows.GroupBy(x => x.ParentObject).Select(x => new { ParentObject = x.Key, Rows = x.OrderBy(y => y.SortIndex) }))
+                foreach (var rows in DocPlaneRows.Cast<dynamic>().GroupBy(x => x.ParentObject).Select(x => new { ParentObject = x.Key, Rows = x.OrderBy(y => y.SortIndex) }))
                 {
                     var rs = rows.Rows.ToList();
                     var orders = new Calculation.Database.ObjectBaseList();
@@ -60,7 +60,7 @@ namespace Proizvodstvo.Plugin.Client
                             if (smena != Proizvodstvo.Enums.Enum_Smena.Всегда)
                             {
                                 Calculation.Database.WorkCalendarItem itemCal = (SD.GetRabMesto(firstRow.RabMesto) as PRabMesto).RabCalendar.GetItemByDate(timeStart.Date);
-                                var endTime = itemCal.GetPeriodEnd(smena);
+                                var endTime = itemCal.GetPeriodEnd((Calculation.Database.WorkPeriodType)smena);
                                 if (endTime < Service.IxsafenDateTime.CurrentTime)
                                 {
                                     firstRow.OperStatus = 3;

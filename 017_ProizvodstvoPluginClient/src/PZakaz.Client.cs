@@ -297,7 +297,7 @@ namespace Proizvodstvo.Plugin.Client
         {
             // The static flag is set before the content row is locked.
             DBWrapper.LockedChangedStatic = true;
-            ContentObjectRow.LockChanged();
+            ((global::Calculation.Interfaces.ILockChanged)ContentObjectRow).LockChanged();
         }
 
 

@@ -26,7 +26,7 @@ namespace Proizvodstvo.Plugin.Client
 		{
 			var chapterList = new BaseChapterList();
 			chapterList.Add(Part.GetChapter("Zakaz"));
-			var prEditor = DialogManager.Instance.GetDialogByName("ConfigureZakazForm") as FormDialog;
+			dynamic prEditor = DialogManager.Instance.GetDialogByName("ConfigureZakazForm") as FormDialog;
 			prEditor.Selected = zakazs;
 			DBObjectList allZakazs = zakazs;
 			// Without the dialog, the passed orders are used as given; with it, a cancel or an
@@ -94,7 +94,7 @@ namespace Proizvodstvo.Plugin.Client
 			{
 				foreach (Row row in rows)
 				{
-					var zakaz = handler.LoadObject(null, row, new DBCache(row.Id)) as ContentObjectRow;
+					var zakaz = handler.LoadObject(null, row, new DBCache(row.Id), global::Service.IxsafenDateTime.MaxTime, true, false) as ContentObjectRow;
 					API.PrintOutput(zakaz.BaseRow.Caption);
 
 					zakaz.Load();

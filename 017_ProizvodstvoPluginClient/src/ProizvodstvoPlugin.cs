@@ -374,7 +374,7 @@ namespace Proizvodstvo.Plugin.Client
                 case "PCreateZakazs":
                     BaseChapterList chl = new BaseChapterList();
                     chl.Add(Part.GetChapter("Zakaz"));
-                    Calculation.Controls.FormsDesigner.Controls.FormDialog dl =
+                    dynamic dl =
                                 DialogManager.Instance.GetDialogByName("ConfigureZakazForm", false);
                     if (dl.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                     {
@@ -415,7 +415,7 @@ namespace Proizvodstvo.Plugin.Client
                         ShedullerGraphicForm.Open(true, DateTime.MinValue, DateTime.MaxValue);
                     return true;
                 case "POpenCustomChart":
-                    Calculation.Controls.FormsDesigner.Controls.FormDialog createDialog =
+                    dynamic createDialog =
                                 DialogManager.Instance.GetDialogByName("SelectChartDatesDlg", false);
                     if (createDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                         ShedullerGraphicForm.Open(false, createDialog.Row.DateFrom, createDialog.Row.DateTo.AddDays(1));
@@ -441,6 +441,7 @@ namespace Proizvodstvo.Plugin.Client
                     return true;
                 case "PReShedule":
                     row2 = null;
+                    sdata = null;
                     options = new ShedulerOptions();
                     shedullerGraphicForm = ProizvodstvoHandler.Instance.GetActiveSheduler(true);
                     if (shedullerGraphicForm != null)

@@ -32,6 +32,14 @@ namespace Proizvodstvo.Plugin.Client
         //POperation
         private POper oper = null;
         private PSbor sbor = null;
+
+        // Values of OperTimeType for the time of an operation: work, setup (no piece made), a break.
+        public static class POperTimeType
+        {
+            public const int Work = 0;
+            public const int WorkNoRelax = 1;
+            public const int Relax = 3;
+        }
         //---------------------------------------
         public POperTime(IElementWithProperties elem) : base(elem) { }
         //---------------------------------------

@@ -839,7 +839,7 @@ namespace Proizvodstvo.Plugin.Client
         {
             // Change notifications are held back while everything is rebuilt, and the finally
             // block releases them even if the rebuild throws.
-            DBCache.ContentObjectRow.LockChanged();
+            ((global::Calculation.Interfaces.ILockChanged)DBCache.ContentObjectRow).LockChanged();
             try
             {
                 Dictionary<Guid, PRabMesto> rm = new Dictionary<Guid, PRabMesto>();
@@ -869,7 +869,7 @@ namespace Proizvodstvo.Plugin.Client
             }
             finally
             {
-                DBCache.ContentObjectRow.UnlockChanged();
+                ((global::Calculation.Interfaces.ILockChanged)DBCache.ContentObjectRow).UnlockChanged();
             }
         }
         #endregion

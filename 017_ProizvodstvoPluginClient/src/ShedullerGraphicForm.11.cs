@@ -83,7 +83,7 @@ namespace Proizvodstvo.Plugin.Client
                                         var ot = o.OperTimes[i];
                                         if (ot.CanShow(sd, this))
                                         {
-                                            var item = CreateTableItem(ot);
+                                            dynamic item = CreateTableItem(ot);
                                             item.Tag = ot;
                                             // Entries for which IsNotTime holds are marked with
                                             // Time false.
@@ -102,7 +102,7 @@ namespace Proizvodstvo.Plugin.Client
                     {
                         foreach (var ot in rm.Value.OwnOperTimes)
                         {
-                            var item = CreateTableItem(ot);
+                            dynamic item = CreateTableItem(ot);
                             item.Tag = ot;
                             item.Time = true;
                             tasks.Add(item);

@@ -26,7 +26,7 @@ namespace Proizvodstvo.Plugin.Client
 
         void  Grid_GetAllRowTagEvent(object sender, CellTagEventArgs e)
         {
-           var row = e.Object;
+           dynamic row = e.Object;
            if (row != null)
            {
                 // Later checks overwrite earlier ones, so the last matching rule wins: an error

@@ -140,7 +140,7 @@ namespace Proizvodstvo.Plugin.Client
                         // The dialog's GantView flag chooses between the Gantt and tree layout for
                         // the order view. The mode is set before it is known whether an order was
                         // picked, and it is restored to oldMode below if none was.
-                        if ((dlg as Calculation.Controls.FormsDesigner.Controls.FormDialog).Row.GantView)
+                        if (((dynamic)(dlg as Calculation.Controls.FormsDesigner.Controls.FormDialog).Row).GantView)
                         {
                             Mode = Mode.Zakaz;
                         }
@@ -564,7 +564,7 @@ namespace Proizvodstvo.Plugin.Client
 
                 case "ShedullerGoDate":
                 {
-                    Calculation.Controls.FormsDesigner.Controls.FormDialog dlg = DialogManager.Instance.GetDialogByName("Sheduller.SelectDay", false);
+                    dynamic dlg = DialogManager.Instance.GetDialogByName("Sheduller.SelectDay", false);
                     // GetDialogByName's result is used without a null check here, unlike in the
                     // filter and order cases.
                     if (dlg.ShowDialog() == DialogResult.OK)

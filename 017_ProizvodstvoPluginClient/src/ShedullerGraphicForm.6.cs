@@ -33,9 +33,9 @@ namespace Proizvodstvo.Plugin.Client
                     return;
             }
 
-            FormDialog f = DialogManager.Instance.GetDialogByName("ShedullerSelectPlaneDays") as FormDialog;
+            dynamic f = DialogManager.Instance.GetDialogByName("ShedullerSelectPlaneDays") as FormDialog;
             ((dynamic)f).SD = sd;
-            ((Row)f.Row).SetPropertyBrowsable("Smena", false);
+            ((IElementWithProperties)f.Row).SetPropertyBrowsable("Smena", false);
 
             // The dialog defaults to the chart's current time, or to now when the chart has none.
             // Start and End begin as the same day.
@@ -48,14 +48,14 @@ namespace Proizvodstvo.Plugin.Client
             bool Er = false;
             if (f.ShowDialog() == DialogResult.OK)
             {
-                Row UchastokDocDayPlaneR = null;
+                dynamic UchastokDocDayPlaneR = null;
                 // Structure updates stay locked and the wait form stays up until the finally
                 // block, so they are released even when creation throws.
                 LockUpdateStructure();
                 Wait.ShowWaitForm();
                 try
                 {
-                    FormUserControl f2 = FormManager.Instance.GetFormByName("Form.Uchastok_DocDayPlane");
+                    dynamic f2 = FormManager.Instance.GetFormByName("Form.Uchastok_DocDayPlane");
 
                     Row Uchastok = s[0].Tag as Row;
                     UchastokDocDayPlaneR = Part.GetChapter("UchastokDocDayPlane").CreateObject() as Row;
@@ -75,7 +75,7 @@ namespace Proizvodstvo.Plugin.Client
                     foreach (var t in listSD)
                         if (Uchastok.ChapterElement.Type == "Uchastok")
                         {
-                            if (t.Row.Uchastok != null && t.Row.Uchastok == Uchastok)
+                            if (((dynamic)t.Row).Uchastok != null && ((dynamic)t.Row).Uchastok == Uchastok)
                             {
                                 Zakazs.Add(t.Row);
                             }

@@ -44,7 +44,7 @@ namespace Proizvodstvo.Plugin.Client
 					return;
 			}
 
-			var fd = DialogManager.Instance.GetDialogByName("ShedullerSelectPlaneDays");
+			dynamic fd = DialogManager.Instance.GetDialogByName("ShedullerSelectPlaneDays");
 			((dynamic) fd).SD = sd;
 			((IElementWithProperties) fd.Row).SetPropertyBrowsable("Smena", false);
 
@@ -58,12 +58,12 @@ namespace Proizvodstvo.Plugin.Client
 			bool anyErrorOccured = false;
 			if (fd.ShowDialog() == DialogResult.OK)
 			{
-				Row plane = null;
+				dynamic plane = null;
 				LockUpdateStructure();
 				Wait.ShowWaitForm();
 				try
 				{
-					var form = FormManager.Instance.GetFormByName("Form.PodrazdDocDayPlane");
+					dynamic form = FormManager.Instance.GetFormByName("Form.PodrazdDocDayPlane");
 					var div = headers[0].Tag as Row;
 
 					plane = Part.GetChapter("PodrazdDocDayPlane").CreateObject() as Row;
@@ -83,12 +83,12 @@ namespace Proizvodstvo.Plugin.Client
 					{
 						if (div.ChapterElement.Type == "Uchastok")//если создается по участку
 						{
-							if (rabMesto.Row.Uchastok != null && rabMesto.Row.Uchastok == div) 
+							if (((dynamic)rabMesto.Row).Uchastok != null && ((dynamic)rabMesto.Row).Uchastok == div) 
 								uchastki.Add(rabMesto.Row);
 						}
 						if (div.ChapterElement.Type == "Podrazd")//если создается по цеху
 						{
-							if (rabMesto.Row.Uchastok != null && rabMesto.Row.Uchastok.Podrazd != null && rabMesto.Row.Uchastok.Podrazd == div) //добавление об-в, в которых запланировали на нашем цехе
+							if (((dynamic)rabMesto.Row).Uchastok != null && ((dynamic)rabMesto.Row).Uchastok.Podrazd != null && ((dynamic)rabMesto.Row).Uchastok.Podrazd == div) //добавление об-в, в которых запланировали на нашем цехе
 								uchastki.Add(rabMesto.Row);
 						}
 					}

@@ -42,7 +42,7 @@ namespace Proizvodstvo.Plugin.Client
 
             try
             {
-	            var dialog = Calculation.Controls.DialogManager.Instance.GetDialogByName("ShedullerSelectPlaneDays", false);
+	            dynamic dialog = Calculation.Controls.DialogManager.Instance.GetDialogByName("ShedullerSelectPlaneDays", false);
                 dialog.SD = sd;
                 // Period defaults to the chart's current time when one is set, otherwise to the
                 // current time; start and end begin as the same day.
@@ -66,9 +66,9 @@ namespace Proizvodstvo.Plugin.Client
                     }
 
                     var nv = new ObjectBaseList();
-                    Row gr = null;
-                    Row doc = null;
-                    var DCForm = Calculation.Controls.FormManager.Instance.GetFormByName("Form.DocDayPlane");
+                    dynamic gr = null;
+                    dynamic doc = null;
+                    dynamic DCForm = Calculation.Controls.FormManager.Instance.GetFormByName("Form.DocDayPlane");
                     bool error = false;
                     int success = 0;
                     try
@@ -78,8 +78,8 @@ namespace Proizvodstvo.Plugin.Client
                         foreach (Header p in planes)
                         {
                             Row rabMesto = null;
-                            Row podrazd = null;
-                            Row rabMestoGroup = null;
+                            dynamic podrazd = null;
+                            dynamic rabMestoGroup = null;
                             // Headers whose tag is not a PRabMesto are skipped without any
                             // message.
                             if (p.Tag as PRabMesto == null)

@@ -47,7 +47,7 @@ namespace Proizvodstvo.Plugin.Client
 			bool updateChart=false;
 			try
 			{
-				if( IxsafenMessageOld.ShowQuestion ( string.Format("Удалить {0} {1}",ganttChartControl.MainSelected.Count, ganttChartControl.MainSelected.Count.GetNumericCase("элемент", "элемента", "элементов") ) ) == DialogResult.Yes )
+				if( IxsafenMessageOld.ShowQuestion ( string.Format("Удалить {0} {1}",ganttChartControl.MainSelected.Count, HelperMethods.GetNumericCase(ganttChartControl.MainSelected.Count, "элемент", "элемента", "элементов") ) ) == DialogResult.Yes )
 				{
 					updateChart=true;
 					foreach(var e in ganttChartControl.MainSelected)
@@ -138,7 +138,7 @@ namespace Proizvodstvo.Plugin.Client
 			// only pre-fills the split dialog.
 			int left=(int)(ts.TotalMinutes / oper.POper.TSh);
 			//новый диалог разделения
-			FormDialog fd=DialogManager.Instance.GetDialogByName("SelectShedullerSplitOperOptions");
+			dynamic fd=DialogManager.Instance.GetDialogByName("SelectShedullerSplitOperOptions");
 			fd.Row.All=oper.Kolvo;
 			fd.Row.Left=left;
 			if(fd.ShowDialog()!=DialogResult.OK)

@@ -17,7 +17,7 @@ namespace Proizvodstvo.Plugin.Client
             var row = FindConfigRow(oldChild);
             if (row != null)
             {
-                CopyDifferentProperties(row.Row, oldChild);
+                CopyDifferentProperties(((dynamic)row).Row, oldChild);
             }
             else
             {
@@ -36,7 +36,7 @@ namespace Proizvodstvo.Plugin.Client
             var row = FindConfigRow(oldChild);
             if (row != null)
             {
-                CopyDifferentProperties(row.Row, oldChild);
+                CopyDifferentProperties(((dynamic)row).Row, oldChild);
             }
             base.BeforeCloneRow(oldChild);
         }

@@ -623,6 +623,14 @@ namespace Calculation.Database
 			return a.ObjectId != Guid.Empty && a.ObjectId == b.ObjectId;
 		}
 
+		/// <summary>
+		/// True for no object, or an object without an ObjectId.
+		/// </summary>
+		public static bool IsEmpty(ObjectBase a)
+		{
+			return (object)a == null || a.ObjectId == Guid.Empty;
+		}
+
 		public void Create()
 		{
 			Create(false);

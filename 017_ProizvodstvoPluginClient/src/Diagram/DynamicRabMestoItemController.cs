@@ -45,7 +45,7 @@ namespace Proizvodstvo.Plugin.Client.Diagram
                             if ((el as DynamicRabMestoDiagramItem).RabZone != (o as RabZoneDiagramItem).RabZone)
                             {
                                 (el as DynamicRabMestoDiagramItem).RabZone = (o as RabZoneDiagramItem).RabZone;
-                                Objects.TabelRow.SetRabMestoToTabel((el as DynamicRabMestoDiagramItem).RabMesto, (el as DynamicRabMestoDiagramItem).RabZone, Service.IxsafenDateTime.CurrentTime.Date, Objects.Options.GetCurrentSmena());
+                                ((dynamic)Objects.TabelRow).SetRabMestoToTabel((el as DynamicRabMestoDiagramItem).RabMesto, (el as DynamicRabMestoDiagramItem).RabZone, Service.IxsafenDateTime.CurrentTime.Date, ((dynamic)Objects.Options).GetCurrentSmena());
                             }
                             (o as RabZoneDiagramItem).AfterUpdateData();
                             // The first zone found wins. Returning here skips the snap-back, while

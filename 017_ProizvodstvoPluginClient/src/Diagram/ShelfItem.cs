@@ -324,7 +324,7 @@ namespace Proizvodstvo.Plugin.Client.Diagram
             Calculation.Database.BaseChapter ch = Part.GetChapter("Shelf");
             if (ch != null)
             {
-                SelectPropertyDialog spd = new SelectPropertyDialog(ch.Part, ch);
+                SelectPropertyDialog spd = new SelectPropertyDialog(ch.Part, ch as ChapterElement);
                 if (spd.ShowDialog() == DialogResult.OK)
                 {
                     value = spd.Selected.Name;

@@ -109,7 +109,7 @@ namespace Proizvodstvo.Plugin.Client.Shedule
 			{
 				// Returns the work section only when the schedule's subdivision belongs to the
 				// "Uchastok" chapter; any other subdivision type, or none, gives null.
-				var row = sd.PSchedule.Row;
+				dynamic row = sd.PSchedule.Row;
 				if(row.Podrazd != null)
 				{
 					var podrazd = row.Podrazd;

@@ -56,7 +56,7 @@ namespace Proizvodstvo.Plugin.Client.Shedule
                         // Cancelling the dialog leaves the report unsaved and skips the log entry.
                         if (RowDialog.Execute(report) == System.Windows.Forms.DialogResult.OK)
                         {
-                            report.Document = sheduleData.PSchedule.Row;
+                            report.Document = sd.PSchedule.Row;
 
                             // With checked plan rows, only their completed operation times are
                             // used; with none checked, items come from everything.

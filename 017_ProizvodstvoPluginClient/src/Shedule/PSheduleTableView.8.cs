@@ -13,7 +13,7 @@ namespace Proizvodstvo.Plugin.Client.Shedule
         /// <summary>
         /// Назначить выбранные виды работ на выбранное РМ
         /// </summary>
-        private void ReplaceRabMesto(Row docPlaneRow, Row newRabMesto, int sortIndex)
+        private void ReplaceRabMesto(dynamic docPlaneRow, Row newRabMesto, int sortIndex)
         {
             docPlaneRow.RabMesto = newRabMesto;
             docPlaneRow.SortIndex = sortIndex;
@@ -39,7 +39,7 @@ namespace Proizvodstvo.Plugin.Client.Shedule
             {
                 if (grid.Selected.Count > 0)
                 {
-                    Row rabMesto = grid.Selected.First.RabMesto;
+                    dynamic rabMesto = ((dynamic)grid.Selected.First).RabMesto;
                     // Candidates come from the first selected row's workstation group, or from its
                     // area when that group code is empty, so every selected row goes to a
                     // workstation picked from this one list.
@@ -51,7 +51,7 @@ namespace Proizvodstvo.Plugin.Client.Shedule
                         // Indexes continue after the last row already under the target, so moved
                         // rows keep their selection order: last 4 gives 5, 6, 7.
                         var rowIndex = GetLastRowWithParentSortIndex(rabMesto);
-                        foreach (Row row in grid.Selected)
+                        foreach (dynamic row in grid.Selected)
                         {
                             // Completed rows stay where they are and use up no index.
                             if (!row.Completed)

@@ -24,7 +24,7 @@ namespace Proizvodstvo.Plugin.Client.Shedule
         ShedullerGraphicForm form;
         DevExpress.XtraGrid.Views.Grid.ViewInfo.GridHitInfo downHitInfo = null;
         bool autoSave = true;
-        internal FormUserControl tableView = null;
+        internal dynamic tableView = null;
         internal FormObjectGrid grid = null;
         
         Dictionary<Guid, Calculation.Database.Row> emptyItems = new Dictionary<Guid, Row>();

@@ -16,7 +16,7 @@ namespace Proizvodstvo.Plugin.Client.Shedule
     {
         private void grid_GetCellTagEvent(object sender, CellTagEventArgs e)
         {
-            var o = e.Object;
+            dynamic o = e.Object;
             if (e.CellTag.ColumnName == "CompletedKolvo.O")
             {
                 // Darkens the configured completed colour only when the completed amount exceeds
@@ -34,7 +34,7 @@ namespace Proizvodstvo.Plugin.Client.Shedule
             // CompletedPrev of -1 means no earlier completed amount, so there is nothing to
             // compare and no orange is set.
             if (e.CellTag.ColumnName == "ItemApplied.O" && !(e.Object as ObjectBase).ReadOnly &&
-                e.Object.CompletedPrev != -1 && e.Object.CompletedPrev < e.Object.Kolvo)
+                o.CompletedPrev != -1 && o.CompletedPrev < o.Kolvo)
                 e.CellTag.BackColor = Color.Orange;
 
             if (e.CellTag.ColumnName == "ItemApplied.O" && ((e.Object as ObjectBase).IsChanged ||
@@ -44,7 +44,7 @@ namespace Proizvodstvo.Plugin.Client.Shedule
             // Order matters: these three checks all target the same cell, so the last match wins.
             // An applied item is always blue, a changed or new row is yellow otherwise, and orange
             // only shows when neither applies.
-            if (e.CellTag.ColumnName == "ItemApplied.O" && e.Object.ItemApplied)
+            if (e.CellTag.ColumnName == "ItemApplied.O" && o.ItemApplied)
             {
                 e.CellTag.BackColor = Color.DeepSkyBlue;
             }

@@ -40,7 +40,7 @@ namespace Proizvodstvo.Plugin.Client.WorkerTabel
                     // skips the shift and calendar updates.
                     if (r.Deleted)
                     {
-                        foreach (Row cr in (ObjectBaseList)Objects.TabelRow.GetTabelWorkers(r.RabMesto, r.Date))
+                        foreach (Row cr in (ObjectBaseList)((dynamic)Objects.TabelRow).GetTabelWorkers(r.RabMesto, r.Date))
                         {
                             cr.Delete();
                         }
@@ -55,23 +55,23 @@ namespace Proizvodstvo.Plugin.Client.WorkerTabel
                         if ((r.Smena1Row == null && r.Smena1Worker != null) || (r.Smena1Row != null && r.Smena1Worker != r.Smena1Row.Worker))
                         {
                             if (r.Smena1Worker != null)
-                                Objects.TabelRow.SetToTabel(r.RabMesto, r.Smena1Worker, r.Date, 0);
+                                ((dynamic)Objects.TabelRow).SetToTabel(r.RabMesto, r.Smena1Worker, r.Date, 0);
                             else
-                                Objects.TabelRow.RemoveFromTabel(r.RabMesto, r.Smena1Worker, r.Date, 0);
+                                ((dynamic)Objects.TabelRow).RemoveFromTabel(r.RabMesto, r.Smena1Worker, r.Date, 0);
                         }
                         if ((r.Smena2Row == null && r.Smena2Worker != null) || (r.Smena2Row != null && r.Smena2Worker != r.Smena2Row.Worker))
                         {
                             if (r.Smena2Worker != null)
-                                Objects.TabelRow.SetToTabel(r.RabMesto, r.Smena2Worker, r.Date, 1);
+                                ((dynamic)Objects.TabelRow).SetToTabel(r.RabMesto, r.Smena2Worker, r.Date, 1);
                             else
-                                Objects.TabelRow.RemoveFromTabel(r.RabMesto, r.Smena2Worker, r.Date, 0);
+                                ((dynamic)Objects.TabelRow).RemoveFromTabel(r.RabMesto, r.Smena2Worker, r.Date, 0);
                         }
                         if ((r.Smena3Row == null && r.Smena3Worker != null) || (r.Smena3Row != null && r.Smena3Worker != r.Smena3Row.Worker))
                         {
                             if (r.Smena3Worker != null)
-                                Objects.TabelRow.SetToTabel(r.RabMesto, r.Smena3Worker, r.Date, 2);
+                                ((dynamic)Objects.TabelRow).SetToTabel(r.RabMesto, r.Smena3Worker, r.Date, 2);
                             else
-                                Objects.TabelRow.RemoveFromTabel(r.RabMesto, r.Smena3Worker, r.Date, 0);
+                                ((dynamic)Objects.TabelRow).RemoveFromTabel(r.RabMesto, r.Smena3Worker, r.Date, 0);
                         }
 
                         // Cleared once the assignments are written, so a later Save skips this row

@@ -68,7 +68,7 @@ namespace Calculation.Database.Service
 			return res;
 		}
 
-		protected virtual Row CreateClone(Row r)
+		public virtual Row CreateClone(Row r)
 		{
             BeforeCloneRow(r);
             var res = r.Clone(true, false) as Row;

@@ -15,7 +15,7 @@ using DevExpress.XtraPrinting;
 
 namespace DevExpress.XtraGrid
 {
-    public class GridControl : EditorContainer, ITableSource
+    public class GridControl : EditorContainer, ITableSource, IPrintable
     {
         public const int InvalidRowHandle = -2147483648;
         public const int NewItemRowHandle = -2147483647;

@@ -26,6 +26,14 @@ namespace DevExpress.XtraPrinting
 
         public Margins Margins { get; set; } = new Margins(50, 50, 20, 20);
 
+        // The printer dialog, then the document printed on the chosen printer.
+        public void PrintDlg()
+        {
+            System.Drawing.Printing.PrintDocument doc = PrintingSystem.CreatePrintDocument();
+            using (System.Windows.Forms.PrintDialog dialog = new System.Windows.Forms.PrintDialog { Document = doc, UseEXDialog = true })
+                if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK) doc.Print();
+        }
+
         public void CreateDocument()
         {
             PrintingSystem.Landscape = Landscape;

@@ -39,5 +39,15 @@ namespace DevExpress.XtraTreeList
         }
 
         public bool Handled { get; set; }
+
+        public bool Focused
+        {
+            get { return Node != null && Node.TreeList != null && Node.TreeList.FocusedNode == Node; }
+        }
+
+        // The stand-in shows the cell text itself after the handlers run; nothing is drawn first.
+        public void DefaultDraw()
+        {
+        }
     }
 }

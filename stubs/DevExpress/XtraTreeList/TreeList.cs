@@ -468,6 +468,9 @@ namespace DevExpress.XtraTreeList
             node.TreeNode.Text = string.Join(" | ", texts);
         }
 
+        // The horizontal scroll position in pixels, kept for the caller to restore (the tree view scrolls itself).
+        public int LeftCoord { get; set; }
+
         public List<TreeListColumn> GetVisibleColumns()
         {
             return VisibleColumns();

@@ -109,6 +109,8 @@ namespace DevExpress.XtraGrid.Columns
 
         public int GroupIndex { get; set; } = -1;
 
+        public int MinWidth { get; set; }
+
         public ColumnSortMode SortMode { get; set; }
 
         public GridColumnSummaryItemCollection Summary { get; } = new GridColumnSummaryItemCollection();

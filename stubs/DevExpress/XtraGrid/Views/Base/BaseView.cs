@@ -43,6 +43,12 @@ namespace DevExpress.XtraGrid.Views.Base
         {
         }
 
+        // The hit test of the grid view (other views have none).
+        public object CalcHitInfo(System.Drawing.Point pt)
+        {
+            return (this as Grid.GridView)?.CalcHitInfo(pt);
+        }
+
         public virtual void RefreshData()
         {
             LayoutChanged();

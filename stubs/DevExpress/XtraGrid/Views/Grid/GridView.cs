@@ -141,6 +141,26 @@ namespace DevExpress.XtraGrid.Views.Grid
             return null;
         }
 
+        // Without group rows there is nothing to expand or to count below a group.
+        public bool GetRowExpanded(int rowHandle)
+        {
+            return false;
+        }
+
+        public void SetRowExpanded(int rowHandle, bool expanded)
+        {
+        }
+
+        public int GetChildRowCount(int rowHandle)
+        {
+            return 0;
+        }
+
+        public int GetChildRowHandle(int rowHandle, int childIndex)
+        {
+            return rowHandle;
+        }
+
         // Detail views are not shown by the stand-in.
         public void ExpandMasterRow(int rowHandle)
         {

@@ -7,6 +7,7 @@ namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
         Column,
         RowCell,
         RowIndicator,
-        EmptyRow
+        EmptyRow,
+        RowDetail
     }
 }
