@@ -31,7 +31,7 @@ namespace Service.Tests
             DObject grandChild = new DObject();
             child.AddChild(grandChild);
 
-            Assert.Equal(true, grandChild.FindValueInParents("NotCheckTP"));
+            Assert.Same(root, grandChild.FindValueInParents("NotCheckTP"));
             Assert.Null(grandChild.FindValueInParents("Missing"));
         }
     }

@@ -13,7 +13,7 @@ namespace Proizvodstvo.Plugin.Client.Import
         /// Sets the row's parent and registers it by item number, then reuses or creates its
         /// process route and bill of materials and copies blank data onto the row and the route.
         /// </summary>
-        public void SetIzdelieObject(Row parentRow, Row row, DObject obj)
+        public void SetIzdelieObject(Row parentRow, dynamic row, dynamic obj)
         {
             var loop = obj;
             bool needSwap = false;
@@ -59,15 +59,15 @@ namespace Proizvodstvo.Plugin.Client.Import
             if (obj.HasValue("NomerVersion")) version = obj.GetValue("NomerVersion").ToString();
             row.NomerVersion = version;
 
-            Row tpRow = null;
+            dynamic tpRow = null;
 
             if (tpCode != null)
             {
                 string tpCodeValue = obj.TPCode;
-                var tps = row.OwnLinks.FindChapterLinks("TechProcess").ToObjectsList();
+                ObjectBaseList tps = row.OwnLinks.FindChapterLinks("TechProcess").ToObjectsList();
 
                 // An existing route is matched by TPCode, while a new one takes TP as its name.
-                tpRow = tps.Find(x => x.Code == tpCodeValue) as Row;
+                tpRow = tps.Find(x => ((dynamic)x).Code == tpCodeValue) as Row;
                 if (tpRow == null)
                 {
                     tpRow = CreateObject(Part.GetChapter("TechProcess"));
@@ -82,7 +82,7 @@ namespace Proizvodstvo.Plugin.Client.Import
 
                 // Every other linked route is marked not current and saved, leaving the matched or
                 // new one as the only current route.
-                foreach (Row p in tps)
+                foreach (dynamic p in tps)
                 {
                     if (p != tpRow)
                     {
@@ -98,10 +98,10 @@ namespace Proizvodstvo.Plugin.Client.Import
 
             if (specCode != null)
             {
-                var specs = row.OwnLinks.FindChapterLinks("Specification").ToObjectsList();
+                ObjectBaseList specs = row.OwnLinks.FindChapterLinks("Specification").ToObjectsList();
                 // Specifications are matched by name only; a reused one keeps its old
                 // NomerVersion.
-                var specRow = specs.Find(x => x.Name == specCode) as Row;
+                dynamic specRow = specs.Find(x => ((dynamic)x).Name == specCode) as Row;
                 if (specRow == null)
                 {
                     specRow = CreateObject(Part.GetChapter("Specification"));
@@ -112,7 +112,7 @@ namespace Proizvodstvo.Plugin.Client.Import
                     AddLink(row, specRow);
                 }
 
-                foreach (DBObject spec in specs)
+                foreach (dynamic spec in specs)
                 {
                     if (spec != specRow)
                     {

@@ -432,7 +432,7 @@ namespace Proizvodstvo.Plugin.Client.Import
         public void SetIsStoronOper(Row parentRow, Row row, Link lnk, DObject obj)
         {
             bool isStoron = Convert.ToBoolean(obj.GetValue("IsStoron"));
-            if (obj.Childs.FindByValue("ObjectType", "RabMesto").Count == 0)
+            if (DObject.FindByValue(obj.Childs, "ObjectType", "RabMesto").Count == 0)
             {
                 isStoron = true;
             }

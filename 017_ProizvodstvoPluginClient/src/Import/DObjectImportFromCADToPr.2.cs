@@ -116,7 +116,7 @@ namespace Proizvodstvo.Plugin.Client.Import
             // The root call has no parent row, so nothing below applies to it.
             if (objRow == null) return;
             if (objRow != null && objRow.ChapterElement.Type == "TechMarshrut")
-                objRow.CheckIn();
+                objRow.CheckIn(false);
 
             if (objRow != null && objRow.ChapterElement.Type == "Oper")
             {

@@ -42,7 +42,7 @@ namespace Proizvodstvo.Plugin.Client.Import
                 rabMesto = Part.ActivePart.FindChapter("RabMesto").CreateObject();
                 rabMesto.Code = _code;
                 rabMesto.Name = _name;
-                var _uchastokCode = obj.Parent.UchastokCode;
+                var _uchastokCode = ((dynamic)obj.Parent).UchastokCode;
                 // The section link is left unset when the parent has no section code.
                 if (!String.IsNullOrEmpty(_uchastokCode))
                 {

@@ -14,7 +14,7 @@ namespace Proizvodstvo.Plugin.Client.Import
     /// </summary>
     public partial class DObjectImportFromTPToPR : Calculation.Database.Service.Import.DObjectImportBase
     {
-        public void SetIzdelieObject(Calculation.Database.Row parentRow, Calculation.Database.Row row, Calculation.Service.DObject obj)
+        public void SetIzdelieObject(Calculation.Database.Row parentRow, dynamic row, dynamic obj)
         {
             var o = obj;
             var isChild = false;
@@ -60,15 +60,15 @@ namespace Proizvodstvo.Plugin.Client.Import
                NomerVersion = obj.GetValue("NomerVersion").ToString();
 
             row.NomerVersion = NomerVersion;
-            Row rcheck = null;
+            dynamic rcheck = null;
             if (tpname != null)
             {
                 string tpcode = obj.TPCode;
 
                 // An existing route link is reused when its code matches, so reimporting does not
                 // add duplicates.
-                var existing = row.OwnLinks.FindChapterLinks("TechProcess").ToObjectsList();
-                rcheck = existing.Find(x => x.Code == tpcode) as Row;
+                ObjectBaseList existing = row.OwnLinks.FindChapterLinks("TechProcess").ToObjectsList();
+                rcheck = existing.Find(x => ((dynamic)x).Code == tpcode) as Row;
 
                 if (rcheck == null)
                 {
@@ -82,7 +82,7 @@ namespace Proizvodstvo.Plugin.Client.Import
 
                 // Every other route linked to the row is marked not current and saved at once,
                 // leaving the chosen one as the only current route.
-                foreach (Row additional in existing)
+                foreach (dynamic additional in existing)
                     if (additional != rcheck)
                     {
                         additional.Actual = false;
@@ -99,9 +99,9 @@ namespace Proizvodstvo.Plugin.Client.Import
             
             if (specName != null)
             {
-                        var existing = row.OwnLinks.FindChapterLinks("Specification").ToObjectsList();
+                        ObjectBaseList existing = row.OwnLinks.FindChapterLinks("Specification").ToObjectsList();
                 // Specifications are matched by name, unlike routes, which are matched by code.
-                Row rcheckS = existing.Find(x => x.Name == specName) as Row;
+                dynamic rcheckS = existing.Find(x => ((dynamic)x).Name == specName) as Row;
 
                 if (rcheckS == null)
                 {
@@ -114,7 +114,7 @@ namespace Proizvodstvo.Plugin.Client.Import
                     row.AddLink(rcheckS);
                 }
 
-                foreach (var additional in existing)
+                foreach (dynamic additional in existing)
                     if (additional != rcheckS)
                     {
                         additional.Actual = false;

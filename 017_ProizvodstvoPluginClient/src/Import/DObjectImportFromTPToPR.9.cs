@@ -12,7 +12,7 @@ namespace Proizvodstvo.Plugin.Client.Import
         {
             // Links under a SubZakaz parent are never removed here. That check comes before the
             // chapter test, so it wins even for Izdelie and AllPocup children.
-            if (obj.Parent.ObjectType == "SubZakaz")
+            if (((dynamic)obj.Parent).ObjectType == "SubZakaz")
                 return false;
 
             if ((lnk.ChildChapter.Type == "Izdelie" || lnk.ChildChapter.Type == "AllPocup") && lnk.ChildRow.ParentObjId == 0)

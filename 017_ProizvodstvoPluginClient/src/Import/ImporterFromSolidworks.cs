@@ -8,6 +8,7 @@ using Calculation.Service;
 using Calculation.Database;
 using Calculation.Database.Service;
 using Microsoft.CSharp.RuntimeBinder;
+using Excel.Plugin;
 
 namespace Proizvodstvo.Plugin.Client.Import
 {
@@ -41,9 +42,9 @@ namespace Proizvodstvo.Plugin.Client.Import
                 var importer = new ImporterFromSolidworksPDM();
                 DObject result = importer.LoadXml(file);
                 if (ProizvodstvoPlugin.Instance.Options.ShowImportWindow)
-                    Calculation.Forms.Import.DObjectImportForm.Execute(result);
+                    Calculation.Forms.Import.DObjectImportForm.Execute(result, null, false);
                 else
-                    (new Calculation.Forms.Import.DObjectImportHelper()).Import(result, true);
+                    (new Calculation.Forms.Import.DObjectImportHelper()).Import(result, true, true);
             }
             finally 
             {
@@ -304,7 +305,7 @@ namespace Proizvodstvo.Plugin.Client.Import
                 index = 0;
                 // The tree is shown before anything is written. Database objects are created only
                 // after the form returns.
-                Calculation.Forms.Import.DObjectImportForm.Execute(obj);
+                Calculation.Forms.Import.DObjectImportForm.Execute(obj, null, false);
                 CreateObjects(task, null, obj, ref index, DObject.GetAll(obj).Count);
             }
             finally 

@@ -257,14 +257,14 @@ namespace Calculation.Service
          return list.Count > 0 ? list[0] : null;
       }
       /// <summary>
-      /// Метод поиска значения свойства в текущем объекте и его родителях
+      /// Метод поиска ближайшего из текущего объекта и его родителей, у которого есть свойство name
       /// </summary>
-      public object FindValueInParents(string name)
+      public DObject FindValueInParents(string name)
       {
          for (DObject obj = this; obj != null; obj = obj.Parent)
          {
             if (obj.HasValue(name))
-               return obj.GetValue(name);
+               return obj;
          }
          return null;
       }
