@@ -108,6 +108,7 @@ namespace Calculation
 				new Zyan.Communication.Protocols.Tcp.TcpDuplexClientProtocolSetup()).CreateProxy<IRestartService>());
 			DocEditor.Instance.AddEditor(new ImageViewer());
 			DocEditor.Instance.AddEditor(new ViewerVideo());
+			Calculation.Forms.Import.DObjectEditor.Init();
 			// Only the first client takes the calls of later starts.
 			if (Program.FirstInstance)
 				ClientRemote.Register(Options.Instance.ConnectOptions.PortClient);

@@ -16,6 +16,8 @@ public class C1Fixture : ClientFixture
 {
     public C1Fixture() : base(35400, "velratro_c1")
     {
+        // Mono's file dialogs open in the desktop folder and stop on a message when it is missing (a fresh home)
+        Directory.CreateDirectory(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop));
     }
 
     protected override void AddPlugins(string folder)

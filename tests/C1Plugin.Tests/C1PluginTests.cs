@@ -48,15 +48,4 @@ public class C1PluginTests
         Assert.Equal(C1ConnectType.Web, saved.ConnectType);
         Assert.Equal("secret", saved.UserPassword);
     }
-
-    [Fact]
-    public void ImportFormCommandDocksAnEmptyImportWindow()
-    {
-        if (Calculation.Database.DataSchema.Instance.ActivePart == null)
-            AlnezaClient.OpenPart(SystemConsts.ProizvodstvoPart);
-        form.Execute(form.FindCommand("1C_ImportForm"));
-        var window = (Calculation.Controls.IxsafenToolWindow)Dialogs.All(form).Last(c => c.GetType().Name == "C1ImportForm");
-        Assert.Equal("Импорт из 1C", window.TabText);
-        Assert.Null(window.GetType().GetProperty("Object").GetValue(window));
-    }
 }

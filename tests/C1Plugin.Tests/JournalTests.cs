@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using C1.Plugin;
 using Calculation;
@@ -70,9 +71,39 @@ public class JournalTests
         Row row = TestModeTests.ImportWindow(before).ImportRow;
         Assert.Equal("1C", row["ImportType"]);
         Assert.Equal("А-7 - Лист 2мм", row["Name"]);
-        // the package is kept on the checked-in row as the journal's editor reads it
-        BaseProperty body = DatabaseHelper.Connector.LoadProperty(row, DObjectImportForm.ImportBody, ObjectType.Row);
-        DObject package = DObject.Load(new DataFile(new IxsafenStream(body.DataValue)).MemoryStream);
-        Assert.Equal("А-7", package.Childs.Single().GetValue("Code"));
+        // the journal's editor opens the row with the package kept on it
+        before = TestModeTests.Windows();
+        Calculation.Editors.EditorHelper.Instance.GetEditor(row.GetType(), row).Edit(row);
+        DObjectImportForm window = TestModeTests.Windows().Except(before).Single();
+        Assert.Equal(row.Id, window.ImportRow.Id);
+        Assert.Equal("А-7", window.Object.Childs.Single().GetValue("Code"));
+    }
+
+    [Fact]
+    public void ImportWindowOpensAFileFrom1CAndKeepsItInTheJournal()
+    {
+        dynamic package = new DObject();
+        dynamic assembly = package.AddChild();
+        assembly.Code = "ПФ-010";
+        assembly.Name = "Заготовка Б7 СБ Стойка";
+        assembly.GroupCode = "ПФ";
+        string file = Path.Combine(ApplicationOptions.TempPath, "package.dobj");
+        ((DObject)package).Save(file);
+
+        form.Execute(form.FindCommand("1C_ImportForm"));
+        var window = (Calculation.Controls.IxsafenToolWindow)Dialogs.All(form).Last(c => c.GetType().Name == "C1ImportForm");
+        Assert.Null(window.GetType().GetProperty("Object").GetValue(window));
+        Dialogs.AnswerFile(file);
+        // the hidden main window's buttons take no PerformClick: the click is raised as the button raises it
+        Button open = (Button)window.Controls.Find("bOpen", true)[0];
+        Dialogs.Run(() => typeof(Button).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(open, new object[] { EventArgs.Empty }));
+
+        // the package is shown prepared and kept as a journal row
+        DObject shown = (DObject)window.GetType().GetProperty("Object").GetValue(window);
+        Assert.Equal("Стойка", shown.Childs.Single().GetValue("Name"));
+        Row row = (Row)window.GetType().GetProperty("ImportRow").GetValue(window);
+        Assert.Equal("1C", row["ImportType"]);
+        Assert.Equal("Стойка", row["Name"]);
+        Assert.True(row.Id > 0);
     }
 }

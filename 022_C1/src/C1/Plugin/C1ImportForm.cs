@@ -428,6 +428,10 @@ namespace C1.Plugin
 
         private void bOpen_Click(object sender, EventArgs e)
         {
+            openFileDialog1.Filter = "Файлы экспорта (*" + DObject.Extension + ")|*" + DObject.Extension;
+            openFileDialog1.FileName = "";
+            if (openFileDialog1.ShowDialog() == DialogResult.OK)
+                AutoLoad(DObject.Load(openFileDialog1.FileName));
         }
     }
 }

@@ -45,6 +45,7 @@ namespace C1.Plugin
             }
             // Registered even without UI, so headless runs can still call the connector.
             ServiceManager.Instance.AddService(typeof(IERPConnector), new C1Connector());            
+            Calculation.Editors.EditorHelper.Instance.AddEditor(typeof(Row), typeof(C1Editor), new C1Editor());
         }
 
         C1Server server = null;
