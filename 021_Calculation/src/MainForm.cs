@@ -112,6 +112,7 @@ namespace Calculation
 			ServiceProvider.AddService(typeof(Calculation.Database.Interfaces.ICreateObjectService), selectObjects);
 			DocEditor.Instance.AddEditor(new ImageViewer());
 			DocEditor.Instance.AddEditor(new ViewerVideo());
+			Calculation.Forms.Import.DObjectEditor.Init();
 			// Only the first client takes the calls of later starts.
 			if (Program.FirstInstance)
 				ClientRemote.Register(Options.Instance.ConnectOptions.PortClient);
