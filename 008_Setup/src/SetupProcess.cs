@@ -138,6 +138,24 @@ namespace Setup
         {
             return AppDomain.CurrentDomain.BaseDirectory;
         }
+
+        /// <summary>
+        /// The server's process. Under Mono every program's process is named after the runtime (mono-sgen):
+        /// the server's is the one whose command line runs VelraTro.exe.
+        /// </summary>
+        static bool IsServerProcess(Process pr, string processName)
+        {
+            if (processName == "VelraTro")
+                return true;
+            try
+            {
+                return processName.StartsWith("mono") && File.ReadAllText("/proc/" + pr.Id + "/cmdline").Split('\0').Any(a => Path.GetFileName(a) == "VelraTro.exe");
+            }
+            catch (IOException)
+            {
+                return false;
+            }
+        }
         /// <summary>
         /// Runs the whole setup on a worker thread. The steps run in this order, because later
         /// steps read settings that earlier steps set. CreateDirectories sets ProjectPath and
@@ -421,7 +439,7 @@ namespace Setup
                     // The process has exited since the list was taken.
                     continue;
                 }
-                if (processName == "VelraTro")
+                if (IsServerProcess(pr, processName))
                 {
                     if (SettingsFile.Default.ClientInstall)
                     {
@@ -589,7 +607,7 @@ namespace Setup
             {
                 try
                 {
-                    if (pr.ProcessName == "VelraTro")
+                    if (IsServerProcess(pr, pr.ProcessName))
                     {
                         if ( (SettingsFile.Default.ClientInstall) || (SettingsFile.Default.AutomaticUpdate))
                         {

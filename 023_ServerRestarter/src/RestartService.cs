@@ -32,11 +32,29 @@ namespace ServerRestarter
             Process[] processCollection = Process.GetProcesses();
             foreach (Process p in processCollection)
             {
-                if (p.ProcessName == "Alneza")
+                if (IsProgram(p, "Alneza"))
                     return true;
 
             }
             return clientExist;
+        }
+
+        /// <summary>
+        /// Under Mono every program's process is named after the runtime (mono-sgen): the program's is
+        /// the one whose command line runs its exe.
+        /// </summary>
+        static bool IsProgram(Process p, string name)
+        {
+            if (p.ProcessName == name)
+                return true;
+            try
+            {
+                return p.ProcessName.StartsWith("mono") && Array.Exists(System.IO.File.ReadAllText("/proc/" + p.Id + "/cmdline").Split('\0'), a => System.IO.Path.GetFileName(a) == name + ".exe");
+            }
+            catch (System.IO.IOException)
+            {
+                return false;
+            }
         }
 
         public bool ServerExist()
@@ -46,7 +64,7 @@ namespace ServerRestarter
             Process[] processCollection = Process.GetProcesses();
             foreach (Process p in processCollection)
             {
-                if (p.ProcessName == "VelraTro")
+                if (IsProgram(p, "VelraTro"))
                     return true;
 
             }

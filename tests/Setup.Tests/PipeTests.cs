@@ -1,11 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using System.Linq;
 using System.Net.Sockets;
 using System.Threading;
+using System.Windows.Forms;
 using Calculation.Database;
-using Calculation.Service;
+using Setup;
 using Xunit;
 
 [Collection("Setup")]
@@ -28,11 +29,12 @@ public class PipeTests
     }
 
     /// <summary>
-    /// Setup's pipe exchange with a running server (SetupProcess.StartSetup): command 1 lists the users
-    /// connected to it, command 2 is agreed to with 1 and closes it.
+    /// A server install finds the running VelraTro.exe (a mono process under Mono), lists its connected users
+    /// through the server's pipe and closes it there (SetupProcess.StartSetup). It closes every VelraTro.exe of
+    /// the machine, as the setup does: run alone (CI runs one test project at a time).
     /// </summary>
     [Fact]
-    public void ServerListsItsUsersAndClosesOnSetupsPipe()
+    public void SetupClosesTheRunningServerThroughItsPipe()
     {
         SetupRun.ResetDatabases();
         string dir = SetupRun.ServerProgram("pipe-server");
@@ -53,11 +55,19 @@ public class PipeTests
             DataSchema.Instance = new DataSchema();
             Assert.True(new RemoteConnector(null).Connect("Admin", "<default-admin-password>", true));
 
-            var pipe = new GARVARENCommon.PipeClient();
-            DObject users = DObject.Load(pipe.Send(new byte[] { 1 }, "VelraTroClose_" + server.Id, 0));
-            Assert.Equal(new[] { "Admin" }, users.Childs.Select(u => Convert.ToString(u.GetValue("Name"))));
-            Assert.Equal(new byte[] { 1 }, pipe.Send(new byte[] { 2 }, "VelraTroClose_" + server.Id, 0));
+            // A server's setup, not one started beside a server's install log.
+            File.Delete(SetupRun.Program + "InstallLog.xml");
+            MainForm.Instance = new MainForm();
+            SettingsFile.Default.ClientInstall = false;
+            SettingsFile.Default.AutomaticUpdate = false;
+            List<string> users = null;
+            Dialogs.AnswerMessage(DialogResult.Yes);
+            Dialogs.Answer<UsersForm>(DialogResult.Yes, f => users = f.Users);
+            Dialogs.Run(() => SetupRun.Run(bw => SetupProcess.StartSetup(Setup.Elements.SetupData.GetData(), bw)));
+
+            Assert.Equal(new[] { "Admin" }, users);
             Assert.True(server.WaitForExit(30000));
+            Assert.Equal(0, server.ExitCode); // closed, not killed
         }
         finally
         {
