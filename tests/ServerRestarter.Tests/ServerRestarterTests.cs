@@ -90,4 +90,37 @@ public class ServerRestarterTests
             Directory.Delete(Path.GetDirectoryName(fakeServer), true);
         }
     }
+    /// <summary>
+    /// Under Mono the server is a mono process whose command line runs VelraTro.exe.
+    /// </summary>
+    [Fact]
+    public void CheckLoopSeesTheServerRunUnderMono()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        var compiled = new Microsoft.CSharp.CSharpCodeProvider().CompileAssemblyFromSource(new System.CodeDom.Compiler.CompilerParameters
+            { GenerateExecutable = true, OutputAssembly = Path.Combine(dir, "VelraTro.exe") }, "class P { static void Main() { System.Threading.Thread.Sleep(60000); } }");
+        Assert.False(compiled.Errors.HasErrors);
+        Type type = typeof(ProgramApplicationContext).Assembly.GetType("ServerRestarter.RestartService");
+        object service = type.GetProperty("Instance").GetValue(null);
+        try
+        {
+            using (Process server = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(dir, "VelraTro.exe") + "\"") { UseShellExecute = false }))
+            {
+                Thread.Sleep(1000);
+                try
+                {
+                    Assert.True((bool)type.GetMethod("ServerExist").Invoke(service, null));
+                }
+                finally
+                {
+                    server.Kill();
+                }
+            }
+        }
+        finally
+        {
+            Directory.Delete(dir, true);
+        }
+    }
 }
