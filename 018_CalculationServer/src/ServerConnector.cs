@@ -205,6 +205,8 @@ namespace CalculationServer
 
         public Guid Connect(ConnectData connectData)
         {
+            // Waits while the server's plugins are loaded (VelraTroObject.Init).
+            lock (this) { }
             // A reused session is returned before the seat check, so reconnecting never uses up an
             // extra license.
             Guid guid = GetConnector(connectData);

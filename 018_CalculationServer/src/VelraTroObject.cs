@@ -51,8 +51,10 @@ namespace CalculationServer
             checkTimer = new System.Threading.Timer(CheckConnectors, null, 60000, 60000);
             backUpTimer = new System.Threading.Timer(BackUp, null, 60000, 3600000);
 
+            // Clients connect once the plugins have set up their parts (ServerConnector.Connect waits for this lock).
             if (System.IO.Directory.Exists(ApplicationOptions.PluginsPath))
-                CalculationServerForm.LoadPlugins();
+                lock (ServerConnector.Instance)
+                    CalculationServerForm.LoadPlugins();
 
             pipeServer = new AsyncPipeServer();
             pipeServer.PipeMessage += PipeMessage;
