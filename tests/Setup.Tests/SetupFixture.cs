@@ -1,7 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Diagnostics;
 using System.IO;
+using System.Net.Sockets;
+using System.Threading;
+using Calculation.Database;
 using MySqlConnector;
 using Setup;
 
@@ -97,6 +101,54 @@ public static class SetupRun
         Set(doc, "Port", Port.ToString());
         doc.Save(Path.Combine(folder, "VelraTro.exe.config"));
         return folder;
+    }
+
+    /// <summary>
+    /// VelraTro.exe -silent started from its folder, once its port is open.
+    /// </summary>
+    public static Process StartServer(string dir)
+    {
+        var start = new ProcessStartInfo("mono", "\"" + dir + "VelraTro.exe\" -silent") { UseShellExecute = false, WorkingDirectory = dir };
+        start.EnvironmentVariables["MONO_IOMAP"] = "all";
+        Process server = Process.Start(start);
+        DateTime deadline = DateTime.Now.AddSeconds(180);
+        while (!PortOpen(Port + 101))
+        {
+            if (server.HasExited || DateTime.Now > deadline)
+                throw new Exception("VelraTro.exe did not start");
+            Thread.Sleep(500);
+        }
+        return server;
+    }
+
+    private static bool PortOpen(int port)
+    {
+        try
+        {
+            using (var client = new TcpClient())
+            {
+                client.Connect("127.0.0.1", port);
+                return true;
+            }
+        }
+        catch (SocketException)
+        {
+            return false;
+        }
+    }
+
+    /// <summary>
+    /// A client's connection as Admin to the server on Port.
+    /// </summary>
+    public static RemoteConnector Connect()
+    {
+        global::Service.ApplicationOptions.Address = "127.0.0.1";
+        global::Service.ApplicationOptions.Port = Port;
+        DataTypesRegister.RegisterTypes();
+        DataSchema.Instance = new DataSchema();
+        var connector = new RemoteConnector(null);
+        Xunit.Assert.True(connector.Connect("Admin", "<default-admin-password>", true));
+        return connector;
     }
 
     private static void Set(System.Xml.XmlDocument doc, string name, string value)
