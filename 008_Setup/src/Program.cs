@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 
 namespace Setup
@@ -13,6 +15,17 @@ namespace Setup
         /// </summary>
         [STAThread]
         static void Main(string[] args)
+        {
+            // As LocalSetup.exe in the install's Setup folder (the uninstaller), the libraries lie in the install folder above it.
+            AppDomain.CurrentDomain.AssemblyResolve += (s, e) =>
+            {
+                string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", new AssemblyName(e.Name).Name + ".dll");
+                return File.Exists(file) ? Assembly.LoadFrom(file) : null;
+            };
+            Run(args);
+        }
+
+        static void Run(string[] args)
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
