@@ -37,6 +37,9 @@ namespace CalculationServer
 
         public void Init()
         {
+            // The plugins register their data types before the parts, which may hold chapters of those types, load.
+            if (System.IO.Directory.Exists(ApplicationOptions.PluginsPath))
+                CalculationServerForm.LoadPlugins();
             VelraTro.Connect(false);
 
             if (ServerServices.Host == null)
@@ -52,9 +55,10 @@ namespace CalculationServer
             backUpTimer = new System.Threading.Timer(BackUp, null, 60000, 3600000);
 
             // Clients connect once the plugins have set up their parts (ServerConnector.Connect waits for this lock).
-            if (System.IO.Directory.Exists(ApplicationOptions.PluginsPath))
-                lock (ServerConnector.Instance)
-                    CalculationServerForm.LoadPlugins();
+            lock (ServerConnector.Instance)
+                foreach (IServerPlugin plugin in CalculationServerForm.Plugins)
+                    if (plugin is IServerPlugin1)
+                        (plugin as IServerPlugin1).AfterLoadServer();
 
             pipeServer = new AsyncPipeServer();
             pipeServer.PipeMessage += PipeMessage;
