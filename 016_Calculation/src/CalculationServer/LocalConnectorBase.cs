@@ -690,7 +690,8 @@ namespace CalculationServer
             }
             if (productId != Guid.Empty)
             {
-                where.Append("ProductId = @ProductId AND ");
+                // a custom table without a ProductId column keeps the product in ObjectId (as LoadObject above reads it)
+                where.Append((IsCustom(chapter) && !LC.GetObjectLoadFields(chapter.IChapter as ICustomTableChapter).ProductId ? "ObjectId" : "ProductId") + " = @ProductId AND ");
                 parameters.Add(CreateParam(DbType.Guid, "@ProductId", productId));
             }
             if (versionId != Guid.Empty)

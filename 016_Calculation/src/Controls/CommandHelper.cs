@@ -72,7 +72,14 @@ namespace Calculation.Controls
                 // A command without a Manager keeps its last state, because only the manager
                 // updates it here.
                 if (coms[i].Manager != null) coms[i].Manager.Status(coms[i]);
+                if (Hidden(coms[i])) coms[i].Visible = false;
             }
+        }
+
+        // A command the options ("Видимые комманд") hide from the current user or his group.
+        private static bool Hidden(Command com)
+        {
+            return Setting.CommandsOptions.Instance != null && !Setting.CommandsOptions.Instance.IsCommandVisible(com);
         }
 
         /// <summary>
@@ -481,7 +488,7 @@ namespace Calculation.Controls
             // Status runs before Execute so the Enabled check sees the current state, and again
             // after so the command's new state shows at once.
             commandManager.Status(sender as Command);
-            if((sender as Command).Enabled)
+            if((sender as Command).Enabled && !Hidden(sender as Command))
                 commandManager.Execute(sender as Command);
             commandManager.Status(sender as Command);
         }
