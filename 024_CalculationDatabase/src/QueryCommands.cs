@@ -219,6 +219,10 @@ namespace Calculation.Database
 
 
             Query q = new Query(fields.ToArray(), null, null, ObjectType.Normal);
+            // the chapter the rows are read from (a chapter with a table of its own), as GetChapterQuery names it
+            q.PartId = chapter.Part.Id;
+            if (chapter is Chapter)
+                q.ChapterGuid = (chapter as Chapter).ChapterElement.ProductId;
 
             if (connector == null) connector = DatabaseHelper.Connector;
             

@@ -197,6 +197,30 @@ namespace Calculation.Dialogs
       this.ixsafenPanel1.SuspendLayout();
       this.statusStrip1.SuspendLayout();
       this.SuspendLayout();
+      // the containers' children, which the designer code does not place
+      this.alnezaSplitContainer1.Dock = System.Windows.Forms.DockStyle.Fill;
+      this.alnezaSplitContainer1.Panel1.Controls.Add(this.gInput);
+      this.alnezaSplitContainer1.Panel1.Controls.Add(this.collapsibleSplitter1);
+      this.alnezaSplitContainer1.Panel1.Controls.Add(this.configTree);
+      this.alnezaSplitContainer1.Panel2.Controls.Add(this.gOutput);
+      this.alnezaSplitContainer1.Panel2.Controls.Add(this.ixsafenPanel3);
+      this.gInput.Dock = System.Windows.Forms.DockStyle.Fill;
+      this.gInput.Name = "gInput";
+      this.gOutput.Dock = System.Windows.Forms.DockStyle.Fill;
+      this.gOutput.Name = "gOutput";
+      this.ixsafenPanel3.Controls.Add(this.bUp);
+      this.ixsafenPanel3.Controls.Add(this.bDown);
+      this.ixsafenPanel3.Dock = System.Windows.Forms.DockStyle.Left;
+      this.ixsafenPanel3.Width = 40;
+      this.ixsafenPanel2.Controls.Add(this.alnezaLabel1);
+      this.ixsafenPanel2.Controls.Add(this.tbName);
+      this.ixsafenPanel2.Dock = System.Windows.Forms.DockStyle.Top;
+      this.ixsafenPanel2.Height = 40;
+      this.ixsafenPanel1.Controls.Add(this.bExport);
+      this.ixsafenPanel1.Controls.Add(this.bClose);
+      this.ixsafenPanel1.Dock = System.Windows.Forms.DockStyle.Bottom;
+      this.ixsafenPanel1.Height = 50;
+      this.statusStrip1.Items.Add(this.toolStripProgressBar1);
       // 
       // collapsibleSplitter1
       // 
