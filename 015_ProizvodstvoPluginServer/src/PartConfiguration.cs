@@ -134,6 +134,8 @@ namespace Proizvodstvo.Plugin.Server
             chapter.ObjectId = chapter.VersionId;
             if (!(chapter is EnumChapter) && !(chapter is RegistrChapter))
                 chapter.ChapterType = ChapterType.NonVersionable;
+            if (e.Attribute("EditMode") != null)
+                chapter.ChapterEditMode = (EditMode)Enum.Parse(typeof(EditMode), (string)e.Attribute("EditMode"));
             parent.Chapters.Add(chapter);
             return chapter;
         }

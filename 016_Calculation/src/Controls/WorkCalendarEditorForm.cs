@@ -45,7 +45,8 @@ namespace Calculation.Controls
         {
             WorkCalendar wc = editorControl.WorkCalendar1;
             if (workCalendarRow == null || wc == null) return;
-            bool ochin = workCalendarRow.CheckOut();
+            // a row the user already holds (the editor edits only such a row) is not taken again
+            bool ochin = !workCalendarRow.CanModify() && workCalendarRow.CheckOut();
             wc.SaveWorkCalendar(workCalendarRow, true);
             if (ochin) workCalendarRow.CheckIn(true);
             if (wc.IsCommonWorkCalendar)
