@@ -713,10 +713,32 @@ namespace CalculationServer
         /// </summary>
         public ObjectBaseList LoadRows(int parentObjId, int typeId, ObjectType objectType, bool loadData, BaseChapter chapter)
         {
-            StringBuilder where = new StringBuilder("ParentObjId = @ParentObjId AND ");
-            List<DbParameter> parameters = new List<DbParameter> { CreateParam(DbType.Int32, "@ParentObjId", parentObjId) };
-            AppendChapter(where, parameters, chapter);
-            return ToRows(LoadObjects(TrimWhere(where), parameters, typeof(ObjectBase), loadData, objectType, chapter, "Id"));
+            // The child chapters of the chapter: the ones it loads its rows' children from (LoadedChaptersList, which the
+            // check-in clears) and, by default, its sub-chapters (as ChapterElement.ParentObjectChapters has it).
+            ChapterElement ce = chapter != null ? chapter.IChapter as ChapterElement : null;
+            List<BaseChapter> childs = new List<BaseChapter>();
+            if (ce != null)
+            {
+                foreach (string name in ce.OptimizationOptions.LoadedChaptersList)
+                    childs.Add(ce.Part.FindChapter(name));
+                foreach (BaseChapter sub in ce.Chapters)
+                    if (sub is ChapterElement && !childs.Contains(sub))
+                        childs.Add(sub);
+            }
+            ObjectBaseList rows = new ObjectBaseList();
+            // a table of the chapter's own holds children only where the chapter is a child chapter of itself (its ids
+            // are its own, a parent's id may stand for one of them)
+            if (!IsCustom(chapter) || childs.Contains(ce))
+            {
+                StringBuilder where = new StringBuilder("ParentObjId = @ParentObjId AND ");
+                List<DbParameter> parameters = new List<DbParameter> { CreateParam(DbType.Int32, "@ParentObjId", parentObjId) };
+                AppendChapter(where, parameters, chapter);
+                rows = ToRows(LoadObjects(TrimWhere(where), parameters, typeof(ObjectBase), loadData, objectType, chapter, "Id"));
+            }
+            foreach (BaseChapter child in childs)
+                if (child != null && child != ce && IsCustom(child))
+                    rows.AddRange(ToRows(LoadObjects("ParentObjId = @ParentObjId", new List<DbParameter> { CreateParam(DbType.Int32, "@ParentObjId", parentObjId) }, typeof(ObjectBase), loadData, objectType, child, "Id")));
+            return rows;
         }
 
         public virtual ObjectBaseList LoadRows(Guid parentId, int partId, int typeId, ObjectType objectType, BaseChapter chapter)
