@@ -39,7 +39,8 @@ namespace Calculation.BaseControls
         protected override void UpdateDisplay()
         {
             Color color = Color;
-            MaskBox.BackColor = color.IsEmpty ? SystemColors.Window : color;
+            // a text box takes no transparent back colour: the colour is shown opaque
+            MaskBox.BackColor = color.IsEmpty ? SystemColors.Window : Color.FromArgb(255, color);
             MaskBox.ForeColor = color.IsEmpty || color.GetBrightness() > 0.5f ? Color.Black : Color.White;
             MaskBox.Text = color.IsEmpty ? string.Empty : color.Name;
         }

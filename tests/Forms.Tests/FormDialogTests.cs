@@ -141,7 +141,7 @@ namespace scriptNamespace
         }
     }
 
-    private class Output : Interfaces.IOutput
+    public class Output : Interfaces.IOutput
     {
         public readonly List<string> Lines = new List<string>();
         public void Print(string str) { Lines.Add(str); }
