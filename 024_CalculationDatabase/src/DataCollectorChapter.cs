@@ -21,12 +21,22 @@ namespace Calculation.Database
 		public override void InitNew()
 		{
 			base.InitNew();
-			PropertyTemplate prop = new PropertyTemplate("DataCollector_Name", "Наименование");
+			// the names its system editor (DataCollectorEditor) binds
+			PropertyTemplate prop = new PropertyTemplate("Name", "Наименование");
 			prop.Type = PropertyType.String;
 			this.Properties.Add(prop);
 			// Type of the chapter whose objects the collector gathers.
-			prop = new PropertyTemplate("DataCollector_ChapterType", "Раздел");
+			prop = new PropertyTemplate("DataChapter", "Раздел");
 			prop.Type = PropertyType.String;
+			this.Properties.Add(prop);
+			prop = new PropertyTemplate("Comment", "Комментарий");
+			prop.Type = PropertyType.String;
+			this.Properties.Add(prop);
+			prop = new PropertyTemplate("AddOnCommit", "Добавлять при применении");
+			prop.Type = PropertyType.Boolean;
+			this.Properties.Add(prop);
+			prop = new PropertyTemplate("AddManual", "Добавлять вручную");
+			prop.Type = PropertyType.Boolean;
 			this.Properties.Add(prop);
 			// ObjectIds of the gathered objects, separated by ';'.
 			prop = new PropertyTemplate("DataCollector_Objects", "Объекты");

@@ -22,8 +22,8 @@ namespace Calculation.Database
 
 		public string CollectedChapterType
 		{
-			get { return Convert.ToString(this["DataCollector_ChapterType"]); }
-			set { this["DataCollector_ChapterType"] = value; }
+			get { return Convert.ToString(this["DataChapter"]); }
+			set { this["DataChapter"] = value; }
 		}
 
 		public List<Guid> ObjectIds

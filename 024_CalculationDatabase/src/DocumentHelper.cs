@@ -70,12 +70,12 @@ namespace Calculation.Database
 
 		/// <summary>
 		/// Marks the document applied (ItemApplied and who and when) and saves it; with saveAll its
-		/// links and child rows are saved too. False when the chapter has no ItemApplied property
-		/// or the user may not commit.
+		/// links and child rows are saved too. False for no row (a card of an object that is not a row), when the chapter
+		/// has no ItemApplied property or the user may not commit.
 		/// </summary>
 		public bool Commit(Row document, bool saveAll)
 		{
-			if (document.PropertiesTemplates == null || document.PropertiesTemplates["ItemApplied"] == null)
+			if (document == null || document.PropertiesTemplates == null || document.PropertiesTemplates["ItemApplied"] == null)
 				return false;
 			if (!document.Permission.Commit)
 				return false;

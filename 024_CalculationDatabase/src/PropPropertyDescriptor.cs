@@ -223,10 +223,8 @@ namespace Calculation.Database
 							break;
 						case Calculation.Database.PropertyType.Enum:
 							typeConverter = new TypeConverterAttribute(typeof(EnumChapterConverter));
-							// Enum templates are expected to carry an EnumChapter; any other
-							// chapter or a null one throws here.
 							EnumChapter ec = pt.PropertyChapter as EnumChapter;
-							if (ec.FlagsChapter)
+							if (ec != null && ec.FlagsChapter)
 							{
 								editorAttribute = new EditorAttribute("Calculation.Controls.Converters.EnumChapterFlagsEditor, Controls, Version=4.12.0.0, Culture=neutral, PublicKeyToken=null", "System.Drawing.Design.UITypeEditor, System.Drawing, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a");
 							}

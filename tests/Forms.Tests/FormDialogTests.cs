@@ -121,26 +121,6 @@ namespace scriptNamespace
         }
     }
 
-    [Fact]
-    public void CardOfAFormShowsTheSystemEditorOfForms()
-    {
-        fixture.Explorer();
-        DataForm stored = fixture.StoreForm(GuidHelper.Forms, "Test.System", FormRuntimeTests.Design, FormRuntimeTests.Script);
-
-        using (var window = new Form())
-        using (Card card = new Card())
-        {
-            window.Controls.Add(card);
-            window.Show();
-            card.CurrentObj = stored;
-            card.ShowView(typeof(FormCardView));
-
-            FormUserControl editor = ((FormCardView)card.SelectedView).FormControl;
-            Assert.IsType<Calculation.Controls.FormsDesigner.SystemControls.FormControlEditor>(editor);
-            Assert.Equal("Test.System", FormRuntimeTests.Find<FormTextBox>(editor, "formTextBox2").TextBox.Text);
-        }
-    }
-
     public class Output : Interfaces.IOutput
     {
         public readonly List<string> Lines = new List<string>();

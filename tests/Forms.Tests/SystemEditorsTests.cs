@@ -1,9 +1,11 @@
 using System;
+using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
 using Calculation.Controls;
 using Calculation.Controls.CardViews;
 using Calculation.Controls.FormsDesigner.Controls;
+using Calculation.Controls.FormsDesigner.SystemControls;
 using Calculation.Database;
 using Service;
 using Xunit;
@@ -18,41 +20,60 @@ public class SystemEditorsTests
         this.fixture = fixture;
     }
 
-    [Fact]
-    public void StatusEditorOpensForAStatusAndSavesAChange()
+    // A row of each system chapter opens in its system editor in the card; a text typed into the editor's first text field
+    // is saved by OK.
+    [Theory]
+    [InlineData("Status", typeof(StatusEditor), "Status_Caption")]
+    [InlineData("StatusSchema", typeof(StatusSchemaEditor), "Schema_Name")]
+    [InlineData("DataCollector", typeof(DataCollectorEditor), "Name")]
+    [InlineData("SystemNotification", typeof(EventEditor), "Name")]
+    [InlineData("Toolbars", typeof(ToolBarEditor), "ToolBar_Name")]
+    [InlineData("Commands", typeof(CommandEditor), "Command_Caption")]
+    [InlineData("Permissions", typeof(PermissionEditor), "Permission_Caption")]
+    [InlineData("Tasks", typeof(TaskEditor), "Task_Name")]
+    [InlineData("Docs", typeof(DocumentEditor), "DocCaption")]
+    [InlineData("Forms", typeof(FormControlEditor), "FormCaption")]
+    [InlineData("CalcFormulas", typeof(FormulaFormControlEditor), "FormCaption")]
+    public void SystemEditorOpensForARowOfItsChapterAndSavesATypedChange(string chapterType, Type editorType, string propName)
     {
         fixture.Explorer();
-        BaseChapter chapter = DataSchema.Instance.ActivePart.FindChapter("Status");
-        StatusRow status = (StatusRow)chapter.CreateObject();
-        status["Status_Name"] = "Test.Status";
-        status["Status_Caption"] = "Новый";
-        status.Create();
+        BaseChapter chapter = DataSchema.Instance.ActivePart.Config.AllChapters.GetAllChapters().Cast<BaseChapter>().Single(c => c.Type == chapterType);
+        ObjectBase row = (ObjectBase)chapter.CreateObject();
+        row.Create();
+        // forms are edited checked out
+        bool checkOut = row.CanCheckOut();
+        if (checkOut)
+            row.CheckOut();
 
         using (var window = new Form())
         using (Card card = new Card())
         {
             window.Controls.Add(card);
             window.Show();
-            card.CurrentObj = status;
+            card.CurrentObj = row;
             var output = new FormDialogTests.Output();
             ServiceProvider.AddService(typeof(Interfaces.IOutput), output);
             card.ShowView(typeof(FormCardView));
             ServiceProvider.AddService(typeof(Interfaces.IOutput), null);
             Assert.True(output.Lines.Count == 0, string.Join("\n", output.Lines));
             FormUserControl editor = ((FormCardView)card.SelectedView).FormControl;
-            Assert.IsType<Calculation.Controls.FormsDesigner.SystemControls.StatusEditor>(editor);
-            FormTextBox caption = FormRuntimeTests.Find<FormTextBox>(editor, "formTextBox2");
-            Assert.Equal("Новый", caption.TextBox.Text);
+            Assert.IsType(editorType, editor);
+            FormTextBox field = Dialogs.All(editor).OfType<FormTextBox>().Single(f => f.PropName == propName);
             // typed and OK pressed: the focus leaves the field, which posts its text
-            caption.TextBox.Focus();
-            caption.TextBox.Text = "Принят";
+            field.TextBox.Focus();
+            field.TextBox.Text = "Проверка";
             Button ok = Dialogs.All(card.SelectedView).OfType<Calculation.BaseControls.OKCancelBar>().Single().OK;
             ok.Focus();
             Assert.True(ok.Enabled);
+            ServiceProvider.AddService(typeof(Interfaces.IOutput), output);
             Dialogs.Run(() => ok.PerformClick());
-        }
+            ServiceProvider.AddService(typeof(Interfaces.IOutput), null);
+            Assert.True(output.Lines.Count == 0, string.Join("\n", output.Lines));
+            }
 
-        StatusRow saved = (StatusRow)chapter.LoadObject(status.Id, true);
-        Assert.Equal("Принят", saved["Status_Caption"]);
+        ObjectBase saved = (ObjectBase)DatabaseHelper.Connector.LoadObject(row.Id, row.GetType(), true, row.ObjectType, row.Chapter);
+        Assert.Equal("Проверка", TypeDescriptor.GetProperties(saved)[propName].GetValue(saved).ToString());
+        if (checkOut)
+            saved.CheckIn(true);
     }
 }
