@@ -529,10 +529,13 @@ namespace Calculation.Database
 		#region Check-in and check-out
 
 		/// <summary>
-		/// Marks the object as held by the current user: Id and ParentObjId turn negative.
+		/// Marks the object as held by the current user: Id and ParentObjId turn negative. An object of a chapter edited in
+		/// the base has no checked-out copy (see CanCheckOut): it keeps its ids.
 		/// </summary>
 		public void SetCheckOut()
 		{
+			if (EditMode == EditMode.Edit)
+				return;
 			Id = -Math.Abs(Id);
 			ParentObjId = -Math.Abs(ParentObjId);
 			UserId = User.CurrentUser.Id;

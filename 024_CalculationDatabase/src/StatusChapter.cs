@@ -72,6 +72,24 @@ namespace Calculation.Database
                 pt.Type = PropertyType.Integer;
                 Properties.Add(pt);
             }
+
+            // the status a status of a schema was made from (StatusRow.Parent; set by the schema's diagram)
+            pt = Properties["ParentStatus"];
+            if (pt == null)
+            {
+                pt = new PropertyTemplate("ParentStatus", "Исходный статус");
+                pt.Type = PropertyType.Link;
+                pt.PropChapterGuid = GuidHelper.Status + ";";
+                Properties.Add(pt);
+            }
+
+            // the statuses a status may pass to (StatusSchemaRow.GetAvailableNewStatus), the arrows of the schema's diagram
+            if (ConsistedChapters.FindByChildChapterId(GuidHelper.Status, true) == null)
+            {
+                LinkTemplate linkTempl = new LinkTemplate();
+                linkTempl.ChildChapterId = GuidHelper.Status;
+                ConsistedChapters.Add(linkTempl);
+            }
         }
 
         #region IType Members
