@@ -18,6 +18,8 @@ public class ReportsFixture : ClientFixture
     {
         // as Program.Main sets it; report scripts are compiled against the program's libraries found there
         ApplicationOptions.ProgramPath = Folder + "\\";
+        // Mono's file dialogs open in the desktop folder and stop on a message when it is missing (a fresh home)
+        Directory.CreateDirectory(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop));
     }
 
     // with the script a new template starts with, which the plugin reads from its folder
