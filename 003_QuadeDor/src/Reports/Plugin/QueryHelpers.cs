@@ -54,11 +54,13 @@ namespace Reports.Plugin
                                 report.ReportOptions.Script = result;
                             }
 
-                            // Saving takes the lock first and then saves the template, so a
-                            // template that was only searched is never locked.
+                            // Saving takes the lock first where the chapter asks for it (as ResaveReport
+                            // does) and then saves the template, so a template that was only searched is
+                            // never locked.
                             if (replace && allPositived)
                             {
-                                report.CheckOut();
+                                if (report.CanCheckOut())
+                                    report.CheckOut();
                                 report.Save(true);
                             }
                         }
