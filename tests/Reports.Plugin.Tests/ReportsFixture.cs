@@ -56,4 +56,26 @@ public class ReportsFixture : ClientFixture
     }
 
     private bool reloaded;
+
+    /// <summary>
+    /// A stored template as its editor saves it: a new page (it has its number) holding the item, and the script.
+    /// </summary>
+    public Reports.Plugin.Server.ReportTemplate CreateTemplate(string name, QuadeDor.Items.BaseItem item, string script)
+    {
+        var template = (Reports.Plugin.Server.ReportTemplate)OpenPart().FindChapter("ReportsTemplates").CreateObject();
+        template.Name = name;
+        template.DocName = name + ".drep";
+        var layout = new QuadeDor.Items.DocumentItem();
+        var page = new QuadeDor.Items.PageItem();
+        page.InitNew(true);
+        layout.AddItem(page);
+        page.AddItem(item);
+        var stream = new IxsafenStream();
+        layout.Save(stream);
+        template.CopyFromStream(stream);
+        template.ReportOptions.Script = script;
+        template.ReportOptions.References.Add("%PluginsPath%Reports.Plugin.Client.dll");
+        template.Create();
+        return template;
+    }
 }
