@@ -1,0 +1,82 @@
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using QuadeDor;
+using QuadeDor.Designer;
+using QuadeDor.Forms;
+using QuadeDor.Items;
+using Xunit;
+
+/// <summary>
+/// Items placed on a page by the designer's tools (the tool chosen, a frame dragged on the sheet) and edited by its commands.
+/// </summary>
+[Collection("reports")]
+public class DesignerItemsTests
+{
+    public DesignerItemsTests(ReportsFixture fixture)
+    {
+    }
+
+    private static object Field(object o, string name)
+    {
+        return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+    }
+
+    private static void Mouse(SheetItemControl sheet, string what, int x, int y)
+    {
+        typeof(Control).GetMethod("OnMouse" + what, BindingFlags.NonPublic | BindingFlags.Instance)
+            .Invoke(sheet, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, y, 0) });
+    }
+
+    // the tool of the item's kind chosen in the designer's bar, and a frame dragged on the page
+    private static BaseItem Place<T>(DesignerForm designer, int x, int y) where T : BaseItem
+    {
+        SheetItemControl sheet = designer.ActiveSheetItemControl;
+        sheet.Selected = new BaseItemsList(new BaseItem[] { designer.ActivePage });
+        var bar = (DevExpress.XtraBars.Bar)Field(designer, "barItems");
+        bar.ItemLinks.Cast<DevExpress.XtraBars.BarItemLink>().Single(l => (System.Type)l.Item.Tag == typeof(T)).Item.PerformClick();
+        Mouse(sheet, "Down", x, y);
+        Mouse(sheet, "Move", x + 150, y + 60);
+        Mouse(sheet, "Up", x + 150, y + 60);
+        return Assert.Single(sheet.Selected);
+    }
+
+    [Fact]
+    public void ToolsPlaceTextTableImageAndBarcodeAndCommandsEditThem()
+    {
+        var form = new Form { Width = 1000, Height = 800 };
+        var designer = new DesignerForm { Dock = DockStyle.Fill };
+        form.Controls.Add(designer);
+        form.Show();
+        designer.Document = new DocumentItem();
+        var commands = (Calculation.Controls.CommandHelper)Field(designer, "ch");
+        designer.Execute(commands.FindCommand("NewPage"));
+        Application.DoEvents();
+
+        var text = Assert.IsType<SimpleTextItem>(Place<SimpleTextItem>(designer, 60, 60));
+        var table = Assert.IsType<TableItem>(Place<TableItem>(designer, 60, 160));
+        Assert.IsType<ImageItem>(Place<ImageItem>(designer, 60, 260));
+        Assert.IsType<BarCodeItem>(Place<BarCodeItem>(designer, 60, 360));
+        Assert.Equal(new BaseItem[] { text, table }, designer.ActivePage.Items.Cast<BaseItem>().Skip(1).Take(2));
+        Assert.True(text.Bounds.Width > 0 && text.Bounds.Height > 0);
+        designer.ActiveSheetItemControl.DrawToBitmap(new System.Drawing.Bitmap(800, 800), new System.Drawing.Rectangle(0, 0, 800, 800));
+
+        // a row and a column added to the table
+        designer.ActiveSheetItemControl.Selected = new BaseItemsList(new BaseItem[] { table });
+        designer.Execute(commands.FindCommand("AddRow"));
+        Assert.Equal(2, table.Items.Count);
+        designer.ActiveSheetItemControl.Selected = new BaseItemsList(new BaseItem[] { table.GetCell(0, 0) });
+        designer.Execute(commands.FindCommand("AddColumn"));
+        Assert.Equal(2, table.Columns.Count);
+
+        // fill and border of the text
+        designer.ActiveSheetItemControl.Selected = new BaseItemsList(new BaseItem[] { text });
+        Dialogs.Answer<FillEditorForm>(DialogResult.OK, f => Dialogs.All(f).OfType<ComboBox>().Single().SelectedIndex = 1);
+        Dialogs.Run(() => designer.Execute(commands.FindCommand("Fill")));
+        Assert.IsType<HatchFill>(text.Fill);
+        Dialogs.Answer<BorderEditorForm>(DialogResult.OK, f => Dialogs.All(f).OfType<NumericUpDown>().Single().Value = 2);
+        Dialogs.Run(() => designer.Execute(commands.FindCommand("Border")));
+        Assert.Equal(2f, text.Border.TopLine.Width);
+        form.Close();
+    }
+}
