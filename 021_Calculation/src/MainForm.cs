@@ -23,7 +23,7 @@ namespace Calculation
 	public class MainForm : BaseForm, global::Interfaces.IDockHost
 	{
 		private static PluginsList plugins = new PluginsList();
-		private static readonly string[] editCommands = { "Save", "Undo", "Redo", "Cut", "Copy", "Paste", "Delete" };
+		private static readonly string[] editCommands = { "Save", "Undo", "Redo", "Cut", "Copy", "Paste", "Delete", "Find" };
 		private PartsForm partsForm;
 		private bool projectOpened = false;
 
@@ -66,6 +66,8 @@ namespace Calculation
 			AddCommand("Copy", "Копировать", LoadImage("copy.png"), true, edit.GetMenuButton(), false, null, false, null, this);
 			AddCommand("Paste", "Вставить", LoadImage("paste.png"), true, edit.GetMenuButton(), false, null, false, null, this);
 			AddCommand("Delete", "Удалить", LoadImage("delete.png"), true, edit.GetMenuButton(), false, null, false, null, this);
+			// the find of the active document (the report viewer and the template editor handle it)
+			AddCommand("Find", "Найти", LoadImage("find.png"), true, edit.GetMenuButton(), false, null, false, null, this);
 
 			AddCommand("Applications", "Приложения", null, true, null, false, null, false, null, this);
 			AddCommand("Integrators", "Интеграция", null, true, null, false, null, false, null, this);

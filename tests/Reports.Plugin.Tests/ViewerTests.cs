@@ -1,5 +1,7 @@
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
 using OfficeOpenXml;
 using QuadeDor;
 using QuadeDor.Items;
@@ -38,5 +40,42 @@ public class ViewerTests
             ExcelWorksheet sheet = package.Workbook.Worksheets.First();
             Assert.Contains(sheet.Cells[sheet.Dimension.Address].Select(c => c.Text), t => t == "Паспорт изделия");
         }
+    }
+
+    [Fact]
+    public void PreviewZoomsFindsATextAndCopiesIt()
+    {
+        var document = new DocumentItem { Name = "Акт" };
+        var page = new PageItem();
+        page.InitNew(true);
+        document.AddItem(page);
+        page.AddItem(new SimpleTextItem { Text = "Акт приёмки", Bounds = new System.Drawing.RectangleF(20, 20, 100, 10) });
+        var found = new SimpleTextItem { Text = "Итого: 5 изделий", Bounds = new System.Drawing.RectangleF(20, 40, 100, 10) };
+        page.AddItem(found);
+        var form = new Form { Width = 900, Height = 700 };
+        var preview = new PreviewControl { Dock = DockStyle.Fill };
+        form.Controls.Add(preview);
+        form.Show();
+        preview.Document = document;
+        Application.DoEvents();
+
+        // the zoom track bar of the status bar moved
+        PropertyInfo converter = typeof(DocumentItem).GetProperty("Converter", BindingFlags.NonPublic | BindingFlags.Instance);
+        float zoom = ((Converter)converter.GetValue(preview.ActiveDocument)).Zoom;
+        TrackBar bar = Dialogs.All(preview).OfType<ToolStrip>().SelectMany(t => t.Items.OfType<ToolStripControlHost>())
+            .Select(h => h.Control).OfType<TrackBar>().First();
+        bar.Value = bar.Value + 3;
+        Assert.True(((Converter)converter.GetValue(preview.ActiveDocument)).Zoom > zoom);
+
+        // the main window's Find and Copy, handed on to the viewer: the find window selects the item holding the text, and Copy puts its text on the clipboard
+        preview.Execute(fixture.Form.FindCommand("Find"));
+        var find = Application.OpenForms.OfType<Reports.Plugin.QuadeDor.Viewer.FindForm>().Single();
+        find.FindWhat = "итого";
+        Assert.True(find.FindNext());
+        Assert.Same(found, preview.ActiveDocumentControl.Selected[0]);
+        find.Close();
+        preview.Execute(fixture.Form.FindCommand("Copy"));
+        Assert.Equal("Итого: 5 изделий", Clipboard.GetText());
+        form.Close();
     }
 }

@@ -1,4 +1,4 @@
-// Stands in for DevExpress.XtraBars.BarEditItem: a bar item holding an EditValue, shown as a text box in the bar.
+// Stands in for DevExpress.XtraBars.BarEditItem: a bar item holding an EditValue, shown as a text box in the bar (a track bar for a track bar item).
 using System;
 using System.Windows.Forms;
 using DevExpress.XtraEditors.Repository;
@@ -40,6 +40,20 @@ namespace DevExpress.XtraBars
 
         internal override ToolStripItem CreateToolStripItem(BarItemLink link, bool inMenu)
         {
+            RepositoryItemTrackBar range = Edit as RepositoryItemTrackBar;
+            if (range != null)
+            {
+                // a track bar, whose move the repository item sees as a change it may cancel
+                TrackBar bar = new TrackBar { Minimum = range.Minimum, Maximum = range.Maximum, Width = width, AutoSize = false, Height = 22 };
+                bar.Value = Math.Max(range.Minimum, Math.Min(range.Maximum, Convert.ToInt32(editValue)));
+                bar.ValueChanged += (s, e) =>
+                {
+                    var args = new DevExpress.XtraEditors.Controls.ChangingEventArgs(editValue, bar.Value);
+                    range.RaiseEditValueChanging(this, args);
+                    if (!args.Cancel) EditValue = args.NewValue;
+                };
+                return new ToolStripControlHost(bar) { Tag = link, Enabled = Enabled };
+            }
             ToolStripTextBox box = new ToolStripTextBox();
             box.ToolTipText = Hint;
             box.Enabled = Enabled;
