@@ -22,16 +22,22 @@ public class ComplectTests
         this.fixture = fixture;
     }
 
+    // a data table the script fills: the generator copies a template page for each table of the report
+    public const string TableScript = "using Reports.Plugin; public class Report : BaseReport { public override void Execute() { " +
+        "var t = Table.Create(\"Строки\", \"Имя\"); t.AddRow(new object[] { \"строка\" }); AddTable(t); CreateReport(); } }";
+
+    public static TableItem Table()
+    {
+        var table = new TableItem { IsDataTable = true, TableName = "Строки", Bounds = new System.Drawing.RectangleF(20, 60, 100, 10) };
+        table.InitNew(true);
+        return table;
+    }
+
     [Fact]
     public void ComplectOfTwoObjectsIsBuiltPreviewedAndSaved()
     {
         Part part = fixture.OpenPart();
-        // a page with a data table the script fills: the generator copies the page for the table
-        var table = new TableItem { IsDataTable = true, TableName = "Строки", Bounds = new System.Drawing.RectangleF(20, 40, 100, 10) };
-        table.InitNew(true);
-        ReportTemplate template = fixture.CreateTemplate("Комплект", table,
-            "using Reports.Plugin; public class Report : BaseReport { public override void Execute() { " +
-            "var t = Table.Create(\"Строки\", \"Имя\"); t.AddRow(new object[] { \"строка\" }); AddTable(t); CreateReport(); } }");
+        ReportTemplate template = fixture.CreateTemplate("Комплект", TableScript, Table());
 
         var objects = new ObjectBaseList();
         for (int i = 0; i < 2; i++)

@@ -58,9 +58,9 @@ public class ReportsFixture : ClientFixture
     private bool reloaded;
 
     /// <summary>
-    /// A stored template as its editor saves it: a new page (it has its number) holding the item, and the script.
+    /// A stored template as its editor saves it: a new page (it has its number) holding the items, and the script.
     /// </summary>
-    public Reports.Plugin.Server.ReportTemplate CreateTemplate(string name, QuadeDor.Items.BaseItem item, string script)
+    public Reports.Plugin.Server.ReportTemplate CreateTemplate(string name, string script, params QuadeDor.Items.BaseItem[] items)
     {
         var template = (Reports.Plugin.Server.ReportTemplate)OpenPart().FindChapter("ReportsTemplates").CreateObject();
         template.Name = name;
@@ -69,7 +69,8 @@ public class ReportsFixture : ClientFixture
         var page = new QuadeDor.Items.PageItem();
         page.InitNew(true);
         layout.AddItem(page);
-        page.AddItem(item);
+        foreach (QuadeDor.Items.BaseItem item in items)
+            page.AddItem(item);
         var stream = new IxsafenStream();
         layout.Save(stream);
         template.CopyFromStream(stream);

@@ -1,0 +1,71 @@
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Calculation;
+using Calculation.Controls;
+using Calculation.Database;
+using QuadeDor;
+using QuadeDor.Items;
+using Reports.Plugin;
+using Reports.Plugin.Server;
+using Xunit;
+
+/// <summary>
+/// A link of a report's item to another report: set in the reference editor, followed by a click in the viewer.
+/// </summary>
+[Collection("reports")]
+public class ReferenceTests
+{
+    private readonly ReportsFixture fixture;
+
+    public ReferenceTests(ReportsFixture fixture)
+    {
+        this.fixture = fixture;
+    }
+
+    [Fact]
+    public void ReferenceToAReportIsSetInItsEditorAndAClickInTheViewerOpensThatReport()
+    {
+        Part part = fixture.OpenPart();
+        string script = System.IO.File.ReadAllText(Service.ApplicationOptions.PluginsPath + "ReportTemplate.txt");
+        ReportTemplate linked = fixture.CreateTemplate("Справка", script);
+
+        // the editor's tab of links to a report, and the report's name in its properties
+        ReferenceBase reference = null;
+        Dialogs.Answer<QuadeDor.Forms.BaseDialogForm>(DialogResult.OK, f =>
+        {
+            Dialogs.All(f).OfType<IxsafenNavigator>().Single().SelectedIndex = 2;
+            var grid = Dialogs.All(f).OfType<PropertyGrid>().Single(g => g.SelectedObject is ReferenceToReport);
+            ((ReferenceToReport)grid.SelectedObject).ReportName = linked.Name;
+        });
+        Dialogs.Run(() => reference = QuadeDor.TypeEditors.ReferenceEditor.EditFill((ReferenceBase)null));
+        Assert.Equal(linked.Name, Assert.IsType<ReferenceToReport>(reference).ReportName);
+
+        var link = new SimpleTextItem { Text = "см. справку", Bounds = new System.Drawing.RectangleF(20, 40, 100, 10), Reference = reference };
+        ReportTemplate main = fixture.CreateTemplate("Основной", ComplectTests.TableScript, link, ComplectTests.Table());
+        Row employee = (Row)part.FindChapter(Service.GuidHelper.Sotrudnik).CreateObject();
+        employee.Create();
+        var report = (BaseReport)API.GetReport(main.Name);
+        report.MainObject = employee;
+        var manager = (IReportManager)ServiceManager.Instance.GetService(typeof(IReportManager));
+        Dialogs.Run(() => manager.CreateReport(report));
+        PreviewControl preview = ServiceManager.Instance.AllDocumentWindows.OfType<Calculation.Controls.CommonControls.AppWindow>()
+            .Select(w => w.Child).OfType<PreviewControl>().Last();
+        Application.DoEvents();
+
+        // a click on the linked text of the shown page
+        var control = preview.ActiveDocumentControl;
+        var ui = report.DocumentItem.AllChilds.OfType<SimpleTextItem>().Single(t => t.Text == "см. справку").ItemUI;
+        System.Drawing.Rectangle bounds = ((QuadeDor.UI.RectangleUI)ui).GetBounds();
+        // the control's point of the item: its page's place and margins (as the item's UI takes them off) added
+        var origin = (MouseEventArgs)typeof(QuadeDor.UI.BaseUI).GetMethod("GetArgs", BindingFlags.NonPublic | BindingFlags.Instance)
+            .Invoke(ui, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0) });
+        var click = new MouseEventArgs(MouseButtons.Left, 1, bounds.X + 2 - origin.X, bounds.Y + 2 - origin.Y, 0);
+        Dialogs.Run(() => typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { click }));
+
+        Assert.Equal(linked.Name, control.Document.ReportName);
+        Assert.True(control.CanGoPrev());
+        control.PrevDocument();
+        Assert.Same(report.DocumentItem, control.Document);
+    }
+}
