@@ -13,8 +13,11 @@ using Xunit;
 [Collection("reports")]
 public class DesignerItemsTests
 {
+    private readonly ReportsFixture fixture;
+
     public DesignerItemsTests(ReportsFixture fixture)
     {
+        this.fixture = fixture;
     }
 
     private static object Field(object o, string name)
@@ -42,7 +45,7 @@ public class DesignerItemsTests
     }
 
     [Fact]
-    public void ToolsPlaceTextTableImageAndBarcodeAndCommandsEditThem()
+    public void ToolsPlaceTextTableImageAndBarcodeAndCommandsEditMoveCopyAndPasteThem()
     {
         var form = new Form { Width = 1000, Height = 800 };
         var designer = new DesignerForm { Dock = DockStyle.Fill };
@@ -77,6 +80,19 @@ public class DesignerItemsTests
         Dialogs.Answer<BorderEditorForm>(DialogResult.OK, f => Dialogs.All(f).OfType<NumericUpDown>().Single().Value = 2);
         Dialogs.Run(() => designer.Execute(commands.FindCommand("Border")));
         Assert.Equal(2f, text.Border.TopLine.Width);
+
+        // moved by the move dialog
+        float left = text.Bounds.X;
+        Dialogs.Answer<MoveForm>(DialogResult.OK, f => f.Offset = new System.Drawing.PointF(5, 0));
+        Dialogs.Run(() => designer.Execute(commands.FindCommand("Move")));
+        Assert.Equal(left + 5, text.Bounds.X, 3);
+
+        // copied and pasted onto the page by the main window's Copy and Paste (the sheet has the focus)
+        designer.ActiveControl = designer.ActiveSheetItemControl;
+        designer.Execute(fixture.Form.FindCommand("Copy"));
+        designer.ActiveSheetItemControl.Selected = new BaseItemsList(new BaseItem[] { designer.ActivePage });
+        designer.Execute(fixture.Form.FindCommand("Paste"));
+        Assert.Equal(2, designer.ActivePage.Items.OfType<SimpleTextItem>().Count(t => t.Fill is HatchFill));
         form.Close();
     }
 }
