@@ -45,7 +45,7 @@ public class DesignerItemsTests
     }
 
     [Fact]
-    public void ToolsPlaceTextTableImageAndBarcodeAndCommandsEditMoveCopyAndPasteThem()
+    public void ToolsPlaceTextTableImageAndBarcodeAndCommandsEditMoveScaleCopyAndPasteThem()
     {
         var form = new Form { Width = 1000, Height = 800 };
         var designer = new DesignerForm { Dock = DockStyle.Fill };
@@ -81,11 +81,17 @@ public class DesignerItemsTests
         Dialogs.Run(() => designer.Execute(commands.FindCommand("Border")));
         Assert.Equal(2f, text.Border.TopLine.Width);
 
-        // moved by the move dialog
+        // moved by the move dialog, and the table scaled to twice its width by the scale dialog
         float left = text.Bounds.X;
         Dialogs.Answer<MoveForm>(DialogResult.OK, f => f.Offset = new System.Drawing.PointF(5, 0));
         Dialogs.Run(() => designer.Execute(commands.FindCommand("Move")));
         Assert.Equal(left + 5, text.Bounds.X, 3);
+        designer.ActiveSheetItemControl.Selected = new BaseItemsList(new BaseItem[] { table });
+        System.Drawing.SizeF size = table.Bounds.Size;
+        Dialogs.Answer<ScaleForm>(DialogResult.OK, f => f.ScaleSize = new System.Drawing.SizeF(size.Width * 2, size.Height));
+        Dialogs.Run(() => designer.Execute(commands.FindCommand("Scale")));
+        Assert.Equal(size.Width * 2, table.Bounds.Width, 0);
+        designer.ActiveSheetItemControl.Selected = new BaseItemsList(new BaseItem[] { text });
 
         // copied and pasted onto the page by the main window's Copy and Paste (the sheet has the focus)
         designer.ActiveControl = designer.ActiveSheetItemControl;
