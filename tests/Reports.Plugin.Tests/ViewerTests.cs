@@ -43,7 +43,7 @@ public class ViewerTests
     }
 
     [Fact]
-    public void PreviewZoomsFindsATextAndCopiesIt()
+    public void PreviewZoomsFindsATextCopiesItAndSavesAndOpensTheDrepFile()
     {
         var document = new DocumentItem { Name = "Акт" };
         var page = new PageItem();
@@ -76,6 +76,16 @@ public class ViewerTests
         find.Close();
         preview.Execute(fixture.Form.FindCommand("Copy"));
         Assert.Equal("Итого: 5 изделий", Clipboard.GetText());
+
+        // saved as a .drep file and opened again by the viewer's own commands
+        var commands = (Calculation.Controls.CommandHelper)typeof(PreviewControl).GetField("ch", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(preview);
+        string file = Path.Combine(Path.GetTempPath(), "reports-viewer-" + System.Guid.NewGuid().ToString("N") + ".drep");
+        Dialogs.AnswerFile(file);
+        Dialogs.Run(() => preview.Execute(commands.FindCommand("Save")));
+        Dialogs.AnswerFile(file);
+        Dialogs.Run(() => preview.Execute(commands.FindCommand("Open")));
+        Assert.NotSame(document, preview.Document);
+        Assert.Contains(preview.Document.AllChilds.OfType<SimpleTextItem>(), t => t.Text == "Итого: 5 изделий");
         form.Close();
     }
 }
