@@ -55,17 +55,49 @@ public class ReferenceTests
 
         // a click on the linked text of the shown page
         var control = preview.ActiveDocumentControl;
-        var ui = report.DocumentItem.AllChilds.OfType<SimpleTextItem>().Single(t => t.Text == "см. справку").ItemUI;
-        System.Drawing.Rectangle bounds = ((QuadeDor.UI.RectangleUI)ui).GetBounds();
-        // the control's point of the item: its page's place and margins (as the item's UI takes them off) added
-        var origin = (MouseEventArgs)typeof(QuadeDor.UI.BaseUI).GetMethod("GetArgs", BindingFlags.NonPublic | BindingFlags.Instance)
-            .Invoke(ui, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0) });
-        var click = new MouseEventArgs(MouseButtons.Left, 1, bounds.X + 2 - origin.X, bounds.Y + 2 - origin.Y, 0);
-        Dialogs.Run(() => typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { click }));
+        Click(control, report.DocumentItem.AllChilds.OfType<SimpleTextItem>().Single(t => t.Text == "см. справку"));
 
         Assert.Equal(linked.Name, control.Document.ReportName);
         Assert.True(control.CanGoPrev());
         control.PrevDocument();
         Assert.Same(report.DocumentItem, control.Document);
+    }
+
+    // a click on the item shown by the viewer, at the control's point of the item: its page's place and margins (as the
+    // item's UI takes them off) added
+    private static void Click(Control control, RectangleItem item)
+    {
+        var ui = (QuadeDor.UI.RectangleUI)item.ItemUI;
+        System.Drawing.Rectangle bounds = ui.GetBounds();
+        var origin = (MouseEventArgs)typeof(QuadeDor.UI.BaseUI).GetMethod("GetArgs", BindingFlags.NonPublic | BindingFlags.Instance)
+            .Invoke(ui, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0) });
+        var click = new MouseEventArgs(MouseButtons.Left, 1, bounds.X + 2 - origin.X, bounds.Y + 2 - origin.Y, 0);
+        Dialogs.Run(() => typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { click }));
+    }
+
+    [Fact]
+    public void ClickOnAnItemLinkedToACardOpensTheObjectsCard()
+    {
+        Part part = fixture.OpenPart();
+        Row employee = (Row)part.FindChapter(Service.GuidHelper.Sotrudnik).CreateObject();
+        employee.Create();
+        var document = new DocumentItem { Name = "Список" };
+        var page = new PageItem();
+        page.InitNew(true);
+        document.AddItem(page);
+        var link = new SimpleTextItem { Text = "Сотрудник", Bounds = new System.Drawing.RectangleF(20, 20, 100, 10), Reference = new ReferenceToCard { Object = employee } };
+        page.AddItem(link);
+        var form = new Form { Width = 900, Height = 700 };
+        var preview = new PreviewControl { Dock = DockStyle.Fill };
+        form.Controls.Add(preview);
+        form.Show();
+        preview.Document = document;
+        Application.DoEvents();
+
+        Calculation.Database.DBObject shown = null;
+        Dialogs.Answer<Calculation.Controls.Dialogs.CardForm>(DialogResult.Cancel, f => shown = f.CurrentObject);
+        Click(preview.ActiveDocumentControl, link);
+        Assert.Equal(employee.ObjectId, ((ObjectBase)shown).ObjectId);
+        form.Close();
     }
 }
