@@ -45,7 +45,7 @@ public class DesignerItemsTests
     }
 
     [Fact]
-    public void ToolsPlaceTextTableImageAndBarcodeAndCommandsEditMoveScaleCopyAndPasteThem()
+    public void ToolsPlaceTextTableImageAndBarcodeAndCommandsFillBorderAlignMoveScaleCopyAndPasteThem()
     {
         var form = new Form { Width = 1000, Height = 800 };
         var designer = new DesignerForm { Dock = DockStyle.Fill };
@@ -80,6 +80,13 @@ public class DesignerItemsTests
         Dialogs.Answer<BorderEditorForm>(DialogResult.OK, f => Dialogs.All(f).OfType<NumericUpDown>().Single().Value = 2);
         Dialogs.Run(() => designer.Execute(commands.FindCommand("Border")));
         Assert.Equal(2f, text.Border.TopLine.Width);
+
+        // aligned to the top right by the align drop-down of the format bar
+        var align = (DevExpress.XtraBars.PopupControlContainer)((DevExpress.XtraBars.BarButtonItem)Field(designer, "itemAlignText")).DropDownControl;
+        align.ShowPopup(Cursor.Position);
+        Dialogs.All(align.Controls[0]).OfType<Button>().Single(b => (string)b.Tag == "NE").PerformClick();
+        Assert.Equal(HorzAlign.Right, text.HorzAlign);
+        Assert.Equal(VertAlign.Top, text.VertAlign);
 
         // moved by the move dialog, and the table scaled to twice its width by the scale dialog
         float left = text.Bounds.X;
