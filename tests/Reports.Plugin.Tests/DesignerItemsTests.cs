@@ -108,4 +108,27 @@ public class DesignerItemsTests
         Assert.Equal(2, designer.ActivePage.Items.OfType<SimpleTextItem>().Count(t => t.Fill is HatchFill));
         form.Close();
     }
+
+    // the property grid's side of an editor's call: it hands the editor its window service
+    private class GridEditorService : System.IServiceProvider, System.Windows.Forms.Design.IWindowsFormsEditorService
+    {
+        public object GetService(System.Type type) { return type == typeof(System.Windows.Forms.Design.IWindowsFormsEditorService) ? this : null; }
+        public void CloseDropDown() { }
+        public void DropDownControl(Control control) { }
+        public DialogResult ShowDialog(Form dialog) { return dialog.ShowDialog(); }
+    }
+
+    [Fact]
+    public void ImageOfAnImageItemIsLoadedFromTheFilePickedInItsEditor()
+    {
+        string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "reports-image-" + System.Guid.NewGuid().ToString("N") + ".png");
+        new System.Drawing.Bitmap(12, 7).Save(file, System.Drawing.Imaging.ImageFormat.Png);
+        var item = new ImageItem();
+        item.InitNew(true);
+        object image = null;
+        Dialogs.AnswerFile(file);
+        Dialogs.Run(() => image = new ReportImageEditor().EditValue(null, new GridEditorService(), item.DrawableImage));
+        item.DrawableImage = (System.Drawing.Image)image;
+        Assert.Equal(new System.Drawing.Size(12, 7), item.DrawableImage.Size);
+    }
 }
