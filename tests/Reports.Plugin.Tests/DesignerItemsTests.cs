@@ -45,7 +45,7 @@ public class DesignerItemsTests
     }
 
     [Fact]
-    public void ToolsPlaceTextTableImageAndBarcodeAndCommandsFillBorderAlignMoveScaleCopyAndPasteThem()
+    public void ToolsPlaceTextTableImageAndBarcodeAndCommandsFillBorderFontAlignMoveScaleCopyAndPasteThem()
     {
         var form = new Form { Width = 1000, Height = 800 };
         var designer = new DesignerForm { Dock = DockStyle.Fill };
@@ -80,6 +80,16 @@ public class DesignerItemsTests
         Dialogs.Answer<BorderEditorForm>(DialogResult.OK, f => Dialogs.All(f).OfType<NumericUpDown>().Single().Value = 2);
         Dialogs.Run(() => designer.Execute(commands.FindCommand("Border")));
         Assert.Equal(2f, text.Border.TopLine.Width);
+
+        // bold chosen among the styles of the font dialog (Mono's own window, a list of styles)
+        Dialogs.Answer<Form>(DialogResult.OK, f =>
+        {
+            ListBox styles = Dialogs.All(f).OfType<ListBox>().Single(l => l.Items.Contains("Bold"));
+            styles.SelectedItem = "Bold";
+            ((Button)f.AcceptButton).PerformClick();
+        });
+        Dialogs.Run(() => designer.Execute(commands.FindCommand("Font")));
+        Assert.True(text.Font.Bold);
 
         // aligned to the top right by the align drop-down of the format bar
         var align = (DevExpress.XtraBars.PopupControlContainer)((DevExpress.XtraBars.BarButtonItem)Field(designer, "itemAlignText")).DropDownControl;
