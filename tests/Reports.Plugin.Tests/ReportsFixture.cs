@@ -18,6 +18,8 @@ public class ReportsFixture : ClientFixture
     {
         // as Program.Main sets it; report scripts are compiled against the program's libraries found there
         ApplicationOptions.ProgramPath = Folder + "\\";
+        // Mono's file dialogs open in the desktop folder and stop on a message when it is missing (a fresh home)
+        Directory.CreateDirectory(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop));
     }
 
     // with the script a new template starts with, which the plugin reads from its folder
@@ -54,4 +56,27 @@ public class ReportsFixture : ClientFixture
     }
 
     private bool reloaded;
+
+    /// <summary>
+    /// A stored template as its editor saves it: a new page (it has its number) holding the items, and the script.
+    /// </summary>
+    public Reports.Plugin.Server.ReportTemplate CreateTemplate(string name, string script, params QuadeDor.Items.BaseItem[] items)
+    {
+        var template = (Reports.Plugin.Server.ReportTemplate)OpenPart().FindChapter("ReportsTemplates").CreateObject();
+        template.Name = name;
+        template.DocName = name + ".drep";
+        var layout = new QuadeDor.Items.DocumentItem();
+        var page = new QuadeDor.Items.PageItem();
+        page.InitNew(true);
+        layout.AddItem(page);
+        foreach (QuadeDor.Items.BaseItem item in items)
+            page.AddItem(item);
+        var stream = new IxsafenStream();
+        layout.Save(stream);
+        template.CopyFromStream(stream);
+        template.ReportOptions.Script = script;
+        template.ReportOptions.References.Add("%PluginsPath%Reports.Plugin.Client.dll");
+        template.Create();
+        return template;
+    }
 }
