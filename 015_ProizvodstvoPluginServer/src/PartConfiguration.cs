@@ -116,6 +116,29 @@ namespace Proizvodstvo.Plugin.Server
                         changed = true;
                     }
             }
+            // the database forms and chapter scripts (DataForm rows found by name); a Chapter attribute makes the form
+            // that chapter's script
+            foreach (XElement f in root.Elements("Form"))
+            {
+                string name = (string)f.Attribute("Name");
+                if (QueryCommands.GetObjectByCustomProperty("FormName", name, PropertyType.String, SystemConsts.EmptyPart, connector) == null)
+                {
+                    var form = (DataForm)part.FindChapter(GuidHelper.Forms).CreateObject(connector);
+                    form.Name = name;
+                    form.DesignScriptBody = System.Text.Encoding.Unicode.GetBytes((string)f.Element("Design") ?? "");
+                    form.ScriptBody = System.Text.Encoding.Unicode.GetBytes((string)f.Element("Script") ?? "");
+                    form.Create();
+                    changed = true;
+                }
+                var scripted = f.Attribute("Chapter") == null ? null : (ChapterElement)part.FindChapter((string)f.Attribute("Chapter"));
+                if (scripted != null && scripted.ScriptName != name)
+                {
+                    scripted.ScriptName = name;
+                    scripted.IsChanged = true;
+                    scripted.Save();
+                    changed = true;
+                }
+            }
             if (changed || created.Count > 0)
                 ServiceProvider.GetService<IConfigChanged>().ReloadConfig(part.Id);
             return changed || created.Count > 0;

@@ -51,8 +51,26 @@ namespace Calculation.Database
 
 				// Only successful loads are cached, so a missing file is retried on every call.
 				assemblies[name] = ass;
+				loadedBytes[name] = assem;
 			}
 
+			return ass;
+		}
+
+		private static Dictionary<string, byte[]> loadedBytes = new Dictionary<string, byte[]>();
+
+		/// <summary>
+		/// The assembly of these bytes: the one already loaded under the name from the same bytes, so that the part's
+		/// row classes and a plugin that was resolved against them share their types; else a new one.
+		/// </summary>
+		public static Assembly Load(string name, byte[] data)
+		{
+			byte[] old;
+			if (assemblies.ContainsKey(name) && loadedBytes.TryGetValue(name, out old) && System.Linq.Enumerable.SequenceEqual(old, data))
+				return assemblies[name];
+			Assembly ass = Assembly.Load(data);
+			assemblies[name] = ass;
+			loadedBytes[name] = data;
 			return ass;
 		}
 	}

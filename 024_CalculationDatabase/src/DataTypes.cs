@@ -182,7 +182,7 @@ namespace Calculation.Database
 							// disk is not locked; the cast to int limits this to files under 2 GB.
 							fs.Read(pluginBuffer, 0, (int)fs.Length);
 						}
-						Assembly asm = Assembly.Load(pluginBuffer);
+						Assembly asm = DBAssemblyLoader.Load(String.Format("Part_{0}.dll", part.Id), pluginBuffer);
 
                         LoadTypes(part, asm);
 					}

@@ -1,0 +1,154 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Calculation;
+using Calculation.Controls;
+using Calculation.Controls.Dialogs;
+using Calculation.Database;
+using Calculation.Interfaces;
+using Proizvodstvo.Plugin.Client;
+using Service;
+using Xunit;
+
+// The client tests and the server tests each start VelraTro.exe on port 35800 from this folder: one after the other.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+[CollectionDefinition("production client")]
+public class ProductionClientCollection : ICollectionFixture<ProductionClientFixture>
+{
+}
+
+/// <summary>
+/// The client with the production plugin against VelraTro.exe with the production server plugin (port 35800, databases
+/// velratro_prod*, the mobile server on 35951).
+/// </summary>
+public class ProductionClientFixture : ClientFixture
+{
+    public ProductionClientFixture() : base(Prepare(), "velratro_prod")
+    {
+        ApplicationOptions.ProgramPath = Folder + "\\";
+    }
+
+    // Before the server starts: the server plugin and its options in Plugins beside VelraTro.exe; the row classes the
+    // client takes from the server are found by name, as the program's resolver finds them in its data folder.
+    private static int Prepare()
+    {
+        string plugins = Path.Combine(Folder, "Plugins");
+        Directory.CreateDirectory(plugins);
+        File.Copy(Path.Combine(Folder, "Proizvodstvo.Plugin.Server.dll"), Path.Combine(plugins, "Proizvodstvo.Plugin.Server.dll"), true);
+        File.WriteAllText(Path.Combine(plugins, "Proizvodstvo.Plugin.Server.options"), "PORT=35951" + Environment.NewLine);
+        DatabaseHelper.Connector = null;
+        logStart = File.Exists(Log) ? new FileInfo(Log).Length : 0;
+        AppDomain.CurrentDomain.AssemblyResolve += (sender, e) =>
+        {
+            string name = new AssemblyName(e.Name).Name + ".dll";
+            return ApplicationOptions.DataPath == null ? null : DBAssemblyLoader.GetAssembly(name, ApplicationOptions.DataPath + name, true);
+        };
+        return 35800;
+    }
+
+    private static readonly string Log = Path.Combine(Folder, "Project", "velratro.log");
+    private static long logStart;
+
+    // The row classes of the parts, as an earlier session of the client leaves them in its data folder: taken once the
+    // server has started its plugins (the server plugin adds the production part's configuration before that).
+    protected override void AddPlugins(string folder)
+    {
+        base.AddPlugins(folder);
+        DateTime deadline = DateTime.Now.AddMinutes(3);
+        while (!ReadLog().Contains("Запустили сервер"))
+        {
+            Assert.True(DateTime.Now < deadline, "the server did not start its plugins");
+            System.Threading.Thread.Sleep(500);
+        }
+        DataTypesRegister.RegisterTypes();
+        DataSchema.Instance = new DataSchema();
+        var connector = new RemoteConnector(null);
+        Assert.True(connector.Connect("Admin", AdminPassword, true));
+        IGetAssembies assemblies = connector.GetService<IGetAssembies>();
+        foreach (string name in assemblies.GetDataAssemblies())
+            File.WriteAllBytes(ApplicationOptions.DataPath + name, assemblies.GetAssembly(name));
+    }
+
+    private static string ReadLog()
+    {
+        using (var stream = new FileStream(Log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+        {
+            stream.Position = Math.Min(logStart, stream.Length);
+            using (var reader = new StreamReader(stream))
+                return reader.ReadToEnd();
+        }
+    }
+
+    /// <summary>
+    /// Logged in, with the production part open and its row classes from the server.
+    /// </summary>
+    public Part OpenPart()
+    {
+        LoggedIn();
+        if (DataSchema.Instance.ActivePart?.Id != SystemConsts.ProizvodstvoPart)
+        {
+            AlnezaClient.OpenPart(SystemConsts.ProizvodstvoPart);
+            if (!reloaded)
+            {
+                reloaded = true;
+                TakeRowClasses(DataSchema.Instance.ActivePart);
+                Form.Execute(Form.FindCommand("Part_Close"));
+                AlnezaClient.OpenPart(SystemConsts.ProizvodstvoPart);
+            }
+        }
+        return DataSchema.Instance.ActivePart;
+    }
+
+    private bool reloaded;
+}
+
+/// <summary>
+/// The production client plugin in the running client.
+/// </summary>
+[Collection("production client")]
+public class ClientTests
+{
+    private readonly ProductionClientFixture fixture;
+
+    public ClientTests(ProductionClientFixture fixture)
+    {
+        this.fixture = fixture;
+    }
+
+    private Command Status(string name)
+    {
+        Command command = fixture.Form.FindCommand(name);
+        Assert.NotNull(command);
+        command.Manager.Status(command);
+        return command;
+    }
+
+    [Fact]
+    public void PluginLoadsItsCommandsShowInTheProductionPartAndPickersAreSavedInItsOptions()
+    {
+        ProizvodstvoPlugin plugin = (ProizvodstvoPlugin)Assert.Single(MainForm.Plugins, p => p is ProizvodstvoPlugin);
+        fixture.LoggedIn();
+        AlnezaClient.OpenPart(SystemConsts.EkonomistPart);
+        Assert.False(Status("POpenChart").Visible);
+        Assert.False(Status("PCreateZakazs").Visible);
+
+        Part part = fixture.OpenPart();
+        Assert.True(Status("POpenChart").Visible);
+        Assert.True(Status("PCreateZakazs").Visible);
+
+        Row uchastok = (Row)part.FindChapter("Uchastok").CreateObject();
+        uchastok.Create();
+        Dialogs.Answer<SelectChildRowsDialog>(DialogResult.OK, d =>
+        {
+            ListBox list = Dialogs.All(d).OfType<ListBox>().Single();
+            list.SelectedItem = list.Items.Cast<ObjectBase>().Single(o => o.ObjectId == uchastok.ObjectId);
+        });
+        Dialogs.Run(() => fixture.Form.SetStatus("Uchastok", "", null, null).PerformClick());
+        Assert.Equal(uchastok.ObjectId, plugin.Options.CurrentUchastokId);
+        var saved = (ProizvodstvoPluginOptions)BasePluginOptions.Load(plugin);
+        Assert.Equal(uchastok.ObjectId, saved.CurrentUchastokId);
+    }
+}
