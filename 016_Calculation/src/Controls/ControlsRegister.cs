@@ -89,7 +89,6 @@ namespace Controls
             // its absence.
             if (ApplicationOptions.ShowUI) ServiceProvider.AddService(typeof(IIxsafenMessageProvider), new Calculation.Controls.Service.IxsafenXtraMessageBox());
             ServiceProvider.AddService(typeof(IImageLoader), new ImageHelper());
-            ServiceProvider.AddService(typeof(Calculation.Database.Interfaces.ISelectObjectService), new Calculation.Controls.CommonControls.SelectObjectService());
             ServiceProvider.AddService(typeof(Calculation.Database.Interfaces.IFormBuilder), new Calculation.Database.FormBuilder());
             ServiceProvider.AddService(typeof(Calculation.Database.Interfaces.INetCoreFormBuilder), new Calculation.Database.NetFrameworkFormBuilder());
             ServiceProvider.AddService(typeof(Calculation.Database.Interfaces.ILocalConnectorBuilder), new CalculationServer.LocalConnectorBuilder());
