@@ -74,6 +74,23 @@ namespace Proizvodstvo.Plugin.Server
                         }
                         changed = true;
                     }
+                // the chapters its rows consist of (their links), with the links' properties
+                foreach (XElement l in e.Elements("Link"))
+                {
+                    var child = (ChapterElement)find((string)l.Attribute("Chapter"));
+                    if (chapter.ConsistedChapters.FindByChildChapterId(child.ProductId, false) != null)
+                        continue;
+                    var link = new LinkTemplate(child);
+                    foreach (XElement p in l.Elements("Property"))
+                        link.Properties.Add(new PropertyTemplate((string)p.Attribute("Name"), (string)p.Attribute("Caption")) { Type = (PropertyType)Enum.Parse(typeof(PropertyType), (string)p.Attribute("Type")) });
+                    chapter.ConsistedChapters.Add(link);
+                    if (!created.Contains(chapter))
+                    {
+                        chapter.IsChanged = true;
+                        chapter.Save();
+                    }
+                    changed = true;
+                }
             }
             foreach (ChapterElement chapter in created)
                 chapter.Create();

@@ -905,6 +905,8 @@ namespace CalculationServer
             text = Regex.Replace(text, @"\bnvarchar\s*\(\s*max\s*\)", "LONGTEXT", o);
             text = Regex.Replace(text, @"\bbit\b", "TINYINT(1)", o);
             text = Regex.Replace(text, @"\bdatetime\b", "DATETIME(3)", o);
+            // the object model's stored flags (ObjectFlags) reach past 16 bits, e.g. ToUpdate that the imports set
+            text = Regex.Replace(text, @"\bObjectFlags\s+SMALLINT\b", "ObjectFlags INT", o);
             text = Regex.Replace(text, @"CONSTRAINT\s+\w+\s+PRIMARY\s+KEY", "PRIMARY KEY", o);
             text = Regex.Replace(text, @"\bALTER\s+COLUMN\b", "MODIFY COLUMN", o);
             text = Regex.Replace(text, @",\s*\)\s*$", ")");
