@@ -131,7 +131,13 @@ public class ClientTests
     {
         ProizvodstvoPlugin plugin = (ProizvodstvoPlugin)Assert.Single(MainForm.Plugins, p => p is ProizvodstvoPlugin);
         fixture.LoggedIn();
-        AlnezaClient.OpenPart(SystemConsts.EkonomistPart);
+        // another part, or none where the database has no other
+        Part other = DataSchema.Instance.Parts.Cast<Part>().FirstOrDefault(p => p.Id != SystemConsts.ProizvodstvoPart);
+        if (other != null)
+            AlnezaClient.OpenPart(other.Id);
+        if (DataSchema.Instance.ActivePart?.Id == SystemConsts.ProizvodstvoPart)
+            fixture.Form.Execute(fixture.Form.FindCommand("Part_Close"));
+        Assert.NotEqual(SystemConsts.ProizvodstvoPart, DataSchema.Instance.ActivePart?.Id);
         Assert.False(Status("POpenChart").Visible);
         Assert.False(Status("PCreateZakazs").Visible);
 
