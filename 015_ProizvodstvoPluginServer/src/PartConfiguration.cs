@@ -74,6 +74,23 @@ namespace Proizvodstvo.Plugin.Server
                         }
                         changed = true;
                     }
+                // the chapters its rows consist of (their links), with the links' properties
+                foreach (XElement l in e.Elements("Link"))
+                {
+                    var child = (ChapterElement)find((string)l.Attribute("Chapter"));
+                    if (chapter.ConsistedChapters.FindByChildChapterId(child.ProductId, false) != null)
+                        continue;
+                    var link = new LinkTemplate(child);
+                    foreach (XElement p in l.Elements("Property"))
+                        link.Properties.Add(new PropertyTemplate((string)p.Attribute("Name"), (string)p.Attribute("Caption")) { Type = (PropertyType)Enum.Parse(typeof(PropertyType), (string)p.Attribute("Type")) });
+                    chapter.ConsistedChapters.Add(link);
+                    if (!created.Contains(chapter))
+                    {
+                        chapter.IsChanged = true;
+                        chapter.Save();
+                    }
+                    changed = true;
+                }
             }
             foreach (ChapterElement chapter in created)
                 chapter.Create();
@@ -95,6 +112,29 @@ namespace Proizvodstvo.Plugin.Server
                         row.Create();
                         changed = true;
                     }
+            }
+            // the database forms and chapter scripts (DataForm rows found by name); a Chapter attribute makes the form
+            // that chapter's script
+            foreach (XElement f in root.Elements("Form"))
+            {
+                string name = (string)f.Attribute("Name");
+                if (QueryCommands.GetObjectByCustomProperty("FormName", name, PropertyType.String, SystemConsts.EmptyPart, connector) == null)
+                {
+                    var form = (DataForm)part.FindChapter(GuidHelper.Forms).CreateObject(connector);
+                    form.Name = name;
+                    form.DesignScriptBody = System.Text.Encoding.Unicode.GetBytes((string)f.Element("Design") ?? "");
+                    form.ScriptBody = System.Text.Encoding.Unicode.GetBytes((string)f.Element("Script") ?? "");
+                    form.Create();
+                    changed = true;
+                }
+                var scripted = f.Attribute("Chapter") == null ? null : (ChapterElement)part.FindChapter((string)f.Attribute("Chapter"));
+                if (scripted != null && scripted.ScriptName != name)
+                {
+                    scripted.ScriptName = name;
+                    scripted.IsChanged = true;
+                    scripted.Save();
+                    changed = true;
+                }
             }
             if (changed || created.Count > 0)
                 ServiceProvider.GetService<IConfigChanged>().ReloadConfig(part.Id);
