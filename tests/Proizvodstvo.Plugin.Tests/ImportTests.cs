@@ -13,14 +13,24 @@ using Xunit;
 /// The production plugin's imports, run by their commands in the client.
 /// </summary>
 [Collection("production client")]
-public class ImportTests
+public class ImportTests : IDisposable
 {
     private readonly MainForm form;
+    private readonly Part previous;
 
     public ImportTests(ProductionClientFixture fixture)
     {
-        fixture.OpenPart();
-        form = fixture.Form;
+        form = fixture.LoggedIn();
+        previous = DataSchema.Instance.ActivePart;
+        if (DataSchema.Instance.ActivePart?.Id != SystemConsts.ProizvodstvoPart)
+            AlnezaClient.OpenPart(SystemConsts.ProizvodstvoPart);
+    }
+
+    // the part that was open before stays open for the other tests of the client
+    public void Dispose()
+    {
+        if (previous != null && previous.Id != SystemConsts.ProizvodstvoPart)
+            AlnezaClient.OpenPart(previous.Id);
     }
 
     [Fact]
