@@ -1042,6 +1042,10 @@ namespace Calculation.Database
                             PropValue = value;
                         }
                         break;
+
+                    case PropertyType.Object:
+                        PropValue = value;
+                        break;
                 }
             return PropValue;
 

@@ -7,6 +7,7 @@ using Calculation;
 using Calculation.Controls;
 using Calculation.Controls.Dialogs;
 using Calculation.Database;
+using Calculation.Dialogs;
 using Calculation.Interfaces;
 using Proizvodstvo.Plugin.Client;
 using Service;
@@ -156,5 +157,44 @@ public class ClientTests
         Assert.Equal(uchastok.ObjectId, plugin.Options.CurrentUchastokId);
         var saved = (ProizvodstvoPluginOptions)BasePluginOptions.Load(plugin);
         Assert.Equal(uchastok.ObjectId, saved.CurrentUchastokId);
+    }
+}
+
+/// <summary>
+/// Removing an order (PRemoveZakaz through ZakazRemover) in the running client.
+/// </summary>
+[Collection("production client")]
+public class ZakazRemoverTests
+{
+    private readonly ProductionClientFixture fixture;
+
+    public ZakazRemoverTests(ProductionClientFixture fixture)
+    {
+        this.fixture = fixture;
+    }
+
+    [Fact]
+    public void RemoveZakazDeletesTheOrderAndTheObjectsReferringToIt()
+    {
+        Part part = fixture.OpenPart();
+        Row zakaz = (Row)part.FindChapter("Zakaz").CreateObject();
+        zakaz["Nomer"] = "З-1";
+        zakaz["Name"] = "Заказ на удаление";
+        zakaz.Create();
+        Row oper = (Row)part.FindChapter("Oper").CreateObject();
+        oper["Zakaz"] = zakaz;
+        oper.Create();
+
+        Dialogs.Answer<SelectChildRowsDialog>(DialogResult.OK, d =>
+        {
+            ListBox list = Dialogs.All(d).OfType<ListBox>().Single();
+            list.SelectedItem = list.Items.Cast<ObjectBase>().Single(o => o.ObjectId == zakaz.ObjectId);
+        });
+        Dialogs.AnswerMessage(DialogResult.Yes);
+        Dialogs.Answer<ShowApplicabilitiesDialog>(DialogResult.OK, d => Assert.Equal(oper.ObjectId, ((Row)((Row)Assert.Single(d.Objects))["Object"]).ObjectId));
+        Dialogs.Run(() => fixture.Form.Execute(fixture.Form.FindCommand("PRemoveZakaz")));
+
+        Assert.Null(part.FindChapter("Zakaz").LoadObject(zakaz.ObjectId, true, ObjectType.Real));
+        Assert.Null(part.FindChapter("Oper").LoadObject(oper.ObjectId, true, ObjectType.Real));
     }
 }

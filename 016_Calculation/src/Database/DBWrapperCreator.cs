@@ -1886,6 +1886,8 @@ namespace Calculation.Database
                         {
                             s = s + string.Format(" writer.Write((this as IElementWithProperties).GetLinkValue(\"{0}\"));", t.Name) + Environment.NewLine;
                         }
+                        else if (t.Type == PropertyType.Object)
+                            s = s + string.Format(" writer.WriteObject({0});", GetFieldName(t.Name)) + Environment.NewLine;
                         else s = s + string.Format(" writer.Write({0});", GetFieldName(t.Name)) + Environment.NewLine;
                         s = s + string.Format(" writer.Write((byte)({0}));", GetFlagFieldName(t.Name)) + Environment.NewLine;
                         if (t.SaveLinkCaptions)
@@ -1969,6 +1971,8 @@ namespace Calculation.Database
                             propTypeStr = "ReadGuid()";
                         if (propType == typeof(TimeSpan))
                             propTypeStr = "ReadTimeSpan()";
+                        if (propType == typeof(object))
+                            propTypeStr = "ReadObject()";
                         if (t.Type == PropertyType.DelegatedLink || t.Type == PropertyType.DelegatedList)
                         {
                             s = s + string.Format("(this as IElementWithProperties).SetLinkValue(\"{0}\", reader.ReadGuid());", GetPropertyName(t.Name)) + Environment.NewLine;
@@ -2016,7 +2020,7 @@ namespace Calculation.Database
                             propTypeStr = ".ToString()";
                         if (propType == typeof(Guid))
                             propTypeStr = ".ToString()";
-                        if (propType == typeof(TimeSpan))
+                        if (propType == typeof(TimeSpan) || propType == typeof(object))
                             propTypeStr = ".ToString()";
                         if (t.Type == PropertyType.DelegatedLink || t.Type == PropertyType.DelegatedList)
                         {
@@ -2065,7 +2069,7 @@ namespace Calculation.Database
                             propTypeStr = "byte.Parse(s, CultureInfo.InvariantCulture.NumberFormat)";
                         if (propType == typeof(double))
                             propTypeStr = "double.Parse(s, CultureInfo.InvariantCulture.NumberFormat)";
-                        if (propType == typeof(string))
+                        if (propType == typeof(string) || propType == typeof(object))
                             propTypeStr = "s";
                         if (propType == typeof(DateTime))
                             propTypeStr = "DateTime.Parse(s)";
@@ -2178,6 +2182,9 @@ namespace Calculation.Database
                 case PropertyType.Reference:
                     propType = typeof(TimeSpan);
                     break;
+                case PropertyType.Object:
+                    propType = typeof(object);
+                    break;
 
             }
             return propType;
@@ -2262,6 +2269,9 @@ namespace Calculation.Database
                     }
                     else
                         castType = "TimeSpan";
+                    break;
+                case PropertyType.Object:
+                    castType = "object";
                     break;
             }
             return castType;
@@ -2392,6 +2402,11 @@ namespace Calculation.Database
                         else
                             s = "TimeSpan";
                         if (def == null) def = TimeSpan.Zero;
+                        break;
+                    case PropertyType.Object:
+                        propType = typeof(object);
+                        Ntype = propType;
+                        s = "object";
                         break;
                 }
                 CodeMemberField tfield = new CodeMemberField();
