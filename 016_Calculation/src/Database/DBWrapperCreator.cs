@@ -576,6 +576,9 @@ namespace Calculation.Database
                     case PropertyType.Reference:
                         propType = typeof(TimeSpan);
                         break;
+                    case PropertyType.Object:
+                        propType = typeof(object);
+                        break;
 
                 }
                 CodeMemberProperty prop = new System.CodeDom.CodeMemberProperty();
