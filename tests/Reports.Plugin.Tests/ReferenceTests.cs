@@ -100,4 +100,30 @@ public class ReferenceTests
         Assert.Equal(employee.ObjectId, ((ObjectBase)shown).ObjectId);
         form.Close();
     }
+
+    [Fact]
+    public void ItemLinkedToASignatureOfTheReportsObjectShowsItsSignersPosition()
+    {
+        Part part = fixture.OpenPart();
+        Row employee = (Row)part.FindChapter(Service.GuidHelper.Sotrudnik).CreateObject();
+        employee.Create();
+        // the signature field, the signer and the object signed in that field
+        var graph = (SignGraphRow)part.FindChapter(Service.GuidHelper.SignGraphs).CreateObject();
+        graph.Name = "Утверждено";
+        graph.Create();
+        Row signer = (Row)part.FindChapter(Service.GuidHelper.Users).CreateObject();
+        signer["Job"] = "Директор";
+        signer.Create();
+        SignHelper.Instance.CreateSign(employee, graph, signer);
+
+        var reference = new ReferenceToSign { SignGraphName = "Утверждено", RTSignDataType = QuadeDor.Types.ReferenceToSignDataType.SignerPosition };
+        var sign = new SimpleTextItem { Bounds = new System.Drawing.RectangleF(20, 40, 100, 10), Reference = reference };
+        ReportTemplate template = fixture.CreateTemplate("Утверждение", ComplectTests.TableScript, sign, ComplectTests.Table());
+        var report = (BaseReport)API.GetReport(template.Name);
+        report.MainObject = employee;
+        var manager = (IReportManager)ServiceManager.Instance.GetService(typeof(IReportManager));
+        Dialogs.Run(() => manager.CreateReport(report));
+
+        Assert.Equal("Директор", report.DocumentItem.AllChilds.OfType<SimpleTextItem>().Single(t => t.Reference is ReferenceToSign).Text);
+    }
 }
