@@ -140,16 +140,16 @@ namespace Setup
         }
 
         /// <summary>
-        /// The server's process. Under Mono every program's process is named after the runtime (mono-sgen):
-        /// the server's is the one whose command line runs VelraTro.exe.
+        /// A process of the program (VelraTro, Alneza). Under Mono every program's process is named after the runtime (mono-sgen):
+        /// the program's is the one whose command line runs program.exe.
         /// </summary>
-        static bool IsServerProcess(Process pr, string processName)
+        internal static bool IsProgramProcess(Process pr, string processName, string program)
         {
-            if (processName == "VelraTro")
+            if (processName == program)
                 return true;
             try
             {
-                return processName.StartsWith("mono") && File.ReadAllText("/proc/" + pr.Id + "/cmdline").Split('\0').Any(a => Path.GetFileName(a) == "VelraTro.exe");
+                return processName.StartsWith("mono") && File.ReadAllText("/proc/" + pr.Id + "/cmdline").Split('\0').Any(a => Path.GetFileName(a) == program + ".exe");
             }
             catch (IOException)
             {
@@ -439,7 +439,7 @@ namespace Setup
                     // The process has exited since the list was taken.
                     continue;
                 }
-                if (IsServerProcess(pr, processName))
+                if (IsProgramProcess(pr, processName, "VelraTro"))
                 {
                     if (SettingsFile.Default.ClientInstall)
                     {
@@ -583,7 +583,7 @@ namespace Setup
                     }
                 }
                 else
-                    if (processName == "Alneza")
+                    if (IsProgramProcess(pr, processName, "Alneza"))
                 {
                     LogManager.AddLine("Закрыли клиент");
                     if (!pr.HasExited)
@@ -607,7 +607,7 @@ namespace Setup
             {
                 try
                 {
-                    if (IsServerProcess(pr, pr.ProcessName))
+                    if (IsProgramProcess(pr, pr.ProcessName, "VelraTro"))
                     {
                         if ( (SettingsFile.Default.ClientInstall) || (SettingsFile.Default.AutomaticUpdate))
                         {

@@ -42,7 +42,7 @@ namespace Setup
                     // The process has exited since the list was taken.
                     continue;
                 }
-                if (processName == "Alneza")
+                if (SetupProcess.IsProgramProcess(proc, processName, "Alneza"))
                 {
                     if (!proc.HasExited)
                         proc.Kill();
