@@ -43,4 +43,29 @@ public class PipeTests
                 server.Kill();
         }
     }
+
+    /// <summary>
+    /// A running client (under Mono a mono process whose command line runs Alneza.exe) is killed before files are replaced.
+    /// </summary>
+    [Fact]
+    public void SetupClosesTheRunningClient()
+    {
+        Process client = Process.Start(new ProcessStartInfo("mono", "\"" + SetupRun.Program + "Alneza.exe\"") { UseShellExecute = false, WorkingDirectory = SetupRun.Program });
+        try
+        {
+            Assert.False(client.WaitForExit(3000));
+            File.Delete(SetupRun.Program + "InstallLog.xml");
+            MainForm.Instance = new MainForm();
+            SettingsFile.Default.ClientInstall = true;
+            SettingsFile.Default.AutomaticUpdate = false;
+            Dialogs.Run(() => SetupRun.Run(bw => SetupProcess.StartSetup(Setup.Elements.SetupData.GetData(), bw)));
+
+            Assert.True(client.WaitForExit(10000));
+        }
+        finally
+        {
+            if (!client.HasExited)
+                client.Kill();
+        }
+    }
 }
