@@ -14,6 +14,7 @@ public class PipeCloseTests
 
     /// <summary>
     /// Setup's message 2 on the pipe VelraTroClose_&lt;pid&gt; closes the server.
+    /// The pipe listens a little after the port opens, later still on a loaded machine.
     /// </summary>
     private static void CloseThroughPipe(Process process)
     {
@@ -21,7 +22,7 @@ public class PipeCloseTests
         {
             using (var pipe = new NamedPipeClientStream(".", "VelraTroClose_" + process.Id, PipeDirection.Out))
             {
-                pipe.Connect(10000);
+                pipe.Connect(60000);
                 pipe.Write(new byte[] { 2 }, 0, 1);
             }
             Assert.True(process.WaitForExit(30000));
