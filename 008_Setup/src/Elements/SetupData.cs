@@ -1004,13 +1004,22 @@ namespace Setup.Elements
                     });
                 }
 
-                // The v15.2 assemblies, with their .xml files, are installed only when DX is set.
+                // When DX is set, the build's DevExpress.dll (stand-in for the suite) is installed and
+                // the v15.2 assemblies, with their .xml files, are removed like the v15.1 set.
                 // With DX off, neither the new set is added nor the old set removed.
                 if (SettingsFile.Default.DX == true)
                 {
+                    Dx.AddElement(new File()
+                    {
+                        Id = "DevExpress.dll",
+                        Name = "DevExpress.dll",
+                        Directory = dirSetup,
+                        SourceDirectory = AssSetup,
+                        Component = CompSetup
+                    });
 
                     {
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.Charts.v15.2.Core.dll",
                             Name = "DevExpress.Charts.v15.2.Core.dll",
@@ -1019,7 +1028,7 @@ namespace Setup.Elements
                             Component = CompSetup
                         });
 
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.Data.v15.2.dll",
                             Name = "DevExpress.Data.v15.2.dll",
@@ -1028,7 +1037,7 @@ namespace Setup.Elements
                             Component = CompSetup
                         });
 
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.Data.v15.2.xml",
                             Name = "DevExpress.Data.v15.2.xml",
@@ -1037,7 +1046,7 @@ namespace Setup.Elements
                             Component = CompSetup
                         });
 
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.Design.v15.2.dll",
                             Name = "DevExpress.Design.v15.2.dll",
@@ -1046,7 +1055,7 @@ namespace Setup.Elements
                             Component = CompSetup
                         });
 
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.Office.v15.2.Core.dll",
                             Name = "DevExpress.Office.v15.2.Core.dll",
@@ -1055,7 +1064,7 @@ namespace Setup.Elements
                             Component = CompSetup
                         });
 
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.Office.v15.2.Core.xml",
                             Name = "DevExpress.Office.v15.2.Core.xml",
@@ -1064,7 +1073,7 @@ namespace Setup.Elements
                             Component = CompSetup
                         });
 
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.Printing.v15.2.Core.dll",
                             Name = "DevExpress.Printing.v15.2.Core.dll",
@@ -1073,7 +1082,7 @@ namespace Setup.Elements
                             Component = CompSetup
                         });
 
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.Printing.v15.2.Core.xml",
                             Name = "DevExpress.Printing.v15.2.Core.xml",
@@ -1082,7 +1091,7 @@ namespace Setup.Elements
                             Component = CompSetup
                         });
 
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.RichEdit.v15.2.Core.dll",
                             Name = "DevExpress.RichEdit.v15.2.Core.dll",
@@ -1090,7 +1099,7 @@ namespace Setup.Elements
                             SourceDirectory = AssSetup,
                             Component = CompSetup
                         });
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.RichEdit.v15.2.Core.xml",
                             Name = "DevExpress.RichEdit.v15.2.Core.xml",
@@ -1099,7 +1108,7 @@ namespace Setup.Elements
                             Component = CompSetup
                         });
 
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.Utils.v15.2.dll",
                             Name = "DevExpress.Utils.v15.2.dll",
@@ -1108,7 +1117,7 @@ namespace Setup.Elements
                             Component = CompSetup
                         });
 
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.Utils.v15.2.xml",
                             Name = "DevExpress.Utils.v15.2.xml",
@@ -1117,7 +1126,7 @@ namespace Setup.Elements
                             Component = CompSetup
                         });
 
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.XtraBars.v15.2.Design.dll",
                             Name = "DevExpress.XtraBars.v15.2.Design.dll",
@@ -1126,7 +1135,7 @@ namespace Setup.Elements
                             Component = CompSetup
                         });
 
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.XtraBars.v15.2.dll",
                             Name = "DevExpress.XtraBars.v15.2.dll",
@@ -1135,7 +1144,7 @@ namespace Setup.Elements
                             Component = CompSetup
                         });
 
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.XtraBars.v15.2.xml",
                             Name = "DevExpress.XtraBars.v15.2.xml",
@@ -1144,7 +1153,7 @@ namespace Setup.Elements
                             Component = CompSetup
                         });
 
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.XtraCharts.v15.2.Design.dll",
                             Name = "DevExpress.XtraCharts.v15.2.Design.dll",
@@ -1153,7 +1162,7 @@ namespace Setup.Elements
                             Component = CompSetup
                         });
 
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.XtraCharts.v15.2.dll",
                             Name = "DevExpress.XtraCharts.v15.2.dll",
@@ -1161,7 +1170,7 @@ namespace Setup.Elements
                             SourceDirectory = AssSetup,
                             Component = CompSetup
                         });
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.XtraCharts.v15.2.Extensions.dll",
                             Name = "DevExpress.XtraCharts.v15.2.Extensions.dll",
@@ -1170,7 +1179,7 @@ namespace Setup.Elements
                             Component = CompSetup
                         });
 
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.XtraCharts.v15.2.UI.dll",
                             Name = "DevExpress.XtraCharts.v15.2.UI.dll",
@@ -1179,7 +1188,7 @@ namespace Setup.Elements
                             Component = CompSetup
                         });
 
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.XtraCharts.v15.2.UI.xml",
                             Name = "DevExpress.XtraCharts.v15.2.UI.xml",
@@ -1188,7 +1197,7 @@ namespace Setup.Elements
                             Component = CompSetup
                         });
 
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.XtraCharts.v15.2.Wizard.dll",
                             Name = "DevExpress.XtraCharts.v15.2.Wizard.dll",
@@ -1196,7 +1205,7 @@ namespace Setup.Elements
                             SourceDirectory = AssSetup,
                             Component = CompSetup
                         });
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.XtraCharts.v15.2.Wizard.xml",
                             Name = "DevExpress.XtraCharts.v15.2.Wizard.xml",
@@ -1205,7 +1214,7 @@ namespace Setup.Elements
                             Component = CompSetup
                         });
 
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.XtraCharts.v15.2.xml",
                             Name = "DevExpress.XtraCharts.v15.2.xml",
@@ -1214,7 +1223,7 @@ namespace Setup.Elements
                             Component = CompSetup
                         });
 
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.XtraEditors.v15.2.Design.dll",
                             Name = "DevExpress.XtraEditors.v15.2.Design.dll",
@@ -1222,7 +1231,7 @@ namespace Setup.Elements
                             SourceDirectory = AssSetup,
                             Component = CompSetup
                         });
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.XtraEditors.v15.2.dll",
                             Name = "DevExpress.XtraEditors.v15.2.dll",
@@ -1231,7 +1240,7 @@ namespace Setup.Elements
                             Component = CompSetup
                         });
 
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.XtraEditors.v15.2.xml",
                             Name = "DevExpress.XtraEditors.v15.2.xml",
@@ -1240,7 +1249,7 @@ namespace Setup.Elements
                             Component = CompSetup
                         });
 
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.XtraGrid.v15.2.Design.dll",
                             Name = "DevExpress.XtraGrid.v15.2.Design.dll",
@@ -1250,7 +1259,7 @@ namespace Setup.Elements
                         });
 
 
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.XtraGrid.v15.2.dll",
                             Name = "DevExpress.XtraGrid.v15.2.dll",
@@ -1258,7 +1267,7 @@ namespace Setup.Elements
                             SourceDirectory = AssSetup,
                             Component = CompSetup
                         });
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.XtraGrid.v15.2.xml",
                             Name = "DevExpress.XtraGrid.v15.2.xml",
@@ -1267,7 +1276,7 @@ namespace Setup.Elements
                             Component = CompSetup
                         });
 
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.XtraLayout.v15.2.Design.dll",
                             Name = "DevExpress.XtraLayout.v15.2.Design.dll",
@@ -1275,7 +1284,7 @@ namespace Setup.Elements
                             SourceDirectory = AssSetup,
                             Component = CompSetup
                         });
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.XtraLayout.v15.2.dll",
                             Name = "DevExpress.XtraLayout.v15.2.dll",
@@ -1284,7 +1293,7 @@ namespace Setup.Elements
                             Component = CompSetup
                         });
 
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.XtraLayout.v15.2.xml",
                             Name = "DevExpress.XtraLayout.v15.2.xml",
@@ -1292,7 +1301,7 @@ namespace Setup.Elements
                             SourceDirectory = AssSetup,
                             Component = CompSetup
                         });
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.XtraNavBar.v15.2.Design.dll",
                             Name = "DevExpress.XtraNavBar.v15.2.Design.dll",
@@ -1301,7 +1310,7 @@ namespace Setup.Elements
                             Component = CompSetup
                         });
 
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.XtraNavBar.v15.2.dll",
                             Name = "DevExpress.XtraNavBar.v15.2.dll",
@@ -1310,7 +1319,7 @@ namespace Setup.Elements
                             Component = CompSetup
                         });
 
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.XtraNavBar.v15.2.xml",
                             Name = "DevExpress.XtraNavBar.v15.2.xml",
@@ -1318,7 +1327,7 @@ namespace Setup.Elements
                             SourceDirectory = AssSetup,
                             Component = CompSetup
                         });
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.XtraPrinting.v15.2.Design.dll",
                             Name = "DevExpress.XtraPrinting.v15.2.Design.dll",
@@ -1327,7 +1336,7 @@ namespace Setup.Elements
                             Component = CompSetup
                         });
 
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.XtraPrinting.v15.2.dll",
                             Name = "DevExpress.XtraPrinting.v15.2.dll",
@@ -1335,7 +1344,7 @@ namespace Setup.Elements
                             SourceDirectory = AssSetup,
                             Component = CompSetup
                         });
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.XtraPrinting.v15.2.xml",
                             Name = "DevExpress.XtraPrinting.v15.2.xml",
@@ -1344,7 +1353,7 @@ namespace Setup.Elements
                             Component = CompSetup
                         });
 
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.XtraRichEdit.v15.2.Design.dll",
                             Name = "DevExpress.XtraRichEdit.v15.2.Design.dll",
@@ -1352,7 +1361,7 @@ namespace Setup.Elements
                             SourceDirectory = AssSetup,
                             Component = CompSetup
                         });
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.XtraRichEdit.v15.2.dll",
                             Name = "DevExpress.XtraRichEdit.v15.2.dll",
@@ -1361,7 +1370,7 @@ namespace Setup.Elements
                             Component = CompSetup
                         });
 
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.XtraRichEdit.v15.2.Extensions.dll",
                             Name = "DevExpress.XtraRichEdit.v15.2.Extensions.dll",
@@ -1370,7 +1379,7 @@ namespace Setup.Elements
                             Component = CompSetup
                         });
 
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.XtraRichEdit.v15.2.Extensions.xml",
                             Name = "DevExpress.XtraRichEdit.v15.2.Extensions.xml",
@@ -1378,7 +1387,7 @@ namespace Setup.Elements
                             SourceDirectory = AssSetup,
                             Component = CompSetup
                         });
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.XtraRichEdit.v15.2.xml",
                             Name = "DevExpress.XtraRichEdit.v15.2.xml",
@@ -1387,7 +1396,7 @@ namespace Setup.Elements
                             Component = CompSetup
                         });
 
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.XtraTreeList.v15.2.Design.dll",
                             Name = "DevExpress.XtraTreeList.v15.2.Design.dll",
@@ -1396,7 +1405,7 @@ namespace Setup.Elements
                             Component = CompSetup
                         });
 
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.XtraTreeList.v15.2.dll",
                             Name = "DevExpress.XtraTreeList.v15.2.dll",
@@ -1405,7 +1414,7 @@ namespace Setup.Elements
                             Component = CompSetup
                         });
 
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.XtraTreeList.v15.2.xml",
                             Name = "DevExpress.XtraTreeList.v15.2.xml",
@@ -1419,7 +1428,7 @@ namespace Setup.Elements
                     {
                         // A second group under the same DX check, added to the same root folder
                         // and component.
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.BonusSkins.v15.2.dll",
                             Name = "DevExpress.BonusSkins.v15.2.dll",
@@ -1427,7 +1436,7 @@ namespace Setup.Elements
                             SourceDirectory = AssSetup,
                             Component = CompSetup
                         });
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.Sparkline.v15.2.Core.dll",
                             Name = "DevExpress.Sparkline.v15.2.Core.dll",
@@ -1440,6 +1449,12 @@ namespace Setup.Elements
                 }
 
                 // These files are added whatever DX is set to.
+                // The build's other stand-ins and the packages the programs load.
+                foreach (string name in new[] { "QLicense.dll", "Tools.dll", "SampleDesignerHost.dll", "CoolPrintPreview.dll", "Microsoft.Office.Interop.dll", "zxing.dll",
+                    "MySqlConnector.dll", "Microsoft.Bcl.AsyncInterfaces.dll", "Microsoft.Extensions.DependencyInjection.Abstractions.dll", "Microsoft.Extensions.Logging.Abstractions.dll",
+                    "System.Buffers.dll", "System.Diagnostics.DiagnosticSource.dll", "System.Memory.dll", "System.Numerics.Vectors.dll", "System.Resources.Extensions.dll",
+                    "System.Runtime.CompilerServices.Unsafe.dll", "System.Threading.Tasks.Extensions.dll" })
+                    Dx.AddElement(new File() { Id = name, Name = name, Directory = dirSetup, SourceDirectory = AssSetup, Component = CompSetup });
                 Dx.AddElement(new File()
                 {
                     Id = "DotNetZip.dll",
@@ -1742,13 +1757,13 @@ namespace Setup.Elements
                 }
 
 
-                // The matching v15.2 resource assemblies are installed under the same DX condition
+                // The matching v15.2 resource assemblies are removed under the same DX condition
                 // as the v15.2 assemblies, so the two sets come and go together.
                 if (SettingsFile.Default.DX == true)
                 {
 
                     {
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.Data.v15.2.resources.dll",
                             Name = "DevExpress.Data.v15.2.resources.dll",
@@ -1757,7 +1772,7 @@ namespace Setup.Elements
                             Component = CompSetupLang
                         });
 
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.Office.v15.2.Core.resources.dll",
                             Name = "DevExpress.Office.v15.2.Core.resources.dll",
@@ -1766,7 +1781,7 @@ namespace Setup.Elements
                             Component = CompSetupLang
                         });
 
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.Printing.v15.2.Core.resources.dll",
                             Name = "DevExpress.Printing.v15.2.Core.resources.dll",
@@ -1775,7 +1790,7 @@ namespace Setup.Elements
                             Component = CompSetupLang
                         });
 
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.RichEdit.v15.2.Core.resources.dll",
                             Name = "DevExpress.RichEdit.v15.2.Core.resources.dll",
@@ -1784,7 +1799,7 @@ namespace Setup.Elements
                             Component = CompSetupLang
                         });
 
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.Utils.v15.2.resources.dll",
                             Name = "DevExpress.Utils.v15.2.resources.dll",
@@ -1793,7 +1808,7 @@ namespace Setup.Elements
                             Component = CompSetupLang
                         });
 
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.XtraBars.v15.2.resources.dll",
                             Name = "DevExpress.XtraBars.v15.2.resources.dll",
@@ -1802,7 +1817,7 @@ namespace Setup.Elements
                             Component = CompSetupLang
                         });
 
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.XtraCharts.v15.2.resources.dll",
                             Name = "DevExpress.XtraCharts.v15.2.resources.dll",
@@ -1811,7 +1826,7 @@ namespace Setup.Elements
                             Component = CompSetupLang
                         });
 
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.XtraCharts.v15.2.Wizard.resources.dll",
                             Name = "DevExpress.XtraCharts.v15.2.Wizard.resources.dll",
@@ -1820,7 +1835,7 @@ namespace Setup.Elements
                             Component = CompSetupLang
                         });
 
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.XtraEditors.v15.2.resources.dll",
                             Name = "DevExpress.XtraEditors.v15.2.resources.dll",
@@ -1829,7 +1844,7 @@ namespace Setup.Elements
                             Component = CompSetupLang
                         });
 
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.XtraGrid.v15.2.resources.dll",
                             Name = "DevExpress.XtraGrid.v15.2.resources.dll",
@@ -1838,7 +1853,7 @@ namespace Setup.Elements
                             Component = CompSetupLang
                         });
 
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.XtraLayout.v15.2.resources.dll",
                             Name = "DevExpress.XtraLayout.v15.2.resources.dll",
@@ -1847,7 +1862,7 @@ namespace Setup.Elements
                             Component = CompSetupLang
                         });
 
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.XtraNavBar.v15.2.resources.dll",
                             Name = "DevExpress.XtraNavBar.v15.2.resources.dll",
@@ -1856,7 +1871,7 @@ namespace Setup.Elements
                             Component = CompSetupLang
                         });
 
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.XtraPrinting.v15.2.resources.dll",
                             Name = "DevExpress.XtraPrinting.v15.2.resources.dll",
@@ -1865,7 +1880,7 @@ namespace Setup.Elements
                             Component = CompSetupLang
                         });
 
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.XtraRichEdit.v15.2.Extensions.resources.dll",
                             Name = "DevExpress.XtraRichEdit.v15.2.Extensions.resources.dll",
@@ -1874,7 +1889,7 @@ namespace Setup.Elements
                             Component = CompSetupLang
                         });
 
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.XtraRichEdit.v15.2.resources.dll",
                             Name = "DevExpress.XtraRichEdit.v15.2.resources.dll",
@@ -1883,7 +1898,7 @@ namespace Setup.Elements
                             Component = CompSetupLang
                         });
 
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.XtraTreeList.v15.2.resources.dll",
                             Name = "DevExpress.XtraTreeList.v15.2.resources.dll",
@@ -1892,7 +1907,7 @@ namespace Setup.Elements
                             Component = CompSetupLang
                         });
 
-                        Dx.AddElement(new File()
+                        Dx.AddElement(new RemovedFile()
                         {
                             Id = "DevExpress.Sparkline.v15.2.Core.resources.dll",
                             Name = "DevExpress.Sparkline.v15.2.Core.resources.dll",
@@ -2765,7 +2780,8 @@ namespace Setup.Elements
                             Id = "GanttChart.dll",
                             Name = "GanttChart.dll",
                             Directory = dirIPr,
-                            SourceDirectory = AssPr,
+                            // The control library is built beside the programs, not into Plugins.
+                            SourceDirectory = SettingsFile.Default.SourceDir,
                             Component = CompPr
                         });
                     }
