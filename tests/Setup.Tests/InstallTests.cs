@@ -21,6 +21,9 @@ public class InstallTests
     [Fact]
     public void ClientInstallCopiesTheFilesAndWritesTheLogTheClientReads()
     {
+        // EPPlus lies in Plugins too, as in the built bin/.
+        Directory.CreateDirectory(SetupRun.Program + "Plugins");
+        File.Copy(SetupRun.Program + "EPPlus.dll", SetupRun.Program + "Plugins/EPPlus.dll", true);
         string setupFolder = SetupRun.BuildSetupData("server-setup");
         ServerLog();
         string target = SetupRun.NewFolder("client");
@@ -30,6 +33,12 @@ public class InstallTests
         Assert.Equal("Установка завершена", messages.Last());
         Assert.True(File.Exists(target + "Service.dll"));
         Assert.True(File.Exists(target + "VelraTro.exe") == false, "server files stay out of a client install");
+        // What the installed files load from the program's folder is installed too (the build's DevExpress.dll
+        // in place of the v15.2 files, the other stand-ins and packages), beside them or in Plugins.
+        foreach (string file in Directory.GetFiles(target).Where(f => f.EndsWith(".dll") || f.EndsWith(".exe")))
+            foreach (var reference in System.Reflection.Assembly.ReflectionOnlyLoadFrom(file).GetReferencedAssemblies())
+                if (File.Exists(SetupRun.Program + reference.Name + ".dll"))
+                    Assert.True(File.Exists(target + reference.Name + ".dll") || File.Exists(target + "Plugins/" + reference.Name + ".dll"), Path.GetFileName(file) + " needs " + reference.Name);
         // The client's start reads the log from its Setup folder (Calculation.Database.SetupLog).
         var log = new Calculation.Database.SetupLog(target + "Setup/InstallLog.xml");
         Assert.Equal("7", log.GetProperty("installversion"));
