@@ -47,6 +47,19 @@ public class InstallTests
         Assert.Equal("client", log.GetProperty("instancename"));
     }
 
+    /// <summary>
+    /// Without installutil (under Mono) a server install's service step reports its services as not installed, and the
+    /// install goes on to its end (the copy of itself that uninstalls it).
+    /// </summary>
+    [Fact]
+    public void ServiceStepReportsTheServicesItCannotInstall()
+    {
+        var messages = SetupRun.Run(bw => new Setup.Elements.ServerServiceAction().ExecuteAfter(null, true, bw));
+        System.Threading.Thread.Sleep(1000);
+        Assert.Contains("!Сервис VelraTroService не установлен", messages);
+        Assert.Contains("!Сервис AlnezaRestartService не установлен", messages);
+    }
+
     [Fact]
     public void UninstallRemovesWhatTheInstallPutThere()
     {

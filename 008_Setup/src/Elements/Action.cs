@@ -130,6 +130,8 @@ namespace Setup.Elements
                 ProcessStartInfo startInfo = new ProcessStartInfo(envDir + @"\Microsoft.NET\Framework\v4.0.30319\installutil.exe", cmd);
                 startInfo.RedirectStandardOutput = true;
                 startInfo.UseShellExecute = false;
+                try
+                {
                 Process proc = Process.Start(startInfo);
                 String result = proc.StandardOutput.ReadToEnd();
                 var enc1 = proc.StandardOutput.CurrentEncoding;
@@ -139,6 +141,12 @@ namespace Setup.Elements
                 var st = enc2.GetString(buf);
                 LogManager.AddLine(st);
                 proc.WaitForExit();
+                }
+                catch (Win32Exception ex)
+                {
+                    // No installutil (any system but Windows): the service is reported as not installed below.
+                    LogManager.AddLine(ex);
+                }
 
                 bExist = false;
 
