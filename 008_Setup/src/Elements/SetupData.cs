@@ -1449,11 +1449,11 @@ namespace Setup.Elements
                 }
 
                 // These files are added whatever DX is set to.
-                // The build's other stand-ins and the packages the programs load.
+                // The build's other stand-ins and the packages the programs (and the setup's copies in Setup) load.
                 foreach (string name in new[] { "QLicense.dll", "Tools.dll", "SampleDesignerHost.dll", "CoolPrintPreview.dll", "Microsoft.Office.Interop.dll", "zxing.dll",
                     "MySqlConnector.dll", "Microsoft.Bcl.AsyncInterfaces.dll", "Microsoft.Extensions.DependencyInjection.Abstractions.dll", "Microsoft.Extensions.Logging.Abstractions.dll",
                     "System.Buffers.dll", "System.Diagnostics.DiagnosticSource.dll", "System.Memory.dll", "System.Numerics.Vectors.dll", "System.Resources.Extensions.dll",
-                    "System.Runtime.CompilerServices.Unsafe.dll", "System.Threading.Tasks.Extensions.dll" })
+                    "System.Runtime.CompilerServices.Unsafe.dll", "System.Threading.Tasks.Extensions.dll", "Microsoft.Deployment.Compression.Cab.dll", "Interop.IWshRuntimeLibrary.dll" })
                     Dx.AddElement(new File() { Id = name, Name = name, Directory = dirSetup, SourceDirectory = AssSetup, Component = CompSetup });
                 Dx.AddElement(new File()
                 {
