@@ -16,7 +16,7 @@ public class BuildTests
 
         var missing = Assert.Throws<FileNotFoundException>(() => SetupRun.Run(bw => new SetupBuilder().Build(bw)));
 
-        Assert.Contains("DevExpress.Data.v15.2.dll", missing.Message);
+        Assert.Contains("VelraTroService.exe", missing.Message);
         Assert.Equal(File.ReadAllBytes(SetupRun.Program + "Database.dll"), File.ReadAllBytes(setupFolder + "SetupData/Database.dll"));
         // The cabinet a server install unpacks holds the same files.
         string unpacked = SetupRun.NewFolder("build-unpacked");
