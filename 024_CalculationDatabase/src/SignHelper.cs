@@ -128,7 +128,7 @@ namespace Calculation.Database
                     case SignDataType.GraphName:
                         return (signResult.SignedGraph as SignGraphRow).Name;
                     case SignDataType.SignerName:
-                        return ((dynamic)signResult.Signer).GetSignCaption();
+                        return ((dynamic)signResult.Signer).SignCaption;
                     case SignDataType.SignerPosition:
                         return ((dynamic)signResult.Signer).Job;
                     case SignDataType.SignDataTime:

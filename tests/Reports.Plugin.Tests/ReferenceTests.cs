@@ -102,7 +102,7 @@ public class ReferenceTests
     }
 
     [Fact]
-    public void ItemLinkedToASignatureOfTheReportsObjectShowsItsSignersPosition()
+    public void ItemsLinkedToASignatureOfTheReportsObjectShowItsSignersPositionAndName()
     {
         Part part = fixture.OpenPart();
         Row employee = (Row)part.FindChapter(Service.GuidHelper.Sotrudnik).CreateObject();
@@ -113,17 +113,21 @@ public class ReferenceTests
         graph.Create();
         Row signer = (Row)part.FindChapter(Service.GuidHelper.Users).CreateObject();
         signer["Job"] = "Директор";
+        signer["SignCaption"] = "И. И. Иванов";
         signer.Create();
         SignHelper.Instance.CreateSign(employee, graph, signer);
 
         var reference = new ReferenceToSign { SignGraphName = "Утверждено", RTSignDataType = QuadeDor.Types.ReferenceToSignDataType.SignerPosition };
         var sign = new SimpleTextItem { Bounds = new System.Drawing.RectangleF(20, 40, 100, 10), Reference = reference };
-        ReportTemplate template = fixture.CreateTemplate("Утверждение", ComplectTests.TableScript, sign, ComplectTests.Table());
+        var name = new SimpleTextItem { Bounds = new System.Drawing.RectangleF(20, 50, 100, 10),
+            Reference = new ReferenceToSign { SignGraphName = "Утверждено", RTSignDataType = QuadeDor.Types.ReferenceToSignDataType.SignerName } };
+        ReportTemplate template = fixture.CreateTemplate("Утверждение", ComplectTests.TableScript, sign, name, ComplectTests.Table());
         var report = (BaseReport)API.GetReport(template.Name);
         report.MainObject = employee;
         var manager = (IReportManager)ServiceManager.Instance.GetService(typeof(IReportManager));
         Dialogs.Run(() => manager.CreateReport(report));
 
-        Assert.Equal("Директор", report.DocumentItem.AllChilds.OfType<SimpleTextItem>().Single(t => t.Reference is ReferenceToSign).Text);
+        var texts = report.DocumentItem.AllChilds.OfType<SimpleTextItem>().Where(t => t.Reference is ReferenceToSign).Select(t => t.Text);
+        Assert.Equal(new[] { "Директор", "И. И. Иванов" }, texts);
     }
 }

@@ -122,7 +122,7 @@ namespace Reports.Plugin
 			else
 			{
 				//если отчёт не был найден в справочнике импортированных отчётов - пробуем его загрузить из БД
-				template = DatabaseHelper.Connector.LoadObject(objectGuid, typeof(ObjectBase), true, null) as ReportTemplate;
+				template = DatabaseHelper.Connector.LoadObject(objectGuid, typeof(ObjectBase), true, Part.ActivePart.FindChapter("ReportsTemplates")) as ReportTemplate;
 				if (template != null)
 				{
 					string errorMsg = null;
