@@ -1520,6 +1520,9 @@ namespace Calculation.Database
         public override void ReadAttributes(XmlReader reader)
         {
             base.ReadAttributes(reader);
+            string val = reader.GetAttribute("VersionId");
+            if (val != null)
+                VersionId = new Guid(val);
         }
 
         public override void ReadElement(XmlReader reader)
@@ -1549,6 +1552,7 @@ namespace Calculation.Database
         public override void WriteAttributes(XmlWriter writer)
         {
             base.WriteAttributes(writer);
+            writer.WriteAttributeString("VersionId", VersionId.ToString());
         }
 
         public override void WriteElements(XmlWriter writer)

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using Calculation;
 using Calculation.Database;
 using Service;
@@ -58,6 +59,32 @@ public class ConfigFileTests
             Run(configurator, "ImportConfig");
             Assert.NotSame(root, configurator.Config.AllChapters);
             Assert.NotNull(configurator.Config.AllChapters.DefaultProps.FindPropertyTemplate("Color"));
+        }
+        finally
+        {
+            configurator.Close();
+            form.Execute(form.FindCommand("Part_Close"));
+        }
+    }
+
+    // The configuration read from an exported file is saved: each chapter comes back with its version id, which the server
+    // checks against its object id.
+    [Fact]
+    public void ImportedConfigurationIsSaved()
+    {
+        ConfiguratorForm configurator = Open();
+        string file = Path.Combine(ApplicationOptions.TempPath, "saved.cfg");
+        try
+        {
+            Dialogs.AnswerFile(file);
+            Run(configurator, "ExportConfig");
+            Dialogs.AnswerFile(file);
+            Run(configurator, "ImportConfig");
+            MainConfigChapter root = configurator.Config.AllChapters;
+            root.Caption = "Импортированная конфигурация";
+            Dialogs.AnswerMessage(DialogResult.No);
+            Run(configurator, "Save");
+            Assert.Equal(root.Caption, ((BaseChapter)DatabaseHelper.Connector.LoadObject(root.Id, typeof(ObjectBase), true, null)).Caption);
         }
         finally
         {
