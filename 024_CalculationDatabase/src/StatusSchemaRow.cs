@@ -33,7 +33,17 @@ namespace Calculation.Database
             // Cached after the first non-empty lookup; a schema with no status links is looked up
             // again on every call.
             if (schemaRows.Count == 0)
+            {
                 schemaRows = this.OwnLinks.FindChapterLinks("Status");
+                // A schema loaded alone (no content) gets its statuses through a cache of its own, which
+                // hands one copy of a status to every link that leads to it.
+                if (ContentObjectRow == null && schemaRows.Count > 0 && schemaRows[0].ChildRow == null)
+                {
+                    ContentObjectRow cache = ContentObjectRow.CreateCache(this);
+                    foreach (BaseLink link in schemaRows)
+                        link.ChildRow = cache.GetForObjectID(link.ChildRowId, link.ChildChapter, true);
+                }
+            }
             return schemaRows;             
         }
 

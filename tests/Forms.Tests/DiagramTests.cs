@@ -89,5 +89,19 @@ public class DiagramTests
         BaseLink link = statuses.SelectMany(r => r.OwnLinks.Cast<BaseLink>()).Single();
         Assert.Contains(link.ChildRowId, statuses.Select(r => r.ObjectId));
         Assert.NotEqual(link.ChildRowId, link.Row.ObjectId);
+
+        // opened again, the schema draws its two statuses at their places and the link between them
+        using (var window = new Form())
+        using (Card card = new Card())
+        {
+            window.Controls.Add(card);
+            window.Show();
+            IxsafenDataDesignerView view = Open(card, (ObjectBase)part.FindChapter("StatusSchema").LoadObject(schema.Id, true));
+            LinkNode[] nodes = view.designer.Document.Elements.OfType<LinkNode>().ToArray();
+            Func<LinkNode, string> name = n => (string)((Row)n.Link.ChildRow)["Status_Name"];
+            Assert.Equal(new[] { "Test.Closed", "Test.Open" }, nodes.Select(name).OrderBy(n => n));
+            Assert.Equal(new PointF(20, 30), nodes.Single(n => name(n) == "Test.Open").Location);
+            Assert.Single(view.designer.Document.Elements.OfType<ArrowLinkElement>());
+        }
     }
 }
