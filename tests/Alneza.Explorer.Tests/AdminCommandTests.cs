@@ -189,4 +189,25 @@ namespace scriptNamespace
         }
         Assert.Equal("Стол письменный", ((Row)chapter.LoadObject(row.ObjectId))["Name"]);
     }
+
+    // The editor's card has the coefficients tab of the edited row, with the part's coefficient chapters.
+    [Fact]
+    public void RowEditorCardShowsTheRowsCoefficients()
+    {
+        var chapter = (ChapterElement)DataSchema.Instance.ActivePart.FindChapter("Izdelie");
+        RowEditorForm editor = Edit(chapter, "Шкаф");
+        try
+        {
+            Calculation.Controls.Card card = Dialogs.All(editor.EditorControl).OfType<Calculation.Controls.Card>().First();
+            // the card's tabs switch views once their window exists (the editor is docked in the main window, which the tests do not show)
+            Assert.NotEqual(IntPtr.Zero, Dialogs.All(card).OfType<TabControl>().First().Handle);
+            card.ShowView(typeof(CoefsObjectView));
+            var tree = Dialogs.All(Assert.IsType<CoefsObjectView>(card.SelectedView)).OfType<Calculation.Controls.KoefTree>().Single();
+            Assert.Same(DataSchema.Instance.ActivePart.Config.KoefChapter, tree.MainChapter);
+        }
+        finally
+        {
+            editor.Close();
+        }
+    }
 }

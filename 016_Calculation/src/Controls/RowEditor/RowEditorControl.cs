@@ -1435,6 +1435,7 @@ namespace Calculation.Controls.RowEditor
 
         public virtual void GetCardViews(GetViews_EventArgs e)
         {
+            e.ViewsTypes.Add(typeof(CoefsObjectView));
         }
         /// <summary>
         /// For any non-empty object set, the status cards show only ContentRowView, which makes
