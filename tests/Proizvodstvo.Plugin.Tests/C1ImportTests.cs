@@ -72,13 +72,14 @@ public class C1ImportTests
         }
         Dialogs.Run(() => window.Import(true));
 
-        Row sb = WaitFor("Sb", "ПФ-101");
-        Assert.Equal("Рама", sb["Name"]);
-        Assert.Equal("Б12", sb["Description"]);
-        Link link = (Link)Assert.Single(sb.OwnLinks);
-        Row det = WaitFor("Det", "ПФ-102");
-        Assert.Equal(det.ObjectId, link.ChildRowId);
-        Assert.Equal("Вал", det["Name"]);
+        // the items are rows of Izdelie, the assembly holding the part
+        Row assemblyRow = WaitFor("Izdelie", "ПФ-101");
+        Assert.Equal("Рама", assemblyRow["Name"]);
+        Assert.Equal("Б12", assemblyRow["Description"]);
+        Link link = (Link)Assert.Single(assemblyRow.OwnLinks);
+        Row partRow = WaitFor("Izdelie", "ПФ-102");
+        Assert.Equal(partRow.ObjectId, link.ChildRowId);
+        Assert.Equal("Вал", partRow["Name"]);
         Assert.Equal(2.0, Convert.ToDouble(link["Kolvo"]));
     }
 
@@ -89,7 +90,7 @@ public class C1ImportTests
         package.MethodName = "ImportFrom1C";
         dynamic part = package.AddChild();
         part.Code = "ПФ-201";
-        part.Name = "Б7 Ось";
+        part.Name = "Б7.01 Ось";
         part.GroupCode = "ПФ";
         string file = Path.Combine(ApplicationOptions.TempPath, "from1c.dobj");
         ((DObject)package).Save(file);
@@ -97,8 +98,8 @@ public class C1ImportTests
         Dialogs.AnswerFile(file);
         Dialogs.Run(() => form.Execute(form.FindCommand("1C_TestImport")));
 
-        Row det = WaitFor("Det", "ПФ-201");
-        Assert.Equal("Ось", det["Name"]);
-        Assert.Equal("Б7", det["Description"]);
+        Row row = WaitFor("Izdelie", "ПФ-201");
+        Assert.Equal("Ось", row["Name"]);
+        Assert.Equal("Б7.01", row["Description"]);
     }
 }
