@@ -72,14 +72,14 @@ public class C1ImportTests
         }
         Dialogs.Run(() => window.Import(true));
 
-        // the items are rows of Izdelie, the assembly holding the part
+        // the items are rows of Izdelie, the assembly holding the part (saved after it)
+        Row partRow = WaitFor("Izdelie", "ПФ-102");
+        Assert.Equal("Вал", partRow["Name"]);
         Row assemblyRow = WaitFor("Izdelie", "ПФ-101");
         Assert.Equal("Рама", assemblyRow["Name"]);
         Assert.Equal("Б12", assemblyRow["Description"]);
         Link link = (Link)Assert.Single(assemblyRow.OwnLinks);
-        Row partRow = WaitFor("Izdelie", "ПФ-102");
         Assert.Equal(partRow.ObjectId, link.ChildRowId);
-        Assert.Equal("Вал", partRow["Name"]);
         Assert.Equal(2.0, Convert.ToDouble(link["Kolvo"]));
     }
 
