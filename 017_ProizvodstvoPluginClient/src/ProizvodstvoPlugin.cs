@@ -46,6 +46,7 @@ namespace Proizvodstvo.Plugin.Client
                 Command cmdimp = ServiceManager.Instance.MainForm.FindCommand("App_Import");
 
                 Command cmd = ServiceManager.Instance.MainForm.AddCommand("PImportSolidworks", "Импорт из Solidworks", null, true, cmdimp.GetMenuButton(), false, null, false, null, this);
+                cmd = ServiceManager.Instance.MainForm.AddCommand("PImportBraverio", "Импорт из Braverio", null, true, cmdimp.GetMenuButton(), false, null, false, null, this);
                 cmd = ServiceManager.Instance.MainForm.AddCommand("PImportConstr", "Импорт конструкторского состава", null, true, cmdimp.GetMenuButton(), false, null, false, null, this);
                 cmd = ServiceManager.Instance.MainForm.AddCommand("PImportTech", "Импорт технологического состава", null, true, cmdimp.GetMenuButton(), false, null, false, null, this);
                 cmd = ServiceManager.Instance.MainForm.AddCommand("PImportIzdelieTech", "Импорт МО", null, false, cmdimp.GetMenuButton(), true, null, false, null, this);
