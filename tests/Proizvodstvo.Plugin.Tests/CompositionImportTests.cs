@@ -35,8 +35,8 @@ public class CompositionImportTests : IDisposable
             AlnezaClient.OpenPart(previous.Id);
     }
 
-    // The row of the chapter with the description, once the import (a task) has linked it to its children.
-    private static Row Linked(string chapter, string description)
+    // The row of the chapter with the value, once the import (a task) has linked it to its children.
+    private static Row Linked(string chapter, string description, string property = "Description")
     {
         Row row = null;
         DateTime deadline = DateTime.Now.AddSeconds(120);
@@ -44,7 +44,7 @@ public class CompositionImportTests : IDisposable
         {
             Application.DoEvents();
             Thread.Sleep(200);
-            row = Query.Create("SELECT * FROM " + chapter + " WHERE Description = ?", ObjectType.Object, description).LoadRows().FirstOrDefault() as Row;
+            row = Query.Create("SELECT * FROM " + chapter + " WHERE " + property + " = ?", ObjectType.Object, description).LoadRows().FirstOrDefault() as Row;
             if (row != null)
                 row = DataSchema.Instance.ActivePart.FindChapter(chapter).LoadObject(row.Id, true, ObjectType.Real) as Row;
         }
@@ -147,9 +147,9 @@ public class CompositionImportTests : IDisposable
         Dialogs.Run(() => form.Execute(form.FindCommand("PImportTech")));
 
         Row item = Linked("Det", "Д-401");
-        Row marshrut = (Row)((Link)Assert.Single(item.OwnLinks)).ChildRow;
-        Assert.Equal("ТМ-401", marshrut["Code"]);
-        Assert.Equal(item.ObjectId, ((Row)marshrut["Izdelie"]).ObjectId);
+        Row marshrut = Linked("TechMarshrut", "ТМ-401", "Code");
+        Assert.Equal(marshrut.ObjectId, ((Link)Assert.Single(item.OwnLinks)).ChildRowId);
+        Assert.Equal(item.ObjectId, ((ObjectBase)marshrut["Izdelie"])?.ObjectId);
         Row operation = (Row)((Link)Assert.Single(marshrut.OwnLinks)).ChildRow;
         Assert.Equal("Токарная", ((Row)operation["OperType"])["Name"]);
         Row norma = (Row)((Link)Assert.Single(operation.OwnLinks)).ChildRow;

@@ -235,7 +235,11 @@ namespace Proizvodstvo.Plugin.Client.Import
 			SetValue(baseRow, "Name", name);
 			SetValue(baseRow, "NomerVersion", version);
 
-			baseRow.Save(false);
+			// A new route is created taken for change, as a found one is checked out above: the import checks it in.
+			if (baseRow.IsNew)
+				baseRow.Create(true);
+			else
+				baseRow.Save(false);
 			row = baseRow;
 
 			return row;
