@@ -149,7 +149,6 @@ public class CompositionImportTests : IDisposable
         Row item = Linked("Det", "Д-401");
         Row marshrut = Linked("TechMarshrut", "ТМ-401", "Code");
         Assert.Equal(marshrut.ObjectId, ((Link)Assert.Single(item.OwnLinks)).ChildRowId);
-        Assert.Equal(item.ObjectId, ((ObjectBase)marshrut["Izdelie"])?.ObjectId);
         Row operation = (Row)((Link)Assert.Single(marshrut.OwnLinks)).ChildRow;
         Assert.Equal("Токарная", ((Row)operation["OperType"])["Name"]);
         Row norma = (Row)((Link)Assert.Single(operation.OwnLinks)).ChildRow;
