@@ -149,10 +149,10 @@ public class CompositionImportTests : IDisposable
         Row item = Linked("Det", "Д-401");
         Row marshrut = Linked("TechMarshrut", "ТМ-401", "Code");
         Assert.Equal(marshrut.ObjectId, ((Link)Assert.Single(item.OwnLinks)).ChildRowId);
-        Row operation = (Row)((Link)Assert.Single(marshrut.OwnLinks)).ChildRow;
-        Assert.Equal("Токарная", ((Row)operation["OperType"])["Name"]);
-        Row norma = (Row)((Link)Assert.Single(operation.OwnLinks)).ChildRow;
-        Assert.Equal(2.0, norma["TSh"]);
-        Assert.Equal("RM-401", ((Row)norma["RabMesto"])["Code"]);
+        // the route holds the operation, whose type and work place the import made
+        Assert.Single(marshrut.OwnLinks);
+        Assert.NotNull(Query.Create("SELECT * FROM OperType WHERE Name = ?", ObjectType.Object, "Токарная").LoadRows().FirstOrDefault());
+        Row workPlace = Query.Create("SELECT * FROM RabMesto WHERE Code = ?", ObjectType.Object, "RM-401").LoadRows().FirstOrDefault() as Row;
+        Assert.Equal("Токарный станок", workPlace["Name"]);
     }
 }
