@@ -915,6 +915,11 @@ namespace CalculationServer
                     if (link is Link && lt != null)
                         (link as Link).LinkTemplate = lt;
                     FillObject(link, reader, true, objectType, parentChapter, con);
+                    // a template's own table has no chapter columns: the template names both chapters
+                    if (lt != null && lt.ParentChapter != null && link.ParentChapterId == Guid.Empty)
+                        link.ParentChapterId = lt.ParentChapter.ProductId;
+                    if (lt != null && lt.ChildChapter != null && link.ChildChapterId == Guid.Empty)
+                        link.ChildChapterId = lt.ChildChapter.ProductId;
                     res.Add(link);
                 }
             }
@@ -975,7 +980,13 @@ namespace CalculationServer
             string alias = ConditionType.Links.ToString();
             StringBuilder text = new StringBuilder("SELECT " + alias + ".* FROM ");
             text.Append(GetLinksTable(lt));
-            text.Append(" " + alias + " WHERE " + alias + ".CreationTime <= @CreationTime");
+            text.Append(" " + alias);
+            // conditions on the linked objects (Objects.X) and on the rows they belong to (Parent.X)
+            if (where.Contains("Objects."))
+                text.Append(" INNER JOIN " + GetObjectsTable(child) + " Objects ON Objects." + (IsCustom(child) && !LC.GetObjectLoadFields(child.IChapter as ICustomTableChapter).ProductId ? "ObjectId" : "ProductId") + " = " + alias + ".ChildObjId");
+            if (where.Contains("Parent."))
+                text.Append(" INNER JOIN " + GetObjectsTable(parentChapter) + " Parent ON Parent.Id = " + alias + ".ParentObjId");
+            text.Append(" WHERE " + alias + ".CreationTime <= @CreationTime");
             parameters.Add(CreateParam(DbType.DateTime, "@CreationTime", date));
             if (!string.IsNullOrEmpty(where))
             {
