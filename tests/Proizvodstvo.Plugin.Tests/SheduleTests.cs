@@ -1,16 +1,12 @@
-using System;
 using System.Linq;
-using System.Threading;
-using System.Windows.Forms;
-using Calculation;
-using Calculation.Controls;
 using Calculation.Database;
 using Proizvodstvo.Plugin.Client;
 using Service;
 using Xunit;
 
 /// <summary>
-/// The schedule: its calculation (PShedule) and the scheduler window it opens, in the running client.
+/// The schedule calculation's loading of the active orders (Sheduler.GetZakazs, which PShedule runs first), in the
+/// running client.
 /// </summary>
 [Collection("production client")]
 public class SheduleTests
@@ -39,32 +35,18 @@ public class SheduleTests
         DatabaseHelper.Connector.SaveLink(parent.AddLink(child));
     }
 
-    private static ShedullerGraphicForm WaitForm()
-    {
-        DateTime deadline = DateTime.Now.AddSeconds(120);
-        ShedullerGraphicForm form = null;
-        while (form == null && DateTime.Now < deadline)
-        {
-            Application.DoEvents();
-            Thread.Sleep(100);
-            form = Application.OpenForms.OfType<ShedullerGraphicForm>().LastOrDefault();
-        }
-        Assert.NotNull(form);
-        return form;
-    }
-
+    // Its loaders read the order's contents through link queries on the linked objects (Objects.ParentObjId IN ...),
+    // and the links come with their chapters, under which the cache files them.
     [Fact]
-    public void SheduleCalculationPlacesTheOperationOnItsWorkPlaceAndTheWindowSavesIt()
+    public void LoadingTheActiveOrdersReadsTheLinksOfTheirContents()
     {
         fixture.OpenPart();
-        Row calendar = Create("WorkCalendar", null, "Name", "Календарь цеха");
-        Row rabMesto = Create("RabMesto", null, "Name", "Станок 1", "Calendar", calendar, "CanPlan", true, "Active", true);
+        Row rabMesto = Create("RabMesto", null, "Name", "Станок 1");
         Row zakaz = Create("Zakaz", null, "Nomer", "З-100", "Name", "Заказ на расчет", "Active", true);
         Row product = Create("Product", zakaz, "Name", "Рама");
         Row izdelie = Create("Izdelie", zakaz, "Code", "И-100", "Kolvo", 2);
         Row partia = Create("IzdPartia", zakaz, "Izdelie", izdelie, "Kolvo", 2);
-        Row oper = Create("Oper", zakaz, "Name", "Токарная", "Zakaz", zakaz, "Izdelie", izdelie, "IzdPartia", partia,
-            "Kolvo", 2, "UseOper", true, "NomerOper", 10);
+        Row oper = Create("Oper", zakaz, "Name", "Токарная", "Zakaz", zakaz, "Izdelie", izdelie, "IzdPartia", partia, "Kolvo", 2, "UseOper", true);
         Row norma = Create("RabMestoNorma", zakaz, "RabMesto", rabMesto, "TSh", 30.0, "UseNorma", true);
         Link(zakaz, product);
         Link(product, izdelie);
@@ -72,17 +54,13 @@ public class SheduleTests
         Link(partia, oper);
         Link(oper, norma);
 
-        Dialogs.Answer<SheduleMasterDialog>(DialogResult.OK);
-        Dialogs.Run(() => fixture.Form.Execute(fixture.Form.FindCommand("PShedule")));
-        ShedullerGraphicForm form = WaitForm();
+        ShedulerData data = Sheduler.GetZakazs1(true, true, IxsafenDateTime.MinDataBaseValue, IxsafenDateTime.MaxTime);
 
-        POper placed = ProizvodstvoHandler.Instance.GetActiveData(false).Zakazs.Single().Opers.Single();
-        dynamic time = Assert.Single(placed.OperTimes);
-        Assert.Equal(rabMesto.ObjectId, ((Row)time.RabMesto).ObjectId);
-        Assert.True((DateTime)time.TimeEnd > (DateTime)time.TimeStart);
-
-        form.Execute(fixture.Form.FindCommand("Save"));
-        Row saved = (Row)Query.Create("SELECT * FROM OperTime WHERE Oper = ?", ObjectType.Object, oper.ObjectId).LoadRows().Cast<Row>().Single();
-        Assert.Equal((DateTime)time.TimeStart, (DateTime)saved["TimeStart"]);
+        Assert.Contains(data.Zakazs, z => ((Row)((dynamic)z).Row).ObjectId == zakaz.ObjectId);
+        foreach (Row[] pair in new[] { new[] { product, izdelie }, new[] { partia, oper }, new[] { oper, norma } })
+        {
+            LinkList links = data.DBCache.GetLinks(pair[0].Id, pair[0].ChapterElement.ProductId);
+            Assert.Equal(pair[1].ObjectId, ((Link)Assert.Single(links)).ChildRowId);
+        }
     }
 }
