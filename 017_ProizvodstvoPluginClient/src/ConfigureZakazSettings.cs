@@ -7,18 +7,14 @@ namespace Proizvodstvo.Plugin.Client
         [DisplayName("Пересоздать партии")]
         public bool RecreatePartias
         {
-            // The getter always returns false, whatever was last assigned; the setter stores into
-            // recreatePartias, which this class never reads.
-            get { return false; }
+            get { return recreatePartias; }
             set { recreatePartias = value; }
         }
 
         [DisplayName("Обновить количество в партиях")]
         public bool RecreatePartiasKolvo
         {
-            // The getter always returns true, whatever was last assigned, so the false default of
-            // recreatePartiasKolvo never shows through.
-            get { return true; }
+            get { return recreatePartiasKolvo; }
             set { recreatePartiasKolvo = value; }
         }
 

@@ -34,6 +34,7 @@ namespace Proizvodstvo.Plugin.Editor
             tree.Object = row as ContentObjectRow;
             Controls.Add(tree);
             tree.Row = row;
+            AddCommand1(PCommands.PEditor_Save, "Сохранить", (System.Drawing.Image)null, false, false, (DevExpress.XtraBars.BarItem)null, true, (DevExpress.XtraBars.BarItem)null, false, (DevExpress.XtraBars.Bar)null, this);
         }
 
         public ShedullerGraphicForm ShedullerGraphicForm { get; set; }

@@ -29,6 +29,17 @@ namespace Proizvodstvo.Plugin.Editor
             ServiceManager.Instance.MainForm.AddDockControl(editor, DockState.Document);
         }
 
+        public override bool CanView(DBObject obj)
+        {
+            if (IsZakaz(obj)) return true;
+            return base.CanView(obj);
+        }
+
+        public override void View(DBObject obj)
+        {
+            Edit(obj);
+        }
+
         private static bool IsZakaz(DBObject obj)
         {
             Row row = obj as Row;
