@@ -975,7 +975,13 @@ namespace CalculationServer
             string alias = ConditionType.Links.ToString();
             StringBuilder text = new StringBuilder("SELECT " + alias + ".* FROM ");
             text.Append(GetLinksTable(lt));
-            text.Append(" " + alias + " WHERE " + alias + ".CreationTime <= @CreationTime");
+            text.Append(" " + alias);
+            // conditions on the links' child rows (Objects) and parent rows (Parent) join their tables
+            if (where != null && where.Contains(ConditionType.Objects + "."))
+                text.Append(" JOIN " + GetObjectsTable(child) + " " + ConditionType.Objects + " ON " + ConditionType.Objects + ".ObjectId = " + alias + ".ChildObjId");
+            if (where != null && where.Contains(ConditionType.Parent + "."))
+                text.Append(" JOIN " + GetObjectsTable(parentChapter) + " " + ConditionType.Parent + " ON " + ConditionType.Parent + ".Id = " + alias + ".ParentObjId");
+            text.Append(" WHERE " + alias + ".CreationTime <= @CreationTime");
             parameters.Add(CreateParam(DbType.DateTime, "@CreationTime", date));
             if (!string.IsNullOrEmpty(where))
             {
