@@ -51,8 +51,6 @@ namespace Proizvodstvo.Plugin.Server
                     string kind = (string)e.Attribute("Kind");
                     if (kind == "Register")
                         created.Add(NewChapter(new RegistrChapter(), part.Config.RegistrChapter, e, part, connector));
-                    else if (kind == "Koef")
-                        created.Add(NewChapter(new KoefSubChapter(), part.Config.KoefChapter, e, part, connector));
                     else if (e.Attribute("Parent") != null)
                         created.Add(NewChapter(new ChapterElement(), find((string)e.Attribute("Parent")), e, part, connector));
                     else
@@ -137,22 +135,6 @@ namespace Proizvodstvo.Plugin.Server
                     scripted.Save();
                     changed = true;
                 }
-            }
-            // the part's coefficients, rows of its coefficient chapters (Kind="Koef"), that the client reads by name
-            foreach (XElement e in root.Elements("Chapter").Where(x => (string)x.Attribute("Kind") == "Koef"))
-            {
-                var chapter = (KoefChapter)part.FindChapter((string)e.Attribute("Type"));
-                var coefs = new CoefList(chapter.ReloadRows(null));
-                foreach (XElement c in e.Elements("Coefficient"))
-                    if (coefs.FindByName((string)c.Attribute("Name")) == null)
-                    {
-                        var coef = (Coefficient)chapter.CreateObject(connector);
-                        coef.Name = (string)c.Attribute("Name");
-                        coef.PropertyTemplate = new PropertyTemplate(coef.Name, (string)c.Attribute("Caption")) { Type = (PropertyType)Enum.Parse(typeof(PropertyType), (string)c.Attribute("Type")) };
-                        coef.Value = coef.PropertyTemplate.GetValue((string)c.Attribute("Value"));
-                        coef.Save();
-                        changed = true;
-                    }
             }
             if (changed || created.Count > 0)
                 ServiceProvider.GetService<IConfigChanged>().ReloadConfig(part.Id);

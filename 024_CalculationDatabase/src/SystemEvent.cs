@@ -5,14 +5,15 @@ namespace Calculation.Database
     public class SystemEvent
     {
         /// <summary>
-        /// Writes an event row into the chapter that matches the result kind; a kind outside the
-        /// three cases leaves ev null and fails at the next line.
+        /// Writes an event row into the chapter that matches the result kind (an event without a
+        /// result goes with the successful ones).
         /// </summary>
         public static void CreateEvent(Row obj,string text, SystemEventResult eventType = SystemEventResult.Ok)
         {
             Row ev = null;
             switch(eventType)
             {
+                case SystemEventResult.None:
                 case SystemEventResult.Ok:
                     ev = Part.GetChapter("SystemEvent_Ok").CreateObject() as Row;
                     break;
