@@ -982,9 +982,9 @@ namespace CalculationServer
             text.Append(GetLinksTable(lt));
             text.Append(" " + alias);
             // conditions on the linked objects (Objects.X) and on the rows they belong to (Parent.X)
-            if (where.Contains("Objects."))
+            if (where != null && where.Contains("Objects."))
                 text.Append(" INNER JOIN " + GetObjectsTable(child) + " Objects ON Objects." + (IsCustom(child) && !LC.GetObjectLoadFields(child.IChapter as ICustomTableChapter).ProductId ? "ObjectId" : "ProductId") + " = " + alias + ".ChildObjId");
-            if (where.Contains("Parent."))
+            if (where != null && where.Contains("Parent."))
                 text.Append(" INNER JOIN " + GetObjectsTable(parentChapter) + " Parent ON Parent.Id = " + alias + ".ParentObjId");
             text.Append(" WHERE " + alias + ".CreationTime <= @CreationTime");
             parameters.Add(CreateParam(DbType.DateTime, "@CreationTime", date));
