@@ -64,14 +64,14 @@ namespace Proizvodstvo.Plugin.Client.WorkerTabel
                             if (r.Smena2Worker != null)
                                 ((dynamic)Objects.TabelRow).SetToTabel(r.RabMesto, r.Smena2Worker, r.Date, 1);
                             else
-                                ((dynamic)Objects.TabelRow).RemoveFromTabel(r.RabMesto, r.Smena2Worker, r.Date, 0);
+                                ((dynamic)Objects.TabelRow).RemoveFromTabel(r.RabMesto, r.Smena2Worker, r.Date, 1);
                         }
                         if ((r.Smena3Row == null && r.Smena3Worker != null) || (r.Smena3Row != null && r.Smena3Worker != r.Smena3Row.Worker))
                         {
                             if (r.Smena3Worker != null)
                                 ((dynamic)Objects.TabelRow).SetToTabel(r.RabMesto, r.Smena3Worker, r.Date, 2);
                             else
-                                ((dynamic)Objects.TabelRow).RemoveFromTabel(r.RabMesto, r.Smena3Worker, r.Date, 0);
+                                ((dynamic)Objects.TabelRow).RemoveFromTabel(r.RabMesto, r.Smena3Worker, r.Date, 2);
                         }
 
                         // Cleared once the assignments are written, so a later Save skips this row
