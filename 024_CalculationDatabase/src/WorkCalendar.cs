@@ -594,17 +594,18 @@ namespace Calculation.Database
             ObjectBase objectBase = null;
             if (id != Guid.Empty) objectBase=connector.LoadObject(id, typeof(ObjectBase),true, row.Part.FindChapter(GuidHelper.WorkCalendar)) as ObjectBase;
             // When the row has no calendar and can be edited, a new calendar object is created,
-            // linked to the row, and saved with the row during a check-out and check-in.
+            // linked to the row, and saved with the row (during a check-out and check-in where its chapter is edited so).
             if (objectBase == null && row.CanEdit())
             {
-                row.CheckOut();
+                bool checkOut = row.EditMode == Calculation.Database.EditMode.CheckOut;
+                if (checkOut) row.CheckOut();
                 objectBase = row.Part.FindChapter(GuidHelper.WorkCalendar).CreateObject();
                 objectBase = connector.CreateRow(objectBase, false);
                 (objectBase as Row)["Name"] = "Календарь для " + row.Caption;
                 connector.SaveRow(objectBase);
                 row["Calendar"] = objectBase;
                 connector.SaveRow(row);
-                row.CheckIn(true);
+                if (checkOut) row.CheckIn(true);
             }
             
             return LoadWorkCalendar(objectBase as Row,cached);

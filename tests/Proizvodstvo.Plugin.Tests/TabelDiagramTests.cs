@@ -77,7 +77,7 @@ public class TabelDiagramTests
     // A click of the element's tool button, then one on the diagram, as the user places it.
     private static BaseElement Place(DiagramEditor editor, string caption, int x, int y)
     {
-        Dialogs.All(editor).OfType<ToolStrip>().Single().Items.Cast<ToolStripItem>().Single(b => b.Text == caption).PerformClick();
+        editor.Controls.OfType<ToolStrip>().Single().Items.Cast<ToolStripItem>().Single(b => b.Text == caption).PerformClick();
         foreach (string name in new[] { "OnMouseDown", "OnMouseUp" })
             typeof(Control).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(editor.Designer, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, y, 0) });
         return editor.Designer.Document.Elements.Cast<BaseElement>().Last();
