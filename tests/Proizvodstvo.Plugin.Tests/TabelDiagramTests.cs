@@ -36,7 +36,8 @@ public class TabelDiagramTests
     private WorkerTabelForm OpenTabel()
     {
         fixture.Form.Execute(fixture.Form.FindCommand("PTabel"));
-        return Application.OpenForms.Cast<Form>().SelectMany(f => Dialogs.All(f)).OfType<WorkerTabelForm>().Last();
+        // the window that opened last manages its commands
+        return (WorkerTabelForm)fixture.Form.FindCommand("WorkerTabel.Save").Manager;
     }
 
     // The day cell of a work place, focused as a click on it focuses it.

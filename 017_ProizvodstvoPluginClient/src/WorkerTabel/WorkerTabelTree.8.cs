@@ -29,6 +29,8 @@ namespace Proizvodstvo.Plugin.Client.WorkerTabel
             foreach (Row rabMesto in RabMesta)
                 calendars[rabMesto] = WorkCalendar.LoadObjectWorkCalendar(rabMesto);
             tabelRows = new Dictionary<Row, Dictionary<DateTime, Row>>();
+            // the sheet's nodes are these rows, not their links
+            ShowLinks = false;
             Date = day.Date;
             LoadMonthItems();
             UpdateZakazTree(false, true);

@@ -448,12 +448,16 @@ namespace DevExpress.XtraTreeList
             RowInfo ri = ViewInfo.CreateRowInfo(node);
             List<string> texts = new List<string>();
             bool first = true;
+            // custom drawing paints on a scratch surface: the stand-in shows the cells as text
+            using (Bitmap surface = new Bitmap(1, 1))
+            using (Graphics graphics = Graphics.FromImage(surface))
             foreach (CellInfo cell in ri.Cells)
             {
                 if (cell.Column == null) continue;
                 AppearanceObject appearance = new AppearanceObject(cell.Column.AppearanceCell);
                 NodeCellStyle?.Invoke(this, new GetCustomNodeCellStyleEventArgs(node, cell.Column, appearance));
-                CustomDrawNodeCellEventArgs e = new CustomDrawNodeCellEventArgs(node, cell.Column, node.GetDisplayText(cell.Column), appearance, null, cell.Bounds);
+                CustomDrawNodeCellEventArgs e = new CustomDrawNodeCellEventArgs(node, cell.Column, node.GetDisplayText(cell.Column), appearance, new DevExpress.Utils.Drawing.GraphicsCache(graphics), cell.Bounds);
+                e.CellValue = node.GetValue(cell.Column);
                 CustomDrawNodeCell?.Invoke(this, e);
                 texts.Add(e.CellText);
                 if (first)
