@@ -43,7 +43,7 @@ public class TabelDiagramTests
     // The day cell of a work place, focused as a click on it focuses it.
     private static Row FocusCell(WorkerTabelTree tree, Row rabMesto, DateTime day)
     {
-        tree.FocusedNode = tree.Nodes.Cast<TreeListNode>().Single(n => rabMesto.Equals(tree.GetDataRecordByNode(n)));
+        tree.FocusedNode = tree.Nodes.Cast<TreeListNode>().Single(n => ((Row)tree.GetDataRecordByNode(n)).ObjectId == rabMesto.ObjectId);
         tree.FocusedColumn = tree.Columns["Day_" + day.Day + ".O"];
         return (Row)tree.CurrentCellValue;
     }
