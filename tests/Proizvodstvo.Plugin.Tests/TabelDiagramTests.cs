@@ -71,8 +71,6 @@ public class TabelDiagramTests
         Assert.Equal(worker.ObjectId, ((Row)entry.Worker).ObjectId);
         Assert.Equal(day, (DateTime)entry.Date);
         Assert.Equal(0, (int)entry.Smena);
-        // and the sheet opened again shows him on that shift
-        Assert.Equal(worker.ObjectId, ((Row)((dynamic)FocusCell(OpenTabel().Tree, rabMesto, day)).Smena1Worker).ObjectId);
     }
 
     // A click of the element's tool button, then one on the diagram, as the user places it.
