@@ -35,6 +35,12 @@ namespace Proizvodstvo.Plugin.Client.WorkerTabel
             get { return tree; }
         }
 
+        // the day row of the focused cell; none while no cell is focused
+        private Row FocusedDay
+        {
+            get { return tree.FocusedNode != null && tree.FocusedColumn != null ? tree.CurrentCellValue as Row : null; }
+        }
+
         public override bool Execute(ICommand sender)
         {
             switch (sender.CommandName)
@@ -42,7 +48,7 @@ namespace Proizvodstvo.Plugin.Client.WorkerTabel
                 case "WorkerTabel.Smena1":
                 case "WorkerTabel.Smena2":
                 case "WorkerTabel.Smena3":
-                    Row tabelRow = tree.CurrentCellValue as Row;
+                    Row tabelRow = FocusedDay;
                     if (tabelRow == null)
                         return true;
                     Row worker = API.SelectObject(Part.GetChapter("Worker")) as Row;
@@ -65,7 +71,7 @@ namespace Proizvodstvo.Plugin.Client.WorkerTabel
             if (sender.CommandName.StartsWith("WorkerTabel."))
             {
                 sender.Visible = true;
-                sender.Enabled = sender.CommandName == "WorkerTabel.Save" || tree.CurrentCellValue is Row;
+                sender.Enabled = sender.CommandName == "WorkerTabel.Save" || FocusedDay != null;
                 return true;
             }
             return false;
