@@ -113,6 +113,17 @@ namespace Proizvodstvo.Plugin.Server
                         changed = true;
                     }
             }
+            // the part's coefficients (found by name; their templates are the Koef chapter's properties)
+            foreach (XElement c in root.Elements("Coefficient"))
+                if (part.Coefficients.FindByName((string)c.Attribute("Name")) == null)
+                {
+                    // the Koef chapter is abstract (CreateObject gives nothing), its rows are made as CreateObject does
+                    var coef = new Coefficient { Part = part, Chapter = part.Config.KoefChapter, Connector = connector };
+                    coef.InitNew();
+                    coef.Name = (string)c.Attribute("Name");
+                    coef.Create();
+                    changed = true;
+                }
             // the database forms and chapter scripts (DataForm rows found by name); a Chapter attribute makes the form
             // that chapter's script
             foreach (XElement f in root.Elements("Form"))

@@ -10,7 +10,7 @@ namespace Calculation.Database
 	/// whose template is the chapter's template of the same name.
 	/// </summary>
 	[Serializable]
-	public class Coefficient : ObjectBaseImp, IType
+	public class Coefficient : ObjectBaseImp, IType, IObject
 	{
 		private string name = "";
 		private Property property;
@@ -133,6 +133,17 @@ namespace Calculation.Database
 		public override string Caption
 		{
 			get { return Name; }
+		}
+
+		// The name is the object's stored data (the ObjectData column), read back when it is loaded.
+		byte[] IObject.GetObject()
+		{
+			return System.Text.Encoding.UTF8.GetBytes(Name);
+		}
+
+		void IObject.SetObject(byte[] obj)
+		{
+			name = System.Text.Encoding.UTF8.GetString(obj);
 		}
 	}
 }
