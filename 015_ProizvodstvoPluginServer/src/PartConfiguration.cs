@@ -62,17 +62,11 @@ namespace Proizvodstvo.Plugin.Server
                 foreach (XElement p in e.Elements("Property"))
                     if (chapter.Properties[(string)p.Attribute("Name")] == null)
                     {
-                        var template = new PropertyTemplate((string)p.Attribute("Name"), (string)p.Attribute("Caption") ?? (string)p.Attribute("Name"));
-                        template.Type = (PropertyType)Enum.Parse(typeof(PropertyType), (string)p.Attribute("Type"));
+                        var template = Template(p);
                         if (p.Attribute("Chapter") != null)
                             template.PropertyChapter = find((string)p.Attribute("Chapter"));
                         chapter.Properties.Add(template);
-                        if (!created.Contains(chapter))
-                        {
-                            chapter.IsChanged = true;
-                            chapter.Save();
-                        }
-                        changed = true;
+                        changed |= SaveUnlessCreated(chapter, created);
                     }
                 // the chapters its rows consist of (their links), with the links' properties
                 foreach (XElement l in e.Elements("Link"))
@@ -82,14 +76,9 @@ namespace Proizvodstvo.Plugin.Server
                         continue;
                     var link = new LinkTemplate(child);
                     foreach (XElement p in l.Elements("Property"))
-                        link.Properties.Add(new PropertyTemplate((string)p.Attribute("Name"), (string)p.Attribute("Caption")) { Type = (PropertyType)Enum.Parse(typeof(PropertyType), (string)p.Attribute("Type")) });
+                        link.Properties.Add(Template(p));
                     chapter.ConsistedChapters.Add(link);
-                    if (!created.Contains(chapter))
-                    {
-                        chapter.IsChanged = true;
-                        chapter.Save();
-                    }
-                    changed = true;
+                    changed |= SaveUnlessCreated(chapter, created);
                 }
             }
             foreach (ChapterElement chapter in created)
@@ -150,6 +139,25 @@ namespace Proizvodstvo.Plugin.Server
             if (changed || created.Count > 0)
                 ServiceProvider.GetService<IConfigChanged>().ReloadConfig(part.Id);
             return changed || created.Count > 0;
+        }
+
+        // a property template from a <Property> element (its caption defaults to its name)
+        private static PropertyTemplate Template(XElement p)
+        {
+            var template = new PropertyTemplate((string)p.Attribute("Name"), (string)p.Attribute("Caption") ?? (string)p.Attribute("Name"));
+            template.Type = (PropertyType)Enum.Parse(typeof(PropertyType), (string)p.Attribute("Type"));
+            return template;
+        }
+
+        // a chapter that exists already is saved at once; a new one is saved when it is created
+        private static bool SaveUnlessCreated(ChapterElement chapter, List<ChapterElement> created)
+        {
+            if (!created.Contains(chapter))
+            {
+                chapter.IsChanged = true;
+                chapter.Save();
+            }
+            return true;
         }
 
         private static void AddMainChapter(MainChapter chapter, Guid productId, Part part, IDatabaseConnector connector)
