@@ -506,6 +506,29 @@ namespace CalculationServer
                 mainForms.Chapters.Add(dialogForms);
                 dialogForms.Create();
             }
+            UpdateSystemForms(p, mainForms);
+        }
+
+        /// <summary>
+        /// Adds to the part's forms the database forms the client opens by name (SystemForms.xml,
+        /// embedded in this program) that the part lacks.
+        /// </summary>
+        private void UpdateSystemForms(Part p, MainFormsChapter mainForms)
+        {
+            System.Xml.Linq.XDocument doc;
+            using (System.IO.Stream stream = GetType().Assembly.GetManifestResourceStream("CalculationServer.SystemForms.xml"))
+                doc = System.Xml.Linq.XDocument.Load(stream);
+            foreach (System.Xml.Linq.XElement f in doc.Root.Elements("Form"))
+            {
+                string name = (string)f.Attribute("Name");
+                if (QueryCommands.GetObjectByCustomProperty("FormName", name, PropertyType.String, p.Id, DataSchema.Instance.Connector) != null)
+                    continue;
+                DataForm form = (DataForm)mainForms.CreateObject(DataSchema.Instance.Connector);
+                form.Name = name;
+                form.DesignScriptBody = System.Text.Encoding.Unicode.GetBytes((string)f.Element("Design"));
+                form.ScriptBody = System.Text.Encoding.Unicode.GetBytes((string)f.Element("Script"));
+                form.Create();
+            }
         }
 
 

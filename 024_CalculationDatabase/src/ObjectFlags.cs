@@ -10,6 +10,7 @@ namespace Calculation.Database
 	{
 		Virtual = 1,
 		IsVirtual = 1,
+		CanBeNull = 1,
 		Deleted = 2,
 		deleted = 2,
 		IsDeleted = 2,
@@ -78,7 +79,6 @@ namespace Calculation.Database
 		InDatabase = 33554432,
 		Exist = 33554432,
 		CancelUpdate = 67108864,
-		CanBeNull = 134217728,
 		SynchSource = 268435456,
 		Wide = 536870912,
 		Unique = 536870912,

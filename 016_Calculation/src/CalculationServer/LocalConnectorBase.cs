@@ -816,7 +816,7 @@ namespace CalculationServer
             List<DbParameter> parameters;
             string text = GetQueryText(query, out chapter, out parameters);
             DbConnection con = GetConnection(query.ObjectType);
-            DataTable dt = ExecuteTable(text, con, parameters);
+            DataTable dt = ExecuteQuery(text, con, parameters);
             return ToRows(ReadObjects(dt, typeof(ObjectBase), query.LoadData, query.ObjectType, chapter, con));
         }
 
@@ -825,7 +825,26 @@ namespace CalculationServer
             BaseChapter chapter;
             List<DbParameter> parameters;
             string text = GetQueryText(query, out chapter, out parameters);
-            return ExecuteTable(text, GetConnection(query.ObjectType), parameters);
+            return ExecuteQuery(text, GetConnection(query.ObjectType), parameters);
+        }
+
+        /// <summary>
+        /// Runs the select of a query that came to the server with its entry in the query log of
+        /// the server (IServerQueryService): text, user, start, end and rows read.
+        /// </summary>
+        private DataTable ExecuteQuery(string text, DbConnection connection, List<DbParameter> parameters)
+        {
+            IServerQueryService log = GetService<IServerQueryService>();
+            if (log == null)
+                return ExecuteTable(text, connection, parameters);
+            QueryLogData data = log.AddQuery();
+            data.Query = text;
+            data.UserId = CurrentUser != null ? CurrentUser.Id : 0;
+            data.Start = IxsafenDateTime.CurrentTime;
+            DataTable dt = ExecuteTable(text, connection, parameters);
+            data.RowsCount = dt.Rows.Count;
+            data.End = IxsafenDateTime.CurrentTime;
+            return dt;
         }
 
         #endregion
@@ -993,7 +1012,7 @@ namespace CalculationServer
                 text.Append(" AND ");
                 text.Append(where);
             }
-            dt = ExecuteTable(text.ToString(), GetConnection(q.ObjectType), parameters);
+            dt = ExecuteQuery(text.ToString(), GetConnection(q.ObjectType), parameters);
             return text.ToString();
         }
 

@@ -1,0 +1,57 @@
+using System.Linq;
+using Calculation.Controls;
+using Calculation.Controls.FormsDesigner.Controls;
+using Calculation.Database;
+using Calculation.Forms;
+using Service;
+using Xunit;
+
+/// <summary>
+/// The administration menu's background tasks (the database form "TasksForm" the server ships) and the server's query log.
+/// </summary>
+[Collection("explorer")]
+public class TaskManagerAndQueryLogTests : ExplorerTestBase
+{
+    public TaskManagerAndQueryLogTests(ExplorerCommandsFixture fixture)
+        : base(fixture)
+    {
+        // as Program.Main sets it: forms are compiled against the assemblies of the program's folder
+        ApplicationOptions.ProgramPath = ClientFixture.Folder.TrimEnd(System.IO.Path.DirectorySeparatorChar) + System.IO.Path.DirectorySeparatorChar;
+    }
+
+    [Fact]
+    public void TaskManagerShowsTheTasksOfThePart()
+    {
+        // a task as its card saves it, in the part's chapter "Tasks"
+        Row task = (Row)DataSchema.Instance.ActivePart.FindChapter(GuidHelper.Tasks).CreateObject();
+        task["Task_Name"] = "Пересчет остатков";
+        task.Create();
+
+        Dialogs.Run(() => form.Execute(form.FindCommand("TaskManager")));
+        TaskManagerForm manager = ServiceManager.Instance.AllDocumentWindows.OfType<TaskManagerForm>().Last();
+        FormObjectGrid grid = Dialogs.All(manager).OfType<FormObjectGrid>().Single();
+        Assert.Contains(grid.RowSource.Cast<TaskRow>(), t => t.Name == "Пересчет остатков");
+        manager.Close();
+    }
+
+    [Fact]
+    public void QueryLogShowsTheQueriesTheServerRan()
+    {
+        BaseChapter employees = DataSchema.Instance.ActivePart.FindChapter(GuidHelper.Sotrudnik);
+        int count = QueryCommands.GetChapterRows(employees, false, false, false).Count;
+
+        Dialogs.Run(() => form.Execute(form.FindCommand("QueryLog")));
+        QueryLogForm log = ServiceManager.Instance.AllDocumentWindows.OfType<QueryLogForm>().Last();
+        var entries = Dialogs.All(log).OfType<IxsafenDataGridView>().Single().RowSource.Cast<object>().ToList();
+        // the select of the query from its FROM on (the employees' own table), by the user who sent it, with the rows it read
+        Assert.Contains(entries, e => ((string)Value(e, "QueryText")).StartsWith("FROM " + DatabaseHelper.GetTableName(employees.IChapter) + " ")
+            && (string)Value(e, "User") == User.CurrentUser.ToString() && System.Convert.ToInt32(Value(e, "RowsCount")) == count);
+        log.Close();
+    }
+
+    // a column of the log's row class, which the log window builds at run time
+    private static object Value(object row, string name)
+    {
+        return row.GetType().GetProperty(name).GetValue(row);
+    }
+}
