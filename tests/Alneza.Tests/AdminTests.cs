@@ -89,8 +89,10 @@ public class AdminTests
     [Fact]
     public void TaskManagerOpens()
     {
+        // as Program.Main sets it: the database form "TasksForm" the window hosts is compiled against the program's folder
+        ApplicationOptions.ProgramPath = ClientFixture.Folder.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
         Run("TaskManager");
-        // the window is a document of the main window (the DB form "TasksForm" it hosts is not in a new database)
+        // the window is a document of the main window
         TaskManagerForm tasks = Assert.Single(ServiceManager.Instance.AllDocumentWindows.OfType<TaskManagerForm>());
         tasks.Close();
     }
