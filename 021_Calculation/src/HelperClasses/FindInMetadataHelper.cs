@@ -130,7 +130,8 @@ namespace Calculation.HelperClasses
                             bool finalResult = hasText;
                             if (hasText && replace)
                                 form.ScriptBody = UTF8Encoding.Unicode.GetBytes(sourse);
-                            sourse = UTF8Encoding.Unicode.GetString(form.ScriptText);
+                            // nothing writes ScriptText but this replace: a form without it has no text there
+                            sourse = form.ScriptText != null ? UTF8Encoding.Unicode.GetString(form.ScriptText) : "";
                             hasText = MainContent_FindText(form, ref sourse, manager, oper);
                             finalResult |= hasText;
                             if (hasText && replace)
