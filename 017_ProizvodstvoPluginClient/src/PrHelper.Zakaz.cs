@@ -24,9 +24,12 @@ namespace Proizvodstvo.Plugin.Client
 		/// </summary>
 		public void ConfigureZakaz(ContentObjectRow zakaz, ConfigureZakazSettings settings)
 		{
-			foreach (Row izdelie in ChildRowsOf(zakaz.BaseRow, "Izdelie"))
+			// the order's items as the schedule reads them: through the links of the order
+			ObjectBaseList izdelia = new ObjectBaseList();
+			new WrapperWorker().GetAllIzdelia(izdelia, new Dictionary<Row, LinkList>(), zakaz.BaseRow as Row);
+			foreach (Row izdelie in izdelia)
 			{
-				List<Row> partias = ChildRowsOf(izdelie, "IzdPartia");
+				List<Row> partias = LinkedRowsOf(izdelie, "IzdPartia");
 				int kolvo = settings.OnePartiaZakaz && settings.Kolvo > 0 ? settings.Kolvo : ((dynamic)izdelie).Kolvo;
 				if (partias.Count > 0 && !settings.RecreatePartias)
 				{
@@ -36,14 +39,23 @@ namespace Proizvodstvo.Plugin.Client
 					continue;
 				}
 				foreach (Row p in partias)
+				{
+					izdelie.RemoveLink(p);
 					p.Delete();
+				}
+				// the batch and its operations lie under the order, linked item -> batch -> operation
 				Row partia = Part.ActivePart.FindChapter("IzdPartia").CreateObject() as Row;
+				partia.ParentObjId = zakaz.BaseRow.Id;
 				((dynamic)partia).Izdelie = izdelie;
 				((dynamic)partia).Kolvo = kolvo;
-				izdelie.AddChildRow(partia);
-				foreach (Row oper in ChildRowsOf(izdelie, "Oper"))
+				izdelie.AddLink(partia);
+				foreach (Row oper in LinkedRowsOf(izdelie, "Oper"))
 					if (((dynamic)oper).IzdPartia == null)
-						partia.AddChildRow(CloneOperToPartia(oper, partia, true));
+					{
+						Row clone = CloneOperToPartia(oper, partia, true);
+						clone.ParentObjId = partia.ParentObjId;
+						partia.AddLink(clone);
+					}
 			}
 			if (ShowMessages)
 				IxsafenMessage.ShowInformation("Заказ " + zakaz.BaseRow.Caption + " сформирован");
@@ -103,6 +115,14 @@ namespace Proizvodstvo.Plugin.Client
 			foreach (Row option in ChildRowsOf(zakaz, "ZakazOptions"))
 				if (option.IsChanged)
 					option.Save(false);
+		}
+
+		static List<Row> LinkedRowsOf(Row row, string chapter)
+		{
+			List<Row> rows = new List<Row>();
+			foreach (Link link in row.OwnLinks.FindChapterLinks(chapter))
+				rows.Add(link.ChildRow as Row);
+			return rows;
 		}
 
 		static Dictionary<Guid, ZakazOptions> GetPlaceOptions(Dictionary<Guid, Dictionary<Guid, ZakazOptions>> options, Row place)

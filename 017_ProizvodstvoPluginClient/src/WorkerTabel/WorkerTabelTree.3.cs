@@ -19,7 +19,7 @@ namespace Proizvodstvo.Plugin.Client.WorkerTabel
             ObjectBaseList tabelRows = Query.Create("SELECT * FROM TabelRow WHERE Date >= ? AND Date <= ?", ObjectType.TabelRow, startDate, endDate).LoadRows();
 
             var tabelRowGroups = from x in tabelRows
-                                 group x by (x as TabelRow).RabMesto into gr
+                                 group x by RabMesta.Cast<Row>().FirstOrDefault(r => ObjectBase.IsEquals(r, (x as TabelRow).RabMesto)) into gr
                                  select new
                                  {
                                      RabMesto = gr.Key,

@@ -89,7 +89,7 @@ namespace Proizvodstvo.Plugin.Client.WorkerTabel
                     foreach (dynamic o in Uchastki)
                     {
                         // Если условие выбора истинно, то добавляем объект в выбранные.
-                        if (o.Podrazd == objSelected)
+                        if (ObjectBase.IsEquals(o.Podrazd, objSelected))
                         {
                             objectsList.Add(o);
                         }
@@ -102,7 +102,7 @@ namespace Proizvodstvo.Plugin.Client.WorkerTabel
                     foreach (dynamic o in RabMesta)
                     {
                         // Если условие выбора истинно, то добавляем объект в выбранные.
-                        if (o.Uchastok == objSelected && (o.InvNomer != "" || ShowEmptyInvNomer))
+                        if (ObjectBase.IsEquals(o.Uchastok, objSelected) && (o.InvNomer != "" || ShowEmptyInvNomer))
                         {
                             objectsList.Add(o);
                         }

@@ -1,0 +1,193 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Alneza.DiagramNet;
+using Calculation.Controls.Dialogs;
+using Calculation.Controls.FormsDesigner.Controls;
+using Calculation.Database;
+using DevExpress.XtraTreeList.Nodes;
+using Proizvodstvo.Plugin.Client.Diagram;
+using Proizvodstvo.Plugin.Client.WorkerTabel;
+using Xunit;
+
+/// <summary>
+/// The batches of a formed order, the timesheet reopened, the journal of visits (VisitorTabel) and the dynamic work place
+/// dropped on a zone of a diagram, in the running client.
+/// </summary>
+[Collection("production client")]
+public class BatchesTimesheetTests
+{
+    private readonly ProductionClientFixture fixture;
+
+    public BatchesTimesheetTests(ProductionClientFixture fixture)
+    {
+        this.fixture = fixture;
+    }
+
+    private static Row Create(Part part, string chapter, params object[] values)
+    {
+        Row row = (Row)part.FindChapter(chapter).CreateObject();
+        for (int i = 0; i < values.Length; i += 2)
+            row[(string)values[i]] = values[i + 1];
+        row.Create();
+        return row;
+    }
+
+    private static void Link(Row parent, Row child)
+    {
+        DatabaseHelper.Connector.SaveLink(parent.AddLink(child));
+    }
+
+    private static LinkList LinksOf(Part part, string chapter, Row row, string childChapter)
+    {
+        Row loaded = (Row)Query.CreateNormal("SELECT * FROM " + chapter + " WHERE ObjectId = ?", row.ObjectId).LoadRows().First;
+        return loaded.OwnLinks.FindChapterLinks(childChapter);
+    }
+
+    // "Сформировать заказы": the item of the order gets its batch with a copy of its operation, both under the order,
+    // saved with the links item -> batch -> operation that the schedule's loader reads.
+    [Fact]
+    public void FormedOrderKeepsItsBatchesWithTheirLinks()
+    {
+        Part part = fixture.OpenPart();
+        Row zakaz = Create(part, "Zakaz", "Nomer", "П-1", "Name", "Заказ с партиями");
+        Row izdelie = (Row)part.FindChapter("Izdelie").CreateObject();
+        izdelie.ParentObjId = zakaz.Id;
+        izdelie["Kolvo"] = 3;
+        izdelie.Create();
+        Row oper = Create(part, "Oper", "Name", "Сварочная", "Izdelie", izdelie, "OperType", Create(part, "OperType", "Type", 1));
+        Link(zakaz, izdelie);
+        Link(izdelie, oper);
+
+        Dialogs.Answer<FormDialog>(DialogResult.OK, d =>
+        {
+            CheckedListBox list = Dialogs.All(d).OfType<CheckedListBox>().Single();
+            list.SetItemChecked(list.Items.IndexOf(list.Items.Cast<ObjectBase>().Single(o => o.ObjectId == zakaz.ObjectId)), true);
+        });
+        Row formed = null;
+        Dialogs.Run(() =>
+        {
+            fixture.Form.Execute(fixture.Form.FindCommand("PCreateZakazs"));
+            for (int i = 0; i < 300 && formed == null; i++, Thread.Sleep(100))
+            {
+                Application.DoEvents();
+                formed = part.FindChapter("SystemEvent_Ok").GetRows().Cast<Row>().FirstOrDefault(r => (string)r["Text"] == "Сформирован заказ " + zakaz.Caption);
+            }
+        });
+        Assert.NotNull(formed);
+
+        Link batchLink = (Link)Assert.Single(LinksOf(part, "Izdelie", izdelie, "IzdPartia"));
+        Row partia = (Row)batchLink.ChildRow;
+        Assert.Equal(3, (int)((dynamic)partia).Kolvo);
+        Assert.Equal(zakaz.Id, partia.ParentObjId);
+        Row clone = (Row)((Link)Assert.Single(LinksOf(part, "IzdPartia", partia, "Oper"))).ChildRow;
+        Assert.Equal(oper.ObjectId, ((Row)((dynamic)clone).ParentOper).ObjectId);
+        Assert.Equal(zakaz.Id, clone.ParentObjId);
+    }
+
+    private WorkerTabelForm OpenTabel()
+    {
+        fixture.Form.Execute(fixture.Form.FindCommand("PTabel"));
+        return (WorkerTabelForm)fixture.Form.FindCommand("WorkerTabel.Save").Manager;
+    }
+
+    private static TreeListNode Node(TreeListNodes nodes, Row row)
+    {
+        foreach (TreeListNode node in nodes)
+        {
+            if (((Row)node.TreeList.GetDataRecordByNode(node)).ObjectId == row.ObjectId)
+                return node;
+            TreeListNode found = Node(node.Nodes, row);
+            if (found != null)
+                return found;
+        }
+        return null;
+    }
+
+    private static Row FocusCell(WorkerTabelTree tree, Row rabMesto, DateTime day)
+    {
+        tree.FocusedNode = Node(tree.Nodes, rabMesto);
+        tree.FocusedColumn = tree.Columns["Day_" + day.Day + ".O"];
+        return (Row)tree.CurrentCellValue;
+    }
+
+    // A shift recorded and saved is shown when the timesheet is opened again (its entries' work places are other
+    // instances than the sheet's).
+    [Fact]
+    public void SavedShiftIsShownWhenTheTimesheetIsReopened()
+    {
+        Part part = fixture.OpenPart();
+        Row rabMesto = Create(part, "RabMesto", "InvNomer", "T-2");
+        Row worker = Create(part, "Worker", "Name", "Петров");
+        DateTime day = DateTime.Today;
+
+        FocusCell(OpenTabel().Tree, rabMesto, day);
+        Dialogs.Answer<SelectChildRowsDialog>(DialogResult.OK, d =>
+        {
+            ListBox list = Dialogs.All(d).OfType<ListBox>().Single();
+            list.SelectedItem = list.Items.Cast<ObjectBase>().Single(o => o.ObjectId == worker.ObjectId);
+        });
+        Dialogs.Run(() => fixture.Form.Execute(fixture.Form.FindCommand("WorkerTabel.Smena2")));
+        Dialogs.Run(() => fixture.Form.Execute(fixture.Form.FindCommand("WorkerTabel.Save")));
+
+        dynamic cell = FocusCell(OpenTabel().Tree, rabMesto, day);
+        Assert.Equal(worker.ObjectId, ((Row)cell.Smena2Worker).ObjectId);
+    }
+
+    // A work place of a section is shown under its section, the section under its department.
+    [Fact]
+    public void WorkPlaceOfASectionIsShownUnderItsDepartment()
+    {
+        Part part = fixture.OpenPart();
+        Row podrazd = Create(part, "Podrazd");
+        Row uchastok = Create(part, "Uchastok", "Podrazd", podrazd);
+        Row rabMesto = Create(part, "RabMesto", "InvNomer", "T-3", "Uchastok", uchastok);
+
+        WorkerTabelTree tree = OpenTabel().Tree;
+
+        TreeListNode node = Node(tree.Nodes, rabMesto);
+        Assert.NotNull(node);
+        Assert.Equal(uchastok.ObjectId, ((Row)tree.GetDataRecordByNode(node.ParentNode)).ObjectId);
+        Assert.Equal(podrazd.ObjectId, ((Row)tree.GetDataRecordByNode(node.ParentNode.ParentNode)).ObjectId);
+    }
+
+    // "Журнал посещений" opens the database form VisitorTabel with the entries of the timesheet.
+    [Fact]
+    public void VisitorTabelShowsTheTimesheetEntries()
+    {
+        Part part = fixture.OpenPart();
+        Row rabMesto = Create(part, "RabMesto", "InvNomer", "T-4");
+        Row entry = Create(part, "TabelRow", "RabMesto", rabMesto, "Date", DateTime.Today, "Smena", 0);
+
+        fixture.Form.Execute(fixture.Form.FindCommand("PVisitorTabel"));
+
+        FormUserControl form = FormUserControl.FindFormUserControls("VisitorTabel").Last();
+        FormObjectGrid grid = Dialogs.All(form).OfType<FormObjectGrid>().Single();
+        Assert.Contains(grid.RowSource.Cast<DBObject>(), r => r.ObjectId == entry.ObjectId);
+    }
+
+    // A dynamic work place dragged onto a zone of a diagram in view mode records its zone in the timesheet, for today
+    // and the current shift.
+    [Fact]
+    public void DynamicWorkPlaceDroppedOnAZoneIsRecordedInTheTimesheet()
+    {
+        Part part = fixture.OpenPart();
+        Row rabMesto = Create(part, "RabMesto", "InvNomer", "T-5");
+        Row rabZone = Create(part, "RabZone", "Name", "Зона сборки");
+        var diagram = new FormDiagram();
+        var zone = new RabZoneDiagramItem(200, 0, 200, 200) { RabZone = rabZone };
+        var item = new DynamicRabMestoDiagramItem(10, 10, 50, 50) { RabMesto = rabMesto };
+        diagram.Document.AddElement(zone);
+        diagram.Document.AddElement(item);
+
+        Designer designer = diagram.Controls.OfType<Designer>().Single();
+        foreach (var step in new[] { Tuple.Create("OnMouseDown", 30), Tuple.Create("OnMouseMove", 250), Tuple.Create("OnMouseUp", 250) })
+            typeof(Control).GetMethod(step.Item1, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(designer, new object[] { new MouseEventArgs(MouseButtons.Left, 1, step.Item2, 30, 0) });
+
+        dynamic recorded = Assert.Single(Query.CreateNormal("SELECT * FROM TabelRow WHERE RabMesto = ?", rabMesto.ObjectId).LoadRows().Cast<Row>());
+        Assert.Equal(rabZone.ObjectId, ((Row)recorded.RabZone).ObjectId);
+        Assert.Equal(DateTime.Today, (DateTime)recorded.Date);
+    }
+}
