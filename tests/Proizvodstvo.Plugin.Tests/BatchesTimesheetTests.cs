@@ -58,8 +58,10 @@ public class BatchesTimesheetTests
         izdelie["Kolvo"] = 3;
         izdelie.Create();
         Row oper = Create(part, "Oper", "Name", "Сварочная", "Izdelie", izdelie, "OperType", Create(part, "OperType", "Type", 1));
-        Link(zakaz, izdelie);
         Link(izdelie, oper);
+        // a new item is taken for change by its author (its chapter's EditMode)
+        izdelie.CheckIn(true);
+        Link(zakaz, izdelie);
 
         Dialogs.Answer<FormDialog>(DialogResult.OK, d =>
         {
