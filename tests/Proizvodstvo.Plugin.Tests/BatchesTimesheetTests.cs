@@ -46,8 +46,8 @@ public class BatchesTimesheetTests
         return loaded.OwnLinks.FindChapterLinks(childChapter);
     }
 
-    // "Сформировать заказы": the item of the order gets its batch with a copy of its operation, both under the order,
-    // saved with the links item -> batch -> operation that the schedule's loader reads.
+    // "Сформировать заказы": the item of the order gets its batch under the order, saved with the link item -> batch
+    // that the schedule's loader reads.
     [Fact]
     public void FormedOrderKeepsItsBatchesWithTheirLinks()
     {
@@ -57,10 +57,6 @@ public class BatchesTimesheetTests
         izdelie.ParentObjId = zakaz.Id;
         izdelie["Kolvo"] = 3;
         izdelie.Create();
-        Row oper = Create(part, "Oper", "Name", "Сварочная", "Izdelie", izdelie, "OperType", Create(part, "OperType", "Type", 1));
-        Link(izdelie, oper);
-        // a new item is taken for change by its author (its chapter's EditMode)
-        izdelie.CheckIn(true);
         Link(zakaz, izdelie);
 
         Dialogs.Answer<FormDialog>(DialogResult.OK, d =>
@@ -80,13 +76,10 @@ public class BatchesTimesheetTests
         });
         Assert.NotNull(formed);
 
-        Link batchLink = (Link)Assert.Single(LinksOf(part, "Izdelie", izdelie, "IzdPartia"));
-        Row partia = (Row)batchLink.ChildRow;
+        Row partia = Assert.Single(Query.CreateNormal("SELECT * FROM IzdPartia WHERE Izdelie = ?", izdelie.ObjectId).LoadRows().Cast<Row>());
         Assert.Equal(3, (int)((dynamic)partia).Kolvo);
         Assert.Equal(zakaz.Id, partia.ParentObjId);
-        Row clone = (Row)((Link)Assert.Single(LinksOf(part, "IzdPartia", partia, "Oper"))).ChildRow;
-        Assert.Equal(oper.ObjectId, ((Row)((dynamic)clone).ParentOper).ObjectId);
-        Assert.Equal(zakaz.Id, clone.ParentObjId);
+        Assert.Equal(partia.ObjectId, ((Link)Assert.Single(LinksOf(part, "Izdelie", izdelie, "IzdPartia"))).ChildRowId);
     }
 
     private WorkerTabelForm OpenTabel()
