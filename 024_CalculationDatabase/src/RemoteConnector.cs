@@ -968,8 +968,16 @@ namespace Calculation.Database
             q.Update();
             if (LocalAccess)
                 return ExecuteWaitLocal<LinkList>(() => { return Local.LoadLinks(q, date); });
-            else
-                return ExecuteWait<LinkList>(() => { return server.LoadLinks(q, date, ConnectionGuid).Values as LinkList; }, 10 * 60 * 1000);
+            LinkList links = ExecuteWait<LinkList>(() => { return server.LoadLinks(q, date, ConnectionGuid).Values as LinkList; }, 10 * 60 * 1000);
+            // the links' child rows come in the list's DataCache
+            if (links != null && links.DataCache != null)
+                foreach (BaseLink link in links)
+                {
+                    DBObject row;
+                    if (links.DataCache.IdObjDict.TryGetValue(link.ChildRowId, out row))
+                        link.ChildRow = row as ObjectBase;
+                }
+            return links;
         }
 
         public DataTable LoadLinksData(Query q, DateTime date)

@@ -1,4 +1,6 @@
 using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
 using Calculation.Database;
 using Proizvodstvo.Plugin.Client;
 using Service;
@@ -35,16 +37,14 @@ public class SheduleTests
         DatabaseHelper.Connector.SaveLink(parent.AddLink(child));
     }
 
-    // Its loaders read the order's contents through link queries on the linked objects (Objects.ParentObjId IN ...),
-    // and the links come with their chapters, under which the cache files them.
-    [Fact]
-    public void LoadingTheActiveOrdersReadsTheLinksOfTheirContents()
+    // An active order with one item, its batch and one operation with its norm on a work place: order, product, item,
+    // batch, operation, norm, work place.
+    private static Row[] Order(string nomer)
     {
-        fixture.OpenPart();
-        Row rabMesto = Create("RabMesto", null, "Name", "Станок 1");
-        Row zakaz = Create("Zakaz", null, "Nomer", "З-100", "Name", "Заказ на расчет", "Active", true);
+        Row rabMesto = Create("RabMesto", null, "Name", "Станок " + nomer);
+        Row zakaz = Create("Zakaz", null, "Nomer", nomer, "Name", "Заказ на расчет", "Active", true);
         Row product = Create("Product", zakaz, "Name", "Рама");
-        Row izdelie = Create("Izdelie", zakaz, "Code", "И-100", "Kolvo", 2);
+        Row izdelie = Create("Izdelie", zakaz, "Code", "И-" + nomer, "Kolvo", 2);
         Row partia = Create("IzdPartia", zakaz, "Izdelie", izdelie, "Kolvo", 2);
         Row oper = Create("Oper", zakaz, "Name", "Токарная", "Zakaz", zakaz, "Izdelie", izdelie, "IzdPartia", partia, "Kolvo", 2, "UseOper", true);
         Row norma = Create("RabMestoNorma", zakaz, "RabMesto", rabMesto, "TSh", 30.0, "UseNorma", true);
@@ -53,6 +53,17 @@ public class SheduleTests
         Link(izdelie, partia);
         Link(partia, oper);
         Link(oper, norma);
+        return new[] { zakaz, product, izdelie, partia, oper, norma, rabMesto };
+    }
+
+    // Its loaders read the order's contents through link queries on the linked objects (Objects.ParentObjId IN ...),
+    // and the links come with their chapters, under which the cache files them.
+    [Fact]
+    public void LoadingTheActiveOrdersReadsTheLinksOfTheirContents()
+    {
+        fixture.OpenPart();
+        Row[] rows = Order("З-100");
+        Row zakaz = rows[0], product = rows[1], izdelie = rows[2], partia = rows[3], oper = rows[4], norma = rows[5];
 
         ShedulerData data = Sheduler.GetZakazs1(true, true, IxsafenDateTime.MinDataBaseValue, IxsafenDateTime.MaxTime);
 
@@ -62,5 +73,42 @@ public class SheduleTests
             LinkList links = data.DBCache.GetLinks(pair[0].Id, pair[0].ChapterElement.ProductId);
             Assert.Equal(pair[1].ObjectId, ((Link)Assert.Single(links)).ChildRowId);
         }
+    }
+
+    // The link query brings the links' child rows with it (Query.LoadChilds), across the remoting trip.
+    [Fact]
+    public void LinkQueryBringsTheChildRows()
+    {
+        fixture.OpenPart();
+        Row[] rows = Order("З-150");
+        Query q = Query.Create("SELECT * FROM IzdPartia.Oper WHERE Objects.ParentObjId = ?", rows[0].Id);
+        q.LoadParents = false;
+
+        LinkList links = DatabaseHelper.Connector.LoadLinks(q, IxsafenDateTime.MaxTime);
+
+        Assert.Equal(rows[4].ObjectId, ((BaseLink)Assert.Single(links)).ChildRow.ObjectId);
+    }
+
+    // "Расчет расписания" (PShedule): OK in the master dialog, the calculation on the background task, then the chart
+    // with the order's operation placed on its work place.
+    [Fact]
+    public void SheduleCommandPlacesTheOperationsOfTheOrder()
+    {
+        fixture.OpenPart();
+        Row[] rows = Order("З-200");
+        ShedulerData data = null;
+        Dialogs.Answer<SheduleMasterDialog>(DialogResult.OK);
+        Dialogs.Run(() =>
+        {
+            fixture.Form.Execute(fixture.Form.FindCommand("PShedule"));
+            for (int i = 0; i < 600 && data == null; i++, Thread.Sleep(100))
+            {
+                Application.DoEvents();
+                data = ProizvodstvoHandler.Instance.GetActiveData();
+            }
+        });
+
+        PZakaz zakaz = data.Zakazs.Single(z => ((Row)((dynamic)z).Row).ObjectId == rows[0].ObjectId);
+        Assert.Contains(zakaz.Opers.SelectMany(o => o.OperTimes), t => t.RabMestoGuid == rows[6].ObjectId);
     }
 }

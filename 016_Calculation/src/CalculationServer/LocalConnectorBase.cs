@@ -950,7 +950,31 @@ namespace CalculationServer
             string text = GetLinksQueryText(q, date, out lt, out parentChapter, out dt);
             foreach (DBObject obj in ReadLinks(dt, lt, parentChapter, q.ObjectType, GetConnection(q.ObjectType)))
                 res.Add(obj as BaseLink);
+            if (q.LoadChilds)
+                LoadChildRows(res, q.PartId, date, q.ObjectType);
             return res;
+        }
+
+        /// <summary>
+        /// The child rows of the links, set on each link and carried with the list (its DataCache) to a remote client.
+        /// </summary>
+        private void LoadChildRows(LinkList links, int partId, DateTime date, ObjectType objectType)
+        {
+            Part part = Part.FindPart(partId);
+            links.DataCache = new DBObjectListDataCache();
+            foreach (BaseLink link in links)
+            {
+                BaseChapter child = part != null ? part.FindChapter(link.ChildChapterId) : null;
+                ObjectBase row;
+                if (link is Link && (link as Link).LinkTemplate != null && (link as Link).LinkTemplate.LinkTemplateType == LinkTemplateType.ObjectId)
+                    row = LoadObjectInternal(link.ChildRowId, typeof(ObjectBase), true, objectType, child, null) as ObjectBase;
+                else
+                    row = LoadObject(link.ChildRowId, partId, date, true, objectType, child);
+                if (row == null)
+                    continue;
+                links.DataCache.IdObjDict[row.ObjectId] = row;
+                link.ChildRow = row;
+            }
         }
 
         public virtual DataTable LoadLinksData(Query q, DateTime date)
