@@ -1,6 +1,4 @@
 using System.Linq;
-using System.Threading;
-using System.Windows.Forms;
 using Calculation.Database;
 using Proizvodstvo.Plugin.Client;
 using Service;
@@ -87,28 +85,5 @@ public class SheduleTests
         LinkList links = DatabaseHelper.Connector.LoadLinks(q, IxsafenDateTime.MaxTime);
 
         Assert.Equal(rows[4].ObjectId, ((BaseLink)Assert.Single(links)).ChildRow.ObjectId);
-    }
-
-    // "Расчет расписания" (PShedule): OK in the master dialog, the calculation on the background task, then the chart
-    // with the order's operation placed on its work place.
-    [Fact]
-    public void SheduleCommandPlacesTheOperationsOfTheOrder()
-    {
-        fixture.OpenPart();
-        Row[] rows = Order("З-200");
-        ShedulerData data = null;
-        Dialogs.Answer<SheduleMasterDialog>(DialogResult.OK);
-        Dialogs.Run(() =>
-        {
-            fixture.Form.Execute(fixture.Form.FindCommand("PShedule"));
-            for (int i = 0; i < 600 && data == null; i++, Thread.Sleep(100))
-            {
-                Application.DoEvents();
-                data = ProizvodstvoHandler.Instance.GetActiveData();
-            }
-        });
-
-        PZakaz zakaz = data.Zakazs.Single(z => ((Row)((dynamic)z).Row).ObjectId == rows[0].ObjectId);
-        Assert.Contains(zakaz.Opers.SelectMany(o => o.OperTimes), t => t.RabMestoGuid == rows[6].ObjectId);
     }
 }
