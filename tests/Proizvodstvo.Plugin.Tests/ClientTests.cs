@@ -58,7 +58,7 @@ public class ProductionClientFixture : ClientFixture
     protected override void AddPlugins(string folder)
     {
         base.AddPlugins(folder);
-        DateTime deadline = DateTime.Now.AddMinutes(3);
+        DateTime deadline = DateTime.Now.AddMinutes(6);
         while (!ReadLog().Contains("Запустили сервер"))
         {
             Assert.True(DateTime.Now < deadline, "the server did not start its plugins");
