@@ -652,7 +652,8 @@ namespace Proizvodstvo.Plugin.Client
             (ServiceManager.Instance.MainForm as MainForm).AddDockControl(form, DockState.Floating);
             GC.Collect();
             GC.WaitForPendingFinalizers();
-            GC.WaitForFullGCComplete();//т.к. иногда оперативка по несколько Гб раздувается и без этого нормально не отдается.
+            if (Type.GetType("Mono.Runtime") == null) // not implemented under Mono
+                GC.WaitForFullGCComplete();//т.к. иногда оперативка по несколько Гб раздувается и без этого нормально не отдается.
 
             this.task = null;
         }

@@ -1064,7 +1064,8 @@ namespace Proizvodstvo.Plugin.Client
 
             GC.Collect();
             GC.WaitForPendingFinalizers();
-            GC.WaitForFullGCComplete();
+            if (Type.GetType("Mono.Runtime") == null) // not implemented under Mono
+                GC.WaitForFullGCComplete();
         }
 
         #endregion
