@@ -16,7 +16,7 @@ namespace Calculation.Forms
         {
             this.lEvents = new ListBox();
             this.lEvents.Dock = DockStyle.Fill;
-            this.lEvents.MouseDoubleClick += (sender, e) => OnMouseDoubleClick(e);
+            this.lEvents.MouseDoubleClick += (sender, e) => OnMouseDoubleClick(new DevExpress.Utils.MouseEventExtArgs(e.Button, e.Clicks, e.X, e.Y, e.Delta));
             this.Controls.Add(this.lEvents);
             this.ClientSize = new Size(600, 300);
             this.Text = "События";

@@ -1,0 +1,103 @@
+using System;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using Calculation.Controls;
+using Calculation.Database;
+using Calculation.Forms;
+using Calculation.Interfaces;
+using GanttChart;
+using Proizvodstvo.Plugin.Editor;
+using System.Reflection;
+using Proizvodstvo.Plugin.Client;
+using Xunit;
+
+/// <summary>
+/// The scheduler window (POpenChart, ShedullerGraphicForm) of the production client plugin in the running client, and
+/// its commands.
+/// </summary>
+[Collection("production client")]
+public class ChartTests
+{
+    private readonly ProductionClientFixture fixture;
+
+    public ChartTests(ProductionClientFixture fixture)
+    {
+        this.fixture = fixture;
+    }
+
+    // The window opens when its loading task ends (on the main thread).
+    private ShedullerGraphicForm OpenChart(string command)
+    {
+        ShedullerGraphicForm chart = ServiceManager.Instance.AllDocumentWindows.OfType<ShedullerGraphicForm>().FirstOrDefault();
+        if (chart != null)
+            return chart;
+        Dialogs.Run(() =>
+        {
+            fixture.Form.Execute(fixture.Form.FindCommand(command));
+            for (int i = 0; i < 600 && chart == null; i++, Thread.Sleep(100))
+            {
+                Application.DoEvents();
+                chart = ServiceManager.Instance.AllDocumentWindows.OfType<ShedullerGraphicForm>().FirstOrDefault();
+            }
+        });
+        Assert.NotNull(chart);
+        return chart;
+    }
+
+    private void Run(string command)
+    {
+        Dialogs.Run(() => fixture.Form.Execute(fixture.Form.FindCommand(command)));
+    }
+
+    private static GanttChartControl Gantt(ShedullerGraphicForm chart)
+    {
+        return (GanttChartControl)typeof(ShedullerGraphicForm).GetField("ganttChartControl", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(chart);
+    }
+
+    // "Открыть график" opens the window on the chart; its view and display commands act on it.
+    [Fact]
+    public void OpenChartAndItsCommands()
+    {
+        fixture.OpenPart();
+        ShedullerGraphicForm chart = OpenChart("POpenChart");
+        Assert.NotNull(ProizvodstvoHandler.Instance.GetActiveData());
+        Assert.Equal(Mode.Chart, chart.Mode);
+        GanttChartControl gantt = Gantt(chart);
+
+        Run("ShedullerViewChart");
+        Assert.Equal(Mode.Chart, chart.Mode);
+        bool empty = chart.ShowEmptyRabMesta, completed = chart.ShowCompleted;
+        Run("ShedullerShowEmptyRabMesta");
+        Run("ShedullerShowCompleted");
+        Assert.Equal(!empty, gantt.ShowEmptyHeaders);
+        Assert.Equal(!completed, chart.ShowCompleted);
+        gantt.TimeLinePoint = new DateTime(2026, 3, 2, 10, 0, 0);
+        Run("ShedullerSetCurrentTime");
+        Assert.Equal(new DateTime(2026, 3, 2, 10, 0, 0), gantt.CurrentTime);
+    }
+
+    // A double click on an event of the events window whose tag is an order's id, the order being on the open chart,
+    // opens that order in the order editor (the list hands on the mouse data a DevExpress list does).
+    [Fact]
+    public void DoubleClickOnAnOrderEventOpensTheOrder()
+    {
+        Part part = fixture.OpenPart();
+        Row zakaz = (Row)part.FindChapter("Zakaz").CreateObject();
+        zakaz["Nomer"] = "Г-1";
+        zakaz["Active"] = true;
+        zakaz.Create();
+        ShedullerGraphicForm chart = OpenChart("POpenChart");
+        Run("ShedullerReloadData");
+        EventsForm.CreateLogItem(new ImportEvent("Заказ", EventResult.Ok, "", zakaz.ObjectId), true);
+        ListBox list = Dialogs.All(EventsForm.Instance).OfType<ListBox>().Single();
+        list.SelectedIndex = list.Items.Count - 1;
+
+        Dialogs.Run(() => typeof(Control).GetMethod("OnMouseDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance)
+            .Invoke(list, new object[] { new MouseEventArgs(MouseButtons.Left, 2, 1, 1, 0) }));
+
+        // the window that opened last manages its commands
+        PEditorForm editor = Assert.IsType<PEditorForm>(fixture.Form.FindCommand("PEditor_Save").Manager);
+        Assert.Same(chart, editor.ShedullerGraphicForm);
+    }
+}
