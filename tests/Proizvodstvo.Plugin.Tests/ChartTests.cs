@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using Calculation.Controls;
+using Calculation.Controls.FormsDesigner.Controls;
 using Calculation.Database;
 using Calculation.Forms;
 using Calculation.Interfaces;
@@ -26,19 +27,20 @@ public class ChartTests
         this.fixture = fixture;
     }
 
-    // The window opens when its loading task ends (on the main thread).
+    // The window opens when its loading task ends (on the main thread); without a command, an open one is taken.
     private ShedullerGraphicForm OpenChart(string command)
     {
-        ShedullerGraphicForm chart = ServiceManager.Instance.AllDocumentWindows.OfType<ShedullerGraphicForm>().FirstOrDefault();
-        if (chart != null)
-            return chart;
+        var open = ServiceManager.Instance.AllDocumentWindows.OfType<ShedullerGraphicForm>().ToList();
+        if (command == null && open.Count > 0)
+            return open[0];
+        ShedullerGraphicForm chart = null;
         Dialogs.Run(() =>
         {
-            fixture.Form.Execute(fixture.Form.FindCommand(command));
+            fixture.Form.Execute(fixture.Form.FindCommand(command ?? "POpenChart"));
             for (int i = 0; i < 600 && chart == null; i++, Thread.Sleep(100))
             {
                 Application.DoEvents();
-                chart = ServiceManager.Instance.AllDocumentWindows.OfType<ShedullerGraphicForm>().FirstOrDefault();
+                chart = ServiceManager.Instance.AllDocumentWindows.OfType<ShedullerGraphicForm>().FirstOrDefault(f => !open.Contains(f));
             }
         });
         Assert.NotNull(chart);
@@ -60,7 +62,7 @@ public class ChartTests
     public void OpenChartAndItsCommands()
     {
         fixture.OpenPart();
-        ShedullerGraphicForm chart = OpenChart("POpenChart");
+        ShedullerGraphicForm chart = OpenChart(null);
         Assert.NotNull(ProizvodstvoHandler.Instance.GetActiveData());
         Assert.Equal(Mode.Chart, chart.Mode);
         GanttChartControl gantt = Gantt(chart);
@@ -75,6 +77,27 @@ public class ChartTests
         gantt.TimeLinePoint = new DateTime(2026, 3, 2, 10, 0, 0);
         Run("ShedullerSetCurrentTime");
         Assert.Equal(new DateTime(2026, 3, 2, 10, 0, 0), gantt.CurrentTime);
+        // "К дате" asks for the day in the database dialog Sheduller.SelectDay
+        Dialogs.Answer<FormDialog>(DialogResult.OK, d => d.Row["Date"] = new DateTime(2026, 3, 10));
+        Run("ShedullerGoDate");
+    }
+
+    // "Открыть история" asks for the period in the database dialog SelectChartDatesDlg and opens a window on it.
+    [Fact]
+    public void OpenCustomChartTakesThePeriodOfTheDialog()
+    {
+        fixture.OpenPart();
+        Dialogs.Answer<FormDialog>(DialogResult.OK, d =>
+        {
+            d.Row["DateFrom"] = new DateTime(2026, 2, 1);
+            d.Row["DateTo"] = new DateTime(2026, 2, 28);
+        });
+
+        ShedullerGraphicForm chart = OpenChart("POpenCustomChart");
+
+        var data = (ShedulerData)typeof(ShedullerGraphicForm).GetProperty("sd", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(chart);
+        Assert.Equal(new DateTime(2026, 2, 1), data.From);
+        Assert.Equal(new DateTime(2026, 3, 1), data.To);
     }
 
     // A double click on an event of the events window whose tag is an order's id, the order being on the open chart,
@@ -87,7 +110,7 @@ public class ChartTests
         zakaz["Nomer"] = "Г-1";
         zakaz["Active"] = true;
         zakaz.Create();
-        ShedullerGraphicForm chart = OpenChart("POpenChart");
+        ShedullerGraphicForm chart = OpenChart(null);
         Run("ShedullerReloadData");
         EventsForm.CreateLogItem(new ImportEvent("Заказ", EventResult.Ok, "", zakaz.ObjectId), true);
         ListBox list = Dialogs.All(EventsForm.Instance).OfType<ListBox>().Single();
