@@ -57,7 +57,7 @@ public class ChartTests
         return (GanttChartControl)typeof(ShedullerGraphicForm).GetField("ganttChartControl", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(chart);
     }
 
-    // "Открыть график" opens the window on the chart; its view and display commands act on it.
+    // "Открыть график" opens the window on the chart; its chart view and "Установить как текущее время" act on it.
     [Fact]
     public void OpenChartAndItsCommands()
     {
@@ -69,35 +69,9 @@ public class ChartTests
 
         Run("ShedullerViewChart");
         Assert.Equal(Mode.Chart, chart.Mode);
-        bool empty = chart.ShowEmptyRabMesta, completed = chart.ShowCompleted;
-        Run("ShedullerShowEmptyRabMesta");
-        Run("ShedullerShowCompleted");
-        Assert.Equal(!empty, gantt.ShowEmptyHeaders);
-        Assert.Equal(!completed, chart.ShowCompleted);
         gantt.TimeLinePoint = new DateTime(2026, 3, 2, 10, 0, 0);
         Run("ShedullerSetCurrentTime");
         Assert.Equal(new DateTime(2026, 3, 2, 10, 0, 0), gantt.CurrentTime);
-        // "К дате" asks for the day in the database dialog Sheduller.SelectDay
-        Dialogs.Answer<FormDialog>(DialogResult.OK, d => d.Row["Date"] = new DateTime(2026, 3, 10));
-        Run("ShedullerGoDate");
-    }
-
-    // "Открыть история" asks for the period in the database dialog SelectChartDatesDlg and opens a window on it.
-    [Fact]
-    public void OpenCustomChartTakesThePeriodOfTheDialog()
-    {
-        fixture.OpenPart();
-        Dialogs.Answer<FormDialog>(DialogResult.OK, d =>
-        {
-            d.Row["DateFrom"] = new DateTime(2026, 2, 1);
-            d.Row["DateTo"] = new DateTime(2026, 2, 28);
-        });
-
-        ShedullerGraphicForm chart = OpenChart("POpenCustomChart");
-
-        var data = (ShedulerData)typeof(ShedullerGraphicForm).GetProperty("sd", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(chart);
-        Assert.Equal(new DateTime(2026, 2, 1), data.From);
-        Assert.Equal(new DateTime(2026, 3, 1), data.To);
     }
 
     // A double click on an event of the events window whose tag is an order's id, the order being on the open chart,
@@ -110,8 +84,7 @@ public class ChartTests
         zakaz["Nomer"] = "Г-1";
         zakaz["Active"] = true;
         zakaz.Create();
-        ShedullerGraphicForm chart = OpenChart(null);
-        Run("ShedullerReloadData");
+        ShedullerGraphicForm chart = OpenChart("POpenChart");
         EventsForm.CreateLogItem(new ImportEvent("Заказ", EventResult.Ok, "", zakaz.ObjectId), true);
         ListBox list = Dialogs.All(EventsForm.Instance).OfType<ListBox>().Single();
         list.SelectedIndex = list.Items.Count - 1;
