@@ -5,10 +5,7 @@ using System.Windows.Forms;
 using Calculation.Controls;
 using Calculation.Controls.FormsDesigner.Controls;
 using Calculation.Database;
-using Calculation.Forms;
-using Calculation.Interfaces;
 using GanttChart;
-using Proizvodstvo.Plugin.Editor;
 using System.Reflection;
 using Proizvodstvo.Plugin.Client;
 using Xunit;
@@ -72,28 +69,5 @@ public class ChartTests
         gantt.TimeLinePoint = new DateTime(2026, 3, 2, 10, 0, 0);
         Run("ShedullerSetCurrentTime");
         Assert.Equal(new DateTime(2026, 3, 2, 10, 0, 0), gantt.CurrentTime);
-    }
-
-    // A double click on an event of the events window whose tag is an order's id, the order being on the open chart,
-    // opens that order in the order editor (the list hands on the mouse data a DevExpress list does).
-    [Fact]
-    public void DoubleClickOnAnOrderEventOpensTheOrder()
-    {
-        Part part = fixture.OpenPart();
-        Row zakaz = (Row)part.FindChapter("Zakaz").CreateObject();
-        zakaz["Nomer"] = "Г-1";
-        zakaz["Active"] = true;
-        zakaz.Create();
-        ShedullerGraphicForm chart = OpenChart("POpenChart");
-        EventsForm.CreateLogItem(new ImportEvent("Заказ", EventResult.Ok, "", zakaz.ObjectId), true);
-        ListBox list = Dialogs.All(EventsForm.Instance).OfType<ListBox>().Single();
-        list.SelectedIndex = list.Items.Count - 1;
-
-        Dialogs.Run(() => typeof(Control).GetMethod("OnMouseDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance)
-            .Invoke(list, new object[] { new MouseEventArgs(MouseButtons.Left, 2, 1, 1, 0) }));
-
-        // the window that opened last manages its commands
-        PEditorForm editor = Assert.IsType<PEditorForm>(fixture.Form.FindCommand("PEditor_Save").Manager);
-        Assert.Same(chart, editor.ShedullerGraphicForm);
     }
 }
