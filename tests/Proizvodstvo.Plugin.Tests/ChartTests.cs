@@ -1,0 +1,73 @@
+using System;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using Calculation.Controls;
+using Calculation.Controls.FormsDesigner.Controls;
+using Calculation.Database;
+using GanttChart;
+using System.Reflection;
+using Proizvodstvo.Plugin.Client;
+using Xunit;
+
+/// <summary>
+/// The scheduler window (POpenChart, ShedullerGraphicForm) of the production client plugin in the running client, and
+/// its commands.
+/// </summary>
+[Collection("production client")]
+public class ChartTests
+{
+    private readonly ProductionClientFixture fixture;
+
+    public ChartTests(ProductionClientFixture fixture)
+    {
+        this.fixture = fixture;
+    }
+
+    // The window opens when its loading task ends (on the main thread); without a command, an open one is taken.
+    private ShedullerGraphicForm OpenChart(string command)
+    {
+        var open = ServiceManager.Instance.AllDocumentWindows.OfType<ShedullerGraphicForm>().ToList();
+        if (command == null && open.Count > 0)
+            return open[0];
+        ShedullerGraphicForm chart = null;
+        Dialogs.Run(() =>
+        {
+            fixture.Form.Execute(fixture.Form.FindCommand(command ?? "POpenChart"));
+            for (int i = 0; i < 600 && chart == null; i++, Thread.Sleep(100))
+            {
+                Application.DoEvents();
+                chart = ServiceManager.Instance.AllDocumentWindows.OfType<ShedullerGraphicForm>().FirstOrDefault(f => !open.Contains(f));
+            }
+        });
+        Assert.NotNull(chart);
+        return chart;
+    }
+
+    private void Run(string command)
+    {
+        Dialogs.Run(() => fixture.Form.Execute(fixture.Form.FindCommand(command)));
+    }
+
+    private static GanttChartControl Gantt(ShedullerGraphicForm chart)
+    {
+        return (GanttChartControl)typeof(ShedullerGraphicForm).GetField("ganttChartControl", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(chart);
+    }
+
+    // "Открыть график" opens the window on the chart; its chart view and "Установить как текущее время" act on it.
+    [Fact]
+    public void OpenChartAndItsCommands()
+    {
+        fixture.OpenPart();
+        ShedullerGraphicForm chart = OpenChart(null);
+        Assert.NotNull(ProizvodstvoHandler.Instance.GetActiveData());
+        Assert.Equal(Mode.Chart, chart.Mode);
+        GanttChartControl gantt = Gantt(chart);
+
+        Run("ShedullerViewChart");
+        Assert.Equal(Mode.Chart, chart.Mode);
+        gantt.TimeLinePoint = new DateTime(2026, 3, 2, 10, 0, 0);
+        Run("ShedullerSetCurrentTime");
+        Assert.Equal(new DateTime(2026, 3, 2, 10, 0, 0), gantt.CurrentTime);
+    }
+}
