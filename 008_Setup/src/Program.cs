@@ -29,14 +29,7 @@ namespace Setup
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
-            foreach (string arg in args)
-            {
-                string[] propVal = arg.Split(new char[] { '=' }, 2);
-                if (propVal.Length == 2)
-                {
-                    SettingsFile.Default[propVal[0]] = Convert.ChangeType(propVal[1], SettingsFile.Default[propVal[0]].GetType());
-                }
-            }
+            ApplyArguments(args);
             if (args.Contains("u"))
             {
                 new Uninstaller().Uninstall();
@@ -48,7 +41,21 @@ namespace Setup
                 return;
             }
             MainForm.Instance = new MainForm();
+            // Given again: the wizard's start sets its defaults (database type, server name and port) over them.
+            ApplyArguments(args);
             Application.Run(MainForm.Instance);
+        }
+
+        static void ApplyArguments(string[] args)
+        {
+            foreach (string arg in args)
+            {
+                string[] propVal = arg.Split(new char[] { '=' }, 2);
+                if (propVal.Length == 2)
+                {
+                    SettingsFile.Default[propVal[0]] = Convert.ChangeType(propVal[1], SettingsFile.Default[propVal[0]].GetType());
+                }
+            }
         }
     }
 }

@@ -301,8 +301,8 @@ namespace Setup
                 text = text.Replace("[SETUPFOLDER]", SettingsFile.Default.AutoUpdatePath);
 
                 // For MSSQL, database names get an .mdf suffix. An empty recycler name clears its
-                // placeholder. MSACCESS uses fixed file names and no server. For any other type,
-                // the DB placeholders stay in the file.
+                // placeholder. MSACCESS uses fixed file names and no server. For any other type
+                // than these and MySql, the DB placeholders stay in the file.
                 if (SettingsFile.Default.INSTALL_DBTYPE == "MSSQL")
                 {
                     text = text.Replace("[BASE]", SettingsFile.Default.INSTALL_DBBASENAME + ".mdf");
@@ -314,6 +314,15 @@ namespace Setup
                     {
                         text = text.Replace("[RECYCLER]", "");
                     }
+                    text = text.Replace("[SERVER]", SettingsFile.Default.INSTALL_DBSERVER);
+                    text = text.Replace("[DBUser]", SettingsFile.Default.DBUser);
+                    text = text.Replace("[DBPassword]", SettingsFile.Default.DBPassword);
+                }
+                // MySql (MariaDB) takes the database names without an extension.
+                if (SettingsFile.Default.INSTALL_DBTYPE == "MySql")
+                {
+                    text = text.Replace("[BASE]", SettingsFile.Default.INSTALL_DBBASENAME);
+                    text = text.Replace("[RECYCLER]", SettingsFile.Default.INSTALL_DBBASERECYCLERNAME);
                     text = text.Replace("[SERVER]", SettingsFile.Default.INSTALL_DBSERVER);
                     text = text.Replace("[DBUser]", SettingsFile.Default.DBUser);
                     text = text.Replace("[DBPassword]", SettingsFile.Default.DBPassword);
@@ -389,8 +398,8 @@ namespace Setup
                 bw.ReportProgress(0, new SetupProcessTag(newLog.name, SetupProcessTagType.CompletedMessage));
                 newLog.SetProperty("installversion", existLog.GetProperty("installversion"));
             }
-            // installdirectory is recorded only for manual runs, not for automatic updates.
-            if (!SettingsFile.Default.AutomaticUpdate)
+            // installdirectory is recorded by a manual run and by a new install, not by an automatic update.
+            if ((!SettingsFile.Default.AutomaticUpdate) || (SettingsFile.Default.INSTALL_NEW))
             {
                 newLog.SetProperty("installdirectory", Helper.CheckPath(SettingsFile.Default.AutoUpdatePath));
             }

@@ -25,12 +25,13 @@ namespace Setup
             // The import and server code run with the install folder as the current directory; the
             // old value is put back at the end, but only if no step throws.
             Environment.CurrentDirectory = SettingsFile.Default.INSTALLLOCATION;
-            // The server's code finds its settings (VelraTro.exe.config), its row classes and the
-            // install log in the folders the server's own start names.
+            // The server's code finds its settings (VelraTro.exe.config), its row classes, its plugins and
+            // the install log in the folders the server's own start names.
             ApplicationOptions.ProgramPath = SettingsFile.Default.INSTALLLOCATION;
             ApplicationOptions.ProjectPath = ApplicationOptions.ProgramPath + "Project\\";
             ApplicationOptions.DataPath = ApplicationOptions.ProjectPath;
             ApplicationOptions.SetupPath = ApplicationOptions.ProgramPath + "Setup\\";
+            ApplicationOptions.PluginsPath = ApplicationOptions.ProgramPath + "Plugins\\";
 
 
             bw.ReportProgress(0, new SetupProcessTag("CurrentDirectory " + Environment.CurrentDirectory, SetupProcessTagType.CompletedMessage));

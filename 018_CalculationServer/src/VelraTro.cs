@@ -44,6 +44,10 @@ namespace CalculationServer
         public static void Connect(bool setupMode)
         {
             CalculationServerForm.SetupMode = setupMode;
+            // The plugins register their data types before the parts, which may hold chapters of those types, load
+            // (at the server's start and in the setup's database update); once per process.
+            if (CalculationServerForm.Plugins.Count == 0 && System.IO.Directory.Exists(ApplicationOptions.PluginsPath))
+                CalculationServerForm.LoadPlugins();
             DataTypesRegister.RegisterTypes();
             // Controls.dll's services (form and row class builders, connector builder) and the
             // settings branches the server reads (backup, server); registered once per process.

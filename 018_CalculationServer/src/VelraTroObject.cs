@@ -37,9 +37,6 @@ namespace CalculationServer
 
         public void Init()
         {
-            // The plugins register their data types before the parts, which may hold chapters of those types, load.
-            if (System.IO.Directory.Exists(ApplicationOptions.PluginsPath))
-                CalculationServerForm.LoadPlugins();
             VelraTro.Connect(false);
 
             if (ServerServices.Host == null)

@@ -272,6 +272,9 @@ namespace Calculation
                         Directory.CreateDirectory(filepath);
                     if (!string.IsNullOrEmpty(Settings.Default.SetupFolder))
                         ApplicationOptions.SetupPathServer = Settings.Default.SetupFolder + "\\";
+                    // The server the install names (Alneza.exe.config, written by the setup).
+                    ApplicationOptions.Address = Settings.Default.Server;
+                    ApplicationOptions.Port = Settings.Default.Port;
 
                     Application.ThreadException += new System.Threading.ThreadExceptionEventHandler(Application_ThreadException);
                     Thread.CurrentThread.Name = "MainThread";

@@ -30,5 +30,21 @@ namespace Calculation.Properties {
                 this["SetupFolder"] = value;
             }
         }
+
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("localhost")]
+        public string Server {
+            get {
+                return ((string)(this["Server"]));
+            }
+        }
+
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("33000")]
+        public int Port {
+            get {
+                return ((int)(this["Port"]));
+            }
+        }
     }
 }
