@@ -48,6 +48,74 @@ public class InstallTests
     }
 
     /// <summary>
+    /// A new server install writes the server's settings from the setup's template with the database, server and port
+    /// it is given (a MariaDB database is named without an extension).
+    /// </summary>
+    [Fact]
+    public void ServerInstallWritesTheServersSettings()
+    {
+        var doc = new System.Xml.XmlDocument();
+        doc.Load(SetupRun.ServerProgram("server-settings") + "VelraTro.exe.config");
+        Func<string, string> value = name => Calculation.Service.IxsafenSettingProviderHelper.FindValueInXML(doc, "CalculationServer", name);
+
+        Assert.Equal("localhost", value("Server"));
+        Assert.Equal("velratro_setup", value("DatabaseName"));
+        Assert.Equal("velratro_setup_recycler", value("RecycleDatabaseName"));
+        Assert.Equal("36000", value("Port"));
+        Assert.Equal("velratro", value("DatabaseUserName"));
+    }
+
+    /// <summary>
+    /// A silent new client install records the server's setup folder, where the client finds the server's install log.
+    /// </summary>
+    [Fact]
+    public void SilentClientInstallRecordsTheServersSetupFolder()
+    {
+        string setupFolder = SetupRun.BuildSetupData("server-setup");
+        ServerLog();
+        string target = SetupRun.NewFolder("silent-client");
+
+        SetupRun.ClientInstall(setupFolder, target, true);
+
+        Assert.Equal(Helper.CheckPath(setupFolder), new Calculation.Database.SetupLog(target + "Setup/InstallLog.xml").GetProperty("installdirectory"));
+    }
+
+    /// <summary>
+    /// The installed client connects to the server the client install names (its Alneza.exe.config), not to localhost:33000.
+    /// </summary>
+    [Fact]
+    public void InstalledClientConnectsToTheServerTheInstallNames()
+    {
+        SetupRun.ResetDatabases();
+        System.Diagnostics.Process server = SetupRun.StartServer(SetupRun.ServerProgram("client-server"));
+        System.Diagnostics.Process client = null;
+        try
+        {
+            string setupFolder = SetupRun.BuildSetupData("server-setup");
+            ServerLog();
+            File.Copy(SetupRun.Program + "InstallLog.xml", setupFolder + "InstallLog.xml");
+            string target = SetupRun.NewFolder("connected-client");
+            SettingsFile.Default.VelraTro = "127.0.0.1";
+            SettingsFile.Default.VelraTroPort = SetupRun.Port.ToString();
+            SetupRun.ClientInstall(setupFolder, target);
+
+            var start = new System.Diagnostics.ProcessStartInfo("mono", "\"" + target + "Alneza.exe\" /username=Admin \"/password=<default-admin-password>\" /md5=true") { UseShellExecute = false, WorkingDirectory = target };
+            start.EnvironmentVariables["MONO_IOMAP"] = "all";
+            client = System.Diagnostics.Process.Start(start);
+            int users = 0;
+            for (DateTime deadline = DateTime.Now.AddSeconds(120); users == 0 && DateTime.Now < deadline && !client.HasExited; System.Threading.Thread.Sleep(2000))
+                users = Calculation.Service.DObject.Load(new GARVARENCommon.PipeClient().Send(new byte[] { 1 }, "VelraTroClose_" + server.Id, 0)).Childs.Count;
+            Assert.Equal(1, users);
+        }
+        finally
+        {
+            if (client != null && !client.HasExited)
+                client.Kill();
+            server.Kill();
+        }
+    }
+
+    /// <summary>
     /// Without installutil (under Mono) a server install's service step reports its services as not installed, and the
     /// install goes on to its end (the copy of itself that uninstalls it).
     /// </summary>

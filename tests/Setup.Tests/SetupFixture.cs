@@ -69,12 +69,12 @@ public static class SetupRun
     /// A new client install into target from the setup folder of a server, answering the wizard's steps
     /// (default user, simple mode, no auto-update service).
     /// </summary>
-    public static List<string> ClientInstall(string setupFolder, string target)
+    public static List<string> ClientInstall(string setupFolder, string target, bool automatic = false)
     {
         SettingsFile s = SettingsFile.Default;
         s.ClientInstall = true;
         s.INSTALL_NEW = true;
-        s.AutomaticUpdate = false;
+        s.AutomaticUpdate = automatic;
         s.InstallAutoUpdateService = false;
         s.INSTALLLOCATION = target;
         s.AutoUpdatePath = setupFolder;
@@ -87,19 +87,26 @@ public static class SetupRun
     }
 
     /// <summary>
-    /// A server's install folder: the built program with its settings on the test databases and port.
+    /// A server's install folder: the built program with the settings a new install writes from the setup's template
+    /// (VelraTro.exe.Etalon.config), on MariaDB, the test databases and port.
     /// </summary>
     public static string ServerProgram(string name)
     {
         string folder = NewFolder(name);
         foreach (string file in Directory.GetFiles(Program))
             File.Copy(file, folder + Path.GetFileName(file));
-        var doc = new System.Xml.XmlDocument();
-        doc.Load(Path.Combine(Program, "VelraTro.exe.config"));
-        Set(doc, "DatabaseName", "velratro_setup");
-        Set(doc, "RecycleDatabaseName", "velratro_setup_recycler");
-        Set(doc, "Port", Port.ToString());
-        doc.Save(Path.Combine(folder, "VelraTro.exe.config"));
+        File.Copy(folder + "VelraTro.exe.Etalon.config", folder + "VelraTro.exe.config", true);
+        SettingsFile s = SettingsFile.Default;
+        s.ClientInstall = false;
+        s.INSTALL_NEW = true;
+        s.INSTALLLOCATION = folder;
+        s.INSTALL_DBTYPE = "MySql";
+        s.INSTALL_DBSERVER = "localhost";
+        s.INSTALL_DBBASENAME = "velratro_setup";
+        s.INSTALL_DBBASERECYCLERNAME = "velratro_setup_recycler";
+        s.DBUser = "velratro";
+        s.VelraTroPort = Port.ToString();
+        Run(bw => SetupProcess.UpdateConfig(null, bw));
         return folder;
     }
 
@@ -149,11 +156,6 @@ public static class SetupRun
         var connector = new RemoteConnector(null);
         Xunit.Assert.True(connector.Connect("Admin", "<default-admin-password>", true));
         return connector;
-    }
-
-    private static void Set(System.Xml.XmlDocument doc, string name, string value)
-    {
-        Calculation.Service.IxsafenSettingProviderHelper.FindSettingInXML(doc, "CalculationServer", name).SelectSingleNode("value").InnerText = value;
     }
 
     public static void ResetDatabases()
