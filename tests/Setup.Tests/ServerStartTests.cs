@@ -49,7 +49,8 @@ public class ServerStartTests
         try
         {
             RemoteConnector connector = SetupRun.Connect();
-            new Reports.Plugin.Server.ReportsPluginServer().InitPlugin();
+            if (!DataTypes.GetTypes().ContainsValue(typeof(Reports.Plugin.Server.ReportsChapter)))
+                new Reports.Plugin.Server.ReportsPluginServer().InitPlugin();
             DataSchema.Instance.Connector = connector;
             DatabaseHelper.Connector = connector;
             DataSchema.Instance.Load();

@@ -49,7 +49,9 @@ public class UpdateDBTests
         try
         {
             RemoteConnector connector = SetupRun.Connect();
-            new Reports.Plugin.Server.ReportsPluginServer().InitPlugin();
+            // ServerStartTests registers the plugin's types in this process too.
+            if (!DataTypes.GetTypes().ContainsValue(typeof(Reports.Plugin.Server.ReportsChapter)))
+                new Reports.Plugin.Server.ReportsPluginServer().InitPlugin();
             DataSchema.Instance.Connector = DatabaseHelper.Connector = connector;
             DataSchema.Instance.Load();
             Part part = (Part)DataSchema.Instance.Parts.FindById(2);
