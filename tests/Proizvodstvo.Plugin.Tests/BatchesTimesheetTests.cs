@@ -59,21 +59,7 @@ public class BatchesTimesheetTests
         izdelie.Create();
         Link(zakaz, izdelie);
 
-        Dialogs.Answer<FormDialog>(DialogResult.OK, d =>
-        {
-            CheckedListBox list = Dialogs.All(d).OfType<CheckedListBox>().Single();
-            list.SetItemChecked(list.Items.IndexOf(list.Items.Cast<ObjectBase>().Single(o => o.ObjectId == zakaz.ObjectId)), true);
-        });
-        Row formed = null;
-        Dialogs.Run(() =>
-        {
-            fixture.Form.Execute(fixture.Form.FindCommand("PCreateZakazs"));
-            for (int i = 0; i < 300 && formed == null; i++, Thread.Sleep(100))
-            {
-                Application.DoEvents();
-                formed = part.FindChapter("SystemEvent_Ok").GetRows().Cast<Row>().FirstOrDefault(r => (string)r["Text"] == "Сформирован заказ " + zakaz.Caption);
-            }
-        });
+        Row formed = fixture.FormOrder(part, zakaz);
         Assert.NotNull(formed);
 
         Row partia = Assert.Single(Query.CreateNormal("SELECT * FROM IzdPartia WHERE Izdelie = ?", izdelie.ObjectId).LoadRows().Cast<Row>());

@@ -103,6 +103,30 @@ public class ProductionClientFixture : ClientFixture
         return DataSchema.Instance.ActivePart;
     }
 
+    /// <summary>
+    /// "Сформировать заказы" with the order checked in its dialog (FormDialog); the journal event (SystemEvent_Ok) that the
+    /// background task records for it, or null when none came.
+    /// </summary>
+    public Row FormOrder(Part part, Row zakaz)
+    {
+        Dialogs.Answer<Calculation.Controls.FormsDesigner.Controls.FormDialog>(DialogResult.OK, d =>
+        {
+            CheckedListBox list = Dialogs.All(d).OfType<CheckedListBox>().Single();
+            list.SetItemChecked(list.Items.IndexOf(list.Items.Cast<ObjectBase>().Single(o => o.ObjectId == zakaz.ObjectId)), true);
+        });
+        Row formed = null;
+        Dialogs.Run(() =>
+        {
+            Form.Execute(Form.FindCommand("PCreateZakazs"));
+            for (int i = 0; i < 300 && formed == null; i++, System.Threading.Thread.Sleep(100))
+            {
+                Application.DoEvents();
+                formed = part.FindChapter("SystemEvent_Ok").GetRows().Cast<Row>().FirstOrDefault(r => (string)r["Text"] == "Сформирован заказ " + zakaz.Caption);
+            }
+        });
+        return formed;
+    }
+
     private bool reloaded;
 }
 
