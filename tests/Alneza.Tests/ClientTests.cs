@@ -84,6 +84,20 @@ public class ClientTests
         Dialogs.Run(() => new InvalidOperationException("Сбой в окне").Show());
         Assert.Contains("Сбой в окне", text);
         Assert.Equal(DialogResult.OK, pressed);
+
+        // Program.Main reports a failed start (e.g. the auto-updater not found) before the main window exists.
+        ServiceManager manager = ServiceManager.Instance;
+        ServiceManager.Instance = null;
+        Dialogs.Answer<CommonErrorDialog>(DialogResult.OK, d => text = Dialogs.All(d).OfType<TextBox>().Single().Text);
+        try
+        {
+            Dialogs.Run(() => new System.ComponentModel.Win32Exception(2, "Не найден AlnezaAutoUpdater.exe").Show());
+        }
+        finally
+        {
+            ServiceManager.Instance = manager;
+        }
+        Assert.Contains("Не найден AlnezaAutoUpdater.exe", text);
     }
 
     [Fact]

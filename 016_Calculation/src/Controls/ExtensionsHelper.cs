@@ -47,7 +47,7 @@ namespace Calculation.Controls
 		/// </summary>
 		public static void Show(this Exception e, string additionalText = "")
 		{
-			if (ServiceManager.Instance.MainForm.InvokeRequired)
+			if (ServiceManager.Instance?.MainForm?.InvokeRequired == true)
 			{
 				ServiceManager.Instance.MainForm.Invoke(new MethodInvoker(() =>
 				{
@@ -97,7 +97,7 @@ namespace Calculation.Controls
 				else
 				{
 					CommonErrorDialog dlg = new CommonErrorDialog(e, additionalText);
-					dlg.ShowDialog(ServiceManager.Instance.MainForm);
+					dlg.ShowDialog(ServiceManager.Instance?.MainForm);
 				}
 			}
 		}
