@@ -1,0 +1,114 @@
+using System;
+using System.Data;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Calculation.Controls;
+using Calculation.Controls.CommonControls;
+using Calculation.Controls.FormsDesigner.Controls;
+using Calculation.Database;
+using Proizvodstvo.Plugin.Client;
+using Xunit;
+
+/// <summary>
+/// The views of the scheduler window (ShedullerGraphicForm) and the tables and dialogs it opens by name, in the running
+/// client, on an order whose operation is placed on a work place.
+/// </summary>
+[Collection("production client")]
+public class ChartViewsTests
+{
+    private readonly ProductionClientFixture fixture;
+
+    public ChartViewsTests(ProductionClientFixture fixture)
+    {
+        this.fixture = fixture;
+    }
+
+    // An active order with a placed operation (an operation time on its work place, linked to it as the scheduler stores
+    // it) and, in a second batch, an operation in use that nothing places; the window opened on them: order, placed operation, its
+    // time, the other operation, the window.
+    private object[] PlacedOrder(string nomer)
+    {
+        fixture.OpenPart();
+        Row[] rows = SheduleTests.Order(nomer);
+        Row zakaz = rows[0], izdelie = rows[2], partia = rows[3], oper = rows[4], rabMesto = rows[6];
+        Row time = SheduleTests.Create("OperTime", zakaz, "Oper", oper, "RabMesto", rabMesto, "Kolvo", 2,
+            "TimeStart", new DateTime(2026, 3, 2, 8, 0, 0), "TimeEnd", new DateTime(2026, 3, 2, 12, 0, 0));
+        SheduleTests.Link(oper, time);
+        Row partia2 = SheduleTests.Create("IzdPartia", zakaz, "Izdelie", izdelie, "Kolvo", 1);
+        Row other = SheduleTests.Create("Oper", zakaz, "Name", "Фрезерная", "Zakaz", zakaz, "Izdelie", izdelie, "IzdPartia", partia2, "Kolvo", 1, "UseOper", true);
+        SheduleTests.Link(izdelie, partia2);
+        SheduleTests.Link(partia2, other);
+        return new object[] { zakaz, oper, time, other, ChartTests.OpenChart(fixture, "POpenChart") };
+    }
+
+    // The form a command adds as a document (in its application window).
+    private T Document<T>(string command) where T : Control
+    {
+        var open = ServiceManager.Instance.AllDocumentWindows.ToList();
+        ChartTests.Run(fixture, command);
+        var window = ServiceManager.Instance.AllDocumentWindows.Except(open).OfType<AppWindow>().Single();
+        return Assert.IsAssignableFrom<T>(window.Child);
+    }
+
+    // "Табличный вид" shows a row per operation time in the form ShedullerTableView; "Заказ" takes the order picked in
+    // SelectActiveZakazDlg (with "Диаграмма Ганта": the order's chart), and keeps the view when none is picked.
+    [Fact]
+    public void TableAndOrderViews()
+    {
+        object[] placed = PlacedOrder("З-500");
+        Row zakaz = (Row)placed[0], time = (Row)placed[2];
+        var chart = (ShedullerGraphicForm)placed[4];
+
+        ChartTests.Run(fixture, "ShedullerViewTable");
+        Assert.Equal(Mode.Table, chart.Mode);
+        var grid = (FormObjectGrid)typeof(ShedullerGraphicForm).GetField("grid", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(chart);
+        dynamic item = grid.RowSource.Cast<Row>().Single(r => ((Row)((dynamic)r).OperTime).ObjectId == time.ObjectId);
+        Assert.Equal(zakaz.ObjectId, ((Row)item.Zakaz).ObjectId);
+        Assert.Equal(new DateTime(2026, 3, 2, 12, 0, 0), (DateTime)item.TimeEnd);
+
+        Dialogs.Answer<FormDialog>(DialogResult.Cancel);
+        ChartTests.Run(fixture, "ShedullerViewZakaz");
+        Assert.Equal(Mode.Table, chart.Mode);
+
+        Dialogs.Answer<FormDialog>(DialogResult.OK, d =>
+        {
+            ListBox list = Dialogs.All(d).OfType<ListBox>().Single();
+            list.SelectedIndex = list.Items.IndexOf(list.Items.Cast<ObjectBase>().Single(o => o.ObjectId == zakaz.ObjectId));
+            d.Row["GantView"] = true;
+        });
+        ChartTests.Run(fixture, "ShedullerViewZakaz");
+        Assert.Equal(Mode.Zakaz, chart.Mode);
+        Assert.Equal(zakaz.ObjectId, ((Row)((dynamic)chart.ActiveZakaz).Row).ObjectId);
+    }
+
+    // The tables the window opens as documents show its data: the operations to set up, the materials, the load of the
+    // work places, the orders' completion, the operations no time places; "Информация" shows the calculation's options.
+    [Fact]
+    public void TablesAndInfo()
+    {
+        object[] placed = PlacedOrder("З-600");
+        Row zakaz = (Row)placed[0], oper = (Row)placed[1], other = (Row)placed[3];
+
+        var options = Document<FormUserControl>("Sheduller.OperOptions");
+        Assert.Contains(Dialogs.All(options).OfType<FormObjectGrid>().Single().RowSource.Cast<Row>(), r => r.ObjectId == oper.ObjectId);
+
+        var workTime = Document<FormUserControl>("ShedullerWorkTime");
+        DataTable load = (DataTable)Dialogs.All(workTime).OfType<DataGridView>().Single().DataSource;
+        Assert.Equal(4.0, load.Rows.Cast<DataRow>().Single(r => (string)r[0] == "Станок З-600")[1]);
+
+        var compliting = Document<FormUserControl>("ShedullerUchCompliting");
+        DataTable orders = (DataTable)Dialogs.All(compliting).OfType<DataGridView>().Single().DataSource;
+        Assert.Equal(1, orders.Rows.Cast<DataRow>().Single(r => (string)r[0] == zakaz.ToString())[1]);
+
+        var notAffected = Document<FormUserControl>("ShedullerNotAffected");
+        Assert.Contains(Dialogs.All(notAffected).OfType<FormObjectGrid>().Single().RowSource.Cast<Row>(), r => r.ObjectId == other.ObjectId);
+
+        Document<FormUserControl>("Sheduller.Materials");
+
+        string info = null;
+        Dialogs.Answer<FormDialog>(DialogResult.OK, d => info = (string)d.Row["SO"]);
+        ChartTests.Run(fixture, "ShedullerInfo");
+        Assert.False(string.IsNullOrEmpty(info));
+    }
+}
