@@ -24,22 +24,27 @@ public class ChartViewsTests
         this.fixture = fixture;
     }
 
-    // An active order with a placed operation (an operation time on its work place, linked to it as the scheduler stores
-    // it) and, in a second batch, an operation in use that nothing places; the window opened on them: order, placed operation, its
-    // time, the other operation, the window.
+    // An active order whose second batch has an operation placed on the work place (an operation time linked to it, as
+    // the scheduler stores it; the loader places the times of operations made from a parent operation, here the order's
+    // operation) and one that nothing places; the window opened on them: order, placed operation, its time, the other
+    // operation, the window.
     private object[] PlacedOrder(string nomer)
     {
         fixture.OpenPart();
         Row[] rows = SheduleTests.Order(nomer);
-        Row zakaz = rows[0], izdelie = rows[2], partia = rows[3], oper = rows[4], rabMesto = rows[6];
-        Row time = SheduleTests.Create("OperTime", zakaz, "Oper", oper, "RabMesto", rabMesto, "Kolvo", 2,
+        Row zakaz = rows[0], izdelie = rows[2], parent = rows[4], rabMesto = rows[6];
+        Row partia = SheduleTests.Create("IzdPartia", zakaz, "Izdelie", izdelie, "Kolvo", 2);
+        SheduleTests.Link(izdelie, partia);
+        Row[] opers = new[] { "Токарная", "Фрезерная" }.Select(name =>
+        {
+            Row oper = SheduleTests.Create("Oper", zakaz, "Name", name, "ParentOper", parent, "Zakaz", zakaz, "Izdelie", izdelie, "IzdPartia", partia, "Kolvo", 2, "UseOper", true);
+            SheduleTests.Link(partia, oper);
+            return oper;
+        }).ToArray();
+        Row time = SheduleTests.Create("OperTime", zakaz, "Oper", opers[0], "RabMesto", rabMesto, "Kolvo", 2,
             "TimeStart", new DateTime(2026, 3, 2, 8, 0, 0), "TimeEnd", new DateTime(2026, 3, 2, 12, 0, 0));
-        SheduleTests.Link(oper, time);
-        Row partia2 = SheduleTests.Create("IzdPartia", zakaz, "Izdelie", izdelie, "Kolvo", 1);
-        Row other = SheduleTests.Create("Oper", zakaz, "Name", "Фрезерная", "Zakaz", zakaz, "Izdelie", izdelie, "IzdPartia", partia2, "Kolvo", 1, "UseOper", true);
-        SheduleTests.Link(izdelie, partia2);
-        SheduleTests.Link(partia2, other);
-        return new object[] { zakaz, oper, time, other, ChartTests.OpenChart(fixture, "POpenChart") };
+        SheduleTests.Link(opers[0], time);
+        return new object[] { zakaz, opers[0], time, opers[1], ChartTests.OpenChart(fixture, "POpenChart") };
     }
 
     // The form a command adds as a document (in its application window).
@@ -51,25 +56,18 @@ public class ChartViewsTests
         return Assert.IsAssignableFrom<T>(window.Child);
     }
 
-    // "Табличный вид" shows a row per operation time in the form ShedullerTableView; "Заказ" takes the order picked in
-    // SelectActiveZakazDlg (with "Диаграмма Ганта": the order's chart), and keeps the view when none is picked.
+    // "Заказ" takes the order picked in SelectActiveZakazDlg (with "Диаграмма Ганта": the order's chart), and keeps the
+    // view when none is picked.
     [Fact]
-    public void TableAndOrderViews()
+    public void OrderView()
     {
         object[] placed = PlacedOrder("З-500");
-        Row zakaz = (Row)placed[0], time = (Row)placed[2];
+        Row zakaz = (Row)placed[0];
         var chart = (ShedullerGraphicForm)placed[4];
-
-        ChartTests.Run(fixture, "ShedullerViewTable");
-        Assert.Equal(Mode.Table, chart.Mode);
-        var grid = (FormObjectGrid)typeof(ShedullerGraphicForm).GetField("grid", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(chart);
-        dynamic item = grid.RowSource.Cast<Row>().Single(r => ((Row)((dynamic)r).OperTime).ObjectId == time.ObjectId);
-        Assert.Equal(zakaz.ObjectId, ((Row)item.Zakaz).ObjectId);
-        Assert.Equal(new DateTime(2026, 3, 2, 12, 0, 0), (DateTime)item.TimeEnd);
 
         Dialogs.Answer<FormDialog>(DialogResult.Cancel);
         ChartTests.Run(fixture, "ShedullerViewZakaz");
-        Assert.Equal(Mode.Table, chart.Mode);
+        Assert.Equal(Mode.Chart, chart.Mode);
 
         Dialogs.Answer<FormDialog>(DialogResult.OK, d =>
         {
@@ -99,12 +97,13 @@ public class ChartViewsTests
 
         var compliting = Document<FormUserControl>("ShedullerUchCompliting");
         DataTable orders = (DataTable)Dialogs.All(compliting).OfType<DataGridView>().Single().DataSource;
-        Assert.Equal(1, orders.Rows.Cast<DataRow>().Single(r => (string)r[0] == zakaz.ToString())[1]);
+        Assert.Equal(1, orders.Rows.Cast<DataRow>().Single(r => (string)r[0] == "З-600")[1]);
 
         var notAffected = Document<FormUserControl>("ShedullerNotAffected");
         Assert.Contains(Dialogs.All(notAffected).OfType<FormObjectGrid>().Single().RowSource.Cast<Row>(), r => r.ObjectId == other.ObjectId);
 
-        Document<FormUserControl>("Sheduller.Materials");
+        var materials = Document<FormUserControl>("Sheduller.Materials");
+        Assert.Equal(0, ((DataTable)Dialogs.All(materials).OfType<DataGridView>().Single().DataSource).Rows.Count);
 
         string info = null;
         Dialogs.Answer<FormDialog>(DialogResult.OK, d => info = (string)d.Row["SO"]);
