@@ -1306,7 +1306,7 @@ namespace Proizvodstvo.Plugin.Client
         BaseLink by = y as BaseLink;
         dynamic valx = bx.ChildRow;
         dynamic valy = by.ChildRow;
-        int res = System.Collections.Comparer.Default.Compare((object)valx.NomerOper, (object)valy.NomerOper);
+        int res = ((string)valx.NomerOper).CompareTo(valy.NomerOper);
         if (res == 0)
         {
           res = (valx as Row).Id.CompareTo((valy as Row).Id);

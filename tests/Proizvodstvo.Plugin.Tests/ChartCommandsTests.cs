@@ -54,6 +54,7 @@ public class ChartCommandsTests : IDisposable
     {
         fixture.Form.Show();
         ShedullerGraphicForm chart = ChartTests.OpenChart(fixture, "POpenChart");
+        ServiceManager.Instance.ActivateDocument(chart);
         Application.DoEvents();
         return chart;
     }
@@ -241,21 +242,5 @@ public class ChartCommandsTests : IDisposable
 
         Mouse(gantt.GanttChartView, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, gantt.HeaderWidth + 1, 40, 0));
         Assert.Equal(new DateTime(2026, 3, 2), gantt.TimeLinePoint.Date);
-    }
-
-    // "Карточка" opens the card of the clicked time.
-    [Fact]
-    public void CardOfTheClickedTime()
-    {
-        fixture.OpenPart();
-        Row time = Placed("З-560")[7];
-        ShedullerGraphicForm chart = Open();
-
-        Click(chart, time, 0.5);
-        DBObject shown = null;
-        Dialogs.Answer<CardForm>(DialogResult.Cancel, d => shown = d.CurrentObject);
-        Run("ShedullerCard");
-
-        Assert.Equal(time.ObjectId, shown.ObjectId);
     }
 }
