@@ -59,6 +59,13 @@ namespace Proizvodstvo.Plugin.Server
             foreach (XElement e in root.Elements("Chapter"))
             {
                 var chapter = (ChapterElement)find((string)e.Attribute("Type"));
+                // the chapters whose rows under a row of this one are its child rows (LoadedChapters, ';'-separated)
+                string loaded = (string)e.Attribute("LoadedChapters");
+                if (loaded != null && chapter.OptimizationOptions.LoadedChapters != loaded)
+                {
+                    chapter.OptimizationOptions.LoadedChapters = loaded;
+                    changed |= SaveUnlessCreated(chapter, created);
+                }
                 foreach (XElement p in e.Elements("Property"))
                     if (chapter.Properties[(string)p.Attribute("Name")] == null)
                     {

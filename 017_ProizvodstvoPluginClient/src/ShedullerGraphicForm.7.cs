@@ -71,7 +71,7 @@ namespace Proizvodstvo.Plugin.Client
 					plane.CreationDate = fd.Row.Start;
 					plane.CreationDateTo = fd.Row.End;
 					var text = "";
-					plane.Create();
+					plane.Create(true);
 
 					var sd1 = sd;
 					var uchastki = new ObjectBaseList();

@@ -25,7 +25,7 @@ public class ChartTests
     }
 
     // The window opens when its loading task ends (on the main thread); without a command, an open one is taken.
-    private ShedullerGraphicForm OpenChart(string command)
+    internal static ShedullerGraphicForm OpenChart(ProductionClientFixture fixture, string command)
     {
         var open = ServiceManager.Instance.AllDocumentWindows.OfType<ShedullerGraphicForm>().ToList();
         if (command == null && open.Count > 0)
@@ -44,12 +44,12 @@ public class ChartTests
         return chart;
     }
 
-    private void Run(string command)
+    internal static void Run(ProductionClientFixture fixture, string command)
     {
         Dialogs.Run(() => fixture.Form.Execute(fixture.Form.FindCommand(command)));
     }
 
-    private static GanttChartControl Gantt(ShedullerGraphicForm chart)
+    internal static GanttChartControl Gantt(ShedullerGraphicForm chart)
     {
         return (GanttChartControl)typeof(ShedullerGraphicForm).GetField("ganttChartControl", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(chart);
     }
@@ -59,15 +59,15 @@ public class ChartTests
     public void OpenChartAndItsCommands()
     {
         fixture.OpenPart();
-        ShedullerGraphicForm chart = OpenChart(null);
+        ShedullerGraphicForm chart = OpenChart(fixture, null);
         Assert.NotNull(ProizvodstvoHandler.Instance.GetActiveData());
         Assert.Equal(Mode.Chart, chart.Mode);
         GanttChartControl gantt = Gantt(chart);
 
-        Run("ShedullerViewChart");
+        Run(fixture, "ShedullerViewChart");
         Assert.Equal(Mode.Chart, chart.Mode);
         gantt.TimeLinePoint = new DateTime(2026, 3, 2, 10, 0, 0);
-        Run("ShedullerSetCurrentTime");
+        Run(fixture, "ShedullerSetCurrentTime");
         Assert.Equal(new DateTime(2026, 3, 2, 10, 0, 0), gantt.CurrentTime);
     }
 }

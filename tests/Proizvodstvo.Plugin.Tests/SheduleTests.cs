@@ -19,7 +19,7 @@ public class SheduleTests
     }
 
     // A row of the chapter with its values, under parent (the order its contents belong to).
-    private static Row Create(string chapter, Row parent, params object[] values)
+    internal static Row Create(string chapter, Row parent, params object[] values)
     {
         Row row = (Row)DataSchema.Instance.ActivePart.FindChapter(chapter).CreateObject();
         if (parent != null)
@@ -30,14 +30,14 @@ public class SheduleTests
         return row;
     }
 
-    private static void Link(Row parent, Row child)
+    internal static void Link(Row parent, Row child)
     {
         DatabaseHelper.Connector.SaveLink(parent.AddLink(child));
     }
 
     // An active order with one item, its batch and one operation with its norm on a work place: order, product, item,
     // batch, operation, norm, work place.
-    private static Row[] Order(string nomer)
+    internal static Row[] Order(string nomer)
     {
         Row rabMesto = Create("RabMesto", null, "Name", "Станок " + nomer);
         Row zakaz = Create("Zakaz", null, "Nomer", nomer, "Name", "Заказ на расчет", "Active", true);

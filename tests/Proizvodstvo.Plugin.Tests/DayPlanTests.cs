@@ -1,0 +1,120 @@
+using System;
+using System.Drawing;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Calculation.Controls.FormsDesigner.Controls;
+using Calculation.Database;
+using GanttChart;
+using Proizvodstvo.Plugin.Client;
+using Xunit;
+
+/// <summary>
+/// The shift tasks the scheduler window (POpenChart, ShedullerGraphicForm) makes of the operations placed on its chart: of a
+/// work place (DocDayPlane), of a section (UchastokDocDayPlane) and of a department (PodrazdDocDayPlane).
+/// </summary>
+[Collection("production client")]
+public class DayPlanTests
+{
+    private static readonly DateTime Day = new DateTime(2026, 3, 3);
+    private readonly ProductionClientFixture fixture;
+
+    public DayPlanTests(ProductionClientFixture fixture)
+    {
+        this.fixture = fixture;
+    }
+
+    // An order whose operation is placed on its work place on Day at 10:00 (an OperTime row under the order, linked to the
+    // operation), the work place in a section of a department: operation, work place, section, department.
+    private static Row[] Placed(string nomer)
+    {
+        Row[] rows = SheduleTests.Order(nomer);
+        Row podrazd = SheduleTests.Create("Podrazd", null);
+        Row uchastok = SheduleTests.Create("Uchastok", null, "Podrazd", podrazd);
+        Row rabMesto = rows[6];
+        rabMesto["Uchastok"] = uchastok;
+        rabMesto.Save(false);
+        // the operation of the batch is a copy of the item's operation (ParentOper), as the forming of the order makes it
+        Row itemOper = SheduleTests.Create("Oper", rows[0], "Name", "Токарная", "Izdelie", rows[2]);
+        SheduleTests.Link(rows[2], itemOper);
+        rows[4]["ParentOper"] = itemOper;
+        rows[4].Save(false);
+        Row time = SheduleTests.Create("OperTime", rows[0], "Oper", rows[4], "RabMesto", rabMesto, "TimeStart", Day.AddHours(10), "TimeEnd", Day.AddHours(11), "Kolvo", 2);
+        SheduleTests.Link(rows[4], time);
+        return new[] { rows[4], rabMesto, uchastok, podrazd };
+    }
+
+    // On a chart opened anew, the header whose tag is the row is selected (as a click on it does) and the command run; its
+    // dialog is given Day, and its message closed.
+    private void RunOnHeader(string command, Row row)
+    {
+        ShedullerGraphicForm chart = ChartTests.OpenChart(fixture, "POpenChart");
+        GanttChartControl gantt = ChartTests.Gantt(chart);
+        Header header = gantt.Headers.Single(h => ((h.Tag as DBWrapper)?.Row ?? h.Tag as Row)?.ObjectId == row.ObjectId);
+        // the window is not on the screen here: its view lays the chart out as its painting does, before and after the click
+        var view = (GanttChartView)typeof(GanttChartControl).GetField("ganttChartView", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(gantt);
+        var paint = new PaintEventArgs(Graphics.FromImage(new Bitmap(1, 1)), new Rectangle(0, 0, 2000, 2000));
+        view.Refresh();
+        view.BuildChart(paint);
+        Assert.True(header.UI != null, $"has {header.HasElements} count {gantt.Headers.Count} series {gantt.Series.Count} zakazs {ProizvodstvoHandler.Instance.GetActiveData().Zakazs.Count} opers {string.Join(",", ProizvodstvoHandler.Instance.GetActiveData().Zakazs.SelectMany(z => z.Opers).Select(o => o.OperTimes.Count + ":" + ((dynamic)o).ParentOper))}");
+        header.UI.Selected = true;
+        view.BuildChart(paint);
+        Dialogs.Answer<FormDialog>(DialogResult.OK, d =>
+        {
+            d.Row["Start"] = Day;
+            d.Row["End"] = Day;
+        });
+        Dialogs.AnswerMessage(DialogResult.OK);
+        ChartTests.Run(fixture, command);
+    }
+
+    // The rows of the one document of the chapter whose link is the row: it holds the placed operation at its time.
+    private static void HasTheOperation(string chapter, string link, Row row, Row oper)
+    {
+        Row doc = (Row)Assert.Single(Query.CreateNormal("SELECT * FROM " + chapter + " WHERE " + link + " = ?", row.ObjectId).LoadRows());
+        Row item = (Row)Assert.Single(Query.CreateNormal("SELECT * FROM DocDayPlane_Row WHERE ParentObjId = ?", doc.Id).LoadRows());
+        Assert.Equal(oper.ObjectId, ((IElementWithProperties)item).GetLinkValue("Oper"));
+        Assert.Equal(Day.AddHours(10), (DateTime)item["TimeStart"]);
+    }
+
+    // "Сформировать сменное задание" on a work place.
+    [Fact]
+    public void ShiftTaskOfAWorkPlace()
+    {
+        fixture.OpenPart();
+        Row[] rows = Placed("З-300");
+        RunOnHeader("ShedullerAddPlanes", rows[1]);
+        HasTheOperation("DocDayPlane", "RabMesto", rows[1], rows[0]);
+    }
+
+    // "Сформировать задание участка" on a section.
+    [Fact]
+    public void TaskOfASection()
+    {
+        fixture.OpenPart();
+        Row[] rows = Placed("З-310");
+        RunOnHeader("ShedullerAddUchastokDocDayPlane", rows[2]);
+        HasTheOperation("UchastokDocDayPlane", "Uchastok", rows[2], rows[0]);
+    }
+
+    // "Сформировать план работы подразделения" on a department.
+    [Fact]
+    public void WorkPlanOfADepartment()
+    {
+        fixture.OpenPart();
+        Row[] rows = Placed("З-320");
+        RunOnHeader("ShedullerAddPodrazdPlanes", rows[3]);
+        HasTheOperation("PodrazdDocDayPlane", "Podrazd", rows[3], rows[0]);
+    }
+
+    // "Новое сменное задание при добавлении" turns the plugin's option over and keeps it.
+    [Fact]
+    public void NewTaskOnAddingIsAnOption()
+    {
+        fixture.OpenPart();
+        ChartTests.OpenChart(fixture, null);
+        bool before = ProizvodstvoPlugin.Instance.Options.CreateNewDocPlane;
+        ChartTests.Run(fixture, "ShedullerNewDocPlane");
+        Assert.Equal(!before, ProizvodstvoPlugin.Instance.Options.CreateNewDocPlane);
+    }
+}
