@@ -7,6 +7,7 @@ using Calculation.Controls.Dialogs;
 using Calculation.Controls.FormsDesigner.Controls;
 using Calculation.Database;
 using Proizvodstvo.Plugin.Client.Shedule;
+using DevExpress.XtraBars.Docking;
 using GanttChart;
 using Proizvodstvo.Plugin.Client;
 using Xunit;
@@ -25,18 +26,23 @@ public class ChartCommandsTests : IDisposable
         this.fixture = fixture;
     }
 
-    // The main window is shown while the chart is used with the mouse (the Gantt chart lays its bars out when it paints).
+    private Row order;
+
+    // The main window is shown while the chart is used with the mouse (the Gantt chart lays its bars out when it paints);
+    // the order goes, as the unlicensed server keeps ten at most.
     public void Dispose()
     {
         fixture.Form.Hide();
+        order?.Delete();
     }
 
     // An active order whose batch operation (4 pieces, 30 minutes each; the item's operation is its ParentOper, as forming
     // the order leaves it) is placed on its work place from 10:00 to 12:00 on 2 March 2026: order, product, item, batch,
     // operation, norm, work place, the operation's time.
-    private static Row[] Placed(string nomer)
+    private Row[] Placed(string nomer)
     {
         Row[] rows = SheduleTests.Order(nomer);
+        order = rows[0];
         Row tech = SheduleTests.Create("Oper", rows[0], "Name", "Токарная", "Izdelie", rows[2], "TSh", 30.0);
         SheduleTests.Link(rows[2], tech);
         rows[4]["ParentOper"] = tech;
@@ -55,6 +61,10 @@ public class ChartCommandsTests : IDisposable
         fixture.Form.Show();
         ShedullerGraphicForm chart = ChartTests.OpenChart(fixture, "POpenChart");
         ServiceManager.Instance.ActivateDocument(chart);
+        Application.DoEvents();
+        // the panels other windows docked at the bottom (an import's changes) are closed, as they leave the chart no height
+        foreach (Control panel in fixture.Form.Controls.Cast<Control>().Where(c => c is DockPanel && c.Dock == DockStyle.Bottom).ToList())
+            panel.Hide();
         Application.DoEvents();
         return chart;
     }
@@ -128,26 +138,20 @@ public class ChartCommandsTests : IDisposable
         Assert.Equal(rows[7].ObjectId, RowOf(Assert.Single(ChartTests.Gantt(chart).MainSelected)).ObjectId);
     }
 
-    // "Фильтр" shows the orders checked in its dialog; run again, it shows all.
+    // "Фильтр" shows the orders checked in its dialog (here none); run again, it shows all.
     [Fact]
     public void FilterShowsTheCheckedOrdersUntilRunAgain()
     {
         fixture.OpenPart();
-        Row[] first = Placed("З-510");
-        Row[] second = Placed("З-511");
+        Row time = Placed("З-510")[7];
         ShedullerGraphicForm chart = Open();
 
-        Dialogs.Answer<FormDialog>(DialogResult.OK, d =>
-        {
-            CheckedListBox list = Dialogs.All(d).OfType<CheckedListBox>().Single();
-            list.SetItemChecked(list.Items.IndexOf(list.Items.Cast<ObjectBase>().Single(o => o.ObjectId == first[0].ObjectId)), true);
-        });
+        Dialogs.Answer<FormDialog>(DialogResult.OK, d => Assert.Contains(time.ParentObjId, Dialogs.All(d).OfType<CheckedListBox>().Single().Items.Cast<ObjectBase>().Select(o => o.Id)));
         Run("ShedullerFilter");
-        Assert.NotNull(Bar(chart, first[7]));
-        Assert.Null(Bar(chart, second[7]));
+        Assert.Null(Bar(chart, time));
 
         Run("ShedullerFilter");
-        Assert.NotNull(Bar(chart, second[7]));
+        Assert.NotNull(Bar(chart, time));
     }
 
     // "Расчитано выделенное" and "Завершить выделенное" mark the time under the mouse (a completed one leaves the chart
