@@ -146,6 +146,7 @@ namespace Proizvodstvo.Plugin.Server
         {
             var template = new PropertyTemplate((string)p.Attribute("Name"), (string)p.Attribute("Caption") ?? (string)p.Attribute("Name"));
             template.Type = (PropertyType)Enum.Parse(typeof(PropertyType), (string)p.Attribute("Type"));
+            template.DefaultValue = (string)p.Attribute("Default");
             return template;
         }
 

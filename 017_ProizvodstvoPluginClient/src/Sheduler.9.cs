@@ -649,7 +649,7 @@ namespace Proizvodstvo.Plugin.Client
             ShedullerGraphicForm form = new ShedullerGraphicForm(ServiceManager.Instance.MainForm, data);
             form.So = SO;
 
-            (ServiceManager.Instance.MainForm as MainForm).AddDockControl(form, DockState.Floating);
+            (ServiceManager.Instance.MainForm as MainForm).AddDockControl(form, DockState.Document);
             GC.Collect();
             GC.WaitForPendingFinalizers();
             if (Type.GetType("Mono.Runtime") == null) // not implemented under Mono

@@ -35,17 +35,20 @@ public class SheduleTests
         DatabaseHelper.Connector.SaveLink(parent.AddLink(child));
     }
 
-    // An active order with one item, its batch and one operation with its norm on a work place: order, product, item,
-    // batch, operation, norm, work place.
-    private static Row[] Order(string nomer)
+    // An active order of the first priority with one item, its batch and one operation (a copy of the item's, as forming
+    // the order makes it) with its norm on a work place that works one shift (CalculationTests.Shift): order, product,
+    // item, batch, operation, norm, work place.
+    internal static Row[] Order(string nomer)
     {
-        Row rabMesto = Create("RabMesto", null, "Name", "Станок " + nomer);
-        Row zakaz = Create("Zakaz", null, "Nomer", nomer, "Name", "Заказ на расчет", "Active", true);
+        Row rabMesto = Create("RabMesto", null, "Name", "Станок " + nomer, "Active", true, "CanPlan", true, "WorkCoef", 1.0, "Calendar", CalculationTests.Shift());
+        Row zakaz = Create("Zakaz", null, "Nomer", nomer, "Name", "Заказ на расчет", "Active", true, "Prioretet", ProizvodstvoHandler.GetRealPrioretet(0));
         Row product = Create("Product", zakaz, "Name", "Рама");
         Row izdelie = Create("Izdelie", zakaz, "Code", "И-" + nomer, "Kolvo", 2);
         Row partia = Create("IzdPartia", zakaz, "Izdelie", izdelie, "Kolvo", 2);
-        Row oper = Create("Oper", zakaz, "Name", "Токарная", "Zakaz", zakaz, "Izdelie", izdelie, "IzdPartia", partia, "Kolvo", 2, "UseOper", true);
+        Row tech = Create("Oper", zakaz, "Name", "Токарная", "Izdelie", izdelie);
+        Row oper = Create("Oper", zakaz, "Name", "Токарная", "Zakaz", zakaz, "Izdelie", izdelie, "IzdPartia", partia, "Kolvo", 2, "UseOper", true, "ParentOper", tech);
         Row norma = Create("RabMestoNorma", zakaz, "RabMesto", rabMesto, "TSh", 30.0, "UseNorma", true);
+        Link(izdelie, tech);
         Link(zakaz, product);
         Link(product, izdelie);
         Link(izdelie, partia);

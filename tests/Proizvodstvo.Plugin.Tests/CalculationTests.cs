@@ -1,0 +1,96 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using Calculation.Controls;
+using Calculation.Database;
+using Proizvodstvo.Plugin.Client;
+using Xunit;
+
+/// <summary>
+/// The schedule calculation (PShedule) and recalculation (PReShedule) of the production client plugin, run from their
+/// commands in the running client.
+/// </summary>
+[Collection("production client")]
+public class CalculationTests
+{
+    private static readonly DateTime Monday = new DateTime(2026, 3, 2);
+    private readonly ProductionClientFixture fixture;
+
+    public CalculationTests(ProductionClientFixture fixture)
+    {
+        this.fixture = fixture;
+    }
+
+    // A work calendar of one shift, 8:00-17:00 every day.
+    internal static Row Shift()
+    {
+        Row row = (Row)DataSchema.Instance.ActivePart.FindChapter(Service.GuidHelper.WorkCalendar).CreateObject();
+        row["Name"] = "Одна смена";
+        row.Create();
+        WorkCalendar calendar = WorkCalendar.LoadWorkCalendar(row, false);
+        calendar.DefaultItem.SetPeriod(new WorkPeriod(TimeSpan.FromHours(8), TimeSpan.FromHours(17)), WorkPeriodType.Smena1);
+        calendar.SaveWorkCalendar(row);
+        return row;
+    }
+
+    // The command with its dialogs answered; the scheduler window it opens.
+    private ShedullerGraphicForm Run(string command)
+    {
+        var open = ServiceManager.Instance.AllDocumentWindows.OfType<ShedullerGraphicForm>().ToList();
+        ShedullerGraphicForm chart = null;
+        Dialogs.Run(() =>
+        {
+            fixture.Form.Execute(fixture.Form.FindCommand(command));
+            for (int i = 0; i < 600 && chart == null; i++, Thread.Sleep(100))
+            {
+                Application.DoEvents();
+                chart = ServiceManager.Instance.AllDocumentWindows.OfType<ShedullerGraphicForm>().FirstOrDefault(f => !open.Contains(f));
+            }
+        });
+        return chart;
+    }
+
+    // The times the calculation gave the operation.
+    private static List<dynamic> Times(ShedulerData data, Row oper)
+    {
+        var result = new List<dynamic>();
+        foreach (dynamic z in data.Zakazs)
+            foreach (dynamic izd in z.Izdelia)
+                foreach (dynamic p in izd.Partias)
+                    foreach (dynamic o in p.Opers)
+                        if (((Row)o.Row).ObjectId == oper.ObjectId)
+                            result.AddRange(o.OperTimes);
+        return result;
+    }
+
+    // "Расчет расписания" (offered while no scheduler window is the active document) from the start date of its master
+    // dialog.
+    private ShedullerGraphicForm Shedule(DateTime start)
+    {
+        foreach (ShedullerGraphicForm open in ServiceManager.Instance.AllDocumentWindows.OfType<ShedullerGraphicForm>().ToList())
+            open.Close();
+        Dialogs.Answer<SheduleMasterDialog>(DialogResult.OK, d => d.Options.StartDate = start);
+        return Run("PShedule");
+    }
+
+    // The window opens as the active document with the operation placed on the work place of its norm, in the shift of
+    // the work place's calendar (two pieces of 30 minutes).
+    [Fact]
+    public void SheduleShowsTheOrdersOperationOnItsWorkPlace()
+    {
+        fixture.OpenPart();
+        Row[] rows = SheduleTests.Order("З-300");
+
+        ShedullerGraphicForm chart = Shedule(Monday);
+
+        Assert.NotNull(chart);
+        Assert.Same(chart, ServiceManager.Instance.ActiveDocumentWindow);
+        dynamic time = Assert.Single(Times(ProizvodstvoHandler.Instance.GetActiveData(true), rows[4]));
+        Assert.Equal(rows[6].ObjectId, (Guid)time.RabMestoGuid);
+        Assert.Equal(Monday.AddHours(8), (DateTime)time.TimeStart);
+        Assert.Equal(Monday.AddHours(9), (DateTime)time.TimeEnd);
+        Assert.Equal(2, (int)time.Kolvo);
+    }
+}
