@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Calculation.Controls;
@@ -70,7 +71,12 @@ public class CalculationTests
     private ShedullerGraphicForm Shedule(DateTime start)
     {
         foreach (ShedullerGraphicForm open in ServiceManager.Instance.AllDocumentWindows.OfType<ShedullerGraphicForm>().ToList())
-            open.Close();
+        {
+            // a calculated window not saved asks whether to save it
+            if ((bool)typeof(ShedullerGraphicForm).GetProperty("Modified", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(open))
+                Dialogs.AnswerMessage(DialogResult.No);
+            Dialogs.Run(() => open.Close());
+        }
         Dialogs.Answer<SheduleMasterDialog>(DialogResult.OK, d => d.Options.StartDate = start);
         return Run("PShedule");
     }
@@ -92,5 +98,24 @@ public class CalculationTests
         Assert.Equal(Monday.AddHours(8), (DateTime)time.TimeStart);
         Assert.Equal(Monday.AddHours(9), (DateTime)time.TimeEnd);
         Assert.Equal(2, (int)time.Kolvo);
+    }
+
+    // "Перерасчет расписания" on the open window places the operation again from the new start date of the master dialog,
+    // in the window that replaces it.
+    [Fact]
+    public void ReSheduleOfTheOpenWindowPlacesTheOperationAgain()
+    {
+        fixture.OpenPart();
+        Row[] rows = SheduleTests.Order("З-310");
+        ShedullerGraphicForm first = Shedule(Monday);
+        Dialogs.Answer<SheduleMasterDialog>(DialogResult.OK, d => d.Options.StartDate = Monday.AddDays(1));
+
+        ShedullerGraphicForm chart = Run("PReShedule");
+
+        Assert.NotNull(chart);
+        Assert.DoesNotContain(first, ServiceManager.Instance.AllDocumentWindows);
+        dynamic time = Assert.Single(Times(ProizvodstvoHandler.Instance.GetActiveData(true), rows[4]));
+        Assert.Equal(rows[6].ObjectId, (Guid)time.RabMestoGuid);
+        Assert.Equal(Monday.AddDays(1).AddHours(8), (DateTime)time.TimeStart);
     }
 }
