@@ -30,6 +30,14 @@ public class ChartTests
         var open = ServiceManager.Instance.AllDocumentWindows.OfType<ShedullerGraphicForm>().ToList();
         if (command == null && open.Count > 0)
             return open[0];
+        // One scheduler window at a time: with several open, the window's commands ask which one to act on.
+        foreach (ShedullerGraphicForm old in open)
+        {
+            if ((bool)typeof(ShedullerGraphicForm).GetProperty("Modified", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(old))
+                Dialogs.AnswerMessage(DialogResult.No);
+            Dialogs.Run(() => old.Close());
+        }
+        open.Clear();
         ShedullerGraphicForm chart = null;
         Dialogs.Run(() =>
         {

@@ -19,7 +19,7 @@ public class SheduleTests
     }
 
     // A row of the chapter with its values, under parent (the order its contents belong to).
-    private static Row Create(string chapter, Row parent, params object[] values)
+    internal static Row Create(string chapter, Row parent, params object[] values)
     {
         Row row = (Row)DataSchema.Instance.ActivePart.FindChapter(chapter).CreateObject();
         if (parent != null)
@@ -30,7 +30,7 @@ public class SheduleTests
         return row;
     }
 
-    private static void Link(Row parent, Row child)
+    internal static void Link(Row parent, Row child)
     {
         DatabaseHelper.Connector.SaveLink(parent.AddLink(child));
     }
