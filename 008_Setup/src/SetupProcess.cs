@@ -300,29 +300,21 @@ namespace Setup
                 text = text.Replace("[PORT]", SettingsFile.Default.VelraTroPort);
                 text = text.Replace("[SETUPFOLDER]", SettingsFile.Default.AutoUpdatePath);
 
-                // For MSSQL, database names get an .mdf suffix. An empty recycler name clears its
-                // placeholder. MSACCESS uses fixed file names and no server. For any other type
-                // than these and MySql, the DB placeholders stay in the file.
-                if (SettingsFile.Default.INSTALL_DBTYPE == "MSSQL")
+                // For MSSQL, database names get an .mdf suffix; MySql (MariaDB) takes them without an
+                // extension. An empty recycler name clears its placeholder. MSACCESS uses fixed file
+                // names and no server. For any other type, the DB placeholders stay in the file.
+                if (SettingsFile.Default.INSTALL_DBTYPE == "MSSQL" || SettingsFile.Default.INSTALL_DBTYPE == "MySql")
                 {
-                    text = text.Replace("[BASE]", SettingsFile.Default.INSTALL_DBBASENAME + ".mdf");
+                    string extension = SettingsFile.Default.INSTALL_DBTYPE == "MSSQL" ? ".mdf" : "";
+                    text = text.Replace("[BASE]", SettingsFile.Default.INSTALL_DBBASENAME + extension);
                     if (!String.IsNullOrEmpty(SettingsFile.Default.INSTALL_DBBASERECYCLERNAME))
                     {
-                        text = text.Replace("[RECYCLER]", SettingsFile.Default.INSTALL_DBBASERECYCLERNAME + ".mdf");
+                        text = text.Replace("[RECYCLER]", SettingsFile.Default.INSTALL_DBBASERECYCLERNAME + extension);
                     }
                     else
                     {
                         text = text.Replace("[RECYCLER]", "");
                     }
-                    text = text.Replace("[SERVER]", SettingsFile.Default.INSTALL_DBSERVER);
-                    text = text.Replace("[DBUser]", SettingsFile.Default.DBUser);
-                    text = text.Replace("[DBPassword]", SettingsFile.Default.DBPassword);
-                }
-                // MySql (MariaDB) takes the database names without an extension.
-                if (SettingsFile.Default.INSTALL_DBTYPE == "MySql")
-                {
-                    text = text.Replace("[BASE]", SettingsFile.Default.INSTALL_DBBASENAME);
-                    text = text.Replace("[RECYCLER]", SettingsFile.Default.INSTALL_DBBASERECYCLERNAME);
                     text = text.Replace("[SERVER]", SettingsFile.Default.INSTALL_DBSERVER);
                     text = text.Replace("[DBUser]", SettingsFile.Default.DBUser);
                     text = text.Replace("[DBPassword]", SettingsFile.Default.DBPassword);

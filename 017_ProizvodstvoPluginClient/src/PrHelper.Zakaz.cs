@@ -29,7 +29,7 @@ namespace Proizvodstvo.Plugin.Client
 			new WrapperWorker().GetAllIzdelia(izdelia, new Dictionary<Row, LinkList>(), zakaz.BaseRow as Row);
 			foreach (Row izdelie in izdelia)
 			{
-				List<Row> partias = LinkedRowsOf(izdelie, "IzdPartia");
+				ObjectBaseList partias = izdelie.OwnLinks.FindChapterLinks("IzdPartia").ToObjectsList();
 				int kolvo = settings.OnePartiaZakaz && settings.Kolvo > 0 ? settings.Kolvo : ((dynamic)izdelie).Kolvo;
 				if (partias.Count > 0 && !settings.RecreatePartias)
 				{
@@ -49,7 +49,7 @@ namespace Proizvodstvo.Plugin.Client
 				((dynamic)partia).Izdelie = izdelie;
 				((dynamic)partia).Kolvo = kolvo;
 				izdelie.AddLink(partia);
-				foreach (Row oper in LinkedRowsOf(izdelie, "Oper"))
+				foreach (Row oper in izdelie.OwnLinks.FindChapterLinks("Oper").ToObjectsList())
 					if (((dynamic)oper).IzdPartia == null)
 					{
 						Row clone = CloneOperToPartia(oper, partia, true);
@@ -115,14 +115,6 @@ namespace Proizvodstvo.Plugin.Client
 			foreach (Row option in ChildRowsOf(zakaz, "ZakazOptions"))
 				if (option.IsChanged)
 					option.Save(false);
-		}
-
-		static List<Row> LinkedRowsOf(Row row, string chapter)
-		{
-			List<Row> rows = new List<Row>();
-			foreach (Link link in row.OwnLinks.FindChapterLinks(chapter))
-				rows.Add(link.ChildRow as Row);
-			return rows;
 		}
 
 		static Dictionary<Guid, ZakazOptions> GetPlaceOptions(Dictionary<Guid, Dictionary<Guid, ZakazOptions>> options, Row place)
