@@ -26,20 +26,6 @@ public class BatchesTimesheetTests
         this.fixture = fixture;
     }
 
-    private static Row Create(Part part, string chapter, params object[] values)
-    {
-        Row row = (Row)part.FindChapter(chapter).CreateObject();
-        for (int i = 0; i < values.Length; i += 2)
-            row[(string)values[i]] = values[i + 1];
-        row.Create();
-        return row;
-    }
-
-    private static void Link(Row parent, Row child)
-    {
-        DatabaseHelper.Connector.SaveLink(parent.AddLink(child));
-    }
-
     private static LinkList LinksOf(Part part, string chapter, Row row, string childChapter)
     {
         Row loaded = (Row)Query.CreateNormal("SELECT * FROM " + chapter + " WHERE ObjectId = ?", row.ObjectId).LoadRows().First;
@@ -52,12 +38,12 @@ public class BatchesTimesheetTests
     public void FormedOrderKeepsItsBatchesWithTheirLinks()
     {
         Part part = fixture.OpenPart();
-        Row zakaz = Create(part, "Zakaz", "Nomer", "П-1", "Name", "Заказ с партиями");
+        Row zakaz = SheduleTests.Create("Zakaz", null, "Nomer", "П-1", "Name", "Заказ с партиями");
         Row izdelie = (Row)part.FindChapter("Izdelie").CreateObject();
         izdelie.ParentObjId = zakaz.Id;
         izdelie["Kolvo"] = 3;
         izdelie.Create();
-        Link(zakaz, izdelie);
+        SheduleTests.Link(zakaz, izdelie);
 
         Row formed = fixture.FormOrder(part, zakaz);
         Assert.NotNull(formed);
@@ -100,8 +86,8 @@ public class BatchesTimesheetTests
     public void SavedShiftIsShownWhenTheTimesheetIsReopened()
     {
         Part part = fixture.OpenPart();
-        Row rabMesto = Create(part, "RabMesto", "InvNomer", "T-2");
-        Row worker = Create(part, "Worker", "Name", "Петров");
+        Row rabMesto = SheduleTests.Create("RabMesto", null, "InvNomer", "T-2");
+        Row worker = SheduleTests.Create("Worker", null, "Name", "Петров");
         DateTime day = DateTime.Today;
 
         FocusCell(OpenTabel().Tree, rabMesto, day);
@@ -122,9 +108,9 @@ public class BatchesTimesheetTests
     public void WorkPlaceOfASectionIsShownUnderItsDepartment()
     {
         Part part = fixture.OpenPart();
-        Row podrazd = Create(part, "Podrazd");
-        Row uchastok = Create(part, "Uchastok", "Podrazd", podrazd);
-        Row rabMesto = Create(part, "RabMesto", "InvNomer", "T-3", "Uchastok", uchastok);
+        Row podrazd = SheduleTests.Create("Podrazd", null);
+        Row uchastok = SheduleTests.Create("Uchastok", null, "Podrazd", podrazd);
+        Row rabMesto = SheduleTests.Create("RabMesto", null, "InvNomer", "T-3", "Uchastok", uchastok);
 
         WorkerTabelTree tree = OpenTabel().Tree;
 
@@ -139,8 +125,8 @@ public class BatchesTimesheetTests
     public void VisitorTabelShowsTheTimesheetEntries()
     {
         Part part = fixture.OpenPart();
-        Row rabMesto = Create(part, "RabMesto", "InvNomer", "T-4");
-        Row entry = Create(part, "TabelRow", "RabMesto", rabMesto, "Date", DateTime.Today, "Smena", 0);
+        Row rabMesto = SheduleTests.Create("RabMesto", null, "InvNomer", "T-4");
+        Row entry = SheduleTests.Create("TabelRow", null, "RabMesto", rabMesto, "Date", DateTime.Today, "Smena", 0);
 
         fixture.Form.Execute(fixture.Form.FindCommand("PVisitorTabel"));
 
@@ -155,8 +141,8 @@ public class BatchesTimesheetTests
     public void DynamicWorkPlaceDroppedOnAZoneIsRecordedInTheTimesheet()
     {
         Part part = fixture.OpenPart();
-        Row rabMesto = Create(part, "RabMesto", "InvNomer", "T-5");
-        Row rabZone = Create(part, "RabZone", "Name", "Зона сборки");
+        Row rabMesto = SheduleTests.Create("RabMesto", null, "InvNomer", "T-5");
+        Row rabZone = SheduleTests.Create("RabZone", null, "Name", "Зона сборки");
         var diagram = new FormDiagram();
         var zone = new RabZoneDiagramItem(200, 0, 200, 200) { RabZone = rabZone };
         var item = new DynamicRabMestoDiagramItem(10, 10, 50, 50) { RabMesto = rabMesto };
