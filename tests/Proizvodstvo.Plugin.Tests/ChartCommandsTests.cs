@@ -43,9 +43,6 @@ public class ChartCommandsTests : IDisposable
     {
         Row[] rows = SheduleTests.Order(nomer);
         order = rows[0];
-        Row tech = SheduleTests.Create("Oper", rows[0], "Name", "Токарная", "Izdelie", rows[2], "TSh", 30.0);
-        SheduleTests.Link(rows[2], tech);
-        rows[4]["ParentOper"] = tech;
         rows[4]["TSh"] = 30.0;
         rows[4]["Kolvo"] = 4;
         rows[4].Save();

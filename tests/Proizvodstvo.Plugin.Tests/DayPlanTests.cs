@@ -34,11 +34,6 @@ public class DayPlanTests
         Row rabMesto = rows[6];
         rabMesto["Uchastok"] = uchastok;
         rabMesto.Save(false);
-        // the operation of the batch is a copy of the item's operation (ParentOper), as the forming of the order makes it
-        Row itemOper = SheduleTests.Create("Oper", rows[0], "Name", "Токарная", "Izdelie", rows[2]);
-        SheduleTests.Link(rows[2], itemOper);
-        rows[4]["ParentOper"] = itemOper;
-        rows[4].Save(false);
         Row time = SheduleTests.Create("OperTime", rows[0], "Oper", rows[4], "RabMesto", rabMesto, "TimeStart", Day.AddHours(10), "TimeEnd", Day.AddHours(11), "Kolvo", 2);
         SheduleTests.Link(rows[4], time);
         return new[] { rows[4], rabMesto, uchastok, podrazd };
