@@ -227,6 +227,30 @@ public class ChartCommandsTests : IDisposable
         Assert.Equal(new[] { (int)Enum_Enum_OperTimeType.Prostoi, (int)Enum_Enum_OperTimeType.Remont }, types);
     }
 
+    // "Карточка" opens the card of the operation time clicked on the chart, and of the work place whose row header is clicked.
+    [Fact]
+    public void CardOfTheClickedTimeAndWorkPlace()
+    {
+        fixture.OpenPart();
+        Row[] rows = Placed("З-560");
+        ShedullerGraphicForm chart = Open();
+        GanttChartControl gantt = ChartTests.Gantt(chart);
+        Row shown = null;
+
+        Click(chart, rows[7], 0.5);
+        Dialogs.Answer<CardForm>(DialogResult.Cancel, c => shown = (Row)c.CurrentObject);
+        Run("ShedullerCard");
+        Assert.Equal(rows[7].ObjectId, shown.ObjectId);
+
+        var bounds = gantt.Headers.Single(h => h.Tag is PRabMesto && rows[6].ProductId.Equals(h.Key)).UI.Bounds;
+        var args = new MouseEventArgs(MouseButtons.Left, 1, bounds.Left + 5, bounds.Top + bounds.Height / 2, 0);
+        Mouse(gantt.GanttChartView, "OnMouseDown", args);
+        Mouse(gantt.GanttChartView, "OnMouseUp", args);
+        Dialogs.Answer<CardForm>(DialogResult.Cancel, c => shown = (Row)c.CurrentObject);
+        Run("ShedullerCard");
+        Assert.Equal(rows[6].ObjectId, shown.ObjectId);
+    }
+
     // "Перейти - К дате" scrolls the chart to the day chosen in its dialog (Sheduller.SelectDay).
     [Fact]
     public void GoDateScrollsToTheChosenDay()
