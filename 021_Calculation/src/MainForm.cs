@@ -23,7 +23,7 @@ namespace Calculation
 	public class MainForm : BaseForm, global::Interfaces.IDockHost
 	{
 		private static PluginsList plugins = new PluginsList();
-		private static readonly string[] editCommands = { "Save", "Undo", "Redo", "Cut", "Copy", "Paste", "Delete", "Find" };
+		private static readonly string[] editCommands = { "Save", "Undo", "Redo", "Cut", "Copy", "Paste", "Delete", "Find", "Preview" };
 		private PartsForm partsForm;
 		private bool projectOpened = false;
 
@@ -56,6 +56,7 @@ namespace Calculation
 			Command file = AddCommand("File", "Файл", null, true, null, false, null, false, null, this);
 			AddCommand("App_Import", "Импорт", null, true, file.GetMenuButton(), false, null, false, null, this);
 			AddCommand("Briefcase", "Портфель", LoadImage("briefcase.png"), true, file.GetMenuButton(), false, null, false, null, this);
+			AddCommand("Preview", "Предварительный просмотр", LoadImage("preview.png"), true, file.GetMenuButton(), false, null, false, null, this);
 			AddCommand("Exit", "Выход", null, true, true, file.GetMenuButton(), false, null, false, null, this);
 
 			Command edit = AddCommand("Edit", "Правка", null, true, null, false, null, false, null, this);

@@ -110,4 +110,25 @@ public class ChartViewsTests
         ChartTests.Run(fixture, "ShedullerInfo");
         Assert.False(string.IsNullOrEmpty(info));
     }
+
+    // "Табличный вид" shows a row per operation time in the grid of ShedullerTableView; its "Предварительный просмотр"
+    // prints that grid.
+    [Fact]
+    public void TableViewAndPreview()
+    {
+        object[] placed = PlacedOrder("З-700");
+        Row time = (Row)placed[2];
+        var chart = (ShedullerGraphicForm)placed[4];
+
+        ChartTests.Run(fixture, "ShedullerViewTable");
+        Assert.Equal(Mode.Table, chart.Mode);
+        FormObjectGrid grid = Dialogs.All(chart).OfType<FormObjectGrid>().Single();
+        Assert.Contains(grid.RowSource.Cast<dynamic>(), r => ((Row)r.OperTime).ObjectId == time.ObjectId);
+
+        var open = Application.OpenForms.Cast<Form>().ToList();
+        ChartTests.Run(fixture, "Preview");
+        var preview = Assert.IsType<DevExpress.XtraPrinting.Preview.PrintPreviewRibbonFormEx>(Application.OpenForms.Cast<Form>().Except(open).Single());
+        Assert.Equal(1, preview.PrintingSystem.Document.PageCount);
+        Dialogs.Run(() => preview.Close());
+    }
 }
