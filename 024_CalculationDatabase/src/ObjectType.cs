@@ -34,10 +34,10 @@ namespace Calculation.Database
 		Forum = 0,
 		Container = 0,
 		Calculation = 0,
-		BaseRow = 0,
 		BaseProperty = 0,
 		Actual = 0,
 		Deleted = 1,
+		BaseRow = 1,
 		DeletedOnly = 1,
 		ForDelete = 1
 	}

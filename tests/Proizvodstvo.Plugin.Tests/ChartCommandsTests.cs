@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -6,6 +7,7 @@ using Calculation.Controls;
 using Calculation.Controls.Dialogs;
 using Calculation.Controls.FormsDesigner.Controls;
 using Calculation.Database;
+using Calculation.Database.Service;
 using Proizvodstvo.Plugin.Client.Shedule;
 using DevExpress.XtraBars.Docking;
 using GanttChart;
@@ -243,5 +245,46 @@ public class ChartCommandsTests : IDisposable
 
         Mouse(gantt.GanttChartView, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, gantt.HeaderWidth + 1, 40, 0));
         Assert.Equal(new DateTime(2026, 3, 2), gantt.TimeLinePoint.Date);
+    }
+
+    // "Показывать пустые рабочие места" shows the work places without times too, the orders reloaded (the placed time
+    // stays on the chart).
+    [Fact]
+    public void ShowEmptyRabMestaShowsTheWorkPlacesWithoutTimes()
+    {
+        fixture.OpenPart();
+        Row time = Placed("З-560")[7];
+        Row empty = SheduleTests.Create("RabMesto", null, "Name", "Станок без работ З-560");
+        ShedullerGraphicForm chart = Open();
+        var headers = typeof(GanttChartView).GetProperty("VisibleHeaders", BindingFlags.NonPublic | BindingFlags.Instance);
+        Func<bool> shown = () => ((List<Header>)headers.GetValue(ChartTests.Gantt(chart).GanttChartView)).Any(h => empty.ProductId.Equals(h.Key));
+        Assert.False(shown());
+
+        Run("ShedullerShowEmptyRabMesta");
+        Assert.True(shown());
+        Assert.NotNull(Bar(chart, time));
+    }
+
+    // "Перегрузить данные" takes off the chart the times deleted in the database since it was loaded (here by another
+    // user: the deletion sends this client no message).
+    [Fact]
+    public void ReloadDataTakesOffTheTimesDeletedInTheDatabase()
+    {
+        fixture.OpenPart();
+        Row time = Placed("З-570")[7];
+        ShedullerGraphicForm chart = Open();
+
+        DBMessagesService.Lock(true);
+        try
+        {
+            time.Delete();
+        }
+        finally
+        {
+            DBMessagesService.Unlock();
+        }
+        Assert.NotNull(Bar(chart, time));
+        Run("ShedullerReloadData");
+        Assert.Null(Bar(chart, time));
     }
 }

@@ -24,8 +24,9 @@ public class ChartTests
         this.fixture = fixture;
     }
 
-    // The window opens when its loading task ends (on the main thread); without a command, an open one is taken.
-    internal static ShedullerGraphicForm OpenChart(ProductionClientFixture fixture, string command)
+    // The window opens when its loading task ends (on the main thread); without a command, an open one is taken. The
+    // command's dialogs are expected by answer.
+    internal static ShedullerGraphicForm OpenChart(ProductionClientFixture fixture, string command, Action answer = null)
     {
         var open = ServiceManager.Instance.AllDocumentWindows.OfType<ShedullerGraphicForm>().ToList();
         if (command == null && open.Count > 0)
@@ -38,6 +39,7 @@ public class ChartTests
             Dialogs.Run(() => old.Close());
         }
         open.Clear();
+        answer?.Invoke();
         ShedullerGraphicForm chart = null;
         Dialogs.Run(() =>
         {
@@ -77,5 +79,20 @@ public class ChartTests
         gantt.TimeLinePoint = new DateTime(2026, 3, 2, 10, 0, 0);
         Run(fixture, "ShedullerSetCurrentTime");
         Assert.Equal(new DateTime(2026, 3, 2, 10, 0, 0), gantt.CurrentTime);
+    }
+
+    // "Открыть историю" opens the window on the period chosen in its dialog, up to the end of its last day.
+    [Fact]
+    public void OpenHistoryForTheChosenPeriod()
+    {
+        fixture.OpenPart();
+        ShedullerGraphicForm chart = OpenChart(fixture, "POpenCustomChart", () => Dialogs.Answer<FormDialog>(DialogResult.OK, d =>
+        {
+            d.Row["DateFrom"] = new DateTime(2026, 3, 1);
+            d.Row["DateTo"] = new DateTime(2026, 3, 5);
+        }));
+        var data = (ShedulerData)typeof(ShedullerGraphicForm).GetProperty("sd", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(chart);
+        Assert.Equal(new DateTime(2026, 3, 1), data.From);
+        Assert.Equal(new DateTime(2026, 3, 6), data.To);
     }
 }
