@@ -32,8 +32,8 @@ public class BatchesTimesheetTests
         return loaded.OwnLinks.FindChapterLinks(childChapter);
     }
 
-    // "Сформировать заказы": the item of the order gets its batch under the order, saved with the link item -> batch
-    // that the schedule's loader reads.
+    // "Сформировать заказы": the item of the order gets its batch under the order, saved with the links item -> batch ->
+    // operation that the schedule's loader reads, the operation a copy of the item's own for the batch's quantity.
     [Fact]
     public void FormedOrderKeepsItsBatchesWithTheirLinks()
     {
@@ -44,6 +44,9 @@ public class BatchesTimesheetTests
         izdelie["Kolvo"] = 3;
         izdelie.Create();
         SheduleTests.Link(zakaz, izdelie);
+        Row tech = SheduleTests.Create("Oper", zakaz, "Name", "Токарная", "Izdelie", izdelie,
+            "OperType", SheduleTests.Create("OperType", null, "Name", "Токарная", "Type", 1));
+        SheduleTests.Link(izdelie, tech);
 
         Row formed = fixture.FormOrder(part, zakaz);
         Assert.NotNull(formed);
@@ -52,6 +55,11 @@ public class BatchesTimesheetTests
         Assert.Equal(3, (int)((dynamic)partia).Kolvo);
         Assert.Equal(zakaz.Id, partia.ParentObjId);
         Assert.Equal(partia.ObjectId, ((Link)Assert.Single(LinksOf(part, "Izdelie", izdelie, "IzdPartia"))).ChildRowId);
+        Guid copyId = ((Link)Assert.Single(LinksOf(part, "IzdPartia", partia, "Oper"))).ChildRowId;
+        Row copy = (Row)Query.CreateNormal("SELECT * FROM Oper WHERE ObjectId = ?", copyId).LoadRows().First;
+        Assert.Equal(tech.ObjectId, copy.GetLinkValue("ParentOper"));
+        Assert.Equal(partia.ObjectId, copy.GetLinkValue("IzdPartia"));
+        Assert.Equal(3, copy["Kolvo"]);
     }
 
     private WorkerTabelForm OpenTabel()
