@@ -182,9 +182,10 @@ namespace Proizvodstvo.Plugin.Server
 
         private static ChapterElement NewChapter(ChapterElement chapter, BaseChapter parent, XElement e, Part part, IDatabaseConnector connector)
         {
-            chapter.ParentChapter = parent;
             chapter.Connector = connector;
             chapter.InitNew();
+            // after InitNew: under the configuration a chapter takes the optimization options kept for its ProductId, not yet set
+            chapter.ParentChapter = parent;
             chapter.Type = (string)e.Attribute("Type");
             chapter.Caption = (string)e.Attribute("Caption");
             chapter.Part = part;
@@ -195,6 +196,8 @@ namespace Proizvodstvo.Plugin.Server
                 chapter.ChapterType = ChapterType.NonVersionable;
             if (e.Attribute("EditMode") != null)
                 chapter.ChapterEditMode = (EditMode)Enum.Parse(typeof(EditMode), (string)e.Attribute("EditMode"));
+            if (e.Attribute("CheckExistance") != null)
+                chapter.OptimizationOptions.CheckExistance = (bool)e.Attribute("CheckExistance");
             parent.Chapters.Add(chapter);
             return chapter;
         }

@@ -72,7 +72,7 @@ public class DayPlanTests
     }
 
     // "Сформировать сменное задание" on a work place.
-    [Fact(Skip = "the plan is saved, its check-in (Create(true) ... CheckIn) fails on the server: on a chapter edited in place the object taken for change is not found, on a chapter taken for change (EditMode CheckOut) the server overflows its stack")]
+    [Fact]
     public void ShiftTaskOfAWorkPlace()
     {
         fixture.OpenPart();
@@ -82,7 +82,7 @@ public class DayPlanTests
     }
 
     // "Сформировать задание участка" on a section.
-    [Fact(Skip = "the plan is saved, its check-in (Create(true) ... CheckIn) fails on the server: on a chapter edited in place the object taken for change is not found, on a chapter taken for change (EditMode CheckOut) the server overflows its stack")]
+    [Fact]
     public void TaskOfASection()
     {
         fixture.OpenPart();
@@ -92,7 +92,7 @@ public class DayPlanTests
     }
 
     // "Сформировать план работы подразделения" on a department.
-    [Fact(Skip = "the plan is saved, its check-in (Create(true) ... CheckIn) fails on the server: on a chapter edited in place the object taken for change is not found, on a chapter taken for change (EditMode CheckOut) the server overflows its stack")]
+    [Fact]
     public void WorkPlanOfADepartment()
     {
         fixture.OpenPart();
