@@ -14,7 +14,7 @@ using Xunit;
 /// work place (DocDayPlane), of a section (UchastokDocDayPlane) and of a department (PodrazdDocDayPlane).
 /// </summary>
 [Collection("production client")]
-public class DayPlanTests
+public class DayPlanTests : IDisposable
 {
     private static readonly DateTime Day = new DateTime(2026, 3, 3);
     private readonly ProductionClientFixture fixture;
@@ -24,11 +24,20 @@ public class DayPlanTests
         this.fixture = fixture;
     }
 
+    private Row order;
+
+    // the order goes, as the unlicensed server keeps ten at most
+    public void Dispose()
+    {
+        order?.Delete();
+    }
+
     // An order whose operation is placed on its work place on Day at 10:00 (an OperTime row under the order, linked to the
     // operation), the work place in a section of a department: operation, work place, section, department.
-    private static Row[] Placed(string nomer)
+    private Row[] Placed(string nomer)
     {
         Row[] rows = SheduleTests.Order(nomer);
+        order = rows[0];
         Row podrazd = SheduleTests.Create("Podrazd", null);
         Row uchastok = SheduleTests.Create("Uchastok", null, "Podrazd", podrazd);
         Row rabMesto = rows[6];
