@@ -14,7 +14,7 @@ using Xunit;
 /// work place (DocDayPlane), of a section (UchastokDocDayPlane) and of a department (PodrazdDocDayPlane).
 /// </summary>
 [Collection("production client")]
-public class DayPlanTests
+public class DayPlanTests : IDisposable
 {
     private static readonly DateTime Day = new DateTime(2026, 3, 3);
     private readonly ProductionClientFixture fixture;
@@ -24,11 +24,20 @@ public class DayPlanTests
         this.fixture = fixture;
     }
 
+    private Row order;
+
+    // the order goes, as the unlicensed server keeps ten at most
+    public void Dispose()
+    {
+        order?.Delete();
+    }
+
     // An order whose operation is placed on its work place on Day at 10:00 (an OperTime row under the order, linked to the
     // operation), the work place in a section of a department: operation, work place, section, department.
-    private static Row[] Placed(string nomer)
+    private Row[] Placed(string nomer)
     {
         Row[] rows = SheduleTests.Order(nomer);
+        order = rows[0];
         Row podrazd = SheduleTests.Create("Podrazd", null);
         Row uchastok = SheduleTests.Create("Uchastok", null, "Podrazd", podrazd);
         Row rabMesto = rows[6];
@@ -72,7 +81,7 @@ public class DayPlanTests
     }
 
     // "Сформировать сменное задание" on a work place.
-    [Fact(Skip = "the plan is saved, its check-in (Create(true) ... CheckIn) fails on the server: on a chapter edited in place the object taken for change is not found, on a chapter taken for change (EditMode CheckOut) the server overflows its stack")]
+    [Fact]
     public void ShiftTaskOfAWorkPlace()
     {
         fixture.OpenPart();
@@ -82,7 +91,7 @@ public class DayPlanTests
     }
 
     // "Сформировать задание участка" on a section.
-    [Fact(Skip = "the plan is saved, its check-in (Create(true) ... CheckIn) fails on the server: on a chapter edited in place the object taken for change is not found, on a chapter taken for change (EditMode CheckOut) the server overflows its stack")]
+    [Fact]
     public void TaskOfASection()
     {
         fixture.OpenPart();
@@ -92,7 +101,7 @@ public class DayPlanTests
     }
 
     // "Сформировать план работы подразделения" on a department.
-    [Fact(Skip = "the plan is saved, its check-in (Create(true) ... CheckIn) fails on the server: on a chapter edited in place the object taken for change is not found, on a chapter taken for change (EditMode CheckOut) the server overflows its stack")]
+    [Fact]
     public void WorkPlanOfADepartment()
     {
         fixture.OpenPart();
