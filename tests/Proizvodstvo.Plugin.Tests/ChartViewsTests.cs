@@ -131,4 +131,26 @@ public class ChartViewsTests
         Assert.Equal(1, preview.PrintingSystem.Document.PageCount);
         Dialogs.Run(() => preview.Close());
     }
+
+    // "Вид посменного расписания" with a saved schedule (a department's, the time's: set here as the window's PSchedule,
+    // as opening the schedule would) shows the time as a shift-task row (DocDayPlane_Row) in P.TableShedulleView's grid.
+    [Fact]
+    public void DocPlanesViewShowsTheScheduleTimeAsShiftTaskRow()
+    {
+        object[] placed = PlacedOrder("З-800");
+        Row oper = (Row)placed[1], time = (Row)placed[2];
+        Row schedule = SheduleTests.Create("Schedule", null, "Name", "Расписание З-800", "Podrazd", SheduleTests.Create("Podrazd", null));
+        time["Schedule"] = schedule;
+        time.Save();
+        var chart = ChartTests.OpenChart(fixture, "POpenChart");
+        var sd = (ShedulerData)typeof(ShedullerGraphicForm).GetProperty("sd", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(chart);
+        sd.PSchedule = new PShedulle(schedule);
+
+        ChartTests.Run(fixture, "ShedullerViewDocPlanes");
+        Assert.Equal(Mode.DocPlanes, chart.Mode);
+        FormObjectGrid grid = Dialogs.All(chart).OfType<FormObjectGrid>().Single();
+        Row row = grid.RowSource.Cast<Row>().Single();
+        Assert.Equal(oper.ObjectId, ((IElementWithProperties)row).GetLinkValue("Oper"));
+        Assert.Equal(time["TimeStart"], row["TimeStart"]);
+    }
 }
