@@ -374,7 +374,7 @@ namespace Calculation.Database
 		}
 		/// <summary>
 		/// Supplies child rows to a row on request. Non-document rows take them from rows already
-		/// in the cache whose ParentObjId matches. Document rows query each chapter in the row's
+		/// in the cache of the loaded chapters whose ParentObjId matches. Document rows query each chapter in the row's
 		/// loaded-chapters list. Nothing is supplied while LockLoadChildRows is set.
 		/// </summary>
 		internal void obj_NeedChildRows(object sender, NeedChildRowsEventArgs e)
@@ -393,7 +393,7 @@ namespace Calculation.Database
 						rows = new ObjectBaseList();
 						foreach (ObjectBase dbObj in DBCache.Objects.Values)
 						{
-							if (dbObj.ParentObjId == obj.Id)
+							if (dbObj.ParentObjId == obj.Id && dbObj is Row && Array.IndexOf(obj.ChapterElement.OptimizationOptions.LoadedChaptersList, ((Row)dbObj).ChapterElement.Type) >= 0)
 							{
 								ObjectBase oobj = AddAllRows(dbObj, false, false);
 								rows.Add(oobj);

@@ -68,7 +68,7 @@ public class CalculationTests
 
     // "Расчет расписания" (offered while no scheduler window is the active document) from the start date of its master
     // dialog.
-    private ShedullerGraphicForm Shedule(DateTime start)
+    private ShedullerGraphicForm Shedule(DateTime start, Row schedule = null)
     {
         foreach (ShedullerGraphicForm open in ServiceManager.Instance.AllDocumentWindows.OfType<ShedullerGraphicForm>().ToList())
         {
@@ -77,8 +77,12 @@ public class CalculationTests
                 Dialogs.AnswerMessage(DialogResult.No);
             Dialogs.Run(() => open.Close());
         }
-        Dialogs.Answer<SheduleMasterDialog>(DialogResult.OK, d => d.Options.StartDate = start);
-        return Run("PShedule");
+        Func<ShedullerGraphicForm> shedule = () =>
+        {
+            Dialogs.Answer<SheduleMasterDialog>(DialogResult.OK, d => d.Options.StartDate = start);
+            return Run("PShedule");
+        };
+        return schedule == null ? shedule() : ChartTests.OnCard(fixture, schedule, shedule);
     }
 
     // The window opens as the active document with the operation placed on the work place of its norm, in the shift of
@@ -117,5 +121,33 @@ public class CalculationTests
         dynamic time = Assert.Single(Times(ProizvodstvoHandler.Instance.GetActiveData(true), rows[4]));
         Assert.Equal(rows[6].ObjectId, (Guid)time.RabMestoGuid);
         Assert.Equal(Monday.AddDays(1).AddHours(8), (DateTime)time.TimeStart);
+    }
+
+    // "Расчет расписания" on a saved schedule (its card the active window) places the operations of the orders of its
+    // rows, in the window of the schedule.
+    [Fact]
+    public void SheduleOfASavedSchedulePlacesTheOperationsOfItsOrders()
+    {
+        fixture.OpenPart();
+        Row[] rows = SheduleTests.Order("З-320");
+        Row schedule = SheduleTests.Create("Schedule", null, "Name", "Расписание З-320");
+        SheduleTests.Create("Schedule_Row", schedule, "Zakaz", rows[0]);
+
+        try
+        {
+            ShedullerGraphicForm chart = Shedule(Monday, schedule);
+
+            Assert.NotNull(chart);
+            ShedulerData data = ProizvodstvoHandler.Instance.GetActiveData(true);
+            Assert.Equal(schedule.ObjectId, ((Row)((dynamic)data.PSchedule).Row).ObjectId);
+            dynamic time = Assert.Single(Times(data, rows[4]));
+            Assert.Equal(rows[6].ObjectId, (Guid)time.RabMestoGuid);
+            Assert.Equal(Monday.AddHours(8), (DateTime)time.TimeStart);
+        }
+        finally
+        {
+            // the order goes, as the unlicensed server keeps ten at most
+            rows[0].Delete();
+        }
     }
 }

@@ -64,6 +64,26 @@ public class ChartTests
         return (GanttChartControl)typeof(ShedullerGraphicForm).GetField("ganttChartControl", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(chart);
     }
 
+    // The command run with the row's card as the active window (as the client's "Открыть" makes it); the card closes after.
+    internal static T OnCard<T>(ProductionClientFixture fixture, Row row, Func<T> command)
+    {
+        var card = new Calculation.Controls.Forms.CardViewForm(fixture.Form) { CurrentObject = row };
+        Dialogs.Run(() => Calculation.Database.API.AddDocument(card));
+        try
+        {
+            return command();
+        }
+        finally
+        {
+            Dialogs.Run(() => card.Close());
+        }
+    }
+
+    internal static ShedulerData Data(ShedullerGraphicForm chart)
+    {
+        return (ShedulerData)typeof(ShedullerGraphicForm).GetProperty("sd", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(chart);
+    }
+
     // "Открыть график" opens the window on the chart; its chart view and "Установить как текущее время" act on it.
     [Fact]
     public void OpenChartAndItsCommands()
@@ -91,7 +111,7 @@ public class ChartTests
             d.Row["DateFrom"] = new DateTime(2026, 3, 1);
             d.Row["DateTo"] = new DateTime(2026, 3, 5);
         }));
-        var data = (ShedulerData)typeof(ShedullerGraphicForm).GetProperty("sd", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(chart);
+        var data = Data(chart);
         Assert.Equal(new DateTime(2026, 3, 1), data.From);
         Assert.Equal(new DateTime(2026, 3, 6), data.To);
     }

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Calculation.Controls;
 using Calculation.Controls.CommonControls;
@@ -132,19 +131,18 @@ public class ChartViewsTests
         Dialogs.Run(() => preview.Close());
     }
 
-    // "Вид посменного расписания" with a saved schedule (a department's, the time's: set here as the window's PSchedule,
-    // as opening the schedule would) shows the time as a shift-task row (DocDayPlane_Row) in P.TableShedulleView's grid.
+    // "Вид посменного расписания" on a saved schedule (a department's, of the order, the time's) opened with "Открыть
+    // график" shows the time as a shift-task row (DocDayPlane_Row) in P.TableShedulleView's grid.
     [Fact]
     public void DocPlanesViewShowsTheScheduleTimeAsShiftTaskRow()
     {
         object[] placed = PlacedOrder("З-800");
         Row oper = (Row)placed[1], time = (Row)placed[2];
         Row schedule = SheduleTests.Create("Schedule", null, "Name", "Расписание З-800", "Podrazd", SheduleTests.Create("Podrazd", null));
+        SheduleTests.Create("Schedule_Row", schedule, "Zakaz", placed[0]);
         time["Schedule"] = schedule;
         time.Save();
-        var chart = ChartTests.OpenChart(fixture, "POpenChart");
-        var sd = (ShedulerData)typeof(ShedullerGraphicForm).GetProperty("sd", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(chart);
-        sd.PSchedule = new PShedulle(schedule);
+        var chart = ChartTests.OnCard(fixture, schedule, () => ChartTests.OpenChart(fixture, "POpenChart"));
 
         ChartTests.Run(fixture, "ShedullerViewDocPlanes");
         Assert.Equal(Mode.DocPlanes, chart.Mode);
