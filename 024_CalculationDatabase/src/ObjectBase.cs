@@ -646,7 +646,8 @@ namespace Calculation.Database
 
 		public override bool Save(bool force = false)
 		{
-			if (FlagExist(ObjectFlags.Virtual))
+			// rows made in memory and temporary rows are not stored
+			if (FlagExist(ObjectFlags.Virtual) || FlagExist(ObjectFlags.Temp))
 				return false;
 			if (IsNew)
 			{

@@ -132,9 +132,10 @@ public class ChartViewsTests
     }
 
     // "Вид посменного расписания" on a saved schedule (a department's, of the order, the time's) opened with "Открыть
-    // график" shows the time as a shift-task row (DocDayPlane_Row) in P.TableShedulleView's grid.
+    // график" shows the time as a shift-task row (DocDayPlane_Row) in P.TableShedulleView's grid; "Сохранить" stores the
+    // row with the schedule, and the schedule opens again on it.
     [Fact]
-    public void DocPlanesViewShowsTheScheduleTimeAsShiftTaskRow()
+    public void DocPlanesViewShowsTheScheduleTimeAsShiftTaskRowAndSaveStoresIt()
     {
         object[] placed = PlacedOrder("З-800");
         Row oper = (Row)placed[1], time = (Row)placed[2];
@@ -150,5 +151,12 @@ public class ChartViewsTests
         Row row = grid.RowSource.Cast<Row>().Single();
         Assert.Equal(oper.ObjectId, ((IElementWithProperties)row).GetLinkValue("Oper"));
         Assert.Equal(time["TimeStart"], row["TimeStart"]);
+
+        ChartTests.Run(fixture, "Save");
+        Row stored = (Row)Query.CreateNormal("SELECT * FROM DocDayPlane_Row WHERE DocumentId = ?", schedule.ObjectId).LoadRows().Single();
+        Assert.Equal(oper.ObjectId, ((IElementWithProperties)stored).GetLinkValue("Oper"));
+        chart = ChartTests.OnCard(fixture, schedule, () => ChartTests.OpenChart(fixture, "POpenChart"));
+        ChartTests.Run(fixture, "ShedullerViewDocPlanes");
+        Assert.Equal(time["TimeStart"], Dialogs.All(chart).OfType<FormObjectGrid>().Single().RowSource.Cast<Row>().Single()["TimeStart"]);
     }
 }
