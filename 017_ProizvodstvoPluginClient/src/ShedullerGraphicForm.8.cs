@@ -129,7 +129,7 @@ namespace Proizvodstvo.Plugin.Client
                             {
                                 gr = Part.GetChapter("DocDayPlaneGroup").CreateObject() as Row;
                                 gr.Name = string.Format("{0} - {1} - {2}", rabMesto.Caption, dialog.Row.Start, dialog.Row.End);
-                                gr.Create(false);
+                                gr.Create(true);
                                 gr.CheckIn(false);
 
                             }

@@ -48,19 +48,19 @@ public class DayPlanTests : IDisposable
         return new[] { rows[4], rabMesto, uchastok, podrazd };
     }
 
-    // On a chart opened anew, the header whose tag is the row is selected (as a click on it does) and the command run; its
-    // dialog is given Day, and its message closed.
-    private void RunOnHeader(string command, Row row)
+    // On a chart opened anew, the headers whose tags are the rows are selected (as clicks on them do) and the command run;
+    // its dialog is given Day, and its message closed.
+    private void RunOnHeader(string command, params Row[] rows)
     {
         ShedullerGraphicForm chart = ChartTests.OpenChart(fixture, "POpenChart");
         GanttChartControl gantt = ChartTests.Gantt(chart);
-        Header header = gantt.Headers.Single(h => ((h.Tag as DBWrapper)?.Row ?? h.Tag as Row)?.ObjectId == row.ObjectId);
         // the window is not on the screen here: its view lays the chart out as its painting does, before and after the click
         var view = (GanttChartView)typeof(GanttChartControl).GetField("ganttChartView", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(gantt);
         var paint = new PaintEventArgs(Graphics.FromImage(new Bitmap(1, 1)), new Rectangle(0, 0, 2000, 2000));
         view.Refresh();
         view.BuildChart(paint);
-        header.UI.Selected = true;
+        foreach (Row row in rows)
+            gantt.Headers.Single(h => ((h.Tag as DBWrapper)?.Row ?? h.Tag as Row)?.ObjectId == row.ObjectId).UI.Selected = true;
         view.BuildChart(paint);
         Dialogs.Answer<FormDialog>(DialogResult.OK, d =>
         {
@@ -119,5 +119,27 @@ public class DayPlanTests : IDisposable
         bool before = ProizvodstvoPlugin.Instance.Options.CreateNewDocPlane;
         ChartTests.Run(fixture, "ShedullerNewDocPlane");
         Assert.Equal(!before, ProizvodstvoPlugin.Instance.Options.CreateNewDocPlane);
+    }
+
+    // "Сформировать сменное задание" on two work places makes a task of each in one group.
+    [Fact]
+    public void ShiftTasksOfTwoWorkPlacesInAGroup()
+    {
+        fixture.OpenPart();
+        Row[] first = Placed("З-330");
+        Row firstOrder = order;
+        try
+        {
+            Row[] second = Placed("З-340");
+            RunOnHeader("ShedullerAddPlanes", first[1], second[1]);
+            HasTheOperation("DocDayPlane", "RabMesto", first[1], first[0]);
+            HasTheOperation("DocDayPlane", "RabMesto", second[1], second[0]);
+            Row group = (Row)Assert.Single(Query.CreateNormal("SELECT * FROM DocDayPlaneGroup").LoadRows());
+            Assert.Equal(2, Query.CreateNormal("SELECT * FROM DocDayPlane WHERE DocDayPlaneGroup = ?", group.ObjectId).LoadRows().Count);
+        }
+        finally
+        {
+            firstOrder.Delete();
+        }
     }
 }
