@@ -686,9 +686,21 @@ namespace Calculation.Database
 			return Chapter.Caption + " " + Caption;
 		}
 
+		/// <summary>
+		/// Calculates the object (its formulas and its chapter's calculation scripts) as CalculateHelper does; the first
+		/// value is the object it is calculated for (a ContentObjectRow passes itself).
+		/// </summary>
 		public virtual bool Calculate(params object[] values)
 		{
+			if (this is ICalculatable)
+				CalculateHelper.Instance.Recalculate(values.Length > 0 ? values[0] as DBObject : null, (ICalculatable)this);
 			return true;
+		}
+
+		// a row made in memory is never stored: it takes no id from the server
+		public override int GenerateId()
+		{
+			return FlagExist(ObjectFlags.Virtual) ? 0 : base.GenerateId();
 		}
 
 		/// <summary>

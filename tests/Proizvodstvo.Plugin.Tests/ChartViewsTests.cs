@@ -110,19 +110,21 @@ public class ChartViewsTests
         Assert.False(string.IsNullOrEmpty(info));
     }
 
-    // "Табличный вид" shows a row per operation time in the grid of ShedullerTableView; its "Предварительный просмотр"
-    // prints that grid.
+    // "Табличный вид" shows a row per operation time in the grid of ShedullerTableView (a completed one, shown with
+    // "Показывать завершенные", as "Выполнено"); its "Предварительный просмотр" prints that grid.
     [Fact]
     public void TableViewAndPreview()
     {
-        object[] placed = PlacedOrder("З-700");
-        Row time = (Row)placed[2];
-        var chart = (ShedullerGraphicForm)placed[4];
+        Row time = (Row)PlacedOrder("З-700")[2];
+        time["Completed"] = true;
+        time.Save();
+        var chart = ChartTests.OpenChart(fixture, "POpenChart");
+        ChartTests.Run(fixture, "ShedullerShowCompleted");
 
         ChartTests.Run(fixture, "ShedullerViewTable");
         Assert.Equal(Mode.Table, chart.Mode);
         FormObjectGrid grid = Dialogs.All(chart).OfType<FormObjectGrid>().Single();
-        Assert.Contains(grid.RowSource.Cast<dynamic>(), r => ((Row)r.OperTime).ObjectId == time.ObjectId);
+        Assert.True((bool)grid.RowSource.Cast<dynamic>().Single(r => ((Row)r.OperTime).ObjectId == time.ObjectId).Completed);
 
         var open = Application.OpenForms.Cast<Form>().ToList();
         ChartTests.Run(fixture, "Preview");
