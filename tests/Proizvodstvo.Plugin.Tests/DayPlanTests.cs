@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Reflection;
@@ -24,12 +25,13 @@ public class DayPlanTests : IDisposable
         this.fixture = fixture;
     }
 
-    private Row order;
+    private readonly List<Row> orders = new List<Row>();
 
-    // the order goes, as the unlicensed server keeps ten at most
+    // the orders go, as the unlicensed server keeps ten at most
     public void Dispose()
     {
-        order?.Delete();
+        foreach (Row order in orders)
+            order.Delete();
     }
 
     // An order whose operation is placed on its work place on Day at 10:00 (an OperTime row under the order, linked to the
@@ -37,7 +39,7 @@ public class DayPlanTests : IDisposable
     private Row[] Placed(string nomer)
     {
         Row[] rows = SheduleTests.Order(nomer);
-        order = rows[0];
+        orders.Add(rows[0]);
         Row podrazd = SheduleTests.Create("Podrazd", null);
         Row uchastok = SheduleTests.Create("Uchastok", null, "Podrazd", podrazd);
         Row rabMesto = rows[6];
@@ -126,20 +128,11 @@ public class DayPlanTests : IDisposable
     public void ShiftTasksOfTwoWorkPlacesInAGroup()
     {
         fixture.OpenPart();
-        Row[] first = Placed("З-330");
-        Row firstOrder = order;
-        try
-        {
-            Row[] second = Placed("З-340");
-            RunOnHeader("ShedullerAddPlanes", first[1], second[1]);
-            HasTheOperation("DocDayPlane", "RabMesto", first[1], first[0]);
-            HasTheOperation("DocDayPlane", "RabMesto", second[1], second[0]);
-            Row group = (Row)Assert.Single(Query.CreateNormal("SELECT * FROM DocDayPlaneGroup").LoadRows());
-            Assert.Equal(2, Query.CreateNormal("SELECT * FROM DocDayPlane WHERE DocDayPlaneGroup = ?", group.ObjectId).LoadRows().Count);
-        }
-        finally
-        {
-            firstOrder.Delete();
-        }
+        Row[] first = Placed("З-330"), second = Placed("З-340");
+        RunOnHeader("ShedullerAddPlanes", first[1], second[1]);
+        HasTheOperation("DocDayPlane", "RabMesto", first[1], first[0]);
+        HasTheOperation("DocDayPlane", "RabMesto", second[1], second[0]);
+        Row group = (Row)Assert.Single(Query.CreateNormal("SELECT * FROM DocDayPlaneGroup").LoadRows());
+        Assert.Equal(2, Query.CreateNormal("SELECT * FROM DocDayPlane WHERE DocDayPlaneGroup = ?", group.ObjectId).LoadRows().Count);
     }
 }
