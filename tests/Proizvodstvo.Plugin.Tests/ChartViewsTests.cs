@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
@@ -14,13 +15,22 @@ using Xunit;
 /// client, on an order whose operation is placed on a work place.
 /// </summary>
 [Collection("production client")]
-public class ChartViewsTests
+public class ChartViewsTests : IDisposable
 {
     private readonly ProductionClientFixture fixture;
 
     public ChartViewsTests(ProductionClientFixture fixture)
     {
         this.fixture = fixture;
+    }
+
+    private readonly List<Row> orders = new List<Row>();
+
+    // the orders go, as the unlicensed server keeps ten at most
+    public void Dispose()
+    {
+        foreach (Row order in orders)
+            order.Delete();
     }
 
     // An active order whose second batch has an operation placed on the work place (an operation time linked to it, as
@@ -32,6 +42,7 @@ public class ChartViewsTests
         fixture.OpenPart();
         Row[] rows = SheduleTests.Order(nomer);
         Row zakaz = rows[0], izdelie = rows[2], parent = rows[4], rabMesto = rows[6];
+        orders.Add(zakaz);
         Row partia = SheduleTests.Create("IzdPartia", zakaz, "Izdelie", izdelie, "Kolvo", 2);
         SheduleTests.Link(izdelie, partia);
         Row[] opers = new[] { "Токарная", "Фрезерная" }.Select(name =>
