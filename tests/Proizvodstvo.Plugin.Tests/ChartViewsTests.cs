@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
@@ -15,22 +14,13 @@ using Xunit;
 /// client, on an order whose operation is placed on a work place.
 /// </summary>
 [Collection("production client")]
-public class ChartViewsTests : IDisposable
+public class ChartViewsTests
 {
     private readonly ProductionClientFixture fixture;
 
     public ChartViewsTests(ProductionClientFixture fixture)
     {
         this.fixture = fixture;
-    }
-
-    private readonly List<Row> orders = new List<Row>();
-
-    // the orders go, as the unlicensed server keeps ten at most
-    public void Dispose()
-    {
-        foreach (Row order in orders)
-            order.Delete();
     }
 
     // An active order whose second batch has an operation placed on the work place (an operation time linked to it, as
@@ -42,7 +32,6 @@ public class ChartViewsTests : IDisposable
         fixture.OpenPart();
         Row[] rows = SheduleTests.Order(nomer);
         Row zakaz = rows[0], izdelie = rows[2], parent = rows[4], rabMesto = rows[6];
-        orders.Add(zakaz);
         Row partia = SheduleTests.Create("IzdPartia", zakaz, "Izdelie", izdelie, "Kolvo", 2);
         SheduleTests.Link(izdelie, partia);
         Row[] opers = new[] { "Токарная", "Фрезерная" }.Select(name =>
