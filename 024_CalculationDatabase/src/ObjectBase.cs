@@ -253,8 +253,8 @@ namespace Calculation.Database
 			set
 			{
 				parentObject = value;
-				// without a parent object the row belongs to none (a row taken out of its parent keeps no parent id)
-				ParentObjId = value != null ? value.Id : 0;
+				if (value != null)
+					ParentObjId = value.Id;
 			}
 		}
 

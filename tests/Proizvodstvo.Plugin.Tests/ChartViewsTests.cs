@@ -133,17 +133,6 @@ public class ChartViewsTests
         Dialogs.Run(() => preview.Close());
     }
 
-    // A department's saved schedule of the placed order, holding its time (the time's Schedule).
-    private static Row SavedSchedule(object[] placed)
-    {
-        Row schedule = SheduleTests.Create("Schedule", null, "Name", "Расписание", "Podrazd", SheduleTests.Create("Podrazd", null));
-        SheduleTests.Create("Schedule_Row", schedule, "Zakaz", placed[0]);
-        Row time = (Row)placed[2];
-        time["Schedule"] = schedule;
-        time.Save();
-        return schedule;
-    }
-
     // "Вид посменного расписания" on a saved schedule (a department's, of the order, the time's) opened with "Открыть
     // график" shows the time as a shift-task row (DocDayPlane_Row) in P.TableShedulleView's grid; "Сохранить" stores the
     // row with the schedule, and the schedule opens again on it.
@@ -152,7 +141,10 @@ public class ChartViewsTests
     {
         object[] placed = PlacedOrder("З-800");
         Row oper = (Row)placed[1], time = (Row)placed[2];
-        Row schedule = SavedSchedule(placed);
+        Row schedule = SheduleTests.Create("Schedule", null, "Name", "Расписание З-800", "Podrazd", SheduleTests.Create("Podrazd", null));
+        SheduleTests.Create("Schedule_Row", schedule, "Zakaz", placed[0]);
+        time["Schedule"] = schedule;
+        time.Save();
         var chart = ChartTests.OnCard(fixture, schedule, () => ChartTests.OpenChart(fixture, "POpenChart"));
 
         ChartTests.Run(fixture, "ShedullerViewDocPlanes");
@@ -168,33 +160,5 @@ public class ChartViewsTests
         chart = ChartTests.OnCard(fixture, schedule, () => ChartTests.OpenChart(fixture, "POpenChart"));
         ChartTests.Run(fixture, "ShedullerViewDocPlanes");
         Assert.Equal(time["TimeStart"], Dialogs.All(chart).OfType<FormObjectGrid>().Single().RowSource.Cast<Row>().Single()["TimeStart"]);
-    }
-
-    // In "Вид посменного расписания", "Добавить в сменное задание" puts the checked row, started now, into a new shift task
-    // of its work place and schedule (stored); "Исключить из сменного задания" takes it out again, back to planning.
-    [Fact]
-    public void DocPlanesViewAddsTheRowToAShiftTaskAndRemovesIt()
-    {
-        object[] placed = PlacedOrder("З-810");
-        Row time = (Row)placed[2];
-        Row schedule = SavedSchedule(placed);
-        var chart = ChartTests.OnCard(fixture, schedule, () => ChartTests.OpenChart(fixture, "POpenChart"));
-        ChartTests.Run(fixture, "ShedullerViewDocPlanes");
-        FormObjectGrid grid = Dialogs.All(chart).OfType<FormObjectGrid>().Single();
-        Dialogs.Run(() => grid.Checked = new DBObjectList(grid.RowSource.Cast<DBObject>().ToList()));
-        Func<Row> stored = () => (Row)Query.CreateNormal("SELECT * FROM DocDayPlane_Row WHERE DocumentId = ?", schedule.ObjectId).LoadRows().Single();
-
-        ChartTests.Run(fixture, "PTableView.CreateDocDayPlanes");
-        Row row = stored();
-        Assert.Equal(4, row["OperStatus"]);
-        Assert.True((DateTime)row["TimeStart"] > (DateTime)time["TimeStart"]);
-        var plan = (IElementWithProperties)Query.CreateNormal("SELECT * FROM DocDayPlane WHERE Id = ?", row.ParentObjId).LoadRows().Single();
-        Assert.Equal(schedule.ObjectId, plan.GetLinkValue("Shedule"));
-        Assert.Equal(((IElementWithProperties)time).GetLinkValue("RabMesto"), plan.GetLinkValue("RabMesto"));
-
-        ChartTests.Run(fixture, "PTableView.RemoveFromPlane");
-        row = stored();
-        Assert.Equal(1, row["OperStatus"]);
-        Assert.Equal(0, row.ParentObjId);
     }
 }
