@@ -253,8 +253,8 @@ namespace Calculation.Database
 			set
 			{
 				parentObject = value;
-				if (value != null)
-					ParentObjId = value.Id;
+				// without a parent object the row belongs to none (a row taken out of its parent keeps no parent id)
+				ParentObjId = value != null ? value.Id : 0;
 			}
 		}
 

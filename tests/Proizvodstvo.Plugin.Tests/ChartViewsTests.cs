@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
@@ -14,13 +15,22 @@ using Xunit;
 /// client, on an order whose operation is placed on a work place.
 /// </summary>
 [Collection("production client")]
-public class ChartViewsTests
+public class ChartViewsTests : IDisposable
 {
     private readonly ProductionClientFixture fixture;
 
     public ChartViewsTests(ProductionClientFixture fixture)
     {
         this.fixture = fixture;
+    }
+
+    private readonly List<Row> orders = new List<Row>();
+
+    // the orders go, as the unlicensed server keeps ten at most
+    public void Dispose()
+    {
+        foreach (Row order in orders)
+            order.Delete();
     }
 
     // An active order whose second batch has an operation placed on the work place (an operation time linked to it, as
@@ -32,6 +42,7 @@ public class ChartViewsTests
         fixture.OpenPart();
         Row[] rows = SheduleTests.Order(nomer);
         Row zakaz = rows[0], izdelie = rows[2], parent = rows[4], rabMesto = rows[6];
+        orders.Add(zakaz);
         Row partia = SheduleTests.Create("IzdPartia", zakaz, "Izdelie", izdelie, "Kolvo", 2);
         SheduleTests.Link(izdelie, partia);
         Row[] opers = new[] { "Токарная", "Фрезерная" }.Select(name =>
@@ -133,6 +144,17 @@ public class ChartViewsTests
         Dialogs.Run(() => preview.Close());
     }
 
+    // A department's saved schedule of the placed order, holding its time (the time's Schedule).
+    private static Row SavedSchedule(object[] placed)
+    {
+        Row schedule = SheduleTests.Create("Schedule", null, "Name", "Расписание", "Podrazd", SheduleTests.Create("Podrazd", null));
+        SheduleTests.Create("Schedule_Row", schedule, "Zakaz", placed[0]);
+        Row time = (Row)placed[2];
+        time["Schedule"] = schedule;
+        time.Save();
+        return schedule;
+    }
+
     // "Вид посменного расписания" on a saved schedule (a department's, of the order, the time's) opened with "Открыть
     // график" shows the time as a shift-task row (DocDayPlane_Row) in P.TableShedulleView's grid; "Сохранить" stores the
     // row with the schedule, and the schedule opens again on it.
@@ -141,10 +163,7 @@ public class ChartViewsTests
     {
         object[] placed = PlacedOrder("З-800");
         Row oper = (Row)placed[1], time = (Row)placed[2];
-        Row schedule = SheduleTests.Create("Schedule", null, "Name", "Расписание З-800", "Podrazd", SheduleTests.Create("Podrazd", null));
-        SheduleTests.Create("Schedule_Row", schedule, "Zakaz", placed[0]);
-        time["Schedule"] = schedule;
-        time.Save();
+        Row schedule = SavedSchedule(placed);
         var chart = ChartTests.OnCard(fixture, schedule, () => ChartTests.OpenChart(fixture, "POpenChart"));
 
         ChartTests.Run(fixture, "ShedullerViewDocPlanes");
@@ -160,5 +179,33 @@ public class ChartViewsTests
         chart = ChartTests.OnCard(fixture, schedule, () => ChartTests.OpenChart(fixture, "POpenChart"));
         ChartTests.Run(fixture, "ShedullerViewDocPlanes");
         Assert.Equal(time["TimeStart"], Dialogs.All(chart).OfType<FormObjectGrid>().Single().RowSource.Cast<Row>().Single()["TimeStart"]);
+    }
+
+    // In "Вид посменного расписания", "Добавить в сменное задание" puts the checked row, started now, into a new shift task
+    // of its work place and schedule (stored); "Исключить из сменного задания" takes it out again, back to planning.
+    [Fact]
+    public void DocPlanesViewAddsTheRowToAShiftTaskAndRemovesIt()
+    {
+        object[] placed = PlacedOrder("З-810");
+        Row time = (Row)placed[2];
+        Row schedule = SavedSchedule(placed);
+        var chart = ChartTests.OnCard(fixture, schedule, () => ChartTests.OpenChart(fixture, "POpenChart"));
+        ChartTests.Run(fixture, "ShedullerViewDocPlanes");
+        FormObjectGrid grid = Dialogs.All(chart).OfType<FormObjectGrid>().Single();
+        Dialogs.Run(() => grid.Checked = new DBObjectList(grid.RowSource.Cast<DBObject>().ToList()));
+        Func<Row> stored = () => (Row)Query.CreateNormal("SELECT * FROM DocDayPlane_Row WHERE DocumentId = ?", schedule.ObjectId).LoadRows().Single();
+
+        ChartTests.Run(fixture, "PTableView.CreateDocDayPlanes");
+        Row row = stored();
+        Assert.Equal(4, row["OperStatus"]);
+        Assert.True((DateTime)row["TimeStart"] > (DateTime)time["TimeStart"]);
+        var plan = (IElementWithProperties)Query.CreateNormal("SELECT * FROM DocDayPlane WHERE Id = ?", row.ParentObjId).LoadRows().Single();
+        Assert.Equal(schedule.ObjectId, plan.GetLinkValue("Shedule"));
+        Assert.Equal(((IElementWithProperties)time).GetLinkValue("RabMesto"), plan.GetLinkValue("RabMesto"));
+
+        ChartTests.Run(fixture, "PTableView.RemoveFromPlane");
+        row = stored();
+        Assert.Equal(1, row["OperStatus"]);
+        Assert.Equal(0, row.ParentObjId);
     }
 }

@@ -122,7 +122,7 @@ namespace Proizvodstvo.Plugin.Client.Shedule
                 // Child rows are cleared after the form is bound, so a new plan starts with no
                 // rows.
                 curDoc.ChildRows.Clear();
-                if (AutoSave && !isVirtual) curDoc.Create(false);
+                if (AutoSave && !isVirtual) curDoc.Create(true);
             }
 
             return curDoc;
