@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Calculation.Controls;
 using Calculation.Controls.CommonControls;
+using Calculation.Controls.Dialogs;
 using Calculation.Controls.FormsDesigner.Controls;
 using Calculation.Database;
 using Proizvodstvo.Plugin.Client;
@@ -181,6 +182,19 @@ public class ChartViewsTests : IDisposable
         Assert.Equal(time["TimeStart"], Dialogs.All(chart).OfType<FormObjectGrid>().Single().RowSource.Cast<Row>().Single()["TimeStart"]);
     }
 
+    // "Вид посменного расписания" of the saved schedule, opened with "Открыть график": its grid.
+    private FormObjectGrid DocPlanesView(Row schedule)
+    {
+        var chart = ChartTests.OnCard(fixture, schedule, () => ChartTests.OpenChart(fixture, "POpenChart"));
+        ChartTests.Run(fixture, "ShedullerViewDocPlanes");
+        return Dialogs.All(chart).OfType<FormObjectGrid>().Single();
+    }
+
+    private static Row StoredRow(Row schedule)
+    {
+        return (Row)Query.CreateNormal("SELECT * FROM DocDayPlane_Row WHERE DocumentId = ?", schedule.ObjectId).LoadRows().Single();
+    }
+
     // In "Вид посменного расписания", "Добавить в сменное задание" puts the checked row, started now, into a new shift task
     // of its work place and schedule (stored); "Исключить из сменного задания" takes it out again, back to planning.
     [Fact]
@@ -189,14 +203,11 @@ public class ChartViewsTests : IDisposable
         object[] placed = PlacedOrder("З-810");
         Row time = (Row)placed[2];
         Row schedule = SavedSchedule(placed);
-        var chart = ChartTests.OnCard(fixture, schedule, () => ChartTests.OpenChart(fixture, "POpenChart"));
-        ChartTests.Run(fixture, "ShedullerViewDocPlanes");
-        FormObjectGrid grid = Dialogs.All(chart).OfType<FormObjectGrid>().Single();
+        FormObjectGrid grid = DocPlanesView(schedule);
         Dialogs.Run(() => grid.Checked = new DBObjectList(grid.RowSource.Cast<DBObject>().ToList()));
-        Func<Row> stored = () => (Row)Query.CreateNormal("SELECT * FROM DocDayPlane_Row WHERE DocumentId = ?", schedule.ObjectId).LoadRows().Single();
 
         ChartTests.Run(fixture, "PTableView.CreateDocDayPlanes");
-        Row row = stored();
+        Row row = StoredRow(schedule);
         Assert.Equal(4, row["OperStatus"]);
         Assert.True((DateTime)row["TimeStart"] > (DateTime)time["TimeStart"]);
         var plan = (IElementWithProperties)Query.CreateNormal("SELECT * FROM DocDayPlane WHERE Id = ?", row.ParentObjId).LoadRows().Single();
@@ -204,8 +215,31 @@ public class ChartViewsTests : IDisposable
         Assert.Equal(((IElementWithProperties)time).GetLinkValue("RabMesto"), plan.GetLinkValue("RabMesto"));
 
         ChartTests.Run(fixture, "PTableView.RemoveFromPlane");
-        row = stored();
+        row = StoredRow(schedule);
         Assert.Equal(1, row["OperStatus"]);
         Assert.Equal(0, row.ParentObjId);
+    }
+
+    // "Заменить раб. место" moves the selected row to the work place chosen among those of its section; it ends after
+    // its norms (the time's piece time for its pieces) on that place's calendar; stored.
+    [Fact]
+    public void DocPlanesViewMovesTheRowToAnotherWorkPlace()
+    {
+        object[] placed = PlacedOrder("З-830");
+        ((Row)placed[2])["TSh"] = 30.0;
+        Row schedule = SavedSchedule(placed);
+        Row other = SheduleTests.Create("RabMesto", null, "Name", "Станок З-830/2", "Active", true, "CanPlan", true, "WorkCoef", 1.0, "Calendar", CalculationTests.Shift());
+        FormObjectGrid grid = DocPlanesView(schedule);
+        Dialogs.Run(() => grid.Selected = new DBObjectList(grid.RowSource.Cast<Row>().Where(r => !r.ReadOnly).ToList<DBObject>()));
+
+        Dialogs.Answer<SelectionDialog>(DialogResult.OK, d =>
+        {
+            ListBox list = Dialogs.All(d).OfType<ListBox>().Single();
+            list.SelectedItem = list.Items.Cast<ObjectBase>().Single(o => o.ObjectId == other.ObjectId);
+        });
+        ChartTests.Run(fixture, "PTableView.ReplaceRabMesto");
+        Row row = StoredRow(schedule);
+        Assert.Equal(other.ObjectId, ((IElementWithProperties)row).GetLinkValue("RabMesto"));
+        Assert.Equal(new DateTime(2026, 3, 2, 9, 0, 0), row["TimeEnd"]);
     }
 }
