@@ -175,11 +175,8 @@ public class ChartViewsTests : IDisposable
         Assert.Equal(time["TimeStart"], row["TimeStart"]);
 
         ChartTests.Run(fixture, "Save");
-        Row stored = (Row)Query.CreateNormal("SELECT * FROM DocDayPlane_Row WHERE DocumentId = ?", schedule.ObjectId).LoadRows().Single();
-        Assert.Equal(oper.ObjectId, ((IElementWithProperties)stored).GetLinkValue("Oper"));
-        chart = ChartTests.OnCard(fixture, schedule, () => ChartTests.OpenChart(fixture, "POpenChart"));
-        ChartTests.Run(fixture, "ShedullerViewDocPlanes");
-        Assert.Equal(time["TimeStart"], Dialogs.All(chart).OfType<FormObjectGrid>().Single().RowSource.Cast<Row>().Single()["TimeStart"]);
+        Assert.Equal(oper.ObjectId, ((IElementWithProperties)StoredRow(schedule)).GetLinkValue("Oper"));
+        Assert.Equal(time["TimeStart"], DocPlanesView(schedule).RowSource.Cast<Row>().Single()["TimeStart"]);
     }
 
     // "Вид посменного расписания" of the saved schedule, opened with "Открыть график": its grid.
