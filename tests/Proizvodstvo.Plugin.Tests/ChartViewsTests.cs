@@ -239,4 +239,27 @@ public class ChartViewsTests : IDisposable
         Assert.Equal(other.ObjectId, ((IElementWithProperties)row).GetLinkValue("RabMesto"));
         Assert.Equal(new DateTime(2026, 3, 2, 9, 0, 0), row["TimeEnd"]);
     }
+
+    // "Распределить время выполнения" shares the span of the selected rows of a work place (first start to last end) among
+    // them after their norms for the pieces made: 30 and 60 min a piece, two pieces each, over 8:00 to 16:00.
+    [Fact]
+    public void DocPlanesViewSplitsTheTimeAfterTheNorms()
+    {
+        object[] placed = PlacedOrder("З-840");
+        Row first = (Row)placed[2];
+        first["TSh"] = 30.0;
+        Row schedule = SavedSchedule(placed);
+        Row second = SheduleTests.Create("OperTime", placed[0] as Row, "Oper", placed[3], "RabMesto", ((dynamic)first).RabMesto, "Kolvo", 2,
+            "TimeStart", new DateTime(2026, 3, 2, 12, 0, 0), "TimeEnd", new DateTime(2026, 3, 2, 16, 0, 0), "TSh", 60.0, "Schedule", schedule);
+        SheduleTests.Link((Row)placed[3], second);
+        FormObjectGrid grid = DocPlanesView(schedule);
+        List<Row> rows = grid.RowSource.Cast<Row>().Where(r => !r.ReadOnly).OrderBy(r => (DateTime)r["TimeStart"]).ToList();
+        rows.ForEach(r => r["KolvoCreated"] = 2);
+        Dialogs.Run(() => grid.Selected = new DBObjectList(rows.ToList<DBObject>()));
+
+        ChartTests.Run(fixture, "PTableView.SplitTime");
+        Assert.Equal(new DateTime(2026, 3, 2, 10, 40, 0), rows[0]["TimeEnd"]);
+        Assert.Equal(new DateTime(2026, 3, 2, 10, 40, 0), rows[1]["TimeStart"]);
+        Assert.Equal(new DateTime(2026, 3, 2, 16, 0, 0), rows[1]["TimeEnd"]);
+    }
 }
