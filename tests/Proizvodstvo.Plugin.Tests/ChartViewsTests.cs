@@ -262,4 +262,17 @@ public class ChartViewsTests : IDisposable
         Assert.Equal(new DateTime(2026, 3, 2, 10, 40, 0), rows[1]["TimeStart"]);
         Assert.Equal(new DateTime(2026, 3, 2, 16, 0, 0), rows[1]["TimeEnd"]);
     }
+
+    // "Готовность заказов" of the view opens the completion of the schedule's orders: its order's time, completed.
+    [Fact]
+    public void DocPlanesViewShowsTheOrdersCompletion()
+    {
+        object[] placed = PlacedOrder("З-850");
+        ((Row)placed[2])["Completed"] = true;
+        DocPlanesView(SavedSchedule(placed));
+
+        var compliting = Document<FormUserControl>("PTableView.ZakazCompliting");
+        DataTable orders = (DataTable)Dialogs.All(compliting).OfType<DataGridView>().Single().DataSource;
+        Assert.Equal(1, orders.Rows.Cast<DataRow>().Single(r => (string)r[0] == "З-850")[2]);
+    }
 }
