@@ -20,7 +20,7 @@ namespace Calculation
 	/// Главное окно клиента: меню и панели инструментов, окна и документы в доке, строка
 	/// состояния. Подключается к серверу, загружает схему данных и плагины.
 	/// </summary>
-	public class MainForm : BaseForm, global::Interfaces.IDockHost
+	public class MainForm : BaseForm, global::Interfaces.IDockHost, Calculation.Database.Interfaces.IDockHost1
 	{
 		private static PluginsList plugins = new PluginsList();
 		private static readonly string[] editCommands = { "Save", "Undo", "Redo", "Cut", "Copy", "Paste", "Delete", "Find", "Preview" };
@@ -106,6 +106,8 @@ namespace Calculation
 			ServiceProvider.AddService(typeof(ITaskForm), TaskForm.Instance);
 			// Windows that API.AddDocument opens (the task manager) are documents of this window.
 			ServiceProvider.AddService(typeof(global::Interfaces.IDockHost), this);
+			// Objects that API.Open and API.OpenCard open.
+			ServiceProvider.AddService(typeof(Calculation.Database.Interfaces.IDockHost1), this);
 			// The watchdog's restart service (ServerRestarter on the server's port + 102), asked by Part.SaveConfig.
 			ServiceProvider.AddService(typeof(IRestartService), new Zyan.Communication.ZyanConnection($"tcpex://{ApplicationOptions.Address}:{ApplicationOptions.Port + 102}/RemoteRestarterService",
 				new Zyan.Communication.Protocols.Tcp.TcpDuplexClientProtocolSetup()).CreateProxy<IRestartService>());
@@ -301,6 +303,26 @@ namespace Calculation
 		{
 			// a control that is no tool window (a report's preview) is shown in an application window
 			AddDockControl(control as IxsafenToolWindow ?? new Calculation.Controls.CommonControls.AppWindow(this) { Child = (Control)control }, DockState.Document);
+		}
+
+		// The object in the editor registered for its type, else in a card document (as the content's "Изменить").
+		public object Open(DBObject obj)
+		{
+			EditorBase editor = EditorHelper.Instance.GetEditor(obj.GetType(), obj);
+			if (editor != null)
+			{
+				editor.Edit(obj);
+				return editor;
+			}
+			var card = new Calculation.Controls.Forms.CardViewForm(this) { CurrentObject = obj };
+			AddDocument(card);
+			return card;
+		}
+
+		public void OpenCard(DBObject obj)
+		{
+			using (var card = new Calculation.Controls.Dialogs.CardForm { CurrentObject = obj })
+				card.ShowDialog(this);
 		}
 
 		public override bool Execute(ICommand sender)

@@ -7,6 +7,7 @@ using Calculation.Controls;
 using Calculation.Controls.CommonControls;
 using Calculation.Controls.Dialogs;
 using Calculation.Controls.FormsDesigner.Controls;
+using Calculation.Controls.Forms;
 using Calculation.Database;
 using Proizvodstvo.Plugin.Client;
 using Xunit;
@@ -193,7 +194,8 @@ public class ChartViewsTests : IDisposable
     }
 
     // In "Вид посменного расписания", "Добавить в сменное задание" puts the checked row, started now, into a new shift task
-    // of its work place and schedule (stored); "Исключить из сменного задания" takes it out again, back to planning.
+    // of its work place and schedule (stored), whose card "Открыть сменное задание" opens; "Исключить из сменного задания"
+    // takes it out again, back to planning.
     [Fact]
     public void DocPlanesViewAddsTheRowToAShiftTaskAndRemovesIt()
     {
@@ -210,6 +212,13 @@ public class ChartViewsTests : IDisposable
         var plan = (IElementWithProperties)Query.CreateNormal("SELECT * FROM DocDayPlane WHERE Id = ?", row.ParentObjId).LoadRows().Single();
         Assert.Equal(schedule.ObjectId, plan.GetLinkValue("Shedule"));
         Assert.Equal(((IElementWithProperties)time).GetLinkValue("RabMesto"), plan.GetLinkValue("RabMesto"));
+
+        // "Открыть сменное задание" opens the task's card
+        var open = ServiceManager.Instance.AllDocumentWindows.ToList();
+        ChartTests.Run(fixture, "PTableView.OpenPlane");
+        var card = Assert.IsType<CardViewForm>(ServiceManager.Instance.AllDocumentWindows.Except(open).Single());
+        Assert.Equal(((Row)plan).ObjectId, card.Card.CurrentObj.ObjectId);
+        Dialogs.Run(() => card.Close());
 
         ChartTests.Run(fixture, "PTableView.RemoveFromPlane");
         row = StoredRow(schedule);
