@@ -249,6 +249,55 @@ public class ChartViewsTests : IDisposable
         Assert.Equal(new DateTime(2026, 3, 2, 9, 0, 0), row["TimeEnd"]);
     }
 
+    // "Заменить раб. место в ТП" moves the selected row and its operation's calculated norm (one of its norms) to the work
+    // place chosen among those of its group; both stored.
+    [Fact]
+    public void DocPlanesViewMovesTheOperationToAnotherWorkPlace()
+    {
+        object[] placed = PlacedOrder("З-835");
+        Row oper = (Row)placed[1];
+        Row norma = SheduleTests.Create("RabMestoNorma", (Row)placed[0], "RabMesto", ((dynamic)placed[2]).RabMesto, "TSh", 30.0);
+        SheduleTests.Link(oper, norma);
+        oper["RabMestoNormaCalculated"] = norma;
+        oper.Save();
+        Row schedule = SavedSchedule(placed);
+        Row other = SheduleTests.Create("RabMesto", null, "Name", "Станок З-835/2", "Active", true, "CanPlan", true, "WorkCoef", 1.0, "Calendar", CalculationTests.Shift());
+        FormObjectGrid grid = DocPlanesView(schedule);
+        Dialogs.Run(() => grid.Selected = new DBObjectList(grid.RowSource.Cast<Row>().Where(r => !r.ReadOnly).ToList<DBObject>()));
+
+        Dialogs.Answer<SelectionDialog>(DialogResult.OK, d =>
+        {
+            ListBox list = Dialogs.All(d).OfType<ListBox>().Single();
+            list.SelectedItem = list.Items.Cast<ObjectBase>().Single(o => o.ObjectId == other.ObjectId);
+        });
+        ChartTests.Run(fixture, "PTableView.ReplaceRabMestoInOper");
+        Assert.Equal(other.ObjectId, ((IElementWithProperties)StoredRow(schedule)).GetLinkValue("RabMesto"));
+        var stored = (IElementWithProperties)Query.CreateNormal("SELECT * FROM RabMestoNorma WHERE Id = ?", norma.Id).LoadRows().Single();
+        Assert.Equal(other.ObjectId, stored.GetLinkValue("RabMesto"));
+    }
+
+    // "Отсутствует материал" marks the selected row's operation in the schedule (its row of the schedule) as waiting for
+    // its material: commented and started after everything else; "Материал появился" takes the mark back. Stored.
+    [Fact]
+    public void DocPlanesViewMarksTheMissingMaterial()
+    {
+        object[] placed = PlacedOrder("З-837");
+        Row schedule = SavedSchedule(placed);
+        Row operRow = SheduleTests.Create("Schedule_Row", schedule, "Oper", placed[1]);
+        FormObjectGrid grid = DocPlanesView(schedule);
+        Dialogs.Run(() => grid.Selected = new DBObjectList(grid.RowSource.Cast<Row>().Where(r => !r.ReadOnly).ToList<DBObject>()));
+        Func<Row> stored = () => (Row)Query.CreateNormal("SELECT * FROM Schedule_Row WHERE Id = ?", operRow.Id).LoadRows().Single();
+
+        ChartTests.Run(fixture, "PTableView.NotHaveMaterial");
+        Assert.Equal("Нет материала", stored()["Comment"]);
+        Assert.Equal(Service.IxsafenDateTime.MaxTime.AddYears(-20), stored()["StartAfter"]);
+        Assert.Equal("Нет материала", Query.CreateNormal("SELECT * FROM Oper WHERE Id = ?", ((Row)placed[1]).Id).LoadRows().Cast<Row>().Single()["Comment"]);
+
+        ChartTests.Run(fixture, "PTableView.HaveMaterial");
+        Assert.Equal("", stored()["Comment"] ?? "");
+        Assert.False(stored()["StartAfter"] is DateTime after && after.Year > 1950);
+    }
+
     // "Распределить время выполнения" shares the span of the selected rows of a work place (first start to last end) among
     // them after their norms for the pieces made: 30 and 60 min a piece, two pieces each, over 8:00 to 16:00.
     [Fact]
