@@ -226,6 +226,17 @@ public class ChartViewsTests : IDisposable
         Assert.Equal(0, row.ParentObjId);
     }
 
+    // The view's rows selected (those it may change), and the work place other chosen in the dialog that follows.
+    private static void MoveTo(FormObjectGrid grid, Row other)
+    {
+        Dialogs.Run(() => grid.Selected = new DBObjectList(grid.RowSource.Cast<Row>().Where(r => !r.ReadOnly).ToList<DBObject>()));
+        Dialogs.Answer<SelectionDialog>(DialogResult.OK, d =>
+        {
+            ListBox list = Dialogs.All(d).OfType<ListBox>().Single();
+            list.SelectedItem = list.Items.Cast<ObjectBase>().Single(o => o.ObjectId == other.ObjectId);
+        });
+    }
+
     // "Заменить раб. место" moves the selected row to the work place chosen among those of its section; it ends after
     // its norms (the time's piece time for its pieces) on that place's calendar; stored.
     [Fact]
@@ -236,13 +247,7 @@ public class ChartViewsTests : IDisposable
         Row schedule = SavedSchedule(placed);
         Row other = SheduleTests.Create("RabMesto", null, "Name", "Станок З-830/2", "Active", true, "CanPlan", true, "WorkCoef", 1.0, "Calendar", CalculationTests.Shift());
         FormObjectGrid grid = DocPlanesView(schedule);
-        Dialogs.Run(() => grid.Selected = new DBObjectList(grid.RowSource.Cast<Row>().Where(r => !r.ReadOnly).ToList<DBObject>()));
-
-        Dialogs.Answer<SelectionDialog>(DialogResult.OK, d =>
-        {
-            ListBox list = Dialogs.All(d).OfType<ListBox>().Single();
-            list.SelectedItem = list.Items.Cast<ObjectBase>().Single(o => o.ObjectId == other.ObjectId);
-        });
+        MoveTo(grid, other);
         ChartTests.Run(fixture, "PTableView.ReplaceRabMesto");
         Row row = StoredRow(schedule);
         Assert.Equal(other.ObjectId, ((IElementWithProperties)row).GetLinkValue("RabMesto"));
@@ -263,13 +268,7 @@ public class ChartViewsTests : IDisposable
         Row schedule = SavedSchedule(placed);
         Row other = SheduleTests.Create("RabMesto", null, "Name", "Станок З-835/2", "Active", true, "CanPlan", true, "WorkCoef", 1.0, "Calendar", CalculationTests.Shift());
         FormObjectGrid grid = DocPlanesView(schedule);
-        Dialogs.Run(() => grid.Selected = new DBObjectList(grid.RowSource.Cast<Row>().Where(r => !r.ReadOnly).ToList<DBObject>()));
-
-        Dialogs.Answer<SelectionDialog>(DialogResult.OK, d =>
-        {
-            ListBox list = Dialogs.All(d).OfType<ListBox>().Single();
-            list.SelectedItem = list.Items.Cast<ObjectBase>().Single(o => o.ObjectId == other.ObjectId);
-        });
+        MoveTo(grid, other);
         ChartTests.Run(fixture, "PTableView.ReplaceRabMestoInOper");
         Assert.Equal(other.ObjectId, ((IElementWithProperties)StoredRow(schedule)).GetLinkValue("RabMesto"));
         var stored = (IElementWithProperties)Query.CreateNormal("SELECT * FROM RabMestoNorma WHERE Id = ?", norma.Id).LoadRows().Single();
