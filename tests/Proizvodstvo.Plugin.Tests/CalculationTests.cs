@@ -68,7 +68,7 @@ public class CalculationTests
 
     // "Расчет расписания" (offered while no scheduler window is the active document) from the start date of its master
     // dialog.
-    private ShedullerGraphicForm Shedule(DateTime start, Row schedule = null)
+    private ShedullerGraphicForm Shedule(DateTime start, Row schedule = null, bool recalculateIssued = false)
     {
         foreach (ShedullerGraphicForm open in ServiceManager.Instance.AllDocumentWindows.OfType<ShedullerGraphicForm>().ToList())
         {
@@ -79,7 +79,11 @@ public class CalculationTests
         }
         Func<ShedullerGraphicForm> shedule = () =>
         {
-            Dialogs.Answer<SheduleMasterDialog>(DialogResult.OK, d => d.Options.StartDate = start);
+            Dialogs.Answer<SheduleMasterDialog>(DialogResult.OK, d =>
+            {
+                d.Options.StartDate = start;
+                d.Options.RecalculateCalculated = recalculateIssued;
+            });
             return Run("PShedule");
         };
         return schedule == null ? shedule() : ChartTests.OnCard(fixture, schedule, shedule);
@@ -147,6 +151,45 @@ public class CalculationTests
         finally
         {
             // the order goes, as the unlicensed server keeps ten at most
+            rows[0].Delete();
+        }
+    }
+
+    // "Расчет расписания" of a department's saved schedule with "Пересчитывать выданное": the row of its shift task under
+    // way (OperStatus 2) whose shift has ended is finished without pieces at the shift's end, and the task's next row
+    // (OrderIndex) takes the pieces from the start date; both applied (ItemApplied).
+    [Fact]
+    public void SheduleRecalculatingIssuedFinishesTheRowUnderWayAndIssuesTheRest()
+    {
+        fixture.OpenPart();
+        Row[] rows = SheduleTests.Order("З-330");
+        Row schedule = SheduleTests.Create("Schedule", null, "Name", "Расписание З-330", "Podrazd", SheduleTests.Create("Podrazd", null));
+        SheduleTests.Create("Schedule_Row", schedule, "Zakaz", rows[0]);
+        Row task = (Row)DataSchema.Instance.ActivePart.FindChapter("DocDayPlane").CreateObject();
+        task["Shedule"] = schedule;
+        task["RabMesto"] = rows[6];
+        task.Create(true);
+        Row row = SheduleTests.Create("DocDayPlane_Row", task, "Oper", rows[4], "RabMesto", rows[6], "Kolvo", 2, "OperStatus", 2,
+            "Smena", 0, "TimeStart", Monday.AddHours(8), "TimeEnd", Monday.AddHours(12));
+        row.Document = schedule;
+        row.Save(true);
+
+        try
+        {
+            Shedule(Monday.AddDays(7), schedule, true);
+
+            ObjectBaseList planned = ((dynamic)ProizvodstvoHandler.Instance.GetActiveData(true).PSchedule).DocPlaneRows;
+            Row done = planned.Cast<Row>().Single(r => r.ObjectId == row.ObjectId);
+            Assert.Equal(3, done["OperStatus"]);
+            Assert.True((bool)done["Completed"]);
+            Assert.Equal(Monday.AddHours(17), done["TimeEnd"]);
+            Row next = planned.Cast<Row>().Single(r => Convert.ToInt32(r["OrderIndex"]) == 1);
+            Assert.Equal(2, next["Kolvo"]);
+            Assert.Equal(Monday.AddDays(7), next["TimeStart"]);
+            Assert.True((bool)next["ItemApplied"] && (bool)done["ItemApplied"]);
+        }
+        finally
+        {
             rows[0].Delete();
         }
     }
