@@ -226,10 +226,16 @@ public class ChartViewsTests : IDisposable
         Assert.Equal(0, row.ParentObjId);
     }
 
-    // The view's rows selected (those it may change), and the work place other chosen in the dialog that follows.
-    private static void MoveTo(FormObjectGrid grid, Row other)
+    // The view's rows selected that it may change.
+    private static void SelectEditable(FormObjectGrid grid)
     {
         Dialogs.Run(() => grid.Selected = new DBObjectList(grid.RowSource.Cast<Row>().Where(r => !r.ReadOnly).ToList<DBObject>()));
+    }
+
+    // The view's editable rows selected, and the work place other chosen in the dialog that follows.
+    private static void MoveTo(FormObjectGrid grid, Row other)
+    {
+        SelectEditable(grid);
         Dialogs.Answer<SelectionDialog>(DialogResult.OK, d =>
         {
             ListBox list = Dialogs.All(d).OfType<ListBox>().Single();
@@ -284,7 +290,7 @@ public class ChartViewsTests : IDisposable
         Row schedule = SavedSchedule(placed);
         Row operRow = SheduleTests.Create("Schedule_Row", schedule, "Oper", placed[1]);
         FormObjectGrid grid = DocPlanesView(schedule);
-        Dialogs.Run(() => grid.Selected = new DBObjectList(grid.RowSource.Cast<Row>().Where(r => !r.ReadOnly).ToList<DBObject>()));
+        SelectEditable(grid);
         Func<Row> stored = () => (Row)Query.CreateNormal("SELECT * FROM Schedule_Row WHERE Id = ?", operRow.Id).LoadRows().Single();
 
         ChartTests.Run(fixture, "PTableView.NotHaveMaterial");
