@@ -213,6 +213,19 @@ public class ChartViewsTests : IDisposable
         Assert.Equal(schedule.ObjectId, plan.GetLinkValue("Shedule"));
         Assert.Equal(((IElementWithProperties)time).GetLinkValue("RabMesto"), plan.GetLinkValue("RabMesto"));
 
+        // "Выделение" > "Не выполненные в составе планов" checks the row, now in the task and not finished, in the window
+        // shown (the grid keeps the checks in the row tags its painting makes)
+        Dialogs.Run(() => { fixture.Form.Show(); Application.DoEvents(); });
+        try
+        {
+            ChartTests.Run(fixture, "PTableView.Check.NotFinished");
+            Assert.Equal(row.ObjectId, grid.Checked.Cast<DBObject>().Single().ObjectId);
+        }
+        finally
+        {
+            Dialogs.Run(() => fixture.Form.Hide());
+        }
+
         // "Открыть сменное задание" opens the task's card
         var open = ServiceManager.Instance.AllDocumentWindows.ToList();
         ChartTests.Run(fixture, "PTableView.OpenPlane");

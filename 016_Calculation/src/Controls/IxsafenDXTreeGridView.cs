@@ -4265,7 +4265,8 @@ namespace Calculation.Controls
                 }
                 finally
                 {
-                    Refresh();
+                    // Redrawn only: Refresh would drop the row tags that hold the checks just set.
+                    base.Refresh();
                 }
             }
         }
