@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Calculation.Controls;
 using Calculation.Controls.CommonControls;
@@ -213,18 +214,20 @@ public class ChartViewsTests : IDisposable
         Assert.Equal(schedule.ObjectId, plan.GetLinkValue("Shedule"));
         Assert.Equal(((IElementWithProperties)time).GetLinkValue("RabMesto"), plan.GetLinkValue("RabMesto"));
 
-        // "Выделение" > "Не выполненные в составе планов" checks the row, now in the task and not finished, in the window
-        // shown (the grid keeps the checks in the row tags its painting makes)
-        Dialogs.Run(() => { fixture.Form.Show(); Application.DoEvents(); });
-        try
+        // "Выделение" > "Не выполненные в составе планов" checks the row, now in the task and not finished, in the grid
+        // painted as the window shows it (the grid keeps the checks in the row tags its painting makes, with the check
+        // cells it reads)
+        Dialogs.Run(() =>
         {
-            ChartTests.Run(fixture, "PTableView.Check.NotFinished");
-            Assert.Equal(row.ObjectId, grid.Checked.Cast<DBObject>().Single().ObjectId);
-        }
-        finally
-        {
-            Dialogs.Run(() => fixture.Form.Hide());
-        }
+            using (var bitmap = new System.Drawing.Bitmap(grid.Tree.Width, grid.Tree.Height))
+            using (var graphics = System.Drawing.Graphics.FromImage(bitmap))
+                typeof(Control).GetMethod("OnPaint", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid.Tree, new object[] { new PaintEventArgs(graphics, grid.Tree.ClientRectangle) });
+            var view = grid.Tree.ColumnView;
+            for (int i = 0; i < view.DataRowCount; i++)
+                view.GetRowCellValue(i, view.Columns["_Check"]);
+        });
+        ChartTests.Run(fixture, "PTableView.Check.NotFinished");
+        Assert.Equal(row.ObjectId, grid.Checked.Cast<DBObject>().Single().ObjectId);
 
         // "Открыть сменное задание" opens the task's card
         var open = ServiceManager.Instance.AllDocumentWindows.ToList();
