@@ -342,6 +342,48 @@ public class ChartViewsTests : IDisposable
         Assert.Equal(new DateTime(2026, 3, 2, 16, 0, 0), rows[1]["TimeEnd"]);
     }
 
+    // Rows dragged with Shift (Move) and dropped on a row of the view stand before it on its work place: the second
+    // time's row dropped on the first's goes first. (The grid's drag loop itself, with its keys, is X's.)
+    [Fact]
+    public void DocPlanesViewPutsTheDroppedRowBeforeTheRowDroppedOn()
+    {
+        object[] placed = PlacedOrder("З-845");
+        Row first = (Row)placed[2];
+        Row schedule = SavedSchedule(placed);
+        Row second = SheduleTests.Create("OperTime", placed[0] as Row, "Oper", placed[3], "RabMesto", ((dynamic)first).RabMesto, "Kolvo", 2,
+            "TimeStart", new DateTime(2026, 3, 2, 12, 0, 0), "TimeEnd", new DateTime(2026, 3, 2, 16, 0, 0), "Schedule", schedule);
+        SheduleTests.Link((Row)placed[3], second);
+        FormObjectGrid grid = DocPlanesView(schedule);
+        List<Row> rows = grid.RowSource.Cast<Row>().Where(r => !r.ReadOnly).OrderBy(r => (int)r["SortIndex"]).ToList();
+        Assert.Equal(first["TimeStart"], rows[0]["TimeStart"]);
+
+        Drop(grid, rows[0], DragDropEffects.Move, rows[1]);
+        Assert.True((int)rows[1]["SortIndex"] < (int)rows[0]["SortIndex"]);
+
+        // with Control (Copy) a copy of the row, on the work place dropped on, joins the schedule's rows before it
+        Drop(grid, rows[0], DragDropEffects.Copy, rows[1]);
+        Guid oper = ((IElementWithProperties)rows[1]).GetLinkValue("Oper");
+        Row copy = ((IEnumerable<DBObject>)((dynamic)grid.Parent).SD.PSchedule.DocPlaneRows).Cast<Row>()
+            .Single(r => r != rows[1] && ((IElementWithProperties)r).GetLinkValue("Oper") == oper);
+        Assert.True((int)copy["SortIndex"] < (int)rows[0]["SortIndex"]);
+    }
+
+    // rows dropped on the row target of the view's grid, dragged with the keys of effect (Shift: Move, Control: Copy)
+    private static void Drop(FormObjectGrid grid, Row target, DragDropEffects effect, params Row[] rows)
+    {
+        Dialogs.Run(() =>
+        {
+            var view = grid.Tree.ColumnView;
+            DataGridView shown = Dialogs.All(grid.Tree).OfType<DataGridView>().Single();
+            var cell = shown.GetCellDisplayRectangle(shown.Columns["Oper"].Index,
+                Enumerable.Range(0, view.DataRowCount).Single(i => view.GetRow(i) == target), false);
+            var at = grid.Tree.PointToScreen(new System.Drawing.Point(cell.X + 1, cell.Y + 1));
+            var data = new DataObject(new ObjectBaseList(rows));
+            typeof(Control).GetMethod("OnDragDrop", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid.Tree,
+                new object[] { new DragEventArgs(data, 0, at.X, at.Y, effect, effect) });
+        });
+    }
+
     // "Готовность заказов" of the view opens the completion of the schedule's orders: its order's time, completed.
     [Fact]
     public void DocPlanesViewShowsTheOrdersCompletion()
