@@ -319,6 +319,16 @@ public class ChartViewsTests : IDisposable
         Assert.False(stored()["StartAfter"] is DateTime after && after.Year > 1950);
     }
 
+    // A time of the order's other operation on the same work place, 12:00 to 16:00, in the schedule, with the values
+    // given (name, value).
+    private static void SecondTime(object[] placed, Row schedule, params object[] values)
+    {
+        Row time = SheduleTests.Create("OperTime", (Row)placed[0], new object[] { "Oper", placed[3], "RabMesto", ((dynamic)placed[2]).RabMesto,
+            "Kolvo", 2, "TimeStart", new DateTime(2026, 3, 2, 12, 0, 0), "TimeEnd", new DateTime(2026, 3, 2, 16, 0, 0), "Schedule", schedule }
+            .Concat(values).ToArray());
+        SheduleTests.Link((Row)placed[3], time);
+    }
+
     // "Распределить время выполнения" shares the span of the selected rows of a work place (first start to last end) among
     // them after their norms for the pieces made: 30 and 60 min a piece, two pieces each, over 8:00 to 16:00.
     [Fact]
@@ -328,9 +338,7 @@ public class ChartViewsTests : IDisposable
         Row first = (Row)placed[2];
         first["TSh"] = 30.0;
         Row schedule = SavedSchedule(placed);
-        Row second = SheduleTests.Create("OperTime", placed[0] as Row, "Oper", placed[3], "RabMesto", ((dynamic)first).RabMesto, "Kolvo", 2,
-            "TimeStart", new DateTime(2026, 3, 2, 12, 0, 0), "TimeEnd", new DateTime(2026, 3, 2, 16, 0, 0), "TSh", 60.0, "Schedule", schedule);
-        SheduleTests.Link((Row)placed[3], second);
+        SecondTime(placed, schedule, "TSh", 60.0);
         FormObjectGrid grid = DocPlanesView(schedule);
         List<Row> rows = grid.RowSource.Cast<Row>().Where(r => !r.ReadOnly).OrderBy(r => (DateTime)r["TimeStart"]).ToList();
         rows.ForEach(r => r["KolvoCreated"] = 2);
@@ -350,9 +358,7 @@ public class ChartViewsTests : IDisposable
         object[] placed = PlacedOrder("З-845");
         Row first = (Row)placed[2];
         Row schedule = SavedSchedule(placed);
-        Row second = SheduleTests.Create("OperTime", placed[0] as Row, "Oper", placed[3], "RabMesto", ((dynamic)first).RabMesto, "Kolvo", 2,
-            "TimeStart", new DateTime(2026, 3, 2, 12, 0, 0), "TimeEnd", new DateTime(2026, 3, 2, 16, 0, 0), "Schedule", schedule);
-        SheduleTests.Link((Row)placed[3], second);
+        SecondTime(placed, schedule);
         FormObjectGrid grid = DocPlanesView(schedule);
         List<Row> rows = grid.RowSource.Cast<Row>().Where(r => !r.ReadOnly).OrderBy(r => (int)r["SortIndex"]).ToList();
         Assert.Equal(first["TimeStart"], rows[0]["TimeStart"]);
