@@ -51,7 +51,8 @@ public class DocumentTests
         File.WriteAllText(doc.FileName, "second");
         string saved = "";
         for (int i = 0; i < 100 && saved != "second"; i++, Thread.Sleep(100))
-            saved = Encoding.UTF8.GetString(Body(doc));
+            try { saved = Encoding.UTF8.GetString(Body(doc)); }
+            catch (IOException) { } // the server's file is being written back while it is read: read it again
         Assert.Equal("second", saved);
     }
 
