@@ -351,7 +351,8 @@ public class ChartViewsTests : IDisposable
     }
 
     // Rows dragged with Shift (Move) and dropped on a row of the view stand before it on its work place: the second
-    // time's row dropped on the first's goes first. (The grid's drag loop itself, with its keys, is X's.)
+    // time's row dropped on the first's goes first. (The drag loop itself, with its keys, is run by the window system
+    // and is not driven here: the drop is raised as it ends.)
     [Fact]
     public void DocPlanesViewPutsTheDroppedRowBeforeTheRowDroppedOn()
     {
