@@ -553,10 +553,11 @@ namespace Calculation.Database
 			return Connector != null && Connector.CurrentUser != null && UserId == Connector.CurrentUser.Id && !IsNew;
 		}
 
-		// An object of a chapter edited in the base is not checked out: the server refuses it (LocalConnector.CheckOut).
+		// An object of a chapter edited in the base is not checked out: the server refuses it (LocalConnector.CheckOut); nor is
+		// a temporary row, which Save does not store.
 		public override bool CanCheckOut()
 		{
-			return base.CanCheckOut() && EditMode != EditMode.Edit;
+			return base.CanCheckOut() && EditMode != EditMode.Edit && !FlagExist(ObjectFlags.Temp);
 		}
 
 		public virtual bool CanLock()

@@ -391,6 +391,29 @@ public class ChartViewsTests : IDisposable
         });
     }
 
+    // The pieces made, entered in the row's cell of the view's grid, finish the row: put into a new shift task of its work
+    // place (stored), it is completed with the time a piece of its span on the work place's calendar (8:00 to 12:00, one
+    // of two pieces: 240 min). Applied then ("Применен"), its next row, of the piece not made, joins the task after it.
+    [Fact]
+    public void DocPlanesViewFinishesTheRowWhosePiecesAreEntered()
+    {
+        FormObjectGrid grid = DocPlanesView(SavedSchedule(PlacedOrder("З-860")));
+        Row schedule = (Row)grid.RowSource.Cast<dynamic>().Single().Document;
+        DataGridView shown = null;
+        Dialogs.Run(() => (shown = Dialogs.All(grid.Tree).OfType<DataGridView>().Single()).Rows[0].Cells["KolvoCreated"].Value = 1);
+
+        Row row = StoredRow(schedule);
+        Assert.Equal(1, row["KolvoCreated"]);
+        Assert.True((bool)row["Completed"]);
+        Assert.Equal(240.0, row["TSh"]);
+        Assert.Single(Query.CreateNormal("SELECT * FROM DocDayPlane WHERE Id = ?", row.ParentObjId).LoadRows());
+
+        Dialogs.Run(() => shown.Rows[0].Cells["ItemApplied"].Value = true);
+        Row next = grid.Selected.Cast<Row>().Single();
+        Assert.Equal(1, next["Kolvo"]);
+        Assert.Equal(row.ParentObjId, next.ParentObjId);
+    }
+
     // "Готовность заказов" of the view opens the completion of the schedule's orders: its order's time, completed.
     [Fact]
     public void DocPlanesViewShowsTheOrdersCompletion()

@@ -344,7 +344,7 @@ namespace DevExpress.XtraGrid.Views.Base
             order = null;
             List<GridColumnSortInfo> sorts = SortInfo.Count > 0 ? SortInfo.ToList()
                 : Columns.Where(c => c.SortOrder != ColumnSortOrder.None).Select(c => new GridColumnSortInfo(c, c.SortOrder)).ToList();
-            if (sorts.Count == 0 || DataRowCount < 2) return;
+            if (sorts.Count == 0 || DataRowCount == 0) return;
             int count = DataRowCount;
             List<object[]> keys = Enumerable.Range(0, count).Select(i => sorts.Select(s => GetRowCellValue(i, s.Column)).ToArray()).ToList();
             List<int> sorted = Enumerable.Range(0, count).ToList();
