@@ -33,12 +33,19 @@ public class BatchesTimesheetTests
     }
 
     // "Сформировать заказы": the item of the order gets its batch under the order, saved with the links item -> batch ->
-    // operation that the schedule's loader reads, the operation a copy of the item's own for the batch's quantity.
+    // operation that the schedule's loader reads, the operation a copy of the item's own for the batch's quantity. The
+    // order's Id is also a system row's (a form's, taken for change), which the server's check of a new row's parent
+    // must not read in place of the order.
     [Fact]
     public void FormedOrderKeepsItsBatchesWithTheirLinks()
     {
         Part part = fixture.OpenPart();
         Row zakaz = SheduleTests.Create("Zakaz", null, "Nomer", "П-1", "Name", "Заказ с партиями");
+        while ((DatabaseHelper.Connector.LoadObject(zakaz.Id, typeof(ObjectBase), false, null) as ObjectBase)?.EditMode != EditMode.DontEdit)
+        {
+            zakaz.Delete();
+            zakaz = SheduleTests.Create("Zakaz", null, "Nomer", "П-1", "Name", "Заказ с партиями");
+        }
         Row izdelie = (Row)part.FindChapter("Izdelie").CreateObject();
         izdelie.ParentObjId = zakaz.Id;
         izdelie["Kolvo"] = 3;
