@@ -319,6 +319,34 @@ public class ChartViewsTests : IDisposable
         Assert.False(stored()["StartAfter"] is DateTime after && after.Year > 1950);
     }
 
+    // "Заменить материал" gives the selected row's batch the material chosen in its chapter in place of the row's (the
+    // batch's), in its quantity; the batch is stored and the row shows the new material.
+    [Fact]
+    public void DocPlanesViewReplacesTheMaterialOfTheRowsBatch()
+    {
+        object[] placed = PlacedOrder("З-838");
+        Row partia = (Row)((Row)placed[1])["IzdPartia"];
+        Row material = SheduleTests.Create("AllPocup", null), other = SheduleTests.Create("AllPocup", null);
+        Link link = partia.AddLink(material);
+        link["Kolvo"] = 3.0;
+        DatabaseHelper.Connector.SaveLink(link);
+        FormObjectGrid grid = DocPlanesView(SavedSchedule(placed));
+        Assert.Equal(material.ObjectId, ((IElementWithProperties)grid.RowSource.First).GetLinkValue("Material"));
+        SelectEditable(grid);
+        Dialogs.Answer<SelectChildRowsDialog>(DialogResult.OK, d =>
+        {
+            ListBox list = Dialogs.All(d).OfType<ListBox>().Single();
+            list.SelectedItem = list.Items.Cast<ObjectBase>().Single(o => o.ObjectId == other.ObjectId);
+        });
+
+        ChartTests.Run(fixture, "PTableView.ReplaceMaterial");
+        Assert.Equal(other.ObjectId, ((IElementWithProperties)grid.RowSource.First).GetLinkValue("Material"));
+        Row stored = (Row)Query.CreateNormal("SELECT * FROM IzdPartia WHERE ObjectId = ?", partia.ObjectId).LoadRows().First;
+        Link replaced = (Link)Assert.Single(stored.OwnLinks.FindChapterLinks("AllPocup"));
+        Assert.Equal(other.ObjectId, replaced.ChildRowId);
+        Assert.Equal(3.0, replaced["Kolvo"]);
+    }
+
     // A time of the order's other operation on the same work place, 12:00 to 16:00, in the schedule, with the values
     // given (name, value).
     private static void SecondTime(object[] placed, Row schedule, params object[] values)

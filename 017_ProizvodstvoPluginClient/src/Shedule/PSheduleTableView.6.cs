@@ -32,6 +32,10 @@ namespace Proizvodstvo.Plugin.Client.Shedule
                     ReplaceRabMesta();
                     return true;
 
+                case "PTableView.ReplaceMaterial":
+                    ReplaceMaterial();
+                    return true;
+
                 case "PTableView.ReplaceRabMestoInOper":
                     ReplaceRabMestaInOpers();
                     return true;
