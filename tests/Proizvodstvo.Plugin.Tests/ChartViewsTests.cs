@@ -248,8 +248,8 @@ public class ChartViewsTests : IDisposable
         Dialogs.Run(() => grid.Selected = new DBObjectList(grid.RowSource.Cast<Row>().Where(r => !r.ReadOnly).ToList<DBObject>()));
     }
 
-    // The view's editable rows selected, and the work place other chosen in the dialog that follows.
-    private static void MoveTo(FormObjectGrid grid, Row other)
+    // The view's editable rows selected, and the row other (a work place, a material) chosen in the dialog that follows.
+    private static void SelectEditableAndChoose(FormObjectGrid grid, Row other)
     {
         SelectEditable(grid);
         Dialogs.Answer<SelectionDialog>(DialogResult.OK, d =>
@@ -269,7 +269,7 @@ public class ChartViewsTests : IDisposable
         Row schedule = SavedSchedule(placed);
         Row other = SheduleTests.Create("RabMesto", null, "Name", "Станок З-830/2", "Active", true, "CanPlan", true, "WorkCoef", 1.0, "Calendar", CalculationTests.Shift());
         FormObjectGrid grid = DocPlanesView(schedule);
-        MoveTo(grid, other);
+        SelectEditableAndChoose(grid, other);
         ChartTests.Run(fixture, "PTableView.ReplaceRabMesto");
         Row row = StoredRow(schedule);
         Assert.Equal(other.ObjectId, ((IElementWithProperties)row).GetLinkValue("RabMesto"));
@@ -290,7 +290,7 @@ public class ChartViewsTests : IDisposable
         Row schedule = SavedSchedule(placed);
         Row other = SheduleTests.Create("RabMesto", null, "Name", "Станок З-835/2", "Active", true, "CanPlan", true, "WorkCoef", 1.0, "Calendar", CalculationTests.Shift());
         FormObjectGrid grid = DocPlanesView(schedule);
-        MoveTo(grid, other);
+        SelectEditableAndChoose(grid, other);
         ChartTests.Run(fixture, "PTableView.ReplaceRabMestoInOper");
         Assert.Equal(other.ObjectId, ((IElementWithProperties)StoredRow(schedule)).GetLinkValue("RabMesto"));
         var stored = (IElementWithProperties)Query.CreateNormal("SELECT * FROM RabMestoNorma WHERE Id = ?", norma.Id).LoadRows().Single();
@@ -332,13 +332,7 @@ public class ChartViewsTests : IDisposable
         DatabaseHelper.Connector.SaveLink(link);
         FormObjectGrid grid = DocPlanesView(SavedSchedule(placed));
         Assert.Equal(material.ObjectId, ((IElementWithProperties)grid.RowSource.First).GetLinkValue("Material"));
-        SelectEditable(grid);
-        Dialogs.Answer<SelectChildRowsDialog>(DialogResult.OK, d =>
-        {
-            ListBox list = Dialogs.All(d).OfType<ListBox>().Single();
-            list.SelectedItem = list.Items.Cast<ObjectBase>().Single(o => o.ObjectId == other.ObjectId);
-        });
-
+        SelectEditableAndChoose(grid, other);
         ChartTests.Run(fixture, "PTableView.ReplaceMaterial");
         Assert.Equal(other.ObjectId, ((IElementWithProperties)grid.RowSource.First).GetLinkValue("Material"));
         Row stored = (Row)Query.CreateNormal("SELECT * FROM IzdPartia WHERE ObjectId = ?", partia.ObjectId).LoadRows().First;
