@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -181,6 +182,38 @@ public class ClientTests
         Assert.Equal(uchastok.ObjectId, plugin.Options.CurrentUchastokId);
         var saved = (ProizvodstvoPluginOptions)BasePluginOptions.Load(plugin);
         Assert.Equal(uchastok.ObjectId, saved.CurrentUchastokId);
+    }
+
+    // A department picked in the "..." dialog of a new section's card ("Добавить" of the explorer) is kept in the card
+    // and saved.
+    [Fact]
+    public void LinkPickedInTheCardIsSaved()
+    {
+        Part part = fixture.OpenPart();
+        Row podrazd = SheduleTests.Create("Podrazd", null);
+        var content = (Calculation.Forms.ContentForm)fixture.Form.GetApplication(typeof(Calculation.Forms.ContentForm));
+        content.SelectedChapter = part.FindChapter("Uchastok");
+        Dialogs.Answer<RowDialog>(DialogResult.OK, d =>
+        {
+            PropertyGrid properties = Dialogs.All(d).OfType<PropertyGrid>().Single();
+            GridItem root = properties.SelectedGridItem;
+            while (root.Parent != null)
+                root = root.Parent;
+            Func<GridItem, IEnumerable<GridItem>> all = null;
+            all = item => new[] { item }.Concat(item.GridItems.Cast<GridItem>().SelectMany(all));
+            properties.SelectedGridItem = all(root).Single(i => i.PropertyDescriptor?.Name == "Podrazd");
+            Dialogs.Answer<LinkDialog>(DialogResult.OK, l =>
+            {
+                ListBox list = Dialogs.All(l).OfType<ListBox>().Single();
+                list.SelectedItem = list.Items.Cast<ObjectBase>().Single(o => o.ObjectId == podrazd.ObjectId);
+            });
+            Dialogs.All(properties).OfType<Button>().Single(b => b.Visible && b.Parent.GetType().Name == "PropertyGridTextBox").PerformClick();
+            Assert.Equal(podrazd.ObjectId, ((Row)((Row)d.CurrentRow)["Podrazd"])?.ObjectId);
+        });
+        Dialogs.Run(() => content.Execute(fixture.Form.FindCommand("AddElement")));
+
+        Row saved = (Row)Query.CreateNormal("SELECT * FROM Uchastok WHERE ObjectId = ?", ((ObjectBase)content.Grid.Selected[0]).ObjectId).LoadRows().First;
+        Assert.Equal(podrazd.ObjectId, ((Row)saved["Podrazd"]).ObjectId);
     }
 }
 

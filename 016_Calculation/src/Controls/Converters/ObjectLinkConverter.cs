@@ -28,6 +28,10 @@ namespace Calculation.Controls.Converters
 		/// </summary>
 		public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
 		{
+			// A row picked in the link editor's dialog is taken as it is (Mono's property grid converts an editor's
+			// value that is not of the property's type).
+			if (typeof(ObjectBase).IsAssignableFrom(sourceType))
+				return true;
 			IElementWithProperties iOwner = context.Instance as IElementWithProperties;
 			if (iOwner != null)
 			{
@@ -70,6 +74,8 @@ namespace Calculation.Controls.Converters
 
 		public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
 		{
+			if (value is ObjectBase)
+				return value;
 			// Empty text clears the link and returns null instead of searching.
 			if (Convert.ToString(value) == String.Empty)
 				return null;
