@@ -32,6 +32,41 @@ public class ClientTests
         Assert.NotNull(form.PartsForm);
     }
 
+    // The main menu wraps onto more rows when the window is narrower than it: every menu can be opened.
+    [Fact]
+    public void EveryMainMenuIsInTheWindow()
+    {
+        form.Show();
+        int width = form.Width;
+        try
+        {
+            form.Width = 500;
+            Application.DoEvents();
+            MenuStrip menu = Dialogs.All(form).OfType<MenuStrip>().Single();
+            Assert.All(menu.Items.Cast<ToolStripItem>(), i => Assert.True(i.Placement == ToolStripItemPlacement.Main
+                && menu.ClientRectangle.Contains(i.Bounds) && i.Bounds.Bottom <= menu.Parent.Height, i.Text));
+        }
+        finally
+        {
+            form.Width = width;
+            form.Hide();
+        }
+    }
+
+    // A menu built anew (here as a command's state changes) leaves no window of its old sub-menus behind.
+    [Fact]
+    public void RebuiltMenuLeavesNoWindowsBehind()
+    {
+        MenuStrip menu = Dialogs.All(form).OfType<MenuStrip>().Single();
+        var file = (ToolStripMenuItem)menu.Items.Cast<ToolStripItem>().First(i => i.Text == "Файл");
+        ToolStripDropDown old = file.DropDown;
+        Command exit = form.FindCommand("Exit");
+        exit.Enabled = false;
+        exit.Enabled = true;
+        Assert.NotSame(old, ((ToolStripMenuItem)menu.Items.Cast<ToolStripItem>().First(i => i.Text == "Файл")).DropDown);
+        Assert.True(old.IsDisposed);
+    }
+
     [Fact]
     public void WrongPasswordGivesServersMessageAndKeepsTheSession()
     {

@@ -1,10 +1,13 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Calculation;
 using Calculation.Controls;
 using Calculation.Controls.CardViews;
+using Calculation.Controls.CommonControls;
 using Calculation.Controls.Dialogs;
 using Calculation.Controls.Forms;
 using Calculation.Controls.Service;
@@ -53,6 +56,35 @@ public class ExplorerTests : ExplorerTestBase
         Dialogs.AnswerMessage(DialogResult.Yes);
         Run("App_Hide");
         Assert.Equal(row.ObjectId, Selected().ObjectId);
+    }
+
+    // The right click on a row focuses the grid and opens its menu of the row's commands; the one clicked runs.
+    [Fact]
+    public void RowCommandRunsFromTheGridsContextMenu()
+    {
+        Row row = Add("Лебедев");
+        form.Show();
+        try
+        {
+            content.ActiveControl = null;
+            DataGridView grid = Dialogs.All((Control)content.Grid).OfType<DataGridView>().Single(g => g.Visible);
+            Rectangle cell = grid.GetCellDisplayRectangle(grid.CurrentCell.ColumnIndex, grid.CurrentCell.RowIndex, false);
+            foreach (string handler in new[] { "OnMouseDown", "OnMouseUp" })
+                typeof(Control).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid,
+                    new object[] { new MouseEventArgs(MouseButtons.Right, 1, cell.X + cell.Width / 2, cell.Y + cell.Height / 2, 0) });
+            var menu = (ContextMenuStrip)typeof(DevExpress.XtraBars.PopupMenu).GetField("strip", BindingFlags.NonPublic | BindingFlags.Instance)
+                .GetValue(((IPopupMenu)content.Grid).PopupMenu);
+            Dialogs.AnswerMessage(DialogResult.Yes);
+            Dialogs.Run(() => menu.Items.Cast<ToolStripItem>().Single(i => i.Text == "Скрыть").PerformClick());
+            Assert.True(Hidden(row));
+            // the closed menu leaves no window behind
+            Application.DoEvents();
+            Assert.True(menu.IsDisposed);
+        }
+        finally
+        {
+            form.Hide();
+        }
     }
 
     [Fact]

@@ -95,8 +95,17 @@ public class BatchesTimesheetTests
         return (Row)tree.CurrentCellValue;
     }
 
-    // A shift recorded and saved is shown when the timesheet is opened again (its entries' work places are other
-    // instances than the sheet's).
+    // The user's right click on the focused cell: the timesheet's context menu.
+    private static ContextMenuStrip ContextMenu(WorkerTabelForm tabel)
+    {
+        TreeView view = Dialogs.All(tabel.Tree).OfType<TreeView>().Single();
+        int left = tabel.Tree.GetVisibleColumns().TakeWhile(c => c != tabel.Tree.FocusedColumn).Sum(c => c.Width);
+        System.Drawing.Rectangle node = view.SelectedNode.Bounds;
+        return ChartTests.RightClick(view, new System.Drawing.Point(left + 5, node.Y + node.Height / 2), tabel);
+    }
+
+    // A shift recorded and saved through the timesheet's context menu is shown when the timesheet is opened again (its
+    // entries' work places are other instances than the sheet's).
     [Fact]
     public void SavedShiftIsShownWhenTheTimesheetIsReopened()
     {
@@ -104,27 +113,70 @@ public class BatchesTimesheetTests
         Row rabMesto = SheduleTests.Create("RabMesto", null, "InvNomer", "T-2");
         Row worker = SheduleTests.Create("Worker", null, "Name", "Петров");
         DateTime day = DateTime.Today;
-
-        FocusCell(OpenTabel().Tree, rabMesto, day);
-        Dialogs.Answer<SelectChildRowsDialog>(DialogResult.OK, d =>
+        fixture.Form.Show();
+        try
         {
-            ListBox list = Dialogs.All(d).OfType<ListBox>().Single();
-            list.SelectedItem = list.Items.Cast<ObjectBase>().Single(o => o.ObjectId == worker.ObjectId);
-        });
-        Dialogs.Run(() => fixture.Form.Execute(fixture.Form.FindCommand("WorkerTabel.Smena2")));
-        Dialogs.Run(() => fixture.Form.Execute(fixture.Form.FindCommand("WorkerTabel.Save")));
+            WorkerTabelForm tabel = OpenTabel();
+            FocusCell(tabel.Tree, rabMesto, day);
+            Dialogs.Answer<SelectChildRowsDialog>(DialogResult.OK, d =>
+            {
+                ListBox list = Dialogs.All(d).OfType<ListBox>().Single();
+                list.SelectedItem = list.Items.Cast<ObjectBase>().Single(o => o.ObjectId == worker.ObjectId);
+            });
+            ChartTests.Choose(ContextMenu(tabel), "Рабочий смены 2");
+            ChartTests.Choose(ContextMenu(tabel), "Сохранить табель");
+        }
+        finally
+        {
+            fixture.Form.Hide();
+        }
 
         dynamic cell = FocusCell(OpenTabel().Tree, rabMesto, day);
         Assert.Equal(worker.ObjectId, ((Row)cell.Smena2Worker).ObjectId);
     }
 
-    // A work place of a section is shown under its section, the section under its department.
+    // "Табель рабочего времени" of the main menu shows the timesheet in front of the documents, its day cells drawn as
+    // the tree draws them (the bands of the shifts, grey for a shift the work place's calendar does not work).
+    [Fact]
+    public void TimesheetShowsInFrontWithItsDaysDrawn()
+    {
+        Part part = fixture.OpenPart();
+        Row rabMesto = SheduleTests.Create("RabMesto", null, "InvNomer", "T-6", "Calendar", CalculationTests.Shift());
+        fixture.Form.Show();
+        try
+        {
+            fixture.Form.FindCommand("PTabel").GetMenuButton().PerformClick();
+            WorkerTabelForm tabel = (WorkerTabelForm)fixture.Form.FindCommand("WorkerTabel.Save").Manager;
+            Application.DoEvents();
+            System.Drawing.Rectangle panel = tabel.DockPanel.Bounds;
+            Assert.Same(tabel.DockPanel, fixture.Form.GetChildAtPoint(new System.Drawing.Point(panel.X + panel.Width / 2, panel.Y + panel.Height / 2)));
+
+            // the middle band (shift 2) of the month's first day
+            FocusCell(tabel.Tree, rabMesto, DateTime.Today.AddDays(1 - DateTime.Today.Day));
+            TreeView view = Dialogs.All(tabel.Tree).OfType<TreeView>().Single();
+            view.SelectedNode.EnsureVisible();
+            int left = tabel.Tree.GetVisibleColumns().TakeWhile(c => c != tabel.Tree.FocusedColumn).Sum(c => c.Width);
+            System.Drawing.Rectangle node = view.SelectedNode.Bounds;
+            using (var drawn = new System.Drawing.Bitmap(view.Width, view.Height))
+            {
+                view.DrawToBitmap(drawn, new System.Drawing.Rectangle(0, 0, view.Width, view.Height));
+                Assert.All(Enumerable.Range(1, 5), i => Assert.Equal(System.Drawing.Color.LightGray.ToArgb(),
+                    drawn.GetPixel(left + tabel.Tree.FocusedColumn.Width * i / 6, node.Y + node.Height / 2).ToArgb()));
+            }
+        }
+        finally
+        {
+            fixture.Form.Hide();
+        }
+    }
+
+    // A work place of a section is shown under its section, by the section's name, the section under its department.
     [Fact]
     public void WorkPlaceOfASectionIsShownUnderItsDepartment()
     {
         Part part = fixture.OpenPart();
         Row podrazd = SheduleTests.Create("Podrazd", null);
-        Row uchastok = SheduleTests.Create("Uchastok", null, "Podrazd", podrazd);
+        Row uchastok = SheduleTests.Create("Uchastok", null, "Name", "Механический участок", "Podrazd", podrazd);
         Row rabMesto = SheduleTests.Create("RabMesto", null, "InvNomer", "T-3", "Uchastok", uchastok);
 
         WorkerTabelTree tree = OpenTabel().Tree;
@@ -132,6 +184,7 @@ public class BatchesTimesheetTests
         TreeListNode node = Node(tree.Nodes, rabMesto);
         Assert.NotNull(node);
         Assert.Equal(uchastok.ObjectId, ((Row)tree.GetDataRecordByNode(node.ParentNode)).ObjectId);
+        Assert.Equal("Механический участок", ((Row)tree.GetDataRecordByNode(node.ParentNode)).Caption);
         Assert.Equal(podrazd.ObjectId, ((Row)tree.GetDataRecordByNode(node.ParentNode.ParentNode)).ObjectId);
     }
 

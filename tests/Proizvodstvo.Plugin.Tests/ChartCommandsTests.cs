@@ -253,7 +253,7 @@ public class ChartCommandsTests : IDisposable
         Assert.Equal(rows[6].ObjectId, shown.ObjectId);
     }
 
-    // "Перейти - К дате" scrolls the chart to the day chosen in its dialog (Sheduller.SelectDay).
+    // "Перейти - К дате" of the chart's context menu scrolls the chart to the day chosen in its dialog (Sheduller.SelectDay).
     [Fact]
     public void GoDateScrollsToTheChosenDay()
     {
@@ -264,7 +264,7 @@ public class ChartCommandsTests : IDisposable
 
         Run("ShedullerGoNow");
         Dialogs.Answer<FormDialog>(DialogResult.OK, d => d.Row["Date"] = new DateTime(2026, 3, 2));
-        Run("ShedullerGoDate");
+        ChartTests.Choose(ChartTests.RightClick(gantt.GanttChartView, new System.Drawing.Point(gantt.HeaderWidth + 50, 60), chart), "Перейти", "К дате");
         Paint(chart);
 
         Mouse(gantt.GanttChartView, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, gantt.HeaderWidth + 1, 40, 0));

@@ -59,6 +59,30 @@ public class ChartTests
         Dialogs.Run(() => fixture.Form.Execute(fixture.Form.FindCommand(command)));
     }
 
+    // The user's right click on the control: the window's context menu it opens, as shown.
+    internal static ContextMenuStrip RightClick(Control control, System.Drawing.Point at, IxsafenToolWindow window)
+    {
+        var args = new MouseEventArgs(MouseButtons.Right, 1, at.X, at.Y, 0);
+        foreach (string handler in new[] { "OnMouseDown", "OnMouseUp" })
+            typeof(Control).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { args });
+        var menu = (ContextMenuStrip)typeof(DevExpress.XtraBars.PopupMenu).GetField("strip", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(window.PopupMenu);
+        Assert.True(menu != null && menu.Visible, "no context menu");
+        return menu;
+    }
+
+    // The item of the menu clicked, the sub-menus on its path opened.
+    internal static void Choose(ContextMenuStrip menu, params string[] path)
+    {
+        ToolStripItemCollection items = menu.Items;
+        for (int i = 0; i < path.Length - 1; i++)
+        {
+            var sub = items.OfType<ToolStripMenuItem>().Single(m => m.Text == path[i]);
+            sub.ShowDropDown();
+            items = sub.DropDownItems;
+        }
+        Dialogs.Run(() => items.OfType<ToolStripMenuItem>().Single(m => m.Text == path[path.Length - 1]).PerformClick());
+    }
+
     internal static GanttChartControl Gantt(ShedullerGraphicForm chart)
     {
         return (GanttChartControl)typeof(ShedullerGraphicForm).GetField("ganttChartControl", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(chart);

@@ -66,6 +66,12 @@ namespace Proizvodstvo.Plugin.Client.WorkerTabel
             return false;
         }
 
+        // the window's context menu offers its commands
+        public override bool CanShowInContextMenu(ICommand sender)
+        {
+            return sender.CommandName.StartsWith("WorkerTabel.");
+        }
+
         public override bool Status(ICommand sender)
         {
             if (sender.CommandName.StartsWith("WorkerTabel."))

@@ -124,6 +124,13 @@ namespace DevExpress.XtraBars
             }
             bool vertical = dockStyle == BarDockStyle.Left || dockStyle == BarDockStyle.Right;
             strip.LayoutStyle = vertical ? ToolStripLayoutStyle.VerticalStackWithOverflow : ToolStripLayoutStyle.HorizontalStackWithOverflow;
+            // Mono's MenuStrip has no overflow button: the main menu wraps onto more rows so that every menu stays reachable.
+            if (strip is MenuStrip && !vertical)
+            {
+                strip.LayoutStyle = ToolStripLayoutStyle.Flow;
+                strip.SizeChanged -= Strip_SizeChanged;
+                strip.SizeChanged += Strip_SizeChanged;
+            }
             strip.Dock = vertical ? System.Windows.Forms.DockStyle.Left : System.Windows.Forms.DockStyle.Top;
             if (strip.Parent != dock)
             {
@@ -131,6 +138,11 @@ namespace DevExpress.XtraBars
                 strip.BringToFront();
             }
             Manager.UpdateDockSizes();
+        }
+
+        private void Strip_SizeChanged(object sender, System.EventArgs e)
+        {
+            Manager?.UpdateDockSizes();
         }
 
         public object Tag { get; set; }

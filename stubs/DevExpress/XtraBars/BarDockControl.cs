@@ -16,7 +16,7 @@ namespace DevExpress.XtraBars
                 {
                     Control c = bar.ToolStrip;
                     if (c == null || c.Parent != this || !bar.Visible) continue;
-                    size += Dock == DockStyle.Left || Dock == DockStyle.Right ? c.PreferredSize.Width : c.PreferredSize.Height;
+                    size += Dock == DockStyle.Left || Dock == DockStyle.Right ? c.PreferredSize.Width : c.GetPreferredSize(new System.Drawing.Size(Width, 0)).Height;
                 }
             if (Dock == DockStyle.Left || Dock == DockStyle.Right) Width = size;
             else Height = size;

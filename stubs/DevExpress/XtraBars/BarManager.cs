@@ -102,14 +102,36 @@ namespace DevExpress.XtraBars
             PlaceBars();
         }
 
-        // Shows the popup menu when the control is right-clicked.
+        // The popup menus given to controls, and the controls whose right clicks are watched.
+        private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<Control, Tuple<BarManager, PopupMenu>> popupMenus =
+            new System.Runtime.CompilerServices.ConditionalWeakTable<Control, Tuple<BarManager, PopupMenu>>();
+        private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<Control, object> watched =
+            new System.Runtime.CompilerServices.ConditionalWeakTable<Control, object>();
+
+        // Shows the popup menu when the control, or a control inside it without a menu of its own, is right-clicked (the
+        // context menu message goes up to the parents).
         public void SetPopupContextMenu(Control control, PopupMenu menu)
         {
             if (control == null) return;
+            popupMenus.Remove(control);
+            popupMenus.Add(control, Tuple.Create(this, menu));
+            Watch(control);
+        }
+
+        private static void Watch(Control control)
+        {
+            object hooked;
+            if (watched.TryGetValue(control, out hooked)) return;
+            watched.Add(control, null);
             control.MouseUp += (s, e) =>
             {
-                if (e.Button == MouseButtons.Right && menu != null) menu.ShowPopup(this, control.PointToScreen(e.Location));
+                if (e.Button != MouseButtons.Right || control.ContextMenuStrip != null || control.ContextMenu != null) return;
+                Tuple<BarManager, PopupMenu> owner = null;
+                for (Control c = control; c != null && !popupMenus.TryGetValue(c, out owner); c = c.Parent) { }
+                if (owner != null && owner.Item2 != null) owner.Item2.ShowPopup(owner.Item1, control.PointToScreen(e.Location));
             };
+            control.ControlAdded += (s, e) => Watch(e.Control);
+            foreach (Control child in control.Controls) Watch(child);
         }
 
         internal int GetNewItemId()

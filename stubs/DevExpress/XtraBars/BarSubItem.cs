@@ -50,6 +50,8 @@ namespace DevExpress.XtraBars
             ToolStripDropDownItem t = inMenu ? new ToolStripMenuItem() : (ToolStripDropDownItem)new ToolStripDropDownButton();
             ApplyTo(t, link, inMenu);
             ItemLinks.Fill(t.DropDownItems, true);
+            // Mono's menu item leaves the window of its drop-down behind: the drop-down goes with the item
+            t.Disposed += (s, e) => t.DropDown.Dispose();
             t.DropDownOpening += (s, e) => Popup?.Invoke(this, EventArgs.Empty);
             return t;
         }

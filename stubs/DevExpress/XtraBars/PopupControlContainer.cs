@@ -25,5 +25,12 @@ namespace DevExpress.XtraBars
             menu.Items.Add(new ToolStripControlHost(panel) { AutoSize = false, Size = panel.Size });
             return menu;
         }
+
+        // The panel outlives the strip that showed it.
+        internal override void Release(ContextMenuStrip menu)
+        {
+            menu.Items.Clear();
+            menu.Dispose();
+        }
     }
 }

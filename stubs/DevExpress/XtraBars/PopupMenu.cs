@@ -85,8 +85,19 @@ namespace DevExpress.XtraBars
             BeforePopup?.Invoke(this, e);
             if (e.Cancel) return;
             HidePopup();
-            strip = CreateStrip();
-            strip.Closed += (s, a) => CloseUp?.Invoke(this, EventArgs.Empty);
+            ContextMenuStrip shown = CreateStrip();
+            // A menu without items is not shown; a closed one is disposed once its click has run.
+            if (shown.Items.Count == 0)
+            {
+                Release(shown);
+                return;
+            }
+            strip = shown;
+            strip.Closed += (s, a) =>
+            {
+                CloseUp?.Invoke(this, EventArgs.Empty);
+                shown.BeginInvoke((MethodInvoker)(() => Release(shown)));
+            };
             strip.Show(screenPosition);
             Popup?.Invoke(this, EventArgs.Empty);
         }
@@ -101,6 +112,11 @@ namespace DevExpress.XtraBars
             ContextMenuStrip menu = new ContextMenuStrip();
             ItemLinks.Fill(menu.Items, true);
             return menu;
+        }
+
+        internal virtual void Release(ContextMenuStrip menu)
+        {
+            menu.Dispose();
         }
 
         void IBarLinksOwner.OnLinksChanged()

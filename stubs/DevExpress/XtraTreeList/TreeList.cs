@@ -448,7 +448,7 @@ namespace DevExpress.XtraTreeList
             RowInfo ri = ViewInfo.CreateRowInfo(node);
             List<string> texts = new List<string>();
             bool first = true;
-            // custom drawing paints on a scratch surface: the stand-in shows the cells as text
+            // here custom drawing paints on a scratch surface, for the texts and colours it gives; View_DrawNode draws the cells
             using (Bitmap surface = new Bitmap(1, 1))
             using (Graphics graphics = Graphics.FromImage(surface))
             foreach (CellInfo cell in ri.Cells)
@@ -739,6 +739,10 @@ namespace DevExpress.XtraTreeList
                 int right = ColumnLeft(columns, i) + columns[i].Width;
                 if (right <= left) continue;
                 Rectangle cell = new Rectangle(left, e.Bounds.Y, right - left, e.Bounds.Height);
+                // a CustomDrawNodeCell handler that draws the cell itself leaves out its text
+                CustomDrawNodeCellEventArgs custom = new CustomDrawNodeCellEventArgs(node, columns[i], node.CellTexts[i], new AppearanceObject(columns[i].AppearanceCell), new DevExpress.Utils.Drawing.GraphicsCache(e.Graphics), cell) { CellValue = node.GetValue(columns[i]) };
+                CustomDrawNodeCell?.Invoke(this, custom);
+                if (custom.Handled) continue;
                 TextRenderer.DrawText(e.Graphics, node.CellTexts[i], font, cell, fore, TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis | TextFormatFlags.NoPrefix);
             }
         }

@@ -231,10 +231,11 @@ namespace DevExpress.XtraBars.Docking
             if (form != null && Parent != form)
             {
                 form.Controls.Add(this);
+                // A filled panel shares the documents' area and is shown over it.
+                BringToFront();
                 if (dock != DockingStyle.Fill)
                 {
                     // Docked inside the bars; the form's filled controls (the documents' area) take the room left.
-                    BringToFront();
                     foreach (Control c in form.Controls.Cast<Control>().Where(c => c.Dock == System.Windows.Forms.DockStyle.Fill).ToList())
                         c.BringToFront();
                 }

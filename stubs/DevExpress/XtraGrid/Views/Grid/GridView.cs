@@ -229,8 +229,10 @@ namespace DevExpress.XtraGrid.Views.Grid
             RowCellClick?.Invoke(this, new RowCellClickEventArgs(mouse, e.RowIndex, column, GetRowCellValue(e.RowIndex, column)));
         }
 
+        // A right click focuses the grid, as a left click does, before its menu opens.
         private void Grid_MouseDown(object sender, MouseEventArgs e)
         {
+            if (e.Button == MouseButtons.Right) ShownGrid.Focus();
             MouseDown?.Invoke(this, DXMouseEventArgs.GetMouseArgs(e));
         }
 

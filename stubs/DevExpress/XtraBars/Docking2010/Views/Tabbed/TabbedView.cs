@@ -37,6 +37,8 @@ namespace DevExpress.XtraBars.Docking2010.Views.Tabbed
             Document d = document as Document;
             if (d == null || tabs == null) return;
             tabs.Visible = true;
+            // a document shown comes in front of a dock panel that fills the same room
+            if (Manager.Container?.Dock == DockStyle.Fill) Manager.Container.BringToFront();
             tabs.SelectedTab = d.Page;
             Activate(d);
         }
