@@ -1,11 +1,5 @@
-using System;
-using System.IO;
-using Calculation;
 using Calculation.Database;
 using Calculation.Forms;
-using Calculation.Interfaces;
-using Mail.Plugin.Server;
-using Service;
 
 [Xunit.CollectionDefinition("mail")]
 public class MailCollection : Xunit.ICollectionFixture<MailFixture>
@@ -14,8 +8,7 @@ public class MailCollection : Xunit.ICollectionFixture<MailFixture>
 
 /// <summary>
 /// The client with the mail plugin against a server with its server half, on port 35000 and databases velratro_mail*.
-/// The production part gets the chapters "Mails" and "Forum" and the users' mail settings once, as the configurator
-/// leaves them.
+/// The production part has the chapters "Mails" and "Forum" from the plugin, and gets the users' mail settings once.
 /// </summary>
 public class MailFixture : ClientFixture
 {
@@ -51,6 +44,8 @@ public class MailFixture : ClientFixture
         return content;
     }
 
+    // The users' mail settings as the configurator leaves them; the chapters "Mails" and "Forum" the plugin has made
+    // get their row classes from the server, as at its next start.
     private static void Configure(Part part)
     {
         ChapterElement users = (ChapterElement)part.FindChapter("Users");
@@ -58,35 +53,6 @@ public class MailFixture : ClientFixture
         users.Properties.Add(new PropertyTemplate("MailPort", "Порт почтового сервера") { Type = PropertyType.Integer });
         users.IsChanged = true;
         users.Save();
-
-        Add(part, new MailChapter(part.FindChapter("Main"), "Mails", "Почта"),
-            new PropertyTemplate("FromUser", "От кого") { Type = PropertyType.Link, PropertyChapter = users },
-            new PropertyTemplate("ToUser", "Кому") { Type = PropertyType.Link, PropertyChapter = users },
-            new PropertyTemplate("MailSubject", "Тема") { Type = PropertyType.String });
-        Add(part, new ForumChapter(part.FindChapter("Main"), "Forum", "Обсуждения"),
-            new PropertyTemplate("ForumObjectId", "Объект") { Type = PropertyType.Link });
-
-        IDatabaseConnector connector = DatabaseHelper.Connector;
-        connector.GetService<IConfigChanged>().ReloadConfig(part.Id);
-        IGetAssembies assemblies = connector.GetService<IGetAssembies>();
-        foreach (string name in assemblies.GetDataAssemblies())
-            File.WriteAllBytes(ApplicationOptions.DataPath + name, assemblies.GetAssembly(name));
-        DataTypes.LoadTypes();
-    }
-
-    private static void Add(Part part, ChapterElement chapter, params PropertyTemplate[] properties)
-    {
-        BaseChapter main = part.FindChapter("Main");
-        chapter.Connector = DatabaseHelper.Connector;
-        chapter.InitNew();
-        chapter.Part = part;
-        chapter.ProductId = Guid.NewGuid();
-        chapter.VersionId = Guid.NewGuid();
-        chapter.ObjectId = chapter.VersionId;
-        chapter.ChapterType = ChapterType.Element;
-        foreach (PropertyTemplate property in properties)
-            chapter.Properties.Add(property);
-        main.Chapters.Add(chapter);
-        chapter.Create();
+        TakeRowClasses(part);
     }
 }

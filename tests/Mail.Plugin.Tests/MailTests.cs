@@ -49,6 +49,15 @@ public class MailTests
     }
 
     [Fact]
+    public void PluginGivesThePartItsMailAndForumChaptersOnce()
+    {
+        // The part has been opened again since the plugin made them.
+        BaseChapter main = DataSchema.Instance.ActivePart.FindChapter("Main");
+        Assert.Equal("Users", Assert.Single(main.Chapters.OfType<MailChapter>()).Properties["ToUser"].PropertyChapter.Type);
+        Assert.Single(main.Chapters.OfType<ForumChapter>());
+    }
+
+    [Fact]
     public void InternalMailIsCreatedForEachNamedUser()
     {
         Assert.True(Mail().SendMail("Совещание", new[] { "Система", "Никто" }, "В 10:00", false));
