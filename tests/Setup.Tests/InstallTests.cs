@@ -81,6 +81,66 @@ public class InstallTests
     }
 
     /// <summary>
+    /// An installed client whose install version differs from the server's starts the updater and exits; the updater
+    /// updates the install through the server's ClientSetup.exe (the server's changed file and install version, its own
+    /// newer copy beside it), writes its log into the client's log folder and starts Alneza.exe again, which puts the
+    /// updater's newer copy in place.
+    /// </summary>
+    [Fact]
+    public void ClientStartUpdatesTheInstallThroughTheUpdater()
+    {
+        string setupFolder = SetupRun.BuildSetupData("updated-server/Setup");
+        ServerLog();
+        string target = SetupRun.NewFolder("updated-client");
+        SettingsFile.Default.VelraTro = "127.0.0.1";
+        SettingsFile.Default.VelraTroPort = SetupRun.Port.ToString();
+        SetupRun.ClientInstall(setupFolder, target);
+        // The server's install since: a newer version and file, its ClientSetup.exe beside its install log, its libraries above.
+        foreach (string file in Directory.GetFiles(SetupRun.Program))
+            File.Copy(file, setupFolder + "../" + Path.GetFileName(file), true);
+        File.Copy(SetupRun.Program + "Setup.exe", setupFolder + "ClientSetup.exe");
+        var serverLog = new SetupLog(setupFolder + "InstallLog.xml");
+        serverLog.SetProperty("installversion", "8");
+        serverLog.SetProperty("instancename", "updated-server");
+        serverLog.SaveLog();
+        File.AppendAllText(setupFolder + "SetupData/Alneza.pdb", "newer");
+        string log = Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments) + "/Alneza/updated-client/Project/autoupdater.log";
+        File.Delete(log);
+
+        var start = new System.Diagnostics.ProcessStartInfo("mono", "\"" + target + "Alneza.exe\"") { UseShellExecute = false, WorkingDirectory = target };
+        start.EnvironmentVariables["MONO_IOMAP"] = "all";
+        // The client's own settings (the time of its last update) in a folder of the test's.
+        start.EnvironmentVariables["XDG_DATA_HOME"] = SetupRun.NewFolder("updated-client-settings");
+        var clients = new[] { System.Diagnostics.Process.Start(start) }.ToList();
+        if (clients[0].WaitForExit(60000))
+            clients.Clear();
+        for (DateTime deadline = DateTime.Now.AddSeconds(120); clients.Count == 0 && DateTime.Now < deadline; System.Threading.Thread.Sleep(1000))
+            clients = System.Diagnostics.Process.GetProcesses().Where(p => CommandLine(p).Contains(target + "Alneza.exe")).ToList();
+        // The started client puts the updater's newer copy in place (and clears the time of the last update).
+        for (DateTime deadline = DateTime.Now.AddSeconds(60); File.Exists(target + "AlnezaAutoUpdaterNew.exe") && DateTime.Now < deadline; System.Threading.Thread.Sleep(1000))
+            ;
+        clients.ForEach(p => p.Kill());
+
+        Assert.True(File.ReadAllText(log).EndsWith("Запуск Alneza.exe" + Environment.NewLine), "the updater started the client");
+        Assert.Single(clients);
+        Assert.Equal("8", new Calculation.Database.SetupLog(target + "Setup/InstallLog.xml").GetProperty("installversion"));
+        Assert.Equal(File.ReadAllBytes(setupFolder + "SetupData/Alneza.pdb"), File.ReadAllBytes(target + "Alneza.pdb"));
+        Assert.False(File.Exists(target + "AlnezaAutoUpdaterNew.exe"));
+    }
+
+    private static string CommandLine(System.Diagnostics.Process process)
+    {
+        try
+        {
+            return File.ReadAllText("/proc/" + process.Id + "/cmdline");
+        }
+        catch (IOException)
+        {
+            return "";
+        }
+    }
+
+    /// <summary>
     /// The installed client connects to the server the client install names (its Alneza.exe.config), not to localhost:33000.
     /// </summary>
     [Fact]
