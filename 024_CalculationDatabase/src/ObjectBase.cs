@@ -18,7 +18,7 @@ namespace Calculation.Database
 	/// and are stored by ObjectBaseImp and by the generated row classes.
 	/// </summary>
 	[Serializable]
-	public class ObjectBase : DBObject, IVisualElementWithProperties
+	public class ObjectBase : DBObject, IVisualElementWithProperties, IChapterType
 	{
 		protected BaseChapter chapter;
 		private Guid chapterId;
@@ -377,6 +377,14 @@ namespace Calculation.Database
 		public virtual LinkList GetApplicabilities(DateTime time)
 		{
 			return Connector.LoadLinks(0, ProductId, null, 0, ObjectType, time);
+		}
+
+		/// <summary>
+		/// The chapter type of the object's chapter: grids and property grids keep their settings under it.
+		/// </summary>
+		string IChapterType.ChapterType
+		{
+			get { return (Chapter as IChapterType)?.ChapterType; }
 		}
 
 		#endregion

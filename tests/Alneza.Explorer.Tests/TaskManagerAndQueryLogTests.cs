@@ -42,6 +42,10 @@ public class TaskManagerAndQueryLogTests : ExplorerTestBase
 
         Dialogs.Run(() => form.Execute(form.FindCommand("QueryLog")));
         QueryLogForm log = ServiceManager.Instance.AllDocumentWindows.OfType<QueryLogForm>().Last();
+        // the window shows the log's six columns
+        var headers = Dialogs.All(log).OfType<System.Windows.Forms.DataGridView>().Single().Columns.Cast<System.Windows.Forms.DataGridViewColumn>();
+        Assert.Subset(new System.Collections.Generic.HashSet<string>(headers.Select(c => c.HeaderText)), new System.Collections.Generic.HashSet<string>
+            { "Текст запроса", "Пользователь", "Начало", "Конец", "Длительность", "Строк загружено" });
         var entries = Dialogs.All(log).OfType<IxsafenDataGridView>().Single().RowSource.Cast<object>().ToList();
         // the select of the query from its FROM on (the employees' own table), by the user who sent it, with the rows it read
         Assert.Contains(entries, e => ((string)Value(e, "QueryText")).StartsWith("FROM " + DatabaseHelper.GetTableName(employees.IChapter) + " ")

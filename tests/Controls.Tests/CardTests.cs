@@ -13,14 +13,15 @@ namespace Controls.Tests
   {
     /// <summary>
     /// A connector of an empty database: the administrator is logged in and every query answers
-    /// an empty result.
+    /// an empty result, its services too (the user's stored settings: none).
     /// </summary>
     private class EmptyConnector : RealProxy
     {
       private readonly User user = new User { Id = 1 };
 
-      public EmptyConnector() : base(typeof(IDatabaseConnector))
+      public EmptyConnector(Type type = null) : base(type ?? typeof(IDatabaseConnector))
       {
+        user.Connector = GetTransparentProxy() as IDatabaseConnector;
       }
 
       public override IMessage Invoke(IMessage msg)
@@ -32,6 +33,8 @@ namespace Controls.Tests
           result = user;
         else if (type.IsValueType && type != typeof(void))
           result = Activator.CreateInstance(type);
+        else if (type.IsInterface)
+          result = new EmptyConnector(type).GetTransparentProxy();
         else if (type.IsClass && type != typeof(string) && !type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null)
           result = Activator.CreateInstance(type);
         return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);

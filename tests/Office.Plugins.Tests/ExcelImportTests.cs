@@ -65,8 +65,9 @@ public class ExcelImportTests
         return chapter.GetLastRow(property, value, Service.IxsafenDateTime.MaxTime) as Row;
     }
 
-    // The import dialog as a user fills it: the data type, the file, then for each column of the sheet the property
-    // it goes to, the property of the linked type that finds the link, and whether it is the key.
+    // The import dialog as a user fills it: the data type, the file, then in the mapping grid as the window shows it,
+    // in the row of each column of the sheet (its header, the property it goes to, the property of the linked type that
+    // finds the link, "key"), the properties picked with the cells' buttons and the key's check box ticked.
     private void Import(string file, params string[][] columns)
     {
         Dialogs.AnswerFile(file);
@@ -75,16 +76,47 @@ public class ExcelImportTests
             Dialogs.All(d).OfType<SelectChapterEditor>().Single().SelectedChapter = fixture.Goods;
             IxsafenTextBox name = Dialogs.All(d).OfType<IxsafenTextBox>().Single(t => t.Name == "bName");
             name.PerformClick(name.Properties.Buttons[0]);
-            DBObjectList mapping = Dialogs.All(d).OfType<IxsafenDataGridView>().Single().RowSource;
-            for (int i = 0; i < columns.Length; i++)
+            IxsafenDataGridView grid = Dialogs.All(d).OfType<IxsafenDataGridView>().Single();
+            foreach (string[] column in columns)
             {
-                Row row = (Row)mapping[i];
-                row["Properties"] = columns[i][0];
-                row["Properties1"] = columns[i][1];
-                row["Key"] = columns[i][2] == "key";
+                Pick(grid, column[0], "Свойства раздела", column[1]);
+                Pick(grid, column[0], "Свойства раздела для свойства ссылки", column[2]);
+                if (column[3] == "key")
+                {
+                    ((DevExpress.XtraEditors.CheckEdit)Edit(grid, column[0], "Ключевое поле")).Checked = true;
+                    grid.Grid.ColumnView.PostEditor();
+                }
             }
         });
         Dialogs.Run(() => form.Execute(form.FindCommand("App_ImportExcel")));
+    }
+
+    // The editor a click opens in the grid as painted, in the row of the sheet's column of that header, under the caption.
+    private static DevExpress.XtraEditors.BaseEdit Edit(IxsafenDataGridView grid, string header, string caption)
+    {
+        DataGridView shown = Dialogs.All(grid).OfType<DataGridView>().Single();
+        shown.Refresh();
+        Func<string, int> column = c => shown.Columns.Cast<DataGridViewColumn>().Single(x => x.HeaderText == c).Index;
+        shown.CurrentCell = shown.Rows.Cast<DataGridViewRow>()
+            .Single(r => ((string)r.Cells[column("Excel")].FormattedValue).EndsWith(" (" + header + ")")).Cells[column(caption)];
+        grid.Grid.ColumnView.ShowEditor();
+        return grid.Grid.ColumnView.ActiveEditor;
+    }
+
+    // A property picked with the cell's button, in the dialog of the properties of the chapter.
+    private static void Pick(IxsafenDataGridView grid, string header, string caption, string property)
+    {
+        if (property == "")
+            return;
+        var edit = Dialogs.All(Edit(grid, header, caption)).OfType<DevExpress.XtraEditors.ButtonEdit>()
+            .Single(b => !(b is DevExpress.XtraEditors.ComboBoxEdit));
+        Dialogs.Answer<Controls.Dialogs.SelectPropertyDialog>(DialogResult.OK, p =>
+        {
+            CustomTreeView tree = Dialogs.All(p).OfType<CustomTreeView>().Single();
+            tree.SelectedNode = tree.Nodes.Cast<IxsafenTreeNode>().SelectMany(n => n.Nodes.Cast<IxsafenTreeNode>()).First(n => n.Text == property);
+        });
+        edit.PerformClick(edit.Properties.Buttons[0]);
+        grid.Grid.ColumnView.PostEditor();
     }
 
     [Fact]
@@ -98,7 +130,8 @@ public class ExcelImportTests
             new object[] { "B2", "Гайка", "кг" },
             new object[] { null, "Шайба", "шт" });
 
-        Import(file, new[] { "Код", "", "key" }, new[] { "Наименование", "", "" }, new[] { "Единица", "Наименование", "" });
+        Import(file, new[] { "Код", "Код", "", "key" }, new[] { "Наименование", "Наименование", "", "" },
+            new[] { "Единица", "Единица", "Наименование", "" });
 
         Row updated = Find(fixture.Goods, "Code", "A1");
         Assert.Equal(existing.ObjectId, updated.ObjectId);
@@ -117,7 +150,8 @@ public class ExcelImportTests
     {
         string file = Workbook(new object[] { "Код", "Наименование" }, new object[] { "K1", "Без ключа" });
 
-        NotifyException error = Assert.Throws<NotifyException>(() => Import(file, new[] { "Код", "", "" }, new[] { "Наименование", "", "" }));
+        NotifyException error = Assert.Throws<NotifyException>(() =>
+            Import(file, new[] { "Код", "Код", "", "" }, new[] { "Наименование", "Наименование", "", "" }));
         // the message comes out of the dialog's closing, which leaves it shown
         Application.OpenForms.Cast<Form>().Single(f => f.Visible && f.Modal).Dispose();
 

@@ -158,8 +158,12 @@ namespace DevExpress.XtraEditors.Repository
             return edit;
         }
 
+        // The editor registered under EditorTypeName, else a text editor.
         internal virtual BaseEdit CreateEditorControl()
         {
+            Registrator.EditorClassInfo info = Registrator.EditorRegistrationInfo.Default.Editors[EditorTypeName];
+            if (info != null && info.EditorType != null)
+                return (BaseEdit)Activator.CreateInstance(info.EditorType, true);
             return new TextEdit();
         }
     }

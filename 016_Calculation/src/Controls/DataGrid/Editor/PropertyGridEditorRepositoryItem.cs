@@ -25,6 +25,11 @@ namespace Calculation.Controls.DataGrid.Editor
 
         public event EventHandler ControlTypeChanged;
 
+        static PropertyGridEditorRepositoryItem()
+        {
+            Register();
+        }
+
         public static void Register()
         {
             if (!EditorRegistrationInfo.Default.Editors.Contains(CustomEditName))
@@ -35,6 +40,18 @@ namespace Calculation.Controls.DataGrid.Editor
         public override string EditorTypeName
         {
             get { return CustomEditName; }
+        }
+
+        // The editor a cell opens takes these settings: the formula callbacks, the cell's values, then the control.
+        public override void Assign(RepositoryItem item)
+        {
+            base.Assign(item);
+            PropertyGridEditorRepositoryItem source = item as PropertyGridEditorRepositoryItem;
+            if (source == null) return;
+            CreateFormula = source.CreateFormula;
+            CanCreateFormula = source.CanCreateFormula;
+            dictionary = new Dictionary<string, object>(source.dictionary);
+            ControlType = source.ControlType;
         }
 
         public Dictionary<string, object> Dictionary
@@ -90,6 +107,7 @@ namespace Calculation.Controls.DataGrid.Editor
         private Control CreateControl()
         {
             Control control = (Control)Activator.CreateInstance(controlType);
+            control.Dock = DockStyle.Fill;
             IRepositoryItemCreateFormula formula = control as IRepositoryItemCreateFormula;
             if (formula != null)
             {

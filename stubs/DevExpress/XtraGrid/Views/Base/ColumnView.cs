@@ -281,7 +281,7 @@ namespace DevExpress.XtraGrid.Views.Base
         public void SetRowCellValue(int rowHandle, GridColumn column, object value)
         {
             object row = GetRow(rowHandle);
-            if (row == null) return;
+            if (row == null || column == null) return;
             PropertyDescriptor pd = column.UnboundType == UnboundColumnType.Bound ? FindProperty(column.FieldName) : null;
             if (pd != null)
             {
@@ -575,6 +575,7 @@ namespace DevExpress.XtraGrid.Views.Base
                 grid.ColumnHeaderMouseClick += Grid_ColumnHeaderMouseClick;
                 OnAttach(grid);
             }
+            GridColumn focusedColumn = FocusedColumn;
             syncing = true;
             try
             {
@@ -603,7 +604,9 @@ namespace DevExpress.XtraGrid.Views.Base
                 BuildOrder();
                 if (grid.ColumnCount > 0) grid.RowCount = DataRowCount;
                 ApplyRowFilter(grid);
-                if (IsValidRowHandle(focusedRowHandle) && grid.ColumnCount > 0) SetCurrentCell(grid.Rows[focusedRowHandle].Cells[0]);
+                // The focused cell stays in its column.
+                if (IsValidRowHandle(focusedRowHandle) && grid.ColumnCount > 0)
+                    SetCurrentCell(grid.Rows[focusedRowHandle].Cells[Math.Max(0, VisibleColumns().IndexOf(focusedColumn))]);
             }
             finally { syncing = false; }
             SetFocusedRow(grid.CurrentCell != null ? grid.CurrentCell.RowIndex : (DataRowCount > 0 && grid.ColumnCount > 0 ? 0 : GridControl.InvalidRowHandle));
