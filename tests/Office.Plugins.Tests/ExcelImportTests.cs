@@ -145,18 +145,22 @@ public class ExcelImportTests
         Assert.Null(Find(fixture.Goods, "Name", "Шайба"));
     }
 
+    // The code's message comes out of the dialog's closing; the dialog ends all the same, and the client goes on.
     [Fact]
-    public void WithoutAKeyColumnTheImportIsRefusedAndNothingIsCreated()
+    public void WithoutAKeyColumnTheImportIsRefusedAndTheClientStaysUsable()
     {
         string file = Workbook(new object[] { "Код", "Наименование" }, new object[] { "K1", "Без ключа" });
 
         NotifyException error = Assert.Throws<NotifyException>(() =>
             Import(file, new[] { "Код", "Код", "", "" }, new[] { "Наименование", "Наименование", "", "" }));
-        // the message comes out of the dialog's closing, which leaves it shown
-        Application.OpenForms.Cast<Form>().Single(f => f.Visible && f.Modal).Dispose();
 
         Assert.StartsWith("Ключевое поле не выбрано", error.Message);
         Assert.Null(Find(fixture.Goods, "Code", "K1"));
+        Application.DoEvents();
+        Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), f => f.Visible && f.Modal);
+        Assert.True(form.Enabled);
+        Import(file, new[] { "Код", "Код", "", "key" }, new[] { "Наименование", "Наименование", "", "" });
+        Assert.Equal("Без ключа", Find(fixture.Goods, "Code", "K1")["Name"]);
     }
 
     // A chapter script as the configurator gives one: it takes over the import and is handed every sheet.
