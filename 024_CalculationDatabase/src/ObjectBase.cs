@@ -578,14 +578,20 @@ namespace Calculation.Database
 			return Locked != 0;
 		}
 
+		// An object of a chapter edited in the base is neither checked out nor in (the server refuses both): it is saved as
+		// it is, and nothing was taken.
 		public virtual bool CheckOut()
 		{
+			if (EditMode == EditMode.Edit)
+				return false;
 			ObjectBase res = Connector.CheckOut(this);
 			return TakeState(res);
 		}
 
 		public virtual bool CheckIn(bool createHistory)
 		{
+			if (EditMode == EditMode.Edit)
+				return false;
 			ObjectBase res = Connector.CheckIn(this, createHistory);
 			return TakeState(res);
 		}

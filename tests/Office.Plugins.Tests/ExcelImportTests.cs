@@ -70,10 +70,15 @@ public class ExcelImportTests
     // finds the link, "key"), the properties picked with the cells' buttons and the key's check box ticked.
     private void Import(string file, params string[][] columns)
     {
+        Import(fixture.Goods, file, columns);
+    }
+
+    private void Import(ChapterElement chapter, string file, params string[][] columns)
+    {
         Dialogs.AnswerFile(file);
         Dialogs.Answer<OKCancelDialog>(DialogResult.OK, d =>
         {
-            Dialogs.All(d).OfType<SelectChapterEditor>().Single().SelectedChapter = fixture.Goods;
+            Dialogs.All(d).OfType<SelectChapterEditor>().Single().SelectedChapter = chapter;
             IxsafenTextBox name = Dialogs.All(d).OfType<IxsafenTextBox>().Single(t => t.Name == "bName");
             name.PerformClick(name.Properties.Buttons[0]);
             IxsafenDataGridView grid = Dialogs.All(d).OfType<IxsafenDataGridView>().Single();
@@ -143,6 +148,20 @@ public class ExcelImportTests
         Assert.Equal(kg.ObjectId, ((ObjectBase)created["Unit"]).ObjectId);
         // the row without a key is left out
         Assert.Null(Find(fixture.Goods, "Name", "Шайба"));
+    }
+
+    // A chapter edited in the base (the default, as the employees'): its rows are updated without a check-out
+    [Fact]
+    public void RowsOfAChapterEditedInTheBaseAreUpdatedByTheirKey()
+    {
+        Row metre = NewRow(fixture.Units, "Name", "м");
+        string file = Workbook(new object[] { "Наименование", "Код" }, new object[] { "м", "M1" });
+
+        Import(fixture.Units, file, new[] { "Наименование", "Наименование", "", "key" }, new[] { "Код", "Код", "", "" });
+
+        Row updated = Find(fixture.Units, "Name", "м");
+        Assert.Equal(metre.ObjectId, updated.ObjectId);
+        Assert.Equal("M1", updated["Code"]);
     }
 
     // The code's message comes out of the dialog's closing; the dialog ends all the same, and the client goes on.

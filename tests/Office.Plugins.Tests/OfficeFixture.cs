@@ -12,7 +12,7 @@ public class OfficeCollection : Xunit.ICollectionFixture<OfficeFixture>
 
 /// <summary>
 /// The client with the three office plugins of bin/Plugins, logged in as Admin on the production part, which holds a
-/// chapter of goods (code, name, link to a unit) and the chapter of units it links to.
+/// chapter of goods (code, name, link to a unit) and the chapter of units it links to (name, code; edited in the base).
 /// </summary>
 public class OfficeFixture : ClientFixture
 {
@@ -27,6 +27,7 @@ public class OfficeFixture : ClientFixture
         BaseChapter main = part.FindChapter("Main");
         ChapterElement units = NewChapter(part, main, "ExcelUnit", "Единицы");
         units.Properties.Add(new PropertyTemplate("Name", "Наименование") { Type = PropertyType.String });
+        units.Properties.Add(new PropertyTemplate("Code", "Код") { Type = PropertyType.String });
         units.Create();
         ChapterElement goods = NewChapter(part, main, "ExcelGoods", "Товары");
         goods.ChapterType = ChapterType.Versionable;
