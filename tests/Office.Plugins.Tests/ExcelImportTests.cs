@@ -65,26 +65,63 @@ public class ExcelImportTests
         return chapter.GetLastRow(property, value, Service.IxsafenDateTime.MaxTime) as Row;
     }
 
-    // The import dialog as a user fills it: the data type, the file, then for each column of the sheet the property
-    // it goes to, the property of the linked type that finds the link, and whether it is the key.
+    // The import dialog as a user fills it: the data type, the file, then in the mapping grid as the window shows it,
+    // in the row of each column of the sheet (its header, the property it goes to, the property of the linked type that
+    // finds the link, "key"), the properties picked with the cells' buttons and the key's check box ticked.
     private void Import(string file, params string[][] columns)
+    {
+        Import(fixture.Goods, file, columns);
+    }
+
+    private void Import(ChapterElement chapter, string file, params string[][] columns)
     {
         Dialogs.AnswerFile(file);
         Dialogs.Answer<OKCancelDialog>(DialogResult.OK, d =>
         {
-            Dialogs.All(d).OfType<SelectChapterEditor>().Single().SelectedChapter = fixture.Goods;
+            Dialogs.All(d).OfType<SelectChapterEditor>().Single().SelectedChapter = chapter;
             IxsafenTextBox name = Dialogs.All(d).OfType<IxsafenTextBox>().Single(t => t.Name == "bName");
             name.PerformClick(name.Properties.Buttons[0]);
-            DBObjectList mapping = Dialogs.All(d).OfType<IxsafenDataGridView>().Single().RowSource;
-            for (int i = 0; i < columns.Length; i++)
+            IxsafenDataGridView grid = Dialogs.All(d).OfType<IxsafenDataGridView>().Single();
+            foreach (string[] column in columns)
             {
-                Row row = (Row)mapping[i];
-                row["Properties"] = columns[i][0];
-                row["Properties1"] = columns[i][1];
-                row["Key"] = columns[i][2] == "key";
+                Pick(grid, column[0], "Свойства раздела", column[1]);
+                Pick(grid, column[0], "Свойства раздела для свойства ссылки", column[2]);
+                if (column[3] == "key")
+                {
+                    ((DevExpress.XtraEditors.CheckEdit)Edit(grid, column[0], "Ключевое поле")).Checked = true;
+                    grid.Grid.ColumnView.PostEditor();
+                }
             }
         });
         Dialogs.Run(() => form.Execute(form.FindCommand("App_ImportExcel")));
+    }
+
+    // The editor a click opens in the grid as painted, in the row of the sheet's column of that header, under the caption.
+    private static DevExpress.XtraEditors.BaseEdit Edit(IxsafenDataGridView grid, string header, string caption)
+    {
+        DataGridView shown = Dialogs.All(grid).OfType<DataGridView>().Single();
+        shown.Refresh();
+        Func<string, int> column = c => shown.Columns.Cast<DataGridViewColumn>().Single(x => x.HeaderText == c).Index;
+        shown.CurrentCell = shown.Rows.Cast<DataGridViewRow>()
+            .Single(r => ((string)r.Cells[column("Excel")].FormattedValue).EndsWith(" (" + header + ")")).Cells[column(caption)];
+        grid.Grid.ColumnView.ShowEditor();
+        return grid.Grid.ColumnView.ActiveEditor;
+    }
+
+    // A property picked with the cell's button, in the dialog of the properties of the chapter.
+    private static void Pick(IxsafenDataGridView grid, string header, string caption, string property)
+    {
+        if (property == "")
+            return;
+        var edit = Dialogs.All(Edit(grid, header, caption)).OfType<DevExpress.XtraEditors.ButtonEdit>()
+            .Single(b => !(b is DevExpress.XtraEditors.ComboBoxEdit));
+        Dialogs.Answer<Controls.Dialogs.SelectPropertyDialog>(DialogResult.OK, p =>
+        {
+            CustomTreeView tree = Dialogs.All(p).OfType<CustomTreeView>().Single();
+            tree.SelectedNode = tree.Nodes.Cast<IxsafenTreeNode>().SelectMany(n => n.Nodes.Cast<IxsafenTreeNode>()).First(n => n.Text == property);
+        });
+        edit.PerformClick(edit.Properties.Buttons[0]);
+        grid.Grid.ColumnView.PostEditor();
     }
 
     [Fact]
@@ -98,7 +135,8 @@ public class ExcelImportTests
             new object[] { "B2", "Гайка", "кг" },
             new object[] { null, "Шайба", "шт" });
 
-        Import(file, new[] { "Код", "", "key" }, new[] { "Наименование", "", "" }, new[] { "Единица", "Наименование", "" });
+        Import(file, new[] { "Код", "Код", "", "key" }, new[] { "Наименование", "Наименование", "", "" },
+            new[] { "Единица", "Единица", "Наименование", "" });
 
         Row updated = Find(fixture.Goods, "Code", "A1");
         Assert.Equal(existing.ObjectId, updated.ObjectId);
@@ -112,17 +150,36 @@ public class ExcelImportTests
         Assert.Null(Find(fixture.Goods, "Name", "Шайба"));
     }
 
+    // A chapter edited in the base (the default, as the employees'): its rows are updated without a check-out
     [Fact]
-    public void WithoutAKeyColumnTheImportIsRefusedAndNothingIsCreated()
+    public void RowsOfAChapterEditedInTheBaseAreUpdatedByTheirKey()
+    {
+        Row metre = NewRow(fixture.Units, "Name", "м");
+        string file = Workbook(new object[] { "Наименование", "Код" }, new object[] { "м", "M1" });
+
+        Import(fixture.Units, file, new[] { "Наименование", "Наименование", "", "key" }, new[] { "Код", "Код", "", "" });
+
+        Row updated = Find(fixture.Units, "Name", "м");
+        Assert.Equal(metre.ObjectId, updated.ObjectId);
+        Assert.Equal("M1", updated["Code"]);
+    }
+
+    // The code's message comes out of the dialog's closing; the dialog ends all the same, and the client goes on.
+    [Fact]
+    public void WithoutAKeyColumnTheImportIsRefusedAndTheClientStaysUsable()
     {
         string file = Workbook(new object[] { "Код", "Наименование" }, new object[] { "K1", "Без ключа" });
 
-        NotifyException error = Assert.Throws<NotifyException>(() => Import(file, new[] { "Код", "", "" }, new[] { "Наименование", "", "" }));
-        // the message comes out of the dialog's closing, which leaves it shown
-        Application.OpenForms.Cast<Form>().Single(f => f.Visible && f.Modal).Dispose();
+        NotifyException error = Assert.Throws<NotifyException>(() =>
+            Import(file, new[] { "Код", "Код", "", "" }, new[] { "Наименование", "Наименование", "", "" }));
 
         Assert.StartsWith("Ключевое поле не выбрано", error.Message);
         Assert.Null(Find(fixture.Goods, "Code", "K1"));
+        Application.DoEvents();
+        Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), f => f.Visible && f.Modal);
+        Assert.True(form.Enabled);
+        Import(file, new[] { "Код", "Код", "", "key" }, new[] { "Наименование", "Наименование", "", "" });
+        Assert.Equal("Без ключа", Find(fixture.Goods, "Code", "K1")["Name"]);
     }
 
     // A chapter script as the configurator gives one: it takes over the import and is handed every sheet.
