@@ -119,6 +119,17 @@ public class ExplorerTests : ExplorerTestBase
         card.Close();
     }
 
+    // "История изменений" of an employee, whose table has neither ProductId nor VersionId.
+    [Fact]
+    public void HistoryOfAnEmployeeListsItsVersions()
+    {
+        Row row = Add("Никитин");
+        Run("MainContent_History");
+        HistoryViewForm history = ServiceManager.Instance.AllDocumentWindows.OfType<HistoryViewForm>().Last();
+        Assert.Contains(Dialogs.All(history).OfType<IxsafenDataGridView>().Single().RowSource.Cast<ObjectBase>(), o => o.ObjectId == row.ObjectId);
+        history.Close();
+    }
+
     // Each test opens the explorer again (ClientFixture.Explorer); an element added there must be the one selected.
     [Fact]
     public void SecondElementAddedIsSelected()

@@ -683,6 +683,7 @@ namespace CalculationServer
         {
             List<DbParameter> parameters = new List<DbParameter>();
             StringBuilder where = new StringBuilder();
+            var fields = IsCustom(chapter) ? LC.GetObjectLoadFields(chapter.IChapter as ICustomTableChapter) : new Calculation.Database.Service.ObjectLoadFields();
             if (mainProductId != Guid.Empty)
             {
                 where.Append("MainProductId = @MainProductId AND ");
@@ -691,10 +692,11 @@ namespace CalculationServer
             if (productId != Guid.Empty)
             {
                 // a custom table without a ProductId column keeps the product in ObjectId (as LoadObject above reads it)
-                where.Append((IsCustom(chapter) && !LC.GetObjectLoadFields(chapter.IChapter as ICustomTableChapter).ProductId ? "ObjectId" : "ProductId") + " = @ProductId AND ");
+                where.Append((fields.ProductId ? "ProductId" : "ObjectId") + " = @ProductId AND ");
                 parameters.Add(CreateParam(DbType.Guid, "@ProductId", productId));
             }
-            if (versionId != Guid.Empty)
+            // nor is a version kept there without a VersionId column
+            if (versionId != Guid.Empty && fields.VersionId)
             {
                 where.Append("VersionId = @VersionId AND ");
                 parameters.Add(CreateParam(DbType.Guid, "@VersionId", versionId));
