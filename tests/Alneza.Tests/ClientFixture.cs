@@ -65,6 +65,9 @@ public class ClientFixture : IDisposable
             throw;
         }
 
+        // as Program.Main sets it: the chapters' scripts (the users' and employees' the server ships) are compiled against
+        // the assemblies of the program's folder
+        ApplicationOptions.ProgramPath = Folder.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
         ApplicationOptions.Address = "127.0.0.1";
         ApplicationOptions.Port = Port;
         string data = Path.Combine(Path.GetTempPath(), "alneza-tests-" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;

@@ -8,6 +8,9 @@ using Calculation.Controls.CardViews;
 using Calculation.Controls.Dialogs;
 using Calculation.Controls.Forms;
 using Calculation.Controls.Service;
+using Calculation.BaseControls;
+using DevExpress.XtraEditors;
+using Calculation.Controls.FormsDesigner.Controls;
 using Calculation.Database;
 using Calculation.Dialogs;
 using Calculation.Interfaces;
@@ -117,6 +120,28 @@ public class ExplorerTests : ExplorerTestBase
         card.Card.ShowView(typeof(LinksCardView));
         Assert.Equal(schema.ObjectId, Assert.IsType<LinksCardView>(card.Card.SelectedView).Objects[0].ObjectId);
         card.Close();
+    }
+
+    private static Row Load(Row row)
+    {
+        return (Row)DatabaseHelper.Connector.LoadObject(row.Id, typeof(ObjectBase), true, row.Chapter);
+    }
+
+    // The card opens on the chapter's form (SotrudnikForm, shipped by the server): a field changed there is saved by OK.
+    [Fact]
+    public void FieldChangedOnTheCardsFormIsSaved()
+    {
+        Row row = Add("Лебедев");
+        Run("MainContent_Card");
+        CardForm card = Application.OpenForms.OfType<CardForm>().Last();
+        FormCardView view = Assert.IsType<FormCardView>(card.Card.SelectedView);
+        ButtonEdit field = Dialogs.All(view).OfType<FormTextBox>().Single(t => t.PropName == "Profession").TextBox;
+        field.Focus();
+        field.Text = "Токарь";
+        Button ok = Dialogs.All(view).OfType<OKCancelBar>().Single().OK;
+        ok.Focus();
+        Dialogs.Run(() => ok.PerformClick());
+        Assert.Equal("Токарь", Load(row)["Profession"]);
     }
 
     // "История изменений" of an employee, whose table has neither ProductId nor VersionId.
