@@ -144,6 +144,35 @@ public class ExplorerTests : ExplorerTestBase
         Assert.Equal("Токарь", Load(row)["Profession"]);
     }
 
+    // A value typed into the grid of the "Свойства" tab and taken with Enter is saved by the tab's "Применить".
+    [Fact]
+    public void ValueChangedOnThePropertiesTabIsApplied()
+    {
+        Row row = Add("Зайцев");
+        Run("MainContent_Card");
+        CardForm card = Application.OpenForms.OfType<CardForm>().Last();
+        card.Card.ShowView(typeof(ObjectPropsCardView));
+        IxsafenPropertyGrid grid = Assert.IsType<ObjectPropsCardView>(card.Card.SelectedView).pgProps;
+        GridItem root = grid.SelectedGridItem;
+        while (root.Parent != null)
+            root = root.Parent;
+        GridItem profession = null;
+        foreach (GridItem category in root.GridItems)
+            foreach (GridItem item in category.GridItems)
+                if (item.Label == "Профессия")
+                    profession = item;
+        profession.Select();
+        TextBox box = Dialogs.All(grid).OfType<TextBox>().Single(t => t.Visible);
+        box.Text = "Слесарь";
+        Message enter = Message.Create(box.Handle, 0x100, (IntPtr)Keys.Enter, IntPtr.Zero);
+        box.PreProcessMessage(ref enter);
+        ToolStripItem apply = Dialogs.All(grid).OfType<ToolStrip>().SelectMany(s => s.Items.Cast<ToolStripItem>()).Single(i => i.Text == "Применить");
+        Assert.True(apply.Available);
+        Dialogs.Run(() => apply.PerformClick());
+        card.Close();
+        Assert.Equal("Слесарь", Load(row)["Profession"]);
+    }
+
     // "История изменений" of an employee, whose table has neither ProductId nor VersionId.
     [Fact]
     public void HistoryOfAnEmployeeListsItsVersions()

@@ -297,6 +297,23 @@ namespace Calculation.Controls
             but.Click += new EventHandler(but1_Click);
             but.ToolTipText = "Настройка";
             ts.Items.Add(but);
+            KeepOwnItems();
+        }
+
+        /// <summary>
+        /// The bar's own items: Mono's PropertyGrid lays its stock buttons out anew on each new selection.
+        /// </summary>
+        private ToolStripItem[] ownItems;
+
+        /// <summary>
+        /// The value of the selected item before its edit.
+        /// </summary>
+        private object selectedValue;
+
+        private void KeepOwnItems()
+        {
+            ownItems = new ToolStripItem[ts.Items.Count];
+            ts.Items.CopyTo(ownItems, 0);
         }
 
         /// <summary>
@@ -480,6 +497,7 @@ namespace Calculation.Controls
             var but = new ToolStripButton(text, image);
             but.ToolTipText = toolTip;
             ts.Items.Add(but);
+            KeepOwnItems();
             return but;
         }
         /// <summary>
@@ -602,6 +620,11 @@ namespace Calculation.Controls
         /// <param name="e">Аргументы события.</param>
         protected override void OnSelectedObjectsChanged(EventArgs e)
         {
+            if (ownItems != null && !ts.Items.Contains(ownItems[0]))
+            {
+                ts.Items.Clear();
+                ts.Items.AddRange(ownItems);
+            }
             IVisualProperties candidate = selectedObject as IVisualProperties;
             if (candidate != null)
             {
@@ -751,6 +774,7 @@ namespace Calculation.Controls
         /// <param name="e">Аргументы события.</param>
         protected override void OnSelectedGridItemChanged(SelectedGridItemChangedEventArgs e)
         {
+            selectedValue = e.NewSelection != null ? e.NewSelection.Value : null;
             base.OnSelectedGridItemChanged(e);
             if (butAddAdditProp != null && butDelAdditProp != null)
             {
@@ -785,6 +809,13 @@ namespace Calculation.Controls
         /// <param name="e">Аргументы события.</param>
         protected override void OnPropertyValueChanged(PropertyValueChangedEventArgs e)
         {
+            // Mono's PropertyGrid hands on the new value as the old one: the value the edited item had is given instead.
+            if (e.ChangedItem != null && e.ChangedItem == SelectedGridItem)
+            {
+                if (Equals(e.OldValue, e.ChangedItem.Value))
+                    e = new PropertyValueChangedEventArgs(e.ChangedItem, selectedValue);
+                selectedValue = e.ChangedItem.Value;
+            }
             // Clears the Checked flag only when the value really changed. A null OldValue, as sent
             // by the add and edit handlers, always counts as a change.
             if (e.ChangedItem != null && (e.OldValue == null || !e.OldValue.Equals(e.ChangedItem.Value)))
