@@ -48,6 +48,7 @@ namespace Controls
             UIHelper.Converters.Add("ImageConverter", typeof(Calculation.Controls.Converters.ImageConverter));
             UIHelper.Editors.Add("ImageEditor", typeof(Calculation.Controls.Converters.ImageEditor));
             UIHelper.Editors.Add("PermissionUserEditor", typeof(Calculation.Controls.Converters.PermissionUserEditor));
+            UIHelper.Converters.Add("DocumentConverter", typeof(Calculation.Controls.Converters.DocumentConverter));
 
             // These editors are registered by type alone, with no explicit key, unlike the named
             // registrations above.

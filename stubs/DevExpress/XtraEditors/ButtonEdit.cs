@@ -70,7 +70,7 @@ namespace DevExpress.XtraEditors
                 Button b = new Button();
                 b.Text = eb.Image == null ? eb.GetDisplayText() : string.Empty;
                 b.Image = eb.Image;
-                b.Enabled = eb.Enabled && !Properties.ReadOnly;
+                b.Enabled = eb.Enabled; // a read-only editor keeps its buttons working: they open its value's editor
                 b.TabStop = false;
                 b.Width = eb.Width > 0 ? eb.Width : 20;
                 b.Dock = eb.IsLeft ? DockStyle.Left : DockStyle.Right;

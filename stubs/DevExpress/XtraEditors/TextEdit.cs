@@ -19,6 +19,7 @@ namespace DevExpress.XtraEditors
             textBox.Leave += (s, e) => DoValidate();
             textBox.KeyDown += TextBox_KeyDown;
             textBox.KeyPress += (s, e) => OnEditorKeyPress(e);
+            textBox.MouseDoubleClick += (s, e) => OnMouseDoubleClick(e);
             Controls.Add(textBox);
             Size = new Size(100, 20);
         }
