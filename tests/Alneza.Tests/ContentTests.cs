@@ -94,6 +94,36 @@ public class ContentTests : ExplorerTestBase
         content.ReloadGrid(row.ObjectId);
         Assert.False(content.Grid.Selected.Single().Deleted);
     }
+    // A main menu item, e.g. "Сервис", "Корзина".
+    private ToolStripMenuItem MenuItem(string menu, string item)
+    {
+        var top = Dialogs.All(form).OfType<MenuStrip>().SelectMany(m => m.Items.OfType<ToolStripMenuItem>()).First(i => i.Text == menu);
+        return top.DropDownItems.OfType<ToolStripMenuItem>().Single(i => i.Text == item);
+    }
+
+    // Once the recycler has been opened, the explorer brought forward (its tab clicked) runs its own commands again.
+    [Fact]
+    public void ExplorerRunsItsOwnCommandsAfterTheRecyclerWasOpened()
+    {
+        // shown, as its tabs switch documents only then
+        form.Show();
+        Dialogs.Run(() => MenuItem("Сервис", "Корзина").PerformClick());
+        ContentForm recycler = ServiceManager.Instance.AllWindows.OfType<ContentForm>().Single(w => w.RecycleMode);
+        try
+        {
+            TabPage page = Dialogs.All(form).OfType<TabPage>().Single(p => p.Contains(content));
+            ((TabControl)page.Parent).SelectedTab = page;
+            Dialogs.Answer<RowDialog>(DialogResult.OK, d => ((Row)d.CurrentRow)["Name"] = "Васильев");
+            Dialogs.Run(() => MenuItem("Элементы", "Добавить").PerformClick());
+            Assert.Equal("Васильев", Selected()["Name"]);
+        }
+        finally
+        {
+            recycler.Close();
+            form.Hide();
+        }
+    }
+
     // The versionable chapter edited with check-out that the fixture adds (ClientFixture.Configure).
     private void SelectIzdelie()
     {

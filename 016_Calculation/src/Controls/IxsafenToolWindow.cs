@@ -201,9 +201,15 @@ namespace Calculation.Controls
 
 
 		}
+		/// <summary>
+		/// The commands the window shares with the other windows of its type are run by the active one.
+		/// </summary>
 		protected virtual void OnActivate()
 		{
-
+			foreach (Command command in WindowCommands.ToArray())
+				command.Manager = this;
+			if (form != null)
+				form.UpdateStatus(WindowCommands);
 		}
 
 		/// <summary>
