@@ -6,6 +6,7 @@ using Calculation.Controls;
 using Calculation.Controls.FormsDesigner.Controls;
 using Calculation.Database;
 using Calculation.Editors;
+using Calculation.Forms;
 using SampleDesignerApplication;
 using Service;
 using Xunit;
@@ -61,5 +62,21 @@ public class DesignerTests
             FormRuntimeTests.Find<FormButton>(form, "formButton1").PerformClick();
         }
         Assert.Equal("Сидоров принят", row["Name"]);
+    }
+
+    // "Редактировать" on a row of the chapter of forms opens it in the designer (nothing registered the forms' editor: the
+    // explorer showed the row's card, and "Открыть скрипт"/"Открыть форму" ended in NullReferenceException).
+    [Fact]
+    public void FormIsEditedFromTheExplorerInTheDesigner()
+    {
+        ContentForm content = fixture.Explorer();
+        DataForm stored = fixture.StoreForm(GuidHelper.Forms, "Test.Edited", FormRuntimeTests.Design, null);
+        content.SelectedChapter = DataSchema.Instance.ActivePart.FindChapter(GuidHelper.Forms);
+        content.ReloadGrid(stored.ObjectId);
+
+        Dialogs.Run(() => content.Execute(fixture.Form.FindCommand("MainContent_Edit")));
+        DesignerMainForm designer = FormEditor.FindEditor("Test.Edited");
+        Assert.NotNull(designer);
+        designer.Close();
     }
 }

@@ -729,10 +729,11 @@ namespace Calculation.Editors
 				if (instance == null)
 				{
 					instance = new EditorHelper();
-					// Documents and rows get their editors registered once, on first access to
+					// Documents, rows and data forms get their editors registered once, on first access to
 					// Instance.
 					instance.AddEditor(typeof(Document), typeof(DocEditor), DocEditor.Instance);
 					instance.AddEditor(typeof(Row), typeof(Controls.WorkCalendarEditor), Controls.WorkCalendarEditor.Instance);
+					instance.AddEditor(typeof(DataForm), typeof(FormEditor), FormEditor.Instance);
 				}
 				return instance;
 			}
