@@ -36,6 +36,8 @@ namespace Calculation
 
 			CreateCommands();
 			dockManager.ClosedPanel += new DockPanelEventHandler(dockManager_ClosedPanel);
+			// The edit commands act on the active window, so their state follows it.
+			dockManager.ActivePanelChanged += delegate { UpdateStatus(); };
 		}
 
 		/// <summary>

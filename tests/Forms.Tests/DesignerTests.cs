@@ -21,14 +21,19 @@ public class DesignerTests
         this.fixture = fixture;
     }
 
+    // A form stored with the test form's design and script, opened in the designer.
+    private DesignerMainForm Open(string name)
+    {
+        fixture.Explorer();
+        FormEditor.Instance.Edit(fixture.StoreForm(GuidHelper.Forms, name, FormRuntimeTests.Design, FormRuntimeTests.Script));
+        return FormEditor.FindEditor(name);
+    }
+
     [Fact]
     public void ControlAddedInTheDesignerWithItsPropertyAndTheEditedScriptAreSavedAndTheFormOpensWithThem()
     {
-        fixture.Explorer();
-        DataForm stored = fixture.StoreForm(GuidHelper.Forms, "Test.Designer", FormRuntimeTests.Design, FormRuntimeTests.Script);
-
-        FormEditor.Instance.Edit(stored);
-        DesignerMainForm designer = FormEditor.FindEditor("Test.Designer");
+        DesignerMainForm designer = Open("Test.Designer");
+        DataForm stored = designer.DataForm;
         try
         {
             Assert.Equal(6, designer.Host.Container.Components.Count);
@@ -78,5 +83,32 @@ public class DesignerTests
         DesignerMainForm designer = FormEditor.FindEditor("Test.Edited");
         Assert.NotNull(designer);
         designer.Close();
+    }
+
+    // The designer is saved by the main window's "Правка -> Сохранить", which follows the window entered, as the product's
+    // document windows are; a text changed in the property grid is on the form the designer opens again.
+    [Fact]
+    public void DesignerSavedByTheMainWindowOpensAgainWithTheChange()
+    {
+        DesignerMainForm designer = Open("Test.Saved");
+        Control button = (Control)designer.Host.Container.Components["formButton1"];
+        TypeDescriptor.GetProperties(button)["Text"].SetValue(button, "Принять");
+
+        Command save = fixture.Form.FindCommand("Save");
+        fixture.Form.dockManager.ActivePanel = designer.DockPanel;
+        Assert.True(save.Enabled);
+        Dialogs.Run(() => fixture.Form.Execute(save));
+        designer.Close();
+
+        FormEditor.Instance.Edit(FormManager.Instance.GetDataFormByName("Test.Saved", true));
+        designer = FormEditor.FindEditor("Test.Saved");
+        try
+        {
+            Assert.Equal("Принять", ((Control)designer.Host.Container.Components["formButton1"]).Text);
+        }
+        finally
+        {
+            designer.Close();
+        }
     }
 }

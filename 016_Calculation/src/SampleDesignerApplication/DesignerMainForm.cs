@@ -275,6 +275,21 @@ namespace SampleDesignerApplication
             changed = false;
         }
 
+        // The main window's "Правка -> Сохранить" saves the form, as in the product's other document windows.
+        public override bool Execute(Calculation.Interfaces.ICommand sender)
+        {
+            if (sender.CommandName != "Save" || dataForm == null || scriptBox.ReadOnly) return base.Execute(sender);
+            SaveForm();
+            return true;
+        }
+
+        public override bool Status(Calculation.Interfaces.ICommand sender)
+        {
+            if (sender.CommandName != "Save") return base.Status(sender);
+            sender.Enabled = dataForm != null && !scriptBox.ReadOnly;
+            return true;
+        }
+
         public void ActiateScriptPage()
         {
             Activate();
