@@ -65,8 +65,11 @@ public class ContentTests : ExplorerTestBase
         Assert.NotNull(card.Card.GetView(0));
         card.Close();
 
-        Dialogs.Answer<DeleteListObjectsDialog>(DialogResult.OK);
+        // the question names the row by its caption, as the grid does
+        string named = null;
+        Dialogs.Answer<DeleteListObjectsDialog>(DialogResult.OK, d => named = Dialogs.All(d).OfType<CheckedListBox>().Select(l => l.GetItemText(l.Items[0])).Single());
         Run("RemoveElement");
+        Assert.Equal(row.Caption, named);
         Assert.Null(content.Grid.RowSource.FindByObjectId(row.ObjectId));
         content.ReloadGrid(row.ObjectId);
         Assert.Null(content.Grid.RowSource.FindByObjectId(row.ObjectId));

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows.Forms;
 using Calculation.Controls.Dialogs;
 using Calculation.Database;
@@ -65,6 +66,8 @@ namespace Controls.Tests
         ListBox list = RowList(dlg);
         Assert.Equal(time, chapter.AskedTime);
         Assert.Equal(3, list.Items.Count);
+        // the rows are named by their captions, as the product's other lists name them
+        Assert.Equal(new[] { "A", "B", "C" }, list.Items.Cast<object>().Select(list.GetItemText));
 
         list.SetSelected(2, true);
         list.SetSelected(0, true);

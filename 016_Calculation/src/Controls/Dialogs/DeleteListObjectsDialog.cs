@@ -17,6 +17,7 @@ namespace Calculation.Controls.Dialogs
             listBox.Dock = DockStyle.Fill;
             listBox.IntegralHeight = false;
             listBox.CheckOnClick = true;
+            listBox.FormattingEnabled = true;
             listBox.Format += (sender, e) => e.Value = (e.ListItem as DBObject).Caption;
             foreach (DBObject obj in objects)
                 listBox.Items.Add(obj, true);

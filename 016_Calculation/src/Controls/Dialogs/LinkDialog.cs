@@ -34,6 +34,7 @@ namespace Calculation.Controls.Dialogs
             listBox = new ListBox();
             listBox.Dock = DockStyle.Fill;
             listBox.IntegralHeight = false;
+            listBox.FormattingEnabled = true;
             listBox.Format += (sender, e) => e.Value = (e.ListItem as DBObject).Caption;
             listBox.SelectedIndexChanged += new EventHandler(listBox_SelectedIndexChanged);
             listBox.DoubleClick += (sender, e) => { if (listBox.SelectedItem != null) DialogResult = DialogResult.OK; };

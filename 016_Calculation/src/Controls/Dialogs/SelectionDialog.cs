@@ -20,6 +20,7 @@ namespace Calculation.Controls.Dialogs
             listBox = new ListBox();
             listBox.Dock = DockStyle.Fill;
             listBox.IntegralHeight = false;
+            listBox.FormattingEnabled = true;
             listBox.Format += (sender, e) => e.Value = (e.ListItem as DBObject).Caption;
             listBox.DoubleClick += (sender, e) => { if (listBox.SelectedItem != null) DialogResult = DialogResult.OK; };
             panel1.Controls.Add(listBox);
