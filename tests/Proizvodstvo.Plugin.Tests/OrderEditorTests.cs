@@ -1,6 +1,9 @@
+using System.ComponentModel;
 using System.Linq;
+using System.Windows.Forms;
+using Calculation.Controls;
 using Calculation.Database;
-using Calculation.Editors;
+using Calculation.Forms;
 using Proizvodstvo.Plugin.Editor;
 using Xunit;
 
@@ -28,22 +31,31 @@ public class OrderEditorTests
         Assert.Equal(false, part.Coefficients["OneProductForAllIzdelia"]);
     }
 
-    // "Изменить" on an order opens it in the order editor; a changed value is written by PEditor_Save.
+    // "Редактировать" on an order in the explorer opens it in the order editor, titled by the order's caption, beside the
+    // card of the order: a value changed in the card is saved by the main window's "Правка -> Сохранить" (which follows the
+    // window entered) and the order read again holds it.
     [Fact]
     public void OrderEditorSavesTheChangedOrder()
     {
         Part part = fixture.OpenPart();
         Row zakaz = (Row)part.FindChapter("Zakaz").CreateObject();
         zakaz["Nomer"] = "Р-1";
+        zakaz["Name"] = "Заказ 1";
         zakaz.Create();
 
-        EditorBase editor = EditorHelper.Instance.GetEditor(zakaz.GetType(), zakaz);
-        Assert.IsType<PRowEditor>(editor);
-        Dialogs.Run(() => editor.Edit(zakaz));
-        // the window that opened last manages its commands
-        PEditorForm form = (PEditorForm)fixture.Form.FindCommand("PEditor_Save").Manager;
-        form.Row["Nomer"] = "Р-2";
-        Dialogs.Run(() => fixture.Form.Execute(fixture.Form.FindCommand("PEditor_Save")));
+        var content = (ContentForm)fixture.Form.GetApplication(typeof(ContentForm));
+        content.SelectedChapter = part.FindChapter("Zakaz");
+        content.ReloadGrid(zakaz.ObjectId);
+        Dialogs.Run(() => content.Execute(fixture.Form.FindCommand("MainContent_Edit")));
+        PEditorForm form = ServiceManager.Instance.AllDocumentWindows.OfType<PEditorForm>().Last();
+        Assert.Equal("Редактор заказа: Заказ 1", form.Text);
+        PropertyGrid grid = Dialogs.All(form).OfType<PropertyGrid>().Single(g => g.SelectedObject is Row);
+        TypeDescriptor.GetProperties(grid.SelectedObject)["Nomer"].SetValue(grid.SelectedObject, "Р-2");
+
+        Command save = fixture.Form.FindCommand("Save");
+        fixture.Form.dockManager.ActivePanel = form.DockPanel;
+        Assert.True(save.Enabled);
+        Dialogs.Run(() => fixture.Form.Execute(save));
 
         Row saved = part.FindChapter("Zakaz").ReloadRows(null).Cast<Row>().Single(r => r.ObjectId == zakaz.ObjectId);
         Assert.Equal("Р-2", saved["Nomer"]);
