@@ -56,6 +56,7 @@ public class OrderEditorTests
         fixture.Form.dockManager.ActivePanel = form.DockPanel;
         Assert.True(save.Enabled);
         Dialogs.Run(() => fixture.Form.Execute(save));
+        form.Close();
 
         Row saved = part.FindChapter("Zakaz").ReloadRows(null).Cast<Row>().Single(r => r.ObjectId == zakaz.ObjectId);
         Assert.Equal("Р-2", saved["Nomer"]);

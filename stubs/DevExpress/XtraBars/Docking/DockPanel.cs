@@ -193,6 +193,8 @@ namespace DevExpress.XtraBars.Docking
                 IsMdiDocument = false;
             }
             Visibility = DockVisibility.Hidden;
+            // a closed panel is active no more
+            if (DockManager != null && DockManager.ActivePanel == this) DockManager.ActivePanel = null;
             ClosedPanel?.Invoke(this, new DockPanelEventArgs(this));
             DockManager?.RaiseClosedPanel(new DockPanelEventArgs(this));
         }
