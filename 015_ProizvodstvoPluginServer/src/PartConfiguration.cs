@@ -154,6 +154,9 @@ namespace Proizvodstvo.Plugin.Server
             var template = new PropertyTemplate((string)p.Attribute("Name"), (string)p.Attribute("Caption") ?? (string)p.Attribute("Name"));
             template.Type = (PropertyType)Enum.Parse(typeof(PropertyType), (string)p.Attribute("Type"));
             template.DefaultValue = (string)p.Attribute("Default");
+            // a property kept only in memory (Saveble="false") gets no column
+            if (p.Attribute("Saveble") != null)
+                template.Saveble = (bool)p.Attribute("Saveble");
             return template;
         }
 

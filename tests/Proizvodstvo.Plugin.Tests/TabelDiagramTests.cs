@@ -73,6 +73,14 @@ public class TabelDiagramTests
         Assert.Equal(0, (int)entry.Smena);
     }
 
+    // The day row's entries (WorkerTabel.Rows, objects in memory) are not saved: the server adds no column for them.
+    [Fact]
+    public void TimesheetDayRowEntriesAreNotSaved()
+    {
+        Part part = fixture.OpenPart();
+        Assert.False(((ChapterElement)part.FindChapter("WorkerTabel")).Properties["Rows"].Saveble);
+    }
+
     // A click of the element's tool button, then one on the diagram, as the user places it.
     private static BaseElement Place(DiagramEditor editor, string caption, int x, int y)
     {
