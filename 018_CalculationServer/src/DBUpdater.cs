@@ -567,7 +567,7 @@ namespace CalculationServer
                     prop.Type = PropertyType.String;
                     prop.AutoCalculate = true;
                     prop.Calculated = true;
-                    prop.ScriptString = "res = Name;";
+                    prop.ScriptString = ScriptHelper.FromEditor("res = Name;");
                     usersElement.Properties.Add(prop);
                 }
 
@@ -761,10 +761,10 @@ namespace CalculationServer
                     prop.Type = PropertyType.String;
                     prop.AutoCalculate = true;
                     prop.Calculated = true;
-                    prop.ScriptString = "if (ShortName != '')" + Environment.NewLine +
+                    prop.ScriptString = ScriptHelper.FromEditor("if (ShortName != '')" + Environment.NewLine +
                         "res = ShortName;" + Environment.NewLine +
                         "else" + Environment.NewLine +
-                        "res = Name; ";
+                        "res = Name; ");
                     sotrudnikElement.Properties.Add(prop);
                 }
 

@@ -53,6 +53,25 @@ public class ContentTests : ExplorerTestBase
         Assert.Equal(row.Caption, shown.Cells[caption.Index].FormattedValue);
     }
 
+    // An employee's caption is calculated: the short name where it is set, else the name.
+    [Fact]
+    public void EmployeesShowTheirNameOrShortNameAsCaption()
+    {
+        DataGridView grid = Dialogs.All(content).OfType<DataGridView>().First();
+        Row ivanov = Add("Иванов Иван");
+        Dialogs.Answer<RowDialog>(DialogResult.OK, d =>
+        {
+            ((Row)d.CurrentRow)["Name"] = "Петров Петр";
+            ((Row)d.CurrentRow)["ShortName"] = "Петров П.";
+        });
+        Run("AddElement");
+        Row petrov = Selected();
+        DataGridViewColumn caption = grid.Columns.Cast<DataGridViewColumn>().Single(c => c.HeaderText == "Заголовок");
+        Func<Row, object> shown = row => grid.Rows.Cast<DataGridViewRow>().Single(r => content.Grid.RowSource[r.Index].ObjectId == row.ObjectId).Cells[caption.Index].FormattedValue;
+        Assert.Equal("Иванов Иван", shown(ivanov));
+        Assert.Equal("Петров П.", shown(petrov));
+    }
+
     [Fact]
     public void ElementIsAddedShownInItsCardAndRemoved()
     {
