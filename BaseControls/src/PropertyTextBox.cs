@@ -143,20 +143,13 @@ namespace Calculation.BaseControls
         {
             base.OnLayout(e);
             Control editor = comboBox.Visible ? (Control)comboBox : textBox;
+            // The designer code gives a Top label the one line height of a Left one: the label stands beside the
+            // editor, its text at the top, and the editor keeps the full height.
             int w = ClientSize.Width, h = ClientSize.Height;
-            if (labelPosition == LabelPositionEnum.Top)
-            {
-                int lh = Font.Height + 2;
-                label.Bounds = new System.Drawing.Rectangle(0, 0, w, lh);
-                editor.Bounds = new System.Drawing.Rectangle(0, lh, w, Math.Max(0, h - lh));
-            }
-            else
-            {
-                int lw = w * 2 / 5;
-                label.Bounds = new System.Drawing.Rectangle(0, 0, lw, h);
-                label.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
-                editor.Bounds = new System.Drawing.Rectangle(lw, 0, w - lw, h);
-            }
+            int lw = w * 2 / 5;
+            label.Bounds = new System.Drawing.Rectangle(0, 0, lw, h);
+            label.TextAlign = labelPosition == LabelPositionEnum.Top ? System.Drawing.ContentAlignment.TopLeft : System.Drawing.ContentAlignment.MiddleLeft;
+            editor.Bounds = new System.Drawing.Rectangle(lw, 0, w - lw, h);
         }
     }
 }

@@ -139,6 +139,29 @@ public class ConfiguratorTests
         configurator.Close();
     }
 
+    // The chapter page's fields (the designer code gives them their label on top and one line of height) show the
+    // chapter's values in editors of the field's full height, and a caption typed there becomes the chapter's.
+    [Fact]
+    public void ChapterFieldsShowTheirValuesAndTakeATypedCaption()
+    {
+        BaseChapter employees = configurator.Config.Part.FindChapter(GuidHelper.Sotrudnik);
+        tree.SelectedChapter = employees;
+        Func<string, Calculation.BaseControls.IxsafenTextBox> editor = name =>
+        {
+            var page = Dialogs.All(configurator).OfType<ChapterPropertiesControl>().Single();
+            var field = Dialogs.All(page).OfType<Calculation.BaseControls.PropertyTextBox>().Single(b => b.Name == name);
+            var box = field.Controls.OfType<Calculation.BaseControls.IxsafenTextBox>().Single();
+            Assert.Equal(field.ClientSize.Height, box.Height);
+            return box;
+        };
+        Assert.Equal("Sotrudnik", editor("propertyTextBoxType").Text);
+        Assert.Equal(employees.Caption, editor("propertyTextBoxCaption").Text);
+
+        editor("propertyTextBoxCaption").Text = "Персонал";
+        Assert.Equal("Персонал", employees.Caption);
+        configurator.Close();
+    }
+
     // On the page of the configuration's common properties a property is added, selected and deleted again.
     [Fact]
     public void CommonPropertyIsAddedAndDeleted()
