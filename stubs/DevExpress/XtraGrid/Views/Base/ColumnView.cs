@@ -586,11 +586,13 @@ namespace DevExpress.XtraGrid.Views.Base
                 foreach (GridColumn c in VisibleColumns())
                 {
                     DataGridViewTextBoxColumn dc = new DataGridViewTextBoxColumn();
-                    dc.HeaderText = GetColumnHeader(c);
+                    dc.HeaderText = c.OptionsColumn.ShowCaption ? GetColumnHeader(c) : string.Empty;
                     dc.Name = c.Name ?? c.FieldName;
                     dc.Width = Math.Max(c.Width, dc.MinimumWidth);
                     dc.Frozen = c.Fixed == FixedStyle.Left;
-                    dc.Resizable = c.OptionsColumn.FixedWidth ? DataGridViewTriState.False : DataGridViewTriState.NotSet;
+                    dc.Resizable = c.OptionsColumn.FixedWidth || !c.OptionsColumn.AllowSize ? DataGridViewTriState.False : DataGridViewTriState.NotSet;
+                    // a column of fixed width keeps its width when the others fill the grid
+                    if (c.OptionsColumn.FixedWidth) dc.AutoSizeMode = DataGridViewAutoSizeColumnMode.None;
                     dc.ReadOnly = !c.OptionsColumn.AllowEdit || c.OptionsColumn.ReadOnly;
                     dc.SortMode = DataGridViewColumnSortMode.Programmatic;
                     GridColumnSortInfo sort = SortInfo.FirstOrDefault(s => s.Column == c);
