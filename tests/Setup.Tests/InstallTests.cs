@@ -32,6 +32,8 @@ public class InstallTests
 
         Assert.Equal("Установка завершена", messages.Last());
         Assert.True(File.Exists(target + "Service.dll"));
+        // the calculation form's code template, which the forms editor reads beside the program
+        Assert.True(File.Exists(target + "CalculateFormulaTemplate.txt"));
         Assert.True(File.Exists(target + "VelraTro.exe") == false, "server files stay out of a client install");
         // What the installed files load from the program's folder is installed too (the build's DevExpress.dll
         // in place of the v15.2 files, the other stand-ins and packages), beside them or in Plugins.

@@ -1975,7 +1975,7 @@ namespace Setup.Elements
                     Dx.AddElement(new File()
                     {
                         Id = "CalculateFormulaTemplate.txt",
-                        Name = "BaseScriptTemplate.txt",
+                        Name = "CalculateFormulaTemplate.txt",
                         Directory = dir,
                         SourceDirectory = Ass,
                         Component = Comp
