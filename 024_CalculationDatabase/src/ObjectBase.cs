@@ -18,7 +18,7 @@ namespace Calculation.Database
 	/// and are stored by ObjectBaseImp and by the generated row classes.
 	/// </summary>
 	[Serializable]
-	public class ObjectBase : DBObject, IVisualElementWithProperties
+	public class ObjectBase : DBObject, IVisualElementWithProperties, IChapterType
 	{
 		protected BaseChapter chapter;
 		private Guid chapterId;
@@ -379,6 +379,14 @@ namespace Calculation.Database
 			return Connector.LoadLinks(0, ProductId, null, 0, ObjectType, time);
 		}
 
+		/// <summary>
+		/// The chapter type of the object's chapter: grids and property grids keep their settings under it.
+		/// </summary>
+		string IChapterType.ChapterType
+		{
+			get { return (Chapter as IChapterType)?.ChapterType; }
+		}
+
 		#endregion
 
 		#region Flags
@@ -570,14 +578,20 @@ namespace Calculation.Database
 			return Locked != 0;
 		}
 
+		// An object of a chapter edited in the base is neither checked out nor in (the server refuses both): it is saved as
+		// it is, and nothing was taken.
 		public virtual bool CheckOut()
 		{
+			if (EditMode == EditMode.Edit)
+				return false;
 			ObjectBase res = Connector.CheckOut(this);
 			return TakeState(res);
 		}
 
 		public virtual bool CheckIn(bool createHistory)
 		{
+			if (EditMode == EditMode.Edit)
+				return false;
 			ObjectBase res = Connector.CheckIn(this, createHistory);
 			return TakeState(res);
 		}

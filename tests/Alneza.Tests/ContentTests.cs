@@ -53,6 +53,25 @@ public class ContentTests : ExplorerTestBase
         Assert.Equal(row.Caption, shown.Cells[caption.Index].FormattedValue);
     }
 
+    // An employee's caption is calculated: the short name where it is set, else the name.
+    [Fact]
+    public void EmployeesShowTheirNameOrShortNameAsCaption()
+    {
+        DataGridView grid = Dialogs.All(content).OfType<DataGridView>().First();
+        Row ivanov = Add("Иванов Иван");
+        Dialogs.Answer<RowDialog>(DialogResult.OK, d =>
+        {
+            ((Row)d.CurrentRow)["Name"] = "Петров Петр";
+            ((Row)d.CurrentRow)["ShortName"] = "Петров П.";
+        });
+        Run("AddElement");
+        Row petrov = Selected();
+        DataGridViewColumn caption = grid.Columns.Cast<DataGridViewColumn>().Single(c => c.HeaderText == "Заголовок");
+        Func<Row, object> shown = row => grid.Rows.Cast<DataGridViewRow>().Single(r => content.Grid.RowSource[r.Index].ObjectId == row.ObjectId).Cells[caption.Index].FormattedValue;
+        Assert.Equal("Иванов Иван", shown(ivanov));
+        Assert.Equal("Петров П.", shown(petrov));
+    }
+
     [Fact]
     public void ElementIsAddedShownInItsCardAndRemoved()
     {
@@ -65,8 +84,11 @@ public class ContentTests : ExplorerTestBase
         Assert.NotNull(card.Card.GetView(0));
         card.Close();
 
-        Dialogs.Answer<DeleteListObjectsDialog>(DialogResult.OK);
+        // the question names the row by its caption, as the grid does
+        string named = null;
+        Dialogs.Answer<DeleteListObjectsDialog>(DialogResult.OK, d => named = Dialogs.All(d).OfType<CheckedListBox>().Select(l => l.GetItemText(l.Items[0])).Single());
         Run("RemoveElement");
+        Assert.Equal(row.Caption, named);
         Assert.Null(content.Grid.RowSource.FindByObjectId(row.ObjectId));
         content.ReloadGrid(row.ObjectId);
         Assert.Null(content.Grid.RowSource.FindByObjectId(row.ObjectId));
@@ -94,6 +116,36 @@ public class ContentTests : ExplorerTestBase
         content.ReloadGrid(row.ObjectId);
         Assert.False(content.Grid.Selected.Single().Deleted);
     }
+    // A main menu item, e.g. "Сервис", "Корзина".
+    private ToolStripMenuItem MenuItem(string menu, string item)
+    {
+        var top = Dialogs.All(form).OfType<MenuStrip>().SelectMany(m => m.Items.OfType<ToolStripMenuItem>()).First(i => i.Text == menu);
+        return top.DropDownItems.OfType<ToolStripMenuItem>().Single(i => i.Text == item);
+    }
+
+    // Once the recycler has been opened, the explorer brought forward (its tab clicked) runs its own commands again.
+    [Fact]
+    public void ExplorerRunsItsOwnCommandsAfterTheRecyclerWasOpened()
+    {
+        // shown, as its tabs switch documents only then
+        form.Show();
+        Dialogs.Run(() => MenuItem("Сервис", "Корзина").PerformClick());
+        ContentForm recycler = ServiceManager.Instance.AllWindows.OfType<ContentForm>().Single(w => w.RecycleMode);
+        try
+        {
+            TabPage page = Dialogs.All(form).OfType<TabPage>().Single(p => p.Contains(content));
+            ((TabControl)page.Parent).SelectedTab = page;
+            Dialogs.Answer<RowDialog>(DialogResult.OK, d => ((Row)d.CurrentRow)["Name"] = "Васильев");
+            Dialogs.Run(() => MenuItem("Элементы", "Добавить").PerformClick());
+            Assert.Equal("Васильев", Selected()["Name"]);
+        }
+        finally
+        {
+            recycler.Close();
+            form.Hide();
+        }
+    }
+
     // The versionable chapter edited with check-out that the fixture adds (ClientFixture.Configure).
     private void SelectIzdelie()
     {

@@ -11,6 +11,9 @@ using Calculation.Controls.CommonControls;
 using Calculation.Controls.Dialogs;
 using Calculation.Controls.Forms;
 using Calculation.Controls.Service;
+using Calculation.BaseControls;
+using DevExpress.XtraEditors;
+using Calculation.Controls.FormsDesigner.Controls;
 using Calculation.Database;
 using Calculation.Dialogs;
 using Calculation.Interfaces;
@@ -149,6 +152,68 @@ public class ExplorerTests : ExplorerTestBase
         card.Card.ShowView(typeof(LinksCardView));
         Assert.Equal(schema.ObjectId, Assert.IsType<LinksCardView>(card.Card.SelectedView).Objects[0].ObjectId);
         card.Close();
+    }
+
+    private static Row Load(Row row)
+    {
+        return (Row)DatabaseHelper.Connector.LoadObject(row.Id, typeof(ObjectBase), true, row.Chapter);
+    }
+
+    // The card opens on the chapter's form (SotrudnikForm, shipped by the server): a field changed there is saved by OK.
+    [Fact]
+    public void FieldChangedOnTheCardsFormIsSaved()
+    {
+        Row row = Add("Лебедев");
+        Run("MainContent_Card");
+        CardForm card = Application.OpenForms.OfType<CardForm>().Last();
+        FormCardView view = Assert.IsType<FormCardView>(card.Card.SelectedView);
+        ButtonEdit field = Dialogs.All(view).OfType<FormTextBox>().Single(t => t.PropName == "Profession").TextBox;
+        field.Focus();
+        field.Text = "Токарь";
+        Button ok = Dialogs.All(view).OfType<OKCancelBar>().Single().OK;
+        ok.Focus();
+        Dialogs.Run(() => ok.PerformClick());
+        Assert.Equal("Токарь", Load(row)["Profession"]);
+    }
+
+    // A value typed into the grid of the "Свойства" tab and taken with Enter is saved by the tab's "Применить".
+    [Fact]
+    public void ValueChangedOnThePropertiesTabIsApplied()
+    {
+        Row row = Add("Зайцев");
+        Run("MainContent_Card");
+        CardForm card = Application.OpenForms.OfType<CardForm>().Last();
+        card.Card.ShowView(typeof(ObjectPropsCardView));
+        IxsafenPropertyGrid grid = Assert.IsType<ObjectPropsCardView>(card.Card.SelectedView).pgProps;
+        GridItem root = grid.SelectedGridItem;
+        while (root.Parent != null)
+            root = root.Parent;
+        GridItem profession = null;
+        foreach (GridItem category in root.GridItems)
+            foreach (GridItem item in category.GridItems)
+                if (item.Label == "Профессия")
+                    profession = item;
+        profession.Select();
+        TextBox box = Dialogs.All(grid).OfType<TextBox>().Single(t => t.Visible);
+        box.Text = "Слесарь";
+        Message enter = Message.Create(box.Handle, 0x100, (IntPtr)Keys.Enter, IntPtr.Zero);
+        box.PreProcessMessage(ref enter);
+        ToolStripItem apply = Dialogs.All(grid).OfType<ToolStrip>().SelectMany(s => s.Items.Cast<ToolStripItem>()).Single(i => i.Text == "Применить");
+        Assert.True(apply.Available);
+        Dialogs.Run(() => apply.PerformClick());
+        card.Close();
+        Assert.Equal("Слесарь", Load(row)["Profession"]);
+    }
+
+    // "История изменений" of an employee, whose table has neither ProductId nor VersionId.
+    [Fact]
+    public void HistoryOfAnEmployeeListsItsVersions()
+    {
+        Row row = Add("Никитин");
+        Run("MainContent_History");
+        HistoryViewForm history = ServiceManager.Instance.AllDocumentWindows.OfType<HistoryViewForm>().Last();
+        Assert.Contains(Dialogs.All(history).OfType<IxsafenDataGridView>().Single().RowSource.Cast<ObjectBase>(), o => o.ObjectId == row.ObjectId);
+        history.Close();
     }
 
     // Each test opens the explorer again (ClientFixture.Explorer); an element added there must be the one selected.
