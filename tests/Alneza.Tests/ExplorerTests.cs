@@ -69,6 +69,7 @@ public class ExplorerTests : ExplorerTestBase
         form.Show();
         try
         {
+            content.Activate();
             content.ActiveControl = null;
             DataGridView grid = Dialogs.All((Control)content.Grid).OfType<DataGridView>().Single(g => g.Visible);
             Rectangle cell = grid.GetCellDisplayRectangle(grid.CurrentCell.ColumnIndex, grid.CurrentCell.RowIndex, false);

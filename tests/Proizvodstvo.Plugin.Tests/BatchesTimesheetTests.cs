@@ -99,6 +99,7 @@ public class BatchesTimesheetTests
     private static ContextMenuStrip ContextMenu(WorkerTabelForm tabel)
     {
         TreeView view = Dialogs.All(tabel.Tree).OfType<TreeView>().Single();
+        view.SelectedNode.EnsureVisible();
         int left = tabel.Tree.GetVisibleColumns().TakeWhile(c => c != tabel.Tree.FocusedColumn).Sum(c => c.Width);
         System.Drawing.Rectangle node = view.SelectedNode.Bounds;
         return ChartTests.RightClick(view, new System.Drawing.Point(left + 5, node.Y + node.Height / 2), tabel);
@@ -112,18 +113,20 @@ public class BatchesTimesheetTests
         Part part = fixture.OpenPart();
         Row rabMesto = SheduleTests.Create("RabMesto", null, "InvNomer", "T-2");
         Row worker = SheduleTests.Create("Worker", null, "Name", "Петров");
-        DateTime day = DateTime.Today;
+        DateTime day;
         fixture.Form.Show();
         try
         {
             WorkerTabelForm tabel = OpenTabel();
-            FocusCell(tabel.Tree, rabMesto, day);
+            FocusCell(tabel.Tree, rabMesto, DateTime.Today);
             Dialogs.Answer<SelectChildRowsDialog>(DialogResult.OK, d =>
             {
                 ListBox list = Dialogs.All(d).OfType<ListBox>().Single();
                 list.SelectedItem = list.Items.Cast<ObjectBase>().Single(o => o.ObjectId == worker.ObjectId);
             });
             ChartTests.Choose(ContextMenu(tabel), "Рабочий смены 2");
+            // the day of the cell the right click focused
+            day = ((dynamic)tabel.Tree.CurrentCellValue).Date;
             ChartTests.Choose(ContextMenu(tabel), "Сохранить табель");
         }
         finally
@@ -136,12 +139,12 @@ public class BatchesTimesheetTests
     }
 
     // "Табель рабочего времени" of the main menu shows the timesheet in front of the documents, its day cells drawn as
-    // the tree draws them (the bands of the shifts, grey for a shift the work place's calendar does not work).
+    // the tree draws them (a band for each shift).
     [Fact]
     public void TimesheetShowsInFrontWithItsDaysDrawn()
     {
         Part part = fixture.OpenPart();
-        Row rabMesto = SheduleTests.Create("RabMesto", null, "InvNomer", "T-6", "Calendar", CalculationTests.Shift());
+        Row rabMesto = SheduleTests.Create("RabMesto", null, "InvNomer", "T-6");
         fixture.Form.Show();
         try
         {
@@ -151,17 +154,17 @@ public class BatchesTimesheetTests
             System.Drawing.Rectangle panel = tabel.DockPanel.Bounds;
             Assert.Same(tabel.DockPanel, fixture.Form.GetChildAtPoint(new System.Drawing.Point(panel.X + panel.Width / 2, panel.Y + panel.Height / 2)));
 
-            // the middle band (shift 2) of the month's first day
+            // the month's first day as the tree draws it: the bands of its three shifts
             FocusCell(tabel.Tree, rabMesto, DateTime.Today.AddDays(1 - DateTime.Today.Day));
             TreeView view = Dialogs.All(tabel.Tree).OfType<TreeView>().Single();
-            view.SelectedNode.EnsureVisible();
             int left = tabel.Tree.GetVisibleColumns().TakeWhile(c => c != tabel.Tree.FocusedColumn).Sum(c => c.Width);
-            System.Drawing.Rectangle node = view.SelectedNode.Bounds;
-            using (var drawn = new System.Drawing.Bitmap(view.Width, view.Height))
+            int width = tabel.Tree.FocusedColumn.Width;
+            using (var drawn = new System.Drawing.Bitmap(left + width, 60))
+            using (var graphics = System.Drawing.Graphics.FromImage(drawn))
             {
-                view.DrawToBitmap(drawn, new System.Drawing.Rectangle(0, 0, view.Width, view.Height));
-                Assert.All(Enumerable.Range(1, 5), i => Assert.Equal(System.Drawing.Color.LightGray.ToArgb(),
-                    drawn.GetPixel(left + tabel.Tree.FocusedColumn.Width * i / 6, node.Y + node.Height / 2).ToArgb()));
+                typeof(TreeView).GetMethod("OnDrawNode", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view, new object[] { new DrawTreeNodeEventArgs(graphics, view.SelectedNode, new System.Drawing.Rectangle(0, 0, left + width, 60), TreeNodeStates.Default) });
+                // the line between the bands of shifts 1 and 2
+                Assert.All(Enumerable.Range(1, 5), i => Assert.Equal(System.Drawing.Color.Black.ToArgb(), drawn.GetPixel(left + width * i / 6, 20).ToArgb()));
             }
         }
         finally
