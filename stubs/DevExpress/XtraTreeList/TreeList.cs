@@ -56,6 +56,9 @@ namespace DevExpress.XtraTreeList
             };
             view.DrawNode += View_DrawNode;
             header.Paint += Header_Paint;
+            // Mono's TreeView scrolls its rows sideways with its own scroll bar: the header goes with them
+            ScrollBar sideways = typeof(TreeView).GetField("hbar", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.GetValue(view) as ScrollBar;
+            if (sideways != null) sideways.ValueChanged += (s, e) => header.Invalidate();
             Controls.Add(view);
             Controls.Add(header);
             Columns = new TreeListColumnCollection(this);
@@ -698,10 +701,10 @@ namespace DevExpress.XtraTreeList
             if (!e.Cancel) LoadPendingChildren(e.Node.Tag as TreeListNode);
         }
 
-        // The left edge of a shown column (the first one starts at the tree's left edge).
+        // The left edge of a shown column (the first one starts at the tree's left edge), as the rows are scrolled sideways.
         private int ColumnLeft(List<TreeListColumn> columns, int index)
         {
-            int left = 0;
+            int left = -((int?)typeof(TreeView).GetField("hbar_offset", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.GetValue(view) ?? 0);
             for (int i = 0; i < index; i++) left += columns[i].Width;
             return left;
         }
