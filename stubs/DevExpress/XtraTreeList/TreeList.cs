@@ -702,9 +702,11 @@ namespace DevExpress.XtraTreeList
         }
 
         // The left edge of a shown column (the first one starts at the tree's left edge), as the rows are scrolled sideways.
+        private static readonly System.Reflection.FieldInfo sidewaysOffset = typeof(TreeView).GetField("hbar_offset", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+
         private int ColumnLeft(List<TreeListColumn> columns, int index)
         {
-            int left = -((int?)typeof(TreeView).GetField("hbar_offset", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.GetValue(view) ?? 0);
+            int left = -((int?)sidewaysOffset?.GetValue(view) ?? 0);
             for (int i = 0; i < index; i++) left += columns[i].Width;
             return left;
         }
