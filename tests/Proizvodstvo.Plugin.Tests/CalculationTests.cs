@@ -108,6 +108,21 @@ public class CalculationTests
         Assert.Equal(2, (int)time.Kolvo);
     }
 
+    // An order whose item no product of it names has no main item: its schedule closes it though its operation is not
+    // made yet, the part not using the store (coefficient UseSklad), through the script of the order chapter (CloseZakaz).
+    [Fact]
+    public void SheduleClosesAnOrderWithoutMainItemWhenTheStoreIsNotUsed()
+    {
+        fixture.OpenPart();
+        Row[] rows = SheduleTests.Order("З-305", false);
+
+        Assert.NotNull(Shedule(Monday));
+
+        Row zakaz = (Row)Query.CreateNormal("SELECT * FROM Zakaz WHERE ObjectId = ?", rows[0].ObjectId).LoadRows().First;
+        Assert.False((bool)zakaz["Active"]);
+        Assert.Equal(3, zakaz["ZakazStatus"]);
+    }
+
     // "Перерасчет расписания" on the open window places the operation again from the new start date of the master dialog,
     // in the window that replaces it.
     [Fact]

@@ -215,6 +215,36 @@ public class ClientTests
         Row saved = (Row)Query.CreateNormal("SELECT * FROM Uchastok WHERE ObjectId = ?", ((ObjectBase)content.Grid.Selected[0]).ObjectId).LoadRows().First;
         Assert.Equal(podrazd.ObjectId, ((Row)saved["Podrazd"]).ObjectId);
     }
+
+    // "Создать связь" in the "Состав" tab of an order's card: the item made there, and the operation made in the item's
+    // card, belong to the order (their ParentObjId), by which the schedule reads the order's contents.
+    [Fact]
+    public void ObjectsMadeInTheCompositionOfAnOrderBelongToIt()
+    {
+        fixture.OpenPart();
+        Row zakaz = SheduleTests.Create("Zakaz", null, "Nomer", "С-1", "Name", "Заказ из карточки");
+
+        Row izdelie = MadeInComposition(zakaz, "Izdelie");
+        Assert.Equal(zakaz.Id, izdelie.ParentObjId);
+        Assert.Equal(zakaz.Id, MadeInComposition(izdelie, "Oper").ParentObjId);
+    }
+
+    // The row that "Создать связь" makes under the chapter's template in the "Состав" tab of the row's card, as saved.
+    private static Row MadeInComposition(Row row, string chapter)
+    {
+        CardForm card = new CardForm();
+        card.CurrentObject = row;
+        card.Show();
+        card.Card.ShowView(typeof(Calculation.Controls.CardViews.LinksCardView));
+        var view = (Calculation.Controls.CardViews.LinksCardView)card.Card.SelectedView;
+        LinkGridTree tree = Dialogs.All(view).OfType<LinkGridTree>().Single();
+        tree.FocusedNode = tree.Nodes.Cast<DevExpress.XtraTreeList.Nodes.TreeListNode>().Single(n => (tree.GetDataRecordByNode(n) as LinkTemplate)?.ChildChapter.Type == chapter);
+        Guid made = Guid.Empty;
+        Dialogs.Answer<RowDialog>(DialogResult.OK, d => made = ((Row)d.CurrentRow).ObjectId);
+        Dialogs.Run(() => view.Execute(view.Manager.FindCommand("Links_New")));
+        card.Close();
+        return (Row)Query.CreateNormal("SELECT * FROM " + chapter + " WHERE ObjectId = ?", made).LoadRows().First;
+    }
 }
 
 /// <summary>

@@ -37,8 +37,8 @@ public class SheduleTests
 
     // An active order of the first priority with one item, its batch and one operation (a copy of the item's, as forming
     // the order makes it) with its norm on a work place that works one shift (CalculationTests.Shift): order, product,
-    // item, batch, operation, norm, work place.
-    internal static Row[] Order(string nomer)
+    // item, batch, operation, norm, work place. The product names the item (its main item) unless mainItem is false.
+    internal static Row[] Order(string nomer, bool mainItem = true)
     {
         Row rabMesto = Create("RabMesto", null, "Name", "Станок " + nomer, "Active", true, "CanPlan", true, "WorkCoef", 1.0, "Calendar", CalculationTests.Shift());
         Row zakaz = Create("Zakaz", null, "Nomer", nomer, "Name", "Заказ на расчет", "Active", true, "Prioretet", ProizvodstvoHandler.GetRealPrioretet(0));
@@ -50,7 +50,8 @@ public class SheduleTests
         Row norma = Create("RabMestoNorma", zakaz, "RabMesto", rabMesto, "TSh", 30.0, "UseNorma", true);
         Link(izdelie, tech);
         Link(zakaz, product);
-        Link(product, izdelie);
+        if (mainItem)
+            Link(product, izdelie);
         Link(izdelie, partia);
         Link(partia, oper);
         Link(oper, norma);

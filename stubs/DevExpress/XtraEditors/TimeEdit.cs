@@ -9,8 +9,17 @@ namespace DevExpress.XtraEditors
     {
         public TimeEdit()
         {
-            Properties.Buttons.Add(new EditorButton(ButtonPredefines.Up));
-            Properties.Buttons.Add(new EditorButton(ButtonPredefines.Down));
+            Properties.Buttons.Add(new EditorButton(ButtonPredefines.Up) { Width = 12 });
+            Properties.Buttons.Add(new EditorButton(ButtonPredefines.Down) { Width = 12 });
+        }
+
+        // The up and down buttons are the editor's button: a button the form adds is not shown beside them, so a narrow
+        // editor keeps room for its time.
+        protected override void OnPropertiesChanged()
+        {
+            foreach (EditorButton b in Properties.Buttons)
+                if (b.Visible && b.Kind != ButtonPredefines.Up && b.Kind != ButtonPredefines.Down) b.Visible = false;
+            base.OnPropertiesChanged();
         }
 
         public new RepositoryItemTimeEdit Properties

@@ -551,6 +551,15 @@ namespace Calculation.Controls.CardViews
           while( repeat )
           {
             ObjectBase childobj = linkGridTree.SelectedLinkTemplate.ChildChapter.CreateObject();
+            // The new object gets its owner as the link data controls give it: a top-level row whose chapter takes
+            // child rows of its chapter becomes its parent, otherwise it shares the row's parent.
+            if (row.ParentObjId == 0)
+            {
+              if (((Row)row).ChapterElement.ChildRowsChapters.FindByType(childobj.Chapter.IChapter.Type) != null)
+                childobj.ParentObject = row;
+            }
+            else
+              childobj.ParentObjId = row.ParentObjId;
             using ( RowDialog d = new RowDialog( childobj ) )
             {
               DialogResult dr = d.ShowDialog( this );
