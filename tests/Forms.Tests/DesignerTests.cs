@@ -111,4 +111,22 @@ public class DesignerTests
             designer.Close();
         }
     }
+
+    // A new form without a script, with a button and a label placed and saved, is compiled from the designer's code alone
+    // (ScriptBody stored as an empty script was compiled instead: nothing).
+    [Fact]
+    public void NewFormWithoutScriptKeepsItsControls()
+    {
+        fixture.Explorer();
+        FormEditor.Instance.Edit(fixture.StoreForm(GuidHelper.Forms, "Test.NoScript", "", null));
+        DesignerMainForm designer = FormEditor.FindEditor("Test.NoScript");
+        designer.AddControl(typeof(FormButton));
+        designer.AddControl(typeof(FormLabel));
+        designer.SaveForm();
+        designer.Close();
+
+        FormUserControl form = FormManager.Instance.GetFormByName("Test.NoScript", true);
+        Assert.Single(form.Controls.OfType<FormButton>());
+        Assert.Single(form.Controls.OfType<FormLabel>());
+    }
 }

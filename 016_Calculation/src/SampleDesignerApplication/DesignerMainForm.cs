@@ -267,7 +267,7 @@ namespace SampleDesignerApplication
         public void SaveForm()
         {
             bool ochin = dataForm.CanCheckOut() && dataForm.CheckOut();
-            dataForm.ScriptBody = Encoding.Unicode.GetBytes(ScriptText);
+            dataForm.ScriptBody = ScriptText.Trim() != string.Empty ? Encoding.Unicode.GetBytes(ScriptText) : null;
             if (Host != null && Host.RootComponent != null && Host.Container.Components.Count > 1)
                 dataForm.DesignScriptBody = Encoding.Unicode.GetBytes(DesignText());
             dataForm.Save(false);
