@@ -21,7 +21,7 @@ namespace Calculation.BaseControls
         public string PropName { get; set; }
 
         /// <summary>
-        /// Caption shown instead of the property's display name; null keeps Properties.Caption.
+        /// Caption shown instead of the property's display name.
         /// </summary>
         public string PropCaption { get; set; }
 
@@ -44,6 +44,7 @@ namespace Calculation.BaseControls
             try
             {
                 if (PropCaption != null) Properties.Caption = PropCaption;
+                else if (binding.Descriptor != null) Properties.Caption = binding.Descriptor.DisplayName;
                 Checked = binding.Descriptor != null && Convert.ToBoolean(binding.GetValue());
             }
             finally

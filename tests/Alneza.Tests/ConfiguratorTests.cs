@@ -162,6 +162,18 @@ public class ConfiguratorTests
         configurator.Close();
     }
 
+    // The chapter page's check boxes (the designer code leaves them a placeholder caption) are named by their property.
+    [Fact]
+    public void ChapterCheckBoxesAreNamedByTheirProperty()
+    {
+        tree.SelectedChapter = configurator.Config.Part.FindChapter(GuidHelper.Sotrudnik);
+        var page = Dialogs.All(configurator).OfType<ChapterPropertiesControl>().Single();
+        var boxes = Dialogs.All(page).OfType<Calculation.BaseControls.PropertyCheckBox>().ToList();
+        Assert.Equal("Принадлежащие объекты", boxes.Single(b => b.Name == "propertyCheckBoxChildRowsMode").Properties.Caption);
+        Assert.Empty(boxes.Where(b => b.Properties.Caption.StartsWith("propertyCheckBox")).Select(b => b.Name));
+        configurator.Close();
+    }
+
     // On the page of the configuration's common properties a property is added, selected and deleted again.
     [Fact]
     public void CommonPropertyIsAddedAndDeleted()

@@ -18,7 +18,9 @@ namespace Calculation.Configurator.Controls
         {
             InitializeComponent();
 
-           
+            // The check boxes are named by their property before an entry is selected and bound.
+            foreach (PropertyCheckBox box in new[] { propertyCheckBox1, propertyCheckBox2, propertyCheckBox3, propertyCheckBox5, propertyCheckBox6, propertyCheckBox7, propertyCheckBox8 })
+                box.Properties.Caption = System.ComponentModel.TypeDescriptor.GetProperties(typeof(ObjectPermissions))[box.PropName].DisplayName;
         }
 
 
