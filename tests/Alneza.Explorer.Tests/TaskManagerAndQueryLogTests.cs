@@ -1,4 +1,6 @@
 using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
 using Calculation.Controls;
 using Calculation.Controls.FormsDesigner.Controls;
 using Calculation.Database;
@@ -51,6 +53,30 @@ public class TaskManagerAndQueryLogTests : ExplorerTestBase
         Assert.Contains(entries, e => ((string)Value(e, "QueryText")).StartsWith("FROM " + DatabaseHelper.GetTableName(employees.IChapter) + " ")
             && (string)Value(e, "User") == User.CurrentUser.ToString() && System.Convert.ToInt32(Value(e, "RowsCount")) == count);
         log.Close();
+    }
+
+    // the log closes from the close button at the right end of its tab: the window is closed and its tab gone
+    [Fact]
+    public void QueryLogClosesFromItsTab()
+    {
+        form.Show();
+        try
+        {
+            Dialogs.Run(() => form.Execute(form.FindCommand("QueryLog")));
+            QueryLogForm log = ServiceManager.Instance.AllDocumentWindows.OfType<QueryLogForm>().Last();
+            var tabs = form.documentManager.ContainerControl.Controls.OfType<TabControl>().Single();
+            var page = tabs.TabPages.Cast<TabPage>().Single(p => Dialogs.All(p).Contains(log));
+            var tab = tabs.GetTabRect(tabs.TabPages.IndexOf(page));
+            typeof(Control).GetMethod("OnMouseUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(tabs,
+                new object[] { new MouseEventArgs(MouseButtons.Left, 1, tab.Right - 10, tab.Y + tab.Height / 2, 0) });
+            Assert.True(log.IsDisposed);
+            Assert.DoesNotContain(log, ServiceManager.Instance.AllDocumentWindows);
+            Assert.DoesNotContain(page, tabs.TabPages.Cast<TabPage>());
+        }
+        finally
+        {
+            form.Hide();
+        }
     }
 
     // a column of the log's row class, which the log window builds at run time

@@ -1,5 +1,7 @@
-// Stands in for DevExpress.XtraBars.Docking2010.Views.Tabbed.TabbedView: shows the documents as the pages of a TabControl filling the manager's container.
+// Stands in for DevExpress.XtraBars.Docking2010.Views.Tabbed.TabbedView: shows the documents as the pages of a TabControl filling the manager's container, each tab with a close button.
+using System.Drawing;
 using System.Windows.Forms;
+using DevExpress.XtraBars.Docking;
 
 namespace DevExpress.XtraBars.Docking2010.Views.Tabbed
 {
@@ -46,14 +48,46 @@ namespace DevExpress.XtraBars.Docking2010.Views.Tabbed
         private void EnsureTabs()
         {
             if (tabs != null) return;
-            tabs = new TabControl { Dock = DockStyle.Fill };
+            tabs = new TabControl { Dock = DockStyle.Fill, DrawMode = TabDrawMode.OwnerDrawFixed, Padding = new Point(12, 3) };
             tabs.SelectedIndexChanged += (s, e) => Activate(tabs.SelectedTab?.Tag as Document);
+            tabs.DrawItem += DrawTab;
+            tabs.MouseUp += (s, e) =>
+            {
+                for (int i = 0; i < tabs.TabCount; i++)
+                    if (e.Button == MouseButtons.Left && CloseButton(tabs.GetTabRect(i)).Contains(e.Location))
+                    {
+                        // a document (a panel docked as one) closes as its panel does: ClosingPanel, ClosedPanel, and leaves the view
+                        ClosablePanel(i)?.Close();
+                        return;
+                    }
+            };
             Control host = Manager.Container;
             if (host != null)
             {
                 host.Controls.Add(tabs);
                 tabs.BringToFront();
             }
+        }
+
+        // The caption and, at the tab's right end, the close button.
+        private void DrawTab(object sender, DrawItemEventArgs e)
+        {
+            Rectangle tab = tabs.GetTabRect(e.Index);
+            TextRenderer.DrawText(e.Graphics, tabs.TabPages[e.Index].Text, tabs.Font, new Rectangle(tab.X + 4, tab.Y, tab.Width - 20, tab.Height), SystemColors.ControlText, TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis);
+            if (ClosablePanel(e.Index) != null)
+                TextRenderer.DrawText(e.Graphics, "\u00D7", tabs.Font, CloseButton(tab), SystemColors.ControlText, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
+        }
+
+        // The panel of a tab's document when it shows a close button.
+        private DockPanel ClosablePanel(int index)
+        {
+            DockPanel panel = (tabs.TabPages[index].Tag as Document)?.Control as DockPanel;
+            return panel != null && panel.Options.ShowCloseButton ? panel : null;
+        }
+
+        private static Rectangle CloseButton(Rectangle tab)
+        {
+            return new Rectangle(tab.Right - 18, tab.Y, 16, tab.Height);
         }
 
         private void Activate(Document document)
