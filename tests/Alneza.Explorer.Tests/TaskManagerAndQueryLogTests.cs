@@ -55,7 +55,8 @@ public class TaskManagerAndQueryLogTests : ExplorerTestBase
         log.Close();
     }
 
-    // the log closes from the close button at the right end of its tab: the window is closed and its tab gone
+    // a log closes from the close button at the right end of its tab: the window is closed, its tab gone and the tab
+    // selected in its place shows its page
     [Fact]
     public void QueryLogClosesFromItsTab()
     {
@@ -63,15 +64,21 @@ public class TaskManagerAndQueryLogTests : ExplorerTestBase
         try
         {
             Dialogs.Run(() => form.Execute(form.FindCommand("QueryLog")));
-            QueryLogForm log = ServiceManager.Instance.AllDocumentWindows.OfType<QueryLogForm>().Last();
+            Dialogs.Run(() => form.Execute(form.FindCommand("QueryLog")));
+            var logs = ServiceManager.Instance.AllDocumentWindows.OfType<QueryLogForm>().ToList();
+            QueryLogForm log = logs[logs.Count - 2];
             var tabs = form.documentManager.ContainerControl.Controls.OfType<TabControl>().Single();
             var page = tabs.TabPages.Cast<TabPage>().Single(p => Dialogs.All(p).Contains(log));
+            // the press on the tab selects it
+            tabs.SelectedTab = page;
             var tab = tabs.GetTabRect(tabs.TabPages.IndexOf(page));
             typeof(Control).GetMethod("OnMouseUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(tabs,
                 new object[] { new MouseEventArgs(MouseButtons.Left, 1, tab.Right - 10, tab.Y + tab.Height / 2, 0) });
             Assert.True(log.IsDisposed);
             Assert.DoesNotContain(log, ServiceManager.Instance.AllDocumentWindows);
             Assert.DoesNotContain(page, tabs.TabPages.Cast<TabPage>());
+            Assert.True(tabs.SelectedTab.Visible);
+            logs.Last().Close();
         }
         finally
         {

@@ -29,6 +29,9 @@ namespace DevExpress.XtraBars.Docking2010.Views.Tabbed
         {
             Document d = document as Document;
             if (d == null || !Documents.Remove(d)) return;
+            // the tab before a closed selected one is shown (Mono's TabControl shows no page when the selected one goes)
+            if (tabs != null && tabs.SelectedTab == d.Page && tabs.TabCount > 1)
+                tabs.SelectedIndex = tabs.SelectedIndex > 0 ? tabs.SelectedIndex - 1 : 1;
             tabs?.TabPages.Remove(d.Page);
             if (ActiveDocument == d) ActiveDocument = null;
             if (tabs != null && tabs.TabPages.Count == 0) tabs.Visible = false;
