@@ -173,12 +173,13 @@ public class BatchesTimesheetTests
         }
     }
 
-    // A work place of a section is shown under its section, by the section's name, the section under its department.
+    // A work place of a section is shown under its section, by the section's name, the section under its department,
+    // by the department's name.
     [Fact]
     public void WorkPlaceOfASectionIsShownUnderItsDepartment()
     {
         Part part = fixture.OpenPart();
-        Row podrazd = SheduleTests.Create("Podrazd", null);
+        Row podrazd = SheduleTests.Create("Podrazd", null, "Name", "D1");
         Row uchastok = SheduleTests.Create("Uchastok", null, "Name", "Механический участок", "Podrazd", podrazd);
         Row rabMesto = SheduleTests.Create("RabMesto", null, "InvNomer", "T-3", "Uchastok", uchastok);
 
@@ -189,6 +190,7 @@ public class BatchesTimesheetTests
         Assert.Equal(uchastok.ObjectId, ((Row)tree.GetDataRecordByNode(node.ParentNode)).ObjectId);
         Assert.Equal("Механический участок", ((Row)tree.GetDataRecordByNode(node.ParentNode)).Caption);
         Assert.Equal(podrazd.ObjectId, ((Row)tree.GetDataRecordByNode(node.ParentNode.ParentNode)).ObjectId);
+        Assert.Equal("D1", ((Row)tree.GetDataRecordByNode(node.ParentNode.ParentNode)).Caption);
     }
 
     // "Журнал посещений" opens the database form VisitorTabel with the entries of the timesheet.

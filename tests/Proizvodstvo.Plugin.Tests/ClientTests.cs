@@ -216,6 +216,26 @@ public class ClientTests
         Assert.Equal(podrazd.ObjectId, ((Row)saved["Podrazd"]).ObjectId);
     }
 
+    // A user made in the users window gets his row in the production part's "Пользователи" when the window saves him,
+    // named after the master whose UserName he is.
+    [Fact]
+    public void UserMadeInTheUsersWindowGetsHisRowInThePart()
+    {
+        Part part = fixture.OpenPart();
+        SheduleTests.Create("Master", null, "Name", "Иванов", "UserName", "Мастер");
+        Dialogs.Answer<UsersConfig>(DialogResult.OK, d =>
+        {
+            d.Execute(d.FindCommand("Users_AddGroup"));
+            ((User)d.Users[d.Users.Count - 1]).UserCaption = "Мастера";
+            d.Execute(d.FindCommand("Users_AddUser"));
+            ((User)d.Users[d.Users.Count - 1]).UserCaption = "Мастер";
+        });
+        Dialogs.Run(() => fixture.Form.Execute(fixture.Form.FindCommand("Users")));
+
+        Row user = part.FindChapter("Users").GetRows().Cast<Row>().Single(r => (string)r["UserName"] == "Мастер");
+        Assert.Equal("Иванов", user["Name"]);
+    }
+
     // "Создать связь" in the "Состав" tab of an order's card: the item made there, and the operation made in the item's
     // card, belong to the order (their ParentObjId), by which the schedule reads the order's contents.
     [Fact]
