@@ -53,7 +53,7 @@ namespace Setup
                 string[] propVal = arg.Split(new char[] { '=' }, 2);
                 if (propVal.Length == 2)
                 {
-                    SettingsFile.Default[propVal[0]] = Convert.ChangeType(propVal[1], SettingsFile.Default[propVal[0]].GetType());
+                    SettingsFile.Default[propVal[0]] = Convert.ChangeType(propVal[1], SettingsFile.Default.Properties[propVal[0]].PropertyType);
                 }
             }
         }

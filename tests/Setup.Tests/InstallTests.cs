@@ -130,6 +130,32 @@ public class InstallTests
         Assert.False(File.Exists(target + "AlnezaAutoUpdaterNew.exe"));
     }
 
+    /// <summary>
+    /// The server's ClientSetup.exe given a default password installs a new client silently and records the password
+    /// (the wizard's start had set it to null from the new client's log, which does not exist yet).
+    /// </summary>
+    [Fact]
+    public void SilentNewClientSetupRecordsTheDefaultPasswordGiven()
+    {
+        string setupFolder = SetupRun.BuildSetupData("password-server/Setup");
+        foreach (string file in Directory.GetFiles(SetupRun.Program))
+            File.Copy(file, setupFolder + "../" + Path.GetFileName(file), true);
+        File.Copy(SetupRun.Program + "Setup.exe", setupFolder + "ClientSetup.exe");
+        var serverLog = new SetupLog(setupFolder + "InstallLog.xml");
+        serverLog.SetProperty("instancename", "password-server");
+        serverLog.SaveLog();
+        string target = SetupRun.NewFolder("password-client");
+        Directory.Delete(target);
+
+        var start = new System.Diagnostics.ProcessStartInfo("mono", "\"" + setupFolder + "ClientSetup.exe\" AutomaticUpdate=True INSTALL_NEW=True \"INSTALLLOCATION=" + target + "\" DefaultPassword=x") { UseShellExecute = false };
+        start.EnvironmentVariables["MONO_IOMAP"] = "all";
+        var setup = System.Diagnostics.Process.Start(start);
+        setup.WaitForExit();
+
+        Assert.Equal(0, setup.ExitCode);
+        Assert.Equal("x", new Calculation.Database.SetupLog(target + "Setup/InstallLog.xml").GetProperty("defaultpassword"));
+    }
+
     private static string CommandLine(System.Diagnostics.Process process)
     {
         try
