@@ -443,17 +443,24 @@ namespace Calculation.Database
 			objectFlagsTemp &= ~flag;
 		}
 
+		// A stored row flagged Deleted is a removed one; a new row flagged so is a form's scratch row.
 		[Browsable(false)]
 		public override bool Deleted
 		{
-			get { return FlagExist(ObjectFlags.Deleted); }
+			get { return base.Deleted || FlagExist(ObjectFlags.Deleted) && !IsNew; }
 			set
 			{
+				base.Deleted = value;
 				if (value)
 					SetFlag(ObjectFlags.Deleted);
 				else
 					ResetFlag(ObjectFlags.Deleted);
 			}
+		}
+
+		public override string ToString()
+		{
+			return Caption;
 		}
 
 		/// <summary>

@@ -44,4 +44,23 @@ public class OrderTests
 
         Assert.NotNull(formed);
     }
+
+    // The dialog lists the orders by their captions, and its row (the check boxes' values) takes input.
+    [Fact]
+    public void CreateZakazsDialogNamesTheOrdersAndTakesInput()
+    {
+        Part part = fixture.OpenPart();
+        Row zakaz = Zakaz(part, "Заказ в списке");
+        string shown = null;
+        bool editable = false;
+        Dialogs.Answer<FormDialog>(DialogResult.Cancel, d =>
+        {
+            CheckedListBox list = Dialogs.All(d).OfType<CheckedListBox>().Single();
+            shown = list.GetItemText(list.Items.Cast<ObjectBase>().Single(o => o.ObjectId == zakaz.ObjectId));
+            editable = d.Row.CanManualEdit();
+        });
+        Dialogs.Run(() => fixture.Form.Execute(fixture.Form.FindCommand("PCreateZakazs")));
+        Assert.Equal("Заказ в списке", shown);
+        Assert.True(editable);
+    }
 }
