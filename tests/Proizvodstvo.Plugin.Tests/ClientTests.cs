@@ -229,6 +229,22 @@ public class ClientTests
         Assert.Equal(zakaz.Id, MadeInComposition(izdelie, "Oper").ParentObjId);
     }
 
+    // The templates of the "Состав" tab of an order's card show their chapters' captions (a row without a caption can't
+    // be clicked).
+    [Fact]
+    public void TemplatesOfTheCompositionShowTheirChapters()
+    {
+        fixture.OpenPart();
+        CardForm card = new CardForm();
+        card.CurrentObject = SheduleTests.Create("Zakaz", null, "Nomer", "С-2", "Name", "Заказ с составом");
+        card.Show();
+        card.Card.ShowView(typeof(Calculation.Controls.CardViews.LinksCardView));
+        LinkGridTree tree = Dialogs.All(card.Card.SelectedView).OfType<LinkGridTree>().Single();
+        foreach (DevExpress.XtraTreeList.Nodes.TreeListNode node in tree.Nodes)
+            Assert.Contains(((LinkTemplate)tree.GetDataRecordByNode(node)).ChildChapter.Caption, node.ToString());
+        card.Close();
+    }
+
     // The row that "Создать связь" makes under the chapter's template in the "Состав" tab of the row's card, as saved.
     private static Row MadeInComposition(Row row, string chapter)
     {

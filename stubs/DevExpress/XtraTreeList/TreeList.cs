@@ -59,6 +59,7 @@ namespace DevExpress.XtraTreeList
             // Mono's TreeView scrolls its rows sideways with its own scroll bar: the header goes with them
             ScrollBar sideways = typeof(TreeView).GetField("hbar", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.GetValue(view) as ScrollBar;
             if (sideways != null) sideways.ValueChanged += (s, e) => header.Invalidate();
+            view.Resize += (s, e) => { header.Invalidate(); view.Invalidate(); };
             Controls.Add(view);
             Controls.Add(header);
             Columns = new TreeListColumnCollection(this);
@@ -450,6 +451,7 @@ namespace DevExpress.XtraTreeList
             FilterNode?.Invoke(this, new FilterNodeEventArgs(node));
             RowInfo ri = ViewInfo.CreateRowInfo(node);
             List<string> texts = new List<string>();
+            List<TreeListColumn> cellColumns = new List<TreeListColumn>();
             bool first = true;
             // here custom drawing paints on a scratch surface, for the texts and colours it gives; View_DrawNode draws the cells
             using (Bitmap surface = new Bitmap(1, 1))
@@ -463,6 +465,7 @@ namespace DevExpress.XtraTreeList
                 e.CellValue = node.GetValue(cell.Column);
                 CustomDrawNodeCell?.Invoke(this, e);
                 texts.Add(e.CellText);
+                cellColumns.Add(cell.Column);
                 if (first)
                 {
                     node.TreeNode.ForeColor = appearance.ForeColor;
@@ -472,6 +475,7 @@ namespace DevExpress.XtraTreeList
                 }
             }
             node.CellTexts = texts.ToArray();
+            node.CellColumns = cellColumns.ToArray();
             node.TreeNode.Text = string.Join(" | ", texts);
         }
 
@@ -517,7 +521,7 @@ namespace DevExpress.XtraTreeList
             Rectangle bounds = node.TreeNode.Bounds;
             List<TreeListColumn> columns = VisibleColumns();
             int index = columns.IndexOf(column);
-            if (view.DrawMode == TreeViewDrawMode.OwnerDrawText && index > 0) bounds = new Rectangle(ColumnLeft(columns, index), bounds.Y, column.Width, bounds.Height);
+            if (view.DrawMode == TreeViewDrawMode.OwnerDrawText && index > 0) bounds = new Rectangle(ColumnLeft(columns, index), bounds.Y, ColumnLeft(columns, index + 1) - ColumnLeft(columns, index), bounds.Height);
             editor = settings != null ? settings.CreateEditor() : new TextEdit();
             editor.EditValue = node.GetValue(column);
             if (settings != null)
@@ -701,13 +705,16 @@ namespace DevExpress.XtraTreeList
             if (!e.Cancel) LoadPendingChildren(e.Node.Tag as TreeListNode);
         }
 
-        // The left edge of a shown column (the first one starts at the tree's left edge), as the rows are scrolled sideways.
+        // The left edge of a shown column (the first one starts at the tree's left edge), as the rows are scrolled sideways. With
+        // AutoWidth the columns not of fixed width share, by their widths, what the fixed ones leave of the view (none gets narrower).
         private static readonly System.Reflection.FieldInfo sidewaysOffset = typeof(TreeView).GetField("hbar_offset", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
 
         private int ColumnLeft(List<TreeListColumn> columns, int index)
         {
             int left = -((int?)sidewaysOffset?.GetValue(view) ?? 0);
-            for (int i = 0; i < index; i++) left += columns[i].Width;
+            int fixedWidth = columns.Where(c => c.OptionsColumn.FixedWidth).Sum(c => c.Width), shared = columns.Sum(c => c.Width) - fixedWidth;
+            for (int i = 0; i < index; i++)
+                left += OptionsView.AutoWidth && !columns[i].OptionsColumn.FixedWidth && shared > 0 ? Math.Max(columns[i].Width, (view.ClientSize.Width - fixedWidth) * columns[i].Width / shared) : columns[i].Width;
             return left;
         }
 
@@ -716,13 +723,14 @@ namespace DevExpress.XtraTreeList
             List<TreeListColumn> columns = VisibleColumns();
             for (int i = 0; i < columns.Count; i++)
             {
-                Rectangle r = new Rectangle(ColumnLeft(columns, i), 0, columns[i].Width, header.Height);
+                Rectangle r = new Rectangle(ColumnLeft(columns, i), 0, ColumnLeft(columns, i + 1) - ColumnLeft(columns, i), header.Height);
                 ControlPaint.DrawButton(e.Graphics, r, ButtonState.Normal);
                 TextRenderer.DrawText(e.Graphics, columns[i].Caption, columns[i].AppearanceHeader.Options.UseFont ? columns[i].AppearanceHeader.Font : Font, r, SystemColors.ControlText, TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis);
             }
         }
 
-        // Draws a node's cells at their columns' places; the first cell starts after the tree lines.
+        // Draws the cells the node's row keeps at their columns' places, each up to the next kept cell (the last one to the
+        // last column); the first cell starts after the tree lines.
         private void View_DrawNode(object sender, DrawTreeNodeEventArgs e)
         {
             TreeListNode node = e.Node.Tag as TreeListNode;
@@ -738,14 +746,18 @@ namespace DevExpress.XtraTreeList
             Color fore = selected && view.Focused ? SystemColors.HighlightText : (e.Node.ForeColor.IsEmpty ? view.ForeColor : e.Node.ForeColor);
             using (SolidBrush brush = new SolidBrush(back)) e.Graphics.FillRectangle(brush, row);
             Font font = e.Node.NodeFont ?? view.Font;
-            for (int i = 0; i < columns.Count && i < node.CellTexts.Length; i++)
+            for (int i = 0; i < node.CellTexts.Length; i++)
             {
-                int left = i == 0 ? e.Bounds.X : ColumnLeft(columns, i);
-                int right = ColumnLeft(columns, i) + columns[i].Width;
+                TreeListColumn column = node.CellColumns[i];
+                int first = columns.IndexOf(column);
+                int last = i + 1 < node.CellColumns.Length ? columns.IndexOf(node.CellColumns[i + 1]) - 1 : columns.Count - 1;
+                if (first < 0 || last < first) continue;
+                int left = first == 0 ? e.Bounds.X : ColumnLeft(columns, first);
+                int right = ColumnLeft(columns, last + 1);
                 if (right <= left) continue;
                 Rectangle cell = new Rectangle(left, e.Bounds.Y, right - left, e.Bounds.Height);
                 // a CustomDrawNodeCell handler that draws the cell itself leaves out its text
-                CustomDrawNodeCellEventArgs custom = new CustomDrawNodeCellEventArgs(node, columns[i], node.CellTexts[i], new AppearanceObject(columns[i].AppearanceCell), new DevExpress.Utils.Drawing.GraphicsCache(e.Graphics), cell) { CellValue = node.GetValue(columns[i]) };
+                CustomDrawNodeCellEventArgs custom = new CustomDrawNodeCellEventArgs(node, column, node.CellTexts[i], new AppearanceObject(column.AppearanceCell), new DevExpress.Utils.Drawing.GraphicsCache(e.Graphics), cell) { CellValue = node.GetValue(column) };
                 CustomDrawNodeCell?.Invoke(this, custom);
                 if (custom.Handled) continue;
                 TextRenderer.DrawText(e.Graphics, node.CellTexts[i], font, cell, fore, TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis | TextFormatFlags.NoPrefix);
@@ -760,7 +772,7 @@ namespace DevExpress.XtraTreeList
             if (view.DrawMode == TreeViewDrawMode.OwnerDrawText)
             {
                 for (int i = 0; i < columns.Count; i++)
-                    if (x < ColumnLeft(columns, i) + columns[i].Width) return columns[i];
+                    if (x < ColumnLeft(columns, i + 1)) return columns[i];
                 return columns[columns.Count - 1];
             }
             Font font = node.TreeNode.NodeFont ?? view.Font;

@@ -40,6 +40,9 @@ namespace DevExpress.XtraTreeList.Nodes
         // The texts of the shown cells, as the tree list last drew the node.
         internal string[] CellTexts { get; set; }
 
+        // The columns of those cells.
+        internal TreeListColumn[] CellColumns { get; set; }
+
         // The node's data: an object[] of column values (unbound) or the data source record.
         internal object Data
         {

@@ -24,11 +24,10 @@ namespace DevExpress.XtraTreeList.ViewInfo
 
         public GraphicsInfo GInfo { get; }
 
-        // Builds the row's cells (an indicator cell first, then one per visible column) and lets CalcRowCellsInfo change them.
+        // Builds the row's cells (one per visible column) and lets CalcRowCellsInfo change them.
         internal RowInfo CreateRowInfo(Nodes.TreeListNode node)
         {
             RowInfo ri = new RowInfo(node);
-            ri.Cells.Add(new CellInfo(null, ri, null));
             int x = 0;
             foreach (TreeListColumn column in TreeList.GetVisibleColumns())
             {
