@@ -177,6 +177,22 @@ public class ExplorerTests : ExplorerTestBase
         Assert.Equal("Токарь", Load(row)["Profession"]);
     }
 
+    // The fields of the card's form lie apart where the form places them, the shown part of each box as high as its text.
+    [Fact]
+    public void FieldsOfTheCardsFormCanBeRead()
+    {
+        Add("Орлов");
+        Run("MainContent_Card");
+        CardForm card = Application.OpenForms.OfType<CardForm>().Last();
+        FormTextBox[] fields = Dialogs.All(card.Card.SelectedView).OfType<FormTextBox>().OrderBy(t => t.Top).ToArray();
+        for (int i = 0; i < fields.Length; i++)
+        {
+            Assert.True(Math.Min(fields[i].TextBox.Bottom, fields[i].Height) - fields[i].TextBox.Top >= fields[i].TextBox.Font.Height);
+            Assert.True(i == 0 || fields[i - 1].Bottom <= fields[i].Top);
+        }
+        card.Close();
+    }
+
     // A value typed into the grid of the "Свойства" tab and taken with Enter is saved by the tab's "Применить".
     [Fact]
     public void ValueChangedOnThePropertiesTabIsApplied()

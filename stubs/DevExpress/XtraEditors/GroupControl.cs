@@ -153,7 +153,7 @@ namespace DevExpress.XtraEditors
         {
             get
             {
-                int h = Font.Height + 6;
+                int h = (Appearance.Options.UseFont ? Appearance.Font : Font).Height + 6;
                 if (captionImage != null) h = System.Math.Max(h, captionImage.Height + CaptionImagePadding.Vertical + 4);
                 return h;
             }
@@ -191,6 +191,14 @@ namespace DevExpress.XtraEditors
                 if (b.Key.UseCaption && !string.IsNullOrEmpty(b.Key.Caption))
                     TextRenderer.DrawText(e.Graphics, b.Key.Caption, Font, new Rectangle(bx, br.Y, br.Right - bx, br.Height), b.Key.Enabled ? ForeColor : SystemColors.GrayText, TextFormatFlags.VerticalCenter);
             }
+        }
+
+        // The appearance's font is the caption's: the controls in the group keep their own font.
+        protected override void ApplyAppearance()
+        {
+            if (!Appearance.BackColor.IsEmpty) BackColor = Appearance.BackColor;
+            if (!Appearance.ForeColor.IsEmpty) ForeColor = Appearance.ForeColor;
+            UpdatePadding();
         }
 
         private void UpdatePadding()

@@ -13,7 +13,12 @@ namespace DevExpress.XtraEditors
         public PanelControl()
         {
             base.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
-            Appearance.Changed += (s, e) => Appearance.ApplyTo(this);
+            Appearance.Changed += (s, e) => ApplyAppearance();
+        }
+
+        protected virtual void ApplyAppearance()
+        {
+            Appearance.ApplyTo(this);
         }
 
         public AppearanceObject Appearance { get; } = new AppearanceObject();
