@@ -521,7 +521,11 @@ namespace DevExpress.XtraTreeList
             Rectangle bounds = node.TreeNode.Bounds;
             List<TreeListColumn> columns = VisibleColumns();
             int index = columns.IndexOf(column);
-            if (view.DrawMode == TreeViewDrawMode.OwnerDrawText && index > 0) bounds = new Rectangle(ColumnLeft(columns, index), bounds.Y, ColumnLeft(columns, index + 1) - ColumnLeft(columns, index), bounds.Height);
+            if (view.DrawMode == TreeViewDrawMode.OwnerDrawText && index > 0)
+            {
+                int[] edges = ColumnEdges(columns);
+                bounds = new Rectangle(edges[index], bounds.Y, edges[index + 1] - edges[index], bounds.Height);
+            }
             editor = settings != null ? settings.CreateEditor() : new TextEdit();
             editor.EditValue = node.GetValue(column);
             if (settings != null)
@@ -705,25 +709,28 @@ namespace DevExpress.XtraTreeList
             if (!e.Cancel) LoadPendingChildren(e.Node.Tag as TreeListNode);
         }
 
-        // The left edge of a shown column (the first one starts at the tree's left edge), as the rows are scrolled sideways. With
-        // AutoWidth the columns not of fixed width share, by their widths, what the fixed ones leave of the view (none gets narrower).
+        // The left edges of the shown columns and, last, the right edge of the last one (the first starts at the tree's left edge),
+        // as the rows are scrolled sideways. With AutoWidth the columns not of fixed width share, by their widths, what the fixed
+        // ones leave of the view (none gets narrower).
         private static readonly System.Reflection.FieldInfo sidewaysOffset = typeof(TreeView).GetField("hbar_offset", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
 
-        private int ColumnLeft(List<TreeListColumn> columns, int index)
+        private int[] ColumnEdges(List<TreeListColumn> columns)
         {
-            int left = -((int?)sidewaysOffset?.GetValue(view) ?? 0);
+            int[] edges = new int[columns.Count + 1];
+            edges[0] = -((int?)sidewaysOffset?.GetValue(view) ?? 0);
             int fixedWidth = columns.Where(c => c.OptionsColumn.FixedWidth).Sum(c => c.Width), shared = columns.Sum(c => c.Width) - fixedWidth;
-            for (int i = 0; i < index; i++)
-                left += OptionsView.AutoWidth && !columns[i].OptionsColumn.FixedWidth && shared > 0 ? Math.Max(columns[i].Width, (view.ClientSize.Width - fixedWidth) * columns[i].Width / shared) : columns[i].Width;
-            return left;
+            for (int i = 0; i < columns.Count; i++)
+                edges[i + 1] = edges[i] + (OptionsView.AutoWidth && !columns[i].OptionsColumn.FixedWidth && shared > 0 ? Math.Max(columns[i].Width, (view.ClientSize.Width - fixedWidth) * columns[i].Width / shared) : columns[i].Width);
+            return edges;
         }
 
         private void Header_Paint(object sender, PaintEventArgs e)
         {
             List<TreeListColumn> columns = VisibleColumns();
+            int[] edges = ColumnEdges(columns);
             for (int i = 0; i < columns.Count; i++)
             {
-                Rectangle r = new Rectangle(ColumnLeft(columns, i), 0, ColumnLeft(columns, i + 1) - ColumnLeft(columns, i), header.Height);
+                Rectangle r = new Rectangle(edges[i], 0, edges[i + 1] - edges[i], header.Height);
                 ControlPaint.DrawButton(e.Graphics, r, ButtonState.Normal);
                 TextRenderer.DrawText(e.Graphics, columns[i].Caption, columns[i].AppearanceHeader.Options.UseFont ? columns[i].AppearanceHeader.Font : Font, r, SystemColors.ControlText, TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis);
             }
@@ -746,14 +753,15 @@ namespace DevExpress.XtraTreeList
             Color fore = selected && view.Focused ? SystemColors.HighlightText : (e.Node.ForeColor.IsEmpty ? view.ForeColor : e.Node.ForeColor);
             using (SolidBrush brush = new SolidBrush(back)) e.Graphics.FillRectangle(brush, row);
             Font font = e.Node.NodeFont ?? view.Font;
+            int[] edges = ColumnEdges(columns);
             for (int i = 0; i < node.CellTexts.Length; i++)
             {
                 TreeListColumn column = node.CellColumns[i];
                 int first = columns.IndexOf(column);
                 int last = i + 1 < node.CellColumns.Length ? columns.IndexOf(node.CellColumns[i + 1]) - 1 : columns.Count - 1;
                 if (first < 0 || last < first) continue;
-                int left = first == 0 ? e.Bounds.X : ColumnLeft(columns, first);
-                int right = ColumnLeft(columns, last + 1);
+                int left = first == 0 ? e.Bounds.X : edges[first];
+                int right = edges[last + 1];
                 if (right <= left) continue;
                 Rectangle cell = new Rectangle(left, e.Bounds.Y, right - left, e.Bounds.Height);
                 // a CustomDrawNodeCell handler that draws the cell itself leaves out its text
@@ -771,8 +779,9 @@ namespace DevExpress.XtraTreeList
             if (columns.Count < 2) return columns.FirstOrDefault();
             if (view.DrawMode == TreeViewDrawMode.OwnerDrawText)
             {
+                int[] edges = ColumnEdges(columns);
                 for (int i = 0; i < columns.Count; i++)
-                    if (x < ColumnLeft(columns, i + 1)) return columns[i];
+                    if (x < edges[i + 1]) return columns[i];
                 return columns[columns.Count - 1];
             }
             Font font = node.TreeNode.NodeFont ?? view.Font;
