@@ -255,11 +255,7 @@ public class ClientTests
     public void TemplatesOfTheCompositionShowTheirChapters()
     {
         fixture.OpenPart();
-        CardForm card = new CardForm();
-        card.CurrentObject = SheduleTests.Create("Zakaz", null, "Nomer", "С-2", "Name", "Заказ с составом");
-        card.Show();
-        card.Card.ShowView(typeof(Calculation.Controls.CardViews.LinksCardView));
-        LinkGridTree tree = Dialogs.All(card.Card.SelectedView).OfType<LinkGridTree>().Single();
+        LinkGridTree tree = Composition(SheduleTests.Create("Zakaz", null, "Nomer", "С-2", "Name", "Заказ с составом"), out CardForm card);
         foreach (DevExpress.XtraTreeList.Nodes.TreeListNode node in tree.Nodes)
             Assert.Contains(((LinkTemplate)tree.GetDataRecordByNode(node)).ChildChapter.Caption, node.ToString());
         card.Close();
@@ -268,18 +264,24 @@ public class ClientTests
     // The row that "Создать связь" makes under the chapter's template in the "Состав" tab of the row's card, as saved.
     private static Row MadeInComposition(Row row, string chapter)
     {
-        CardForm card = new CardForm();
-        card.CurrentObject = row;
-        card.Show();
-        card.Card.ShowView(typeof(Calculation.Controls.CardViews.LinksCardView));
+        LinkGridTree tree = Composition(row, out CardForm card);
         var view = (Calculation.Controls.CardViews.LinksCardView)card.Card.SelectedView;
-        LinkGridTree tree = Dialogs.All(view).OfType<LinkGridTree>().Single();
         tree.FocusedNode = tree.Nodes.Cast<DevExpress.XtraTreeList.Nodes.TreeListNode>().Single(n => (tree.GetDataRecordByNode(n) as LinkTemplate)?.ChildChapter.Type == chapter);
         Guid made = Guid.Empty;
         Dialogs.Answer<RowDialog>(DialogResult.OK, d => made = ((Row)d.CurrentRow).ObjectId);
         Dialogs.Run(() => view.Execute(view.Manager.FindCommand("Links_New")));
         card.Close();
         return (Row)Query.CreateNormal("SELECT * FROM " + chapter + " WHERE ObjectId = ?", made).LoadRows().First;
+    }
+
+    // The tree of the "Состав" tab of the row's card, the card shown.
+    private static LinkGridTree Composition(Row row, out CardForm card)
+    {
+        card = new CardForm();
+        card.CurrentObject = row;
+        card.Show();
+        card.Card.ShowView(typeof(Calculation.Controls.CardViews.LinksCardView));
+        return Dialogs.All(card.Card.SelectedView).OfType<LinkGridTree>().Single();
     }
 }
 
