@@ -222,6 +222,26 @@ public class ExplorerTests : ExplorerTestBase
         Assert.Equal("Слесарь", Load(row)["Profession"]);
     }
 
+    // "Настройка" of the "Свойства" tab lists the properties by the names the grid shows.
+    [Fact]
+    public void PropertyPickerListsDisplayNames()
+    {
+        Add("Белов");
+        Run("MainContent_Card");
+        CardForm card = Application.OpenForms.OfType<CardForm>().Last();
+        card.Card.ShowView(typeof(ObjectPropsCardView));
+        IxsafenPropertyGrid grid = Assert.IsType<ObjectPropsCardView>(card.Card.SelectedView).pgProps;
+        string[] names = null;
+        Dialogs.Answer<Controls.Dialogs.SelectColumnDlg>(DialogResult.Cancel, d =>
+        {
+            CheckedListBox list = Dialogs.All(d).OfType<CheckedListBox>().Single();
+            names = list.Items.Cast<object>().Select(list.GetItemText).ToArray();
+        });
+        Dialogs.Run(() => Dialogs.All(grid).OfType<ToolStrip>().SelectMany(s => s.Items.Cast<ToolStripItem>()).Single(i => i.ToolTipText == "Настройка").PerformClick());
+        card.Close();
+        Assert.Contains("Профессия", names);
+    }
+
     // "История изменений" of an employee, whose table has neither ProductId nor VersionId.
     [Fact]
     public void HistoryOfAnEmployeeListsItsVersions()

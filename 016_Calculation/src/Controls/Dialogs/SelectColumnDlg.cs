@@ -22,6 +22,7 @@ namespace Controls.Dialogs
             listBox.Dock = DockStyle.Fill;
             listBox.IntegralHeight = false;
             listBox.CheckOnClick = true;
+            listBox.FormattingEnabled = true;
             listBox.Format += (sender, e) => e.Value = (e.ListItem as PropertyDescriptor).DisplayName;
             foreach (PropertyDescriptor prop in props)
                 listBox.Items.Add(prop, !this.filter.InVisibleFields.Contains(prop.Name));
