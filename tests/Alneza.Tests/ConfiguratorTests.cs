@@ -174,6 +174,24 @@ public class ConfiguratorTests
         configurator.Close();
     }
 
+    // A form selected in a chapter's "Формы\События" list enables the remove button, which takes it out of the chapter's FormName.
+    [Fact]
+    public void FormSelectedInAChapterListIsRemoved()
+    {
+        form.Show();
+        var employees = (ChapterElement)configurator.Config.Part.FindChapter(GuidHelper.Sotrudnik);
+        tree.SelectedChapter = employees;
+        var page = Dialogs.All(configurator).OfType<DevExpress.XtraTab.XtraTabPage>().Single(p => p.Text == "Формы\\События");
+        ((IxsafenNavigator)page.Parent).SelectedPage = page;
+        var list = Dialogs.All(page).OfType<Calculation.Configurator.Controls.FormList>().Single();
+        Dialogs.All(list).OfType<Calculation.BaseControls.IxsafenListBox>().Single().SelectedItem = "SotrudnikForm";
+        var remove = Dialogs.All(list).OfType<Button>().Single(b => b.Name == "bRemove");
+        Assert.True(remove.Enabled);
+        remove.PerformClick();
+        Assert.DoesNotContain("SotrudnikForm", employees.FormName.Split(';'));
+        configurator.Close();
+    }
+
     // On the page of the configuration's common properties a property is added, selected and deleted again.
     [Fact]
     public void CommonPropertyIsAddedAndDeleted()

@@ -132,11 +132,9 @@ namespace Calculation.Configurator.Controls
         /// </summary>
         void UpdateStatus()
         {
-            // The &= only narrows the state set by UpdateControls, so a button disabled there
-            // stays disabled here.
-            bCard.Enabled &= ( ixsafenListBox3.SelectedItem != null );
+            bCard.Enabled = ( ixsafenListBox3.SelectedItem != null );
             bAdd.Enabled = true;
-            bRemove.Enabled &= ( ixsafenListBox3.SelectedItem != null );
+            bRemove.Enabled = ( ixsafenListBox3.SelectedItem != null );
             // Up and down are enabled only when the move stays inside the list, so the index
             // arithmetic in their handlers never goes out of range.
             bDown.Enabled = ixsafenListBox3.SelectedItem != null && ( ixsafenListBox3.SelectedIndex != ixsafenListBox3.Items.Count - 1 );
