@@ -92,6 +92,28 @@ public class DayPlanTests : IDisposable
         HasTheOperation("DocDayPlane", "RabMesto", rows[1], rows[0]);
     }
 
+    // With the plugin's option CreateDocDayPlane on, "Сформировать сменное задание" on a work place of a section that asks
+    // for it (its CreateDocDayPlane) makes the task of the section, without the work place.
+    [Fact]
+    public void ShiftTaskOfASectionByTheOption()
+    {
+        fixture.OpenPart();
+        Row[] rows = Placed("З-350");
+        rows[2]["CreateDocDayPlane"] = true;
+        rows[2].Save(false);
+        ProizvodstvoPlugin.Instance.Options.CreateDocDayPlane = true;
+        try
+        {
+            RunOnHeader("ShedullerAddPlanes", rows[1]);
+        }
+        finally
+        {
+            ProizvodstvoPlugin.Instance.Options.CreateDocDayPlane = false;
+        }
+        HasTheOperation("DocDayPlane", "Podrazd", rows[2], rows[0]);
+        Assert.Empty(Query.CreateNormal("SELECT * FROM DocDayPlane WHERE RabMesto = ?", rows[1].ObjectId).LoadRows());
+    }
+
     // "Сформировать задание участка" on a section.
     [Fact]
     public void TaskOfASection()
