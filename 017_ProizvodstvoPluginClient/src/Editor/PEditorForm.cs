@@ -77,7 +77,8 @@ namespace Proizvodstvo.Plugin.Editor
             if (DisableSave) return false;
             // the value typed last in the card is posted before the order is written
             card.OnSave(null);
-            return row.Save();
+            row.SaveAll();
+            return true;
         }
 
         public override bool Execute(ICommand sender)
