@@ -1279,8 +1279,9 @@ namespace Calculation.Database
         }
 
         /// <summary>
-        /// Virtual Row chapters use a code type built once by the wrapper creator and cached in
-        /// RowsType. This assumes IChapter is a Chapter.
+        /// Virtual Row chapters, and a form's scratch chapter (flagged Deleted), use a code type
+        /// built once by the wrapper creator and cached in RowsType. This assumes IChapter is a
+        /// Chapter.
         /// </summary>
         protected virtual Type GetObjectType()
         {
@@ -1290,7 +1291,7 @@ namespace Calculation.Database
             {
                 if (dataType != null && (dataType.IsSubclassOf(typeof(Row)) || dataType == typeof(Row)))
                 {
-                    if (!FlagExist(ObjectFlags.Virtual))
+                    if (!FlagExist(ObjectFlags.Virtual) && !FlagExist(ObjectFlags.Deleted))
                     {
                         dataType = DataTypes.GetPartObjectType(PartId, ProductId);
                     }

@@ -719,10 +719,10 @@ namespace Calculation.Database
 			return true;
 		}
 
-		// a row made in memory is never stored: it takes no id from the server
+		// a row made in memory, or a form's scratch row (new, flagged Deleted), is never stored: it takes no id from the server
 		public override int GenerateId()
 		{
-			return FlagExist(ObjectFlags.Virtual) ? 0 : base.GenerateId();
+			return FlagExist(ObjectFlags.Virtual) || FlagExist(ObjectFlags.Deleted) && IsNew ? 0 : base.GenerateId();
 		}
 
 		/// <summary>

@@ -139,4 +139,25 @@ public class ChartTests
         Assert.Equal(new DateTime(2026, 3, 1), data.From);
         Assert.Equal(new DateTime(2026, 3, 6), data.To);
     }
+
+    // "Открыть историю" opens on dates (today by its script, or a period typed in an earlier opening) and, opened again,
+    // shows the period typed in its date fields.
+    [Fact]
+    public void OpenHistoryShowsThePeriodTypedBefore()
+    {
+        fixture.OpenPart();
+        Func<FormDialog, DevExpress.XtraEditors.DateEdit[]> dates = d => Dialogs.All(d).OfType<DevExpress.XtraEditors.DateEdit>().ToArray();
+        object[] first = null, second = null;
+        Dialogs.Answer<FormDialog>(DialogResult.Cancel, d =>
+        {
+            first = dates(d).Select(e => e.EditValue).ToArray();
+            dates(d)[0].EditValue = new DateTime(2026, 4, 1);
+            dates(d)[1].EditValue = new DateTime(2026, 4, 3);
+        });
+        Run(fixture, "POpenCustomChart");
+        Dialogs.Answer<FormDialog>(DialogResult.Cancel, d => second = dates(d).Select(e => e.EditValue).ToArray());
+        Run(fixture, "POpenCustomChart");
+        Assert.All(first, v => Assert.IsType<DateTime>(v));
+        Assert.Equal(new object[] { new DateTime(2026, 4, 1), new DateTime(2026, 4, 3) }, second);
+    }
 }
