@@ -22,7 +22,7 @@ namespace Calculation.Database
 		Common = 0,
 		NO = 0,
 		Template = 0,
-		Real = 0,
+		Real = 2,  // neither store: the links card adds the Virtual links to a Real object's
 		AllVersions = 0,
 		otActiveVersion = 0,
 		Virtual = 0,

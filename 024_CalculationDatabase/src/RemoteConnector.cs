@@ -957,9 +957,9 @@ namespace Calculation.Database
             if (LocalAccess)
                 return ExecuteWaitLocal<LinkList>(() => { return Local.LoadLinks(parentId, childId, chapter, typeId, objectType, date); });
             else if (chapter != null)
-                return ExecuteWait<LinkList>(() => { return server.LoadLinks(parentId, childId, chapter.PartId, chapter.ProductId, typeId, objectType, date, ConnectionGuid).Values as LinkList; }, 10 * 60 * 1000);
+                return ChildRows(ExecuteWait<LinkList>(() => { return server.LoadLinks(parentId, childId, chapter.PartId, chapter.ProductId, typeId, objectType, date, ConnectionGuid).Values as LinkList; }, 10 * 60 * 1000));
             else
-                return ExecuteWait<LinkList>(() => { return server.LoadLinks(parentId, childId, -1, Guid.Empty, typeId, objectType, date, ConnectionGuid).Values as LinkList; }, 10 * 60 * 1000);
+                return ChildRows(ExecuteWait<LinkList>(() => { return server.LoadLinks(parentId, childId, -1, Guid.Empty, typeId, objectType, date, ConnectionGuid).Values as LinkList; }, 10 * 60 * 1000));
         }
 
         public virtual LinkList LoadLinks(Query q, DateTime date)
@@ -968,8 +968,14 @@ namespace Calculation.Database
             q.Update();
             if (LocalAccess)
                 return ExecuteWaitLocal<LinkList>(() => { return Local.LoadLinks(q, date); });
-            LinkList links = ExecuteWait<LinkList>(() => { return server.LoadLinks(q, date, ConnectionGuid).Values as LinkList; }, 10 * 60 * 1000);
-            // the links' child rows come in the list's DataCache
+            return ChildRows(ExecuteWait<LinkList>(() => { return server.LoadLinks(q, date, ConnectionGuid).Values as LinkList; }, 10 * 60 * 1000));
+        }
+
+        /// <summary>
+        /// The links' child rows come in the list's DataCache.
+        /// </summary>
+        private static LinkList ChildRows(LinkList links)
+        {
             if (links != null && links.DataCache != null)
                 foreach (BaseLink link in links)
                 {

@@ -237,7 +237,8 @@ public class ClientTests
     }
 
     // "Создать связь" in the "Состав" tab of an order's card: the item made there, and the operation made in the item's
-    // card, belong to the order (their ParentObjId), by which the schedule reads the order's contents.
+    // card, belong to the order (their ParentObjId), by which the schedule reads the order's contents; the order's card
+    // opened again shows the item, which its maker holds taken for change, once.
     [Fact]
     public void ObjectsMadeInTheCompositionOfAnOrderBelongToIt()
     {
@@ -247,6 +248,11 @@ public class ClientTests
         Row izdelie = MadeInComposition(zakaz, "Izdelie");
         Assert.Equal(zakaz.Id, izdelie.ParentObjId);
         Assert.Equal(zakaz.Id, MadeInComposition(izdelie, "Oper").ParentObjId);
+
+        LinkGridTree tree = Composition(zakaz, out CardForm card);
+        var items = tree.Nodes.Cast<DevExpress.XtraTreeList.Nodes.TreeListNode>().Single(n => (tree.GetDataRecordByNode(n) as LinkTemplate)?.ChildChapter.Type == "Izdelie").Nodes;
+        Assert.Equal(izdelie.ObjectId, ((Link)tree.GetDataRecordByNode(Assert.Single(items.Cast<DevExpress.XtraTreeList.Nodes.TreeListNode>()))).ChildRow.ObjectId);
+        card.Close();
     }
 
     // The templates of the "Состав" tab of an order's card show their chapters' captions (a row without a caption can't

@@ -655,10 +655,18 @@ namespace CalculationServer
                 CreateParam(DbType.Guid, "@ProductId", productId),
                 CreateParam(DbType.DateTime, "@CreationTime", date)
             };
-            string field = IsCustom(chapter) && !LC.GetObjectLoadFields(chapter.IChapter as ICustomTableChapter).ProductId ? "ObjectId" : "ProductId";
-            List<DBObject> res = LoadObjects(field + " = @ProductId AND CreationTime <= @CreationTime AND Id > 0", parameters, typeof(ObjectBase), loadData, objectType, chapter, "CreationTime DESC");
+            var fields = IsCustom(chapter) ? LC.GetObjectLoadFields(chapter.IChapter as ICustomTableChapter) : new Calculation.Database.Service.ObjectLoadFields();
+            string field = fields.ProductId ? "ProductId" : "ObjectId";
+            // the user's own rows taken for change (Id below 0) stand for the checked-in ones, as QuerySelector reads them
+            string current = "Id > 0";
+            if (CurrentUser != null && fields.UserId)
+            {
+                current = "((UserId = @UserId AND Id < 0) OR (UserId <> @UserId AND Id > 0))";
+                parameters.Add(CreateParam(DbType.Int32, "@UserId", CurrentUser.Id));
+            }
+            List<DBObject> res = LoadObjects(field + " = @ProductId AND CreationTime <= @CreationTime AND " + current, parameters, typeof(ObjectBase), loadData, objectType, chapter, "CreationTime DESC");
             if (res.Count == 0)
-                res = LoadObjects(field + " = @ProductId AND Id > 0", parameters.GetRange(0, 1), typeof(ObjectBase), loadData, objectType, chapter, "CreationTime DESC");
+                res = LoadObjects(field + " = @ProductId AND " + current, parameters.FindAll(p => p.ParameterName != "@CreationTime"), typeof(ObjectBase), loadData, objectType, chapter, "CreationTime DESC");
             return res.Count > 0 ? res[0] as ObjectBase : null;
         }
 
@@ -954,7 +962,10 @@ namespace CalculationServer
 
         public virtual LinkList LoadLinks(int parentId, Guid childId, BaseChapter chapter, int typeId, ObjectType objectType, DateTime date)
         {
-            return LoadLinksInternal(parentId, childId, chapter, null, objectType, date);
+            LinkList res = LoadLinksInternal(parentId, childId, chapter, null, objectType, date);
+            // the card's "Состав" and Row.OwnLinks show the links' child rows
+            LoadChildRows(res, chapter != null ? chapter.PartId : -1, date, objectType);
+            return res;
         }
 
         public virtual LinkList LoadLinks(int parentId, BaseChapter chapter, Guid[] childChapters, int typeId, ObjectType objectType, DateTime date)
