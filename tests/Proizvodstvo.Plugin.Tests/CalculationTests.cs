@@ -36,6 +36,26 @@ public class CalculationTests
         return row;
     }
 
+    // A calendar the user holds taken for change, read again by its ObjectId (as "Открыть календарь" of a work place reads
+    // it), is the user's own copy, so a day made under it is accepted and kept by the check-in.
+    [Fact]
+    public void HeldCalendarReadByItsObjectIdIsTheUsersCopy()
+    {
+        fixture.OpenPart();
+        BaseChapter chapter = DataSchema.Instance.ActivePart.FindChapter(Service.GuidHelper.WorkCalendar);
+        Row row = (Row)chapter.CreateObject();
+        row["Name"] = "Календарь участка";
+        row.Create();
+        Assert.True(row.CheckOut());
+        Row held = (Row)DatabaseHelper.Connector.LoadObject(row.ObjectId, typeof(ObjectBase), true, chapter);
+        Assert.Equal(row.Id, held.Id);
+        Row day = (Row)DataSchema.Instance.ActivePart.FindChapter("CalendarItems").CreateObject();
+        day.ParentObject = held;
+        day.Create();
+        Assert.True(row.CheckIn(true));
+        Assert.Single(Query.CreateNormal("SELECT * FROM CalendarItems WHERE ParentObjId = ?", row.Id).LoadRows());
+    }
+
     // The command with its dialogs answered; the scheduler window it opens.
     private ShedullerGraphicForm Run(string command)
     {

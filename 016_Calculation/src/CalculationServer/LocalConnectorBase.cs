@@ -637,6 +637,14 @@ namespace CalculationServer
         {
             if (type != null && typeof(BaseLink).IsAssignableFrom(type))
                 return LoadLink(objectId, type, loadData, chapter, null);
+            // the user's own row taken for change (Id below 0) stands for the checked-in one, as the dated load reads it
+            var fields = IsCustom(chapter) ? LC.GetObjectLoadFields(chapter.IChapter as ICustomTableChapter) : new Calculation.Database.Service.ObjectLoadFields();
+            if (CurrentUser != null && fields.UserId && (type == null || !typeof(Part).IsAssignableFrom(type)))
+            {
+                List<DBObject> own = LoadObjects("ObjectId = @ObjectId AND UserId = @UserId AND Id < 0", new List<DbParameter> { CreateParam(DbType.Guid, "@ObjectId", objectId), CreateParam(DbType.Int32, "@UserId", CurrentUser.Id) }, type, loadData, objectType, chapter);
+                if (own.Count > 0)
+                    return own[0];
+            }
             return LoadObjectInternal(objectId, type, loadData, objectType, chapter, null);
         }
 
