@@ -37,7 +37,7 @@ namespace Calculation.Database
                 schemaRows = this.OwnLinks.FindChapterLinks("Status");
                 // A schema loaded alone (no content) gets its statuses through a cache of its own, which
                 // hands one copy of a status to every link that leads to it.
-                if (ContentObjectRow == null && schemaRows.Count > 0 && schemaRows[0].ChildRow == null)
+                if (ContentObjectRow == null && schemaRows.Count > 0)
                 {
                     ContentObjectRow cache = ContentObjectRow.CreateCache(this);
                     foreach (BaseLink link in schemaRows)
