@@ -361,6 +361,12 @@ namespace CalculationServer
             return ch != null && ch.IsCustom;
         }
 
+        // the columns a chapter's rows hold (none of the optional ones for a chapter that is not custom)
+        private Calculation.Database.Service.ObjectLoadFields LoadFields(BaseChapter chapter)
+        {
+            return IsCustom(chapter) ? LC.GetObjectLoadFields(chapter.IChapter as ICustomTableChapter) : new Calculation.Database.Service.ObjectLoadFields();
+        }
+
         /// <summary>
         /// Table that holds the links of a template.
         /// </summary>
@@ -638,7 +644,7 @@ namespace CalculationServer
             if (type != null && typeof(BaseLink).IsAssignableFrom(type))
                 return LoadLink(objectId, type, loadData, chapter, null);
             // the user's own row taken for change (Id below 0) stands for the checked-in one, as the dated load reads it
-            var fields = IsCustom(chapter) ? LC.GetObjectLoadFields(chapter.IChapter as ICustomTableChapter) : new Calculation.Database.Service.ObjectLoadFields();
+            var fields = LoadFields(chapter);
             if (CurrentUser != null && fields.UserId && (type == null || !typeof(Part).IsAssignableFrom(type)))
             {
                 List<DBObject> own = LoadObjects("ObjectId = @ObjectId AND UserId = @UserId AND Id < 0", new List<DbParameter> { CreateParam(DbType.Guid, "@ObjectId", objectId), CreateParam(DbType.Int32, "@UserId", CurrentUser.Id) }, type, loadData, objectType, chapter);
@@ -663,7 +669,7 @@ namespace CalculationServer
                 CreateParam(DbType.Guid, "@ProductId", productId),
                 CreateParam(DbType.DateTime, "@CreationTime", date)
             };
-            var fields = IsCustom(chapter) ? LC.GetObjectLoadFields(chapter.IChapter as ICustomTableChapter) : new Calculation.Database.Service.ObjectLoadFields();
+            var fields = LoadFields(chapter);
             string field = fields.ProductId ? "ProductId" : "ObjectId";
             // the user's own rows taken for change (Id below 0) stand for the checked-in ones, as QuerySelector reads them
             string current = "Id > 0";
@@ -699,7 +705,7 @@ namespace CalculationServer
         {
             List<DbParameter> parameters = new List<DbParameter>();
             StringBuilder where = new StringBuilder();
-            var fields = IsCustom(chapter) ? LC.GetObjectLoadFields(chapter.IChapter as ICustomTableChapter) : new Calculation.Database.Service.ObjectLoadFields();
+            var fields = LoadFields(chapter);
             if (mainProductId != Guid.Empty)
             {
                 where.Append("MainProductId = @MainProductId AND ");
