@@ -643,15 +643,16 @@ namespace CalculationServer
         {
             if (type != null && typeof(BaseLink).IsAssignableFrom(type))
                 return LoadLink(objectId, type, loadData, chapter, null);
-            // the user's own row taken for change (Id below 0) stands for the checked-in one, as the dated load reads it
-            var fields = LoadFields(chapter);
-            if (CurrentUser != null && fields.UserId && (type == null || !typeof(Part).IsAssignableFrom(type)))
+            List<DbParameter> parameters = new List<DbParameter> { CreateParam(DbType.Guid, "@ObjectId", objectId) };
+            string order = "Id DESC";
+            // the user's own row taken for change (Id below 0) comes first and stands for the checked-in one, as the dated load reads it
+            if (CurrentUser != null && LoadFields(chapter).UserId && (type == null || !typeof(Part).IsAssignableFrom(type)))
             {
-                List<DBObject> own = LoadObjects("ObjectId = @ObjectId AND UserId = @UserId AND Id < 0", new List<DbParameter> { CreateParam(DbType.Guid, "@ObjectId", objectId), CreateParam(DbType.Int32, "@UserId", CurrentUser.Id) }, type, loadData, objectType, chapter);
-                if (own.Count > 0)
-                    return own[0];
+                parameters.Add(CreateParam(DbType.Int32, "@UserId", CurrentUser.Id));
+                order = "CASE WHEN UserId = @UserId AND Id < 0 THEN 0 ELSE 1 END, Id DESC";
             }
-            return LoadObjectInternal(objectId, type, loadData, objectType, chapter, null);
+            List<DBObject> res = LoadObjects("ObjectId = @ObjectId", parameters, type, loadData, objectType, chapter, order);
+            return res.Count > 0 ? res[0] : null;
         }
 
         public virtual DBObject LoadObject(Guid objectId, Type type, bool loadData, BaseChapter chapter)
