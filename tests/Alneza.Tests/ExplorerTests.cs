@@ -222,15 +222,22 @@ public class ExplorerTests : ExplorerTestBase
         Assert.Equal("Слесарь", Load(row)["Profession"]);
     }
 
+    // The grid of the "Свойства" tab of a new element's card.
+    private IxsafenPropertyGrid PropertiesTab(string name, out CardForm card)
+    {
+        Add(name);
+        Run("MainContent_Card");
+        card = Application.OpenForms.OfType<CardForm>().Last();
+        card.Card.ShowView(typeof(ObjectPropsCardView));
+        return Assert.IsType<ObjectPropsCardView>(card.Card.SelectedView).pgProps;
+    }
+
     // "Настройка" of the "Свойства" tab lists the properties by the names the grid shows.
     [Fact]
     public void PropertyPickerListsDisplayNames()
     {
-        Add("Белов");
-        Run("MainContent_Card");
-        CardForm card = Application.OpenForms.OfType<CardForm>().Last();
-        card.Card.ShowView(typeof(ObjectPropsCardView));
-        IxsafenPropertyGrid grid = Assert.IsType<ObjectPropsCardView>(card.Card.SelectedView).pgProps;
+        CardForm card;
+        IxsafenPropertyGrid grid = PropertiesTab("Белов", out card);
         string[] names = null;
         Dialogs.Answer<Controls.Dialogs.SelectColumnDlg>(DialogResult.Cancel, d =>
         {
@@ -240,6 +247,31 @@ public class ExplorerTests : ExplorerTestBase
         Dialogs.Run(() => Dialogs.All(grid).OfType<ToolStrip>().SelectMany(s => s.Items.Cast<ToolStripItem>()).Single(i => i.ToolTipText == "Настройка").PerformClick());
         card.Close();
         Assert.Contains("Профессия", names);
+    }
+
+    // A property unticked in "Настройка" of the "Свойства" tab is no longer shown by the grid; ticked again, it is.
+    [Fact]
+    public void PropertyUntickedInThePickerIsHidden()
+    {
+        CardForm card;
+        IxsafenPropertyGrid grid = PropertiesTab("Жуков", out card);
+        Func<bool, string[]> pick = shown =>
+        {
+            Dialogs.Answer<Controls.Dialogs.SelectColumnDlg>(DialogResult.OK, d =>
+            {
+                CheckedListBox list = Dialogs.All(d).OfType<CheckedListBox>().Single();
+                list.SetItemChecked(list.Items.Cast<object>().Select(list.GetItemText).ToList().IndexOf("Профессия"), shown);
+            });
+            Dialogs.Run(() => Dialogs.All(grid).OfType<ToolStrip>().SelectMany(s => s.Items.Cast<ToolStripItem>()).Single(i => i.ToolTipText == "Настройка").PerformClick());
+            GridItem root = grid.SelectedGridItem;
+            while (root.Parent != null)
+                root = root.Parent;
+            return root.GridItems.Cast<GridItem>().SelectMany(c => c.GridItems.Cast<GridItem>()).Select(i => i.Label).ToArray();
+        };
+        string[] hidden = pick(false), shownAgain = pick(true);
+        card.Close();
+        Assert.DoesNotContain("Профессия", hidden);
+        Assert.Contains("Профессия", shownAgain);
     }
 
     // "История изменений" of an employee, whose table has neither ProductId nor VersionId.

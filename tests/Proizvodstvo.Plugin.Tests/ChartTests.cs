@@ -160,4 +160,24 @@ public class ChartTests
         Assert.All(first, v => Assert.IsType<DateTime>(v));
         Assert.Equal(new object[] { new DateTime(2026, 4, 1), new DateTime(2026, 4, 3) }, second);
     }
+
+    // "К дате" keeps its day under its own name: the period of "Открыть историю" typed before is shown again.
+    [Fact]
+    public void OpenHistoryKeepsItsPeriodAfterGoToDate()
+    {
+        fixture.OpenPart();
+        Dialogs.Answer<FormDialog>(DialogResult.Cancel, d =>
+        {
+            d.Row["DateFrom"] = new DateTime(2026, 5, 5);
+            d.Row["DateTo"] = new DateTime(2026, 5, 8);
+        });
+        Run(fixture, "POpenCustomChart");
+        OpenChart(fixture, null);
+        Dialogs.Answer<FormDialog>(DialogResult.Cancel, d => d.Row["Date"] = new DateTime(2026, 5, 23));
+        Run(fixture, "ShedullerGoDate");
+        object[] period = null;
+        Dialogs.Answer<FormDialog>(DialogResult.Cancel, d => period = new[] { d.Row["DateFrom"], d.Row["DateTo"] });
+        Run(fixture, "POpenCustomChart");
+        Assert.Equal(new object[] { new DateTime(2026, 5, 5), new DateTime(2026, 5, 8) }, period);
+    }
 }

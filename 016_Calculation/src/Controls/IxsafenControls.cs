@@ -678,11 +678,12 @@ namespace Calculation.Controls
             // listed, including ones hidden by the filter; this flag turns the hiding off.
             if (activatingProps) return;
             Property prop = e.Property;
+            // A row's template descriptors give only the property's name.
+            if (Filter.InVisibleFields.Contains(prop != null ? prop.Name : e.PropertyName))
+                e.Show = false;
             if (prop == null) return;
             // Each check below can only hide a property, never show it again, so the order of the
             // checks does not matter.
-            if (Filter.InVisibleFields.Contains(prop.Name))
-                e.Show = false;
             if (prop.PropertyTemplate != null && !prop.PropertyTemplate.Browsable)
                 e.Show = false;
 

@@ -423,6 +423,8 @@ namespace Calculation.Controls.FormsDesigner.Controls
             set
             {
                 dataFormName = value;
+                if (userControl != null)
+                    userControl.DataFormName = value;
             }
         }
         #endregion
