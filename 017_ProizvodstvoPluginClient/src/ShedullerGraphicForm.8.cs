@@ -113,22 +113,20 @@ namespace Proizvodstvo.Plugin.Client
                                 rabMesto = (p.Tag as PRabMesto).Row;
                             }
 
-                            // Only created plans are added to updaterow, so a second header in a
-                            // department that already got a plan is skipped. A department whose
-                            // first plan came out empty can still be tried again by a later
-                            // header.
-                            if (updaterow.Find(x => ReferenceEquals(x, podrazd)) != null)
+                            // A department whose plan was created is kept in updaterow, so a second
+                            // header of it is skipped. A department whose first plan came out empty
+                            // can still be tried again by a later header.
+                            if (rabMesto == null && updaterow.Find(x => x.ObjectId == podrazd.ObjectId) != null)
                             {
 	                            continue;
                             }
 
                             // A group is made only when more than one header is selected, and only
-                            // once per run. Its name uses rabMesto.Caption, which is null when the
-                            // first plan is department-level.
+                            // once per run, named after the first plan's workplace or department.
                             if (planes.Count > 1 && gr == null)
                             {
                                 gr = Part.GetChapter("DocDayPlaneGroup").CreateObject() as Row;
-                                gr.Name = string.Format("{0} - {1} - {2}", rabMesto.Caption, dialog.Row.Start, dialog.Row.End);
+                                gr.Name = string.Format("{0} - {1} - {2}", (rabMesto ?? podrazd).Caption, dialog.Row.Start, dialog.Row.End);
                                 gr.Create(true);
                                 gr.CheckIn(false);
 
@@ -172,7 +170,7 @@ namespace Proizvodstvo.Plugin.Client
                             else
                             {
                                 // Marks this department as done for the rest of the loop.
-                                updaterow.Add(doc);
+                                updaterow.Add(rabMesto == null ? podrazd : doc);
                                 DCForm.BeforeSave(doc);
                                 API.PrintOutputDebug("doc.ChildRows.Count" + doc.ChildRows.Count.ToString());
 

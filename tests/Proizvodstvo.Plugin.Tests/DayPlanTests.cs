@@ -114,6 +114,35 @@ public class DayPlanTests : IDisposable
         Assert.Empty(Query.CreateNormal("SELECT * FROM DocDayPlane WHERE RabMesto = ?", rows[1].ObjectId).LoadRows());
     }
 
+    // With the option on, "Сформировать сменное задание" on two work places of a section that asks for it and on one of a
+    // section that does not makes one task of the section and one of the work place, in one group.
+    [Fact]
+    public void ShiftTasksOfASectionAndAWorkPlaceByTheOption()
+    {
+        fixture.OpenPart();
+        Row[] first = Placed("З-360"), second = Placed("З-370"), third = Placed("З-380");
+        first[2]["CreateDocDayPlane"] = true;
+        first[2].Save(false);
+        second[1]["Uchastok"] = first[2];
+        second[1].Save(false);
+        ProizvodstvoPlugin.Instance.Options.CreateDocDayPlane = true;
+        try
+        {
+            RunOnHeader("ShedullerAddPlanes", first[1], second[1], third[1]);
+        }
+        finally
+        {
+            ProizvodstvoPlugin.Instance.Options.CreateDocDayPlane = false;
+        }
+        Row doc = (Row)Assert.Single(Query.CreateNormal("SELECT * FROM DocDayPlane WHERE Podrazd = ?", first[2].ObjectId).LoadRows());
+        Assert.Equal(2, Query.CreateNormal("SELECT * FROM DocDayPlane_Row WHERE ParentObjId = ?", doc.Id).LoadRows().Count);
+        HasTheOperation("DocDayPlane", "RabMesto", third[1], third[0]);
+        Row group = (Row)Assert.Single(Query.CreateNormal("SELECT * FROM DocDayPlaneGroup WHERE ObjectId = ?", doc.GetLinkValue("DocDayPlaneGroup")).LoadRows());
+        Assert.Equal(2, Query.CreateNormal("SELECT * FROM DocDayPlane WHERE DocDayPlaneGroup = ?", group.ObjectId).LoadRows().Count);
+        // the group goes, as ShiftTasksOfTwoWorkPlacesInAGroup counts the groups
+        group.Delete();
+    }
+
     // "Сформировать задание участка" on a section.
     [Fact]
     public void TaskOfASection()
