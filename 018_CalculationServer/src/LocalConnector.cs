@@ -2654,7 +2654,9 @@ namespace CalculationServer
                     commandDelete.Parameters.Add(CreateParam(DbType.Int32, "@Id", id));
                     commandDelete.ExecuteNonQuery1();
                     #endregion
-                    SetUserId(newId, CurrentUser.Id, TableName, Connection);
+                    // a child row of a chapter edited in the base has no UserId column: its parent's copy holds it
+                    if (!isCustom || LC.GetObjectLoadFields(obj.Chapter.IChapter as ICustomTableChapter).UserId)
+                        SetUserId(newId, CurrentUser.Id, TableName, Connection);
 
                     oldDbObj.UserId = CurrentUser.Id;
                     oldDbObj.Id = id;

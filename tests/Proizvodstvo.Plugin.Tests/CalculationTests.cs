@@ -56,6 +56,28 @@ public class CalculationTests
         Assert.Single(Query.CreateNormal("SELECT * FROM CalendarItems WHERE ParentObjId = ?", row.Id).LoadRows());
     }
 
+    // A calendar with a day is taken for change again and checked in, three times over: its day, of a chapter edited in
+    // the base, is copied with it.
+    [Fact]
+    public void CalendarWithDaysIsTakenForChangeAgain()
+    {
+        fixture.OpenPart();
+        Row row = (Row)DataSchema.Instance.ActivePart.FindChapter(Service.GuidHelper.WorkCalendar).CreateObject();
+        row["Name"] = "Календарь цеха";
+        row.Create();
+        Assert.True(row.CheckOut());
+        Row day = (Row)DataSchema.Instance.ActivePart.FindChapter("CalendarItems").CreateObject();
+        day.ParentObject = row;
+        day.Create();
+        Assert.True(row.CheckIn(true));
+        for (int i = 0; i < 3; i++)
+        {
+            Assert.True(row.CheckOut());
+            Assert.True(row.CheckIn(true));
+        }
+        Assert.Single(Query.CreateNormal("SELECT * FROM CalendarItems WHERE ParentObjId = ?", row.Id).LoadRows());
+    }
+
     // The command with its dialogs answered; the scheduler window it opens.
     private ShedullerGraphicForm Run(string command)
     {
