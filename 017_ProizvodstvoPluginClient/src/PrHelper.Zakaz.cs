@@ -57,6 +57,8 @@ namespace Proizvodstvo.Plugin.Client
 						partia.AddLink(clone);
 					}
 			}
+			// the batches' operations numbered (LevelOper), by which the schedule makes each wait for the one before it
+			zakaz.SetLevel();
 			if (ShowMessages)
 				IxsafenMessage.ShowInformation("Заказ " + zakaz.BaseRow.Caption + " сформирован");
 		}

@@ -605,6 +605,8 @@ namespace Proizvodstvo.Plugin.Client
             res.TimeStart = item.TimeStart;
             res.TimeEnd = item.TimeEnd;
             res.Kolvo = item.Kolvo;
+            // the pieces the next operation of the batch waits for (AddCompletedCount)
+            res.KolvoForUse = item.Kolvo;
             res.OperTimeType = (int)item.ItemType;
             res.RabMesto = item.RabMesto.Row;
             res.TPz = oper.GetTPz(item.RabMesto);

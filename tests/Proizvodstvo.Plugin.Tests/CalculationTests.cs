@@ -128,6 +128,44 @@ public class CalculationTests
         Assert.Equal(2, (int)time.Kolvo);
     }
 
+    // A new order (the Приоритет a new row gets) formed by "Сформировать заказы": the copies of its item's operations 10 and
+    // 20 on two work places are placed, the second after the first's pieces.
+    [Fact]
+    public void SheduleOfANewFormedOrderPlacesTheSecondOperationAfterTheFirst()
+    {
+        Part part = fixture.OpenPart();
+        Row zakaz = SheduleTests.Create("Zakaz", null, "Nomer", "З-340", "Name", "Новый заказ", "Active", true);
+        Row product = SheduleTests.Create("Product", zakaz, "Name", "Рама");
+        Row izdelie = SheduleTests.Create("Izdelie", zakaz, "Code", "И-340", "Kolvo", 2);
+        SheduleTests.Link(zakaz, product);
+        SheduleTests.Link(product, izdelie);
+        Row type = SheduleTests.Create("OperType", null, "Name", "Mech", "Type", 1);
+        var techs = new List<Row>();
+        foreach (string nomer in new[] { "10", "20" })
+        {
+            Row rabMesto = SheduleTests.Create("RabMesto", null, "Name", "Станок " + nomer, "Active", true, "CanPlan", true, "WorkCoef", 1.0, "Calendar", Shift());
+            Row tech = SheduleTests.Create("Oper", zakaz, "Name", "Операция " + nomer, "NomerOper", nomer, "Izdelie", izdelie, "UseOper", true, "OperType", type);
+            SheduleTests.Link(izdelie, tech);
+            SheduleTests.Link(tech, SheduleTests.Create("RabMestoNorma", zakaz, "RabMesto", rabMesto, "TSh", 30.0, "UseNorma", true));
+            techs.Add(tech);
+        }
+        Assert.NotNull(fixture.FormOrder(part, zakaz));
+
+        try
+        {
+            Assert.NotNull(Shedule(Monday));
+
+            ShedulerData data = ProizvodstvoHandler.Instance.GetActiveData(true);
+            var times = techs.Select(t => Times(data, (Row)Query.CreateNormal("SELECT * FROM Oper WHERE ParentOper = ?", t.ObjectId).LoadRows().First)).ToList();
+            Assert.NotEmpty(times[0]);
+            Assert.True(times[1].Min(t => (DateTime)t.TimeStart) >= times[0].Max(t => (DateTime)t.TimeEnd));
+        }
+        finally
+        {
+            zakaz.Delete();
+        }
+    }
+
     // An order whose item no product of it names has no main item: its schedule closes it though its operation is not
     // made yet, the part not using the store (coefficient UseSklad), through the script of the order chapter (CloseZakaz).
     [Fact]
