@@ -52,23 +52,12 @@ public class OrderEditorTests
         fixture.Form.Show();
         try
         {
-            var content = (ContentForm)fixture.Form.GetApplication(typeof(ContentForm));
-            content.SelectedChapter = part.FindChapter("Zakaz");
-            content.ReloadGrid(zakaz.ObjectId);
-            Dialogs.Run(() => content.Execute(fixture.Form.FindCommand("MainContent_Edit")));
-            PEditorForm form = ServiceManager.Instance.AllDocumentWindows.OfType<PEditorForm>().Last();
+            PEditorForm form = OpenEditor(part, zakaz);
             Assert.Equal("Редактор заказа: Заказ 1", form.Text);
-            fixture.Form.dockManager.ActivePanel = form.DockPanel;
             PropertyGrid grid = Dialogs.All(form).OfType<PropertyGrid>().Single(g => g.SelectedObject is Row);
             TypeDescriptor.GetProperties(grid.SelectedObject)["Nomer"].SetValue(grid.SelectedObject, "Р-2");
 
-            Card card = Dialogs.All(form).OfType<Card>().Single();
-            card.ShowView(typeof(LinksCardView));
-            var view = (LinksCardView)card.SelectedView;
-            LinkGridTree tree = Dialogs.All(view).OfType<LinkGridTree>().Single();
-            tree.FocusedNode = tree.Nodes.Cast<TreeListNode>().Single(n => (tree.GetDataRecordByNode(n) as LinkTemplate)?.ChildChapter.Type == "Izdelie");
-            Dialogs.Answer<RowDialog>(DialogResult.OK, d => made = ((Row)d.CurrentRow).ObjectId);
-            Dialogs.Run(() => view.Execute(view.Manager.FindCommand("Links_New")));
+            made = ((Row)MadeInComposition(Dialogs.All(form).OfType<Card>().Single(), "Izdelie").ChildRow).ObjectId;
 
             Command save = fixture.Form.FindCommand("Save");
             Assert.True(save.Enabled);
@@ -84,5 +73,66 @@ public class OrderEditorTests
         Assert.Equal("Р-2", saved["Nomer"]);
         Assert.Equal(made, ((Link)Assert.Single(saved.OwnLinks.FindChapterLinks("Izdelie"))).ChildRowId);
         Assert.NotNull(Query.CreateNormal("SELECT * FROM Izdelie WHERE ObjectId = ?", made).LoadRows().First);
+    }
+
+    // "Свойства объекта" on a product just made in the editor's "Состав" opens the card of that new row itself, before
+    // saving: an item made in the card's own "Состав" is saved with the order by the editor's "Сохранить".
+    [Fact]
+    public void CardOfARowMadeInTheEditorOpensBeforeSaving()
+    {
+        Part part = fixture.OpenPart();
+        Row zakaz = SheduleTests.Create("Zakaz", null, "Nomer", "Р-3", "Name", "Заказ 3");
+
+        Row product;
+        Link item;
+        fixture.Form.Show();
+        try
+        {
+            PEditorForm form = OpenEditor(part, zakaz);
+            Card card = Dialogs.All(form).OfType<Card>().Single();
+            product = (Row)MadeInComposition(card, "Izdelie").ChildRow;
+            var view = (LinksCardView)card.SelectedView;
+            Dialogs.Run(() => view.Execute(view.Manager.FindCommand("LinkOpenCard")));
+            CardForm productCard = Application.OpenForms.OfType<CardForm>().Last();
+            Assert.Same(product, productCard.CurrentObject);
+            item = MadeInComposition(productCard.Card, "Izdelie");
+            productCard.Close();
+
+            Dialogs.Run(() => fixture.Form.Execute(fixture.Form.FindCommand("Save")));
+            form.Close();
+        }
+        finally
+        {
+            fixture.Form.Hide();
+        }
+
+        Row saved = (Row)Query.CreateNormal("SELECT * FROM Izdelie WHERE ObjectId = ?", product.ObjectId).LoadRows().First;
+        Assert.Equal(item.ChildRowId, ((Link)Assert.Single(saved.OwnLinks.FindChapterLinks("Izdelie"))).ChildRowId);
+    }
+
+    // The order opened by "Редактировать" of the explorer's "Заказы" in the order editor, its window entered.
+    private PEditorForm OpenEditor(Part part, Row zakaz)
+    {
+        var content = (ContentForm)fixture.Form.GetApplication(typeof(ContentForm));
+        content.SelectedChapter = part.FindChapter("Zakaz");
+        content.ReloadGrid(zakaz.ObjectId);
+        Dialogs.Run(() => content.Execute(fixture.Form.FindCommand("MainContent_Edit")));
+        PEditorForm form = ServiceManager.Instance.AllDocumentWindows.OfType<PEditorForm>().Last();
+        fixture.Form.dockManager.ActivePanel = form.DockPanel;
+        return form;
+    }
+
+    // The link that "Создать связь" makes under the chapter's template in the "Состав" tab of the card, left selected.
+    private static Link MadeInComposition(Card card, string chapter)
+    {
+        card.ShowView(typeof(LinksCardView));
+        var view = (LinksCardView)card.SelectedView;
+        LinkGridTree tree = Dialogs.All(view).OfType<LinkGridTree>().Single();
+        tree.FocusedNode = tree.Nodes.Cast<TreeListNode>().Single(n => (tree.GetDataRecordByNode(n) as LinkTemplate)?.ChildChapter.Type == chapter);
+        Row made = null;
+        Dialogs.Answer<RowDialog>(DialogResult.OK, d => made = (Row)d.CurrentRow);
+        Dialogs.Run(() => view.Execute(view.Manager.FindCommand("Links_New")));
+        tree.SelectedLink = ((Row)view.Objects[0]).OwnLinks.FindChapterLinks(chapter).Cast<Link>().Single(l => l.ChildRow == made);
+        return tree.SelectedLink;
     }
 }

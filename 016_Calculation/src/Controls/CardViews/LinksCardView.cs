@@ -908,6 +908,8 @@ namespace Calculation.Controls.CardViews
         case "LinkOpenCard":
           Link link2 = linkGridTree.SelectedLink;
           CardForm fr = new CardForm();
+          // A new object has no stored copy yet, so its cached instance must be shown.
+          fr.UseCachedObject = link2.ChildRow.IsNew;
           fr.CurrentObject = link2.ChildRow;
           fr.Show();
           return true;
