@@ -56,7 +56,8 @@ namespace Calculation.Database
 		BLOCKED = 16384,
 		PSheduleReadOnly = 16384,
 		Temp = 32768,
-		TempObject = 32768,
+		// a time the schedule calculation made, stored when the schedule is saved (not Temp, which Save skips)
+		TempObject = 134217728,
 		DocumentModified = 65536,
 		ToUpdate = 131072,
 		NeedBreak = 131072,

@@ -143,6 +143,29 @@ public class CalculationTests
         Assert.Equal(3, zakaz["ZakazStatus"]);
     }
 
+    // "Сохранить" on the calculated window stores the operation's time (made as a temporary row) with its link, and
+    // "Открыть график" shows it again.
+    [Fact]
+    public void SaveOfTheCalculatedWindowKeepsTheTimesForOpenChart()
+    {
+        fixture.OpenPart();
+        Row[] rows = SheduleTests.Order("З-315");
+        try
+        {
+            Shedule(Monday);
+            ChartTests.Run(fixture, "Save");
+
+            ChartTests.OpenChart(fixture, "POpenChart");
+            dynamic time = Assert.Single(Times(ProizvodstvoHandler.Instance.GetActiveData(true), rows[4]));
+            Assert.Equal(Monday.AddHours(8), (DateTime)time.TimeStart);
+            Assert.Single(Query.CreateNormal("SELECT * FROM OperTime WHERE ObjectId = ?", ((Row)time.Row).ObjectId).LoadRows());
+        }
+        finally
+        {
+            rows[0].Delete();
+        }
+    }
+
     // "Перерасчет расписания" on the open window places the operation again from the new start date of the master dialog,
     // in the window that replaces it.
     [Fact]
