@@ -83,31 +83,31 @@ public class OrderEditorTests
         Part part = fixture.OpenPart();
         Row zakaz = SheduleTests.Create("Zakaz", null, "Nomer", "Р-3", "Name", "Заказ 3");
 
-        Row product;
-        Link item;
         fixture.Form.Show();
         try
         {
             PEditorForm form = OpenEditor(part, zakaz);
             Card card = Dialogs.All(form).OfType<Card>().Single();
-            product = (Row)MadeInComposition(card, "Izdelie").ChildRow;
+            Row product = (Row)MadeInComposition(card, "Izdelie").ChildRow;
             var view = (LinksCardView)card.SelectedView;
             Dialogs.Run(() => view.Execute(view.Manager.FindCommand("LinkOpenCard")));
             CardForm productCard = Application.OpenForms.OfType<CardForm>().Last();
             Assert.Same(product, productCard.CurrentObject);
-            item = MadeInComposition(productCard.Card, "Izdelie");
+            Link item = MadeInComposition(productCard.Card, "Izdelie");
             productCard.Close();
 
             Dialogs.Run(() => fixture.Form.Execute(fixture.Form.FindCommand("Save")));
             form.Close();
+
+            Row saved = (Row)Query.CreateNormal("SELECT * FROM Izdelie WHERE ObjectId = ?", product.ObjectId).LoadRows().First;
+            Assert.Equal(item.ChildRowId, ((Link)Assert.Single(saved.OwnLinks.FindChapterLinks("Izdelie"))).ChildRowId);
         }
         finally
         {
             fixture.Form.Hide();
+            // the order goes, as the unlicensed server keeps ten at most
+            zakaz.Delete();
         }
-
-        Row saved = (Row)Query.CreateNormal("SELECT * FROM Izdelie WHERE ObjectId = ?", product.ObjectId).LoadRows().First;
-        Assert.Equal(item.ChildRowId, ((Link)Assert.Single(saved.OwnLinks.FindChapterLinks("Izdelie"))).ChildRowId);
     }
 
     // The order opened by "Редактировать" of the explorer's "Заказы" in the order editor, its window entered.
