@@ -560,7 +560,9 @@ namespace Calculation.Database
                         // calendars.
                         if (calendars.Count > 20) ClearCache();
                     }
-                    if (calendars.ContainsKey(row.ObjectId))
+                    // A calendar cached for another row of the object (the stored one, read before the user took
+                    // it for change) is read again for the row given, so its days are saved under that row.
+                    if (calendars.ContainsKey(row.ObjectId) && calendars[row.ObjectId].ParentRow.Id == row.Id)
                     {
                         // A cached calendar leaves edit mode before it is reused.
                         calendars[row.ObjectId].EditMode = false;

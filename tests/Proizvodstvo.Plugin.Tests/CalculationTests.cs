@@ -78,6 +78,26 @@ public class CalculationTests
         Assert.Single(Query.CreateNormal("SELECT * FROM CalendarItems WHERE ParentObjId = ?", row.Id).LoadRows());
     }
 
+    // A calendar the chart has read by its work place, then taken for change and edited in its editor ("Редактировать"):
+    // the day ticked "Выходной" is saved under the copy taken and kept by the check-in.
+    [Fact]
+    public void CalendarReadByTheChartIsEditedWithItsDays()
+    {
+        fixture.OpenPart();
+        Row row = Shift();
+        // read first by the chart, as in a client started after the calendar was made
+        WorkCalendar.ClearCache();
+        WorkCalendar.LoadObjectWorkCalendar(SheduleTests.Create("RabMesto", null, "Name", "Станок К-1", "Calendar", row));
+        Assert.True(row.CheckOut());
+        Calculation.Editors.EditorHelper.Instance.GetEditor(row.GetType(), row).Edit(row);
+        WorkCalendarEditorForm editor = ServiceManager.Instance.AllDocumentWindows.OfType<WorkCalendarEditorForm>().Last();
+        Dialogs.All(editor).OfType<DevExpress.XtraEditors.CheckEdit>().Single(c => c.Name == "cbHoliday").Checked = true;
+        editor.Save();
+        editor.Close();
+        Assert.True(row.CheckIn(true));
+        Assert.Single(Query.CreateNormal("SELECT * FROM CalendarItems WHERE ParentObjId = ?", row.Id).LoadRows());
+    }
+
     // The command with its dialogs answered; the scheduler window it opens.
     private ShedullerGraphicForm Run(string command)
     {
