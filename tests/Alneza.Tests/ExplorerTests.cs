@@ -249,29 +249,52 @@ public class ExplorerTests : ExplorerTestBase
         Assert.Contains("Профессия", names);
     }
 
+    // The groups and properties the grid shows.
+    private static string[] Labels(IxsafenPropertyGrid grid)
+    {
+        GridItem root = grid.SelectedGridItem;
+        while (root.Parent != null)
+            root = root.Parent;
+        return root.GridItems.Cast<GridItem>().SelectMany(c => new[] { c }.Concat(c.GridItems.Cast<GridItem>())).Select(i => i.Label).ToArray();
+    }
+
+    // Ticks or unticks "Профессия" in "Настройка" of the "Свойства" tab.
+    private static string[] Pick(IxsafenPropertyGrid grid, bool shown)
+    {
+        Dialogs.Answer<Controls.Dialogs.SelectColumnDlg>(DialogResult.OK, d =>
+        {
+            CheckedListBox list = Dialogs.All(d).OfType<CheckedListBox>().Single();
+            list.SetItemChecked(list.Items.Cast<object>().Select(list.GetItemText).ToList().IndexOf("Профессия"), shown);
+        });
+        Dialogs.Run(() => Dialogs.All(grid).OfType<ToolStrip>().SelectMany(s => s.Items.Cast<ToolStripItem>()).Single(i => i.ToolTipText == "Настройка").PerformClick());
+        return Labels(grid);
+    }
+
     // A property unticked in "Настройка" of the "Свойства" tab is no longer shown by the grid; ticked again, it is.
     [Fact]
     public void PropertyUntickedInThePickerIsHidden()
     {
         CardForm card;
         IxsafenPropertyGrid grid = PropertiesTab("Жуков", out card);
-        Func<bool, string[]> pick = shown =>
-        {
-            Dialogs.Answer<Controls.Dialogs.SelectColumnDlg>(DialogResult.OK, d =>
-            {
-                CheckedListBox list = Dialogs.All(d).OfType<CheckedListBox>().Single();
-                list.SetItemChecked(list.Items.Cast<object>().Select(list.GetItemText).ToList().IndexOf("Профессия"), shown);
-            });
-            Dialogs.Run(() => Dialogs.All(grid).OfType<ToolStrip>().SelectMany(s => s.Items.Cast<ToolStripItem>()).Single(i => i.ToolTipText == "Настройка").PerformClick());
-            GridItem root = grid.SelectedGridItem;
-            while (root.Parent != null)
-                root = root.Parent;
-            return root.GridItems.Cast<GridItem>().SelectMany(c => c.GridItems.Cast<GridItem>()).Select(i => i.Label).ToArray();
-        };
-        string[] hidden = pick(false), shownAgain = pick(true);
+        string[] hidden = Pick(grid, false), shownAgain = Pick(grid, true);
         card.Close();
         Assert.DoesNotContain("Профессия", hidden);
         Assert.Contains("Профессия", shownAgain);
+    }
+
+    // "Применить" shows the reloaded row filtered as the card opened it: no "Misc" group, the unticked property hidden.
+    [Fact]
+    public void PropertyUntickedInThePickerStaysHiddenAfterApply()
+    {
+        CardForm card;
+        IxsafenPropertyGrid grid = PropertiesTab("Егоров", out card);
+        Pick(grid, false);
+        Dialogs.Run(() => Dialogs.All(grid).OfType<ToolStrip>().SelectMany(s => s.Items.Cast<ToolStripItem>()).Single(i => i.Text == "Применить").PerformClick());
+        string[] labels = Labels(grid);
+        Pick(grid, true);
+        card.Close();
+        Assert.DoesNotContain("Профессия", labels);
+        Assert.DoesNotContain("Misc", labels);
     }
 
     // "История изменений" of an employee, whose table has neither ProductId nor VersionId.

@@ -634,6 +634,9 @@ namespace Calculation.Controls
                 candidate.ShowProperty -= new ShowProperty_EventHandler(prop_ShowProperty);
             }
             base.OnSelectedObjectsChanged(e);
+            // Mono's setter reads the rows before raising this event (.NET raises it first), so a
+            // newly selected object was read without prop_ShowProperty: it is read again below.
+            bool reread = selectedObject != SelectedObject && Type.GetType("Mono.Runtime") != null;
             selectedObject = SelectedObject;
 
             candidate = selectedObject as IVisualProperties;
@@ -660,6 +663,8 @@ namespace Calculation.Controls
 
             FilterProperties();
             RefreshButtons();
+            if (reread && selectedObject is IVisualProperties)
+                Refresh();
         }
 
         /// <summary>
