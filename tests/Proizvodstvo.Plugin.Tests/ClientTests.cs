@@ -267,6 +267,25 @@ public class ClientTests
         card.Close();
     }
 
+    // A left click on a link's row in the "Состав" tab of an item's card, beside its caption, selects the link, as
+    // "Удалить связь" and "Свойства объекта" need.
+    [Fact]
+    public void LeftClickOnALinkRowOfTheCompositionSelectsIt()
+    {
+        fixture.OpenPart();
+        Row izdelie = SheduleTests.Create("Izdelie", null, "Name", "P1");
+        Row made = MadeInComposition(izdelie, "Izdelie");
+        LinkGridTree tree = Composition(izdelie, out CardForm card);
+        TreeView view = tree.Controls.OfType<TreeView>().Single();
+        view.ExpandAll();
+        TreeNode row = view.Nodes.Cast<TreeNode>().SelectMany(n => n.Nodes.Cast<TreeNode>()).Single();
+        var click = new MouseEventArgs(MouseButtons.Left, 1, view.ClientSize.Width - 20, row.Bounds.Y + row.Bounds.Height / 2, 0);
+        typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view, new object[] { click });
+        typeof(Control).GetMethod("OnMouseUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view, new object[] { click });
+        Assert.Equal(made.ObjectId, tree.SelectedLink?.ChildRow.ObjectId);
+        card.Close();
+    }
+
     // The row that "Создать связь" makes under the chapter's template in the "Состав" tab of the row's card, as saved.
     private static Row MadeInComposition(Row row, string chapter)
     {

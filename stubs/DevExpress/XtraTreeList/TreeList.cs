@@ -41,6 +41,8 @@ namespace DevExpress.XtraTreeList
         {
             view.Dock = DockStyle.Fill;
             view.HideSelection = false;
+            // a left click anywhere on a row selects it, as on the tree list's cells (not only on the node's text)
+            view.FullRowSelect = true;
             view.AfterSelect += View_AfterSelect;
             view.BeforeExpand += View_BeforeExpand;
             view.AfterExpand += (s, e) => View_AfterChangeExpanded(e.Node, AfterExpand);
