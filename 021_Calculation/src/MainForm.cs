@@ -36,8 +36,9 @@ namespace Calculation
 
 			CreateCommands();
 			dockManager.ClosedPanel += new DockPanelEventHandler(dockManager_ClosedPanel);
-			// The edit commands act on the active window, so their state follows it.
+			// The edit commands act on the active window (the panel entered, else the active document), so their state follows it.
 			dockManager.ActivePanelChanged += delegate { UpdateStatus(); };
+			documentManager.DocumentActivate += delegate { UpdateStatus(); };
 		}
 
 		/// <summary>

@@ -226,6 +226,31 @@ public class CalculationTests
         }
     }
 
+    // The explorer entered before "Расчет расписания", the main window's "Правка -> Сохранить" saves the calculated window
+    // its document shows (its title loses "*"); the window closed, "Расчет расписания" is offered again.
+    [Fact]
+    public void SaveOfTheMainMenuReachesTheCalculatedWindowAndItsCloseOffersTheCalculationAgain()
+    {
+        fixture.OpenPart();
+        Row[] rows = SheduleTests.Order("З-345");
+        try
+        {
+            fixture.Form.dockManager.ActivePanel = fixture.Form.GetApplication(typeof(Calculation.Forms.ContentForm)).DockPanel;
+            ShedullerGraphicForm chart = Shedule(Monday);
+            Command save = fixture.Form.FindCommand("Save");
+            Assert.True(save.Enabled);
+            Dialogs.Run(() => fixture.Form.Execute(save));
+            Assert.False(chart.Text.EndsWith("*"), chart.Text);
+
+            Dialogs.Run(() => chart.Close());
+            Assert.True(fixture.Form.FindCommand("PShedule").Visible);
+        }
+        finally
+        {
+            rows[0].Delete();
+        }
+    }
+
     // "Перерасчет расписания" on the open window places the operation again from the new start date of the master dialog,
     // in the window that replaces it.
     [Fact]

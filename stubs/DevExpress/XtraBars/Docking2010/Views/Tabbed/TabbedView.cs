@@ -97,6 +97,9 @@ namespace DevExpress.XtraBars.Docking2010.Views.Tabbed
         {
             if (document == null || ActiveDocument == document) return;
             ActiveDocument = document;
+            // a document activated deactivates the dock panel entered before
+            DockManager dockManager = (document.Control as DockPanel)?.DockManager;
+            if (dockManager != null) dockManager.ActivePanel = null;
             Manager.RaiseDocumentActivate(document);
         }
     }
