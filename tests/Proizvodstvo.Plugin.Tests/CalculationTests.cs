@@ -247,7 +247,7 @@ public class CalculationTests
     }
 
     // The explorer entered before "Расчет расписания", the main window's "Правка -> Сохранить" saves the calculated window
-    // its document shows (its title loses "*"); the window closed, "Расчет расписания" is offered again.
+    // its document shows (its tab loses "*"); the window closed, "Расчет расписания" is offered again.
     [Fact]
     public void SaveOfTheMainMenuReachesTheCalculatedWindowAndItsCloseOffersTheCalculationAgain()
     {
@@ -260,7 +260,7 @@ public class CalculationTests
             Command save = fixture.Form.FindCommand("Save");
             Assert.True(save.Enabled);
             Dialogs.Run(() => fixture.Form.Execute(save));
-            Assert.False(chart.Text.EndsWith("*"), chart.Text);
+            Assert.False(chart.DockPanel.Parent.Text.EndsWith("*"), chart.DockPanel.Parent.Text);
 
             Dialogs.Run(() => chart.Close());
             Assert.True(fixture.Form.FindCommand("PShedule").Visible);

@@ -84,6 +84,7 @@ namespace DevExpress.XtraBars.Docking
             {
                 header.Text = value;
                 if (floatForm != null) floatForm.Text = value;
+                OnTextChanged(EventArgs.Empty);
             }
         }
 

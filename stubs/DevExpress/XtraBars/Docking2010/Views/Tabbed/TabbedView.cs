@@ -33,7 +33,12 @@ namespace DevExpress.XtraBars.Docking2010.Views.Tabbed
             if (tabs != null && tabs.SelectedTab == d.Page && tabs.TabCount > 1)
                 tabs.SelectedIndex = tabs.SelectedIndex > 0 ? tabs.SelectedIndex - 1 : 1;
             tabs?.TabPages.Remove(d.Page);
-            if (ActiveDocument == d) ActiveDocument = null;
+            if (ActiveDocument == d)
+            {
+                // the tab shown instead is activated also where the TabControl raised no SelectedIndexChanged (no handle yet)
+                ActiveDocument = null;
+                Activate(tabs?.SelectedTab?.Tag as Document);
+            }
             if (tabs != null && tabs.TabPages.Count == 0) tabs.Visible = false;
         }
 
