@@ -286,6 +286,39 @@ public class ClientTests
         card.Close();
     }
 
+    // An Integer property typed alone into the "Свойства" tab of an order's card shows "Применить", which saves it.
+    [Fact]
+    public void IntegerTypedAloneOnThePropertiesTabIsApplied()
+    {
+        fixture.OpenPart();
+        Row zakaz = SheduleTests.Create("Zakaz", null, "Nomer", "С-3", "Name", "Заказ с приоритетом", "Prioretet", 60);
+        try
+        {
+            var card = new CardForm();
+            card.CurrentObject = zakaz;
+            card.Show();
+            card.Card.ShowView(typeof(Calculation.Controls.CardViews.ObjectPropsCardView));
+            PropertyGrid grid = ((Calculation.Controls.CardViews.ObjectPropsCardView)card.Card.SelectedView).pgProps;
+            GridItem root = grid.SelectedGridItem;
+            while (root.Parent != null)
+                root = root.Parent;
+            root.GridItems.Cast<GridItem>().SelectMany(c => c.GridItems.Cast<GridItem>()).Single(i => i.Label == "Приоритет").Select();
+            TextBox box = Dialogs.All(grid).OfType<TextBox>().Single(t => t.Visible);
+            box.Text = "80";
+            Message enter = Message.Create(box.Handle, 0x100, (IntPtr)Keys.Enter, IntPtr.Zero);
+            box.PreProcessMessage(ref enter);
+            ToolStripItem apply = Dialogs.All(grid).OfType<ToolStrip>().SelectMany(s => s.Items.Cast<ToolStripItem>()).Single(i => i.Text == "Применить");
+            Assert.True(apply.Available);
+            Dialogs.Run(() => apply.PerformClick());
+            card.Close();
+            Assert.Equal(80, ((Row)DatabaseHelper.Connector.LoadObject(zakaz.Id, typeof(ObjectBase), true, zakaz.Chapter))["Prioretet"]);
+        }
+        finally
+        {
+            zakaz.Delete();
+        }
+    }
+
     // The row that "Создать связь" makes under the chapter's template in the "Состав" tab of the row's card, as saved.
     private static Row MadeInComposition(Row row, string chapter)
     {

@@ -82,6 +82,8 @@ namespace Calculation.Database.Service
             if (sValue != null)
                 if (sValue.Length == 0)
                     return null;
+                else if (context?.PropertyDescriptor?.PropertyType == typeof(int) || context?.PropertyDescriptor?.PropertyType == typeof(long))
+                    return System.Convert.ChangeType(ConvertFromString(sValue, culture), context.PropertyDescriptor.PropertyType);
                 else
                     return ConvertFromString(sValue, culture);
             return base.ConvertFrom(context, culture, value);
