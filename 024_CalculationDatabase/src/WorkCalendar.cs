@@ -561,8 +561,9 @@ namespace Calculation.Database
                         if (calendars.Count > 20) ClearCache();
                     }
                     // A calendar cached for another row of the object (the stored one, read before the user took
-                    // it for change) is read again for the row given, so its days are saved under that row.
-                    if (calendars.ContainsKey(row.ObjectId) && calendars[row.ObjectId].ParentRow.Id == row.Id)
+                    // it for change) is read again for the row given, so its days are saved under that row; so is one
+                    // cached for a copy taken for change, as every check-out gets the same Id but copies of its own.
+                    if (calendars.ContainsKey(row.ObjectId) && calendars[row.ObjectId].ParentRow.Id == row.Id && row.Id > 0)
                     {
                         // A cached calendar leaves edit mode before it is reused.
                         calendars[row.ObjectId].EditMode = false;

@@ -98,6 +98,26 @@ public class CalculationTests
         Assert.Single(Query.CreateNormal("SELECT * FROM CalendarItems WHERE ParentObjId = ?", row.Id).LoadRows());
     }
 
+    // A calendar taken for change twice in a session, as "Взять на изменение" does: the day ticked "Выходной" the first
+    // time is checked in; the second time it is unticked, saved and the change undone, so the stored day stays.
+    [Fact]
+    public void CalendarTakenForChangeAgainIsEditedOnItsCopies()
+    {
+        fixture.OpenPart();
+        Row row = Shift();
+        for (int i = 0; i < 2; i++)
+        {
+            Row copy = (Row)DatabaseHelper.Connector.CheckOut(row);
+            Calculation.Editors.EditorHelper.Instance.GetEditor(copy.GetType(), copy).Edit(copy);
+            WorkCalendarEditorForm editor = ServiceManager.Instance.AllDocumentWindows.OfType<WorkCalendarEditorForm>().Last();
+            Dialogs.All(editor).OfType<DevExpress.XtraEditors.CheckEdit>().Single(c => c.Name == "cbHoliday").Checked = i == 0;
+            editor.Save();
+            editor.Close();
+            Assert.NotNull(i == 0 ? DatabaseHelper.Connector.CheckIn(copy, true) : DatabaseHelper.Connector.UndoCheckOut(copy));
+        }
+        Assert.Single(Query.CreateNormal("SELECT * FROM CalendarItems WHERE ParentObjId = ? AND Holiday = 1", row.Id).LoadRows());
+    }
+
     // The command with its dialogs answered; the scheduler window it opens.
     private ShedullerGraphicForm Run(string command)
     {
