@@ -73,13 +73,15 @@ public class DayPlanTests : IDisposable
         ChartTests.Run(fixture, command);
     }
 
-    // The rows of the one document of the chapter whose link is the row: it holds the placed operation at its time.
-    private static void HasTheOperation(string chapter, string link, Row row, Row oper)
+    // The rows of the one document of the chapter whose link is the row (of its rows chapter): it holds the placed operation
+    // at its time.
+    private static Row HasTheOperation(string chapter, string link, Row row, Row oper)
     {
         Row doc = (Row)Assert.Single(Query.CreateNormal("SELECT * FROM " + chapter + " WHERE " + link + " = ?", row.ObjectId).LoadRows());
-        Row item = (Row)Assert.Single(Query.CreateNormal("SELECT * FROM DocDayPlane_Row WHERE ParentObjId = ?", doc.Id).LoadRows());
+        Row item = (Row)Assert.Single(Query.CreateNormal("SELECT * FROM " + doc.ChapterElement.OptimizationOptions.LoadedChapters + " WHERE ParentObjId = ?", doc.Id).LoadRows());
         Assert.Equal(oper.ObjectId, ((IElementWithProperties)item).GetLinkValue("Oper"));
         Assert.Equal(Day.AddHours(10), (DateTime)item["TimeStart"]);
+        return item;
     }
 
     // "Сформировать сменное задание" on a work place.
@@ -151,6 +153,25 @@ public class DayPlanTests : IDisposable
         Row[] rows = Placed("З-310");
         RunOnHeader("ShedullerAddUchastokDocDayPlane", rows[2]);
         HasTheOperation("UchastokDocDayPlane", "Uchastok", rows[2], rows[0]);
+    }
+
+    // "Сформировать сменное задание", then "Сформировать задание участка" whose task gets the shift task's Id: the shift
+    // task keeps its row.
+    [Fact]
+    public void TaskOfASectionKeepsTheRowsOfTheShiftTaskOfItsId()
+    {
+        fixture.OpenPart();
+        Row[] rows = Placed("З-390");
+        // the Ids the two chapters give next are made one
+        Func<string, int> next = table => DatabaseHelper.Connector.NewId(table, ObjectType.Normal);
+        int a = next("CH_2_DocDayPlane"), b = next("CH_2_UchastokDocDayPlane");
+        while (a < b) a = next("CH_2_DocDayPlane");
+        while (b < a) b = next("CH_2_UchastokDocDayPlane");
+        RunOnHeader("ShedullerAddPlanes", rows[1]);
+        Row item = HasTheOperation("DocDayPlane", "RabMesto", rows[1], rows[0]);
+        RunOnHeader("ShedullerAddUchastokDocDayPlane", rows[2]);
+        Assert.Equal(item.ParentObjId, HasTheOperation("UchastokDocDayPlane", "Uchastok", rows[2], rows[0]).ParentObjId);
+        Assert.Equal(item.ObjectId, HasTheOperation("DocDayPlane", "RabMesto", rows[1], rows[0]).ObjectId);
     }
 
     // "Сформировать план работы подразделения" on a department.
