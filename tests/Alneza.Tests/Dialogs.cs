@@ -49,6 +49,19 @@ public static class Dialogs
         return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
     }
 
+    // The text typed into the row of the property grid with the label and taken with Enter, as a user types it.
+    public static void Type(PropertyGrid grid, string label, string text)
+    {
+        GridItem root = grid.SelectedGridItem;
+        while (root.Parent != null)
+            root = root.Parent;
+        root.GridItems.Cast<GridItem>().SelectMany(c => c.GridItems.Cast<GridItem>()).Single(i => i.Label == label).Select();
+        TextBox box = All(grid).OfType<TextBox>().Single(t => t.Visible);
+        box.Text = text;
+        Message enter = Message.Create(box.Handle, 0x100, (IntPtr)Keys.Enter, IntPtr.Zero);
+        box.PreProcessMessage(ref enter);
+    }
+
     private static void Expect(string name, Func<Form, bool> match, DialogResult result, Action<Form> fill)
     {
         expected.Add(new Expected { Name = name, Match = match, Result = result, Fill = fill });

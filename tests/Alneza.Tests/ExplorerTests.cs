@@ -202,19 +202,7 @@ public class ExplorerTests : ExplorerTestBase
         CardForm card = Application.OpenForms.OfType<CardForm>().Last();
         card.Card.ShowView(typeof(ObjectPropsCardView));
         IxsafenPropertyGrid grid = Assert.IsType<ObjectPropsCardView>(card.Card.SelectedView).pgProps;
-        GridItem root = grid.SelectedGridItem;
-        while (root.Parent != null)
-            root = root.Parent;
-        GridItem profession = null;
-        foreach (GridItem category in root.GridItems)
-            foreach (GridItem item in category.GridItems)
-                if (item.Label == "Профессия")
-                    profession = item;
-        profession.Select();
-        TextBox box = Dialogs.All(grid).OfType<TextBox>().Single(t => t.Visible);
-        box.Text = "Слесарь";
-        Message enter = Message.Create(box.Handle, 0x100, (IntPtr)Keys.Enter, IntPtr.Zero);
-        box.PreProcessMessage(ref enter);
+        Dialogs.Type(grid, "Профессия", "Слесарь");
         ToolStripItem apply = Dialogs.All(grid).OfType<ToolStrip>().SelectMany(s => s.Items.Cast<ToolStripItem>()).Single(i => i.Text == "Применить");
         Assert.True(apply.Available);
         Dialogs.Run(() => apply.PerformClick());

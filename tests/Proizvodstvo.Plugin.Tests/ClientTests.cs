@@ -299,14 +299,7 @@ public class ClientTests
             card.Show();
             card.Card.ShowView(typeof(Calculation.Controls.CardViews.ObjectPropsCardView));
             PropertyGrid grid = ((Calculation.Controls.CardViews.ObjectPropsCardView)card.Card.SelectedView).pgProps;
-            GridItem root = grid.SelectedGridItem;
-            while (root.Parent != null)
-                root = root.Parent;
-            root.GridItems.Cast<GridItem>().SelectMany(c => c.GridItems.Cast<GridItem>()).Single(i => i.Label == "Приоритет").Select();
-            TextBox box = Dialogs.All(grid).OfType<TextBox>().Single(t => t.Visible);
-            box.Text = "80";
-            Message enter = Message.Create(box.Handle, 0x100, (IntPtr)Keys.Enter, IntPtr.Zero);
-            box.PreProcessMessage(ref enter);
+            Dialogs.Type(grid, "Приоритет", "80");
             ToolStripItem apply = Dialogs.All(grid).OfType<ToolStrip>().SelectMany(s => s.Items.Cast<ToolStripItem>()).Single(i => i.Text == "Применить");
             Assert.True(apply.Available);
             Dialogs.Run(() => apply.PerformClick());
