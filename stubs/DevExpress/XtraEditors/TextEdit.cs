@@ -41,7 +41,7 @@ namespace DevExpress.XtraEditors
             {
                 object parsed;
                 if (TryParseText(value, out parsed)) EditValue = parsed;
-                else textBox.Text = value;
+                else ShowText(value);
             }
         }
 
@@ -112,7 +112,7 @@ namespace DevExpress.XtraEditors
             try
             {
                 string s = Properties.GetDisplayText(EditValue);
-                if (textBox.Text != s) textBox.Text = s;
+                if (textBox.Text != s) ShowText(s);
             }
             finally { updating = false; }
         }
@@ -143,6 +143,14 @@ namespace DevExpress.XtraEditors
         {
             base.OnGotFocus(e);
             textBox.Focus();
+        }
+
+        // Mono's single-line TextBox measures a line break with the rest of its line, and libgdiplus then writes past its
+        // buffer (the process aborts later with a corrupted heap): a text with line breaks is shown in a multi-line box.
+        private void ShowText(string s)
+        {
+            if (s != null && s.IndexOfAny(new[] { '\r', '\n' }) >= 0) textBox.Multiline = true;
+            textBox.Text = s;
         }
 
         private void TextBox_TextChanged(object sender, EventArgs e)
