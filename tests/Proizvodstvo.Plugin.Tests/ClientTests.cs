@@ -312,6 +312,32 @@ public class ClientTests
         }
     }
 
+    // An Integer property emptied on the "Свойства" tab of an order's card shows "Применить", which saves the 0 it stands for.
+    [Fact]
+    public void IntegerEmptiedOnThePropertiesTabIsApplied()
+    {
+        fixture.OpenPart();
+        Row zakaz = SheduleTests.Create("Zakaz", null, "Nomer", "С-4", "Name", "Заказ без приоритета", "Prioretet", 50);
+        try
+        {
+            var card = new CardForm();
+            card.CurrentObject = zakaz;
+            card.Show();
+            card.Card.ShowView(typeof(Calculation.Controls.CardViews.ObjectPropsCardView));
+            PropertyGrid grid = ((Calculation.Controls.CardViews.ObjectPropsCardView)card.Card.SelectedView).pgProps;
+            Dialogs.Type(grid, "Приоритет", "");
+            ToolStripItem apply = Dialogs.All(grid).OfType<ToolStrip>().SelectMany(s => s.Items.Cast<ToolStripItem>()).Single(i => i.Text == "Применить");
+            Assert.True(apply.Available);
+            Dialogs.Run(() => apply.PerformClick());
+            card.Close();
+            Assert.Equal(0, ((Row)DatabaseHelper.Connector.LoadObject(zakaz.Id, typeof(ObjectBase), true, zakaz.Chapter))["Prioretet"]);
+        }
+        finally
+        {
+            zakaz.Delete();
+        }
+    }
+
     // The row that "Создать связь" makes under the chapter's template in the "Состав" tab of the row's card, as saved.
     private static Row MadeInComposition(Row row, string chapter)
     {

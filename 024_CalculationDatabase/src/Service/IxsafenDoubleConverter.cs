@@ -81,7 +81,7 @@ namespace Calculation.Database.Service
             String sValue = value as String;
             if (sValue != null)
                 if (sValue.Length == 0)
-                    return null;
+                    return context?.PropertyDescriptor?.PropertyType.IsValueType == true ? Activator.CreateInstance(context.PropertyDescriptor.PropertyType) : null;
                 else if (context?.PropertyDescriptor?.PropertyType == typeof(int) || context?.PropertyDescriptor?.PropertyType == typeof(long))
                     return System.Convert.ChangeType(ConvertFromString(sValue, culture), context.PropertyDescriptor.PropertyType);
                 else
