@@ -124,6 +124,19 @@ public class ChartViewsTests : IDisposable
         Assert.False(string.IsNullOrEmpty(info));
     }
 
+    // The tab of each table the window opens as a document shows its form's title.
+    [Fact]
+    public void TablesTabsShowTheirTitles()
+    {
+        PlacedOrder("З-650");
+        foreach (string[] table in new[] { new[] { "Sheduller.OperOptions", "Настройка операций" }, new[] { "ShedullerNotAffected", "Не расчитанные операции" },
+            new[] { "ShedullerWorkTime", "Загрузка оборудования" }, new[] { "ShedullerUchCompliting", "Выполняемость заказа" } })
+        {
+            var window = (AppWindow)Document<FormUserControl>(table[0]).Parent;
+            Assert.Equal(table[1], ((TabPage)window.DockPanel.Parent).Text);
+        }
+    }
+
     // "Табличный вид" shows a row per operation time in the grid of ShedullerTableView (a completed one, shown with
     // "Показывать завершенные", as "Выполнено"); its "Предварительный просмотр" prints that grid.
     [Fact]

@@ -23,7 +23,7 @@ namespace Calculation.Controls.CommonControls
 			}
 
 			// Each assignment adds the control and fills the window with it. A caption control
-			// also supplies the window's image, text and tab text.
+			// also supplies the window's image, text and tab text; any other control its own text.
 			set
 			{
 				child = value;
@@ -35,6 +35,10 @@ namespace Calculation.Controls.CommonControls
 					Image = ( child as ICaptionControl ).Image;
 					Text = ( child as ICaptionControl ).GetCaption ();
 					TabText = ( child as ICaptionControl ).GetCaption ();
+				}
+				else
+				{
+					Text = TabText = child.Text;
 				}
 			}
 		}
