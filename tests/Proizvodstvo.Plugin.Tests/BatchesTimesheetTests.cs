@@ -206,6 +206,7 @@ public class BatchesTimesheetTests
         FormUserControl form = FormUserControl.FindFormUserControls("VisitorTabel").Last();
         FormObjectGrid grid = Dialogs.All(form).OfType<FormObjectGrid>().Single();
         Assert.Contains(grid.RowSource.Cast<DBObject>(), r => r.ObjectId == entry.ObjectId);
+        Assert.Equal("Рабочее место", Dialogs.All(grid.Tree).OfType<DataGridView>().Single().Columns["RabMesto"].HeaderText);
     }
 
     // A dynamic work place dragged onto a zone of a diagram in view mode records its zone in the timesheet, for today

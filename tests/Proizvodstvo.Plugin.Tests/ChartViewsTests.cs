@@ -124,6 +124,19 @@ public class ChartViewsTests : IDisposable
         Assert.False(string.IsNullOrEmpty(info));
     }
 
+    // "Настройка операций" and "Список не расчитанных операций" show their operations in columns of the chapter's fields.
+    [Fact]
+    public void OperationTablesShowTheOperationsFields()
+    {
+        PlacedOrder("З-650");
+        foreach (string command in new[] { "Sheduller.OperOptions", "ShedullerNotAffected" })
+        {
+            DataGridView shown = Dialogs.All(Document<FormUserControl>(command)).OfType<DataGridView>().Single();
+            Assert.Equal("Номер операции", shown.Columns["NomerOper"].HeaderText);
+            Assert.Contains(shown.Rows.Cast<DataGridViewRow>(), r => (string)r.Cells["Name"].FormattedValue == "Фрезерная");
+        }
+    }
+
     // "Табличный вид" shows a row per operation time in the grid of ShedullerTableView (a completed one, shown with
     // "Показывать завершенные", as "Выполнено"); its "Предварительный просмотр" prints that grid.
     [Fact]
