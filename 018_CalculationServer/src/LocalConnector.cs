@@ -2649,6 +2649,8 @@ namespace CalculationServer
                             }
                         }
                     }
+                    else
+                        DeleteRowsUnder(id, oldDbObj.Chapter.IChapter);
                     textCommand = "DELETE FROM " + TableName + " WHERE Id = @Id";
                     DbCommand commandDelete = LC.CreateCommand(textCommand, Connection);
                     commandDelete.Parameters.Add(CreateParam(DbType.Int32, "@Id", id));
@@ -2707,6 +2709,19 @@ namespace CalculationServer
                 historyService.UnlockSave();
             }
 
+        }
+
+        // The rows under a copy taken for change of a chapter with a table of its own, with the rows under them: what a
+        // check-out copied there or added.
+        private void DeleteRowsUnder(int parentObjId, BaseChapter chapter)
+        {
+            foreach (ObjectBase row in LoadRows(parentObjId, 0, ObjectType.Normal, chapter))
+            {
+                DeleteRowsUnder(row.Id, row.Chapter.IChapter);
+                DbCommand command = LC.CreateCommand("DELETE FROM " + DatabaseHelper.GetTableName(row.Chapter.IChapter) + " WHERE Id = @Id", Connection);
+                command.Parameters.Add(CreateParam(DbType.Int32, "@Id", row.Id));
+                command.ExecuteNonQuery1();
+            }
         }
 
         private bool CheckOutLinks(ObjectBase obj, int id)
@@ -2812,6 +2827,8 @@ namespace CalculationServer
                         UndoCheckOut(row, false);
                     }
                 }
+                else
+                    DeleteRowsUnder(id, oldDbObj.Chapter.IChapter);
                 string textCommand;
                 if (!isCustom)
                 {

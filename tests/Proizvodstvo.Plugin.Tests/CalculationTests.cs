@@ -118,6 +118,28 @@ public class CalculationTests
         Assert.Single(Query.CreateNormal("SELECT * FROM CalendarItems WHERE ParentObjId = ? AND Holiday = 1", row.Id).LoadRows());
     }
 
+    // A day ticked "Выходной" on a calendar taken for change goes with "Отменить изменения": the editor of the next
+    // check-out shows it a work day and "Сдать изменения" stores no day.
+    [Fact]
+    public void DayAddedToACalendarTakenForChangeGoesWithTheUndo()
+    {
+        fixture.OpenPart();
+        Row row = Shift();
+        for (int i = 0; i < 2; i++)
+        {
+            Row copy = (Row)DatabaseHelper.Connector.CheckOut(row);
+            Calculation.Editors.EditorHelper.Instance.GetEditor(copy.GetType(), copy).Edit(copy);
+            WorkCalendarEditorForm editor = ServiceManager.Instance.AllDocumentWindows.OfType<WorkCalendarEditorForm>().Last();
+            DevExpress.XtraEditors.CheckEdit holiday = Dialogs.All(editor).OfType<DevExpress.XtraEditors.CheckEdit>().Single(c => c.Name == "cbHoliday");
+            Assert.False(holiday.Checked);
+            holiday.Checked = i == 0;
+            editor.Save();
+            editor.Close();
+            Assert.NotNull(i == 0 ? DatabaseHelper.Connector.UndoCheckOut(copy) : DatabaseHelper.Connector.CheckIn(copy, true));
+        }
+        Assert.Empty(Query.CreateNormal("SELECT * FROM CalendarItems WHERE ParentObjId = ?", row.Id).LoadRows());
+    }
+
     // The command with its dialogs answered; the scheduler window it opens.
     private ShedullerGraphicForm Run(string command)
     {
