@@ -118,10 +118,20 @@ public class ChartViewsTests : IDisposable
         var materials = Document<FormUserControl>("Sheduller.Materials");
         Assert.Equal(0, ((DataTable)Dialogs.All(materials).OfType<DataGridView>().Single().DataSource).Rows.Count);
 
+        // every option can be read: the box lies within its field, and its lines fit or it scrolls
         string info = null;
-        Dialogs.Answer<FormDialog>(DialogResult.OK, d => info = (string)d.Row["SO"]);
+        bool readable = false;
+        Dialogs.Answer<FormDialog>(DialogResult.OK, d =>
+        {
+            info = (string)d.Row["SO"];
+            FormMultiTextBox field = Dialogs.All(d).OfType<FormMultiTextBox>().Single();
+            TextBox box = Dialogs.All(field.TextBox).OfType<TextBox>().Single();
+            readable = field.TextBox.Bottom <= field.Height && (box.Multiline && box.ScrollBars.HasFlag(ScrollBars.Vertical)
+                || box.GetPositionFromCharIndex(box.TextLength - 1).Y + box.Font.Height <= box.ClientSize.Height);
+        });
         ChartTests.Run(fixture, "ShedullerInfo");
         Assert.False(string.IsNullOrEmpty(info));
+        Assert.True(readable);
     }
 
     // "Табличный вид" shows a row per operation time in the grid of ShedullerTableView (a completed one, shown with

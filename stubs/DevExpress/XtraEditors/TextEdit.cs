@@ -15,6 +15,7 @@ namespace DevExpress.XtraEditors
         {
             textBox.BorderStyle = BorderStyle.FixedSingle;
             textBox.Dock = DockStyle.Fill;
+            textBox.ScrollBars = ScrollBars.Vertical; // shown once the box is multi-line (ShowText)
             textBox.TextChanged += TextBox_TextChanged;
             textBox.Leave += (s, e) => DoValidate();
             textBox.KeyDown += TextBox_KeyDown;

@@ -513,6 +513,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
                     {
                         case LabelPositionEnum.Top:
                             Height = controlHeight + labelHeight;
+                            h = Height;
                             pictureBox.Top = 20;
                             labelCaption.Left = 0;
                             labelCaption.Top = labelPos;
@@ -551,6 +552,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
                 else
                 {
                     Height = textBox.Height;
+                    h = Height;
                 }
             }
 
