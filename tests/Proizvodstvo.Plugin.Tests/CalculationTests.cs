@@ -107,12 +107,7 @@ public class CalculationTests
         Row row = Shift();
         for (int i = 0; i < 2; i++)
         {
-            Row copy = (Row)DatabaseHelper.Connector.CheckOut(row);
-            Calculation.Editors.EditorHelper.Instance.GetEditor(copy.GetType(), copy).Edit(copy);
-            WorkCalendarEditorForm editor = ServiceManager.Instance.AllDocumentWindows.OfType<WorkCalendarEditorForm>().Last();
-            Dialogs.All(editor).OfType<DevExpress.XtraEditors.CheckEdit>().Single(c => c.Name == "cbHoliday").Checked = i == 0;
-            editor.Save();
-            editor.Close();
+            Row copy = EditHoliday(row, i == 0, out _);
             Assert.NotNull(i == 0 ? DatabaseHelper.Connector.CheckIn(copy, true) : DatabaseHelper.Connector.UndoCheckOut(copy));
         }
         Assert.Single(Query.CreateNormal("SELECT * FROM CalendarItems WHERE ParentObjId = ? AND Holiday = 1", row.Id).LoadRows());
@@ -127,17 +122,26 @@ public class CalculationTests
         Row row = Shift();
         for (int i = 0; i < 2; i++)
         {
-            Row copy = (Row)DatabaseHelper.Connector.CheckOut(row);
-            Calculation.Editors.EditorHelper.Instance.GetEditor(copy.GetType(), copy).Edit(copy);
-            WorkCalendarEditorForm editor = ServiceManager.Instance.AllDocumentWindows.OfType<WorkCalendarEditorForm>().Last();
-            DevExpress.XtraEditors.CheckEdit holiday = Dialogs.All(editor).OfType<DevExpress.XtraEditors.CheckEdit>().Single(c => c.Name == "cbHoliday");
-            Assert.False(holiday.Checked);
-            holiday.Checked = i == 0;
-            editor.Save();
-            editor.Close();
+            Row copy = EditHoliday(row, i == 0, out bool shown);
+            Assert.False(shown);
             Assert.NotNull(i == 0 ? DatabaseHelper.Connector.UndoCheckOut(copy) : DatabaseHelper.Connector.CheckIn(copy, true));
         }
         Assert.Empty(Query.CreateNormal("SELECT * FROM CalendarItems WHERE ParentObjId = ?", row.Id).LoadRows());
+    }
+
+    // The calendar taken for change, as "Взять на изменение" does, and the day's "Выходной" set in the copy's editor
+    // ("Редактировать") and saved; shown tells whether the editor showed the day a day off.
+    private static Row EditHoliday(Row row, bool holiday, out bool shown)
+    {
+        Row copy = (Row)DatabaseHelper.Connector.CheckOut(row);
+        Calculation.Editors.EditorHelper.Instance.GetEditor(copy.GetType(), copy).Edit(copy);
+        WorkCalendarEditorForm editor = ServiceManager.Instance.AllDocumentWindows.OfType<WorkCalendarEditorForm>().Last();
+        DevExpress.XtraEditors.CheckEdit check = Dialogs.All(editor).OfType<DevExpress.XtraEditors.CheckEdit>().Single(c => c.Name == "cbHoliday");
+        shown = check.Checked;
+        check.Checked = holiday;
+        editor.Save();
+        editor.Close();
+        return copy;
     }
 
     // The command with its dialogs answered; the scheduler window it opens.
