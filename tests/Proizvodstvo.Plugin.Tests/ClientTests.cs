@@ -290,34 +290,22 @@ public class ClientTests
     [Fact]
     public void IntegerTypedAloneOnThePropertiesTabIsApplied()
     {
-        fixture.OpenPart();
-        Row zakaz = SheduleTests.Create("Zakaz", null, "Nomer", "С-3", "Name", "Заказ с приоритетом", "Prioretet", 60);
-        try
-        {
-            var card = new CardForm();
-            card.CurrentObject = zakaz;
-            card.Show();
-            card.Card.ShowView(typeof(Calculation.Controls.CardViews.ObjectPropsCardView));
-            PropertyGrid grid = ((Calculation.Controls.CardViews.ObjectPropsCardView)card.Card.SelectedView).pgProps;
-            Dialogs.Type(grid, "Приоритет", "80");
-            ToolStripItem apply = Dialogs.All(grid).OfType<ToolStrip>().SelectMany(s => s.Items.Cast<ToolStripItem>()).Single(i => i.Text == "Применить");
-            Assert.True(apply.Available);
-            Dialogs.Run(() => apply.PerformClick());
-            card.Close();
-            Assert.Equal(80, ((Row)DatabaseHelper.Connector.LoadObject(zakaz.Id, typeof(ObjectBase), true, zakaz.Chapter))["Prioretet"]);
-        }
-        finally
-        {
-            zakaz.Delete();
-        }
+        Assert.Equal(80, PriorityApplied(60, grid => Dialogs.Type(grid, "Приоритет", "80")));
     }
 
     // An Integer property emptied on the "Свойства" tab of an order's card shows "Применить", which saves the 0 it stands for.
     [Fact]
     public void IntegerEmptiedOnThePropertiesTabIsApplied()
     {
+        Assert.Equal(0, PriorityApplied(50, grid => Dialogs.Type(grid, "Приоритет", "")));
+    }
+
+    // An order of the priority given, its card's "Свойства" grid edited, "Применить" (which must be shown) clicked: the
+    // priority stored. The order is deleted after.
+    private object PriorityApplied(int priority, Action<PropertyGrid> edit)
+    {
         fixture.OpenPart();
-        Row zakaz = SheduleTests.Create("Zakaz", null, "Nomer", "С-4", "Name", "Заказ без приоритета", "Prioretet", 50);
+        Row zakaz = SheduleTests.Create("Zakaz", null, "Nomer", "С-3", "Name", "Заказ с приоритетом", "Prioretet", priority);
         try
         {
             var card = new CardForm();
@@ -325,12 +313,12 @@ public class ClientTests
             card.Show();
             card.Card.ShowView(typeof(Calculation.Controls.CardViews.ObjectPropsCardView));
             PropertyGrid grid = ((Calculation.Controls.CardViews.ObjectPropsCardView)card.Card.SelectedView).pgProps;
-            Dialogs.Type(grid, "Приоритет", "");
+            edit(grid);
             ToolStripItem apply = Dialogs.All(grid).OfType<ToolStrip>().SelectMany(s => s.Items.Cast<ToolStripItem>()).Single(i => i.Text == "Применить");
             Assert.True(apply.Available);
             Dialogs.Run(() => apply.PerformClick());
             card.Close();
-            Assert.Equal(0, ((Row)DatabaseHelper.Connector.LoadObject(zakaz.Id, typeof(ObjectBase), true, zakaz.Chapter))["Prioretet"]);
+            return ((Row)DatabaseHelper.Connector.LoadObject(zakaz.Id, typeof(ObjectBase), true, zakaz.Chapter))["Prioretet"];
         }
         finally
         {
