@@ -312,6 +312,61 @@ public class ClientTests
         }
     }
 
+    // The calculator of Приоритет's drop-down: shown, a digit clicked and one typed, Enter gives the field its value.
+    [Fact]
+    public void IntegerFromTheCalculatorOnThePropertiesTabIsApplied()
+    {
+        fixture.OpenPart();
+        Row zakaz = SheduleTests.Create("Zakaz", null, "Nomer", "С-4", "Name", "Заказ с приоритетом", "Prioretet", 60);
+        try
+        {
+            var card = new CardForm();
+            card.CurrentObject = zakaz;
+            card.Show();
+            card.Card.ShowView(typeof(Calculation.Controls.CardViews.ObjectPropsCardView));
+            PropertyGrid grid = ((Calculation.Controls.CardViews.ObjectPropsCardView)card.Card.SelectedView).pgProps;
+            GridItem root = grid.SelectedGridItem;
+            while (root.Parent != null)
+                root = root.Parent;
+            root.GridItems.Cast<GridItem>().SelectMany(c => c.GridItems.Cast<GridItem>()).Single(i => i.Label == "Приоритет").Select();
+            // The card's own messages first: the drop-down closes on its window's activation.
+            Application.DoEvents();
+            bool shown = false, closed = false;
+            EventHandler idle = null;
+            idle = (s, e) =>
+            {
+                var calculator = Application.OpenForms.Cast<Form>().SelectMany(Dialogs.All).OfType<Calculation.Controls.Converters.frmCalculator>().SingleOrDefault();
+                if (calculator == null)
+                    return;
+                Application.Idle -= idle;
+                shown = calculator.Visible;
+                Dialogs.All(calculator).OfType<Button>().Single(b => b.Text == "7").PerformClick();
+                // Keys as the drop-down's own loop hands them on: to the focused control's window.
+                Form dropDown = calculator.FindForm();
+                Control focused = Dialogs.All(dropDown).Single(c => c.Focused);
+                foreach (Keys key in new[] { Keys.D5, Keys.Enter })
+                {
+                    Message down = Message.Create(focused.Handle, 0x100, (IntPtr)key, IntPtr.Zero);
+                    focused.WindowTarget.OnMessage(ref down);
+                }
+                closed = !dropDown.Visible;
+                dropDown.Hide();
+            };
+            Application.Idle += idle;
+            Dialogs.All(grid).OfType<Button>().Single(b => b.Visible).PerformClick();
+            Assert.True(shown && closed);
+            ToolStripItem apply = Dialogs.All(grid).OfType<ToolStrip>().SelectMany(s => s.Items.Cast<ToolStripItem>()).Single(i => i.Text == "Применить");
+            Assert.True(apply.Available);
+            Dialogs.Run(() => apply.PerformClick());
+            card.Close();
+            Assert.Equal(75, ((Row)DatabaseHelper.Connector.LoadObject(zakaz.Id, typeof(ObjectBase), true, zakaz.Chapter))["Prioretet"]);
+        }
+        finally
+        {
+            zakaz.Delete();
+        }
+    }
+
     // The row that "Создать связь" makes under the chapter's template in the "Состав" tab of the row's card, as saved.
     private static Row MadeInComposition(Row row, string chapter)
     {

@@ -149,6 +149,14 @@ namespace Calculation.Controls.Converters
             return base.ProcessDialogKey(keyData);
         }
 
+        // Mono's property grid drop-down hands the keys to the focused control without ProcessCmdKey.
+        protected override void OnKeyDown(KeyEventArgs e)
+        {
+            Message msg = new Message();
+            e.Handled = ProcessCmdKey(ref msg, e.KeyData);
+            base.OnKeyDown(e);
+        }
+
         private void InitializeComponent()
         {
             this.Controls.Add(Calculator);

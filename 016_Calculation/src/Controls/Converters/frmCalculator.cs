@@ -82,7 +82,10 @@ namespace Calculation.Controls.Converters
 
             if (global::Service.ApplicationOptions.SimpleMode)
             {
+                // Mono's Scale keeps MinimumSize and MaximumSize, which would hold the calculator at its unscaled size.
+                this.MinimumSize = this.MaximumSize = Size.Empty;
                 this.Scale(new SizeF(2, 2));
+                this.MinimumSize = this.MaximumSize = this.Size;
                 foreach (Control c in this.Controls)
                     c.Font = new Font(c.Font.FontFamily, c.Font.SizeInPoints * 2);
             }
@@ -728,15 +731,17 @@ namespace Calculation.Controls.Converters
 
         #endregion
 
+        // In a property grid's drop-down the grid focuses the host (NumberUI, which passes the keys on); the text box focused
+        // first, as Mono allows before the drop-down is on screen, would then get a Leave that hides the calculator.
         protected override void OnVisibleChanged(EventArgs e)
         {
-            tbValue.Focus();
+            if (edSvc == null) tbValue.Focus();
             base.OnVisibleChanged(e);
         }
 
         protected override void OnLoad(EventArgs e)
         {
-            tbValue.Focus();
+            if (edSvc == null) tbValue.Focus();
             base.OnLoad(e);
         }
 
