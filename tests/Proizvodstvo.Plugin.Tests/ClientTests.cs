@@ -330,15 +330,8 @@ public class ClientTests
     [Fact]
     public void IntegerFromTheCalculatorOnThePropertiesTabIsApplied()
     {
-        fixture.OpenPart();
-        Row zakaz = SheduleTests.Create("Zakaz", null, "Nomer", "С-4", "Name", "Заказ с приоритетом", "Prioretet", 60);
-        try
+        Assert.Equal(75, PriorityApplied(60, grid =>
         {
-            var card = new CardForm();
-            card.CurrentObject = zakaz;
-            card.Show();
-            card.Card.ShowView(typeof(Calculation.Controls.CardViews.ObjectPropsCardView));
-            PropertyGrid grid = ((Calculation.Controls.CardViews.ObjectPropsCardView)card.Card.SelectedView).pgProps;
             GridItem root = grid.SelectedGridItem;
             while (root.Parent != null)
                 root = root.Parent;
@@ -369,16 +362,7 @@ public class ClientTests
             Application.Idle += idle;
             Dialogs.All(grid).OfType<Button>().Single(b => b.Visible).PerformClick();
             Assert.True(shown && closed);
-            ToolStripItem apply = Dialogs.All(grid).OfType<ToolStrip>().SelectMany(s => s.Items.Cast<ToolStripItem>()).Single(i => i.Text == "Применить");
-            Assert.True(apply.Available);
-            Dialogs.Run(() => apply.PerformClick());
-            card.Close();
-            Assert.Equal(75, ((Row)DatabaseHelper.Connector.LoadObject(zakaz.Id, typeof(ObjectBase), true, zakaz.Chapter))["Prioretet"]);
-        }
-        finally
-        {
-            zakaz.Delete();
-        }
+        }));
     }
 
     // The row that "Создать связь" makes under the chapter's template in the "Состав" tab of the row's card, as saved.
