@@ -33,6 +33,11 @@ public class TaskManagerAndQueryLogTests : ExplorerTestBase
         TaskManagerForm manager = ServiceManager.Instance.AllDocumentWindows.OfType<TaskManagerForm>().Last();
         FormObjectGrid grid = Dialogs.All(manager).OfType<FormObjectGrid>().Single();
         Assert.Contains(grid.RowSource.Cast<TaskRow>(), t => t.Name == "Пересчет остатков");
+        // the pane shows them in the columns of the chapter's fields
+        DataGridView shown = Dialogs.All(grid.Tree).OfType<DataGridView>().Single();
+        Assert.Equal(new[] { "Наименование", "Периодичность", "Настройки запуска", "Время запуска", "Скрипт выполнения" },
+            shown.Columns.Cast<DataGridViewColumn>().Where(c => c.Visible && c.HeaderText.Trim() != "").Select(c => c.HeaderText));
+        Assert.Contains(shown.Rows.Cast<DataGridViewRow>(), r => (string)r.Cells["Task_Name"].FormattedValue == "Пересчет остатков");
         manager.Close();
     }
 
