@@ -129,6 +129,22 @@ public class CalculationTests
         Assert.Empty(Query.CreateNormal("SELECT * FROM CalendarItems WHERE ParentObjId = ?", row.Id).LoadRows());
     }
 
+    // "Просмотр" (F3) of the explorer's "Календари" on a calendar not taken for change opens its editor read-only.
+    [Fact]
+    public void CalendarViewedOpensItsEditorReadOnly()
+    {
+        Part part = fixture.OpenPart();
+        Row row = Shift();
+        var content = (Calculation.Forms.ContentForm)fixture.Form.GetApplication(typeof(Calculation.Forms.ContentForm));
+        content.SelectedChapter = part.FindChapter(Service.GuidHelper.WorkCalendar);
+        content.ReloadGrid(row.ObjectId);
+        var open = ServiceManager.Instance.AllDocumentWindows.OfType<WorkCalendarEditorForm>().ToList();
+        Dialogs.Run(() => content.Execute(fixture.Form.FindCommand("MainContent_View")));
+        WorkCalendarEditorForm editor = ServiceManager.Instance.AllDocumentWindows.OfType<WorkCalendarEditorForm>().Single(f => !open.Contains(f));
+        Assert.False(Dialogs.All(editor).OfType<DevExpress.XtraEditors.CheckEdit>().Single(c => c.Name == "cbHoliday").Enabled);
+        editor.Close();
+    }
+
     // The calendar taken for change, as "Взять на изменение" does, and the day's "Выходной" set in the copy's editor
     // ("Редактировать") and saved; shown tells whether the editor showed the day a day off.
     private static Row EditHoliday(Row row, bool holiday, out bool shown)

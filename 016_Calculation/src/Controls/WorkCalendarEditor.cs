@@ -54,6 +54,7 @@ namespace Calculation.Controls
 
         public override void View(DBObject obj)
         {
+            Edit(obj);
         }
 
 		public static System.Drawing.Color HolidayColor = System.Drawing.Color.Yellow;
