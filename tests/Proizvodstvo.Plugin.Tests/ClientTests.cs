@@ -305,11 +305,17 @@ public class ClientTests
     private object PriorityApplied(int priority, Action<PropertyGrid> edit)
     {
         fixture.OpenPart();
-        Row zakaz = SheduleTests.Create("Zakaz", null, "Nomer", "С-3", "Name", "Заказ с приоритетом", "Prioretet", priority);
+        return Applied(SheduleTests.Create("Zakaz", null, "Nomer", "С-3", "Name", "Заказ с приоритетом", "Prioretet", priority), "Prioretet", edit);
+    }
+
+    // The row's card, its "Свойства" grid edited, "Применить" (which must be shown) clicked: the field stored. The row is
+    // deleted after.
+    private static object Applied(Row row, string field, Action<PropertyGrid> edit)
+    {
         try
         {
             var card = new CardForm();
-            card.CurrentObject = zakaz;
+            card.CurrentObject = row;
             card.Show();
             card.Card.ShowView(typeof(Calculation.Controls.CardViews.ObjectPropsCardView));
             PropertyGrid grid = ((Calculation.Controls.CardViews.ObjectPropsCardView)card.Card.SelectedView).pgProps;
@@ -318,11 +324,11 @@ public class ClientTests
             Assert.True(apply.Available);
             Dialogs.Run(() => apply.PerformClick());
             card.Close();
-            return ((Row)DatabaseHelper.Connector.LoadObject(zakaz.Id, typeof(ObjectBase), true, zakaz.Chapter))["Prioretet"];
+            return ((Row)DatabaseHelper.Connector.LoadObject(row.Id, typeof(ObjectBase), true, row.Chapter))[field];
         }
         finally
         {
-            zakaz.Delete();
+            row.Delete();
         }
     }
 
@@ -330,39 +336,51 @@ public class ClientTests
     [Fact]
     public void IntegerFromTheCalculatorOnThePropertiesTabIsApplied()
     {
-        Assert.Equal(75, PriorityApplied(60, grid =>
+        Assert.Equal(75, PriorityApplied(60, grid => Calculate(grid, "Приоритет", "7", Keys.D5, Keys.Enter)));
+    }
+
+    // The calculator of a work place's Коэффициент загрузки at 0 shows 0, which "." (the keypad's key) and 5 continue.
+    [Fact]
+    public void DoubleFromTheCalculatorAtZeroIsApplied()
+    {
+        fixture.OpenPart();
+        Row rabMesto = SheduleTests.Create("RabMesto", null, "Name", "Станок К", "WorkCoef", 0.0);
+        Assert.Equal(0.5, Applied(rabMesto, "WorkCoef", grid => Calculate(grid, "Коэффициент загрузки", "0", Keys.Decimal, Keys.D5, Keys.Enter)));
+    }
+
+    // The calculator of the property's drop-down: shown, the button clicked and the keys typed; the drop-down must close.
+    private static void Calculate(PropertyGrid grid, string label, string button, params Keys[] keys)
+    {
+        GridItem root = grid.SelectedGridItem;
+        while (root.Parent != null)
+            root = root.Parent;
+        root.GridItems.Cast<GridItem>().SelectMany(c => c.GridItems.Cast<GridItem>()).Single(i => i.Label == label).Select();
+        // The card's own messages first: the drop-down closes on its window's activation.
+        Application.DoEvents();
+        bool shown = false, closed = false;
+        EventHandler idle = null;
+        idle = (s, e) =>
         {
-            GridItem root = grid.SelectedGridItem;
-            while (root.Parent != null)
-                root = root.Parent;
-            root.GridItems.Cast<GridItem>().SelectMany(c => c.GridItems.Cast<GridItem>()).Single(i => i.Label == "Приоритет").Select();
-            // The card's own messages first: the drop-down closes on its window's activation.
-            Application.DoEvents();
-            bool shown = false, closed = false;
-            EventHandler idle = null;
-            idle = (s, e) =>
+            var calculator = Application.OpenForms.Cast<Form>().SelectMany(Dialogs.All).OfType<Calculation.Controls.Converters.frmCalculator>().SingleOrDefault();
+            if (calculator == null)
+                return;
+            Application.Idle -= idle;
+            shown = calculator.Visible;
+            Dialogs.All(calculator).OfType<Button>().Single(b => b.Text == button).PerformClick();
+            // Keys as the drop-down's own loop hands them on: to the focused control's window.
+            Form dropDown = calculator.FindForm();
+            Control focused = Dialogs.All(dropDown).Single(c => c.Focused);
+            foreach (Keys key in keys)
             {
-                var calculator = Application.OpenForms.Cast<Form>().SelectMany(Dialogs.All).OfType<Calculation.Controls.Converters.frmCalculator>().SingleOrDefault();
-                if (calculator == null)
-                    return;
-                Application.Idle -= idle;
-                shown = calculator.Visible;
-                Dialogs.All(calculator).OfType<Button>().Single(b => b.Text == "7").PerformClick();
-                // Keys as the drop-down's own loop hands them on: to the focused control's window.
-                Form dropDown = calculator.FindForm();
-                Control focused = Dialogs.All(dropDown).Single(c => c.Focused);
-                foreach (Keys key in new[] { Keys.D5, Keys.Enter })
-                {
-                    Message down = Message.Create(focused.Handle, 0x100, (IntPtr)key, IntPtr.Zero);
-                    focused.WindowTarget.OnMessage(ref down);
-                }
-                closed = !dropDown.Visible;
-                dropDown.Hide();
-            };
-            Application.Idle += idle;
-            Dialogs.All(grid).OfType<Button>().Single(b => b.Visible).PerformClick();
-            Assert.True(shown && closed);
-        }));
+                Message down = Message.Create(focused.Handle, 0x100, (IntPtr)key, IntPtr.Zero);
+                focused.WindowTarget.OnMessage(ref down);
+            }
+            closed = !dropDown.Visible;
+            dropDown.Hide();
+        };
+        Application.Idle += idle;
+        Dialogs.All(grid).OfType<Button>().Single(b => b.Visible).PerformClick();
+        Assert.True(shown && closed);
     }
 
     // The row that "Создать связь" makes under the chapter's template in the "Состав" tab of the row's card, as saved.

@@ -375,6 +375,7 @@ namespace Calculation.Controls.Converters
             this.tbValue.Properties.ReadOnly = true;
             this.tbValue.Size = new System.Drawing.Size(116, 20);
             this.tbValue.TabIndex = 23;
+            this.tbValue.Text = "0";
             // 
             // frmCalculator
             // 
