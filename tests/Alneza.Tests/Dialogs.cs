@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -60,6 +61,14 @@ public static class Dialogs
         box.Text = text;
         Message enter = Message.Create(box.Handle, 0x100, (IntPtr)Keys.Enter, IntPtr.Zero);
         box.PreProcessMessage(ref enter);
+    }
+
+    // A click as the X server hands it to Mono's message queue: the modal loop of the window takes it as it takes a user's.
+    public static void Click(Control control, System.Drawing.Point at)
+    {
+        MethodInfo post = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI").GetMethods(BindingFlags.NonPublic | BindingFlags.Static).Single(m => m.Name == "PostMessage" && m.GetParameters().Length == 4);
+        foreach (int message in new[] { 0x201, 0x202 })
+            post.Invoke(null, new object[] { control.Handle, Enum.ToObject(post.GetParameters()[1].ParameterType, message), (IntPtr)(message == 0x201 ? 1 : 0), (IntPtr)(at.Y << 16 | at.X) });
     }
 
     private static void Expect(string name, Func<Form, bool> match, DialogResult result, Action<Form> fill)

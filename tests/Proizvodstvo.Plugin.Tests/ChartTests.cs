@@ -140,6 +140,27 @@ public class ChartTests
         Assert.Equal(new DateTime(2026, 3, 6), data.To);
     }
 
+    // A day picked in the calendar of the first date field's drop-down, as a user clicks it, fills the field and closes the
+    // drop-down, and the dialog goes on: its OK, clicked next, opens the chart from that day.
+    [Fact]
+    public void OpenHistoryFromADayPickedInTheCalendar()
+    {
+        fixture.OpenPart();
+        DateTime day = DateTime.MinValue;
+        ShedullerGraphicForm chart = OpenChart(fixture, "POpenCustomChart", () => Dialogs.Answer<FormDialog>(DialogResult.None, d =>
+        {
+            var from = Dialogs.All(d).OfType<DevExpress.XtraEditors.DateEdit>().First();
+            Dialogs.All(from).OfType<Button>().Single().PerformClick();
+            var dropDown = (ToolStripDropDown)typeof(DevExpress.XtraEditors.PopupBaseEdit).GetField("dropDown", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(from);
+            var calendar = (MonthCalendar)((ToolStripControlHost)dropDown.Items[0]).Control;
+            day = from.DateTime.Date.AddDays(1 - from.DateTime.Day);
+            Dialogs.Click(calendar, Enumerable.Range(0, calendar.Width * calendar.Height).Select(i => new System.Drawing.Point(i % calendar.Width, i / calendar.Width))
+                .First(p => calendar.HitTest(p).HitArea == MonthCalendar.HitArea.Date && calendar.HitTest(p).Time == day));
+            Dialogs.Click((Button)d.AcceptButton, new System.Drawing.Point(5, 5));
+        }));
+        Assert.Equal(day, Data(chart).From);
+    }
+
     // "Открыть историю" opens on dates (today by its script, or a period typed in an earlier opening) and, opened again,
     // shows the period typed in its date fields.
     [Fact]

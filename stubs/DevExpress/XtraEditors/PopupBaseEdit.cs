@@ -46,6 +46,9 @@ namespace DevExpress.XtraEditors
             if (dropDown != null)
             {
                 dropDown.Close();
+                // Mono's message loop keeps a shown drop-down as its keyboard capture, also when closed, until its Dismiss (a click
+                // outside it): dismissed here, so that the loop does not ask the disposed drop-down for its handle at the next click
+                typeof(ToolStrip).GetMethod("Dismiss", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null, System.Type.EmptyTypes, null)?.Invoke(dropDown, null);
                 dropDown.Dispose();
                 dropDown = null;
             }
