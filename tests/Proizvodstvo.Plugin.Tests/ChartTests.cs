@@ -153,6 +153,8 @@ public class ChartTests
             Dialogs.All(from).OfType<Button>().Single().PerformClick();
             var dropDown = (ToolStripDropDown)typeof(DevExpress.XtraEditors.PopupBaseEdit).GetField("dropDown", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(from);
             var calendar = (MonthCalendar)((ToolStripControlHost)dropDown.Items[0]).Control;
+            // The calendar whole in the drop-down: all seven days of the week can be clicked.
+            Assert.Equal(calendar.Size, dropDown.Items[0].Size);
             day = from.DateTime.Date.AddDays(1 - from.DateTime.Day);
             Dialogs.Click(calendar, Enumerable.Range(0, calendar.Width * calendar.Height).Select(i => new System.Drawing.Point(i % calendar.Width, i / calendar.Width))
                 .First(p => calendar.HitTest(p).HitArea == MonthCalendar.HitArea.Date && calendar.HitTest(p).Time == day));

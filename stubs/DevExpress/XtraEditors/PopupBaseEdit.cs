@@ -35,7 +35,7 @@ namespace DevExpress.XtraEditors
             Control content = CreatePopupControl();
             if (content == null) return;
             dropDown = new ToolStripDropDown();
-            dropDown.Items.Add(new ToolStripControlHost(content) { AutoSize = false, Size = content.Size });
+            dropDown.Items.Add(new ToolStripControlHost(content) { AutoSize = false, Font = content.Font, Size = content.Size });
             dropDown.Closed += (s, a) => CloseUp?.Invoke(this, System.EventArgs.Empty);
             dropDown.Show(this, 0, Height);
             Popup?.Invoke(this, System.EventArgs.Empty);
