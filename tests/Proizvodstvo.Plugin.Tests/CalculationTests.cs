@@ -317,6 +317,45 @@ public class CalculationTests
         }
     }
 
+    // "Начать после" of the operation typed in its cell of the window's "Настройка операций" (its editor, Enter) is stored,
+    // and the next "Расчет расписания" places the operation from it.
+    [Fact]
+    public void StartAfterEditedInTheOperationsTableIsStoredAndTakenByTheNextCalculation()
+    {
+        fixture.OpenPart();
+        Row[] rows = SheduleTests.Order("З-350");
+        try
+        {
+            Shedule(Monday);
+            var open = ServiceManager.Instance.AllDocumentWindows.ToList();
+            ChartTests.Run(fixture, "Sheduller.OperOptions");
+            var opers = Dialogs.All(ServiceManager.Instance.AllDocumentWindows.Except(open).Single()).OfType<Calculation.Controls.FormsDesigner.Controls.FormObjectGrid>().Single();
+            DataGridView grid = Dialogs.All(opers).OfType<DataGridView>().Single();
+            Application.DoEvents();
+            grid.CurrentCell = grid.Rows.Cast<DataGridViewRow>().Single(r => ((Row)opers.Tree.CurrentView.GetRow(r.Index)).ObjectId == rows[4].ObjectId).Cells["StartAfter"];
+            opers.Tree.CurrentView.ShowEditor();
+            TextBox box = Dialogs.All(grid).OfType<TextBox>().Single();
+            box.Text = "03.03.2026, 00:00";
+            Press(box, Keys.Enter);
+
+            Assert.Equal(Monday.AddDays(1), ((Row)Query.CreateNormal("SELECT * FROM Oper WHERE ObjectId = ?", rows[4].ObjectId).LoadRows().First)["StartAfter"]);
+            Shedule(Monday);
+            dynamic time = Assert.Single(Times(ProizvodstvoHandler.Instance.GetActiveData(true), rows[4]));
+            Assert.Equal(Monday.AddDays(1).AddHours(8), (DateTime)time.TimeStart);
+        }
+        finally
+        {
+            rows[0].Delete();
+        }
+    }
+
+    // The key pressed on the control, as its window gets it.
+    private static void Press(Control control, Keys key)
+    {
+        Message down = Message.Create(control.Handle, 0x100, (IntPtr)key, IntPtr.Zero);
+        control.WindowTarget.OnMessage(ref down);
+    }
+
     // "Перерасчет расписания" on the open window places the operation again from the new start date of the master dialog,
     // in the window that replaces it.
     [Fact]
