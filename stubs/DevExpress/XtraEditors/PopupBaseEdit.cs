@@ -35,7 +35,9 @@ namespace DevExpress.XtraEditors
             Control content = CreatePopupControl();
             if (content == null) return;
             dropDown = new ToolStripDropDown();
-            dropDown.Items.Add(new ToolStripControlHost(content) { AutoSize = false, Font = content.Font, Size = content.Size });
+            // The drop-down's font, which its host hands on, taken first, so that the host is as large as the control with it
+            content.Font = dropDown.Font;
+            dropDown.Items.Add(new ToolStripControlHost(content) { AutoSize = false, Size = content.Size });
             dropDown.Closed += (s, a) => CloseUp?.Invoke(this, System.EventArgs.Empty);
             dropDown.Show(this, 0, Height);
             Popup?.Invoke(this, System.EventArgs.Empty);
