@@ -53,14 +53,27 @@ public static class Dialogs
     // The text typed into the row of the property grid with the label and taken with Enter, as a user types it.
     public static void Type(PropertyGrid grid, string label, string text)
     {
-        GridItem root = grid.SelectedGridItem;
-        while (root.Parent != null)
-            root = root.Parent;
-        root.GridItems.Cast<GridItem>().SelectMany(c => c.GridItems.Cast<GridItem>()).Single(i => i.Label == label).Select();
+        Select(grid, label);
         TextBox box = All(grid).OfType<TextBox>().Single(t => t.Visible);
         box.Text = text;
         Message enter = Message.Create(box.Handle, 0x100, (IntPtr)Keys.Enter, IntPtr.Zero);
         box.PreProcessMessage(ref enter);
+    }
+
+    // The grid's row of that label (in any category) selected, as a click on it does.
+    public static void Select(PropertyGrid grid, string label)
+    {
+        GridItem root = grid.SelectedGridItem;
+        while (root.Parent != null)
+            root = root.Parent;
+        root.GridItems.Cast<GridItem>().SelectMany(c => c.GridItems.Cast<GridItem>()).Single(i => i.Label == label).Select();
+    }
+
+    // The key pressed on the control, as its window gets it.
+    public static void Press(Control control, Keys key)
+    {
+        Message down = Message.Create(control.Handle, 0x100, (IntPtr)key, IntPtr.Zero);
+        control.WindowTarget.OnMessage(ref down);
     }
 
     // A click as the X server hands it to Mono's message queue: the modal loop of the window takes it as it takes a user's.

@@ -352,7 +352,7 @@ public class CalculationTests
             opers.Tree.CurrentView.ShowEditor();
             TextBox box = Dialogs.All(grid).OfType<TextBox>().Single();
             box.Text = "03.03.2026, 00:00";
-            Press(box, Keys.Enter);
+            Dialogs.Press(box, Keys.Enter);
 
             Assert.Equal(Monday.AddDays(1), ((Row)Query.CreateNormal("SELECT * FROM Oper WHERE ObjectId = ?", rows[4].ObjectId).LoadRows().First)["StartAfter"]);
             Shedule(Monday);
@@ -363,13 +363,6 @@ public class CalculationTests
         {
             rows[0].Delete();
         }
-    }
-
-    // The key pressed on the control, as its window gets it.
-    private static void Press(Control control, Keys key)
-    {
-        Message down = Message.Create(control.Handle, 0x100, (IntPtr)key, IntPtr.Zero);
-        control.WindowTarget.OnMessage(ref down);
     }
 
     // "Перерасчет расписания" on the open window places the operation again from the new start date of the master dialog,

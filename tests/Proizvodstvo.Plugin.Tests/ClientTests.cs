@@ -351,10 +351,7 @@ public class ClientTests
     // The calculator of the property's drop-down: shown, the button clicked and the keys typed; the drop-down must close.
     private static void Calculate(PropertyGrid grid, string label, string button, params Keys[] keys)
     {
-        GridItem root = grid.SelectedGridItem;
-        while (root.Parent != null)
-            root = root.Parent;
-        root.GridItems.Cast<GridItem>().SelectMany(c => c.GridItems.Cast<GridItem>()).Single(i => i.Label == label).Select();
+        Dialogs.Select(grid, label);
         // The card's own messages first: the drop-down closes on its window's activation.
         Application.DoEvents();
         bool shown = false, closed = false;
@@ -371,10 +368,7 @@ public class ClientTests
             Form dropDown = calculator.FindForm();
             Control focused = Dialogs.All(dropDown).Single(c => c.Focused);
             foreach (Keys key in keys)
-            {
-                Message down = Message.Create(focused.Handle, 0x100, (IntPtr)key, IntPtr.Zero);
-                focused.WindowTarget.OnMessage(ref down);
-            }
+                Dialogs.Press(focused, key);
             closed = !dropDown.Visible;
             dropDown.Hide();
         };
