@@ -348,6 +348,44 @@ public class ClientTests
         Assert.Equal(0.5, Applied(rabMesto, "WorkCoef", grid => Calculate(grid, "Коэффициент загрузки", "0", Keys.Decimal, Keys.D5, Keys.Enter)));
     }
 
+    // A date and time set in the picker of an order's "Закончить до" drop-down, "Закрыть" clicked: the field takes it.
+    [Fact]
+    public void DateTimeSetInTheDropDownIsApplied()
+    {
+        fixture.OpenPart();
+        var date = new DateTime(2026, 12, 21, 10, 30, 0);
+        Row zakaz = SheduleTests.Create("Zakaz", null, "Nomer", "С-4", "Name", "Заказ со сроком");
+        Assert.Equal(date, Applied(zakaz, "EndBefore", grid => SetInDropDown<Calculation.Controls.Converters.PropertyDateTimeUI>(grid, "Закончить до", date)));
+    }
+
+    // A day set in the picker of a time sheet row's "Дата" drop-down (a Date property): the field takes the day alone.
+    [Fact]
+    public void DateSetInTheDropDownIsApplied()
+    {
+        fixture.OpenPart();
+        var date = new DateTime(2026, 12, 23, 10, 30, 0);
+        Assert.Equal(date.Date, Applied(SheduleTests.Create("TabelRow", null), "Date", grid => SetInDropDown<Calculation.Controls.Converters.PropertyDateUI>(grid, "Дата", date)));
+    }
+
+    // The property's drop-down of picker T: its picker set to the date and "Закрыть" clicked.
+    private static void SetInDropDown<T>(PropertyGrid grid, string label, DateTime date) where T : UserControl
+    {
+        Dialogs.Select(grid, label);
+        Application.DoEvents();
+        EventHandler idle = null;
+        idle = (s, e) =>
+        {
+            T ui = Application.OpenForms.Cast<Form>().SelectMany(Dialogs.All).OfType<T>().SingleOrDefault();
+            if (ui == null)
+                return;
+            Application.Idle -= idle;
+            Dialogs.All(ui).OfType<DateTimePicker>().Single().Value = date;
+            Dialogs.All(ui).OfType<Button>().Single(b => b.Text == "Закрыть").PerformClick();
+        };
+        Application.Idle += idle;
+        Dialogs.All(grid).OfType<Button>().Single(b => b.Visible).PerformClick();
+    }
+
     // The calculator of the property's drop-down: shown, the button clicked and the keys typed; the drop-down must close.
     private static void Calculate(PropertyGrid grid, string label, string button, params Keys[] keys)
     {

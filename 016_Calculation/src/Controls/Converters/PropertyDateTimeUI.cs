@@ -93,6 +93,8 @@ namespace Calculation.Controls.Converters
             // 
             this.dateTimePicker.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
             | System.Windows.Forms.AnchorStyles.Right)));
+            // Mono draws no days in a calendar of the picker's own font; it draws them in a drop-down's (menu) font.
+            this.dateTimePicker.CalendarFont = System.Drawing.SystemFonts.MenuFont;
             this.dateTimePicker.CustomFormat = "dd\' \'MMMM\' \'yyyy \',\'HH\':\'mm";
             this.dateTimePicker.Format = System.Windows.Forms.DateTimePickerFormat.Custom;
             this.dateTimePicker.Location = new System.Drawing.Point(3, 3);
