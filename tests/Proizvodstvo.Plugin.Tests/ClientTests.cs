@@ -370,36 +370,19 @@ public class ClientTests
     // The property's drop-down of picker T: its picker set to the date and "Закрыть" clicked.
     private static void SetInDropDown<T>(PropertyGrid grid, string label, DateTime date) where T : UserControl
     {
-        Dialogs.Select(grid, label);
-        Application.DoEvents();
-        EventHandler idle = null;
-        idle = (s, e) =>
+        InDropDown<T>(grid, label, ui =>
         {
-            T ui = Application.OpenForms.Cast<Form>().SelectMany(Dialogs.All).OfType<T>().SingleOrDefault();
-            if (ui == null)
-                return;
-            Application.Idle -= idle;
             Dialogs.All(ui).OfType<DateTimePicker>().Single().Value = date;
             Dialogs.All(ui).OfType<Button>().Single(b => b.Text == "Закрыть").PerformClick();
-        };
-        Application.Idle += idle;
-        Dialogs.All(grid).OfType<Button>().Single(b => b.Visible).PerformClick();
+        });
     }
 
     // The calculator of the property's drop-down: shown, the button clicked and the keys typed; the drop-down must close.
     private static void Calculate(PropertyGrid grid, string label, string button, params Keys[] keys)
     {
-        Dialogs.Select(grid, label);
-        // The card's own messages first: the drop-down closes on its window's activation.
-        Application.DoEvents();
         bool shown = false, closed = false;
-        EventHandler idle = null;
-        idle = (s, e) =>
+        InDropDown<Calculation.Controls.Converters.frmCalculator>(grid, label, calculator =>
         {
-            var calculator = Application.OpenForms.Cast<Form>().SelectMany(Dialogs.All).OfType<Calculation.Controls.Converters.frmCalculator>().SingleOrDefault();
-            if (calculator == null)
-                return;
-            Application.Idle -= idle;
             shown = calculator.Visible;
             Dialogs.All(calculator).OfType<Button>().Single(b => b.Text == button).PerformClick();
             // Keys as the drop-down's own loop hands them on: to the focused control's window.
@@ -409,10 +392,28 @@ public class ClientTests
                 Dialogs.Press(focused, key);
             closed = !dropDown.Visible;
             dropDown.Hide();
+        });
+        Assert.True(shown && closed);
+    }
+
+    // The property's drop-down opened with the grid's button; its control T, once shown, handed to use (within the
+    // drop-down's own message loop).
+    private static void InDropDown<T>(PropertyGrid grid, string label, Action<T> use) where T : Control
+    {
+        Dialogs.Select(grid, label);
+        // The card's own messages first: the drop-down closes on its window's activation.
+        Application.DoEvents();
+        EventHandler idle = null;
+        idle = (s, e) =>
+        {
+            T control = Application.OpenForms.Cast<Form>().SelectMany(Dialogs.All).OfType<T>().SingleOrDefault();
+            if (control == null)
+                return;
+            Application.Idle -= idle;
+            use(control);
         };
         Application.Idle += idle;
         Dialogs.All(grid).OfType<Button>().Single(b => b.Visible).PerformClick();
-        Assert.True(shown && closed);
     }
 
     // The row that "Создать связь" makes under the chapter's template in the "Состав" tab of the row's card, as saved.
