@@ -48,11 +48,15 @@ public class DocumentTests
         EditorHelper.Instance.GetEditor(doc.GetType(), doc).Edit(doc);
         Assert.Equal("first", File.ReadAllText(doc.FileName));
 
-        File.WriteAllText(doc.FileName, "second");
+        bool written = false;
         string saved = "";
         for (int i = 0; i < 100 && saved != "second"; i++, Thread.Sleep(100))
-            try { saved = Encoding.UTF8.GetString(Body(doc)); }
-            catch (IOException) { } // the server's file is being written back while it is read: read it again
+            try
+            {
+                if (!written) { File.WriteAllText(doc.FileName, "second"); written = true; }
+                saved = Encoding.UTF8.GetString(Body(doc));
+            }
+            catch (IOException) { } // the watcher still reads the file, or the server's file is written back while it is read: again
         Assert.Equal("second", saved);
     }
 
