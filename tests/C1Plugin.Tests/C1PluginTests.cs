@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -5,6 +7,9 @@ using C1.Plugin;
 using Calculation;
 using Calculation.Database.Interfaces;
 using Calculation.BaseControls;
+using Calculation.Controls.Dialogs;
+using Calculation.Database;
+using Calculation.Dialogs;
 using Calculation.Forms;
 using Calculation.Interfaces;
 using Service;
@@ -47,5 +52,28 @@ public class C1PluginTests
         var saved = (C1Options)BasePluginOptions.Load(plugin);
         Assert.Equal(C1ConnectType.Web, saved.ConnectType);
         Assert.Equal("secret", saved.UserPassword);
+    }
+
+    // The pickers of "Обновление цен из 1С" and of the explorer's "Создать новую версию", as the commands open them: their
+    // calendars take the menu font, in which Mono's drop-down calendar draws its days (in the picker's own, none).
+    [Fact]
+    public void DateDialogsCalendarsDrawTheirDays()
+    {
+        var fonts = new List<Font>();
+        Dialogs.Answer<C1SelectDateDialog>(DialogResult.Cancel, f => fonts.AddRange(Dialogs.All(f).OfType<DateTimePicker>().Select(p => p.CalendarFont)));
+        Dialogs.Run(() => form.Execute(form.FindCommand("1C_Refresh")));
+        if (DataSchema.Instance.ActivePart == null)
+            AlnezaClient.OpenPart(SystemConsts.ProizvodstvoPart);
+        var content = (ContentForm)form.GetApplication(typeof(ContentForm));
+        content.SelectedChapter = DataSchema.Instance.ActivePart.FindChapter(GuidHelper.Sotrudnik);
+        Dialogs.Answer<RowDialog>(DialogResult.OK, d => ((Row)d.CurrentRow)["Name"] = "Петров");
+        Dialogs.Answer<CreateVersionDialog>(DialogResult.Cancel, f => fonts.AddRange(Dialogs.All(f).OfType<DateTimePicker>().Select(p => p.CalendarFont)));
+        Dialogs.Run(() =>
+        {
+            content.Execute(form.FindCommand("AddElement"));
+            content.Execute(form.FindCommand("MainContent_NewVersion"));
+        });
+        Assert.Equal(3, fonts.Count);
+        Assert.All(fonts, f => Assert.Equal(SystemFonts.MenuFont, f));
     }
 }

@@ -95,6 +95,8 @@ namespace Calculation.Dialogs
             // 
             // dateTimePicker1
             // 
+            // Mono draws no days in a calendar of the picker's own font; it draws them in a drop-down's (menu) font.
+            this.dateTimePicker1.CalendarFont = System.Drawing.SystemFonts.MenuFont;
             this.dateTimePicker1.CustomFormat = "dd\' \'MMMM\' \'yyyy \',\'HH\':\'mm";
             this.dateTimePicker1.Format = System.Windows.Forms.DateTimePickerFormat.Custom;
             this.dateTimePicker1.Location = new System.Drawing.Point(24, 35);

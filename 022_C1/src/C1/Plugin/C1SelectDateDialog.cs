@@ -299,6 +299,8 @@ namespace C1.Plugin
             // 
             // dateTimePicker2
             // 
+            // Mono draws no days in a calendar of the picker's own font; it draws them in a drop-down's (menu) font.
+            this.dateTimePicker2.CalendarFont = System.Drawing.SystemFonts.MenuFont;
             this.dateTimePicker2.Format = DateTimePickerFormat.Short;
             this.dateTimePicker2.Location = new System.Drawing.Point(154, 18);
             this.dateTimePicker2.Name = "dateTimePicker2";
@@ -307,6 +309,7 @@ namespace C1.Plugin
             // 
             // dateTimePicker1
             // 
+            this.dateTimePicker1.CalendarFont = System.Drawing.SystemFonts.MenuFont;
             this.dateTimePicker1.Format = DateTimePickerFormat.Short;
             this.dateTimePicker1.Location = new System.Drawing.Point(26, 18);
             this.dateTimePicker1.Name = "dateTimePicker1";
