@@ -118,6 +118,8 @@ namespace Calculation
 			var selectObjects = new Calculation.Controls.CommonControls.SelectObjectService();
 			ServiceProvider.AddService(typeof(Calculation.Database.Interfaces.ISelectObjectService), selectObjects);
 			ServiceProvider.AddService(typeof(Calculation.Database.Interfaces.ICreateObjectService), selectObjects);
+			// Change notices of saved objects reach the open windows on this window's thread.
+			Calculation.Database.Service.DBMessagesService.Form = this;
 			DocEditor.Instance.AddEditor(new ImageViewer());
 			DocEditor.Instance.AddEditor(new ViewerVideo());
 			Calculation.Forms.Import.DObjectEditor.Init();

@@ -220,6 +220,19 @@ public class ExplorerTests : ExplorerTestBase
         return Assert.IsType<ObjectPropsCardView>(card.Card.SelectedView).pgProps;
     }
 
+    // The row applied on the card's "Свойства" tab is replaced in the explorer's list, by the main window's change notice.
+    [Fact]
+    public void RowAppliedOnThePropertiesTabIsReplacedInTheList()
+    {
+        CardForm card;
+        IxsafenPropertyGrid grid = PropertiesTab("Фомин", out card);
+        Guid id = Selected().ObjectId;
+        Dialogs.Type(grid, "Профессия", "Столяр");
+        Dialogs.Run(() => Dialogs.All(grid).OfType<ToolStrip>().SelectMany(s => s.Items.Cast<ToolStripItem>()).Single(i => i.Text == "Применить").PerformClick());
+        card.Close();
+        Assert.Equal("Столяр", ((Row)content.Grid.RowSource.FindByObjectId(id))["Profession"]);
+    }
+
     // "Настройка" of the "Свойства" tab lists the properties by the names the grid shows.
     [Fact]
     public void PropertyPickerListsDisplayNames()
