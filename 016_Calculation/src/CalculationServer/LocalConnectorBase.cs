@@ -404,6 +404,14 @@ namespace CalculationServer
                 }
                 if (t == null)
                     t = ich.GetDataType();
+                // before the part's row classes are loaded (no Part_<id>.dll yet) an enum's rows are made by the class
+                // built for its chapter, as a virtual chapter makes its rows; EnumRow itself has no public constructor
+                if (t == typeof(EnumRow))
+                {
+                    if (ich.RowsType == null)
+                        ich.RowsType = DBWrapperCreator.GetCodeType(ich as Chapter);
+                    t = ich.RowsType;
+                }
             }
             if (t == null && type != null && !type.IsAbstract && type != typeof(ObjectBase))
                 t = type;
