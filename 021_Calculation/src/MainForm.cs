@@ -118,6 +118,19 @@ namespace Calculation
 			var selectObjects = new Calculation.Controls.CommonControls.SelectObjectService();
 			ServiceProvider.AddService(typeof(Calculation.Database.Interfaces.ISelectObjectService), selectObjects);
 			ServiceProvider.AddService(typeof(Calculation.Database.Interfaces.ICreateObjectService), selectObjects);
+			// Text and exceptions of API.PrintOutput in the output window, the events (API.PrintOutput of an ImportEvent,
+			// API.ClearEvents) in the events window the scheduler reads, both below the documents.
+			if (ApplicationOptions.ShowUI)
+			{
+				OutputForm output = new OutputForm(this);
+				ServiceProvider.AddService(typeof(global::Interfaces.IOutput), output);
+				AddDockControl(output, DockState.DockBottom);
+				ServiceProvider.AddService(typeof(IEventsService), EventsForm.Instance);
+				EventsForm.Instance.TopLevel = false;
+				EventsForm.Instance.FormBorderStyle = FormBorderStyle.None;
+				EventsForm.Instance.Visible = true;
+				AddDockControl(new Calculation.Controls.CommonControls.AppWindow(this) { Child = EventsForm.Instance, ShowCloseButton = false, Height = 100 }, DockState.DockBottom);
+			}
 			DocEditor.Instance.AddEditor(new ImageViewer());
 			DocEditor.Instance.AddEditor(new ViewerVideo());
 			Calculation.Forms.Import.DObjectEditor.Init();

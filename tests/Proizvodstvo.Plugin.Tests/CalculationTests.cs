@@ -365,6 +365,28 @@ public class CalculationTests
         }
     }
 
+    // An order to end at 8:30, before its operation's piece ends (9:00): "Расчет расписания" shows "Заказ ... не закончен в
+    // срок" in the events window of the main window and the loaders' time (API.PrintOutput) in its output.
+    [Fact]
+    public void LateOrderIsShownInTheEventsWindowAndTheLoadersTimeInTheOutput()
+    {
+        fixture.OpenPart();
+        Row[] rows = SheduleTests.Order("З-355");
+        try
+        {
+            rows[0]["EndBefore"] = Monday.AddHours(8.5);
+            rows[0].Save();
+            Shedule(Monday);
+            var shown = Dialogs.All(fixture.Form).ToList();
+            Assert.Contains(shown.OfType<ListBox>().SelectMany(l => l.Items.Cast<object>()), i => i.ToString().EndsWith(": Заказ Заказ на расчет не закончен в срок"));
+            Assert.Contains(shown.OfType<TextBox>(), t => System.Text.RegularExpressions.Regex.IsMatch(t.Text, @"^\d\d:\d\d:\d\d\.\d+ (True|False)\r?$", System.Text.RegularExpressions.RegexOptions.Multiline));
+        }
+        finally
+        {
+            rows[0].Delete();
+        }
+    }
+
     // "Перерасчет расписания" on the open window places the operation again from the new start date of the master dialog,
     // in the window that replaces it.
     [Fact]

@@ -1,13 +1,15 @@
+using System;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using Calculation.Interfaces;
 
 namespace Calculation.Forms
 {
     /// <summary>
-    /// List of the events of an import (errors, warnings, messages); one window for the whole program.
+    /// List of the events of an import (errors, warnings, messages); one window for the whole program, the service IEventsService.
     /// </summary>
-    public class EventsForm : Form
+    public class EventsForm : Form, IEventsService
     {
         private static EventsForm instance;
         private ListBox lEvents;
@@ -45,9 +47,26 @@ namespace Calculation.Forms
         /// </summary>
         public static void CreateLogItem(ImportEvent item, bool show)
         {
+            // events of background tasks (the schedule's calculation) are added on the window's thread
+            if (Instance.InvokeRequired)
+            {
+                Instance.BeginInvoke(new Action(() => CreateLogItem(item, show)));
+                return;
+            }
             Instance.lEvents.Items.Add(new EventItem(item));
             if (show && !Instance.Visible)
                 Instance.Show();
+        }
+
+        void IEventsService.CreateLogItem(ImportEvent item, bool showForm)
+        {
+            CreateLogItem(item, showForm);
+        }
+
+        void IEventsService.Clear(string group)
+        {
+            foreach (EventItem e in Instance.lEvents.Items.OfType<EventItem>().Where(i => i.Event.Group == group).ToArray())
+                Instance.lEvents.Items.Remove(e);
         }
 
         private class EventItem
