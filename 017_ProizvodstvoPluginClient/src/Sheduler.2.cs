@@ -368,9 +368,9 @@ namespace Proizvodstvo.Plugin.Client
                                 // to start. Shifts ending before start are skipped.
                                 if (result.Count == 0 && c2.Date == start.Date)
                                 {
-                                    if (per.End <= start.TimeOfDay)
+                                    if (ce <= start)
                                         continue;
-                                    if (per.Start < start.TimeOfDay)
+                                    if (cs < start)
                                     {
                                         cs = start;
                                         ts1wp = c2.GetWorkingTime(cs, ce);
@@ -381,9 +381,9 @@ namespace Proizvodstvo.Plugin.Client
                             {
                                 if (result.Count == 0 && c2.Date == start.Date)
                                 {
-                                    if (per.Start >= start.TimeOfDay)
+                                    if (cs >= start)
                                         continue;
-                                    if (per.End > start.TimeOfDay)
+                                    if (ce > start)
                                     {
                                         ce = start;
                                         ts1wp = c2.GetWorkingTime(cs, ce);

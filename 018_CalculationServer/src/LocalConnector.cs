@@ -2665,6 +2665,7 @@ namespace CalculationServer
                     oldDbObj.ParentObjId = -Math.Abs(oldDbObj.ParentObjId);
                     oldDbObj.IsNew = true;
                     SaveRow(oldDbObj, false, Connection, oldDbObj.Id, false);
+                    oldDbObj.IsNew = false;
 
                     BasePropertyList oldProperties = LoadProperties(newDBObj, 0, Connection);
                     BasePropertyList newProperties = LoadProperties(oldDbObj, 0, Connection);

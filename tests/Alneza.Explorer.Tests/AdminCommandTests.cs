@@ -136,9 +136,10 @@ namespace scriptNamespace
     {
         DataForm form = Store("Test.Broken", Design, Script.Replace("InitializeComponent();", "InitializeComponent()"));
         content.SelectedChapter = DataSchema.Instance.ActivePart.FindChapter(GuidHelper.Forms);
-        // only a form checked out by the user is compiled
-        form.CheckOut();
+        // only a form checked out by the user is compiled: its row keeps its name through "Взять на изменение"
         content.ReloadGrid(form.ObjectId);
+        Run("App_CheckOut");
+        Assert.Equal("Test.Broken", ((DataForm)Assert.Single(content.Grid.Selected.Cast<ObjectBase>())).Name);
         int before = Log().Length;
         Run("MainContent_CheckForms");
         string output = Log().Substring(before);

@@ -24,14 +24,14 @@ public class CalculationTests
         this.fixture = fixture;
     }
 
-    // A work calendar of one shift, 8:00-17:00 every day.
-    internal static Row Shift()
+    // A work calendar of one shift, 8:00-17:00 every day (or of the shift given).
+    internal static Row Shift(WorkPeriod shift = null)
     {
         Row row = (Row)DataSchema.Instance.ActivePart.FindChapter(Service.GuidHelper.WorkCalendar).CreateObject();
         row["Name"] = "Одна смена";
         row.Create();
         WorkCalendar calendar = WorkCalendar.LoadWorkCalendar(row, false);
-        calendar.DefaultItem.SetPeriod(new WorkPeriod(TimeSpan.FromHours(8), TimeSpan.FromHours(17)), WorkPeriodType.Smena1);
+        calendar.DefaultItem.SetPeriod(shift ?? new WorkPeriod(TimeSpan.FromHours(8), TimeSpan.FromHours(17)), WorkPeriodType.Smena1);
         calendar.SaveWorkCalendar(row);
         return row;
     }
@@ -380,6 +380,28 @@ public class CalculationTests
             var shown = Dialogs.All(fixture.Form).ToList();
             Assert.Contains(shown.OfType<ListBox>().SelectMany(l => l.Items.Cast<object>()), i => i.ToString().EndsWith(": Заказ Заказ на расчет не закончен в срок"));
             Assert.Contains(shown.OfType<TextBox>(), t => System.Text.RegularExpressions.Regex.IsMatch(t.Text, @"^\d\d:\d\d:\d\d\.\d+ (True|False)\r?$", System.Text.RegularExpressions.RegexOptions.Multiline));
+        }
+        finally
+        {
+            rows[0].Delete();
+        }
+    }
+
+    // A shift entered on its first row, as the calendar's editor stores it (8:00 to the break at 17:00, the second row
+    // empty, so it ends at midnight): from 12:00 of the start day, the operation is placed in that day's shift.
+    [Fact]
+    public void ShiftEnteredOnItsFirstRowIsUsedFromTheStartTimeOfTheStartDay()
+    {
+        fixture.OpenPart();
+        Row[] rows = SheduleTests.Order("З-360");
+        try
+        {
+            rows[6]["Calendar"] = Shift(new WorkPeriod(TimeSpan.FromHours(8), TimeSpan.Zero, TimeSpan.FromHours(17), TimeSpan.Zero));
+            rows[6].Save();
+            Shedule(Monday.AddHours(12));
+            dynamic time = Assert.Single(Times(ProizvodstvoHandler.Instance.GetActiveData(true), rows[4]));
+            Assert.Equal(Monday.AddHours(12), (DateTime)time.TimeStart);
+            Assert.Equal(Monday.AddHours(13), (DateTime)time.TimeEnd);
         }
         finally
         {
