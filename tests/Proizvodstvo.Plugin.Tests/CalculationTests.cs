@@ -388,9 +388,12 @@ public class CalculationTests
     }
 
     // A shift entered on its first row, as the calendar's editor stores it (8:00 to the break at 17:00, the second row
-    // empty, so it ends at midnight): from 12:00 of the start day, the operation is placed in that day's shift.
-    [Fact]
-    public void ShiftEnteredOnItsFirstRowIsUsedFromTheStartTimeOfTheStartDay()
+    // empty): from 12:00 of the start day, the operation is placed in that day's shift; from 18:00, after the shift's
+    // end, on the next morning.
+    [Theory]
+    [InlineData(12, 12)]
+    [InlineData(18, 32)]
+    public void ShiftEnteredOnItsFirstRowIsUsedFromTheStartTimeToItsEnd(int startHour, int placedHour)
     {
         fixture.OpenPart();
         Row[] rows = SheduleTests.Order("З-360");
@@ -398,10 +401,10 @@ public class CalculationTests
         {
             rows[6]["Calendar"] = Shift(new WorkPeriod(TimeSpan.FromHours(8), TimeSpan.Zero, TimeSpan.FromHours(17), TimeSpan.Zero));
             rows[6].Save();
-            Shedule(Monday.AddHours(12));
+            Shedule(Monday.AddHours(startHour));
             dynamic time = Assert.Single(Times(ProizvodstvoHandler.Instance.GetActiveData(true), rows[4]));
-            Assert.Equal(Monday.AddHours(12), (DateTime)time.TimeStart);
-            Assert.Equal(Monday.AddHours(13), (DateTime)time.TimeEnd);
+            Assert.Equal(Monday.AddHours(placedHour), (DateTime)time.TimeStart);
+            Assert.Equal(Monday.AddHours(placedHour + 1), (DateTime)time.TimeEnd);
         }
         finally
         {
