@@ -815,6 +815,7 @@ namespace Proizvodstvo.Plugin.Client
 
                 PIzdelia.Remove(pi.Row.ObjectId);
                 PIzdelie newizdelie = WW.GetIzdelie(pi.Row, pi.PZakaz);
+                newizdelie.MainIzdelie = pi.MainIzdelie;
 
                 PZakaz pzakaz = pi.PZakaz;
 

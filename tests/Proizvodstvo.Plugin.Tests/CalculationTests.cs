@@ -333,6 +333,28 @@ public class CalculationTests
         }
     }
 
+    // "Сохранить" of the calculated window rebuilds the order's item on the save's change notices, and "Пересчитать" after
+    // it keeps the order, its operation not made, active: the item rebuilt stays the order's main item.
+    [Fact]
+    public void RecalculateAfterSaveKeepsTheOrderWhoseWorkIsNotDoneActive()
+    {
+        fixture.OpenPart();
+        Row[] rows = SheduleTests.Order("З-365");
+        try
+        {
+            Shedule(Monday);
+            ChartTests.Run(fixture, "Save");
+            ChartTests.Run(fixture, "Sheduller.Recalculate");
+
+            Row zakaz = (Row)Query.CreateNormal("SELECT * FROM Zakaz WHERE ObjectId = ?", rows[0].ObjectId).LoadRows().First;
+            Assert.True((bool)zakaz["Active"]);
+        }
+        finally
+        {
+            rows[0].Delete();
+        }
+    }
+
     // "Начать после" of the operation typed in its cell of the window's "Настройка операций" (its editor, Enter) is stored,
     // and the next "Расчет расписания" places the operation from it.
     [Fact]
