@@ -91,6 +91,37 @@ public class ExplorerTests : ExplorerTestBase
         }
     }
 
+    // A sub-menu of the row's menu opened and closed again, as the mouse moves on to the next item, leaves the dialog of the
+    // command clicked after it working: its OK, clicked as a user clicks it, deletes the row.
+    [Fact]
+    public void DialogOfTheGridsContextMenuWorksAfterASubMenuWasShown()
+    {
+        form.Show();
+        try
+        {
+            content.Activate();
+            content.ActiveControl = null;
+            Row row = Add("Дроздов");
+            DataGridView grid = Dialogs.All((Control)content.Grid).OfType<DataGridView>().Single(g => g.Visible);
+            Rectangle cell = grid.GetCellDisplayRectangle(grid.CurrentCell.ColumnIndex, grid.CurrentCell.RowIndex, false);
+            foreach (string handler in new[] { "OnMouseDown", "OnMouseUp" })
+                typeof(Control).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid,
+                    new object[] { new MouseEventArgs(MouseButtons.Right, 1, cell.X + cell.Width / 2, cell.Y + cell.Height / 2, 0) });
+            var menu = (ContextMenuStrip)typeof(DevExpress.XtraBars.PopupMenu).GetField("strip", BindingFlags.NonPublic | BindingFlags.Instance)
+                .GetValue(((IPopupMenu)content.Grid).PopupMenu);
+            Func<string, ToolStripItem> item = text => menu.Items.Cast<ToolStripItem>().Single(i => i.Text == text);
+            ((ToolStripMenuItem)item("Родитель")).ShowDropDown();
+            item("Редактировать").Select();
+            Dialogs.Answer<DeleteListObjectsDialog>(DialogResult.None, d => Dialogs.Click((Button)d.AcceptButton, new Point(5, 5)));
+            Dialogs.Run(() => item("Удалить").PerformClick());
+            Assert.Null(content.Grid.RowSource.FindByObjectId(row.ObjectId));
+        }
+        finally
+        {
+            form.Hide();
+        }
+    }
+
     [Fact]
     public void ElementOpensInNewWindow()
     {

@@ -52,6 +52,13 @@ namespace DevExpress.XtraBars
             ItemLinks.Fill(t.DropDownItems, true);
             // Mono's menu item leaves the window of its drop-down behind: the drop-down goes with the item
             t.Disposed += (s, e) => t.DropDown.Dispose();
+            // A sub-menu closed as the mouse moves on to another item stays the keyboard capture of Mono's message loop, which asks
+            // it, disposed with the item, for its handle at the next click: the menu it drops from takes the capture back, as on Escape
+            t.DropDownClosed += (s, e) =>
+            {
+                if (t.Owner is ToolStripDropDown)
+                    typeof(ToolStripManager).GetMethod("SetActiveToolStrip", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)?.Invoke(null, new object[] { t.Owner, false });
+            };
             t.DropDownOpening += (s, e) => Popup?.Invoke(this, EventArgs.Empty);
             return t;
         }
