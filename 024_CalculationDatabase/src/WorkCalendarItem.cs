@@ -1169,16 +1169,10 @@ namespace Calculation.Database
             var result = TimeSpan.Zero;
             if (!Celebration && !Holiday)
             {
-                for (var i = 0; i < periods.Length; i++)
-                {
-                    if (UsePeriod(periods[i]))
-                    {
-                        var period = GetPeriod(periods[i]);
-                        // Whole shift lengths are added with no clipping against the bounds or
-                        // other shifts.
-                        result = result + period.Length;
-                    }
-                }
+                // The used shifts' sub-periods are added, as GetWorkingTimeBefore/After count
+                // them, so a shift entered on one row or without times adds only its hours.
+                foreach (var sub in GetSubPeriods())
+                    result += sub.End - sub.Start;
             }
             result = new TimeSpan((long)(result.Ticks * WorkKoef));
             return result;

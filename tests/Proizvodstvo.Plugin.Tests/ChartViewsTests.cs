@@ -472,6 +472,26 @@ public class ChartViewsTests : IDisposable
         Assert.Equal(row.ParentObjId, next.ParentObjId);
     }
 
+    // A row spanning whole days on a work place whose shift is entered on one row, as the calendar's editor stores it
+    // (8:00 to the break at 17:00; shifts 2 and 3 used, without times): a whole day counts the shift's 9 h, so 21 Dec
+    // 8:00 to 23 Dec 10:00 is 20 h, 600 min a piece of two.
+    [Fact]
+    public void DocPlanesViewFinishesTheRowOverWholeDaysWithTheirShiftsHours()
+    {
+        object[] placed = PlacedOrder("З-865");
+        Row time = (Row)placed[2];
+        Row rabMesto = ((dynamic)time).RabMesto;
+        rabMesto["Calendar"] = CalculationTests.Shift(new WorkPeriod(TimeSpan.FromHours(8), TimeSpan.Zero, TimeSpan.FromHours(17), TimeSpan.Zero));
+        rabMesto.Save();
+        time["TimeStart"] = new DateTime(2026, 12, 21, 8, 0, 0);
+        time["TimeEnd"] = new DateTime(2026, 12, 23, 10, 0, 0);
+        Row schedule = SavedSchedule(placed);
+        FormObjectGrid grid = DocPlanesView(schedule);
+        Dialogs.Run(() => Dialogs.All(grid.Tree).OfType<DataGridView>().Single().Rows[0].Cells["KolvoCreated"].Value = 2);
+
+        Assert.Equal(600.0, StoredRow(schedule)["TSh"]);
+    }
+
     // "Готовность заказов" of the view opens the completion of the schedule's orders: its order's time, completed.
     [Fact]
     public void DocPlanesViewShowsTheOrdersCompletion()
