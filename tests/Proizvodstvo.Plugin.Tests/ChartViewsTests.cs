@@ -492,6 +492,26 @@ public class ChartViewsTests : IDisposable
         Assert.Equal(600.0, StoredRow(schedule)["TSh"]);
     }
 
+    // A row finished on a work place whose calendar has its shift entered on one row (8:00 to the break at 17:00, the
+    // second row empty, as the calendar's editor stores it) is stored in the shift of its end: 10:00 in the first shift,
+    // 18:40 after its end in none (3).
+    [Theory]
+    [InlineData(10, 0, 0)]
+    [InlineData(18, 40, 3)]
+    public void DocPlanesViewStoresTheShiftOfTheFinishedRowsEnd(int hour, int minute, int smena)
+    {
+        object[] placed = PlacedOrder("З-866");
+        Row time = (Row)placed[2], rabMesto = (Row)((dynamic)time).RabMesto;
+        rabMesto["Calendar"] = CalculationTests.Shift(new WorkPeriod(TimeSpan.FromHours(8), TimeSpan.Zero, TimeSpan.FromHours(17), TimeSpan.Zero));
+        rabMesto.Save();
+        time["TimeEnd"] = new DateTime(2026, 3, 2, hour, minute, 0);
+        Row schedule = SavedSchedule(placed);
+        FormObjectGrid grid = DocPlanesView(schedule);
+        Dialogs.Run(() => Dialogs.All(grid.Tree).OfType<DataGridView>().Single().Rows[0].Cells["KolvoCreated"].Value = 1);
+
+        Assert.Equal(smena, StoredRow(schedule)["Smena"]);
+    }
+
     // "Готовность заказов" of the view opens the completion of the schedule's orders: its order's time, completed.
     [Fact]
     public void DocPlanesViewShowsTheOrdersCompletion()
