@@ -71,13 +71,7 @@ public class ExplorerTests : ExplorerTestBase
         {
             content.Activate();
             content.ActiveControl = null;
-            DataGridView grid = Dialogs.All((Control)content.Grid).OfType<DataGridView>().Single(g => g.Visible);
-            Rectangle cell = grid.GetCellDisplayRectangle(grid.CurrentCell.ColumnIndex, grid.CurrentCell.RowIndex, false);
-            foreach (string handler in new[] { "OnMouseDown", "OnMouseUp" })
-                typeof(Control).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid,
-                    new object[] { new MouseEventArgs(MouseButtons.Right, 1, cell.X + cell.Width / 2, cell.Y + cell.Height / 2, 0) });
-            var menu = (ContextMenuStrip)typeof(DevExpress.XtraBars.PopupMenu).GetField("strip", BindingFlags.NonPublic | BindingFlags.Instance)
-                .GetValue(((IPopupMenu)content.Grid).PopupMenu);
+            ContextMenuStrip menu = RightClickCurrentRow();
             Dialogs.AnswerMessage(DialogResult.Yes);
             Dialogs.Run(() => menu.Items.Cast<ToolStripItem>().Single(i => i.Text == "Скрыть").PerformClick());
             Assert.True(Hidden(row));
@@ -91,6 +85,18 @@ public class ExplorerTests : ExplorerTestBase
         }
     }
 
+    // The grid's current row right-clicked as the mouse does it: the menu it opens.
+    private ContextMenuStrip RightClickCurrentRow()
+    {
+        DataGridView grid = Dialogs.All((Control)content.Grid).OfType<DataGridView>().Single(g => g.Visible);
+        Rectangle cell = grid.GetCellDisplayRectangle(grid.CurrentCell.ColumnIndex, grid.CurrentCell.RowIndex, false);
+        foreach (string handler in new[] { "OnMouseDown", "OnMouseUp" })
+            typeof(Control).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid,
+                new object[] { new MouseEventArgs(MouseButtons.Right, 1, cell.X + cell.Width / 2, cell.Y + cell.Height / 2, 0) });
+        return (ContextMenuStrip)typeof(DevExpress.XtraBars.PopupMenu).GetField("strip", BindingFlags.NonPublic | BindingFlags.Instance)
+            .GetValue(((IPopupMenu)content.Grid).PopupMenu);
+    }
+
     // A sub-menu of the row's menu opened and closed again, as the mouse moves on to the next item, leaves the dialog of the
     // command clicked after it working: its OK, clicked as a user clicks it, deletes the row.
     [Fact]
@@ -102,13 +108,7 @@ public class ExplorerTests : ExplorerTestBase
             content.Activate();
             content.ActiveControl = null;
             Row row = Add("Дроздов");
-            DataGridView grid = Dialogs.All((Control)content.Grid).OfType<DataGridView>().Single(g => g.Visible);
-            Rectangle cell = grid.GetCellDisplayRectangle(grid.CurrentCell.ColumnIndex, grid.CurrentCell.RowIndex, false);
-            foreach (string handler in new[] { "OnMouseDown", "OnMouseUp" })
-                typeof(Control).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid,
-                    new object[] { new MouseEventArgs(MouseButtons.Right, 1, cell.X + cell.Width / 2, cell.Y + cell.Height / 2, 0) });
-            var menu = (ContextMenuStrip)typeof(DevExpress.XtraBars.PopupMenu).GetField("strip", BindingFlags.NonPublic | BindingFlags.Instance)
-                .GetValue(((IPopupMenu)content.Grid).PopupMenu);
+            ContextMenuStrip menu = RightClickCurrentRow();
             Func<string, ToolStripItem> item = text => menu.Items.Cast<ToolStripItem>().Single(i => i.Text == text);
             ((ToolStripMenuItem)item("Родитель")).ShowDropDown();
             item("Редактировать").Select();
