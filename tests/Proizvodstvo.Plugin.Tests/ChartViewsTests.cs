@@ -457,8 +457,7 @@ public class ChartViewsTests : IDisposable
     {
         FormObjectGrid grid = DocPlanesView(SavedSchedule(PlacedOrder("З-860")));
         Row schedule = (Row)grid.RowSource.Cast<dynamic>().Single().Document;
-        DataGridView shown = null;
-        Dialogs.Run(() => (shown = Dialogs.All(grid.Tree).OfType<DataGridView>().Single()).Rows[0].Cells["KolvoCreated"].Value = 1);
+        EnterKolvoCreated(grid, "1");
 
         Row row = StoredRow(schedule);
         Assert.Equal(1, row["KolvoCreated"]);
@@ -466,10 +465,23 @@ public class ChartViewsTests : IDisposable
         Assert.Equal(240.0, row["TSh"]);
         Assert.Single(Query.CreateNormal("SELECT * FROM DocDayPlane WHERE Id = ?", row.ParentObjId).LoadRows());
 
-        Dialogs.Run(() => shown.Rows[0].Cells["ItemApplied"].Value = true);
+        Dialogs.Run(() => Dialogs.All(grid.Tree).OfType<DataGridView>().Single().Rows[0].Cells["ItemApplied"].Value = true);
         Row next = grid.Selected.Cast<Row>().Single();
         Assert.Equal(1, next["Kolvo"]);
         Assert.Equal(row.ParentObjId, next.ParentObjId);
+    }
+
+    // The pieces made typed into the first row's cell "Изготовлено" of the view's grid, in the editor the cell opens.
+    private static void EnterKolvoCreated(FormObjectGrid grid, string kolvo)
+    {
+        Dialogs.Run(() =>
+        {
+            DataGridView shown = Dialogs.All(grid.Tree).OfType<DataGridView>().Single();
+            shown.CurrentCell = shown.Rows[0].Cells["KolvoCreated"];
+            grid.Tree.ColumnView.ShowEditor();
+            grid.Tree.ColumnView.ActiveEditor.EditValue = kolvo;
+            grid.Tree.ColumnView.PostEditor();
+        });
     }
 
     // A row spanning whole days on a work place whose shift is entered on one row, as the calendar's editor stores it
@@ -487,7 +499,7 @@ public class ChartViewsTests : IDisposable
         time["TimeEnd"] = new DateTime(2026, 12, 23, 10, 0, 0);
         Row schedule = SavedSchedule(placed);
         FormObjectGrid grid = DocPlanesView(schedule);
-        Dialogs.Run(() => Dialogs.All(grid.Tree).OfType<DataGridView>().Single().Rows[0].Cells["KolvoCreated"].Value = 2);
+        EnterKolvoCreated(grid, "2");
 
         Assert.Equal(600.0, StoredRow(schedule)["TSh"]);
     }
@@ -507,7 +519,7 @@ public class ChartViewsTests : IDisposable
         time["TimeEnd"] = new DateTime(2026, 3, 2, hour, minute, 0);
         Row schedule = SavedSchedule(placed);
         FormObjectGrid grid = DocPlanesView(schedule);
-        Dialogs.Run(() => Dialogs.All(grid.Tree).OfType<DataGridView>().Single().Rows[0].Cells["KolvoCreated"].Value = 1);
+        EnterKolvoCreated(grid, "1");
 
         Assert.Equal(smena, StoredRow(schedule)["Smena"]);
     }
