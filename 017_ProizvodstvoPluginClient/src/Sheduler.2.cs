@@ -349,11 +349,8 @@ namespace Proizvodstvo.Plugin.Client
                     // in backward mode.
                     for (int smena1 = 0; smena1 < perm.Length; smena1++)
                     {
-                        WorkPeriod per = perm[smena1];
-                        // A shift entered on one row ends at its break start, its second row left
-                        // empty, so it is worked as that shift without a break.
-                        if (per.BreakEnd == TimeSpan.Zero && per.End == TimeSpan.Zero)
-                            per = new WorkPeriod(per.Start, per.BreakStart);
+                        // A shift entered on one row is worked as that shift without a break.
+                        WorkPeriod per = perm[smena1].AsWorked();
                         // Resets setup tracking per shift, so a setup item split over shifts is
                         // closed in each shift it touches.
                         usetpz1 = useTpz;

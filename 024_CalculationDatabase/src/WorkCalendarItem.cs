@@ -750,10 +750,8 @@ namespace Calculation.Database
                 var per = periods[i];
                 if (per.Empty)
                     continue;
-                // A shift entered on one row ends at its break start, its second row left empty,
-                // as the calculation reads it.
-                if (per.BreakEnd == TimeSpan.Zero && per.End == TimeSpan.Zero)
-                    per = new WorkPeriod(per.Start, per.BreakStart);
+                // A shift entered on one row is read as the calculation works it.
+                per = per.AsWorked();
 
                 // When the start is not before the end, the shift crosses midnight. Example:
                 // 22:00–06:00 matches 23:00 and 03:00. Boundary times match in neither case.

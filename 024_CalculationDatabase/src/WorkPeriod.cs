@@ -226,6 +226,17 @@ namespace Calculation.Database
 		}
 
 		/// <summary>
+		/// The shift as it is worked: one entered on one row (its second row, BreakEnd and End, left empty, as the
+		/// calendar's editor stores it) ends at its break start, without a break; any other as it stands.
+		/// </summary>
+		public WorkPeriod AsWorked()
+		{
+			if (BreakEnd == TimeSpan.Zero && End == TimeSpan.Zero)
+				return new WorkPeriod(Start, BreakStart);
+			return this;
+		}
+
+		/// <summary>
 		/// Ende der Arbeitszeit
 		/// </summary>
 		public TimeSpan End
