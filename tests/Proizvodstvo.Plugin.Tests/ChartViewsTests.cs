@@ -490,38 +490,37 @@ public class ChartViewsTests : IDisposable
     [Fact]
     public void DocPlanesViewFinishesTheRowOverWholeDaysWithTheirShiftsHours()
     {
-        object[] placed = PlacedOrder("З-865");
-        Row time = (Row)placed[2];
-        Row rabMesto = ((dynamic)time).RabMesto;
-        rabMesto["Calendar"] = CalculationTests.Shift(new WorkPeriod(TimeSpan.FromHours(8), TimeSpan.Zero, TimeSpan.FromHours(17), TimeSpan.Zero));
-        rabMesto.Save();
-        time["TimeStart"] = new DateTime(2026, 12, 21, 8, 0, 0);
-        time["TimeEnd"] = new DateTime(2026, 12, 23, 10, 0, 0);
-        Row schedule = SavedSchedule(placed);
-        FormObjectGrid grid = DocPlanesView(schedule);
-        EnterKolvoCreated(grid, "2");
+        Row row = FinishedOnOneRowShift("З-865", new DateTime(2026, 12, 21, 8, 0, 0), new DateTime(2026, 12, 23, 10, 0, 0), "2");
 
-        Assert.Equal(600.0, StoredRow(schedule)["TSh"]);
+        Assert.Equal(600.0, row["TSh"]);
     }
 
-    // A row finished on a work place whose calendar has its shift entered on one row (8:00 to the break at 17:00, the
-    // second row empty, as the calendar's editor stores it) is stored in the shift of its end: 10:00 in the first shift,
-    // 18:40 after its end in none (3).
+    // A row finished on a work place whose calendar has its shift entered on one row is stored in the shift of its
+    // end: 10:00 in the first shift, 18:40 after its end in none (3).
     [Theory]
     [InlineData(10, 0, 0)]
     [InlineData(18, 40, 3)]
     public void DocPlanesViewStoresTheShiftOfTheFinishedRowsEnd(int hour, int minute, int smena)
     {
-        object[] placed = PlacedOrder("З-866");
+        Row row = FinishedOnOneRowShift("З-866", new DateTime(2026, 3, 2, 8, 0, 0), new DateTime(2026, 3, 2, hour, minute, 0), "1");
+
+        Assert.Equal(smena, row["Smena"]);
+    }
+
+    // The placed order's time, from start to end on its work place, whose calendar has its shift entered on one row (8:00
+    // to the break at 17:00, the second row empty, as the calendar's editor stores it), finished in "Вид посменного
+    // расписания" of its saved schedule with the pieces made: the row stored.
+    private Row FinishedOnOneRowShift(string order, DateTime start, DateTime end, string kolvo)
+    {
+        object[] placed = PlacedOrder(order);
         Row time = (Row)placed[2], rabMesto = (Row)((dynamic)time).RabMesto;
         rabMesto["Calendar"] = CalculationTests.Shift(new WorkPeriod(TimeSpan.FromHours(8), TimeSpan.Zero, TimeSpan.FromHours(17), TimeSpan.Zero));
         rabMesto.Save();
-        time["TimeEnd"] = new DateTime(2026, 3, 2, hour, minute, 0);
+        time["TimeStart"] = start;
+        time["TimeEnd"] = end;
         Row schedule = SavedSchedule(placed);
-        FormObjectGrid grid = DocPlanesView(schedule);
-        EnterKolvoCreated(grid, "1");
-
-        Assert.Equal(smena, StoredRow(schedule)["Smena"]);
+        EnterKolvoCreated(DocPlanesView(schedule), kolvo);
+        return StoredRow(schedule);
     }
 
     // "Готовность заказов" of the view opens the completion of the schedule's orders: its order's time, completed.
