@@ -13,6 +13,28 @@ namespace Calculation.BaseControls
         /// </summary>
         public bool SpliterSet { get; set; }
 
+        private bool enabledChanging;
+
+        /// <summary>
+        /// Mono repaints a control whose Enabled changes with Refresh, and Mono's PropertyGrid.Refresh reloads the rows and
+        /// selects the first; ShowDialog disables the owner form while an editor's dialog is open, so the rows are kept here.
+        /// </summary>
+        protected override void OnEnabledChanged(System.EventArgs e)
+        {
+            enabledChanging = true;
+            base.OnEnabledChanged(e);
+            enabledChanging = false;
+        }
+
+        /// <summary>
+        /// Reloads the rows, unless only Enabled changed.
+        /// </summary>
+        public override void Refresh()
+        {
+            if (!enabledChanging)
+                base.Refresh();
+        }
+
         /// <summary>
         /// Draws the grid's tool bar.
         /// </summary>

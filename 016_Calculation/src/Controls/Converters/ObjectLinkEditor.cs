@@ -171,8 +171,9 @@ namespace Calculation.Controls.Converters
 						dialog.MultiSelect = false;
 						if (dialog.ShowDialog() == DialogResult.OK)
 						{
-							if (dialog.SelectedRows.Count > 0) value = dialog.SelectedRows[0];
-							else value = null;
+							// The object the property already has, picked again, leaves the value as it is.
+							if (dialog.SelectedRows.Count == 0) value = null;
+							else if (!ObjectBase.IsEquals(dialog.SelectedRows[0] as ObjectBase, value as ObjectBase)) value = dialog.SelectedRows[0];
 						}
 					}
 				}
