@@ -255,6 +255,16 @@ public class ClientTests
         card.Close();
     }
 
+    // "Создать связь" in the "Состав" tab of a schedule's card makes a row of "Строки расписания" under the schedule, whose
+    // child rows give PShedulle its orders.
+    [Fact]
+    public void RowMadeInTheCompositionOfAScheduleBelongsToIt()
+    {
+        fixture.OpenPart();
+        Row schedule = SheduleTests.Create("Schedule", null, "Name", "Sch1");
+        Assert.Equal(schedule.Id, MadeInComposition(schedule, "Schedule_Row").ParentObjId);
+    }
+
     // The templates of the "Состав" tab of an order's card show their chapters' captions (a row without a caption can't
     // be clicked).
     [Fact]
