@@ -58,6 +58,7 @@ namespace Calculation.Database
     {
       base.Dispose();
       this.childRows = (ObjectBaseList) null;
+      this.SetStatus(ObjectStatusValues.Row_ChildRowsLoaded, false);
       this.ownLinks = (LinkList) null;
       this.substitutes = (SubstitutesList) null;
       this.changedObjects = (DBObjectList) null;

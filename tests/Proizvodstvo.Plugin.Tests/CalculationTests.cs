@@ -519,4 +519,32 @@ public class CalculationTests
             rows[0].Delete();
         }
     }
+
+    // A saved schedule opened again on its row (as "Открыть график" opens the one selected), its first window closed,
+    // loads the order of its row again.
+    [Fact]
+    public void SavedScheduleOpensAgainOnTheOrderOfItsRow()
+    {
+        fixture.OpenPart();
+        Row[] rows = SheduleTests.Order("З-340");
+        Row schedule = SheduleTests.Create("Schedule", null, "Name", "Расписание З-340", "Podrazd", SheduleTests.Create("Podrazd", null));
+        SheduleTests.Create("Schedule_Row", schedule, "Zakaz", rows[0]);
+        try
+        {
+            for (int i = 0; i < 2; i++)
+            {
+                var open = ServiceManager.Instance.AllDocumentWindows.OfType<ShedullerGraphicForm>().ToList();
+                Dialogs.Run(() => ((dynamic)schedule).Open());
+                var chart = ServiceManager.Instance.AllDocumentWindows.OfType<ShedullerGraphicForm>().Single(f => !open.Contains(f));
+                Assert.Equal(rows[0].ObjectId, ((Row)((dynamic)Assert.Single(ChartTests.Data(chart).Zakazs)).Row).ObjectId);
+                if ((bool)typeof(ShedullerGraphicForm).GetProperty("Modified", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(chart))
+                    Dialogs.AnswerMessage(DialogResult.No);
+                Dialogs.Run(() => chart.Close());
+            }
+        }
+        finally
+        {
+            rows[0].Delete();
+        }
+    }
 }
