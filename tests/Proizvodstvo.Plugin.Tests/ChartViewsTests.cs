@@ -471,6 +471,25 @@ public class ChartViewsTests : IDisposable
         Assert.Equal(row.ParentObjId, next.ParentObjId);
     }
 
+    // The pieces made entered in the row that "Сохранить" stored before, and saved, are shown when the view opens again:
+    // that row, finished, the time's only one (its shift task checked in).
+    [Fact]
+    public void DocPlanesViewShowsTheEnteredPiecesWhenOpenedAgain()
+    {
+        Row schedule = SavedSchedule(PlacedOrder("З-870"));
+        DocPlanesView(schedule);
+        ChartTests.Run(fixture, "Save");
+        EnterKolvoCreated(DocPlanesView(schedule), "2");
+        ChartTests.Run(fixture, "Save");
+
+        Row row = DocPlanesView(schedule).RowSource.Cast<Row>().Single();
+        Assert.Equal(2, row["KolvoCreated"]);
+        Assert.True((bool)row["Completed"]);
+        Row stored = StoredRow(schedule);
+        Assert.Equal(stored.ObjectId, row.ObjectId);
+        Assert.True(stored.ParentObjId > 0);
+    }
+
     // The pieces made typed into the first row's cell "Изготовлено" of the view's grid, in the editor the cell opens.
     private static void EnterKolvoCreated(FormObjectGrid grid, string kolvo)
     {

@@ -150,6 +150,7 @@ namespace Proizvodstvo.Plugin.Client.Shedule
                             if (!saveAll)
                             {
                                 docplane.SaveAll();
+                                if (docplane.CanCheckIn()) docplane.CheckIn(false);
                                 DocumentHelper dh = new DocumentHelper();
                                 dh.Commit(docplane, true);
                             }
