@@ -14,7 +14,9 @@ using Proizvodstvo.Plugin.Client;
 using Service;
 using Xunit;
 
-// The client tests and the server tests each start VelraTro.exe on port 35800 from this folder: one after the other.
+// The client tests and the server tests each start VelraTro.exe on port 35800 from this folder: one after the other. A run
+// with PRODUCTION_TESTS_PORT set (.ci/run runs a part of the client tests so, from a copy of this folder, beside the rest)
+// starts the client tests' server on that port instead, with databases and a mobile server port of its own.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 [CollectionDefinition("production client")]
@@ -28,7 +30,9 @@ public class ProductionClientCollection : ICollectionFixture<ProductionClientFix
 /// </summary>
 public class ProductionClientFixture : ClientFixture
 {
-    public ProductionClientFixture() : base(Prepare(), "velratro_prod")
+    private static readonly int ServerPort = int.Parse(Environment.GetEnvironmentVariable("PRODUCTION_TESTS_PORT") ?? "35800");
+
+    public ProductionClientFixture() : base(Prepare(), ServerPort == 35800 ? "velratro_prod" : "velratro_prod_" + ServerPort)
     {
         ApplicationOptions.ProgramPath = Folder + "\\";
     }
@@ -40,7 +44,7 @@ public class ProductionClientFixture : ClientFixture
         string plugins = Path.Combine(Folder, "Plugins");
         Directory.CreateDirectory(plugins);
         File.Copy(Path.Combine(Folder, "Proizvodstvo.Plugin.Server.dll"), Path.Combine(plugins, "Proizvodstvo.Plugin.Server.dll"), true);
-        File.WriteAllText(Path.Combine(plugins, "Proizvodstvo.Plugin.Server.options"), "PORT=35951" + Environment.NewLine);
+        File.WriteAllText(Path.Combine(plugins, "Proizvodstvo.Plugin.Server.options"), "PORT=" + (ServerPort + 151) + Environment.NewLine);
         DatabaseHelper.Connector = null;
         logStart = File.Exists(Log) ? new FileInfo(Log).Length : 0;
         AppDomain.CurrentDomain.AssemblyResolve += (sender, e) =>
@@ -48,7 +52,7 @@ public class ProductionClientFixture : ClientFixture
             string name = new AssemblyName(e.Name).Name + ".dll";
             return ApplicationOptions.DataPath == null ? null : DBAssemblyLoader.GetAssembly(name, ApplicationOptions.DataPath + name, true);
         };
-        return 35800;
+        return ServerPort;
     }
 
     private static readonly string Log = Path.Combine(Folder, "Project", "velratro.log");
