@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Calculation.Controls;
@@ -195,12 +194,7 @@ public class CalculationTests
     private ShedullerGraphicForm Shedule(DateTime start, Row schedule = null, bool recalculateIssued = false)
     {
         foreach (ShedullerGraphicForm open in ServiceManager.Instance.AllDocumentWindows.OfType<ShedullerGraphicForm>().ToList())
-        {
-            // a calculated window not saved asks whether to save it
-            if ((bool)typeof(ShedullerGraphicForm).GetProperty("Modified", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(open))
-                Dialogs.AnswerMessage(DialogResult.No);
-            Dialogs.Run(() => open.Close());
-        }
+            ChartTests.Close(open);
         Func<ShedullerGraphicForm> shedule = () =>
         {
             Dialogs.Answer<SheduleMasterDialog>(DialogResult.OK, d =>
@@ -537,9 +531,7 @@ public class CalculationTests
                 Dialogs.Run(() => ((dynamic)schedule).Open());
                 var chart = ServiceManager.Instance.AllDocumentWindows.OfType<ShedullerGraphicForm>().Single(f => !open.Contains(f));
                 Assert.Equal(rows[0].ObjectId, ((Row)((dynamic)Assert.Single(ChartTests.Data(chart).Zakazs)).Row).ObjectId);
-                if ((bool)typeof(ShedullerGraphicForm).GetProperty("Modified", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(chart))
-                    Dialogs.AnswerMessage(DialogResult.No);
-                Dialogs.Run(() => chart.Close());
+                ChartTests.Close(chart);
             }
         }
         finally

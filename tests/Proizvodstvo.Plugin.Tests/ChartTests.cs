@@ -33,11 +33,7 @@ public class ChartTests
             return open[0];
         // One scheduler window at a time: with several open, the window's commands ask which one to act on.
         foreach (ShedullerGraphicForm old in open)
-        {
-            if ((bool)typeof(ShedullerGraphicForm).GetProperty("Modified", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(old))
-                Dialogs.AnswerMessage(DialogResult.No);
-            Dialogs.Run(() => old.Close());
-        }
+            Close(old);
         open.Clear();
         answer?.Invoke();
         ShedullerGraphicForm chart = null;
@@ -52,6 +48,14 @@ public class ChartTests
         });
         Assert.NotNull(chart);
         return chart;
+    }
+
+    // The window closed; a calculated window not saved asks whether to save it: "Нет".
+    internal static void Close(ShedullerGraphicForm chart)
+    {
+        if ((bool)typeof(ShedullerGraphicForm).GetProperty("Modified", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(chart))
+            Dialogs.AnswerMessage(DialogResult.No);
+        Dialogs.Run(() => chart.Close());
     }
 
     internal static void Run(ProductionClientFixture fixture, string command)
