@@ -28,9 +28,9 @@ namespace ScriptDotNet
         public static object NEQ(object o1, object o2)
         {
             // o1 must be non-null. The double comparison below is tried only when Equals reports
-            // the values equal.
+            // the values unequal.
             bool result =!o1.Equals(o2);
-            if(result==false)
+            if(result==true)
             {
             try{
             if (o1 is double || o2 is double)
