@@ -246,10 +246,13 @@ namespace ScriptDotNet
     public Function(Parser yyp, Identifier name, JsProg parameters, JsProg body) : base(yyp) 
     {
       Name = name.yytext;
-      // A function's parameters and body are stored as child nodes, so the default Execute runs
-      // them in place when the definition itself is executed.
+      // A function's parameters and body are stored as child nodes; Execute is overridden so that
+      // executing the definition itself does not run them.
       Nodes.Add(parameters);
       Nodes.Add(body);
+    }
+    public override void Execute(ScriptContext Context)
+    {
     }
     public override string yyname { get { return "Function"; } }
     public override int yynum { get { return 22; } }
