@@ -83,10 +83,10 @@ namespace QuadeDor
 
         protected override void OnEndPrint(PrintEventArgs e)
         {
-            // Only for document prints: each nested document backed by a row whose chapter element
-            // has a PrintedBy property is marked printed, with the current user and time, and
-            // saved.
-            if (printItem is DocumentItem)
+            // Only for document prints that are not previews: each nested document backed by a row
+            // whose chapter element has a PrintedBy property is marked printed, with the current
+            // user and time, and saved.
+            if (printItem is DocumentItem && !PrintController.IsPreview)
             {
                 DocumentItem document = (DocumentItem)printItem;
                 var docs = document.GetAllDocuments();
