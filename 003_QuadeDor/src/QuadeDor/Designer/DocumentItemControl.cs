@@ -130,14 +130,14 @@ namespace QuadeDor.Designer
             Refresh();
         }
         /// <summary>
-        /// Requires CanGoPrev(). It takes the first entry of PrevDocuments and adds the current
-        /// document to the end of NextDocuments.
+        /// Requires CanGoPrev(). It takes the last entry of PrevDocuments and puts the current
+        /// document at the start of NextDocuments.
         /// </summary>
         public void PrevDocument()
         {
-            DocumentItem next = PrevDocuments[0];
-            PrevDocuments.Remove(next);
-            NextDocuments.Add(Document);
+            DocumentItem next = PrevDocuments[PrevDocuments.Count - 1];
+            PrevDocuments.RemoveAt(PrevDocuments.Count - 1);
+            NextDocuments.Insert(0, Document);
             Document = next;
 
             Refresh();
@@ -448,7 +448,7 @@ namespace QuadeDor.Designer
             base.OnMouseDown(e);
             MouseEventArgs ee = GetArgs(e);
 
-            List<BaseUI> list3 = null;
+            List<BaseUI> list3 = new List<BaseUI>();
             // ResizeMode is checked last, so it decides the list when both modes are set.
             if (SelectionMode) list3 = VisibleUI;
             if (ResizeMode) list3 = SelectedUI;
@@ -492,7 +492,7 @@ namespace QuadeDor.Designer
             base.OnMouseUp(e);
             MouseEventArgs ee = GetArgs(e);
 
-            List<BaseUI> listUI = null;
+            List<BaseUI> listUI = new List<BaseUI>();
             if (SelectionMode) listUI = VisibleUI;
             if (ResizeMode) listUI = SelectedUI;
             foreach (BaseUI ui in listUI)
@@ -506,7 +506,7 @@ namespace QuadeDor.Designer
             base.OnMouseMove(e);
             MouseEventArgs ee = GetArgs(e);
 
-            List<BaseUI> listUI = null;
+            List<BaseUI> listUI = new List<BaseUI>();
 
             if (SelectionMode) listUI = VisibleUI;
             if (ResizeMode) listUI = SelectedUI;
