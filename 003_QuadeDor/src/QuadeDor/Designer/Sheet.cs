@@ -56,7 +56,7 @@ namespace QuadeDor.Designer
             base.OnSizeChanged(e);
             // Leaves a 20-pixel strip at the top and left for the rulers, which are 20 pixels
             // thick.
-            Rectangle rect = Rectangle.FromLTRB(20, 20, this.Right, this.Bottom);
+            Rectangle rect = Rectangle.FromLTRB(20, 20, this.ClientSize.Width, this.ClientSize.Height);
             sheetItemControl.Bounds = rect;
         }
 
