@@ -332,7 +332,7 @@ namespace QuadeDor.Designer
 
                 // The transform is saved because page painting may change it, and item UIs must be
                 // drawn in page-margin coordinates from a known base.
-                System.Drawing.Drawing2D.Matrix oldmatr = e.Graphics.Transform.Clone();
+                System.Drawing.Drawing2D.Matrix oldmatr = e.Graphics.Transform;
 
                 // The page is painted in three passes — content, then invisible lines, then
                 // borders — so that lines and borders stay on top of the content.
@@ -388,10 +388,12 @@ namespace QuadeDor.Designer
                 //отрисовка прямоугольника выделения
                 if(selectionRectangle!=Rectangle.Empty)
                 {
-                    e.Graphics.DrawRectangle(
-                        new Pen(Color.Black, 1),
-                        selectionRectangle);
+                    using (Pen pen = new Pen(Color.Black, 1))
+                        e.Graphics.DrawRectangle(
+                            pen,
+                            selectionRectangle);
                 }
+                oldmatr.Dispose();
             }
         }
 
@@ -909,11 +911,11 @@ namespace QuadeDor.Designer
 
                 e.Graphics.Transform = oldmatr;
 
-                // Here the translation converts the page location from millimetres, while
-                // SheetItemControl.OnPaint uses the location as pixels together with the margins.
+                // Here the translation uses the page location as pixels together with the margins,
+                // as SheetItemControl.OnPaint does.
                 e.Graphics.TranslateTransform(
-                    (float)SheetItemControl.Page.Converter.ConvertMMToPixels(SheetItemControl.Page.Location.X, true),
-                    (float)SheetItemControl.Page.Converter.ConvertMMToPixels(SheetItemControl.Page.Location.Y, true));
+                    (float)(SheetItemControl.Page.Location.X + SheetItemControl.Page.Converter.ConvertMMToPixels(SheetItemControl.Page.LeftMargin, false)),
+                    (float)(SheetItemControl.Page.Location.Y + SheetItemControl.Page.Converter.ConvertMMToPixels(SheetItemControl.Page.TopMargin, false)));
                 foreach (QuadeDor.UI.BaseUI ui in SheetItemControl.VisibleUI)
                 {
                     ui.Paint(new QuadeDor.UI.UIPaintArgs()
