@@ -14,10 +14,10 @@ namespace QuadeDor.Export {
 
 		bool DflAddChecksum(ClsDfl dfl, uint val, byte[] OutBuf, int idx) {
 			val = DflXlateDWord(val);
-			OutBuf[idx + 0] = (byte)((val >> 24) & 0xff);
-			OutBuf[idx + 1] = (byte)((val >> 16) & 0xff);
-			OutBuf[idx + 2] = (byte)((val >> 8)  & 0xff);
-			OutBuf[idx + 3] = (byte)((val >> 0)  & 0xff);
+			OutBuf[idx + 3] = (byte)((val >> 24) & 0xff);
+			OutBuf[idx + 2] = (byte)((val >> 16) & 0xff);
+			OutBuf[idx + 1] = (byte)((val >> 8)  & 0xff);
+			OutBuf[idx + 0] = (byte)((val >> 0)  & 0xff);
 			return true;
 		}
 
@@ -763,8 +763,8 @@ namespace QuadeDor.Export {
 			}
 
 		/// <summary>
-		/// Reverses the byte order, so 0x11223344 becomes 0x44332211. DflAddChecksum and
-		/// DflPutDWord then emit the high byte of the swapped value first.
+		/// Reverses the byte order, so 0x11223344 becomes 0x44332211. DflPutDWord then emits the
+		/// high byte of the swapped value first, and DflAddChecksum emits it last.
 		/// </summary>
 		uint DflXlateDWord(uint val) {
 			uint byte1 = val >> 24;
@@ -815,8 +815,8 @@ namespace QuadeDor.Export {
 				for (i = 0; i < InLen; i++)
 					DflUpdateChecksum(pDfl, InBuf[i]);
 
-				// The checksum is written least significant byte first. For example, 0x11223344 is
-				// stored as 44 33 22 11.
+				// The checksum is written most significant byte first. For example, 0x11223344 is
+				// stored as 11 22 33 44.
 				DflAddChecksum(pDfl, pDfl.Checksum, buf, pOutLen - 4);
 				#endregion
 
