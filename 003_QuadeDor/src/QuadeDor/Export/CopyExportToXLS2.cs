@@ -31,7 +31,8 @@ namespace QuadeDor.Export
 		/// </summary>
 		public void Export(DocumentItem doc, string filename)
 		{
-			ExcelPackage excel = new ExcelPackage();
+			using (ExcelPackage excel = new ExcelPackage())
+			{
 			for (int p = 0; p < doc.Items.Count; p++)
 			{
 				PageItem page = doc.Items[p] as PageItem;
@@ -134,6 +135,7 @@ namespace QuadeDor.Export
 
 			}
 			excel.SaveAs(new System.IO.FileInfo(filename));
+			}
 			System.Diagnostics.Process.Start(filename);
 		}
 
@@ -228,7 +230,7 @@ namespace QuadeDor.Export
 				font.Italic = true;
 			if (text.Font.Strikeout)
 				font.Strike = true;
-			font.Size = (int)text.Font.Size;
+			font.Size = text.Font.Size;
 
 			ExcelHorizontalAlignment h = ExcelHorizontalAlignment.Left;
 			if (text.HorzAlign == HorzAlign.Center)
