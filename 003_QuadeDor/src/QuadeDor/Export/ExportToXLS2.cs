@@ -22,7 +22,8 @@ namespace QuadeDor.Export
 		{
 			doc.CreateLog = true;
 
-			ExcelPackage excelPackage = new ExcelPackage();
+			using (ExcelPackage excelPackage = new ExcelPackage())
+			{
 
 			ExcelWorksheet sheet = excelPackage.Workbook.Worksheets.Add("Лист");
 			List<decimal> linesX = new List<decimal>();
@@ -142,7 +143,7 @@ namespace QuadeDor.Export
 				sheet.PrinterSettings.RightMargin = (decimal)Converter.MmToInch(page.RightMargin);
 				sheet.PrinterSettings.TopMargin = (decimal)Converter.MmToInch(page.TopMargin);
 				sheet.PrinterSettings.BottomMargin = (decimal)Converter.MmToInch(page.BottomMargin);
-				if (page.Landscape) sheet.PrinterSettings.Orientation = eOrientation.Landscape;
+				sheet.PrinterSettings.Orientation = page.Landscape ? eOrientation.Landscape : eOrientation.Portrait;
 
 				ExportItem(sheet, page, linesX, linesY, lastRow);
 				// lastRow becomes the last row used so far; the next page's items are offset by
@@ -151,6 +152,7 @@ namespace QuadeDor.Export
 			}
 
 			excelPackage.SaveAs(new FileInfo(filename));
+			}
 
 			// opened by the program the shell associates with .xlsx; Mono has no such association on Linux
 			if (Environment.OSVersion.Platform == PlatformID.Win32NT)
