@@ -31,7 +31,8 @@ namespace QuadeDor.Export
 		/// </summary>
 		public void Export(DocumentItem doc, string filename)
 		{
-			ExcelPackage excel = new ExcelPackage();
+			using (ExcelPackage excel = new ExcelPackage())
+			{
 			for (int p = 0; p < doc.Items.Count; p++)
 			{
 				PageItem page = doc.Items[p] as PageItem;
@@ -143,6 +144,7 @@ namespace QuadeDor.Export
 
 			}
 			excel.SaveAs(new System.IO.FileInfo(filename));
+			}
 			System.Diagnostics.Process.Start(filename);
 		}
 
