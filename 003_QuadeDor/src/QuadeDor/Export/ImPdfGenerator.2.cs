@@ -605,6 +605,8 @@ namespace QuadeDor.Export
 			} else {
 				WritePdfText(lpPDF, "0 g ", false);
 			}
+			int xsLine = xs;
+			int ysLine = ys;
 			if (pwEscapement != 0) {
 				float cs;
 				float sn;
@@ -733,11 +735,11 @@ namespace QuadeDor.Export
 			if (lpLogFont.lfUnderline != 0) {
 				// Line thickness is ascent/20. The strikeout sits a quarter of the ascent above
 				// the baseline.
-				DoLineTo2(xs, ys, xs + Width, ys, tm.tmAscent / 20, lColor, 0);
+				DoLineTo2(xsLine, ysLine, xsLine + Width, ysLine, tm.tmAscent / 20, lColor, 0);
 			}
 			if (lpLogFont.lfStrikeOut != 0) {
-				int ystr = ys - tm.tmAscent / 4;
-				DoLineTo2(xs, ystr, xs + Width, ystr, tm.tmAscent / 20, lColor, 0);
+				int ystr = ysLine - tm.tmAscent / 4;
+				DoLineTo2(xsLine, ystr, xsLine + Width, ystr, tm.tmAscent / 20, lColor, 0);
 			}
 			// ExtFontId and ExtExpand apply to one text record only.
 			ExtFontId = -1;
