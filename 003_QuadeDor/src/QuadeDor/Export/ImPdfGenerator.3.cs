@@ -144,7 +144,11 @@ namespace QuadeDor.Export
                     y_start = Points_y[index];
                 }
                 else
+                {
+                    if (index == 0)
+                        str = $"{MoveToX} {-MoveToY} m " + str;
                     str += "l ";
+                }
                 WritePdfText(pdf, str, false);
                 x_end = Points_x[index];
                 y_end = Points_y[index];
@@ -264,7 +268,7 @@ namespace QuadeDor.Export
                         if (type == EmfPlusRecordType.EmfPolyPolygon16)
                             WritePdfText(pdf, "h S ", true);
                         else
-                            WritePdfText(pdf, "h S ", true);
+                            WritePdfText(pdf, "S ", true);
                     }
                     else
                         WritePdfText(pdf, "B ", true);
@@ -450,11 +454,11 @@ namespace QuadeDor.Export
             if (!IsTransparentPen)
                 this.WriteColor(LogPen.lopnColor, true);
 
-            // Pen style 0 maps to round cap 1 and 512 to square cap 2; any other style uses butt
+            // Pen style 0 maps to round cap 1 and 256 to square cap 2; any other style uses butt
             // cap 0.
             if (PenStyle == 0)
                 LineStyle = 1;
-            else if (PenStyle == 512)
+            else if (PenStyle == 256)
                 LineStyle = 2;
             else
                 LineStyle = 0;
@@ -473,8 +477,12 @@ namespace QuadeDor.Export
 
             this.WritePdfText(pdf, str, false);
 
-            // The current path is always both filled and stroked with "B".
-            this.WritePdfText(pdf, "B ", false);
+            // The current path is filled and stroked with "B", or only stroked when the brush is
+            // transparent.
+            if (IsTransparentBrush)
+                this.WritePdfText(pdf, "S ", false);
+            else
+                this.WritePdfText(pdf, "B ", false);
             return true;
         }
 
