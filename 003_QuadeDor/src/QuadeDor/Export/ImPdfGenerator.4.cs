@@ -26,6 +26,7 @@ namespace QuadeDor.Export
         {
             pc.ClsPdfOut pPdf = this.pPdf;
             byte[] arrData = null;
+            IntPtr pRecData = pData;
 
             // played is cleared for every record; a Do* handler that fully consumes the record is
             // expected to set it so the record is not played twice.
@@ -216,12 +217,11 @@ namespace QuadeDor.Export
                                         {
                                             // In a RoundRect record the corner width and height
                                             // are two 32-bit values that follow the bounding
-                                            // rectangle. This pointer sum goes through int, so it
-                                            // only holds while the address fits in 32 bits.
-                                            int lp = (int)pData + Marshal.SizeOf(rect);
+                                            // rectangle.
+                                            IntPtr lp = IntPtr.Add(pData, Marshal.SizeOf(rect));
 
-                                            width = Marshal.ReadInt32((IntPtr)lp);
-                                            height = Marshal.ReadInt32((IntPtr)(lp + 4));
+                                            width = Marshal.ReadInt32(lp);
+                                            height = Marshal.ReadInt32(lp, 4);
                                         }
                                         PreProcess(true);
                                         DoRectangle(type, rect, width, height);
@@ -461,7 +461,7 @@ namespace QuadeDor.Export
                                 if (PropBookmark && CmtSize == Marshal.SizeOf(Bkm) && CmtSize + 4 == DataSize)
                                 {
                                     // point to the bookmark structure
-                                    pData = (IntPtr)((int)pData + 4);
+                                    pData = IntPtr.Add(pData, 4);
 
                                     // convert the bookmark structure
                                     Bkm = (pc.StrPdfBkm)Marshal.PtrToStructure(pData, typeof(pc.StrPdfBkm));
@@ -496,7 +496,7 @@ namespace QuadeDor.Export
                                 if (PropHyperlink && CmtSize == Marshal.SizeOf(Hlnk) && CmtSize + 4 == DataSize)
                                 {
                                     // point to the link structure
-                                    pData = (IntPtr)((int)pData + 4);
+                                    pData = IntPtr.Add(pData, 4);
 
                                     // convert the link structure
                                     Hlnk = (pc.StrPdfHlink)Marshal.PtrToStructure(pData, typeof(pc.StrPdfHlink));
@@ -543,7 +543,7 @@ namespace QuadeDor.Export
                                 if (CmtSize == Marshal.SizeOf(FontId) && CmtSize + 4 == DataSize)
                                 {
                                     // point to the font id structure
-                                    pData = (IntPtr)((int)pData + 4);
+                                    pData = IntPtr.Add(pData, 4);
 
                                     // convert the font id structure
                                     FontId = (pc.StrPdfFontId)Marshal.PtrToStructure(pData, typeof(pc.StrPdfFontId));
@@ -590,13 +590,13 @@ namespace QuadeDor.Export
             }
 
             // The unmanaged record data is copied into a managed array because Metafile.PlayRecord
-            // takes a byte array. When pData is null, null is passed instead. For comments that
-            // matched a marker, pData was moved forward by 4 bytes, so the copy starts past the
-            // length field.
-            if (pData != IntPtr.Zero)
+            // takes a byte array. When pData is null, null is passed instead. The copy is taken
+            // from the record start kept on entry, so comments that matched a marker are copied
+            // whole even though pData was moved forward.
+            if (pRecData != IntPtr.Zero)
             {
                 arrData = new byte[DataSize];
-                Marshal.Copy(pData, arrData, 0, DataSize);
+                Marshal.Copy(pRecData, arrData, 0, DataSize);
             }
             if (played == false)
             {
