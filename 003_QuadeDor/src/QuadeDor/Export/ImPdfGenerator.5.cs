@@ -50,7 +50,7 @@ namespace QuadeDor.Export{
 			else if (CurBrushIdx == IDX_GRAY_BRUSH) 
 				Br.lbColor = 0x808080;
 			else if (CurBrushIdx == IDX_DKGRAY_BRUSH) 
-				Br.lbColor = 0xA9A9A9;
+				Br.lbColor = 0x404040;
 			else if (CurBrushIdx == IDX_BLACK_BRUSH) 
 				Br.lbColor = 0;
 			else if (CurBrushIdx == IDX_NULL_BRUSH) 
@@ -508,6 +508,9 @@ namespace QuadeDor.Export{
 			return true;
 		}
 	
+		[DllImport("gdi32.dll", EntryPoint = "DeleteDC")]
+		private static extern bool PdcDeleteDC(IntPtr hdc);
+
 		public bool OurPrintf(params object[] msg) {
 			return misc.OurPrintf(msg);
 		}
@@ -564,7 +567,7 @@ namespace QuadeDor.Export{
 			// delete a bitmap that is still selected.
 			Win32.SelectObject(hMetaDC,ohmp);
 			Win32.DeleteObject(hmp);
-			Win32.DeleteObject(hMetaDC);
+			PdcDeleteDC(hMetaDC);
 			// The closing Q is written only if a state is still open, so the q/Q pairs stay
 			// balanced.
 			if (OutFile.StateCount > 0) {
@@ -828,7 +831,7 @@ namespace QuadeDor.Export{
 			// numbered.
 			WorkStr=String.Format("0 {0}",ObjRoot + 1);
 			WritePdfText(OutFile,WorkStr,true);
-			WritePdfText(OutFile,"0000000000 65536 f",true);
+			WritePdfText(OutFile,"0000000000 65535 f",true);
 
 			for (i=0 ; i<OutFile.TotalObjects ; ++i) {
 				// Each offset is zero-padded to 10 digits, because xref entries have a fixed
