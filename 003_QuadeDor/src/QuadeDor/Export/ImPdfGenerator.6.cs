@@ -223,13 +223,21 @@ namespace QuadeDor.Export
                 if (pPdf.BufIndex > 0)
                 {
                     if (!PdcFarWrite(GetData, OutStream, pTxt, ref iLen, AllocSize, new string(pPdf.buf, 0, pPdf.BufIndex)))
+                    {
+                        if (OutStream != null)
+                            OutStream.Close();
                         return false;
+                    }
                 }
 
                 if (pPdf.TextLen > 0)
                 {
                     if (!PdcFarWrite(GetData, OutStream, pTxt, ref iLen, AllocSize, new string(pPdf.text, 0, pPdf.TextLen)))
+                    {
+                        if (OutStream != null)
+                            OutStream.Close();
                         return false;
+                    }
                 }
 
                 if (GetData)
@@ -562,7 +570,7 @@ namespace QuadeDor.Export
                             // The region data header starts with dwSize then iType, so the
                             // rectangle count lies at byte offset 8.
                             int offset = 8;
-                            IntPtr pPtr = (IntPtr)((int)pData + offset);
+                            IntPtr pPtr = IntPtr.Add(pData, offset);
                             int   NbRect = Marshal.ReadInt32(pPtr); ;
 
                             //Changing co-ordinate system of matrix from device region to pdf specification points i.e.; device point * 72/Resolution = Inch point * 20 = pdf specification point.
@@ -587,7 +595,7 @@ namespace QuadeDor.Export
                                         IntPtr pPtrSub;
                                         StrRectangle rect;
 
-                                        pPtrSub = (IntPtr)((int)pData + Offset2);
+                                        pPtrSub = IntPtr.Add(pData, Offset2);
 
                                         rect = new StrRectangle();
                                         rect = (StrRectangle)Marshal.PtrToStructure(pPtrSub, typeof(StrRectangle));
@@ -635,7 +643,7 @@ namespace QuadeDor.Export
                                     IntPtr pPtrSub;
                                     StrRectangle rect;
 
-                                    pPtrSub = (IntPtr)((int)pData + Offset3);
+                                    pPtrSub = IntPtr.Add(pData, Offset3);
 
                                     rect = new StrRectangle();
                                     rect = (StrRectangle)Marshal.PtrToStructure(pPtrSub, typeof(StrRectangle));
@@ -706,13 +714,13 @@ namespace QuadeDor.Export
                     for (ic = 0; ic < count; ++ic)
                     {
                         x1[ic] = Marshal.ReadInt32(pp);
-                        pp = (IntPtr)((int)pp + 4);
+                        pp = IntPtr.Add(pp, 4);
 
                         y1[ic] = Marshal.ReadInt32(pp);
-                        pp = (IntPtr)((int)pp + 4);
+                        pp = IntPtr.Add(pp, 4);
 
                         t1[ic] = Marshal.ReadByte(pt);
-                        pt = (IntPtr)((int)pt + 1);
+                        pt = IntPtr.Add(pt, 1);
                     }
 
                     // A pending path flag is ended with "n", which discards the current path
