@@ -226,6 +226,7 @@ namespace QuadeDor.Export {
 					int iBitsPerPel = GetDeviceCaps(hdc, 12);
 					hbitmapTemp = Win32.CreateBitmap(BI.biWidth, BI.biHeight, (uint)iPlanes, (uint)iBitsPerPel, null);
 					if (IntPtr.Zero == hbitmapTemp) {
+						Win32.ReleaseDC(IntPtr.Zero, hdc);
 						return false;
 					}
 
@@ -252,12 +253,16 @@ namespace QuadeDor.Export {
 					// The first GetDIBits call, with a null buffer, only fills in BI, including
 					// biSizeImage. The second call uses that size to read the pixels.
 					if (False(Win32.GetDIBits(hdc, hbitmapTemp, 0, (uint)nScanLines, null, ref BI, 0))) {
+						DeleteObject(hbitmapTemp);
+						Win32.ReleaseDC(IntPtr.Zero, hdc);
 						return false;
 					}
 
 					// One extra byte is allocated beyond biSizeImage.
 					pImage = new byte[BI.biSizeImage + 1];
 					if (False(Win32.GetDIBits(hdc, hbitmapTemp, 0, (uint)BI.biHeight, pImage, ref BI, 0))) {
+						DeleteObject(hbitmapTemp);
+						Win32.ReleaseDC(IntPtr.Zero, hdc);
 						return false;
 					}
 
@@ -748,7 +753,7 @@ namespace QuadeDor.Export {
 						}
 
 						PdfBkm[I].level--;
-						if (I == (iBkm + I)) {
+						if (I == (iBkm + 1)) {
 							PdfBkm[I].level = Lev + 1;
 						}
 					}
@@ -768,8 +773,10 @@ namespace QuadeDor.Export {
 					str = String.Format("/Last {0} 0 R", PageId + LastKid + 1);
 					WritePdfText(pPdfCpy, str, true);
 					KidCount = 0;
-					for (I = iBkm + 1; I < TotalPdfBkms && PdfBkm[I].level == (Lev + 1); I++) {
-						KidCount++;
+					for (I = iBkm + 1; I < TotalPdfBkms && PdfBkm[I].level > Lev; I++) {
+						if (PdfBkm[I].level == (Lev + 1)) {
+							KidCount++;
+						}
 					}
 
 					// A negative /Count shows the entry's children collapsed when the document
@@ -973,7 +980,7 @@ namespace QuadeDor.Export {
 					// In path mode the previously emitted transform is undone with its inverse
 					// before the new one is applied. This is because cm concatenates rather than
 					// replaces. A singular matrix is left in place.
-					var DevInvr = new Matrix(CurXm.eM11, CurXm.eM12, CurXm.eM21, CurXm.eM22, CurXm.eDx, CurXm.eDy);
+					using var DevInvr = new Matrix(CurXm.eM11, CurXm.eM12, CurXm.eM21, CurXm.eM22, CurXm.eDx, CurXm.eDy);
 					if (DevInvr.IsInvertible) {
 						DevInvr.Invert();
 						var Els = DevInvr.Elements;
