@@ -377,8 +377,8 @@ namespace QuadeDor.Export
             int y;
             vals = xm.Elements;
             x = (int)((vals[0] * pt.x) 
-                        + (vals[1] * pt.y) + vals[4]);
-            y = (int)((vals[2] * pt.x) 
+                        + (vals[2] * pt.y) + vals[4]);
+            y = (int)((vals[1] * pt.x) 
                         + (vals[3] * pt.y) + vals[5]);
             pt.x = x;
             pt.y = y;
@@ -859,7 +859,7 @@ namespace QuadeDor.Export
                     if ((IsNullPen == false 
                                 & IsNullBrush))
                     {
-                        WritePdfText(_this, "h S ", false);
+                        WritePdfText(_this, (IsPie ? "h S " : "S "), false);
                     }
                     else
                     {
