@@ -222,10 +222,10 @@ namespace QuadeDor.Forms
             // Only the first picked element is used; an empty or cancelled pick (null or zero
             // count) leaves every field and its changed flag as they were.
             BaseItemsList items = SelectItemsForm.Execute(DocItem);
-            if (items != null && items.Count > 0)
+            if (items != null && items.Count > 0 && items.First() is RectangleItem)
             {
-                // The "as" cast gives null when the first pick is not a RectangleItem, and the
-                // member reads below would then throw.
+                // The condition above admits only a RectangleItem as the first pick, so the "as"
+                // cast below never gives null.
                 RectangleItem selectedItem = items.First() as RectangleItem;
                 // One handler serves all six button fields, so the sender decides which single
                 // value is copied; tbX and tbY have no button and never reach here.
