@@ -22,8 +22,8 @@ namespace QuadeDor.Forms
         /// <returns>Если на выходе (1,1), значит было нажата кнопка "Отмена" или произошла ошибка.</returns>
         public static SizeF Execute(SizeF size, bool? procentMode)
         {
-            // Seeding ScaleSize before ShowDialog makes the boxes start at the current size.
-            var form = new ScaleForm {ScaleSize = size};
+            // Seeding ScaleSize before ShowDialog makes the boxes start at the current size, or at 100% in percent mode.
+            var form = new ScaleForm {ScaleSize = procentMode == true ? new SizeF(100, 100) : size};
             // запрет редактирования
             if (procentMode.HasValue)
             {
