@@ -33,6 +33,8 @@ namespace Microsoft.Office.Interop.Excel
         Range ActiveCell { get; }
         Window ActiveWindow { get; }
         CellFormat FindFormat { get; set; }
+        double StandardFontSize { get; set; }
+        string StandardFont { get; set; }
         void Quit();
     }
 

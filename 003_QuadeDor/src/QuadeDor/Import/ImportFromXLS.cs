@@ -242,12 +242,14 @@ namespace QuadeDor.Import
 			PageItem page = new PageItem();
 
 			// The page size comes from the print area of the active sheet, not from the selection.
-			Microsoft.Office.Interop.Excel.Range range = (app.ActiveSheet as Microsoft.Office.Interop.Excel.Worksheet).Range[(app.ActiveSheet as Microsoft.Office.Interop.Excel.Worksheet).PageSetup.PrintArea,Type.Missing];
+			// With no print area defined, the used range of the sheet is taken instead.
+			string printArea = (app.ActiveSheet as Microsoft.Office.Interop.Excel.Worksheet).PageSetup.PrintArea;
+			Microsoft.Office.Interop.Excel.Range range = string.IsNullOrEmpty(printArea) ? (app.ActiveSheet as Microsoft.Office.Interop.Excel.Worksheet).UsedRange : (app.ActiveSheet as Microsoft.Office.Interop.Excel.Worksheet).Range[printArea,Type.Missing];
 			// PageSetup.Zoom is a percentage, so 100 means scale 1.
 			float zoom = (float)Convert.ToDouble(range.Worksheet.PageSetup.Zoom)/100;
 
 			// Zoom is applied to width and height only; left, top and margins stay unscaled.
-			if (!checkZoom) zoom = 1;
+			if (!checkZoom || zoom <= 0) zoom = 1;
 			float left = Converter.PointToMm((float)Convert.ToDouble(
 
 				range.Left));
@@ -422,7 +424,7 @@ namespace QuadeDor.Import
 			Microsoft.Office.Interop.Excel.Range range = r;
 			
 			float zoom = (float)Convert.ToDouble(r.Worksheet.PageSetup.Zoom)/100;
-			if (!checkZoom) zoom = 1;
+			if (!checkZoom || zoom <= 0) zoom = 1;
 			float left = Converter.PointToMm((float)Convert.ToDouble(range.Left))*zoom;
 			float top = Converter.PointToMm((float)Convert.ToDouble(range.Top))*zoom;
 			float width = Converter.PointToMm((float)Convert.ToDouble(range.Width))*zoom;
@@ -456,7 +458,7 @@ namespace QuadeDor.Import
 		private BaseTextItem GetTextItem(Microsoft.Office.Interop.Excel.Range r)
 		{
 			float zoom = (float)Convert.ToDouble(r.Worksheet.PageSetup.Zoom)/100;
-			if (!checkZoom) zoom = 1;
+			if (!checkZoom || zoom <= 0) zoom = 1;
 			Microsoft.Office.Interop.Excel.Range range = r;
 
 			try {
@@ -499,8 +501,12 @@ namespace QuadeDor.Import
 			if (!(cell.Font.Strikethrough is DBNull) && Convert.ToBoolean(cell.Font.Strikethrough))
 				style |= System.Drawing.FontStyle.Strikeout;
 			// Font size is scaled by zoom and truncated, e.g. 11 pt at 75% gives 8 pt.
-			float size = Convert.ToSingle(Math.Truncate(Convert.ToDouble(cell.Font.Size)*zoom));
-			System.Drawing.Font font = new Font(Convert.ToString(cell.Font.Name), size, style);
+			object fontSize = cell.Font.Size;
+			if (fontSize is DBNull) fontSize = app.StandardFontSize;
+			object fontName = cell.Font.Name;
+			if (fontName is DBNull) fontName = app.StandardFont;
+			float size = Convert.ToSingle(Math.Truncate(Convert.ToDouble(fontSize)*zoom));
+			System.Drawing.Font font = new Font(Convert.ToString(fontName), size, style);
 
 			// Alignments other than center and right, including general, map to left; vertical
 			// ones other than center and bottom map to top.
