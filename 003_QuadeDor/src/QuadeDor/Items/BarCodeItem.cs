@@ -76,6 +76,8 @@ namespace QuadeDor.Items
                 bounds = Page.Converter.ConvertMMToPixelsF(bounds);
             }
             if (metafileUI != null) e.Graphics.DrawImage(metafileUI, bounds);
+            if (metafileUI != null) metafileUI.Dispose();
+            if (metafileReport != null) metafileReport.Dispose();
 
         }
 
@@ -202,8 +204,8 @@ namespace QuadeDor.Items
             editor.Text = Text;
             // A module of 0 switches the control to automatic module sizing instead of a fixed
             // one.
-            if (Module == 0) editor.AutoModule = true;
-            else editor.Module = Module;
+            editor.AutoModule = Module == 0;
+            if (Module != 0) editor.Module = Module;
             editor.ShowText = ShowText;
             editor.BackColor = Color.White;
             editor.BorderStyle = BorderStyles.Default;
