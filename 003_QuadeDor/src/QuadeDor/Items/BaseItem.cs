@@ -288,6 +288,8 @@ namespace QuadeDor.Items
 				// The cached document is dropped on every reparent; the Document getter finds it
 				// again by walking up the tree.
 				document = null;
+				foreach (BaseItem child in AllChilds)
+					child.document = null;
 			}
 		}
 
@@ -792,6 +794,8 @@ namespace QuadeDor.Items
 					if (Document != null) {
 						if (Document.IdService.Ids.ContainsKey(value))
 						{
+							if (Document.IdService.Ids.ContainsKey(id))
+								Document.IdService.Ids.Remove(id);
 							id = Document.IdService.Next();
 						} else {
 							if (Document.IdService.Ids.ContainsKey(id))
@@ -965,8 +969,8 @@ namespace QuadeDor.Items
 		public override void WriteAttributes(XmlWriter writer) {
 			base.WriteAttributes(writer);
 
-			// Each attribute is written only when it differs both from its default and from the
-			// template's value, so a file stores just the overrides and ReadAttributes fills the
+			// Each attribute is written only when it differs from its default or, with a template,
+			// from the template's value, so a file stores just the overrides and ReadAttributes fills the
 			// rest from the template.
 			if (Name != null && Name != string.Empty && (Template == null || Template.Name != Name))
 				writer.WriteAttributeString("Name", Name);
@@ -977,28 +981,28 @@ namespace QuadeDor.Items
 				writer.WriteAttributeString("biTId", TemplateId);
 
 
-			if (Anchor != (AnchorStyles.Top | AnchorStyles.Left) && (Template == null || Template.Anchor != Anchor))
+			if (Template == null ? Anchor != (AnchorStyles.Top | AnchorStyles.Left) : Template.Anchor != Anchor)
 				writer.WriteAttributeString("Anchor", ((int)Anchor).ToString());
 			
-			if (Dock != DockStyle.None && (Template == null || Template.Dock != Dock))
+			if (Template == null ? Dock != DockStyle.None : Template.Dock != Dock)
 				writer.WriteAttributeString("Dock", ((int) Dock).ToString());
 
-			if (DataCellName != string.Empty && DataCellName != null && (Template == null || Template.DataCellName != DataCellName))
+			if (Template == null ? (DataCellName != string.Empty && DataCellName != null) : (Template.DataCellName ?? string.Empty) != (DataCellName ?? string.Empty))
 				writer.WriteAttributeString("DataCellName", DataCellName);
 
-			if (DataTableName != string.Empty && (Template == null || Template.DataTableName != DataTableName))
+			if (Template == null ? DataTableName != string.Empty : Template.DataTableName != DataTableName)
 				writer.WriteAttributeString("DataTableName", DataTableName);
 
-			if (AutoSize && (Template == null || Template.AutoSize != AutoSize))
+			if (Template == null ? AutoSize : Template.AutoSize != AutoSize)
 				writer.WriteAttributeString("AutoSize", AutoSize.ToString(System.Globalization.CultureInfo.InvariantCulture));
 
-			if (Locked && (Template == null || Template.Locked != Locked))
+			if (Template == null ? Locked : Template.Locked != Locked)
 				writer.WriteAttributeString("Locked", Locked.ToString(System.Globalization.CultureInfo.InvariantCulture));
 
-			if (!Print && (Template == null || Template.Print != Print))
+			if (Template == null ? !Print : Template.Print != Print)
 				writer.WriteAttributeString("Print", Print.ToString(System.Globalization.CultureInfo.InvariantCulture));
 
-			if (!Visible && (Template == null || Template.Visible != Visible))
+			if (Template == null ? !Visible : Template.Visible != Visible)
 				writer.WriteAttributeString("Visible", Visible.ToString(System.Globalization.CultureInfo.InvariantCulture));	
 		}
 
