@@ -76,25 +76,25 @@ namespace QuadeDor.Items
 		public override void WriteAttributes(System.Xml.XmlWriter writer)
 		{
 			base.WriteAttributes(writer);
-			// An attribute is written only when it differs from both the built-in default and the
-			// template, so items linked to a template store only their overrides.
-			if (this.ForeColor != Color.Black && (this.Template == null || (this.Template as BaseTextItem).ForeColor != this.ForeColor))
+			// An attribute is written only when it differs from the built-in default or, with a
+			// template, from the template's value, so items linked to a template store only their overrides.
+			if (this.Template == null ? this.ForeColor != Color.Black : (this.Template as BaseTextItem).ForeColor != this.ForeColor)
 				writer.WriteAttributeString("ForeColor", this.ForeColor.ToArgb().ToString());
 			// The font is stored through FontConverter with invariant culture, so the layout reads
 			// the same in any locale.
-			if (!this.Font.Equals(DrawUtils.DefaultFont) && (this.Template == null || !(this.Template as BaseTextItem).Font.Equals(this.Font)))
+			if (this.Template == null ? !this.Font.Equals(DrawUtils.DefaultFont) : !(this.Template as BaseTextItem).Font.Equals(this.Font))
 				writer.WriteAttributeString("Font", System.ComponentModel.TypeDescriptor.GetConverter(typeof(Font)).ConvertToInvariantString(this.Font));
-			if (this.HorzAlign != HorzAlign.Left && (this.Template == null || (this.Template as BaseTextItem).HorzAlign != this.HorzAlign))
+			if (this.Template == null ? this.HorzAlign != HorzAlign.Left : (this.Template as BaseTextItem).HorzAlign != this.HorzAlign)
 				writer.WriteAttributeString("HorzAlign", ((int)this.HorzAlign).ToString());
-			if (this.VertAlign != VertAlign.Top && (this.Template == null || (this.Template as BaseTextItem).VertAlign != this.VertAlign))
+			if (this.Template == null ? this.VertAlign != VertAlign.Top : (this.Template as BaseTextItem).VertAlign != this.VertAlign)
 				writer.WriteAttributeString("VertAlign", ((int)this.VertAlign).ToString());
-			if (!this.WordWrap && (this.Template == null || (this.Template as BaseTextItem).WordWrap != this.WordWrap))
+			if (this.Template == null ? !this.WordWrap : (this.Template as BaseTextItem).WordWrap != this.WordWrap)
 				writer.WriteAttributeString("WordWrap", this.WordWrap.ToString(System.Globalization.CultureInfo.InvariantCulture));
-			if (!this.Trim && (this.Template == null || (this.Template as BaseTextItem).Trim != this.Trim))
+			if (this.Template == null ? !this.Trim : (this.Template as BaseTextItem).Trim != this.Trim)
 				writer.WriteAttributeString("Trim", this.Trim.ToString(System.Globalization.CultureInfo.InvariantCulture));
-			if (this.LineHeigth != 0 && (this.Template == null || (this.Template as BaseTextItem).LineHeigth != this.LineHeigth))
+			if (this.Template == null ? this.LineHeigth != 0 : (this.Template as BaseTextItem).LineHeigth != this.LineHeigth)
 				writer.WriteAttributeString("LineHeigth", this.LineHeigth.ToString(System.Globalization.CultureInfo.InvariantCulture));
-			if (this.Orientation != Orientation.Normal && (this.Template == null || (this.Template as BaseTextItem).Orientation != this.Orientation))
+			if (this.Template == null ? this.Orientation != Orientation.Normal : (this.Template as BaseTextItem).Orientation != this.Orientation)
 				writer.WriteAttributeString("Orientation", ((int)this.Orientation).ToString());
 		}
 
@@ -216,6 +216,8 @@ namespace QuadeDor.Items
 			switch (reader.LocalName)
 			{
 				case "HorzLine":
+					if (this.HorzLine == null)
+						this.HorzLine = new BorderLine();
 					this.HorzLine.ReadXml(reader);
 					// The owner is set again after reading because the line read from the layout
 					// needs its owning item.
@@ -596,6 +598,7 @@ namespace QuadeDor.Items
 				{
 					this.editor.LostFocus -= new EventHandler(editor_LostFocus);
 					this.Editor.Parent.Controls.Remove(this.Editor);
+					this.editor.Dispose();
 				}
 				this.editor = value;
 				if (this.editor != null)
