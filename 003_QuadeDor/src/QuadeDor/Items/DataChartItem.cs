@@ -240,19 +240,24 @@ namespace QuadeDor.Items
           rt = (RectangleF)Page.Converter.ConvertMMToPixels(rt, true);
           this.Page.Converter.Dpi = originalDpi;
         }
-        if (e.PaintMode != PaintMode.Print)
-        {
-          for (Int32 i = 0; i < this.Chart.Series.Count; i++)
-          {
-            Int32 originalBorder = this.Chart.Series[i].BorderWidth;
-            originalBorders[i] = originalBorder;
-          }
-        }
         // Bounds are truncated to whole pixels because the chart size and print rectangle take
         // integers.
         Rectangle r = new Rectangle((Int32)rt.X, (Int32)rt.Y, (Int32)rt.Width, (Int32)rt.Height);
         this.Chart.Size = r.Size;
-        this.Chart.Printing.PrintPaint(e.Graphics, r);
+        try
+        {
+          this.Chart.Printing.PrintPaint(e.Graphics, r);
+        }
+        finally
+        {
+          if (e.PaintMode != PaintMode.Print)
+          {
+            for (Int32 i = 0; i < this.Chart.Series.Count && i < originalBorders.Length; i++)
+            {
+              this.Chart.Series[i].BorderWidth = originalBorders[i];
+            }
+          }
+        }
       }
       finally
       {
