@@ -278,6 +278,7 @@ namespace QuadeDor.Items
                         Metafile mf = p.CreatePageMetafile(PointF.Empty);
                         string fn = string.Format("{0}_{1}{2}", name, i, fi.Extension);
                         mf.Save(fn);
+                        mf.Dispose();
 
                     }
                     break;
@@ -539,6 +540,7 @@ namespace QuadeDor.Items
                 {
                     pd.Print();
                 }        
+                pdialog.Dispose();
             }
             else
             {
@@ -547,7 +549,9 @@ namespace QuadeDor.Items
                 {
                     pd.Print();
                 }        
+                pdialog.Dispose();
             }
+            pd.Dispose();
            
         }
 
@@ -706,9 +710,9 @@ namespace QuadeDor.Items
             // id replaces its owner.
             if (int.TryParse(id, out i))
             {
-                if (this.id < i)
+                if (this.id <= i)
                 {
-                    this.id = i;
+                    this.id = i + 1;
                 }
             }
             ids[id] = item;
