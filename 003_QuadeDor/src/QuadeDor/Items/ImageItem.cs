@@ -52,12 +52,12 @@ namespace QuadeDor.Items
                     RectangleF imageSize = DrawableImage.GetBounds(ref units);
                     if (units == GraphicsUnit.Pixel)
                     {
-                        // All four values use HorizontalResolution, so an image with a different
-                        // vertical resolution is converted with the horizontal one.
+                        // X and width use HorizontalResolution; Y and height use
+                        // VerticalResolution.
                         float x = UnitsConverter.PixelsToMm((int)imageSize.X, DrawableImage.HorizontalResolution);
-                        float y = UnitsConverter.PixelsToMm((int)imageSize.Y, DrawableImage.HorizontalResolution);
+                        float y = UnitsConverter.PixelsToMm((int)imageSize.Y, DrawableImage.VerticalResolution);
                         float w = UnitsConverter.PixelsToMm((int)imageSize.Width, DrawableImage.HorizontalResolution);
-                        float h = UnitsConverter.PixelsToMm((int)imageSize.Height, DrawableImage.HorizontalResolution);
+                        float h = UnitsConverter.PixelsToMm((int)imageSize.Height, DrawableImage.VerticalResolution);
                         imageSize = new RectangleF(x, y, w, h);
                         
                     }
@@ -112,9 +112,9 @@ namespace QuadeDor.Items
                 if(units == GraphicsUnit.Pixel)
                 {
                     float x = UnitsConverter.PixelsToMm((int)imageSize.X, DrawableImage.HorizontalResolution);
-                    float y = UnitsConverter.PixelsToMm((int)imageSize.Y, DrawableImage.HorizontalResolution);
+                    float y = UnitsConverter.PixelsToMm((int)imageSize.Y, DrawableImage.VerticalResolution);
                     float w = UnitsConverter.PixelsToMm((int)imageSize.Width, DrawableImage.HorizontalResolution);
-                    float h = UnitsConverter.PixelsToMm((int)imageSize.Height, DrawableImage.HorizontalResolution);
+                    float h = UnitsConverter.PixelsToMm((int)imageSize.Height, DrawableImage.VerticalResolution);
                     imageSize = new RectangleF(x, y, w, h);
                 }
 
