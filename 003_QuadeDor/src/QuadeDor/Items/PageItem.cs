@@ -125,7 +125,8 @@ namespace QuadeDor.Items
                     // The white sheet and its frame are drawn only in the editor and viewer,
                     // before the margin offset is applied.
                     e.Graphics.FillRectangle(Brushes.White, new RectangleF(0, 0, X, Y));
-                    e.Graphics.DrawRectangle(new Pen(Color.Black, 0.2f), 0, 0, X, Y);
+                    using (Pen pen = new Pen(Color.Black, 0.2f))
+                        e.Graphics.DrawRectangle(pen, 0, 0, X, Y);
                 }
             }
             if (e.PaintMode != PaintMode.Print)
@@ -219,7 +220,8 @@ namespace QuadeDor.Items
                 g.PageUnit = GraphicsUnit.Millimeter;
                 RectangleF rect = new RectangleF(PointF.Empty, Size);
                 g.SetClip(rect);
-                g.DrawRectangle(new Pen(Color.White, 0.0f), 0, 0, Size.Width, Size.Height);
+                using (Pen pen = new Pen(Color.White, 0.0f))
+                    g.DrawRectangle(pen, 0, 0, Size.Width, Size.Height);
                 using (GraphicCache graphicCache = new GraphicCache())
                 {
                     
