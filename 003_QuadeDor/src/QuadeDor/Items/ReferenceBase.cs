@@ -253,6 +253,7 @@ namespace QuadeDor.Items
             this.Object = source.Object;
             this.ObjectId = source.ObjectId;
             this.BeforeExecute = source.BeforeExecute;
+            this.additionalAttrs = source.additionalAttrs == null ? null : new Dictionary<string, string>(source.additionalAttrs);
         }
 
 
