@@ -80,6 +80,8 @@ namespace QuadeDor.Items
                 // the report before it runs.
                 Owner.Document.Report.ExecuteMethod(BeforeExecute, new object[] { this, Report });
             }
+            if (Report == null)
+                return;
             ReportCreator rc = new ReportCreator();
             // Here the report is run explicitly and its document is built by ReportCreator.
             Report.AutoCreate = false;
