@@ -79,6 +79,8 @@ namespace QuadeDor.Items
             // current RtfText or Text.
             SetupEditor(paintControl, false, true, false, null);
 
+            if (paintMf != null)
+                paintMf.Dispose();
             paintMf = DevExpress.XtraReports.Native.XRControlPaint.GetControlImage(paintControl, default(DevExpress.XtraReports.UI.WinControlDrawMethod_Utils),
                 DevExpress.XtraReports.UI.WinControlImageType_Utils.Metafile);
             RectangleF textBounds = this.GetTextBounds(this.GetBounds());
@@ -254,7 +256,7 @@ namespace QuadeDor.Items
                 DevExpress.XtraRichEdit.API.Native.Document doc = Editor.Document;
                 float h = (float)Math.Ceiling(((decimal)(DevExpress.Office.Utils.Units.DocumentsToMillimetersF(DevExpress.Office.Utils.Units.PixelsToDocumentsF(Editor.Height, Editor.DpiY)))));
 
-                Height = h;
+                Height = h / Page.Converter.Zoom;
                 try
                 {
                     setupEditor += 1;
@@ -368,7 +370,7 @@ namespace QuadeDor.Items
             Editor.Visible = true;
             
             Point mousePos = Editor.PointToClient(Control.MousePosition);
-            SetupEditor(Editor, true, true, true, mousePos);
+            SetupEditor(Editor, true, true, false, mousePos);
             Editor.Visible = true;
             Editor.Focus();
             ItemUI.Sheet.ResumeLayout(true);
