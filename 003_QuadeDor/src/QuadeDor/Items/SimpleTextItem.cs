@@ -239,6 +239,8 @@ namespace QuadeDor.Items
                     }
 
                     e.Graphics.Restore(initialState);
+                    font.Dispose();
+                    sf.Dispose();
                 }
                 // The rules are drawn after the transform is restored, so they are never rotated,
                 // and they are drawn even when Text is null. They start one LineHeigth below Top
@@ -357,6 +359,8 @@ namespace QuadeDor.Items
                         MinHeight = Height;
                     }
                 }
+                font.Dispose();
+                g.Dispose();
 			}
 		}
 
@@ -390,6 +394,7 @@ namespace QuadeDor.Items
                 {
                     editor.LostFocus -= new EventHandler(editor_LostFocus);
                     Editor.Parent.Controls.Remove(Editor);
+                    editor.Dispose();
                 }
                 editor = value;
                 if (editor!=null)
