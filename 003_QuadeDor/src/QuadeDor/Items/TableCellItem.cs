@@ -23,22 +23,22 @@ namespace QuadeDor.Items
         }
 
         /// <summary>
-        /// Span and merge flags are written only when they differ from the default and from the
-        /// template. ColumnIndex is written whenever there is no template or it differs from it, so
-        /// a cell read back keeps its column even with no template.
+        /// Span and merge flags are written when they differ from the template, or from the default
+        /// when there is no template. ColumnIndex is written whenever there is no template or it
+        /// differs from it, so a cell read back keeps its column even with no template.
         /// </summary>
         public override void WriteAttributes(XmlWriter writer)
         {
             base.WriteAttributes(writer);
             if (this.Template == null || ((TableCellItem)this.Template).ColumnIndex != this.ColumnIndex)
                 writer.WriteAttributeString("ColumnIndex", this.ColumnIndex.ToString());
-            if (this.SpanX != 1 && (this.Template == null || ((TableCellItem)this.Template).SpanX != this.SpanX))
+            if ((this.Template == null && this.SpanX != 1) || (this.Template != null && ((TableCellItem)this.Template).SpanX != this.SpanX))
                 writer.WriteAttributeString("SpanX", this.SpanX.ToString());
-            if (this.SpanY != 1 && (this.Template == null || ((TableCellItem)this.Template).SpanY != this.SpanY))
+            if ((this.Template == null && this.SpanY != 1) || (this.Template != null && ((TableCellItem)this.Template).SpanY != this.SpanY))
                 writer.WriteAttributeString("SpanY", this.SpanY.ToString());
-            if (this.SameSpanX && (this.Template == null || ((TableCellItem)this.Template).SameSpanX != this.SameSpanX))
+            if ((this.Template == null && this.SameSpanX) || (this.Template != null && ((TableCellItem)this.Template).SameSpanX != this.SameSpanX))
                 writer.WriteAttributeString("SameSpanX", this.SameSpanX.ToString());
-            if (this.SameSpanY && (this.Template == null || ((TableCellItem)this.Template).SameSpanY != this.SameSpanY))
+            if ((this.Template == null && this.SameSpanY) || (this.Template != null && ((TableCellItem)this.Template).SameSpanY != this.SameSpanY))
                 writer.WriteAttributeString("SameSpanY", this.SameSpanY.ToString());
         }
 
