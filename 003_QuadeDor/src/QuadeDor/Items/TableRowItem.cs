@@ -43,12 +43,13 @@ namespace QuadeDor.Items
 
         public override bool CanAddItemTo(BaseItem item)
         {
-            return item is TableItem && base.CanAddItem(item);
+            return item is TableItem && base.CanAddItemTo(item);
         }
 		
 		/// <summary>
-		/// An attribute is written only when it is set (non-zero or true) and either there is no
-		/// template or the template's value differs. An omitted attribute is refilled from the
+		/// A flag is written when it differs from the template's value, or when it is true and there
+		/// is no template; PercentHeight is written only when non-zero and different from the
+		/// template's. An omitted attribute is refilled from the
 		/// template by ReadAttributes.
 		/// </summary>
 		public override void WriteAttributes(XmlWriter writer)
@@ -57,13 +58,13 @@ namespace QuadeDor.Items
 			// PercentHeight 0 means the height is in millimetres, so 0 is never written.
 			if (this.PercentHeight!=0 && (Template == null || ((TableRowItem)Template).PercentHeight != this.PercentHeight))
 					writer.WriteAttributeString("p", PercentHeight.ToString(CultureInfo.InvariantCulture));
-			if (this.Variant && (Template == null || ((TableRowItem)Template).Variant != this.Variant))
+			if (Template == null ? this.Variant : ((TableRowItem)Template).Variant != this.Variant)
 					writer.WriteAttributeString("Variant", Variant.ToString(CultureInfo.InvariantCulture));
-			if (this.AutoCreate && (Template == null || ((TableRowItem)Template).AutoCreate != this.AutoCreate))
+			if (Template == null ? this.AutoCreate : ((TableRowItem)Template).AutoCreate != this.AutoCreate)
 					writer.WriteAttributeString("AutoCreate", AutoCreate.ToString(CultureInfo.InvariantCulture));
-			if (this.DontCrop && (Template == null || ((TableRowItem)Template).DontCrop != this.DontCrop))
+			if (Template == null ? this.DontCrop : ((TableRowItem)Template).DontCrop != this.DontCrop)
 					writer.WriteAttributeString("DontCrop", DontCrop.ToString(CultureInfo.InvariantCulture));
-			if (this.DontCropAfter && (Template == null || ((TableRowItem)Template).DontCropAfter != this.DontCropAfter))
+			if (Template == null ? this.DontCropAfter : ((TableRowItem)Template).DontCropAfter != this.DontCropAfter)
 					writer.WriteAttributeString("DontCropAfter", DontCropAfter.ToString(CultureInfo.InvariantCulture));
 			if(this.MainTableId != null)
 				writer.WriteAttributeString("MainTableId", MainTableId);
