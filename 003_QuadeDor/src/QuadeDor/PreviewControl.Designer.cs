@@ -187,7 +187,7 @@ namespace QuadeDor
             this.ixsafenSplitter1.Dock = System.Windows.Forms.DockStyle.Right;
             this.ixsafenSplitter1.ExpandParentForm = false;
             this.ixsafenSplitter1.Location = new System.Drawing.Point(761, 39);
-            this.ixsafenSplitter1.Name = "ixsafenSplitter2";
+            this.ixsafenSplitter1.Name = "ixsafenSplitter1";
             this.ixsafenSplitter1.TabIndex = 8;
             this.ixsafenSplitter1.TabStop = false;
             this.ixsafenSplitter1.UseAnimations = false;
