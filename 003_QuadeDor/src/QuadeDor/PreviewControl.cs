@@ -148,7 +148,10 @@ namespace QuadeDor
                 list.Add(Document);
             // Every tab is discarded and rebuilt, so selection and per-tab state do not survive a
             // new Document.
+            var oldPages = ixsafenNavigator.TabPages.Cast<DevExpress.XtraTab.XtraTabPage>().ToArray();
             ixsafenNavigator.TabPages.Clear();
+            foreach (var oldPage in oldPages)
+                oldPage.Dispose();
             ixsafenNavigator.BeginUpdate();
             try
             {
@@ -326,6 +329,8 @@ namespace QuadeDor
                         CoolPrintPreview.CoolPrintPreviewDialog dialog = new CoolPrintPreview.CoolPrintPreviewDialog();
                         dialog.Document = new DPrintDocument(Document);
                         dialog.ShowDialog();
+                        dialog.Document.Dispose();
+                        dialog.Dispose();
                         return true;
                     }
                 case "Copy":
@@ -353,6 +358,7 @@ namespace QuadeDor
                             {
                                 doc.Print();
                             }
+                            form.Dispose();
                         }
                         else
                         {
@@ -361,7 +367,9 @@ namespace QuadeDor
                             {
                                 doc.Print();
                             }
+                            form.Dispose();
                         }
+                        doc.Dispose();
                         return true;
                     }
                 // Checked still holds the state set by the last Status call, so negating it
@@ -580,6 +588,7 @@ namespace QuadeDor
                 {
                     Document.Export(expSettings, ExportFormat.Pdf);
                 }
+                form.Dispose();
             }
         }
 
