@@ -97,16 +97,19 @@ namespace QuadeDor
             Bitmap bmap = new Bitmap(16, 16);
             Graphics graph = Graphics.FromImage(bmap);
             CheckBoxRenderer.DrawCheckBox(graph, new Point(0, 0), System.Windows.Forms.VisualStyles.CheckBoxState.UncheckedNormal);
+            graph.Dispose();
             checkImageList.Images.Add(bmap);
 
             bmap = new Bitmap(16, 16);
             graph = Graphics.FromImage(bmap);
             CheckBoxRenderer.DrawCheckBox(graph, new Point(0, 0), System.Windows.Forms.VisualStyles.CheckBoxState.CheckedNormal);
+            graph.Dispose();
             checkImageList.Images.Add(bmap);
 
             bmap = new Bitmap(16, 16);
             graph = Graphics.FromImage(bmap);
             CheckBoxRenderer.DrawCheckBox(graph, new Point(0, 0), System.Windows.Forms.VisualStyles.CheckBoxState.MixedNormal);
+            graph.Dispose();
             checkImageList.Images.Add(bmap);
         }
 
@@ -366,6 +369,12 @@ namespace QuadeDor
             int Flags = 0;
             int iRetCode = DocumentProperties(pHandle, IntPtr.Zero,
                 printerSettings.PrinterName, pDevMode, pDevMode, Flags);
+            if (iRetCode < 0)
+            {
+                GlobalUnlock(hDevMode);
+                GlobalFree(hDevMode);
+                return;
+            }
             IntPtr hNewDevMode = System.Runtime.InteropServices.Marshal.AllocHGlobal(iRetCode);
             // 14 combines DM_OUT_BUFFER (2), DM_IN_PROMPT (4) and DM_IN_BUFFER (8). It shows the
             // properties dialog seeded from pDevMode and writes the result into hNewDevMode.
