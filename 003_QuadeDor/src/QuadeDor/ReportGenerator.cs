@@ -73,7 +73,7 @@ namespace QuadeDor
                 }
                 // A table that has no page in the document or in the remaining template pages is
                 // left unfilled.
-                if (curPage != null)
+                if (curPage != null && curPage.FindDataTable(t.Name) != null)
                     GenerateTable(t, doc, curPage);
             }
 
@@ -506,7 +506,7 @@ namespace QuadeDor
         /// <summary>
         /// The new page is cloned from the template of the current page, or from the first template
         /// page when the current page has no template. A template whose Count is 1 is swapped for
-        /// the page after it, so a continuation page does not repeat that page. The new page is
+        /// the page after it, if any, so a continuation page does not repeat that page. The new page is
         /// inserted right after the current page.
         /// </summary>
         private PageItem CreateNewPage(PageItem curPage)
@@ -516,7 +516,7 @@ namespace QuadeDor
             {
                 templatePage = this.docTemplate.Items[0] as PageItem;
             }
-            if (templatePage.Count == 1)
+            if (templatePage.Count == 1 && templatePage.NextPage != null)
             {
                 templatePage = templatePage.NextPage;
             }
