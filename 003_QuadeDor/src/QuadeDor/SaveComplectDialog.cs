@@ -79,14 +79,17 @@ namespace QuadeDor
 			// The three check images are added in CheckState order: Unchecked (0), Checked (1),
 			// Indeterminate (2).
 			CheckBoxRenderer.DrawCheckBox(g, new Point(0, 0), System.Windows.Forms.VisualStyles.CheckBoxState.UncheckedNormal);
+			g.Dispose();
 			checkImageList.Images.Add(bmp);
 			bmp = new Bitmap(16, 16);
 			g = Graphics.FromImage(bmp);
 			CheckBoxRenderer.DrawCheckBox(g, new Point(0, 0), System.Windows.Forms.VisualStyles.CheckBoxState.CheckedNormal);
+			g.Dispose();
 			checkImageList.Images.Add(bmp);
 			bmp = new Bitmap(16, 16);
 			g = Graphics.FromImage(bmp);
 			CheckBoxRenderer.DrawCheckBox(g, new Point(0, 0), System.Windows.Forms.VisualStyles.CheckBoxState.MixedNormal);
+			g.Dispose();
 			checkImageList.Images.Add(bmp);
 		}
 
