@@ -64,6 +64,7 @@ namespace QuadeDor.Service
                     // Replays the source image into the new metafile that records into stream.
                     resultImageGraphics.DrawImage(image, 0, 0);
                 }
+                resultImage.Dispose();
             }
 
         }
@@ -167,6 +168,7 @@ namespace QuadeDor.Service
                 // nothing is scaled.
                 gr.DrawImage(source, new Rectangle(0, 0, width, height), 0, 0, width, height, GraphicsUnit.Pixel, ia);
             }
+            ia.Dispose();
             return result;
         }
     }
