@@ -23,7 +23,8 @@ namespace QuadeDor.UI
             base.Paint(e);
             if (Sheet == null)
                 return;
-            Pen p = new Pen(Color.DarkGray, 1);
+            using (Pen p = new Pen(Color.DarkGray, 1))
+            {
             PageItem item = Owner as PageItem;
             float mmy = item.Converter.ConvertMMToPixels(item.Location.Y, true);
             float mmx = item.Converter.ConvertMMToPixels(item.Location.X, true);
@@ -33,6 +34,7 @@ namespace QuadeDor.UI
             // Grows the border by one pixel on each side so it is drawn outside the page area.
             r = Rectangle.FromLTRB(r.Left - 1, r.Top - 1, r.Right + 1, r.Bottom + 1);
             e.Graphics.DrawRectangle(p, r);
+            }
         }
 
         SheetItemControl sheetItemControl;
