@@ -67,7 +67,6 @@ namespace QuadeDor.UI
 			if (Sheet == null) return;
 			var bar = Sheet.DesignerForm.BarManager;
 			var pm = new PopupMenu(bar);
-			pm.ShowPopup(System.Windows.Forms.Control.MousePosition);
 
 			pm.ShowCaption = true;
 
@@ -233,15 +232,17 @@ namespace QuadeDor.UI
 			var font = Sheet.Font;
 			var size = TextRenderer.MeasureText(text, font);
 			var rect = new Rectangle(location.X, location.Y, size.Width+10, size.Height + 2);
-			g.FillRectangle(new SolidBrush(Color.White), rect);
+			using (var bg = new SolidBrush(Color.White))
+				g.FillRectangle(bg, rect);
 			{
 				g.DrawRectangle(Pens.Black, rect);
-				var sf = new StringFormat
+				using (var sf = new StringFormat
 				{
 					Alignment = StringAlignment.Center,
 					LineAlignment = StringAlignment.Center
-				};
-				g.DrawString(text, font, new SolidBrush(color), rect, sf);
+				})
+				using (var tb = new SolidBrush(color))
+					g.DrawString(text, font, tb, rect, sf);
 			}
 		}
 
@@ -586,12 +587,14 @@ namespace QuadeDor.UI
 					var r = Owner as RectangleItem;
 
 					e.Graphics.DrawRectangle(p, rect);
+					p.Dispose();
 				}
 				else
 				{
 					var p = new Pen(Color.Black, 2f);
 					var r = Owner as RectangleItem;
 					e.Graphics.DrawRectangle(p, rect);
+					p.Dispose();
 				}
 
 
@@ -600,8 +603,8 @@ namespace QuadeDor.UI
 					var mrect = GetMenuRectangle();
 					if (hotButton)
 					{
-						Brush b = new SolidBrush(SelectionColor);
-						e.Graphics.FillRectangle(b, mrect);
+						using (Brush b = new SolidBrush(SelectionColor))
+							e.Graphics.FillRectangle(b, mrect);
 					}
 					e.Graphics.DrawImage(MenuButton, mrect);
 				}
@@ -665,8 +668,8 @@ namespace QuadeDor.UI
 			{
 				if (CanMove())
 				{
-					Brush b = new SolidBrush(SelectionColor);
-					e.Graphics.FillRectangle(b, r);
+					using (Brush b = new SolidBrush(SelectionColor))
+						e.Graphics.FillRectangle(b, r);
 				}
 			}
 			else
@@ -681,6 +684,7 @@ namespace QuadeDor.UI
 					e.Graphics.FillEllipse(b, r);
 					e.Graphics.DrawEllipse(Pens.Black, r);
 				}
+				b.Dispose();
 			}
 		}
 
