@@ -21,15 +21,17 @@ namespace Reports.Plugin.QuadeDor.Designer.Forms
 		{
 			// The dialog edits a clone, so Cancel leaves the caller's mask untouched. The result
 			// on OK is a new object, and null means cancelled.
-			MaskEditor rege = new MaskEditor() { bFixedType = bFixedMaskType };
-			rege.Mask = mask.Clone() as Mask;
-			rege.Document = diDoc;
-			DialogResult res = rege.ShowDialog();
-			if (res == DialogResult.OK)
+			using (MaskEditor rege = new MaskEditor() { bFixedType = bFixedMaskType })
 			{
-				return rege.Mask.Clone() as Mask;
+				rege.Mask = mask.Clone() as Mask;
+				rege.Document = diDoc;
+				DialogResult res = rege.ShowDialog();
+				if (res == DialogResult.OK)
+				{
+					return rege.Mask.Clone() as Mask;
+				}
+				return null;
 			}
-			return null;
 		}
 
         Mask mask;
