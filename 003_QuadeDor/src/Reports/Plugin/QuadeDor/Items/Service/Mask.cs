@@ -36,7 +36,7 @@ namespace Reports.Plugin.QuadeDor.Items.Service
 			{
                 return (
                     this.MaskType.Equals(m.MaskType) && 
-                    this.MaskString.Mask.Equals(m.MaskString.Mask) && 
+                    string.Equals(this.MaskString != null ? this.MaskString.Mask : null, m.MaskString != null ? m.MaskString.Mask : null) && 
                     this.Active.Equals(m.Active));
 			}
 			else
