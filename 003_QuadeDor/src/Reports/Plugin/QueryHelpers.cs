@@ -84,6 +84,7 @@ namespace Reports.Plugin
 		Dictionary<string, Type> dictNames = new Dictionary<string, Type>();
 		Dictionary<Guid, ReportTemplate> dictTempIDs = new Dictionary<Guid, ReportTemplate>();
 		Dictionary<string, ReportTemplate> dictTempNames = new Dictionary<string, ReportTemplate>();
+		readonly object syncRoot = new object();
 		
 		IDatabaseConnector connector = null;
 		public IDatabaseConnector Connector
@@ -96,11 +97,14 @@ namespace Reports.Plugin
 		
 		public void ClearAll()
 		{
+			lock (syncRoot)
+			{
 			this.dictIDs.Clear();
 			this.dictNames.Clear();
 			
 			this.dictTempIDs.Clear();
 			this.dictTempNames.Clear();
+			}
 		}
 		
 		/// <summary>
@@ -112,6 +116,8 @@ namespace Reports.Plugin
 		{
 			Type t = null;
 			ReportTemplate template = null;
+			lock (syncRoot)
+			{
 			// A template cached from an earlier id lookup is reused, so a cached type is always
 			// paired with the template object it was compiled from.
 			if (dictTempIDs.ContainsKey(objectGuid))
@@ -134,6 +140,7 @@ namespace Reports.Plugin
 					dictTempIDs[objectGuid] = template;
 				}
 			}
+			}
 			
 			if (t != null)
 			{
@@ -155,6 +162,8 @@ namespace Reports.Plugin
 			// The name is resolved to its script override first, so the cache and the lookup both
 			// use the resolved name.
 			name = GetScriptOverrideName(name);
+			lock (syncRoot)
+			{
 			if (dictTempNames.ContainsKey(name))
 				template = dictTempNames[name];
 			else
@@ -174,6 +183,7 @@ namespace Reports.Plugin
 				{
 					dictTempNames[name] = template;
 				}
+			}
 			}
 			return template;
 		}
@@ -239,6 +249,8 @@ namespace Reports.Plugin
 			
 			name = GetScriptOverrideName(name);
 			ReportTemplate template = null;
+			lock (syncRoot)
+			{
 			if (dictTempNames.ContainsKey(name))
 				template = dictTempNames[name];
 
@@ -269,6 +281,7 @@ namespace Reports.Plugin
 					dictNames[name] = t;
 					dictTempNames[name] = template;
 				}
+			}
 			}
 			
 			if (t != null)
@@ -577,12 +590,20 @@ namespace Reports.Plugin
                     return true;
 
                 //компилируем с помощью формы редактирования отчёта
-                Reports.Plugin.ReportEditor.ReportEditorForm form = 
-                    new Reports.Plugin.ReportEditor.ReportEditorForm(ServiceManager.Instance.MainForm);
-                form.LoaquadeDor(obj as ReportTemplate);
-                form.SaveReport();
-                if (free)
-                    template.CheckIn(true);
+                using (Reports.Plugin.ReportEditor.ReportEditorForm form = 
+                    new Reports.Plugin.ReportEditor.ReportEditorForm(ServiceManager.Instance.MainForm))
+                {
+                    try
+                    {
+                        form.LoaquadeDor(obj as ReportTemplate);
+                        form.SaveReport();
+                    }
+                    finally
+                    {
+                        if (free)
+                            template.CheckIn(true);
+                    }
+                }
 
                 return true;
 
