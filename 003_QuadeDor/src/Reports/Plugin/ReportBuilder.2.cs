@@ -169,7 +169,7 @@ namespace Reports.Plugin
                 {
                     // Only the base type is tested, so a type implementing IReport directly but
                     // deriving from a class without it is not returned.
-                    Type ttt = type.BaseType.GetInterface("IReport");
+                    Type ttt = type.BaseType == null ? null : type.BaseType.GetInterface("IReport");
                     if (ttt != null)
                         return type;
                 }
