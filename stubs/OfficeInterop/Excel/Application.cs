@@ -20,6 +20,7 @@ namespace Microsoft.Office.Interop.Excel
     public enum XlWindowView { xlNormalView = 1, xlPageBreakPreview = 2, xlPageLayoutView = 3 }
     public enum XlLookAt { xlWhole = 1, xlPart = 2 }
     public enum XlFindLookIn { xlFormulas = -4123, xlValues = -4163 }
+    public enum XlColorIndex { xlColorIndexNone = -4142 }
 
     [ComImport, Guid("000208D5-0000-0000-C000-000000000046"), CoClass(typeof(ApplicationClass))]
     public interface Application

@@ -141,6 +141,7 @@ namespace Reports.Plugin
 
 
 
+        DocEditorInfo templateInfo = null;
         try
         {
           // With one sheet per new book, the single blank sheet can be deleted once template
@@ -154,7 +155,7 @@ namespace Reports.Plugin
           ReportTemplate template = report.Template;
           ObjectBase mainObject = report.MainObject;
 
-          DocEditorInfo templateInfo = DocEditor.Instance.ExtractDoc(template, false, false);
+          templateInfo = DocEditor.Instance.ExtractDoc(template, false, false);
 
           Microsoft.Office.Interop.Excel.Workbook book = null;
           try
@@ -233,14 +234,21 @@ namespace Reports.Plugin
           // The book is saved in shared access mode over the extracted target file.
           workbook.SaveAs(targetInfo.File, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, XlSaveAsAccessMode.xlShared, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
 
-          // Quit runs before DisplayAlerts is reset, and it is not reached when an error is
-          // thrown, so Excel can stay open on failure.
+          // Quit runs before DisplayAlerts is reset; when an error is thrown, Excel is quit in
+          // the catch block instead.
           application.Quit();
           application.DisplayAlerts = true;
 
         }
         catch
         {
+          try
+          {
+            application.Quit();
+          }
+          catch { }
+          if (templateInfo != null)
+            DocEditor.Instance.CloseDoc(templateInfo.DocGuid);
           application = null;
           throw;
         }
@@ -650,8 +658,10 @@ namespace Reports.Plugin
 
             {
               string name = rangeName;
-              // GetName returns null for a missing name, so RefersToRange then throws.
+              // GetName returns null for a missing name, and the object is then skipped.
               Name nameName = GetName(book, name);
+              if (nameName == null)
+                continue;
               Microsoft.Office.Interop.Excel.Range nameRange = nameName.RefersToRange;
 
               points.Add(nameName.Name, new Point(nameRange.Column, nameRange.Row));
@@ -675,7 +685,7 @@ namespace Reports.Plugin
           // After the loop the name still points at the template row, and that row is removed.
           Microsoft.Office.Interop.Excel.Range movement = GetNameRange(book, rangeName);
           if (movement != null)
-            movement.Delete(XlDeleteShiftDirection.xlShiftUp);
+            movement.EntireRow.Delete(XlDeleteShiftDirection.xlShiftUp);
 
         }
         #endregion
@@ -735,11 +745,11 @@ namespace Reports.Plugin
                       valueRange = valueRange.Worksheet.Cells[valueRange.Row + rowIndex, valueRange.Column] as Microsoft.Office.Interop.Excel.Range;
                     }
 
-                    // Cells with no back color are given the OLE value of Color.Transparent.
+                    // Cells with no back color are given no fill.
                     if (cell.BackColor != Color.Empty)
                       valueRange.Interior.Color = ColorTranslator.ToOle(cell.BackColor);
                     else
-                      valueRange.Interior.Color = ColorTranslator.ToOle(Color.Transparent);
+                      valueRange.Interior.ColorIndex = XlColorIndex.xlColorIndexNone;
 
                     if (cell.ForeColor != Color.Empty)
                       valueRange.Font.Color = ColorTranslator.ToOle(cell.ForeColor);
@@ -773,7 +783,7 @@ namespace Reports.Plugin
 
                   // The rectangle holds the start cell and the size minus one, so Right and Bottom
                   // give the last column and row of the named range.
-                  Rectangle rec = new Rectangle(nameRange.Column, nameRange.Row, nameRange.Columns.Count - 1, nameRange.Rows.Count - 1);
+                  Rectangle rec = new Rectangle(nameRange.Column, nameRange.Row + (table.InsertTable ? 0 : rowIndex), nameRange.Columns.Count - 1, nameRange.Rows.Count - 1);
 
                   if (table.InsertTable)
                   {
@@ -785,6 +795,7 @@ namespace Reports.Plugin
 
                   Microsoft.Office.Interop.Excel.Range newNameRange = ws.Range[ws.Cells[rec.Y, rec.X], ws.Cells[rec.Bottom, rec.Right]];
                   // Select needs the sheet to be active in Excel.
+                  ws.Activate();
                   newNameRange.Select();
                   if (row.Split)
                   {
@@ -798,9 +809,9 @@ namespace Reports.Plugin
                 }
               }
 
-              // The leftover template row of each table is deleted after all its rows are written.
+              // For an inserting table the leftover template row is deleted after all its rows are written.
               Microsoft.Office.Interop.Excel.Range range1 = GetNameRange(book, rangeName);
-              if (range1 != null)
+              if (range1 != null && table.InsertTable)
                 range1.EntireRow.Delete(XlDeleteShiftDirection.xlShiftUp);
             }
           }
@@ -835,7 +846,7 @@ namespace Reports.Plugin
       }
 
       // заполняем значения из таблиц
-      if (report.MainTable != null)
+      if (report.MainTable != null && report.MainTable.Rows.Count > 0)
       {
         for (int i = 0; i < report.MainTable.Columns.Count; i++)
         {
