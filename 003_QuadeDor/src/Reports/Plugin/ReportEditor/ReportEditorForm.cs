@@ -339,8 +339,9 @@ namespace Reports.Plugin.ReportEditor
 					}
 
 				}
-				catch
+				catch (Exception ex)
 				{
+					IxsafenMessage.ShowInformation(ex.Message);
 				}
 			}
 			UpdateControls();
@@ -350,8 +351,11 @@ namespace Reports.Plugin.ReportEditor
 		{
             // The default script is read from ReportTemplate.txt in the plugins folder; a missing
             // file throws here.
-            System.IO.StreamReader file = System.IO.File.OpenText(ApplicationOptions.PluginsPath + "ReportTemplate.txt");
-            String templ = file.ReadToEnd();
+            String templ;
+            using (System.IO.StreamReader file = System.IO.File.OpenText(ApplicationOptions.PluginsPath + "ReportTemplate.txt"))
+            {
+                templ = file.ReadToEnd();
+            }
             ReportTemplate.ReportOptions.Script = templ;
             ReportTemplate.ReportOptions.References.Add("System.dll");
             ReportTemplate.ReportOptions.References.Add("System.Windows.Forms.dll");
