@@ -81,7 +81,13 @@ namespace Word.Plugin
             object originalFormat = Type.Missing;
             object routeDocument = Type.Missing;
             ((Microsoft.Office.Interop.Word._Application)wordApplication).Quit(ref saveChanges, ref originalFormat, ref routeDocument);
-            application.DisplayAlerts = WdAlertLevel.wdAlertsAll;
+            try
+            {
+                application.DisplayAlerts = WdAlertLevel.wdAlertsAll;
+            }
+            catch (System.Runtime.InteropServices.COMException)
+            {
+            }
         }
     }
 }
