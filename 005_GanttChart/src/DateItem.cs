@@ -28,8 +28,10 @@ namespace GanttChart {
             Point point2 = new Point(r.X + r.Width / 2, r.Bottom);
             Brush b = new LinearGradientBrush(point1, point2, DateItem.BackColor, Color.LightSkyBlue);
             g.FillRectangle(b, r);
+            b.Dispose();
             Pen p = new Pen(Color.Black);
             g.DrawRectangle(p, r);
+            p.Dispose();
             string s = null;
             // A scale above 0.1 gets the long day, month-name and year label. Exactly 0.1 gets the
             // short day.month form. Below 0.1 neither branch sets the string.
@@ -41,7 +43,8 @@ namespace GanttChart {
             // Centres the text in the cell. Example: width 100 and text width 60 give X + 20. The
             // vertical offset uses the font height, not the measured text height.
             Point left = new Point(r.X + (r.Width - sz.Width) / 2, r.Y + (r.Height - Body.Font.Height) / 2);
-            g.DrawString(s, Body.Font, new SolidBrush(Body.ForeColorBody), left);
+            using (Brush textBrush = new SolidBrush(Body.ForeColorBody))
+                g.DrawString(s, Body.Font, textBrush, left);
         }
     }
 }
