@@ -48,7 +48,7 @@ namespace GanttChart
                 linearColor = elem.HatchColor;
             }
             Brush faceBrush = null;
-            if (start.X != end.X)
+            if (start.Y != end.Y)
             {
                 faceBrush = new LinearGradientBrush(start, end, elem.Color, linearColor);
             }
@@ -58,15 +58,18 @@ namespace GanttChart
             }
             
             g.FillRectangle(faceBrush, r);
+            faceBrush.Dispose();
             // When a hatch style is set, the pattern is painted over the fill in HatchColor on the
             // element colour.
             if (elem.HatchStyle != null)
             {
                 Brush brush = new HatchBrush((HatchStyle)elem.HatchStyle, elem.HatchColor, elem.Color);
                 g.FillRectangle(brush, r);
+                brush.Dispose();
             }
             Pen borderPen = new Pen(elem.BorderColor, elem.Width);
             g.DrawRectangle(borderPen, r);
+            borderPen.Dispose();
             // The selection border is drawn over the normal border, in magenta for the main
             // selection.
             if (this.Selected || this.MainSelected)
@@ -77,6 +80,7 @@ namespace GanttChart
                 else
                     borderPen = new Pen(BaseUI.SelectionColor, 3);
                 g.DrawRectangle(borderPen, r);
+                borderPen.Dispose();
             }
 
             string txt = elem.Caption;
@@ -89,6 +93,8 @@ namespace GanttChart
                 sf.LineAlignment = StringAlignment.Center;
                 sf.Trimming = StringTrimming.EllipsisCharacter;
                 HeaderUI.PrintText(g, txt, this.Body.Font, wBrush, r, sf);
+                wBrush.Dispose();
+                sf.Dispose();
             }
 
             // Arrows and sub-elements are drawn after the bar so they lie on top of it.
@@ -168,10 +174,16 @@ namespace GanttChart
                             // An arrow head is added only when the last segment is at least 15
                             // pixels long.
                             if (Math.Abs(pp3.X - pp2.X) >= 15)
-                                p.CustomEndCap = new  AdjustableArrowCap(5, 5);
+                            {
+                                using (AdjustableArrowCap cap = new  AdjustableArrowCap(5, 5))
+                                    p.CustomEndCap = cap;
+                            }
+                            else
+                                p.EndCap = LineCap.Flat;
                             g.DrawLines(p, lp.ToArray());
                         }
                     }
+                    p.Dispose();
                 }
             }
         }
