@@ -461,6 +461,7 @@ namespace GanttChart {
         /// same value again does not scroll.
         /// </summary>
         private void currentDateTime_EditValueChanged(object sender, EventArgs e) {
+            if (!(currentDateTime.EditValue is DateTime)) return;
             var time = (DateTime)currentDateTime.EditValue;
             if (time != CurrentTime) {
                 CurrentTime = time;
