@@ -83,10 +83,10 @@ namespace GanttChart
                 Point end = new Point(e.UI.Bounds.X + e.UI.Bounds.Width / 2, y2);
                 Color linearColor = ControlPaint.Light(e.Color);
 
-                Brush faceBrush = new LinearGradientBrush(start, end, e.Color, linearColor);
-                g.FillRectangle(faceBrush, rect);
-                Pen pen = new Pen(e.BorderColor);
-                g.DrawRectangle(pen, rect);
+                using (Brush faceBrush = new LinearGradientBrush(start, end, e.Color, linearColor))
+                    g.FillRectangle(faceBrush, rect);
+                using (Pen pen = new Pen(e.BorderColor))
+                    g.DrawRectangle(pen, rect);
             }
 
             // The caption is drawn over the bands.
@@ -114,8 +114,8 @@ namespace GanttChart
 
             if (sel)
             {
-                Pen p = new Pen(BaseUI.SelectionColor, 2);
-                g.DrawRectangle(p, this.Bounds);
+                using (Pen p = new Pen(BaseUI.SelectionColor, 2))
+                    g.DrawRectangle(p, this.Bounds);
             }
                                 
         }
