@@ -21,7 +21,7 @@ namespace GanttChart
                     if (s != null)
                     {
                         Bitmap b = (Bitmap)Image.FromStream(s);
-                        if (b.GetPixel(0, 0) == Color.Transparent) b.MakeTransparent();
+                        if (b.GetPixel(0, 0).ToArgb() == Color.Transparent.ToArgb()) b.MakeTransparent();
                         expandIcon = b;
                     }
                 }
@@ -161,7 +161,7 @@ namespace GanttChart
                     if (s != null)
                     {
                         Bitmap b = (Bitmap)Image.FromStream(s);
-                        if (b.GetPixel(0, 0) == Color.Transparent) b.MakeTransparent();
+                        if (b.GetPixel(0, 0).ToArgb() == Color.Transparent.ToArgb()) b.MakeTransparent();
                         collapseIcon = b;
                     }
                 }
@@ -199,8 +199,10 @@ namespace GanttChart
             Brush faceBrush = new System.Drawing.Drawing2D.LinearGradientBrush(start, end, linearColor, lightLightLinearColor);
            
             g.FillRectangle(faceBrush, r);
+            faceBrush.Dispose();
             Pen borderPen = new Pen(Color.Black);
             g.DrawRectangle(borderPen, r);
+            borderPen.Dispose();
 
             string txt = h.Caption;
 
@@ -230,11 +232,14 @@ namespace GanttChart
             // drawn, so sibling captions line up.
             Rectangle fontRect = Rectangle.FromLTRB(xGlyph+indent, r.Y, r.Right, r.Bottom);
             PrintText(g, txt, this.Body.Font, wBrush, fontRect, sf);
+            wBrush.Dispose();
+            sf.Dispose();
 
             if (this.Selected)
             {
                 borderPen = new Pen(BaseUI.SelectionColor,2);
                 g.DrawRectangle(borderPen, r);
+                borderPen.Dispose();
             }
 
         }
@@ -248,9 +253,8 @@ namespace GanttChart
         {
             SizeF rectSize = new SizeF(bounds.Width, font.Height);
             int fontHeight = 0;
-            string key = font.Name; ;
-            // Line height is cached by font name only, so fonts sharing a name but differing in
-            // size all use the first height stored.
+            string key = font.Name + ";" + font.Size + ";" + font.Unit + ";" + font.Style;
+            // Line height is cached by font name, size, unit and style.
             if(!fontHeigth.TryGetValue(key,out fontHeight))
             {
                 fontHeight=font.Height;
@@ -288,6 +292,7 @@ namespace GanttChart
                 Rectangle rect = new Rectangle(bounds.X, bounds.Y + y + j * fontHeight, bounds.Width, fontHeight);
                 g.DrawString(list[j], font, br, rect, sf2);
             }
+            sf2.Dispose();
         }
     }
 }
