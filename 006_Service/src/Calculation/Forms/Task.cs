@@ -76,9 +76,12 @@ namespace Calculation.Forms
         /// </summary>
         public static Task GetCurrentTask()
         {
-            foreach (Task task in tasks)
+            lock (tasks)
             {
-                if (task.ThreadId == Thread.CurrentThread.ManagedThreadId) return task;
+                foreach (Task task in tasks)
+                {
+                    if (task.ThreadId == Thread.CurrentThread.ManagedThreadId) return task;
+                }
             }
             return null;
         }
@@ -88,9 +91,12 @@ namespace Calculation.Forms
         /// </summary>
         public static Task GetTaskByTag(Object tag)
         {
-            foreach (Task task in tasks)
+            lock (tasks)
             {
-                if (object.Equals(task.Tag, tag)) return task;
+                foreach (Task task in tasks)
+                {
+                    if (object.Equals(task.Tag, tag)) return task;
+                }
             }
             return null;
         }
@@ -181,7 +187,7 @@ namespace Calculation.Forms
             task.Name = name;
             task.Hided = true;
             task = form.AddTask(task);
-            Task.tasks.Add(task);
+            lock (tasks) Task.tasks.Add(task);
             task.workAction = workAction;
             task.completedAction = completedAction;
             return task;
@@ -208,7 +214,7 @@ namespace Calculation.Forms
             task.Name = name;
             task.Hided = true;
             task = form.AddTask(task);
-            Task.tasks.Add(task);
+            lock (tasks) Task.tasks.Add(task);
             task.workFunc = workFunc;
             task.completedAction1 = completedAction;
             return task;
@@ -229,7 +235,7 @@ namespace Calculation.Forms
             task.Name = "";
             task.Hided = true;
             task = form.AddTask(task);
-            Task.tasks.Add(task);
+            lock (tasks) Task.tasks.Add(task);
             task.workAction = workAction;
             task.completedAction = completedAction;
             // Starts at once; argument reaches DoWorkEventArgs.Argument and the workFunc
@@ -245,7 +251,7 @@ namespace Calculation.Forms
             task.Name = "";
             task.Hided = true;
             task = form.AddTask(task);
-            Task.tasks.Add(task);
+            lock (tasks) Task.tasks.Add(task);
             task.workFunc = workFunc;
             task.completedAction1 = completedAction;
             task.StartTask(argument);
@@ -263,7 +269,7 @@ namespace Calculation.Forms
         {
             ITaskForm form = ServiceProvider.GetService(typeof(ITaskForm)) as ITaskForm;
             Task task = form.AddTask(taskName, backGround);
-            Task.tasks.Add(task);
+            lock (tasks) Task.tasks.Add(task);
             return task;
         }
      
@@ -329,7 +335,7 @@ namespace Calculation.Forms
             // OnTaskCompleted is called here only for background tasks; for other tasks this
             // handler never calls it.
             if (BackgroundTask) OnTaskCompleted(e1);
-            tasks.Remove(this);
+            lock (tasks) tasks.Remove(this);
 
         }
 
@@ -559,7 +565,7 @@ namespace Calculation.Forms
                 Cancel = true;
                 OnBeforeAbort(new EventArgs());
             }
-            tasks.Remove(this);
+            lock (tasks) tasks.Remove(this);
         }
 
         private void OnBeforeAbort(EventArgs e)
@@ -628,19 +634,19 @@ namespace Calculation.Forms
         public void Dispose()
         {
             LogManager.Add("DISPOSETASK " + Environment.StackTrace,false);
-            foreach (var item in delegatesDoWork)
+            foreach (var item in delegatesDoWork.ToArray())
             {
                 DoWork -= item;
             }
             delegatesDoWork.Clear();
 
-            foreach (var item in delegatesProgressChanged)
+            foreach (var item in delegatesProgressChanged.ToArray())
             {
                 ProgressChanged -= item;
             }
             delegatesProgressChanged.Clear();
 
-            foreach (var item in delegatesTaskCompleted)
+            foreach (var item in delegatesTaskCompleted.ToArray())
             {
                 TaskCompleted -= item;
             }
