@@ -11,7 +11,8 @@ namespace Calculation.Service
     public class AbortableBackgroundWorker : BackgroundWorker
     {
         /// <summary>
-        /// Thread running OnDoWork; cleared by Abort so a later Abort does not target it again.
+        /// Thread running OnDoWork; cleared when the work ends or by Abort, so a later Abort does not
+        /// target it again.
         /// </summary>
         private Thread workerThread;
         Forms.Task task;
@@ -49,6 +50,10 @@ namespace Calculation.Service
                 {
                     throw;
                 }
+                finally
+                {
+                    workerThread = null;
+                }
         }
 
         protected override void OnRunWorkerCompleted(RunWorkerCompletedEventArgs e)
@@ -80,9 +85,10 @@ namespace Calculation.Service
         {
             CancelAsync();
             OnBeforeAbort(new EventArgs());
-            if (workerThread != null)
+            Thread thread = workerThread;
+            if (thread != null)
             {
-                workerThread.Abort();
+                thread.Abort();
                 workerThread = null;
             }            
         }
