@@ -27,7 +27,7 @@ namespace Calculation.Service
 
             if (FlagExist(enumVal, flag))
             {
-                int n3 = val1 ^ val2;
+                int n3 = val1 & ~val2;
                 return n3;
             }
             else return val1;            
