@@ -16,9 +16,9 @@ namespace Service
 		/// </summary>
 		public void Send(byte[] buffer,string PipeName,int TimeOut=1000)
 		{
+			NamedPipeClientStream pipeOut = new NamedPipeClientStream(".",PipeName,PipeDirection.Out, PipeOptions.Asynchronous);
 			try
 			{
-				NamedPipeClientStream pipeOut = new NamedPipeClientStream(".",PipeName,PipeDirection.Out, PipeOptions.Asynchronous);
 				// Blocks for up to TimeOut milliseconds; a timeout is only logged, so the message
 				// is lost.
 				pipeOut.Connect(TimeOut);
@@ -28,14 +28,16 @@ namespace Service
 			catch(System.TimeoutException e)
 			{
 				Debug.WriteLine(e.Message);
+				pipeOut.Dispose();
 			}
 		}
 
 		private void AsyncSend(IAsyncResult iar)
 		{
+			NamedPipeClientStream pipeStream = null;
 			try
 			{
-				NamedPipeClientStream pipeStream = (NamedPipeClientStream)iar.AsyncState;
+				pipeStream = (NamedPipeClientStream)iar.AsyncState;
 				// EndWrite rethrows any write error; the catch below only logs it.
 				pipeStream.EndWrite(iar);
 				pipeStream.Flush();
@@ -45,6 +47,11 @@ namespace Service
 			catch(Exception e)
 			{
 				Debug.WriteLine(e.Message);
+			}
+			finally
+			{
+				if (pipeStream != null)
+					pipeStream.Dispose();
 			}
 		}
 	}
