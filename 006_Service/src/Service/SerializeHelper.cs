@@ -182,7 +182,7 @@ namespace Service
             if (!file.Exists)
                 return null;
 
-            FileStream source = new FileStream(filename, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite, 4096);
+            FileStream source = new FileStream(filename, FileMode.Open, FileAccess.Read, FileShare.ReadWrite, 4096);
             XmlSerializer serializer = new XmlSerializer(type);
             object obj = null;
             try
