@@ -52,7 +52,7 @@ namespace Calculation.Controls.CommonControls
             }
             else
             {
-                if (!e.Cancel)
+                if (!e.Cancel && (e.Url.Scheme == Uri.UriSchemeHttp || e.Url.Scheme == Uri.UriSchemeHttps || e.Url.Scheme == Uri.UriSchemeMailto))
                     Process.Start(e.Url.AbsoluteUri);
                 e.Cancel = true;
             }
