@@ -96,6 +96,9 @@ namespace Mail.Plugin
         {
             System.Guid id = new System.Guid(e.Url.LocalPath);
             DBObject obj = Rows.FindByObjectId(id);
+            ForumRow owned = obj as ForumRow;
+            if (owned == null || owned.OwnerId != User.CurrentUser.Id)
+                return;
             obj.Delete();
             Rows.Remove(obj);
             ReloadForum();
@@ -109,6 +112,9 @@ namespace Mail.Plugin
         {
             System.Guid id = new System.Guid(e.Url.LocalPath);
             DBObject obj = Rows.FindByObjectId(id);
+            ForumRow owned = obj as ForumRow;
+            if (owned == null || owned.OwnerId != User.CurrentUser.Id)
+                return;
 
             CurRow = obj as ForumRow;
 
