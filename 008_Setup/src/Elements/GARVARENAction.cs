@@ -30,7 +30,7 @@ namespace Setup.Elements
                     {
                         SetupProcess.RegistryComServer("GARVARENComVelraTro.exe");
                     }
-                    catch { }
+                    catch { throw; }
                 }
                 catch (Exception e)
                 {
