@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.IO.Pipes;
 
 namespace GARVARENCommon
@@ -78,6 +79,7 @@ namespace GARVARENCommon
          }
          catch (Exception)
          {
+            throw;
          }
       }
       /// <summary>
@@ -93,22 +95,33 @@ namespace GARVARENCommon
 
             // Закончить асинхронно-ожидающую операцию
             pipeServer.EndWaitForConnection(iar);
-            byte[] buffer = new byte[255];
-            // Прочитать данные из пайпа
-            pipeServer.Read(buffer, 0, 255);
+            try
+            {
+               byte[] buffer = new byte[255];
+               int count;
+               MemoryStream received = new MemoryStream();
+               // Прочитать данные из пайпа
+               while ((count = pipeServer.Read(buffer, 0, buffer.Length)) > 0)
+                  received.Write(buffer, 0, count);
+               buffer = received.ToArray();
 
-           string strData= System.Text.Encoding.UTF8.GetString(buffer,0, buffer.Length);
-            PipeMessage(buffer);
-            // Закрыть пайп: он больше не нужен
-            pipeServer.Close();
-            pipeServer = null;
- 
-            // Создаем пайп, по которому будет происходить обмен.
-            pipeServer =
-                new NamedPipeServerStream(_pipeName,
-                    PipeDirection.In, 1, PipeTransmissionMode.Byte,
-                        PipeOptions.Asynchronous);
-            pipeServer.BeginWaitForConnection(new AsyncCallback(WaitForConnectionCallBack), pipeServer);
+               string strData= System.Text.Encoding.UTF8.GetString(buffer,0, buffer.Length);
+               if (PipeMessage != null)
+                  PipeMessage(buffer);
+            }
+            finally
+            {
+               // Закрыть пайп: он больше не нужен
+               pipeServer.Close();
+               pipeServer = null;
+
+               // Создаем пайп, по которому будет происходить обмен.
+               pipeServer =
+                   new NamedPipeServerStream(_pipeName,
+                       PipeDirection.In, 1, PipeTransmissionMode.Byte,
+                           PipeOptions.Asynchronous);
+               pipeServer.BeginWaitForConnection(new AsyncCallback(WaitForConnectionCallBack), pipeServer);
+            }
 
          }
          catch
