@@ -116,10 +116,14 @@ namespace Setup
             var myKey = Registry.LocalMachine.OpenSubKey("Software");
             if (myKey != null)
             {
+                var softwareKey = myKey;
                 myKey = myKey.OpenSubKey(SettingsFile.Default.Manufacturer);
+                softwareKey.Close();
                 if (myKey != null)
                 {
+                    var manufacturerKey = myKey;
                     myKey = myKey.OpenSubKey(SettingsFile.Default.ProductName);
+                    manufacturerKey.Close();
                     if (myKey != null)
                     {
                        
@@ -171,6 +175,7 @@ namespace Setup
 
                             }
                         }
+                        myKey.Close();
                     }
                 }
             }
@@ -795,10 +800,10 @@ namespace Setup
 
                 if (SettingsFile.Default.AutomaticUpdate)
                 {
-                    if (HasErrors)
+                    if (HasErrors || e.Error != null)
                     {
                   
-                        SetupProcess.ReportMessageToFile(errorsText, true);
+                        SetupProcess.ReportMessageToFile(errorsText + (e.Error != null ? e.Error.Message : ""), true);
                     } else
                     {
                         SetupProcess.ReportMessageToFile("completed", true);
@@ -1017,6 +1022,8 @@ namespace Setup
                     "Проверка завершена успешно",
                     "Уведомление", MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
+            con.Dispose();
+            conRecycler.Dispose();
         }
 
         private void tbDomain_TextChanged(object sender, EventArgs e)
