@@ -1083,12 +1083,15 @@ namespace Setup
                 RegistryKey key = Registry.LocalMachine.OpenSubKey("Software");
                 if (key != null)
                 {
-                    key = key.OpenSubKey(SettingsFile.Default.Manufacturer);
+                    using (RegistryKey software = key)
+                        key = software.OpenSubKey(SettingsFile.Default.Manufacturer);
                     if (key != null)
                     {
-                        key = key.OpenSubKey(SettingsFile.Default.ProductName);
+                        using (RegistryKey manufacturer = key)
+                            key = manufacturer.OpenSubKey(SettingsFile.Default.ProductName);
                         if (key != null)
                         {
+                            using (key)
                             foreach (var kn in key.GetValueNames())
                             {
                                 if (kn.StartsWith("installLocation" + SettingsFile.Default.ProductType))
@@ -1419,7 +1422,8 @@ namespace Setup
                 var zipFile = temp + "pack.cab";
                 if (!SettingsFile.Default.ClientInstall)
                 {
-                    System.IO.Stream instream = typeof(Program).Assembly.GetManifestResourceStream("Setup.Resources.pack.cab");
+                    using (System.IO.Stream instream = typeof(Program).Assembly.GetManifestResourceStream("Setup.Resources.pack.cab"))
+                    {
 
                     byte[] buff = new byte[instream.Length];
                     bw.ReportProgress(15, new SetupProcessTag("Извлечение файлов установки, чтение архива", SetupProcessTagType.StatusMessage));
@@ -1429,6 +1433,7 @@ namespace Setup
                     LogManager.AddLine(SettingsFile.Default.SetupFolder + "pack.cab");
                     System.IO.File.WriteAllBytes(zipFile, buff);
                     System.IO.File.WriteAllBytes(SettingsFile.Default.SetupFolder + "pack.cab", buff);
+                    }
                 }
                 else
                 {
