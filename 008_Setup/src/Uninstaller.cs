@@ -55,10 +55,19 @@ namespace Setup
             // directly in the install root is deleted and only the Setup subfolder gets special
             // handling.
             DirectoryInfo sdd = new DirectoryInfo(SettingsFile.Default.INSTALLLOCATION);
-            // A failure here is not caught, unlike the folder deletions below, so one locked file
-            // in the install root stops the whole uninstall with an exception.
+            // A failure here is reported like the folder deletions below, so one locked file
+            // in the install root does not stop the whole uninstall.
             foreach (FileInfo file in sdd.GetFiles())
-                file.Delete();
+            {
+                try
+                {
+                    file.Delete();
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show("Ошибка удаления файла " + file.FullName + Environment.NewLine + ex.Message);
+                }
+            }
             foreach (DirectoryInfo dir in sdd.GetDirectories())
             {
 
