@@ -23,8 +23,10 @@ namespace Setup
             // Запоминаем текущую директорию
             String oldDirectory = Environment.CurrentDirectory;
             // The import and server code run with the install folder as the current directory; the
-            // old value is put back at the end, but only if no step throws.
+            // old value is put back at the end, even if a step throws.
             Environment.CurrentDirectory = SettingsFile.Default.INSTALLLOCATION;
+            try
+            {
             // The server's code finds its settings (VelraTro.exe.config), its row classes, its plugins and
             // the install log in the folders the server's own start names.
             ApplicationOptions.ProgramPath = SettingsFile.Default.INSTALLLOCATION;
@@ -38,6 +40,8 @@ namespace Setup
             bw.ReportProgress(0, new SetupProcessTag("CurrentDirectory1 " + typeof(CalculationServer.VelraTro).Assembly.Location, SetupProcessTagType.CompletedMessage));
             // Подключаем сервер            
             CalculationServer.VelraTro.Connect(true);
+            try
+            {
             VelraTro.Log = VelraTroLogFuction;
 
             // Запоминаем версию до обновления
@@ -128,14 +132,20 @@ namespace Setup
                 CalculationServer.VelraTro.UpdateDatabase();
                 bw.ReportProgress(70, new SetupProcessTag("Обновление БД", SetupProcessTagType.StatusMessage));
             }
-            // This patch runs whether or not UpdateData is set, and the disconnect below is
-            // skipped if any earlier step throws.
+            // This patch runs whether or not UpdateData is set, and the disconnect below runs
+            // even if an earlier step throws.
             CalculationServer.VelraTro.PatchDatabaseAfterUpdateData(version);
-
+            }
+            finally
+            {
             CalculationServer.VelraTro.DisConnect();
-
+            }
+            }
+            finally
+            {
             // Восстанавливаем текущую директорию
             Environment.CurrentDirectory = oldDirectory;
+            }
         }
 
         /// <summary>
