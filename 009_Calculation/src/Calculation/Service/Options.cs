@@ -131,11 +131,12 @@ namespace Calculation.Service
         public void LoadDefault()
         {
             Branchs["ViewOptions"] = new ViewOptions();
+            viewOptions = null;
             Branchs["ConnectOptions"] = new ConnectOptions();
             Branchs["CameraOptions"] = new CameraOptions();
 
-            // ViewOptions is cached after its first read, so the cache can still point to the
-            // branch that existed before this method replaced it.
+            // ViewOptions is cached after its first read, so the cache is cleared above when this
+            // method replaces the branch.
             ViewOptions.LoadDefault();
             ConnectOptions.LoadDefault();
         }
