@@ -206,8 +206,14 @@ namespace Mail.Plugin.Server
                     string userState = msg.Subject;
                     smtpClient.Send(msg);
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    LogManager.Add("Ошибка отправки письма: " + ex.ToString());
+                }
+                finally
+                {
+                    smtpClient.Dispose();
+                    msg.Dispose();
                 }
             }
         }
@@ -286,6 +292,8 @@ namespace Mail.Plugin.Server
             {
                 int start = newBody.IndexOf("<a href =");
                 int end = newBody.IndexOf(">",start);
+                if (end == -1)
+                    break;
                 newBody = newBody.Remove(start,end - start + 1);
             }
 
