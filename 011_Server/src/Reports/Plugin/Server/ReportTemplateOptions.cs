@@ -239,17 +239,15 @@ namespace Reports.Plugin.Server
         /// <param name="reader"></param>
         public void ReadElements(XmlReader reader)
         {
-            // An empty wrapper element holds no children and is left for the caller to consume.
+            // An empty wrapper element holds no children and is consumed as it stands.
             if (!reader.IsEmptyElement)
             {
                 reader.ReadStartElement();
-                // Each ReadElement call must move past its element. An empty child left behind is
-                // consumed here so that the loop still moves forward.
+                // Each ReadElement call must move past its element, an empty one too, so that the
+                // loop moves forward; an element it does not know is skipped.
                 while (reader.NodeType == XmlNodeType.Element)
                 {
                     ReadElement(reader);
-                    if (reader.IsEmptyElement)
-                        reader.ReadStartElement();
                 }
 
                 // The closing tag of the wrapper is consumed only when the reader stops on it; any
@@ -258,6 +256,8 @@ namespace Reports.Plugin.Server
                     reader.ReadEndElement();
 
             }
+            else
+                reader.ReadStartElement();
         }
 
         /// <summary>
@@ -304,6 +304,9 @@ namespace Reports.Plugin.Server
                     break;
                 case "References":
                     References.Add(reader.ReadElementString());
+                    break;
+                default:
+                    reader.Skip();
                     break;
             }
         }
