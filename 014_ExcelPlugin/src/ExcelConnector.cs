@@ -49,7 +49,7 @@ namespace Excel.Plugin
         public List<DataTable> ToDataTable(string fileName,bool hasHeaderRow = true)
         {
 			List<DataTable> list = new List<DataTable>();		
-			OfficeOpenXml.ExcelPackage package = new OfficeOpenXml.ExcelPackage(new FileInfo(fileName));
+			using (OfficeOpenXml.ExcelPackage package = new OfficeOpenXml.ExcelPackage(new FileInfo(fileName)))
 			
 			foreach (OfficeOpenXml.ExcelWorksheet ws in package.Workbook.Worksheets)
             {
