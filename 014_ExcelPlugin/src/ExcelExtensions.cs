@@ -25,9 +25,13 @@ namespace Excel.Plugin
             // Цикл для формирования заголовка таблицы. В случае, когда первая строка
             // Excel содержит названия колонок, то берем это
             // Иначе присваиваем свое название (только номер колонки)
-            foreach (var firstRowCell in ws.Cells[1, 1, 1, ws.Dimension.End.Column])
+            for (int col = 1; col <= ws.Dimension.End.Column; col++)
             {
-                var column = tbl.Columns.Add(hasHeaderRow ? firstRowCell.Text : string.Format("Column {0}", firstRowCell.Start.Column));
+                var firstRowCell = ws.Cells[1, col];
+                string columnName = hasHeaderRow ? firstRowCell.Text : string.Format("Column {0}", firstRowCell.Start.Column);
+                while (tbl.Columns.Contains(columnName))
+                    columnName += " " + col;
+                var column = tbl.Columns.Add(columnName);
                string address = firstRowCell.Address;
 				column.Prefix = GetColmnName(address);
             }
