@@ -72,8 +72,8 @@ namespace Excel.Plugin
 
 						if (show)
 						{
-							ImportForm form = new ImportForm();
-							form.ShowDialog(ServiceManager.Instance.MainForm);
+							using (ImportForm form = new ImportForm())
+								form.ShowDialog(ServiceManager.Instance.MainForm);
 						}
 
 						return true;
@@ -107,8 +107,8 @@ namespace Excel.Plugin
 
 						if (show)
 						{
-							ImportForm form = new ImportForm();
-							form.ShowDialog(ServiceManager.Instance.MainForm);
+							using (ImportForm form = new ImportForm())
+								form.ShowDialog(ServiceManager.Instance.MainForm);
 						}
 
 						return true;
