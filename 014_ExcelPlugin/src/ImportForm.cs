@@ -216,7 +216,7 @@ namespace Excel.Plugin
             }
 
             System.Windows.Forms.OpenFileDialog openFileDialog = new System.Windows.Forms.OpenFileDialog();
-            openFileDialog.Filter = "\"Файлы Excel\"|*.xls;*.xlsx;*.xlsm";
+            openFileDialog.Filter = "\"Файлы Excel\"|*.xlsx;*.xlsm";
             openFileDialog.ValidateNames = false;
             if (openFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
@@ -475,9 +475,27 @@ namespace Excel.Plugin
             // its caption.
             Calculation.Database.Row row = this.pdgvFields.RowSource.Find(x => ((dynamic)x).Key == true) as Calculation.Database.Row;
             if (row != null && this.SelectedChapterElement != null)
-                retVal = this.SelectedChapterElement.Properties.FindPropertyTemplateByCaption(((dynamic)row).Properties).Name;
+            {
+                PropertyTemplate keyTemplate = this.SelectedChapterElement.Properties.FindPropertyTemplateByCaption(((dynamic)row).Properties);
+                if (keyTemplate != null)
+                    retVal = keyTemplate.Name;
+            }
 
             return retVal;
+        }
+
+        /// <summary>
+        /// Проверка ключевого поля до закрытия формы
+        /// </summary>
+        /// <param name="e">Параметры</param>
+        protected override void OnFormClosing(System.Windows.Forms.FormClosingEventArgs e)
+        {
+            base.OnFormClosing(e);
+            if (!e.Cancel && this.DialogResult == System.Windows.Forms.DialogResult.OK && this.pdgvFields.Visible && string.IsNullOrEmpty(GetKeyField()))
+            {
+                Service.IxsafenMessage.ShowWarning(@"Ключевое поле не выбрано, не указано соответствующее свойство раздела или не выбран тип данных");
+                e.Cancel = true;
+            }
         }
 
         /// <summary>
@@ -557,8 +575,9 @@ namespace Excel.Plugin
                     int iFirstStringNum = 0;
                     // The field accepts only values above zero. Anything else leaves 0, which
                     // imports every row.
-                    if (this.tbFirstStringNum.EditValue != null && this.tbFirstStringNum.EditValue.ToString() != string.Empty && Convert.ToInt32(this.tbFirstStringNum.EditValue) > 0 )
-                        iFirstStringNum = Convert.ToInt32(this.tbFirstStringNum.EditValue);
+                    int iParsedNum;
+                    if (this.tbFirstStringNum.EditValue != null && int.TryParse(this.tbFirstStringNum.EditValue.ToString(), out iParsedNum) && iParsedNum > 0)
+                        iFirstStringNum = iParsedNum;
 
                     int iTotalRow = dt.Rows.Count;
                     int iCount = 0;
@@ -583,6 +602,7 @@ namespace Excel.Plugin
                             string sValue = System.Convert.ToString(rr[((dynamic)kk.Value).ExcelColumn]);
 
                             object vValue = "";
+                            bool bEmptyLink = false;
 
                             //если наш тип данных ссылка то ищем раздел и пытаемся найти
                             if (this.SelectedChapterElement.Properties[kk.Key.Name].Type == PropertyType.Chapter ||
@@ -601,7 +621,10 @@ namespace Excel.Plugin
                                     {
                                         //ключ задан
                                         if (string.IsNullOrWhiteSpace(sValue))
+                                        {
                                             vValue = null;
+                                            bEmptyLink = true;
+                                        }
                                         else
                                             vValue = propKey.GetValue(sValue, false);
                                     }
@@ -624,7 +647,7 @@ namespace Excel.Plugin
                                 else
                                     vKey = vValue;
                             }
-                            else if (vValue != null)
+                            else if (vValue != null || bEmptyLink)
                                 dictProp.Add(kk.Key, vValue);
                         }
                         
