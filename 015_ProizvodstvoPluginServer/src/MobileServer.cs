@@ -158,6 +158,15 @@ namespace Proizvodstvo.Plugin.Server
             {
                 LogManager.Add(ex.Message, m_bLogForce);
             }
+            finally
+            {
+                var s = socket as Socket;
+                if (s != null)
+                {
+                    UpdateConnections(null, s);
+                    s.Close();
+                }
+            }
         }
 
         /// <summary>
