@@ -61,7 +61,7 @@ namespace Proizvodstvo.Plugin.Server
             }
             catch (Exception)
             {
-                return new DObject();
+                throw;
             }
             return dobject;
         }
@@ -162,7 +162,10 @@ namespace Proizvodstvo.Plugin.Server
                                 foreach (Row row in childOpers)
                                 {
                                     if (Convert.ToInt32(row.GetPropertyValue("KolvoCreated")) < ((dynamic)row).Kolvo)
+                                    {
                                         newOper = row;
+                                        break;
+                                    }
                                 }
 
                                 // Если оказалось что все дочерние операции закончены, то берем первую
