@@ -36,7 +36,9 @@ namespace Alneza.DiagramNet
       path.AddLine(el.Point1, el.Point2);
       path.Transform(matrix);
 
-      return path.IsOutlineVisible(p, p1);
+      bool hit = path.IsOutlineVisible(p, p1);
+      p1.Dispose(); matrix.Dispose(); path.Dispose();
+      return hit;
     }
 
     /// <summary>
@@ -52,6 +54,7 @@ namespace Alneza.DiagramNet
       path.Transform(matrix);
 
       Rectangle rc = Rectangle.Round(path.GetBounds());
+      matrix.Dispose(); path.Dispose();
       return (r.Contains(rc));
     }
 
@@ -117,7 +120,9 @@ namespace Alneza.DiagramNet
       path.AddRectangle(new RectangleF(l.X, l.Y, s.Width, s.Height));
       path.Transform(matrix);
 
-      return path.IsVisible(p);
+      bool hit = path.IsVisible(p);
+      matrix.Dispose(); path.Dispose();
+      return hit;
     }
 
     public virtual bool HitTest(RectangleF r)
@@ -132,6 +137,7 @@ namespace Alneza.DiagramNet
       path.Transform(matrix);
 
       Rectangle rc = Rectangle.Round(path.GetBounds());
+      matrix.Dispose(); path.Dispose();
       return (r.Contains(rc));
     }
 
