@@ -42,6 +42,8 @@ namespace Alneza.DiagramNet
         Graphics g = Graphics.FromImage(map);
         string str = link.ChildRow.ToString();
         SizeF fs = g.MeasureString(str, ft);
+        g.Dispose();
+        map.Dispose();
         Size = new Size((int)(fs.Width * 1.3), (int)(fs.Height * 1.2));
         Label.Text = str;
       }
