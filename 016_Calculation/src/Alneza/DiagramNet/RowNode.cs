@@ -37,6 +37,8 @@ namespace Alneza.DiagramNet
         Graphics g = Graphics.FromImage(map);
         string str = row.ToString();
         SizeF fs = g.MeasureString(str, ft);
+        g.Dispose();
+        map.Dispose();
         this.Size = new Size((int)(fs.Width * 1.3), (int)(fs.Height * 1.2));
         Label.Text = row.ToString(); 
       }
