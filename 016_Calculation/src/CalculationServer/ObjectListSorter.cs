@@ -11,9 +11,9 @@ namespace CalculationServer
     {
         public int Compare(DBObject x, DBObject y)
         {
-            // The subtraction can overflow when the ids are far apart with opposite signs, and
-            // then the sign of the result comes out reversed.
-            return x.Id - y.Id;
+            // The ids are compared directly rather than subtracted, so ids far apart with
+            // opposite signs still keep their order.
+            return x.Id.CompareTo(y.Id);
         }
     }
 }
