@@ -241,8 +241,8 @@ namespace CalculationServer
         }
 
         /// <summary>
-        /// The alias is the ConditionType name, so a GroupField of type Object groups by
-        /// "Object.&lt;Name&gt;". That alias has to exist in the FROM clause.
+        /// The alias is the ConditionType name. ToString gives the canonical "Objects", "Links" or
+        /// "Parent", the aliases of the FROM clause.
         /// </summary>
         public string GetGroupByString(Query q)
         {
@@ -493,9 +493,8 @@ namespace CalculationServer
                             switch (selectField.FieldType)
                             {
                                 case FieldType.NotSelect:
-                                    // NotSelect writes nothing for the value. The flag, caption
-                                    // and multi-value columns below can still start with a comma,
-                                    // and that can leave a doubled comma when grouping is off.
+                                    // NotSelect writes nothing for the value. The comma already
+                                    // written serves the next column that is written.
                                     strSelect = "";
                                     anyPropAppend = false;
                                     break;
@@ -529,29 +528,32 @@ namespace CalculationServer
                             if (saveF)
                             {
                                 //Загружаем Флаги
-                                selectSb.Append(", ");
+                                if (anyPropAppend) selectSb.Append(", ");
                                 selectSb.AppendFormat(" {0}.{1}_F AS {2}_{3}_F", linktableNameAs, propName, propTableNameAs, propName);
+                                anyPropAppend = true;
                             }
                             //Загружаем SaveLinkCaptions
                             if (prop.SaveLinkCaptions)
                             {
-                                selectSb.Append(",");
+                                if (anyPropAppend) selectSb.Append(",");
                                 selectSb.AppendFormat(" {0}.{1}_C AS {2}_{3}_C", linktableNameAs, propName, propTableNameAs, propName);
+                                anyPropAppend = true;
                             }
 
 
                             //Загружаем ПолтиЗначения
                             if (prop.MultiValue)
                             {
-                                selectSb.Append(",");
+                                if (anyPropAppend) selectSb.Append(",");
                                 selectSb.AppendFormat(" {0}.{1}_V AS {2}_{3}_V", linktableNameAs, propName, propTableNameAs, propName);
+                                anyPropAppend = true;
                             }
                         }
                     }
                 }
 
-                // If the last property was NotSelect, anyPropAppend is false. _PropsEnd then
-                // relies on the flag and extra columns having left the list ready to continue.
+                // If the last property was NotSelect and wrote no other column, anyPropAppend is
+                // false, and _PropsEnd uses the comma already written.
                 if (anyPropAppend) selectSb.Append(",");
                 //Сгруппим по родителю
                 if (group) selectSb.Append("MAX(");
@@ -614,6 +616,12 @@ namespace CalculationServer
                     {
                         selects++;
                         tableSb.AppendFormat(" LEFT JOIN {0} AS {1} ON ({2}.ParentObjId = {1}.Id) ", tableName, tableNameAs, leftTable);
+                    }
+
+                    if (type == GetObjectType.GetVirtualParent)
+                    {
+                        selects++;
+                        tableSb.AppendFormat(" LEFT JOIN {0} AS {1} ON ({2}.ParentLinkId = {1}.Id) ", tableName, tableNameAs, leftTable);
                     }
 
 
@@ -694,9 +702,7 @@ namespace CalculationServer
 
                     if (type == GetObjectType.GetVirtualParent)
                     {
-                        // A virtual parent is found through ParentLinkId on the object row. This
-                        // join exists only outside MSSQL, and the MSSQL branch has no
-                        // GetVirtualParent case.
+                        // A virtual parent is found through ParentLinkId on the object row.
                         tableSb.AppendFormat(" INNER JOIN {0} AS {1} ON ({2}.ParentLinkId = {1}.Id) ", tableName, tableNameAs, leftTable);
                     }
 
@@ -988,9 +994,8 @@ namespace CalculationServer
             string prefix = DatabaseHelper.GetTableName(template);
             linksSB.Append(string.Format("INSERT INTO {0} ", prefix));
             List<string> namesList = new List<string>(Enum.GetNames(typeof(LinkFields)));
-            // GetPropNames also contributes ParentObjId, so it appears twice and gets two
-            // "@NewParentObjId" parameters.
-            if (template != null) namesList.AddRange(GetPropNames(template));
+            // GetPropNames also lists ParentObjId, which is already among the link fields.
+            if (template != null) namesList.AddRange(GetPropNames(template).Where(n => n != LinkFields.ParentObjId.ToString()));
             string[] names = namesList.ToArray();
 
             linksSB.Append("(");
@@ -1013,15 +1018,13 @@ namespace CalculationServer
                 if (value == LinkFields.ParentObjId.ToString())
                 {
                     value = "@NewParentObjId";
-                    // The new parent is written as a positive value even when newId is a draft id.
-                    parametrs.Add(LocalConnectorBase.CreateParam(DbType.Int32, "@NewParentObjId", Math.Abs(newId)));
+                    // The new parent is written with the sign of newId, so a draft keeps its id.
+                    parametrs.Add(LocalConnectorBase.CreateParam(DbType.Int32, "@NewParentObjId", newId));
                 }
                 if (value == LinkFields.Id.ToString())
                 {
-                    // newId / oldId is negative only when the signs differ and |newId| >= |oldId|.
-                    // For example -5 / 3 = -1, but -2 / 3 = 0 in integer division, so the id is
-                    // not negated in that case. oldId of zero throws DivideByZeroException.
-                    if (newId / oldId < 0)
+                    // The id is negated when newId and oldId have opposite signs.
+                    if ((newId < 0) != (oldId < 0))
                         value = "-Id";
                 }
                 if (value == LinkFields.UserId.ToString())
@@ -1077,9 +1080,8 @@ namespace CalculationServer
 
                 if (value == "ParentObjId")
                 {
-                    // Integer division: oldId of zero throws, and a smaller |newId| gives 0, so
-                    // the column is not negated.
-                    if (newId / oldId < 0)
+                    // The column is negated when newId and oldId have opposite signs.
+                    if ((newId < 0) != (oldId < 0))
                         value = "-ParentObjId";
                 }
                 linksSB.Append(value);
