@@ -105,7 +105,7 @@ namespace Calculation.Configurator.Controls
 		/// </summary>
 		private void UpdateStatus()
 		{
-			bAdd.Enabled = true;
+			bAdd.Enabled = Instance!=null && pd!=null;
 			bRemove.Enabled = ixsafenListBox3.SelectedItem!=null;
 			bDown.Enabled = ixsafenListBox3.SelectedItem!=null && ixsafenListBox3.SelectedIndex !=ixsafenListBox3.Items.Count-1;
 			bUp.Enabled = ixsafenListBox3.SelectedItem!=null && ixsafenListBox3.SelectedIndex !=0;
