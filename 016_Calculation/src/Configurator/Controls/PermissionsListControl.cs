@@ -87,7 +87,7 @@ namespace Calculation.Configurator.Controls
 
             }
 
-            if (List != null)
+            else if (List != null)
             {
                 ixsafenListBox3.Images.Images.Clear();
 
