@@ -203,7 +203,7 @@ namespace Calculation.Configurator.Controls
         private void bPaste_Click(object sender, EventArgs e)
         {
             PropertyPermissionsList p = ClipboardHelper.GetObject(typeof(PropertyPermissionsList)) as PropertyPermissionsList;
-            if (p != null)
+            if (p != null && Properties != null)
             {
                 foreach (PropertyPermissions pi in p)
                 {
