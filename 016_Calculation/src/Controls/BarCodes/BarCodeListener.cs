@@ -28,6 +28,7 @@ namespace Calculation.Controls.BarCodes
 
         
         SerialPort port = null;
+        System.Threading.SynchronizationContext uiContext = null;
 
         [DllImport("user32.dll")]
         public static extern int ToUnicodeEx(uint virtualKeyCode, uint scanCode, byte[] keyboardState, [Out, MarshalAs(UnmanagedType.LPWStr)] StringBuilder receivingBuffer, int bufferSize, uint flags, IntPtr dwhkl);
@@ -147,6 +148,8 @@ namespace Calculation.Controls.BarCodes
 
                         Keys keyCode = (Keys)((int)m.WParam &
                             Convert.ToInt32(Keys.KeyCode));
+                        if (keyCode == Keys.Menu && (System.Windows.Forms.Control.ModifierKeys & Keys.Control) == Keys.Control)
+                            keyCode = Keys.Alt | Keys.Control;
 
 
 
@@ -245,6 +248,7 @@ namespace Calculation.Controls.BarCodes
                             port.DataReceived -= new SerialDataReceivedEventHandler(port_DataReceived);
                         }
 
+                        uiContext = System.Threading.SynchronizationContext.Current ?? uiContext;
                         port = new SerialPort(BarCodeOptions.Instance.Port, BarCodeOptions.Instance.BaudRate,
                             (Parity)BarCodeOptions.Instance.Parity, BarCodeOptions.Instance.DataBits, (StopBits)BarCodeOptions.Instance.StopBits);
 
@@ -260,9 +264,15 @@ namespace Calculation.Controls.BarCodes
                         }
                     }
                 }
+                else if (port != null && port.IsOpen)
+                {
+                    port.Close();
+                    port.DataReceived -= new SerialDataReceivedEventHandler(port_DataReceived);
+                }
             }
-            catch
+            catch (Exception exception)
             {
+                ExtensionsHelper.Show(exception);
             }
         }
 
@@ -313,7 +323,14 @@ namespace Calculation.Controls.BarCodes
             {
                 // ReadLine blocks until a full line arrives; read errors are dropped.
                 string str = port.ReadLine();
-                ReceiveData(str);
+                if (uiContext != null)
+                    uiContext.Post(_ =>
+                    {
+                        try { ReceiveData(str); }
+                        catch (Exception exception) { ExtensionsHelper.Show(exception); }
+                    }, null);
+                else
+                    ReceiveData(str);
 
             }
             catch
