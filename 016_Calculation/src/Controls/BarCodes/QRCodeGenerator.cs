@@ -30,6 +30,7 @@ namespace Calculation.Controls.BarCodes
           
             System.Drawing.Bitmap newImage = XRControlPaint.GetControlImage(qr,
               WinControlDrawMethod_Utils.Default, WinControlImageType_Utils.Bitmap) as System.Drawing.Bitmap;
+            qr.Dispose();
 
 
 
@@ -65,6 +66,7 @@ namespace Calculation.Controls.BarCodes
 
             System.Drawing.Bitmap newImage = XRControlPaint.GetControlImage(barCode,
               WinControlDrawMethod_Utils.Default, WinControlImageType_Utils.Bitmap) as System.Drawing.Bitmap;
+            barCode.Dispose();
 
             return newImage;
         }
