@@ -527,6 +527,8 @@ namespace Calculation.Controls
             Win32.WinLockWindowUpdate(this.Handle);
             this.SuspendLayout();
             Navigator.SuspendLayout();
+            try
+            {
             customizing = true;
             List<Type> allviewsTypes = new List<Type>();
             //	Событие заполнения отображений только для текущего объекта
@@ -675,10 +677,14 @@ namespace Calculation.Controls
             // The header is updated a second time after selection, because CurrentViewObject
             // depends on the newly selected view.
             UpdateHeader();
-            customizing = false;
-            Win32.WinLockWindowUpdate(IntPtr.Zero);
-            this.Navigator.ResumeLayout(false);
-            this.ResumeLayout(true);
+            }
+            finally
+            {
+                customizing = false;
+                Win32.WinLockWindowUpdate(IntPtr.Zero);
+                this.Navigator.ResumeLayout(false);
+                this.ResumeLayout(true);
+            }
         }
 
         private void CustomizeCard1()
@@ -864,9 +870,9 @@ namespace Calculation.Controls
         {
             // The status and flag actions apply to every object of the view only for
             // ObjectPropsCardView. For other views they touch just the first object.
-            ObjectBase cur = SelectedView.Objects[0];
-            ObjectBaseList objs = SelectedView.Objects;
-            if (!(SelectedView is ObjectPropsCardView))
+            ObjectBase cur = CurrentViewObject as ObjectBase;
+            ObjectBaseList objs = SelectedView != null ? SelectedView.Objects : null;
+            if (!(SelectedView is ObjectPropsCardView) || objs.Count == 0)
             {
                 objs = new ObjectBaseList(cur);
             }
@@ -910,7 +916,8 @@ namespace Calculation.Controls
                             }
                         }
                     }
-                    SelectedView.changed = true;
+                    if (SelectedView != null)
+                        SelectedView.changed = true;
                     break;
                 case "Imported":
                     foreach (DBObject dbo in objs)
@@ -929,7 +936,8 @@ namespace Calculation.Controls
                             o.IsChanged = true;
                         }
                     }
-                    SelectedView.changed = true;
+                    if (SelectedView != null)
+                        SelectedView.changed = true;
                     break;
                 case "ImportChanged":
                     foreach (DBObject dbo in objs)
@@ -944,7 +952,8 @@ namespace Calculation.Controls
                             o.IsChanged = true;
                         }
                     }
-                    SelectedView.changed = true;
+                    if (SelectedView != null)
+                        SelectedView.changed = true;
                     break;
                 case "ImportNew":
                     foreach (DBObject dbo in objs)
@@ -959,7 +968,8 @@ namespace Calculation.Controls
                             o.IsChanged = true;
                         }
                     }
-                    SelectedView.changed = true;
+                    if (SelectedView != null)
+                        SelectedView.changed = true;
                     break;
                 case "MarkDeleted":
                     foreach (DBObject dbo in objs)
@@ -974,7 +984,8 @@ namespace Calculation.Controls
                             o.IsChanged = true;
                         }
                     }
-                    SelectedView.changed = true;
+                    if (SelectedView != null)
+                        SelectedView.changed = true;
                     break;
             }
             // The header is rebuilt so the buttons' checked state and the status caption follow
