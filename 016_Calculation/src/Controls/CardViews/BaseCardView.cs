@@ -256,6 +256,8 @@ namespace Calculation.Controls.CardViews
 
         protected bool NeedCheckIn = false;
 
+        private ObjectBase checkedOutObject;
+
         /// <summary>
         /// Only non-cached objects that allow check-out are checked out. NeedCheckIn marks that
         /// this view took the check-out, so CheckIn releases only those objects.
@@ -270,6 +272,7 @@ namespace Calculation.Controls.CardViews
 
                 obj.SetCheckOut();
 
+                checkedOutObject = obj;
                 NeedCheckIn = true;
             }
         }
@@ -280,9 +283,15 @@ namespace Calculation.Controls.CardViews
 
             if (NeedCheckIn)
             {
+                if (checkedOutObject != null)
+                    obj = checkedOutObject;
+
                 DatabaseHelper.Connector.CheckIn(obj, true);
 
                 obj.SetCheckIn();
+
+                checkedOutObject = null;
+                NeedCheckIn = false;
             }
         }
 
