@@ -69,7 +69,7 @@ namespace Calculation.Controls.CardViews
             if (card.UseCachedObject)
                 return false;
             // Если не выбран объект или объектов выбрано несколько - не отображается
-            if (this.Objects == null || Objects.Count > 1)
+            if (this.Objects == null || Objects.Count != 1)
                 return false;
             // Если выбрано не строка из БД, то не отображается
             if (Objects.Count == 1 && !(Objects[0] is Row))
