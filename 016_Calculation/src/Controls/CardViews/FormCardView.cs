@@ -473,8 +473,8 @@ namespace Calculation.Controls.CardViews
 
                 bool notShowControl = card.CurrentObjectsDict.ContainsKey("FormCardViewNotShowControl");
                 // Window updates stay locked until the new form is added and docked, so the swap
-                // does not flicker; the unlock below is skipped if an exception is thrown in
-                // between.
+                // does not flicker; if an exception is thrown in between, the catch below
+                // releases the lock.
                 Win32.WinLockWindowUpdate(Handle);
 
                 // The form is rebuilt only when the resolved form name differs from the last shown
@@ -513,6 +513,8 @@ namespace Calculation.Controls.CardViews
                         this.control.ViewType = ViewType.Card;
                         // The form is cached under its resolved name even when it is a system
                         // editor, in which case the key is an empty string.
+                        if (controls.TryGetValue(guid, out FormUserControl cached) && cached != this.control)
+                            cached.Dispose();
                         controls[guid] = this.control;
                     }
                 }
@@ -577,6 +579,7 @@ namespace Calculation.Controls.CardViews
             catch (Exception ex) {
                 // A failed show is retried once with iteration 1; a second failure is written to
                 // the output rather than rethrown, so the card stays open with whatever was shown.
+                Win32.WinLockWindowUpdate(IntPtr.Zero);
                 if (iteration == 0)
                     ShowView(iteration + 1);
                 else
