@@ -144,7 +144,7 @@ namespace Calculation.Controls.CardViews
 		}
 		/// <summary>
 		/// Orders links for the history list. Both arguments must be Link objects: the as-casts
-		/// give null otherwise, and reading ObjectType then throws.
+		/// give null otherwise, and reading Deleted then throws.
 		/// </summary>
 		public class HistoryViewComparerLinks : IComparer<DBObject>
 		{
@@ -154,16 +154,16 @@ namespace Calculation.Controls.CardViews
 			{
 				Link l1 = x as Link;
 				Link l2 = y as Link;
-				if (l1.ObjectType == l2.ObjectType)
+				if (l1.Deleted == l2.Deleted)
 				{
-					// Same ObjectType compares by CreationTime, earliest first. For example, a
+					// Same Deleted state compares by CreationTime, earliest first. For example, a
 					// link created at 10:00 sorts before one created at 11:00.
 					return l1.CreationTime.CompareTo(l2.CreationTime);
 				}
                 else
                 {
-                    // Types differ: a deleted x goes first (-1), otherwise a deleted y goes first
-                    // (1). If neither is Deleted the two count as equal.
+                    // Exactly one is deleted: a deleted x goes first (-1), otherwise the deleted y
+                    // goes first (1).
                     if (l1.Deleted) return -1;
                     else if (l2.Deleted) return 1;
                     return 0;
