@@ -119,14 +119,20 @@ namespace Calculation.Controls.CardViews
                             checkout = true;
                         }
 
-                        DatabaseHelper.Connector.SaveRow(obj);
-                        // Additional properties of a row are saved after the row itself.
-                        if (obj is Row)
-                            (obj as Row).RowPropertyHelper.SaveAdditionalProperties();
-                        if (checkout)
+                        try
                         {
-                            DatabaseHelper.Connector.CheckIn(obj, true);
-                            obj.SetCheckIn();
+                            DatabaseHelper.Connector.SaveRow(obj);
+                            // Additional properties of a row are saved after the row itself.
+                            if (obj is Row)
+                                (obj as Row).RowPropertyHelper.SaveAdditionalProperties();
+                        }
+                        finally
+                        {
+                            if (checkout)
+                            {
+                                DatabaseHelper.Connector.CheckIn(obj, true);
+                                obj.SetCheckIn();
+                            }
                         }
                     }
                 }
@@ -187,7 +193,7 @@ namespace Calculation.Controls.CardViews
             {
                 // Non-lazy objects are reloaded from the database, so the grid edits fresh copies;
                 // lazy objects are cloned instead. An object that fails to load is dropped, so the
-                // list can shrink. Objects[0] below needs at least one object to remain.
+                // list can shrink. If no object remains, the grid is cleared.
                 ObjectBaseList objects = new ObjectBaseList();
                 foreach (ObjectBase obj in Objects)
                 {
@@ -206,6 +212,11 @@ namespace Calculation.Controls.CardViews
                     }
                 }
                 Objects = objects;
+                if (Objects.Count == 0)
+                {
+                    pgProps.SelectedObject = null;
+                    return;
+                }
             }
 
             // Additional properties are loaded only for the first object, even when several are
