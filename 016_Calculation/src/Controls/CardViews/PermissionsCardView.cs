@@ -137,8 +137,8 @@ namespace Calculation.Controls.CardViews
         {
             // The selection is remembered by UserId, not by reference, because ShowView reloads
             // the object and replaces the permission instances. An id of 0 means no reselection.
-            // This handler needs an entry to be selected.
-            int perm = SelectedPermission.UserId;
+            // With no entry selected, the id is taken as 0.
+            int perm = SelectedPermission != null ? SelectedPermission.UserId : 0;
             ShowView();
             if (perm != 0)
             {
@@ -164,7 +164,7 @@ namespace Calculation.Controls.CardViews
             }
             finally
             {
-                int perm = SelectedPermission.UserId;
+                int perm = SelectedPermission != null ? SelectedPermission.UserId : 0;
                 ShowView();
                 if (perm != 0)
                 {
