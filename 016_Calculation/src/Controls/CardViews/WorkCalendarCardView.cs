@@ -110,11 +110,17 @@ namespace Calculation.Controls.CardViews
                             r.SetCheckOut();
                             needCheckIn = true;
                         }
-                        DatabaseHelper.Connector.SaveRow(r);
-                        if (needCheckIn)
+                        try
                         {
-                            DatabaseHelper.Connector.CheckIn(r, true);
-                            r.SetCheckIn();
+                            DatabaseHelper.Connector.SaveRow(r);
+                        }
+                        finally
+                        {
+                            if (needCheckIn)
+                            {
+                                DatabaseHelper.Connector.CheckIn(r, true);
+                                r.SetCheckIn();
+                            }
                         }
                     }
                 }
@@ -198,13 +204,19 @@ namespace Calculation.Controls.CardViews
                 // The row is checked out before the new calendar is linked and saved, and checked
                 // in afterwards.
                 row.CheckOut();
-                wc = Part.ActivePart.FindChapter(global::Service.GuidHelper.WorkCalendar).CreateObject();
-                wc = DatabaseHelper.Connector.CreateRow(wc, false);
-                (wc as Row)["Name"] = "Календарь для " + row.Caption;
-                DatabaseHelper.Connector.SaveRow(wc);
-                row["Calendar"] = wc;
-                DatabaseHelper.Connector.SaveRow((ObjectBase)row);
-                row.CheckIn(true);
+                try
+                {
+                    wc = Part.ActivePart.FindChapter(global::Service.GuidHelper.WorkCalendar).CreateObject();
+                    wc = DatabaseHelper.Connector.CreateRow(wc, false);
+                    (wc as Row)["Name"] = "Календарь для " + row.Caption;
+                    DatabaseHelper.Connector.SaveRow(wc);
+                    row["Calendar"] = wc;
+                    DatabaseHelper.Connector.SaveRow((ObjectBase)row);
+                }
+                finally
+                {
+                    row.CheckIn(true);
+                }
             }
             return wc;
         }
@@ -222,10 +234,18 @@ namespace Calculation.Controls.CardViews
                     {
                         Row row = calendarEditorControl.WorkCalendarRows[i] as Row;
                         WorkCalendar wc = calendarEditorControl.WorkCalendars[i];
+                        if (row == null)
+                            continue;
                         row.CheckOut();
-                        // The flag is true only when a single calendar is being edited.
-                        wc.SaveWorkCalendar(row, calendarEditorControl.WorkCalendarRows.Count == 1);
-                        row.CheckIn(true);
+                        try
+                        {
+                            // The flag is true only when a single calendar is being edited.
+                            wc.SaveWorkCalendar(row, calendarEditorControl.WorkCalendarRows.Count == 1);
+                        }
+                        finally
+                        {
+                            row.CheckIn(true);
+                        }
                         // After saving, the shared common calendar is replaced by the saved one.
                         if (wc.IsCommonWorkCalendar)
                             WorkCalendar.CommonWorkCalendar = wc;
@@ -254,6 +274,7 @@ namespace Calculation.Controls.CardViews
                         form.CurrentObject = ob;
                         // Modal, so the common calendar is edited before this tab is used again.
                         form.ShowDialog();
+                        form.Dispose();
                         return true;
                     }
             }
