@@ -56,10 +56,11 @@ namespace Calculation.Controls
 		//---------------------------------------------------------------------------
 		static private void GetRowData(DBObjectList data, Row r)
 		{
-			// A row reached twice, through a link and as a child, is stored once, but each link is
-			// added every time it is visited.
-			if (!data.Contains(r))
-				data.Add(r);
+			// A row reached twice, through a link and as a child, is stored once, and its links are
+			// added only on the first visit.
+			if (r == null || data.Contains(r))
+				return;
+			data.Add(r);
 			foreach (Link l in r.OwnLinks)
 			{
 				data.Add(l);
