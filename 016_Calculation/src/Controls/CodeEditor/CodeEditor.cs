@@ -153,7 +153,9 @@ namespace Calculation.Controls.CodeEditor
         public void UpdateTree()
         {
             customTreeView1.Nodes.Clear();
+            var oldImageList = customTreeView1.ImageList;
             customTreeView1.ImageList = new ImageList();
+            if (oldImageList != null) oldImageList.Dispose();
             UpdateTree(Part.ActivePart.Config.AllChapters, customTreeView1.Root);
             customTreeView1.RebuildTree();
             customTreeView1.Refresh();
@@ -495,7 +497,9 @@ namespace Calculation.Controls.CodeEditor
         /// </summary>
         void IFind.Find(FindOperation oper, IxsafenFindReplaceManager manager)
         {
-            var pos = Editor.ActiveView.Selection.EndOffset;
+            var pos = manager.SearchDirrection == SearchDirrection.ToBegin
+                ? Math.Min(Editor.ActiveView.Selection.TextRange.StartOffset, Editor.ActiveView.Selection.TextRange.EndOffset)
+                : Editor.ActiveView.Selection.EndOffset;
 
             EditorSearchOptions options = new EditorSearchOptions();
             options.FindText = manager.FindWhat;
@@ -670,17 +674,22 @@ namespace Calculation.Controls.CodeEditor
 
         /// <summary>
         /// Inserts the full reference expression at the caret, then rewrites the whole document so
-        /// the new expression appears as its caption. The caret offset is read after the insert and
-        /// put back after SetText so it lands near the inserted reference.
+        /// the new expression appears as its caption. The caret is then placed just after that
+        /// caption.
         /// </summary>
         private void CreateLink(ObjectBase obj)
         {
             string s = string.Format("new RefToObject({0}, \"{1}\", new Guid(\"{2}\"))._Object", obj.PartId.ToString(), obj.Chapter.IChapter.Type, obj.ObjectId.ToString());
 
-            Editor.Document.InsertText(ActiproSoftware.Text.TextChangeTypes.Paste, Editor.Caret.Offset, s);
             int offset = Editor.Caret.Offset;
+            Editor.Document.InsertText(ActiproSoftware.Text.TextChangeTypes.Paste, offset, s);
             Editor.Document.SetText(RefreshText(GetText()));
-            Editor.Caret.Offset = offset;
+            string insertedCaption;
+            if (referencesToObjs1.TryGetValue(s, out insertedCaption))
+                offset += insertedCaption.Length;
+            else
+                offset += s.Length;
+            Editor.Caret.Offset = Math.Min(offset, Editor.Document.CurrentSnapshot.Text.Length);
         }
 
         /// <summary>
@@ -758,6 +767,7 @@ namespace Calculation.Controls.CodeEditor
                         else
                         {
                             if (obj != null) { caption = obj.Caption; }
+                            string baseCaption = caption;
                             caption = LinkCharS + caption + LinkCharE;
 
                             // Two different objects can share a caption. The second one gets a
@@ -769,7 +779,7 @@ namespace Calculation.Controls.CodeEditor
                                 {
                                     for (int i = 1; i < 1000; i++)
                                     {
-                                        string newCaption = caption + "(" + i.ToString() + ")";
+                                        string newCaption = LinkCharS + baseCaption + "(" + i.ToString() + ")" + LinkCharE;
                                         if (referencesToObjs.ContainsKey(newCaption))
                                         {
                                             if (referencesToObjs[newCaption].Text == matchStr)
