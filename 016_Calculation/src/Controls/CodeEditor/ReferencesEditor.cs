@@ -181,6 +181,9 @@ namespace Calculation.Controls.CodeEditor
             // Copies one path per line, the same format that paste splits with GetLines.
             string text = string.Join(Environment.NewLine, items);
 
+            if (string.IsNullOrEmpty(text))
+                return;
+
             Clipboard.SetText(text);
         }
 
