@@ -90,9 +90,9 @@ namespace Calculation.Controls
             contextMenu.ItemLinks.Clear();
             List<Command> cmds = new List<Command>();
             List<BarItem> topItems = new List<BarItem>();
-            cmds.AddRange(this.Commands.ToArray());
+            cmds.AddRange((commands ?? this.Commands).ToArray());
             // Statuses are refreshed before filtering, since the filter reads Visible and Enabled.
-            UpdateStatus(this.Commands);
+            UpdateStatus(commands);
             for (int i = 0; i < cmds.Count; i++)
             {
                 try
@@ -353,10 +353,9 @@ namespace Calculation.Controls
                 if (main != null)
                 {
                     BarItemLinkCollection info0 = FindLinksInfo(menu.ItemLinks, main);
-                    // One less than the index of the named item. For example, if the named item is
-                    // at 3, the new one is inserted at 2. If the named item is at 0, index becomes
-                    // -1 and the new item is appended at the end.
-                    if (info0 != null) index = GetInfo(info0, main) - 1;
+                    // The index of the named item, so the new one is inserted before it. If the
+                    // named item is not found, index stays -1 and the new item is appended at the end.
+                    if (info0 != null) index = GetInfo(info0, main);
                 }
                 
                 BarItemLink link = null;
@@ -407,7 +406,7 @@ namespace Calculation.Controls
                 if (context != null)
                 {
                     BarItemLinkCollection info1 = FindLinksInfo(contextMenu.ItemLinks, context);
-                    if (info1 != null) index = GetInfo(info1, context) - 1;
+                    if (info1 != null) index = GetInfo(info1, context);
                 }
                 if (parentContextMenuItem != null)
                 {
@@ -455,8 +454,8 @@ namespace Calculation.Controls
                 if (toolbar != null)
                 {
                     // Only bar.ItemLinks is searched, with no nested lookup. A missing item gives
-                    // -2 and the Insert below gets a negative index.
-                    index = GetInfo(bar.ItemLinks, toolbar) - 1;
+                    // -1 and the new item is appended at the end.
+                    index = GetInfo(bar.ItemLinks, toolbar);
                 }
                 if (index != -1)
                 {
