@@ -43,6 +43,7 @@ namespace Calculation.Controls.CommonControls
 				task.Argument = argument;
 			var form = new ProgressForm ( task );
 			form.ShowDialog ();
+			form.Dispose ();
 			task.OnTaskCompleted ( form.Result );
 			if ( form.ResultException != null )
 			{
