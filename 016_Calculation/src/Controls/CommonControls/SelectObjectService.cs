@@ -18,37 +18,41 @@ namespace Calculation.Controls.CommonControls
 
         ObjectBase ISelectObjectService.SelectObject(ObjectBaseList objs, string dialogCaption)
         {
-            SelectionDialog dlg = new SelectionDialog(objs);
-            dlg.MultiSelect = false;
-            dlg.ShowAll = true;
-            // An empty caption keeps the dialog's own title. A null caption is not equal to "" and
-            // is assigned as is.
-            if (dialogCaption != "") dlg.Text = dialogCaption;
-            if (dlg.ShowDialog() == DialogResult.OK)
+            using (SelectionDialog dlg = new SelectionDialog(objs))
             {
-                // OK with no selected row counts as a cancel, so callers only ever see a record or
-                // null.
-                if (dlg.SelectedRows.Count > 0)
-                    return dlg.SelectedRows[0] as ObjectBase;
-                return null;
+                dlg.MultiSelect = false;
+                dlg.ShowAll = true;
+                // An empty caption keeps the dialog's own title. A null caption is not equal to "" and
+                // is assigned as is.
+                if (dialogCaption != "") dlg.Text = dialogCaption;
+                if (dlg.ShowDialog() == DialogResult.OK)
+                {
+                    // OK with no selected row counts as a cancel, so callers only ever see a record or
+                    // null.
+                    if (dlg.SelectedRows.Count > 0)
+                        return dlg.SelectedRows[0] as ObjectBase;
+                    return null;
+                }
             }
             return null;
         }
 
         ObjectBaseList ISelectObjectService.SelectObjects(ObjectBaseList objs, string dialogCaption, bool selectionInorder)
         {
-            SelectionDialog dlg = new SelectionDialog(objs);
-            dlg.MultiSelect = true;
-            dlg.ShowAll = true;
-            if (dialogCaption != "") dlg.Text = dialogCaption;
-
-            if (dlg.ShowDialog() == DialogResult.OK)
+            using (SelectionDialog dlg = new SelectionDialog(objs))
             {
-                // Returns null rather than an empty list, so callers must null-check and need not
-                // test Count.
-                if (dlg.SelectedRows.Count > 0)
-                    return new ObjectBaseList(dlg.SelectedRows);
-                return null;
+                dlg.MultiSelect = true;
+                dlg.ShowAll = true;
+                if (dialogCaption != "") dlg.Text = dialogCaption;
+
+                if (dlg.ShowDialog() == DialogResult.OK)
+                {
+                    // Returns null rather than an empty list, so callers must null-check and need not
+                    // test Count.
+                    if (dlg.SelectedRows.Count > 0)
+                        return new ObjectBaseList(dlg.SelectedRows);
+                    return null;
+                }
             }
             return null;
         }
@@ -119,9 +123,11 @@ namespace Calculation.Controls.CommonControls
         ObjectBase ISelectObjectService.SelectObject(BaseChapter chapter, bool showAdd, out bool retry, string dialogCaption)
         {
             BaseChapterList chapters = new BaseChapterList() { chapter };
-            // SelectObjects returns null on cancel, so reading First here throws rather than
-            // returning null.
-            return SelectObjects(chapters, showAdd, false, out retry, dialogCaption).First;
+            // SelectObjects returns null on cancel, so null is returned in that case.
+            var objs = SelectObjects(chapters, showAdd, false, out retry, dialogCaption);
+            if (objs != null && objs.Count > 0)
+                return objs.First;
+            return null;
         }
 
         ObjectBase ISelectObjectService.SelectObject(BaseChapter chapter, bool selectVersion, string dialogCaption)
