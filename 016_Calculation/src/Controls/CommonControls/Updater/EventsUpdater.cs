@@ -199,11 +199,10 @@ namespace Calculation.Controls.CommonControls.Updater {
             }
             else
             {
-                // Keeps the parameter name "prop" when the existing line already uses it. Replace
-                // changes every "pr", so the substitution depends on the exact text of the
-                // signature.
+                // Keeps the parameter name "prop" when the existing line already uses it. Only the
+                // parameter "pr" is renamed, so the method name is left as configured.
                 if (lines[index].Contains("prop"))
-                    methodText = methodText.Replace("pr", "prop");
+                    methodText = methodText.Replace("(Property pr)", "(Property prop)");
                 // Only the signature line is overwritten. The existing body is kept.
                 lines[index] = methodText;
                 // The attribute is added only when the line above lacks "EventType". Any mention
