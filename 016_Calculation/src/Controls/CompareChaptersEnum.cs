@@ -3,15 +3,15 @@ using System.ComponentModel;
 namespace Calculation.Controls
 {
     /// <summary>
-    /// All three members share the same display description.
+    /// Each member has its own display description.
     /// </summary>
     public enum CompareChaptersEnum
     {
         [Description("По умолчанию")]
         Default,
-        [Description("По умолчанию")]
+        [Description("Да")]
         Yes,
-        [Description("По умолчанию")]
+        [Description("Нет")]
         No,
         None,
     }
