@@ -285,9 +285,9 @@ namespace Calculation.Controls {
 			IxsafenTreeNode dragNode = drgevent.Data.GetData(typeof(IxsafenTreeNode)) as IxsafenTreeNode;
 			BaseChapter dragChapter = dragNode.Tag as BaseChapter;
 			// A move is allowed when the dragged chapter is under Config.AllChapters or is a
-			// sibling of the target, and never onto itself. The drop point must hit a node, or
-			// this line throws.
-			if ((dragChapter.IsChildOf(Config.AllChapters, false) || dragChapter.ParentChapter == targetChapter.ParentChapter) && dragChapter != targetChapter) {
+			// sibling of the target, and never onto itself or one of its own descendants. The
+			// drop point must hit a node, or this line throws.
+			if ((dragChapter.IsChildOf(Config.AllChapters, false) || dragChapter.ParentChapter == targetChapter.ParentChapter) && dragChapter != targetChapter && !IsDescendantOf(targetChapter, dragChapter)) {
 				// Alt appends the dragged chapter to the target's parent. Between siblings without
 				// Ctrl it is inserted in front of the target. Otherwise, including Ctrl, it
 				// becomes the target's last child.
@@ -315,6 +315,12 @@ namespace Calculation.Controls {
 				SelectedChapter = dragChapter;
 			}
 			base.OnDragDrop(drgevent);
+		}
+		private static bool IsDescendantOf(BaseChapter chapter, BaseChapter ancestor) {
+			for (BaseChapter c = chapter; c != null; c = c.ParentChapter) {
+				if (c == ancestor) return true;
+			}
+			return false;
 		}
 		/// <summary>
 		/// Depth-first search from the given node; returns null when no node's Tag equals the
