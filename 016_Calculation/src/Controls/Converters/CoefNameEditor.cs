@@ -19,7 +19,7 @@ namespace Calculation.Controls.Converters
       Coefficient cf = context.Instance as Coefficient;
       // The edited instance must be a Coefficient whose chapter is a KoefChapter; otherwise the
       // dialog constructor gets null and throws.
-      CoefNameDialog src_dlg = new CoefNameDialog((cf as ObjectBase).Chapter as  KoefChapter);
+      using (CoefNameDialog src_dlg = new CoefNameDialog((cf as ObjectBase).Chapter as  KoefChapter))
       if (src_dlg.ShowDialog() == DialogResult.OK)
       {
         // Selected is null when OK is pressed with no row chosen, and that null becomes the new
