@@ -30,9 +30,11 @@ namespace Calculation.Controls.Converters
     {
       IList list = (IList)value;
       Type itemtype = GetItemType(list);
-      CollectionEditorDlg dlg = new CollectionEditorDlg(list, itemtype);
-      if (dlg.ShowDialog() == DialogResult.OK)
+      using (CollectionEditorDlg dlg = new CollectionEditorDlg(list, itemtype))
       {
+        if (dlg.ShowDialog() == DialogResult.OK)
+        {
+        }
       }
       return value;
     }
