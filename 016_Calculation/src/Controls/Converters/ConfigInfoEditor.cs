@@ -15,12 +15,14 @@ namespace Calculation.Controls.Converters
 
     public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
     {
-      RictTextEditor editor = new RictTextEditor();
-      // The value must be a string or null holding RTF; any other type makes the cast throw.
-      editor.Rtf = (string)value;
-      editor.AskSave = false;
-      editor.ShowDialog();
-      return editor.Rtf;
+      using (RictTextEditor editor = new RictTextEditor())
+      {
+        // The value must be a string or null holding RTF; any other type makes the cast throw.
+        editor.Rtf = (string)value;
+        editor.AskSave = false;
+        editor.ShowDialog();
+        return editor.Rtf;
+      }
     }
   }
 }
