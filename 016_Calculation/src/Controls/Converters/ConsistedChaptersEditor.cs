@@ -45,9 +45,11 @@ namespace Calculation.Controls.Converters
         if (b is ChapterElement)
           chapters1.Add(b);
       }
-      ConsistedChaptersDlg dlg = new ConsistedChaptersDlg(list, chapters1);
-      if (dlg.ShowDialog() == DialogResult.OK)
+      using (ConsistedChaptersDlg dlg = new ConsistedChaptersDlg(list, chapters1))
       {
+        if (dlg.ShowDialog() == DialogResult.OK)
+        {
+        }
       }
 
       return value;
