@@ -47,6 +47,7 @@ namespace Calculation.Controls.Converters
 						value = selectedChapter;
 					}
 				}
+				dlg.Dispose();
 			}
 			return value;
 		}
