@@ -48,7 +48,7 @@ namespace Calculation.Controls.Converters
 
 		public override bool GetPaintValueSupported(ITypeDescriptorContext context)
 		{
-			return true;
+			return false;
 		}
 
 		public override void PaintValue(PaintValueEventArgs e)
