@@ -147,8 +147,10 @@ namespace Calculation.Controls.Converters
                     return true;
                 case "ToDefault":
                     PropertyTemplate pt = lbItems.SelectedItem as PropertyTemplate;
+                    if (pt == null || Config == null)
+                        return true;
                     // A default with the same Name blocks promotion. Config and the selected item
-                    // are dereferenced here before any null check.
+                    // are known to be set here.
                     if (Config.AllChapters.DefaultProps.Find(x => x.Name == pt.Name) == null)
                     {
                         // Only a template with an empty ParentName, or a null ParentName while
