@@ -17,6 +17,7 @@ namespace Calculation.Controls.Converters
         private IxsafenButton alnezaButton1;
         private System.Windows.Forms.DateTimePicker dateTimePicker;
         private System.ComponentModel.IContainer components = null;
+        private Form subscribedForm;
 
         public PropertyDateTimeUI() : base()
         {
@@ -25,13 +26,21 @@ namespace Calculation.Controls.Converters
         }
 
         /// <summary>
-        /// Subscribes to FormClosing only when the direct parent is a form; each reparenting to a
-        /// form adds another subscription.
+        /// Subscribes to FormClosing only when the direct parent is a form; the subscription to a
+        /// previous parent form is removed when the parent changes.
         /// </summary>
         private void ScriptUI_ParentChanged(object sender, EventArgs e)
         {
+            if (subscribedForm != null)
+            {
+                subscribedForm.FormClosing -= new FormClosingEventHandler(ScriptUI_FormClosing);
+                subscribedForm = null;
+            }
             if (Parent is Form)
-                (Parent as Form).FormClosing += new FormClosingEventHandler(ScriptUI_FormClosing);
+            {
+                subscribedForm = Parent as Form;
+                subscribedForm.FormClosing += new FormClosingEventHandler(ScriptUI_FormClosing);
+            }
         }
 
         private void ScriptUI_FormClosing(object sender, FormClosingEventArgs e)
@@ -69,6 +78,11 @@ namespace Calculation.Controls.Converters
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing && subscribedForm != null)
+            {
+                subscribedForm.FormClosing -= new FormClosingEventHandler(ScriptUI_FormClosing);
+                subscribedForm = null;
             }
             base.Dispose(disposing);
         }
