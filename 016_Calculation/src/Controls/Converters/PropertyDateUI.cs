@@ -17,6 +17,7 @@ namespace Calculation.Controls.Converters
         private IxsafenButton alnezaButton1;
         private System.Windows.Forms.DateTimePicker dateTimePicker;
         private System.ComponentModel.IContainer components = null;
+        private Form subscribedForm;
 
         public PropertyDateUI() : base()
         {
@@ -30,8 +31,11 @@ namespace Calculation.Controls.Converters
         /// </summary>
         private void ScriptUI_ParentChanged(object sender, EventArgs e)
         {
-            if (ParentForm !=null)
-                ParentForm.FormClosing += new FormClosingEventHandler(ScriptUI_FormClosing);
+            if (subscribedForm != null)
+                subscribedForm.FormClosing -= new FormClosingEventHandler(ScriptUI_FormClosing);
+            subscribedForm = ParentForm;
+            if (subscribedForm !=null)
+                subscribedForm.FormClosing += new FormClosingEventHandler(ScriptUI_FormClosing);
         }
 
         private void ScriptUI_FormClosing(object sender, FormClosingEventArgs e)
@@ -69,6 +73,11 @@ namespace Calculation.Controls.Converters
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing && (subscribedForm != null))
+            {
+                subscribedForm.FormClosing -= new FormClosingEventHandler(ScriptUI_FormClosing);
+                subscribedForm = null;
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();
