@@ -40,7 +40,7 @@ namespace Calculation.Controls.Converters
 
 		public override bool GetCreateInstanceSupported(ITypeDescriptorContext context)
 		{
-			return true;
+			return false;
 		}
 
 		public override bool GetPropertiesSupported(ITypeDescriptorContext context)
