@@ -54,6 +54,7 @@ namespace Calculation.Controls.Converters
 			if (ed.ShowDialog() == DialogResult.OK)
 			{
 			}
+			ed.Dispose();
 
 			// The same list object is returned whether the dialog ends in OK or Cancel.
 			return value;
