@@ -20,6 +20,7 @@ namespace Calculation.Controls.Converters
         private NumericUpDown numericHours;
         private NumericUpDown numericMinites;
         private System.ComponentModel.IContainer components = null;
+        private Form closingForm;
 
         public PropertyTimeSpanUI() : base()
         {
@@ -29,8 +30,16 @@ namespace Calculation.Controls.Converters
 
         private void ScriptUI_ParentChanged(object sender, EventArgs e)
         {
+            if (closingForm != null)
+            {
+                closingForm.FormClosing -= new FormClosingEventHandler(ScriptUI_FormClosing);
+                closingForm = null;
+            }
             if (Parent is Form)
-                (Parent as Form).FormClosing += new FormClosingEventHandler(ScriptUI_FormClosing);
+            {
+                closingForm = Parent as Form;
+                closingForm.FormClosing += new FormClosingEventHandler(ScriptUI_FormClosing);
+            }
         }
 
         private void ScriptUI_FormClosing(object sender, FormClosingEventArgs e)
