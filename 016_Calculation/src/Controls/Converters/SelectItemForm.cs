@@ -24,7 +24,7 @@ namespace Calculation.Controls.Converters
 		public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
 		{
 			// A Cancel keeps the old value; OK with no rows selected clears it to null.
-			LinkDialog dlg = new LinkDialog(Part.ActivePart.Config.AllChapters, IxsafenDateTime.MaxTime);
+			using (LinkDialog dlg = new LinkDialog(Part.ActivePart.Config.AllChapters, IxsafenDateTime.MaxTime))
 			if (dlg.ShowDialog() == DialogResult.OK)
 			{
 				if (dlg.SelectedRows.Count > 0)
@@ -54,14 +54,14 @@ namespace Calculation.Controls.Converters
 					if (pt.Type == PropertyType.ptEnum)
 						chapters = pt.Chapter.Config.EnumChapter.Chapters;
 
-					ChapterSelectorDlg dlg = new ChapterSelectorDlg(chapters, pt.Chapter.Config, true);
+					using (ChapterSelectorDlg dlg = new ChapterSelectorDlg(chapters, pt.Chapter.Config, true))
 					if (dlg.ShowDialog() == DialogResult.OK)
 						value = dlg.ConfigTree.SelectedChapter;
 				}
 			}
 			else
 			{
-				ChapterSelectorDlg dlg = new ChapterSelectorDlg(Part.ActivePart.Config, ApplicationOptions.DebugMode);
+				using (ChapterSelectorDlg dlg = new ChapterSelectorDlg(Part.ActivePart.Config, ApplicationOptions.DebugMode))
 				if (dlg.ShowDialog() == DialogResult.OK)
 					value = dlg.ConfigTree.SelectedChapter;
 			}
@@ -114,13 +114,15 @@ namespace Calculation.Controls.Converters
 						// the type is null, null is passed instead.
 						obj = Activator.CreateInstance(objChapter.GetRealDataType()) as DBObject;
 					}
-					SelectProperties dlg = new SelectProperties(DataSchema.Instance.ActivePart, obj, filter, (List<Prop>)null, type, objChapter, (LinkTemplate)null);
-					dlg.SystemDialog = true;
-					if (dlg.ShowDialog(ServiceManager.Instance.MainForm) == DialogResult.OK)
+					using (SelectProperties dlg = new SelectProperties(DataSchema.Instance.ActivePart, obj, filter, (List<Prop>)null, type, objChapter, (LinkTemplate)null))
 					{
-						// Returns the dialog's filter object, which may not be the one passed in;
-						// Cancel keeps the original value.
-						return dlg.Filter;
+						dlg.SystemDialog = true;
+						if (dlg.ShowDialog(ServiceManager.Instance.MainForm) == DialogResult.OK)
+						{
+							// Returns the dialog's filter object, which may not be the one passed in;
+							// Cancel keeps the original value.
+							return dlg.Filter;
+						}
 					}
 				}
 			}
@@ -147,7 +149,7 @@ namespace Calculation.Controls.Converters
 			{
 				// Choices are limited to chapters under the config's main chapter; the edit is
 				// skipped when there is no parent chapter.
-				ChapterSelectorDlg dlg = new ChapterSelectorDlg(linkTemplate.ParentChapter.Config.MainChapter.Chapters, linkTemplate.ParentChapter.Config, false);
+				using (ChapterSelectorDlg dlg = new ChapterSelectorDlg(linkTemplate.ParentChapter.Config.MainChapter.Chapters, linkTemplate.ParentChapter.Config, false))
 				if (dlg.ShowDialog() == DialogResult.OK)
 				{
 					value = dlg.ConfigTree.SelectedChapter;
