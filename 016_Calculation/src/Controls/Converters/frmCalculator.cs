@@ -407,6 +407,7 @@ namespace Calculation.Controls.Converters
             this.Size = new System.Drawing.Size(130, 195);
             this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.frmCalculator_KeyDown);
             this.Leave += new System.EventHandler(this.CheckToHide);
+            this.Load += new System.EventHandler(this.frmCalculator_Load);
             ((System.ComponentModel.ISupportInitialize)(this.tbValue.Properties)).EndInit();
             this.ResumeLayout(false);
         }
@@ -556,12 +557,13 @@ namespace Calculation.Controls.Converters
         internal void
         btnBack_Click(object sender, EventArgs e)
         {
-            // Removes the last character and parses the rest, with an empty result becoming 0.
+            // Removes the last character and parses the rest, with an empty result or a lone sign
+            // becoming 0.
             // Listeners get a backspace char (8) so they can mirror the deletion.
             if (tbValue.Text != "")
             {
                 tbValue.Text = tbValue.Text.Substring(0, tbValue.Text.Length - 1);
-                if (tbValue.Text != "") Value = IxsafenDoubleConverter.Parse(tbValue.Text);
+                if (tbValue.Text != "" && tbValue.Text != System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NegativeSign) Value = IxsafenDoubleConverter.Parse(tbValue.Text);
                 else Value = 0;
 
                 if (NumberKeyPressed != null)
@@ -571,10 +573,14 @@ namespace Calculation.Controls.Converters
         
         internal void btnDot_Click(object sender, System.EventArgs e)
         {
-            // Indexes the last character, so tbValue.Text must be non-empty here. Only a separator
-            // directly at the end is blocked.
-            if (tbValue.Text[tbValue.Text.Length - 1].ToString() !=
-                System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator)
+            // A new or empty operand starts from 0. A separator is added only when the text has none.
+            if (startedNew || tbValue.Text == "")
+            {
+                Value = 0;
+                tbValue.Text = "0";
+            }
+            if (!tbValue.Text.Contains(
+                System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator))
             {
                 tbValue.Text += System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
                 // Cleared so the following digit is appended after the separator instead of
@@ -597,9 +603,9 @@ namespace Calculation.Controls.Converters
         }
         internal void OperationKeyPressed(string key)
         {
-            // When no digit has been typed since the last operator, the new key replaces the
-            // pending operator before the operation runs.
-            if (startedNew) clickedOperator = key;
+            // When no digit has been typed since the last operator, the pending operator is
+            // dropped without running, and the new key replaces it.
+            if (startedNew) clickedOperator = "";
             PerformOperation();
             clickedOperator = key;
         }
@@ -688,7 +694,7 @@ namespace Calculation.Controls.Converters
 
                 case Keys.Decimal: btnDot_Click(null, EventArgs.Empty); break;
                 case Keys.Enter: btnEqual_Click(this, new EventArgs()); break;
-                case Keys.Back: OnNumberKeyPressed(Convert.ToChar(8)); break;
+                case Keys.Back: btnBack_Click(this, EventArgs.Empty); break;
                 case Keys.Add: OperationKeyPressed("+"); break;
                 case Keys.Divide: OperationKeyPressed("/"); break;
                 case Keys.Multiply: OperationKeyPressed("*"); break;
