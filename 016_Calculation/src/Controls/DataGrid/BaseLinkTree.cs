@@ -431,7 +431,7 @@ namespace Calculation.Controls.DataGrid
 			if (e.Value is DateTime)
 				{
 				e.Formatting.FormatType = FormatType.DateTime;
-				e.Formatting.FormatString = "dd.mm.yyyy hh:mm";
+				e.Formatting.FormatString = "dd.MM.yyyy HH:mm";
 				e.Handled = true;
 				}
 			if (e.Value is int || e.Value is double)
@@ -1021,10 +1021,12 @@ namespace Calculation.Controls.DataGrid
 									PropertyDescriptor descr = objWithProp.GetDescriptor(prop.FirstName);
 									if (descr != null)
 										{
-										var v = descr.GetValue(obj);
+										var v = descr.GetValue(objWithProp);
 
 										obj = v as DBObject;
 										objWithProp = obj as IVisualElementWithProperties;
+										if (!prop.LinkProp)
+											row = obj as ObjectBase;
 										}
 									}
 
@@ -2001,7 +2003,11 @@ namespace Calculation.Controls.DataGrid
 
 				bool flag = false;
 
-				flag |= obj is Link && (obj as Link).ObjectId == gindex;
+				if (obj is Link)
+					{
+					Link lnk = obj as Link;
+					flag |= (lnk.FlagExist(LinkFlags.ChildRoot) && lnk.ChildRow != null ? lnk.ChildRow.ObjectId : lnk.ObjectId) == gindex;
+					}
 				flag |= obj is LinkTemplate && (obj as LinkTemplate).ChildChapterId == gindex;
 				flag |= obj is ObjectBase && (obj as ObjectBase).ObjectId == gindex;
 
@@ -2380,7 +2386,7 @@ namespace Calculation.Controls.DataGrid
 					column.UnboundType = DevExpress.XtraTreeList.Data.UnboundColumnType.Bound;
 
 					ObjectsGridViewComparer c = comparer as ObjectsGridViewComparer;
-					if (comparer != null && column.Name == c.ColumnName)
+					if (c != null && column.Name == c.ColumnName)
 						{
 						if (c.Direction == ListSortDirection.Ascending)
 							column.SortOrder = SortOrder.Ascending;
