@@ -246,13 +246,13 @@ namespace Controls.DataGrid
                         }
                         // A non-empty SecondName means a two-step path: FirstName selects a
                         // related object, and SecondName is read from that object.
-                        if (p.SecondName != "")
+                        if (p.SecondName != "" && descriptorReceiver != null)
                         {
                             n = p.SecondName;
                             PropertyDescriptor mainDescriptor = descriptorReceiver.GetDescriptor(p.FirstName);
                             if (mainDescriptor != null)
                             {
-                                dbo = mainDescriptor.GetValue(dbo) as DBObject;
+                                dbo = mainDescriptor.GetValue(descriptorReceiver) as DBObject;
                                 descriptorReceiver = dbo as IVisualElementWithProperties;
                             }
                         }
@@ -276,8 +276,8 @@ namespace Controls.DataGrid
                                 else
                                 {
                                     // по свойству
-                                    val = descriptor.GetValue(c);
-                                    cell.Object = c;
+                                    val = descriptor.GetValue(descriptorReceiver);
+                                    cell.Object = descriptorReceiver as Calculation.Database.DBObject;
                                 }
                                 DateTime value;
                                 if (val is DateTime)
@@ -323,7 +323,7 @@ namespace Controls.DataGrid
                                 chapter = (dbo as ObjectBase).Chapter;
                             }
                         }
-                        if (dbo is Link)
+                        if (dbo is Link && (dbo as Link).ChildRow != null)
                         {
                             chapter = (dbo as Link).ChildRow.Chapter;
                         }
