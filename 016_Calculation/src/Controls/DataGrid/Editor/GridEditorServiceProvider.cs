@@ -11,12 +11,12 @@ namespace Calculation.Controls.DataGrid.Editor
         #region IServiceProvider Members
 
         /// <summary>
-        /// A type with no entry in Services throws KeyNotFoundException; this method never returns
-        /// null.
+        /// A type with no entry in Services returns null.
         /// </summary>
         public object GetService(Type serviceType)
         {
-            return Services[serviceType];
+            Object service;
+            return Services.TryGetValue(serviceType, out service) ? service : null;
         }
 
         #endregion
