@@ -99,8 +99,8 @@ namespace Calculation.Controls.DataGrid.Editor
                 }
                 else
                 {
-                    obj = null;
-                    pd = null;
+                    this.obj = null;
+                    this.pd = null;
                     UpdateControls();
 
                 }
@@ -432,6 +432,7 @@ namespace Calculation.Controls.DataGrid.Editor
                     cf.UseCachedObject = useCached;
                     cf.CurrentObject = obb;
                     cf.ShowDialog();
+                    cf.Dispose();
 
 
                 }
@@ -529,6 +530,7 @@ namespace Calculation.Controls.DataGrid.Editor
                     }
 
                 }
+                dialog.Dispose();
 
             }
         }
