@@ -495,11 +495,12 @@ namespace Calculation.Controls.DataGrid.Editor
           ef.CurrentObject = val;
 
           ef.ShowDialog();
+          ef.Dispose();
         }
         //но ничего не передаем
         UpdateControls();
       }
-      if (e.Button == textBox.Properties.Buttons[1])//окно
+      if (textBox.Properties.Buttons.Count > 1 && e.Button == textBox.Properties.Buttons[1])//окно
       { 
         // A creation formula takes priority over picking from the chapter; its script returning
         // DBNull.Value means no change.
@@ -545,6 +546,7 @@ namespace Calculation.Controls.DataGrid.Editor
               OnChanged();
             }
           }
+          ld.Dispose();
 
 
         }
@@ -597,6 +599,9 @@ namespace Calculation.Controls.DataGrid.Editor
             new DevExpress.XtraEditors.Controls.EditorButton()});
             this.textBox.Size = new System.Drawing.Size(100, 20);
             this.textBox.TabIndex = 2;
+            this.textBox.ButtonClick += new DevExpress.XtraEditors.Controls.ButtonPressedEventHandler(this.textBox_ButtonClick);
+            this.textBox.EditValueChanged += new System.EventHandler(this.textBox_EditValueChanged);
+            this.textBox.Validated += new System.EventHandler(this.textBox_Validated);
            // 
             // PropertyEditorControl
             // 
