@@ -123,6 +123,9 @@ namespace Calculation.Controls.DataGrid.Editor
 			// ShowDialog blocks until CloseDropDown closes the form, so UITypeEditor.EditValue
 			// gets its result only after the drop-down ends.
 			f.ShowDialog();
+			f.panel.Controls.Remove(control);
+			f.Dispose();
+			f = null;
 		}
 
 		/// <summary>
@@ -207,8 +210,8 @@ namespace Calculation.Controls.DataGrid.Editor
 				else
 				{
 
-					obj = null;
-					pd = null;
+					this.obj = null;
+					this.pd = null;
 					UpdateControls();
 				}
 
@@ -375,6 +378,7 @@ namespace Calculation.Controls.DataGrid.Editor
 
 					this.comboBox.Enabled = !pd.IsReadOnly;
 					textBox.Properties.ReadOnly = pd.IsReadOnly;
+					comboBox.Properties.ReadOnly = pd.IsReadOnly;
 					// A converter that cannot parse strings makes the text box read-only even for
 					// writable properties, so the value can then only change through the editor
 					// button.
@@ -382,7 +386,7 @@ namespace Calculation.Controls.DataGrid.Editor
 					bAction.Enabled = !pd.IsReadOnly;
 					bComboAction.Enabled = !pd.IsReadOnly;
 					// Both editors are re-enabled here after the read-only checks above; read-only
-					// state is carried by the buttons and the text box's ReadOnly flag, not by
+					// state is carried by the buttons and the editors' ReadOnly flags, not by
 					// Enabled.
 					this.textBox.Enabled = true;
 					this.comboBox.Enabled = true;
