@@ -372,23 +372,27 @@ namespace Calculation.Controls.DataGrid.Editor
             }
         }
         /// <summary>
-        /// Minutes field changed. The new span is built from both fields. The cast of Val throws
-        /// when Val is not a TimeSpan, and the catch then swallows it, so nothing changes and no
-        /// event is raised. Minutes above 59 carry into hours through the TimeSpan constructor.
+        /// Minutes field changed. The new span is built from both fields. When Val is not a
+        /// TimeSpan, nothing changes and no event is raised. Minutes above 59 carry into hours
+        /// through the TimeSpan constructor.
         /// </summary>
         private void spinEdit2_EditValueChanged(object sender, EventArgs e)
         {
             if (!IsLockedChanged && obj != null)
             {
+                if (!(Val is TimeSpan))
+                    return;
+                TimeSpan oldVal = (TimeSpan)Val;
                 try
                 {
-                    TimeSpan oldVal = (TimeSpan)Val;
                     Val = new TimeSpan((int)this.numericHours.Value, (int)this.numericMinites.Value, 0);
                     this.OnChanged();
                 }
-                catch
+                catch (Exception ex)
                 {
-                   
+                    Val = oldVal;
+                    UpdateControls();
+                    MessageBox.Show(ex.Message);
                 }
 
             }
@@ -403,15 +407,19 @@ namespace Calculation.Controls.DataGrid.Editor
         {
             if (!IsLockedChanged && obj != null)
             {
+                if (!(Val is TimeSpan))
+                    return;
+                TimeSpan oldVal = (TimeSpan)Val;
                 try
                 {
-                    TimeSpan oldVal = (TimeSpan)Val;
                     Val = new TimeSpan((int)this.numericHours.Value, (int)this.numericMinites.Value, 0);
                     this.OnChanged();
                 }
-                catch
+                catch (Exception ex)
                 {
-
+                    Val = oldVal;
+                    UpdateControls();
+                    MessageBox.Show(ex.Message);
                 }
 
             }
