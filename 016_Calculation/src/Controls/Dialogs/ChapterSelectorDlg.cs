@@ -63,57 +63,65 @@ namespace Calculation.Controls.Dialogs
         /// </summary>
         public static BaseChapterList ExecuteList(BaseChapter chapter, bool system = false)
         {
-            ChapterSelectorDlg d = new ChapterSelectorDlg(chapter, system);
-            d.SystemDialog = system;
-            d.ConfigTree.ExpandAll();
-            if (d.ShowDialog() == DialogResult.OK)
+            using (ChapterSelectorDlg d = new ChapterSelectorDlg(chapter, system))
             {
-                return (BaseChapterList)d.ConfigTree.SelectedChapters;
+                d.SystemDialog = system;
+                d.ConfigTree.ExpandAll();
+                if (d.ShowDialog() == DialogResult.OK)
+                {
+                    return (BaseChapterList)d.ConfigTree.SelectedChapters;
+                }
+                else return null;
             }
-            else return null;
         }
         /// <summary>
         /// Single-pick variant that hides both selections and child chapter elements in the tree.
         /// </summary>
         public static BaseChapter SelectChapter(BaseChapter chapter, bool system = false)
         {
-            ChapterSelectorDlg d = new ChapterSelectorDlg(chapter, system);
-            d.SystemDialog = system;
-            d.ConfigTree.ShowSelections = false;
-            d.ConfigTree.ShowChildChapterElements = false;
-            d.ConfigTree.ExpandAll();
-            if (d.ShowDialog() == DialogResult.OK)
+            using (ChapterSelectorDlg d = new ChapterSelectorDlg(chapter, system))
             {
-                return d.ConfigTree.SelectedChapter;
+                d.SystemDialog = system;
+                d.ConfigTree.ShowSelections = false;
+                d.ConfigTree.ShowChildChapterElements = false;
+                d.ConfigTree.ExpandAll();
+                if (d.ShowDialog() == DialogResult.OK)
+                {
+                    return d.ConfigTree.SelectedChapter;
+                }
+                else return null;
             }
-            else return null;
         }
         /// <summary>
         /// Like SelectChapter, but with selections still shown in the tree.
         /// </summary>
         public static BaseChapter SelectChapterWithSelections(BaseChapter chapter, bool system = false)
         {
-            ChapterSelectorDlg d = new ChapterSelectorDlg(chapter, system);
-            d.SystemDialog = system;
-            d.ConfigTree.ShowSelections = true;
-            d.ConfigTree.ShowChildChapterElements = false;
-            d.ConfigTree.ExpandAll();
-            if (d.ShowDialog() == DialogResult.OK)
+            using (ChapterSelectorDlg d = new ChapterSelectorDlg(chapter, system))
             {
-                return d.ConfigTree.SelectedChapter;
+                d.SystemDialog = system;
+                d.ConfigTree.ShowSelections = true;
+                d.ConfigTree.ShowChildChapterElements = false;
+                d.ConfigTree.ExpandAll();
+                if (d.ShowDialog() == DialogResult.OK)
+                {
+                    return d.ConfigTree.SelectedChapter;
+                }
+                else return null;
             }
-            else return null;
         }
         public static BaseChapter Execute(BaseChapter chapter, bool system = false)
         {
-            ChapterSelectorDlg d = new ChapterSelectorDlg(chapter, system);
-            d.SystemDialog = system;
-            d.ConfigTree.ExpandAll();
-            if (d.ShowDialog() == DialogResult.OK)
+            using (ChapterSelectorDlg d = new ChapterSelectorDlg(chapter, system))
             {
-                return d.ConfigTree.SelectedChapter;
+                d.SystemDialog = system;
+                d.ConfigTree.ExpandAll();
+                if (d.ShowDialog() == DialogResult.OK)
+                {
+                    return d.ConfigTree.SelectedChapter;
+                }
+                else return null;
             }
-            else return null;
         }
 
         /// <summary>
