@@ -159,9 +159,10 @@ namespace Calculation.Controls.Dialogs
                 rf = new RowEditorControl();
                 rf.ActualTime = IxsafenDateTime.CurrentTime;
                 rf.Edit = true;
-                // This assumes the row's chapter is a Chapter; for any other kind, the cast yields
-                // null and the access throws.
-                rf.ChildRowsMode = (CurrentRow.Chapter as Chapter).ChapterElement.Options.ChildRowsMode;
+                // The child rows mode is taken only from a Chapter's element; for any other kind
+                // of chapter the editor's default is kept.
+                if (CurrentRow.Chapter is Chapter)
+                    rf.ChildRowsMode = (CurrentRow.Chapter as Chapter).ChapterElement.Options.ChildRowsMode;
                 rf.CachedMode = true;
                 rf.LoadObject(currentRow);                
                 pEditor.Controls.Add(rf);
@@ -217,9 +218,8 @@ namespace Calculation.Controls.Dialogs
                 }
 
                 Size = finalsize;
-                // The window is centred using the working area's width and height only, without
-                // its offset.
-                Location = new Point((r.Width - finalsize.Width) / 2, (r.Height - finalsize.Height) / 2);
+                // The window is centred within the working area, including its offset.
+                Location = new Point(r.X + (r.Width - finalsize.Width) / 2, r.Y + (r.Height - finalsize.Height) / 2);
             }
 
         }
@@ -328,7 +328,7 @@ namespace Calculation.Controls.Dialogs
             // closes.
             if (CurrentRow is IVisualProperties)
             {
-                IVisualProperties prop = CurrentRow;
+                IVisualProperties prop = CurrentRow as IVisualProperties;
                 prop.ShowProperty -= new ShowProperty_EventHandler(prop_ShowProperty);
             }
 
