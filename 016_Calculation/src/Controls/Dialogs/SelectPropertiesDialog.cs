@@ -324,12 +324,13 @@ namespace Controls.Dialogs
             if (e.Button == tbChapter.Properties.Buttons[0])
             {
                 BaseChapterList chaps = Part.Config.AllChapters.Chapters;
-                Calculation.Controls.Dialogs.ChapterSelectorDlg dlg = new Calculation.Controls.Dialogs.ChapterSelectorDlg(chaps, part.Config, SystemDialog);
-
-                if (dlg.ShowDialog() == DialogResult.OK)
+                using (Calculation.Controls.Dialogs.ChapterSelectorDlg dlg = new Calculation.Controls.Dialogs.ChapterSelectorDlg(chaps, part.Config, SystemDialog))
                 {
-                    Chapter = dlg.ConfigTree.SelectedChapter;
-                    stchapter = Chapter;
+                    if (dlg.ShowDialog() == DialogResult.OK)
+                    {
+                        Chapter = dlg.ConfigTree.SelectedChapter;
+                        stchapter = Chapter;
+                    }
                 }
             }
             if (e.Button == tbChapter.Properties.Buttons[1])
