@@ -172,7 +172,7 @@ namespace Controls.Dialogs
 
         private void allFields_DoubleClick(object sender, EventArgs e)
         {
-            if (allFields.SelectedNode != null)
+            if (Selected != null)
             {
                 DialogResult = DialogResult.OK;
                 Close();
