@@ -53,7 +53,7 @@ namespace Calculation.Controls.Filters
 
                 if (filter != null)
                 {
-                    (filter as IDatabaseScript).Connector = DatabaseHelper.Connector;
+                    if (filter is IDatabaseScript) ((IDatabaseScript)filter).Connector = DatabaseHelper.Connector;
                     string chapterType = filter.ChapterType;
 
                     if (!cache.ContainsKey(chapterType))
