@@ -73,6 +73,7 @@ namespace Controls.Filters
 			allFields.ImageList = imageList;
 			visibleFields.ImageList = imageList;
 			object1 = obj;
+			linkTemplate = lt;
 			// Setting Part rebuilds the field lists before Chapter is set, then setting Chapter
 			// rebuilds them again with the section restriction applied.
 			Part = part;
