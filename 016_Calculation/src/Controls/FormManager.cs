@@ -127,17 +127,26 @@ namespace Calculation.Controls
         public List<string> GetUsedScripts()
         {
             List<string> lst = new List<string>();
-            foreach (string item in dictNames.Keys)
+            lock (dictNamesLock)
             {
-                if (!lst.Contains(item))
+                foreach (string item in dictNames.Keys)
                 {
-                    lst.Add(item);
+                    if (!lst.Contains(item))
+                    {
+                        lst.Add(item);
+                    }
                 }
             }
             return lst;
         }
 
         internal Dictionary<string, Type> dictNames = new Dictionary<string, Type>();
+        internal readonly object dictNamesLock = new object();
+
+        private bool TryGetCachedType(string name, out Type t)
+        {
+            lock (dictNamesLock) return dictNames.TryGetValue(name, out t);
+        }
         internal Dictionary<string, Type> dictSysNames = new Dictionary<string, Type>();
         internal Dictionary<string, Controls.FormsDesigner.Controls.FormUserControl> dictControls = new Dictionary<string, Controls.FormsDesigner.Controls.FormUserControl>();
 
@@ -182,7 +191,7 @@ namespace Calculation.Controls
         }
         public void ResetForms()
         {
-            dictNames.Clear();
+            lock (dictNamesLock) dictNames.Clear();
         }
         /// <summary>
         /// A later call with the same name replaces the earlier type.
@@ -209,7 +218,7 @@ namespace Calculation.Controls
                 name = Calculation.Database.Service.ScriptManager.GetScriptOverrideName(name);
                 if (dictSysNames.ContainsKey(name)) t = dictSysNames[name];
                 // A compiled database form takes precedence over a system form with the same name.
-                if (dictNames.ContainsKey(name)) t = dictNames[name];
+                lock (dictNamesLock) { if (dictNames.ContainsKey(name)) t = dictNames[name]; }
                 if (t == null)
                 {
                     try
@@ -222,7 +231,7 @@ namespace Calculation.Controls
                             // If building without the update flag returns no type, it tries again
                             // with the flag set.
                             if (t == null) t = dataform.CreateFormType(out pathType, true);
-                            dictNames[name] = t;
+                            lock (dictNamesLock) dictNames[name] = t;
                         }
                     }
                     catch
@@ -230,7 +239,7 @@ namespace Calculation.Controls
                         // On failure, waits 100 ms once in case another thread has just cached the
                         // type meanwhile; otherwise the original exception is rethrown.
                         Thread.Sleep(100);
-                        if (!(dictNames.TryGetValue(name, out t)))
+                        if (!(TryGetCachedType(name, out t)))
                         {
                             throw;
                         }
@@ -318,7 +327,7 @@ namespace Calculation.Controls
                 // Проверяем, есть ли скрипт для переопределения, и получаем его имя
                 name = Calculation.Database.Service.ScriptManager.GetScriptOverrideName(name);
                 if (dictSysNames.ContainsKey(name)) t = dictSysNames[name];
-                if (dictNames.ContainsKey(name) && !updateExisted) t = dictNames[name];
+                lock (dictNamesLock) { if (dictNames.ContainsKey(name) && !updateExisted) t = dictNames[name]; }
                 if (t == null)
                 {
                     try
@@ -328,7 +337,7 @@ namespace Calculation.Controls
                         {
                             string pathType;
                             t = dataform.CreateFormType(out pathType, updateExisted);
-                            dictNames[name] = t;
+                            lock (dictNamesLock) dictNames[name] = t;
                         }
                     }
                     catch
@@ -338,12 +347,12 @@ namespace Calculation.Controls
                         for (int zz = 0; zz < 10; zz++)
                         {
                             Thread.Sleep(100);
-                            if (dictNames.TryGetValue(name, out t))
+                            if (TryGetCachedType(name, out t))
                             {
                                 break;
                             }
                         }
-                        if (!(dictNames.TryGetValue(name, out t)))
+                        if (!(TryGetCachedType(name, out t)))
                         {
                             throw;
                         }
@@ -393,9 +402,11 @@ namespace Calculation.Controls
             if (form.Body != null && form.Body.Length != 0
                 && (form.DesignScriptBody == null || form.DesignScriptBody.Length == 0 || Options.Instance.ViewOptions.DebugMode))
             {
-                var dff = new SampleDesignerApplication.DesignerMainForm(ServiceManager.Instance.MainForm);
-                dff.LoadFormDesigner(form, false, false);
-                dff.SaveForm();
+                using (var dff = new SampleDesignerApplication.DesignerMainForm(ServiceManager.Instance.MainForm))
+                {
+                    dff.LoadFormDesigner(form, false, false);
+                    dff.SaveForm();
+                }
             }
         }
 
