@@ -29,7 +29,9 @@ namespace Calculation.Controls
                 // The key combines the runtime type and the control name, so two instances of one
                 // form with the same Name share a single stored entry.
                 string n = "FS_" + control.GetType().ToString() + "_" + control.Name + "_";
-                User.CurrentUser.SetProperty(n + "Location", (string)TypeDescriptor.GetConverter(typeof(Point)).ConvertTo(control.Location, typeof(string)));
+                Rectangle bounds = control.Bounds;
+                if (control is Form && ((Form)control).WindowState != FormWindowState.Normal) bounds = ((Form)control).RestoreBounds;
+                User.CurrentUser.SetProperty(n + "Location", (string)TypeDescriptor.GetConverter(typeof(Point)).ConvertTo(bounds.Location, typeof(string)));
                 bool s = true;
                 if (control is Form)
                 {
@@ -42,7 +44,7 @@ namespace Calculation.Controls
                     }
                 }
 
-                if (s) User.CurrentUser.SetProperty(n + "Size", (string)TypeDescriptor.GetConverter(typeof(Size)).ConvertTo(control.Size, typeof(string)));
+                if (s) User.CurrentUser.SetProperty(n + "Size", (string)TypeDescriptor.GetConverter(typeof(Size)).ConvertTo(bounds.Size, typeof(string)));
             }
             catch { }
         }
