@@ -626,14 +626,14 @@ namespace QuadeDor.Items
                 }
             }
 
-            // Padding, MinHeight and MaxHeight are written only when they are set and differ from
-            // the template; ReadAttributes falls back to the template's values when the attribute
+            // Padding, MinHeight and MaxHeight are written when they are set, or, with a template,
+            // when they differ from the template's; ReadAttributes falls back to the template's values when the attribute
             // is absent, so the round trip keeps the value.
-            if (Padding != Padding.Empty && (Template == null || (Template as RectangleItem).Padding != Padding))
+            if (Template == null ? Padding != Padding.Empty : (Template as RectangleItem).Padding != Padding)
                 writer.WriteAttributeString("Padding", TypeDescriptor.GetConverter(typeof(Padding)).ConvertToInvariantString(Padding));
-            if (MinHeight > 0 && (Template == null || (Template as RectangleItem).MinHeight != MinHeight))
+            if (Template == null ? MinHeight > 0 : (Template as RectangleItem).MinHeight != MinHeight)
                 writer.WriteAttributeString("MinHeight", MinHeight.ToString(System.Globalization.CultureInfo.InvariantCulture));
-            if (MaxHeight > 0 && (Template == null || (Template as RectangleItem).MaxHeight != MaxHeight))
+            if (Template == null ? MaxHeight > 0 : (Template as RectangleItem).MaxHeight != MaxHeight)
                 writer.WriteAttributeString("MaxHeight", MaxHeight.ToString(System.Globalization.CultureInfo.InvariantCulture));
         }
 
