@@ -141,18 +141,18 @@ namespace QuadeDor.Items
             this.Symbology = c.Symbology;
         }
         /// <summary>
-        /// An attribute is written only when it differs from the default and from the template, so
-        /// the XML stays minimal and inherits the template value on reload.
+        /// An attribute is written only when it differs from the default, or, with a template, from
+        /// the template's value, so the XML stays minimal and inherits the template value on reload.
         /// </summary>
         public override void WriteAttributes(XmlWriter writer)
         {
             base.WriteAttributes(writer);
-            // ShowText is only ever saved as false, since true is the default.
-            if(ShowText == false && (Template == null || ((Template as BarCodeItem).ShowText != ShowText))) writer.WriteAttributeString("ShowText", ShowText.ToString(CultureInfo.InvariantCulture));
-            if (Module != 1 && (Template == null || ((Template as BarCodeItem).Module != Module))) writer.WriteAttributeString("Module", Module.ToString(CultureInfo.InvariantCulture));
+            // Without a template ShowText is only ever saved as false, since true is the default.
+            if(Template == null ? ShowText == false : (Template as BarCodeItem).ShowText != ShowText) writer.WriteAttributeString("ShowText", ShowText.ToString(CultureInfo.InvariantCulture));
+            if (Template == null ? Module != 1 : (Template as BarCodeItem).Module != Module) writer.WriteAttributeString("Module", Module.ToString(CultureInfo.InvariantCulture));
             // Symbology is stored as its integer value, so reordering the enum would change what
             // saved files mean.
-            if (Symbology != BarCodeSymbology.UPCA && (Template == null || ((Template as BarCodeItem).Symbology != Symbology))) writer.WriteAttributeString("Symbology", ((int)Symbology).ToString(CultureInfo.InvariantCulture));
+            if (Template == null ? Symbology != BarCodeSymbology.UPCA : (Template as BarCodeItem).Symbology != Symbology) writer.WriteAttributeString("Symbology", ((int)Symbology).ToString(CultureInfo.InvariantCulture));
         }
         /// <summary>
         /// A missing attribute falls back to the template value, or keeps the field default when
