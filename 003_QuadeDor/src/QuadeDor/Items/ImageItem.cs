@@ -286,9 +286,9 @@ namespace QuadeDor.Items
             base.WriteAttributes(writer);
             
 
-            // FitType is written only when it differs from NoFit and from the template's value;
+            // FitType is written only when it differs from NoFit, or, with a template, from the template's value;
             // the reader falls back to the template when the attribute is absent.
-            if (FitType != ImageFitType.NoFit && (Template == null || !((Template as ImageItem).FitType == FitType)))
+            if (Template == null ? FitType != ImageFitType.NoFit : (Template as ImageItem).FitType != FitType)
                 writer.WriteAttributeString("FitType", ((int)FitType).ToString());
 
         }
