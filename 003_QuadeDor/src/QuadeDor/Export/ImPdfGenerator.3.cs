@@ -406,13 +406,13 @@ namespace QuadeDor.Export
             // Record offsets count from the start of the full record, including its 8-byte
             // type/size header. pData points past that header, so the header size is subtracted.
             uint offBmiSrc = cb.offBmiSrc - (uint)Base;
-            IntPtr bmi = (IntPtr)((int)pData + offBmiSrc);
+            IntPtr bmi = IntPtr.Add(pData, (int)offBmiSrc);
             offBmiSrc = cb.offBitsSrc - (uint)Base;
-            IntPtr pBits = (IntPtr)((int)pData + offBmiSrc);
+            IntPtr pBits = IntPtr.Add(pData, (int)offBmiSrc);
             byte[] ImgBits = new byte[cb.cbBitsSrc];
             // The bitmap bits are copied into managed memory here. The raw pointers are still
             // passed along for the header and the bits.
-            Marshal.Copy((IntPtr)((int)pData + offBmiSrc), ImgBits, 0, (int)cb.cbBitsSrc);
+            Marshal.Copy(IntPtr.Add(pData, (int)offBmiSrc), ImgBits, 0, (int)cb.cbBitsSrc);
             return WriteImage(cb.xSrc, cb.ySrc, cb.cxSrc, cb.cySrc, cb.xDest, cb.yDest, cb.cxDest, cb.cyDest, bmi, pBits, ImgBits, (int)cb.dwRop, (int)cb.iUsageSrc);
         }
 
@@ -424,11 +424,11 @@ namespace QuadeDor.Export
             cb = (StrStretchDiBits)Marshal.PtrToStructure(pData, typeof(StrStretchDiBits));
 
             uint offBmiSrc = cb.offBmiSrc - (uint)Base;
-            IntPtr bmi = (IntPtr)((int)pData + offBmiSrc);
+            IntPtr bmi = IntPtr.Add(pData, (int)offBmiSrc);
             offBmiSrc = cb.offBitsSrc - (uint)Base;
-            IntPtr pBits = (IntPtr)((int)pData + offBmiSrc);
+            IntPtr pBits = IntPtr.Add(pData, (int)offBmiSrc);
             byte[] ImgBits = new byte[cb.cbBitsSrc];
-            Marshal.Copy((IntPtr)((int)pData + offBmiSrc), ImgBits, 0, (int)cb.cbBitsSrc);
+            Marshal.Copy(IntPtr.Add(pData, (int)offBmiSrc), ImgBits, 0, (int)cb.cbBitsSrc);
 
             return WriteImage(cb.xSrc, cb.ySrc, cb.cxSrc, cb.cySrc, cb.xDest, cb.yDest,
               cb.cxDest, cb.cyDest, bmi, pBits, ImgBits, (int)cb.dwRop, (int)cb.iUsageSrc);
