@@ -615,11 +615,11 @@ namespace QuadeDor.Export
                 return false;
             }
             uint offset = (ab.offBmiSrc - (uint)cbSize);
-            IntPtr pSource_Bmi = (IntPtr)((int)pData + offset);
+            IntPtr pSource_Bmi = IntPtr.Add(pData, (int)offset);
             offset = (ab.offBitsSrc - (uint)cbSize);
-            IntPtr pSourceBits = (IntPtr)((int)pData + offset);
+            IntPtr pSourceBits = IntPtr.Add(pData, (int)offset);
             var SourceBits = new byte[ab.cbBitsSrc];
-            Marshal.Copy((IntPtr)((int)pData + offset), SourceBits, 0, (int)ab.cbBitsSrc);
+            Marshal.Copy(IntPtr.Add(pData, (int)offset), SourceBits, 0, (int)ab.cbBitsSrc);
             return WriteImage2(ab.xSrc, ab.ySrc, ab.cxSrc, ab.cySrc, ab.xDest, ab.yDest, ab.cxDest, ab.cyDest, pSource_Bmi, pSourceBits, SourceBits, (int)ab.dwRop, (int)ab.iUsageSrc, true);
         }
         //
@@ -884,11 +884,11 @@ namespace QuadeDor.Export
                 return false;
             }
             uint offset = (bb.offBmiSrc - (uint)cbSize);
-            IntPtr pSource_Bmi = (IntPtr)((int)pData + offset);
+            IntPtr pSource_Bmi = IntPtr.Add(pData, (int)offset);
             offset = (bb.offBitsSrc - (uint)cbSize);
-            IntPtr pSourceBits = (IntPtr)((int)pData + offset);
+            IntPtr pSourceBits = IntPtr.Add(pData, (int)offset);
             var SourceBits = new byte[bb.cbBitsSrc];
-            Marshal.Copy((IntPtr)((int)pData + offset), SourceBits, 0, (int)bb.cbBitsSrc);
+            Marshal.Copy(IntPtr.Add(pData, (int)offset), SourceBits, 0, (int)bb.cbBitsSrc);
             return WriteImage(bb.xSrc, bb.ySrc, bb.cxDest, bb.cyDest, bb.xDest, bb.yDest, bb.cxDest, bb.cyDest, pSource_Bmi, pSourceBits, SourceBits, (int)bb.dwRop, (int)bb.iUsageSrc);
         }
         //
@@ -900,7 +900,7 @@ namespace QuadeDor.Export
         internal bool DoCreateBrushIndirect(int DataSize, IntPtr pData)
         {
             uint hIdx = (uint)Marshal.ReadInt32(pData);
-            pData = (IntPtr)((int)pData + Marshal.SizeOf(hIdx));
+            pData = IntPtr.Add(pData, Marshal.SizeOf(hIdx));
             if (!True((hIdx & IDX_WHITE_BRUSH)))
             {
                 //Store Brush in Handle Table
