@@ -337,7 +337,7 @@ namespace QuadeDor.Export {
 					// The colour table follows the BITMAPINFOHEADER directly. Its entry count is
 					// the larger of 2^bits, biClrImportant and biClrUsed.
 					pColorPtr =
- (IntPtr)((int)pInfoPtr + Marshal.SizeOf(BI));
+ IntPtr.Add(pInfoPtr, Marshal.SizeOf(BI));
 					NumColors = 1 << BitCount;
 					if ((BI.biClrImportant > 0) && (BI.biClrImportant > NumColors)) {
 						NumColors = (int)BI.biClrImportant;
@@ -350,7 +350,7 @@ namespace QuadeDor.Export {
 					pColor = new pc.RGBQUAD[NumColors];
 					for (I = 0; I < NumColors; I++) {
 						pColor[I] = new pc.RGBQUAD();
-						pColor[I] = (pc.RGBQUAD)Marshal.PtrToStructure((IntPtr)((int)pColorPtr + (I * Marshal.SizeOf(pColor[I]))),
+						pColor[I] = (pc.RGBQUAD)Marshal.PtrToStructure(IntPtr.Add(pColorPtr, I * Marshal.SizeOf(pColor[I])),
 							typeof(pc.RGBQUAD));
 					}
 				}
