@@ -318,7 +318,7 @@ namespace QuadeDor.Designer
             UpdateLayout(false);
 
             //Отрисовываем все страницы и расположенные на них объекты, исключая маркеры
-            System.Drawing.Drawing2D.Matrix old = e.Graphics.Transform.Clone();
+            System.Drawing.Drawing2D.Matrix old = e.Graphics.Transform;
 
             List<BaseUI> hoverUI = new List<BaseUI>(); //список UI элементов видимых страниц
             using (GraphicCache cache = new GraphicCache())
@@ -346,6 +346,7 @@ namespace QuadeDor.Designer
             // The transform is restored before the item UIs are drawn. The UIs are drawn after
             // every page so they appear above all page content.
             e.Graphics.Transform = old;
+            old.Dispose();
             
             foreach(BaseUI ui in hoverUI)
             {
