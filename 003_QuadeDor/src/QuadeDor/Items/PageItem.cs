@@ -104,7 +104,7 @@ namespace QuadeDor.Items
             // graphics state survives the change to millimetres and the translations.
             GraphicsUnit graphicsUnit = e.Graphics.PageUnit;
             if (e.PaintMode == PaintMode.Print) e.Graphics.PageUnit = GraphicsUnit.Millimeter;
-            Matrix oldMatrix = e.Graphics.Transform.Clone();
+            Matrix oldMatrix = e.Graphics.Transform;
             if (e.PaintMode != PaintMode.Print)
             {
                 e.Graphics.TranslateTransform(Location.X, Location.Y);
@@ -137,6 +137,7 @@ namespace QuadeDor.Items
             }
             base.Paint(e);
             e.Graphics.Transform = oldMatrix;
+            oldMatrix.Dispose();
             e.Graphics.PageUnit = graphicsUnit;
         }
 
