@@ -197,13 +197,13 @@ namespace QuadeDor.Items
 			// it differs from the template's text, including null.
 			if (this.Template == null && this.Text != null && this.Text != String.Empty || this.Template != null && (this.Template as BaseTextItem).Text != this.Text)
 				writer.WriteElementString("Text", this.Text);
-			if (!this.HorzLine.IsEmpty() && (this.Template == null || !(this.Template as BaseTextItem).HorzLine.Equals(this.HorzLine)))
+			if (this.Template == null ? !this.HorzLine.IsEmpty() : !(this.Template as BaseTextItem).HorzLine.Equals(this.HorzLine))
 			{
 				writer.WriteStartElement("HorzLine");
 				this.HorzLine.WriteXml(writer);
 				writer.WriteEndElement();
 			}
-			if (this.Mask != null && !this.Mask.Equals(Reports.Plugin.QuadeDor.Items.Service.Mask.Default) && (this.Template == null || !(this.Template as BaseTextItem).Mask.Equals(this.Mask)))
+			if (this.Mask != null && (this.Template == null ? !this.Mask.Equals(Reports.Plugin.QuadeDor.Items.Service.Mask.Default) : !(this.Template as BaseTextItem).Mask.Equals(this.Mask)))
 			{
 				writer.WriteStartElement("Mask");
 				this.Mask.WriteXml(writer);
