@@ -247,7 +247,7 @@ namespace QuadeDor.Export
 			if (text.Font.Bold) style.Font.Bold = true;
 			if (text.Font.Italic) style.Font.Italic = true;
 			if (text.Font.Strikeout) style.Font.Strike = true;
-			style.Font.Size = (int)text.Font.Size;
+			style.Font.Size = text.Font.Size;
 			ExcelHorizontalAlignment horalign = ExcelHorizontalAlignment.Left;
 			if (text.HorzAlign == HorzAlign.Center) horalign = ExcelHorizontalAlignment.Center;
 			if (text.HorzAlign == HorzAlign.Right) horalign = ExcelHorizontalAlignment.Right;
