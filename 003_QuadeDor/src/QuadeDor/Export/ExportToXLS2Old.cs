@@ -243,7 +243,7 @@ namespace QuadeDor.Export
 			if (text.Font.Strikeout)
 				font.Strike = true;
 			// The size is truncated to whole points, so 10.5 becomes 10.
-			font.Size = (int)text.Font.Size;
+			font.Size = text.Font.Size;
 
 			ExcelHorizontalAlignment h = ExcelHorizontalAlignment.Left;
 			if (text.HorzAlign == HorzAlign.Center)
