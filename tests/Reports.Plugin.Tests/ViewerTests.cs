@@ -43,6 +43,31 @@ public class ViewerTests
     }
 
     [Fact]
+    public void XlsxExportKeepsTheLastPagesOrientationAndTheFontSize()
+    {
+        var document = new DocumentItem { Name = "Накладная" };
+        var landscape = new PageItem();
+        landscape.InitNew(true);
+        landscape.Landscape = true;
+        document.AddItem(landscape);
+        var portrait = new PageItem();
+        portrait.InitNew(true);
+        document.AddItem(portrait);
+        portrait.AddItem(new SimpleTextItem { Text = "Итого", Font = new System.Drawing.Font("Arial", 10.5f), Bounds = new System.Drawing.RectangleF(20, 20, 100, 10) });
+
+        string file = Path.Combine(Path.GetTempPath(), "reports-viewer-" + System.Guid.NewGuid().ToString("N") + ".xlsx");
+        document.Export(new ExportSettings { FileName = file }, ExportFormat.Xls);
+
+        using (var package = new ExcelPackage(new FileInfo(file)))
+        {
+            ExcelWorksheet sheet = package.Workbook.Worksheets.First();
+            Assert.Equal(eOrientation.Portrait, sheet.PrinterSettings.Orientation);
+            ExcelRangeBase cell = sheet.Cells[sheet.Dimension.Address].First(c => c.Text == "Итого");
+            Assert.Equal(10.5f, cell.Style.Font.Size);
+        }
+    }
+
+    [Fact]
     public void PreviewZoomsFindsATextCopiesItAndSavesAndOpensTheDrepFile()
     {
         var document = new DocumentItem { Name = "Акт" };
