@@ -68,6 +68,28 @@ public class ViewerTests
     }
 
     [Fact]
+    public void DrepFileOfADocumentWithATemplateKeepsTheTextItemsOwnLine()
+    {
+        var template = new DocumentItem { Name = "Шаблон" };
+        var templatePage = new PageItem();
+        templatePage.InitNew(true);
+        template.AddItem(templatePage);
+        var templateText = new SimpleTextItem { Text = "Итого", Bounds = new System.Drawing.RectangleF(20, 20, 100, 10) };
+        templatePage.AddItem(templateText);
+        var document = new DocumentItem { Name = "Акт", Template = template };
+        var page = new PageItem();
+        page.InitNew(true);
+        document.AddItem(page);
+        page.AddItem(new SimpleTextItem { TemplateId = templateText.Id, Text = "Итого", HorzLine = new BorderLine { Width = 2 }, Bounds = new System.Drawing.RectangleF(20, 20, 100, 10) });
+
+        string file = Path.Combine(Path.GetTempPath(), "reports-viewer-" + System.Guid.NewGuid().ToString("N") + ".drep");
+        global::Service.SerializeHelper.Save(file, typeof(RootItem), new RootItem(document));
+        var loaded = (DocumentItem)((RootItem)global::Service.SerializeHelper.Load(file, typeof(RootItem))).Item;
+
+        Assert.Equal(2, loaded.AllChilds.OfType<SimpleTextItem>().Single(t => t.TemplateId == templateText.Id).HorzLine.Width);
+    }
+
+    [Fact]
     public void PreviewZoomsFindsATextCopiesItAndSavesAndOpensTheDrepFile()
     {
         var document = new DocumentItem { Name = "Акт" };
