@@ -51,7 +51,10 @@ namespace QuadeDor.Export
                 // Y is negated everywhere because the PDF page y axis runs upward, opposite to the
                 // record's device axis.
                 str = $"{Points_x[index]} {-Points_y[index]} ";
-                if (index == 0)
+                // PolyLineTo draws its first segment from the current pen position.
+                if (index == 0 && type == EmfPlusRecordType.EmfPolyLineTo)
+                    str = $"{MoveToX} {-MoveToY} m " + str + "l ";
+                else if (index == 0)
                     str += "m ";
                 else
                     str += "l ";
