@@ -90,6 +90,19 @@ public class ViewerTests
     }
 
     [Fact]
+    public void PdfContentStreamEndsWithItsChecksumMostSignificantByteFirst()
+    {
+        byte[] content = System.Text.Encoding.ASCII.GetBytes("BT /F1 12 Tf 72 720 Td (Hello) Tj ET");
+        MethodInfo deflate = typeof(QuadeDor.Export.CFct).GetMethod("SsDeflate", BindingFlags.NonPublic | BindingFlags.Instance, null,
+            new[] { typeof(byte[]), typeof(int), typeof(int).MakeByRefType(), typeof(bool) }, null);
+        var stream = (byte[])deflate.Invoke(new QuadeDor.Export.ImPdfGenerator(), new object[] { content, content.Length, 0, true });
+
+        uint a = 1, b = 0;
+        foreach (byte c in content) { a = (a + c) % 65521; b = (b + a) % 65521; }
+        Assert.Equal(new[] { (byte)(b >> 8), (byte)b, (byte)(a >> 8), (byte)a }, stream.Skip(stream.Length - 4));
+    }
+
+    [Fact]
     public void PreviewZoomsFindsATextCopiesItAndSavesAndOpensTheDrepFile()
     {
         var document = new DocumentItem { Name = "Акт" };
