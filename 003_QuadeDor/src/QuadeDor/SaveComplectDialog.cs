@@ -371,6 +371,12 @@ namespace QuadeDor
 			// With fMode 0, DocumentProperties returns the size in bytes that the DEVMODE buffer
 			// needs.
 			int sizeNeeded = DocumentProperties(pHandle, IntPtr.Zero, printerSettings.PrinterName, pDevMode, pDevMode, fMode);
+			if (sizeNeeded < 0)
+			{
+				GlobalUnlock(hDevMode);
+				GlobalFree(hDevMode);
+				return;
+			}
 			IntPtr devModeData = Marshal.AllocHGlobal(sizeNeeded);
 			fMode = DM_OUT_BUFFER;
 			DocumentProperties(pHandle, IntPtr.Zero, printerSettings.PrinterName, devModeData, pDevMode, fMode);
