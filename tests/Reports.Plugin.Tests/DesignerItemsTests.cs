@@ -141,4 +141,22 @@ public class DesignerItemsTests
         item.DrawableImage = (System.Drawing.Image)image;
         Assert.Equal(new System.Drawing.Size(12, 7), item.DrawableImage.Size);
     }
+
+    [Fact]
+    public void CopyOfAnItemAddedToALoadedLayoutGetsAnIdOfItsOwn()
+    {
+        var layout = new DocumentItem();
+        var page = new PageItem();
+        page.InitNew(true);
+        layout.AddItem(page);
+        page.AddItem(new SimpleTextItem { Text = "a", Bounds = new System.Drawing.RectangleF(20, 20, 100, 10) });
+        var stream = new Service.IxsafenStream();
+        layout.Save(stream);
+
+        DocumentItem loaded = DocumentItem.Load(stream);
+        BaseItem text = loaded.AllChilds.OfType<SimpleTextItem>().Single(t => t.Text == "a");
+        text.Parent.AddItem(text.Clone());
+        var ids = loaded.AllChilds.Cast<BaseItem>().Select(i => i.Id).Concat(new[] { loaded.Id }).ToList();
+        Assert.Equal(ids.Count, ids.Distinct().Count());
+    }
 }
