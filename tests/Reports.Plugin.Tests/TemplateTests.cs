@@ -104,4 +104,36 @@ public class TemplateTests
         manager.CompileReport((ObjectBase)part.FindChapter("ReportsTemplates").LoadObject(template.ObjectId), out errors);
         Assert.True(errors == string.Empty, errors);
     }
+
+    [Fact]
+    public void TableLongerThanAPageMadeOnceGoesOnToMorePages()
+    {
+        Part part = fixture.OpenPart();
+        ReportTemplate template = (ReportTemplate)part.FindChapter("ReportsTemplates").CreateObject();
+        template.Name = "Ведомость";
+        template.DocName = "Ведомость.drep";
+        // the only page of the layout, made once, holding the data table
+        var layout = new DocumentItem();
+        var page = new PageItem { Count = 1 };
+        page.InitNew(true);
+        layout.AddItem(page);
+        TableItem table = ComplectTests.Table();
+        ((TableRowItem)table.Items[0]).Variant = true;
+        page.AddItem(table);
+        var stream = new IxsafenStream();
+        layout.Save(stream);
+        template.CopyFromStream(stream);
+        template.ReportOptions.Script = ComplectTests.TableScript.Replace("t.AddRow(", "for (int i = 0; i < 200; i++) t.AddRow(");
+        template.ReportOptions.References.Add("%PluginsPath%Reports.Plugin.Client.dll");
+        template.Create();
+
+        Row employee = (Row)part.FindChapter(GuidHelper.Sotrudnik).CreateObject();
+        employee.Create();
+        var report = (BaseReport)API.GetReport(template.Name);
+        report.MainObject = employee;
+        var manager = (IReportManager)ServiceManager.Instance.GetService(typeof(IReportManager));
+        Dialogs.Run(() => manager.CreateReport(report));
+
+        Assert.True(report.DocumentItem.Items.Count > 1);
+    }
 }
