@@ -85,17 +85,17 @@ namespace QuadeDor.Items
         public override void WriteAttributes(XmlWriter writer)
         {
             base.WriteAttributes(writer);
-            if (this.IsDataTable)
+            if (this.IsDataTable || this.Template != null)
                 if(this.Template==null || ((TableItem)this.Template).IsDataTable!=this.IsDataTable)
                     writer.WriteAttributeString("IsDataTable", this.IsDataTable.ToString());
-            if (this.HorizontalTable)
+            if (this.HorizontalTable || this.Template != null)
                 if (this.Template == null || ((TableItem)this.Template).HorizontalTable != this.HorizontalTable)
                     writer.WriteAttributeString("HorizontalTable", this.HorizontalTable.ToString());
             // TableName starts as String.Empty, so an empty name is not written.
             if (this.TableName!=string.Empty)
                 if (this.Template == null || ((TableItem)this.Template).TableName != this.TableName)
                     writer.WriteAttributeString("TableName", this.TableName.ToString());
-            if (this.DontCrop)
+            if (this.DontCrop || this.Template != null)
                 if (this.Template == null || ((TableItem)this.Template).DontCrop != this.DontCrop)
                     writer.WriteAttributeString("DontCrop", this.DontCrop.ToString(System.Globalization.CultureInfo.InvariantCulture));
             // PrevTableId is written whenever it is set, even when it matches the template.
