@@ -412,7 +412,10 @@ namespace QuadeDor
 
             if (ixsafenNavigator != null)
             {
+                var oldPages = ixsafenNavigator.TabPages.Cast<DevExpress.XtraTab.XtraTabPage>().ToArray();
                 ixsafenNavigator.TabPages.Clear();
+                foreach (var oldPage in oldPages)
+                    oldPage.Dispose();
                 if (document != null)
                 {
                     document.ItemAdded += new BaseItemEventHandler(document_ItemAdded);
@@ -443,7 +446,9 @@ namespace QuadeDor
         {
             undoRedoMng.Do(Document, "Удаление страницы", false);
             ActivePage.Remove();
-            ixsafenNavigator.TabPages.Remove(ixsafenNavigator.SelectedTabPage);
+            var removedPage = ixsafenNavigator.SelectedTabPage;
+            ixsafenNavigator.TabPages.Remove(removedPage);
+            removedPage.Dispose();
             UpdatePages();
         }
 
