@@ -766,6 +766,8 @@ namespace QuadeDor
                         PrintPreviewDlg preview = new PrintPreviewDlg();
                         preview.Document = new DPrintDocument(ActivePage);
                         preview.ShowDialog();
+                        preview.Document.Dispose();
+                        preview.Dispose();
                     }
                     return true;
                 case "Print":
@@ -776,6 +778,8 @@ namespace QuadeDor
                         {
                             printDocument.Print();
                         }
+                        printDialog.Dispose();
+                        printDocument.Dispose();
                     }
                     return true;
                 case "PrintSetup":
