@@ -495,7 +495,6 @@ namespace QuadeDor.Items
                 if (ItemUI.Creation) return;
             }
 
-            Pen p = new Pen(Color.Black, 1);
             RectangleF bounds = GetBounds();
             if (e.PaintMode != PaintMode.Print)
                 bounds = Page.Converter.ConvertMMToPixels(bounds, false);
@@ -507,15 +506,15 @@ namespace QuadeDor.Items
                 {
                     if (e.LayoutType == LayoutType.Content)
                     {
-                        var b = Fill.CreateBrush(bounds);
-                        e.Graphics.FillRectangle(b, bounds);
+                        using (var b = Fill.CreateBrush(bounds))
+                            e.Graphics.FillRectangle(b, bounds);
                     }
                     if (paintSelection && e.LayoutType == LayoutType.Content)
                     {
                         if (bounds.Height > 0)
                         {
-                            Brush b = new System.Drawing.Drawing2D.LinearGradientBrush(bounds, Color.AliceBlue, Color.Azure, 0f);
-                            e.Graphics.FillRectangle(b, bounds);
+                            using (Brush b = new System.Drawing.Drawing2D.LinearGradientBrush(bounds, Color.AliceBlue, Color.Azure, 0f))
+                                e.Graphics.FillRectangle(b, bounds);
                         }
                         // Once the selection highlight has been drawn, the flag is cleared so that
                         // the fallback below does not draw it a second time.
@@ -532,8 +531,8 @@ namespace QuadeDor.Items
             {
                 if (bounds.Height > 0 && bounds.Width>0)
                 {
-                    Brush b = new System.Drawing.Drawing2D.LinearGradientBrush(bounds, Color.AliceBlue, Color.Azure, 0f);
-                    e.Graphics.FillRectangle(b, bounds);
+                    using (Brush b = new System.Drawing.Drawing2D.LinearGradientBrush(bounds, Color.AliceBlue, Color.Azure, 0f))
+                        e.Graphics.FillRectangle(b, bounds);
                 }
             }
 
