@@ -8,7 +8,7 @@ namespace CalculationServer {
 
 
         public int Compare(DBObject x, DBObject y) {
-            return x.Id - y.Id;
+            return x.Id.CompareTo(y.Id);
         }
 
         #endregion
