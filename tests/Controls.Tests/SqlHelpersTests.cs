@@ -111,6 +111,28 @@ namespace Controls.Tests
     }
 
     [Fact]
+    public void APropertyLeftOutOfTheSelectStillReadsItsFlagWithoutAnEmptyColumn()
+    {
+      Query q = new Query(null, null, null, ObjectType.Normal);
+      q.Fields = new[] { new SelectField("Name", FieldType.NotSelect, ConditionType.Objects) };
+      Dictionary<string, int> items;
+      List<string> props;
+      List<DbParameter> parameters;
+      string select = lc.SetCommandText(schema.Connector.QuerySelector.GetSelectObjectString1(q, schema.Izdelie, out items, 1, DateTime.Now, out props, out parameters, true));
+
+      Assert.Contains("Objects.Id  AS ObjectProp_PropsStart, Objects.Name_F AS ObjectProp_Name_F,Objects.Id  AS ObjectProp_PropsEnd FROM", select);
+    }
+
+    [Fact]
+    public void LinksCopiedUnderADraftAreAttachedToTheDraft()
+    {
+      List<DbParameter> parameters;
+      schema.Connector.QuerySelector.GetCreateNewLinksString(42, -42, null, out parameters, 1);
+
+      Assert.Contains("@NewParentObjId=-42", Values(parameters));
+    }
+
+    [Fact]
     public void AChangedPropertyTheUserMayNotEditIsRefused()
     {
       Row row = StoredRow();
