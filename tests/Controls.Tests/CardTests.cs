@@ -72,5 +72,22 @@ namespace Controls.Tests
       using (Card card = new Card())
         Assert.Contains("Свойства связи", Tabs(card, new Link()));
     }
+
+    [Fact]
+    public void ThePropertiesTabOfAnObjectGoneFromTheDatabaseShowsAnEmptyGrid()
+    {
+      DataSchema.Instance = new DataSchema();
+      DatabaseHelper.Connector = (IDatabaseConnector)new EmptyConnector().GetTransparentProxy();
+      Row row = new Row();
+      row.Connector = DatabaseHelper.Connector;
+      row.Chapter = new ChapterElement { Caption = "Изделия" };
+
+      using (Card card = new Card())
+      using (var view = new Calculation.Controls.CardViews.ObjectPropsCardView(card, new ObjectBaseList(row), true))
+      {
+        view.ShowView();
+        Assert.Null(view.pgProps.SelectedObject);
+      }
+    }
   }
 }
