@@ -341,7 +341,8 @@ namespace QuadeDor
                         if (item is SimpleTextItem)
                         {
                             var text = (item as SimpleTextItem).Text;
-                            Clipboard.SetText(text);
+                            if (!string.IsNullOrEmpty(text))
+                                Clipboard.SetText(text);
                         }
 
                         return true;
