@@ -970,16 +970,18 @@ namespace Calculation.Controls.CardViews
 
     /// <summary>
     /// Saves every changed or new editable link, then every changed child row, under one check-out
-    /// of the owning row; the finally block reloads the view even if a save throws, so the tree
-    /// never shows half-saved state as current.
+    /// of the owning row; the finally block checks the row in and reloads the view even if a save
+    /// throws, so the row is not left checked out and the tree never shows half-saved state as
+    /// current.
     /// </summary>
     void bApply_Click( object sender, EventArgs e )
     {
+      Row row = null;
+      bool closeCheckout = false;
       try
       {
-        Row row = Objects[0] as Row;
+        row = Objects[0] as Row;
         List<DBObject> savedLinks = new List<DBObject>();
-        bool closeCheckout = false;
 
         // Check-out is attempted only when the row allows it; when it does not, links are still
         // saved, just without the check-out flags being set on them.
@@ -1013,14 +1015,13 @@ namespace Calculation.Controls.CardViews
             savedLinks.Add( link.ChildRow );
           }
         }
-
+      }
+      finally
+      {
         if ( closeCheckout )
         {
           DatabaseHelper.Connector.CheckIn( row, true );
         }
-      }
-      finally
-      {
         // The selection is remembered by ObjectId because ShowView replaces the row and its link
         // objects, so the old Link instance would no longer be in the tree.
         Guid guid = Guid.Empty;
