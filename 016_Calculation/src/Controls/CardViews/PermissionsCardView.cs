@@ -154,12 +154,18 @@ namespace Calculation.Controls.CardViews
             try
             {
                 // The save sits between check-out and check-in, and it runs even for a cached
-                // card. If the save throws, check-in is skipped, but the finally block still
-                // reloads the view and restores the selection.
+                // card. If the save throws, the object is still checked in, and the finally block
+                // still reloads the view and restores the selection.
                 CheckOut();
-                ObjectBase ob = Objects[0];
-                DatabaseHelper.Connector.SaveRow(ob);
-                CheckIn();
+                try
+                {
+                    ObjectBase ob = Objects[0];
+                    DatabaseHelper.Connector.SaveRow(ob);
+                }
+                finally
+                {
+                    CheckIn();
+                }
                 DoAfterObjectChanges(ObjectAction.CheckIn);
             }
             finally
