@@ -252,7 +252,7 @@ namespace Calculation.Controls
                 if (befButton != null)
                 {
                     // находим  позиицю
-                    info = CommandHelper.GetInfo(toolBar.ItemLinks, befButton) - 1;
+                    info = CommandHelper.GetInfo(toolBar.ItemLinks, befButton);
                 }
 
                 // создаем кнопку
@@ -310,7 +310,7 @@ namespace Calculation.Controls
                 {
                     // находим  позиицю
                     BarItemLinkCollection links = CommandHelper.FindLinksInfo(help.contextMenu.ItemLinks, befButton);
-                    if (links != null) info = CommandHelper.GetInfo(links, befButton) - 1;
+                    if (links != null) info = CommandHelper.GetInfo(links, befButton);
                 }
 
                 // ищем родительскую кнопку
@@ -411,7 +411,7 @@ namespace Calculation.Controls
                 {
                     // находим  позиицю
                     BarItemLinkCollection links = CommandHelper.FindLinksInfo(help.menu.ItemLinks, befButton);
-                    if (links != null) info = CommandHelper.GetInfo(links, befButton) - 1;
+                    if (links != null) info = CommandHelper.GetInfo(links, befButton);
                 }
 
                 // создаем кнопку
