@@ -1015,7 +1015,7 @@ namespace Calculation.Controls.DataGrid
 
 								// A two-part prop reads FirstName on the object to get a linked
 								// object, then reads SecondName on that object.
-								if (prop.SecondName != "")
+								if (prop.SecondName != "" && objWithProp != null)
 									{
 									colName = prop.SecondName;
 									PropertyDescriptor descr = objWithProp.GetDescriptor(prop.FirstName);
