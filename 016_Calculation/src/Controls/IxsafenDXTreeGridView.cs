@@ -2029,8 +2029,7 @@ namespace Calculation.Controls
             if (e.Value is DateTime)
             {
                 e.Formatting.FormatType = FormatType.DateTime;
-                // In .NET-style format strings "mm" is minutes and "hh" is the 12-hour clock.
-                e.Formatting.FormatString = "dd.mm.yyyy hh:mm";
+                e.Formatting.FormatString = "dd.MM.yyyy HH:mm";
                 e.Handled = true;
             }
             if (e.Value is int || e.Value is double)
