@@ -20,7 +20,7 @@ namespace Calculation.Controls.Converters
 
 		public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
 		{
-			UserSelectorDlg dlg = new UserSelectorDlg();
+			using (UserSelectorDlg dlg = new UserSelectorDlg())
 			if (dlg.ShowDialog() == DialogResult.OK && dlg.SelectedUser != null)
 				return dlg.SelectedUserId;
 			return value;
