@@ -19,12 +19,14 @@ namespace Calculation.Controls.Converters
 
 		public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
 		{
-			FormulaEditorDialog dlg = new FormulaEditorDialog();
-			if (context != null && context.PropertyDescriptor != null)
-				dlg.Text = context.PropertyDescriptor.DisplayName;
-			dlg.Script = ScriptHelper.ToEditor(value as string);
-			if (dlg.ShowDialog() == DialogResult.OK)
-				return ScriptHelper.FromEditor(dlg.Script);
+			using (FormulaEditorDialog dlg = new FormulaEditorDialog())
+			{
+				if (context != null && context.PropertyDescriptor != null)
+					dlg.Text = context.PropertyDescriptor.DisplayName;
+				dlg.Script = ScriptHelper.ToEditor(value as string);
+				if (dlg.ShowDialog() == DialogResult.OK)
+					return ScriptHelper.FromEditor(dlg.Script);
+			}
 			return value;
 		}
 	}
