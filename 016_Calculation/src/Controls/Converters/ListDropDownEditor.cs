@@ -46,7 +46,7 @@ namespace Calculation.Controls.Converters
 
 			if (GetEditStyle(context) == UITypeEditorEditStyle.Modal)
 			{
-				ListSelectDialog dlg = new ListSelectDialog(values, value);
+				using (ListSelectDialog dlg = new ListSelectDialog(values, value))
 				if (dlg.ShowDialog() == DialogResult.OK && dlg.SelectedItem != null)
 					value = SetValue(context, dlg.SelectedItem);
 				return value;
