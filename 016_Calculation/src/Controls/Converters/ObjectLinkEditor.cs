@@ -167,13 +167,15 @@ namespace Calculation.Controls.Converters
 					BaseChapterList chapters = propTempl.PropertyChapters;
 					if (chapters.IsNotNull() && chapters.Count > 0)
 					{
-						LinkDialog dialog = new LinkDialog(chapters, IxsafenDateTime.MaxTime);
-						dialog.MultiSelect = false;
-						if (dialog.ShowDialog() == DialogResult.OK)
+						using (LinkDialog dialog = new LinkDialog(chapters, IxsafenDateTime.MaxTime))
 						{
-							// The object the property already has, picked again, leaves the value as it is.
-							if (dialog.SelectedRows.Count == 0) value = null;
-							else if (!ObjectBase.IsEquals(dialog.SelectedRows[0] as ObjectBase, value as ObjectBase)) value = dialog.SelectedRows[0];
+							dialog.MultiSelect = false;
+							if (dialog.ShowDialog() == DialogResult.OK)
+							{
+								// The object the property already has, picked again, leaves the value as it is.
+								if (dialog.SelectedRows.Count == 0) value = null;
+								else if (!ObjectBase.IsEquals(dialog.SelectedRows[0] as ObjectBase, value as ObjectBase)) value = dialog.SelectedRows[0];
+							}
 						}
 					}
 				}
