@@ -18,7 +18,7 @@ namespace Calculation.Controls.Converters
 
 		public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
 		{
-			UserSelectorDlg dlg = new UserSelectorDlg();
+			using (UserSelectorDlg dlg = new UserSelectorDlg())
 			if (dlg.ShowDialog() == DialogResult.OK)
 			{
 				// A group is a User too, so either kind of node is taken.
