@@ -35,13 +35,15 @@ namespace Calculation.Controls.Converters
 			BaseChapter bc = GetChapter(context);
 			if (bc != null)
 			{
-				LinkDialog fd = new LinkDialog(bc, IxsafenDateTime.MaxTime);
-				fd.MultiSelect = false;
-				if (fd.ShowDialog() == DialogResult.OK && fd.SelectedRows.Count > 0)
+				using (LinkDialog fd = new LinkDialog(bc, IxsafenDateTime.MaxTime))
 				{
-					object picked = GetValue(fd.SelectedRows[0]);
-					if (picked != null)
-						value = picked;
+					fd.MultiSelect = false;
+					if (fd.ShowDialog() == DialogResult.OK && fd.SelectedRows.Count > 0)
+					{
+						object picked = GetValue(fd.SelectedRows[0]);
+						if (picked != null)
+							value = picked;
+					}
 				}
 			}
 			return value;
