@@ -17,7 +17,7 @@ namespace Calculation.Controls.Converters
 
 		public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
 		{
-			UserSelectorDlg dlg = new UserSelectorDlg(false);
+			using (UserSelectorDlg dlg = new UserSelectorDlg(false))
 			if (dlg.ShowDialog() == DialogResult.OK && dlg.usersTree.SelectedUsersGroup != null)
 				return dlg.usersTree.SelectedUsersGroup;
 			return value;
