@@ -10,6 +10,7 @@ namespace Calculation.Controls.Converters
         private String value;
         private IWindowsFormsEditorService edSvc;
         private Document doc;
+        private Form closingForm;
 
         public DocumentUI()
         {
@@ -19,8 +20,11 @@ namespace Calculation.Controls.Converters
 
         void ScriptUI_ParentChanged(object sender, EventArgs e)
         {
-            if ((Parent != null) && (Parent is Form))
-                (Parent as Form).FormClosing+=new FormClosingEventHandler(ScriptUI_FormClosing);
+            if (closingForm != null)
+                closingForm.FormClosing -= new FormClosingEventHandler(ScriptUI_FormClosing);
+            closingForm = Parent as Form;
+            if (closingForm != null)
+                closingForm.FormClosing+=new FormClosingEventHandler(ScriptUI_FormClosing);
                 else
                 {
                     
