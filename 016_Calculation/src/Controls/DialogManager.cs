@@ -45,7 +45,7 @@ namespace Calculation.Controls
 				if (dictSysNames.ContainsKey(name)) formType = dictSysNames[name];
 				// Checked after dictSysNames, so an entry here wins when both dictionaries hold
 				// the name.
-				if (!updateExisted && dictNames.ContainsKey(name)) formType = dictNames[name];
+				lock (dictNamesLock) { if (!updateExisted && dictNames.ContainsKey(name)) formType = dictNames[name]; }
 				if ((formType == null) && (Part.ActivePart != null))
 				{
 					DataForm df = (QueryCommands.GetObjectByCustomProperty("FormName", name, PropertyType.String,
@@ -55,7 +55,7 @@ namespace Calculation.Controls
 						string cachedfilename;
 						formType = df.CreateFormType(out cachedfilename, updateExisted);
 						// Caches the built type so later calls skip the stored definition lookup.
-						dictNames[name] = formType;
+						lock (dictNamesLock) dictNames[name] = formType;
 					}
 				}
 				if (formType != null)
