@@ -100,10 +100,8 @@ namespace Calculation.Controls.DataGrid.Editor
         }
         else //обнулим 
         {
-          // These assign the parameters, not the fields, so this.obj stays null and this.pd keeps
-          // the cast result.
-          obj = null;
-          pd = null;
+          this.obj = null;
+          this.pd = null;
           UpdateControls();
         }
 
