@@ -683,14 +683,16 @@ namespace Controls.Filters
 		private void bSelectChapter_Click(object sender, EventArgs e)
 		{
 			var chapters = Part.Config.AllChapters.Chapters;
-			var dlg = new Calculation.Controls.Dialogs.ChapterSelectorDlg(chapters, Part.Config, false);
-			if(SystemDialog)
-				dlg.ConfigTree.ShowChapterName = true;
-			if(dlg.ShowDialog() == DialogResult.OK)
+			using(var dlg = new Calculation.Controls.Dialogs.ChapterSelectorDlg(chapters, Part.Config, false))
 			{
-				Chapter = dlg.ConfigTree.SelectedChapter;
-				// The chosen section is stored statically so the next dialog opens with it.
-				stchapter = Chapter;
+				if(SystemDialog)
+					dlg.ConfigTree.ShowChapterName = true;
+				if(dlg.ShowDialog() == DialogResult.OK)
+				{
+					Chapter = dlg.ConfigTree.SelectedChapter;
+					// The chosen section is stored statically so the next dialog opens with it.
+					stchapter = Chapter;
+				}
 			}
 		}
 
@@ -703,20 +705,22 @@ namespace Controls.Filters
 		private void bFields_Click(object sender, EventArgs e)
 		{
 			var chapters = Part.Config.AllChapters.Chapters;
-			var dlg = new Calculation.Controls.Dialogs.ChapterSelectorDlg(chapters, Part.Config, true);
-			if(dlg.ShowDialog() == DialogResult.OK)
+			using(var dlg = new Calculation.Controls.Dialogs.ChapterSelectorDlg(chapters, Part.Config, true))
 			{
-				var ch = dlg.ConfigTree.SelectedChapter;
-				if(ch != null)
+				if(dlg.ShowDialog() == DialogResult.OK)
 				{
-					// Fields are copied only when the other section has any, so choosing a section
-					// without setup leaves the current list as it is.
-					var filt = ch.Filter.Clone();
-					if(filt.VisibleFields.Count > 0)
+					var ch = dlg.ConfigTree.SelectedChapter;
+					if(ch != null)
 					{
-						Filter.VisibleFields = filt.VisibleFields;
-						Filter.ColumnsWidths = filt.ColumnsWidths;
-						RefreshItems(false);
+						// Fields are copied only when the other section has any, so choosing a section
+						// without setup leaves the current list as it is.
+						var filt = ch.Filter.Clone();
+						if(filt.VisibleFields.Count > 0)
+						{
+							Filter.VisibleFields = filt.VisibleFields;
+							Filter.ColumnsWidths = filt.ColumnsWidths;
+							RefreshItems(false);
+						}
 					}
 				}
 			}
@@ -788,11 +792,13 @@ namespace Controls.Filters
 			if(e.Button == tbChapter.Properties.Buttons[0])
 			{
 				var chapters = Part.Config.AllChapters.Chapters;
-				var dlg = new Calculation.Controls.Dialogs.ChapterSelectorDlg(chapters, Part.Config, true);
-				if(dlg.ShowDialog() == DialogResult.OK)
+				using(var dlg = new Calculation.Controls.Dialogs.ChapterSelectorDlg(chapters, Part.Config, true))
 				{
-					Chapter = dlg.ConfigTree.SelectedChapter;
-					stchapter = Chapter;
+					if(dlg.ShowDialog() == DialogResult.OK)
+					{
+						Chapter = dlg.ConfigTree.SelectedChapter;
+						stchapter = Chapter;
+					}
 				}
 			}
 			if(e.Button == tbChapter.Properties.Buttons[1])
