@@ -82,10 +82,8 @@ namespace Calculation.Controls.DataGrid.Editor
                 }
                 else
                 {
-                    // This sets the parameters, not the fields, so this.obj and this.pd were
-                    // already set from the arguments above.
-                    obj = null;
-                    pd = null;
+                    this.obj = null;
+                    this.pd = null;
                     UpdateControls();
 
                 }
