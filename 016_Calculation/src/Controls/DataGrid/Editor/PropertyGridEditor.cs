@@ -882,12 +882,12 @@ namespace Calculation.Controls.DataGrid.Editor
 	public class PropertyGridEditorServiceProvider : IServiceProvider
 	{
 		/// <summary>
-		/// Throws KeyNotFoundException for any service type not registered, instead of returning
-		/// null.
+		/// A service type not registered returns null.
 		/// </summary>
 		public object GetService(Type serviceType)
 		{
-			return this.Services[serviceType];
+			object service;
+			return this.Services.TryGetValue(serviceType, out service) ? service : null;
 		}
 
 		public Dictionary<Type, object> Services = new Dictionary<Type, object>();
