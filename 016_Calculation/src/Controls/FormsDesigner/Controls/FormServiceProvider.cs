@@ -6,12 +6,12 @@ namespace Calculation.Controls.FormsDesigner.Controls {
         public Dictionary<Type, object> Services = new Dictionary<Type, object>();
 
         /// <summary>
-        /// Throws KeyNotFoundException for an unregistered type instead of returning null as
-        /// callers of IServiceProvider may expect.
+        /// An unregistered type returns null.
         /// </summary>
         public object GetService(System.Type serviceType)
         {
-            return Services[serviceType];
+            object service;
+            return Services.TryGetValue(serviceType, out service) ? service : null;
         }
     }
 }
