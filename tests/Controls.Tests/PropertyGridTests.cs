@@ -1,9 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
+using System.ComponentModel.Design;
 using System.Drawing.Design;
 using System.Linq;
 using System.Windows.Forms;
 using Calculation.Controls;
+using Calculation.Controls.DataGrid.Editor;
+using DevExpress.XtraEditors;
 using Xunit;
 
 namespace Controls.Tests
@@ -29,6 +33,28 @@ namespace Controls.Tests
         }
         return "Cal2";
       }
+    }
+
+    /// <summary>
+    /// An editor that asks its provider for a service a grid cell does not offer.
+    /// </summary>
+    private class AskingEditor : UITypeEditor
+    {
+      public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context)
+      {
+        return UITypeEditorEditStyle.Modal;
+      }
+
+      public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
+      {
+        return provider.GetService(typeof(IDesignerHost)) == null ? "Cal2" : value;
+      }
+    }
+
+    public class Stamp
+    {
+      [Editor(typeof(AskingEditor), typeof(UITypeEditor))]
+      public string Calendar { get; set; }
     }
 
     public class Place
@@ -65,6 +91,24 @@ namespace Controls.Tests
 
         Assert.Equal("Cal1", old);
         Assert.Equal("Calendar", grid.SelectedGridItem.Label);
+      }
+    }
+
+    [Fact]
+    public void AGridCellKeepsTheValuePickedByAnEditorThatAsksForAServiceTheCellLacks()
+    {
+      using (Form form = new Form())
+      {
+        Stamp stamp = new Stamp { Calendar = "Cal1" };
+        PropertyGridEditorControl editor = new PropertyGridEditorControl { Dock = DockStyle.Fill };
+        form.Controls.Add(editor);
+        form.Show();
+        editor.SetEditValue("Cal1", new Dictionary<string, object> { { "Descriptor", TypeDescriptor.GetProperties(stamp)["Calendar"] }, { "Object", stamp } });
+
+        ButtonEdit box = All(editor).OfType<ButtonEdit>().Single(b => b.Visible);
+        box.PerformClick(box.Properties.Buttons[0]);
+
+        Assert.Equal("Cal2", editor.GetEditValue());
       }
     }
   }
