@@ -11,6 +11,7 @@ namespace ScriptDotNet.Tests
         {
             public double Price { get; set; }
             public double Result { get; set; }
+            public int Count { get; set; }
             public double Twice(double x) { return x * 2; }
         }
 
@@ -59,6 +60,16 @@ namespace ScriptDotNet.Tests
             s.Execute(null);
             Assert.Equal(14.0, h.Result);
             Assert.Equal(new List<string> { "Result", "Price" }, s.ObjectNames);
+        }
+
+        [Fact]
+        public void IntPropertyIsNotUnequalToTheSameNumber()
+        {
+            Script s = Script.Compile("e = h.Count == 3; n = h.Count != 3;");
+            s.AddObject("h", new Host { Count = 3 });
+            s.Execute(null);
+            Assert.Equal(true, s.Lookup("e"));
+            Assert.Equal(false, s.Lookup("n"));
         }
 
         [Fact]
