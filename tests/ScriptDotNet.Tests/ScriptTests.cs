@@ -73,6 +73,12 @@ namespace ScriptDotNet.Tests
         }
 
         [Fact]
+        public void FunctionDefinitionDoesNotRunItsBody()
+        {
+            Assert.Equal(1.0, Run("x = 1; function f() { x = 2; }", "x"));
+        }
+
+        [Fact]
         public void UnknownNameComesFromNeedValue()
         {
             object sender = new object();
