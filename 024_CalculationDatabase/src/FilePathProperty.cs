@@ -226,7 +226,7 @@ namespace Calculation.Database
 
             if (File.Exists(fileName))
             {
-                FileStream fs = File.Open(fileName, FileMode.Open, FileAccess.ReadWrite);
+                FileStream fs = File.Open(fileName, FileMode.Open, FileAccess.Read);
                 IxsafenStream stream = new IxsafenStream();
                 fs.CopyTo(stream);
                 fs.Close();
