@@ -31,7 +31,7 @@ namespace Excel.Plugin
 		public List<DataTable> SelectToDataTable(bool hasHeaderRow = true)
         {
             OpenFileDialog fileSelector = new OpenFileDialog();
-			fileSelector.Filter = "\"Файлы Excel\"|*.xls;*.xlsx;*.xlsm";
+			fileSelector.Filter = "\"Файлы Excel\"|*.xlsx;*.xlsm";
             fileSelector.ValidateNames = false;
             if (fileSelector.ShowDialog() == DialogResult.OK)
             {
