@@ -150,6 +150,17 @@ public class ExcelImportTests
         Assert.Null(Find(fixture.Goods, "Name", "Шайба"));
     }
 
+    // A column without a header, and one whose header repeats another, keep the places of the columns after them.
+    [Fact]
+    public void ColumnsAfterABlankOrRepeatedHeaderKeepTheirValues()
+    {
+        string file = Workbook(new object[] { "Код", null, "Наименование", "Код" }, new object[] { "C1", "лишнее", "Гайка", "C2" });
+
+        Import(file, new[] { "Код", "Код", "", "key" }, new[] { "Наименование", "Наименование", "", "" });
+
+        Assert.Equal("Гайка", Find(fixture.Goods, "Code", "C1")["Name"]);
+    }
+
     // A chapter edited in the base (the default, as the employees'): its rows are updated without a check-out
     [Fact]
     public void RowsOfAChapterEditedInTheBaseAreUpdatedByTheirKey()
