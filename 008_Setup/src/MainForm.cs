@@ -44,9 +44,9 @@ namespace Setup
             this.tbDBPassword.UseSystemPasswordChar = true;
 
             Stream stm = typeof(Program).Assembly.GetManifestResourceStream("Setup.Resources.Props.txt");            
-            StreamReader sr = new StreamReader(stm);
-
-            string allfile = sr.ReadToEnd();
+            string allfile;
+            using (StreamReader sr = new StreamReader(stm))
+                allfile = sr.ReadToEnd();
             string[] props = allfile.Split(new char[] { ';' });
             foreach (string prop in props)
             {
