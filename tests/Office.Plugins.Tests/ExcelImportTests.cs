@@ -75,6 +75,12 @@ public class ExcelImportTests
 
     private void Import(ChapterElement chapter, string file, params string[][] columns)
     {
+        Import(chapter, file, null, columns);
+    }
+
+    // ..., then the windows that its OK brings, answered as given.
+    private void Import(ChapterElement chapter, string file, Action then, params string[][] columns)
+    {
         Dialogs.AnswerFile(file);
         Dialogs.Answer<OKCancelDialog>(DialogResult.OK, d =>
         {
@@ -92,6 +98,7 @@ public class ExcelImportTests
                     grid.Grid.ColumnView.PostEditor();
                 }
             }
+            then?.Invoke();
         });
         Dialogs.Run(() => form.Execute(form.FindCommand("App_ImportExcel")));
     }
@@ -175,16 +182,18 @@ public class ExcelImportTests
         Assert.Equal("M1", updated["Code"]);
     }
 
-    // The code's message comes out of the dialog's closing; the dialog ends all the same, and the client goes on.
+    // The code's message comes before the dialog closes; the dialog stays open with its mapping, and the client goes on.
     [Fact]
     public void WithoutAKeyColumnTheImportIsRefusedAndTheClientStaysUsable()
     {
         string file = Workbook(new object[] { "Код", "Наименование" }, new object[] { "K1", "Без ключа" });
 
-        NotifyException error = Assert.Throws<NotifyException>(() =>
-            Import(file, new[] { "Код", "Код", "", "" }, new[] { "Наименование", "Наименование", "", "" }));
+        Import(fixture.Goods, file, () =>
+        {
+            Dialogs.AnswerMessage(DialogResult.OK);
+            Dialogs.Answer<OKCancelDialog>(DialogResult.Cancel);
+        }, new[] { "Код", "Код", "", "" }, new[] { "Наименование", "Наименование", "", "" });
 
-        Assert.StartsWith("Ключевое поле не выбрано", error.Message);
         Assert.Null(Find(fixture.Goods, "Code", "K1"));
         Application.DoEvents();
         Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), f => f.Visible && f.Modal);
