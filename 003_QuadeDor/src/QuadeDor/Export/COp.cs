@@ -109,6 +109,7 @@ namespace QuadeDor.Export
             [DllImport("gdi32.dll")] internal static extern IntPtr CreateCompatibleDC(IntPtr hdc);
             [DllImport("gdi32.dll", CharSet = CharSet.Unicode)] internal static extern IntPtr CreateFontIndirect(ref LOGFONT lplf);
             [DllImport("gdi32.dll")] internal static extern IntPtr CreateRectRgn(int x1, int y1, int x2, int y2);
+            [DllImport("gdi32.dll")] internal static extern bool DeleteDC(IntPtr hdc);
             [DllImport("gdi32.dll")] internal static extern bool DeleteObject(IntPtr ho);
             [DllImport("gdi32.dll")] internal static extern bool DPtoLP(IntPtr hdc, [In, Out] OP_POINT[] lppt, int c);
             [DllImport("gdi32.dll")] internal static extern bool LPtoDP(IntPtr hdc, [In, Out] OP_POINT[] lppt, int c);

@@ -508,9 +508,6 @@ namespace QuadeDor.Export{
 			return true;
 		}
 	
-		[DllImport("gdi32.dll", EntryPoint = "DeleteDC")]
-		private static extern bool PdcDeleteDC(IntPtr hdc);
-
 		public bool OurPrintf(params object[] msg) {
 			return misc.OurPrintf(msg);
 		}
@@ -567,7 +564,7 @@ namespace QuadeDor.Export{
 			// delete a bitmap that is still selected.
 			Win32.SelectObject(hMetaDC,ohmp);
 			Win32.DeleteObject(hmp);
-			PdcDeleteDC(hMetaDC);
+			Win32.DeleteDC(hMetaDC);
 			// The closing Q is written only if a state is still open, so the q/Q pairs stay
 			// balanced.
 			if (OutFile.StateCount > 0) {
