@@ -26,11 +26,7 @@ namespace Setup.Elements
                         garvarenPath = @"C:\GARVAREN\Client";
 
                     }
-                    try
-                    {
-                        SetupProcess.RegistryComServer("GARVARENComVelraTro.exe");
-                    }
-                    catch { throw; }
+                    SetupProcess.RegistryComServer("GARVARENComVelraTro.exe");
                 }
                 catch (Exception e)
                 {

@@ -68,19 +68,12 @@ namespace GARVARENCommon
       public  void Listen(string PipeName)
       {
          _pipeName = PipeName;
-         try
-         {
-            // Создаем пайп, по которому будет происходить обмен.
-            NamedPipeServerStream pipeServer =
-                new NamedPipeServerStream(PipeName,
-                    PipeDirection.In, 1, PipeTransmissionMode.Byte,
-                        PipeOptions.Asynchronous);
-            pipeServer.BeginWaitForConnection(new AsyncCallback(WaitForConnectionCallBack), pipeServer);
-         }
-         catch (Exception)
-         {
-            throw;
-         }
+         // Создаем пайп, по которому будет происходить обмен.
+         NamedPipeServerStream pipeServer =
+             new NamedPipeServerStream(PipeName,
+                 PipeDirection.In, 1, PipeTransmissionMode.Byte,
+                     PipeOptions.Asynchronous);
+         pipeServer.BeginWaitForConnection(new AsyncCallback(WaitForConnectionCallBack), pipeServer);
       }
       /// <summary>
       /// Обработчик приема сообщений от клиента
