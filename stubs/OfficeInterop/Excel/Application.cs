@@ -34,8 +34,8 @@ namespace Microsoft.Office.Interop.Excel
         Range ActiveCell { get; }
         Window ActiveWindow { get; }
         CellFormat FindFormat { get; set; }
-        double StandardFontSize { get; set; }
-        string StandardFont { get; set; }
+        double StandardFontSize { get; }
+        string StandardFont { get; }
         void Quit();
     }
 
