@@ -29,10 +29,11 @@ public static class Dialogs
         Expect(typeof(T).Name, f => f is T, result, f => fill?.Invoke((T)f));
     }
 
-    // MessageBox's window under Mono is a private form type.
-    public static void AnswerMessage(DialogResult result)
+    // MessageBox's window under Mono is a private form type; its text is handed to read when asked for.
+    public static void AnswerMessage(DialogResult result, Action<string> read = null)
     {
-        Expect("message box", f => f.GetType().Name == "MessageBoxForm", result, null);
+        Expect("message box", f => f.GetType().Name == "MessageBoxForm", result,
+            f => read?.Invoke((string)f.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(f)));
     }
 
     // The file dialog's window under Mono is CommonDialog's private form: the name is typed and Save/Open pressed.

@@ -188,12 +188,14 @@ public class ExcelImportTests
     {
         string file = Workbook(new object[] { "Код", "Наименование" }, new object[] { "K1", "Без ключа" });
 
+        string warning = null;
         Import(fixture.Goods, file, () =>
         {
-            Dialogs.AnswerMessage(DialogResult.OK);
+            Dialogs.AnswerMessage(DialogResult.OK, text => warning = text);
             Dialogs.Answer<OKCancelDialog>(DialogResult.Cancel);
         }, new[] { "Код", "Код", "", "" }, new[] { "Наименование", "Наименование", "", "" });
 
+        Assert.StartsWith("Ключевое поле не выбрано", warning);
         Assert.Null(Find(fixture.Goods, "Code", "K1"));
         Application.DoEvents();
         Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), f => f.Visible && f.Modal);
