@@ -85,9 +85,10 @@ namespace Calculation.Controls.Forms
 			set
 			{
 				// Window redraw is frozen while the card swaps objects and re-reads the header,
-				// and released after UpdateHeader; an exception in between skips the release and
-				// leaves the window locked.
+				// and released after UpdateHeader, also when an exception occurs in between.
 				Win32.WinLockWindowUpdate(this.Handle);
+				try
+				{
 				if (value != null)
 				{
 					// The cast assumes every non-null value is an ObjectBase; a DBObject of
@@ -102,10 +103,15 @@ namespace Calculation.Controls.Forms
 				Card.CurrentObj = value as Database.ObjectBase;
 				// The card's object is tagged with this window, so code holding the object can
 				// find the form that shows it. A null value, or one that is not an ObjectBase,
-				// makes CurrentObj null and this line throws.
-				Card.CurrentObj.Tag = this;
+				// makes CurrentObj null and leaves nothing to tag.
+				if (Card.CurrentObj != null)
+					Card.CurrentObj.Tag = this;
 				UpdateHeader();
-				Win32.WinLockWindowUpdate(IntPtr.Zero);
+				}
+				finally
+				{
+					Win32.WinLockWindowUpdate(IntPtr.Zero);
+				}
 			}
 		}
 
@@ -116,6 +122,8 @@ namespace Calculation.Controls.Forms
 		private void UpdateHeader()
 		{
 			Database.ObjectBase obj = CurrentObject as Database.ObjectBase;
+			if (obj == null)
+				return;
 			if (obj.Chapter != null)
 			{
 				ixsafenGroupControl.CaptionImage = obj.Chapter.Image as Image;
@@ -125,9 +133,8 @@ namespace Calculation.Controls.Forms
 			} // if (obj.Chapter != null)
 			Text = obj.Caption;
 			// An empty caption falls back to a text built from the chapter caption, for example
-			// "Объект 'Orders'". This reads Card.CurrentObj.Chapter without the null check used
-			// above, so an object with no chapter and no caption throws here.
-			if (Text == String.Empty)
+			// "Объект 'Orders'". Without a card object or chapter the caption stays empty.
+			if (Text == String.Empty && Card.CurrentObj != null && Card.CurrentObj.Chapter != null)
 			{
 				Text = String.Format("Объект '{0}'", Card.CurrentObj.Chapter.Caption);
 			}
@@ -537,12 +544,18 @@ namespace Calculation.Controls.Forms
 					// Handlers are detached before the links are cleared, so rebuilding the menu
 					// on each status poll does not stack duplicate click handlers on items still
 					// referenced elsewhere.
+					List<BarItem> oldReportItems = new List<BarItem>();
 					foreach (BarItemLink link in bi.ItemLinks)
 					{
 						if (link.Item != null)
+						{
 							link.Item.ItemClick -= new ItemClickEventHandler(reportitem_ItemClick);
+							oldReportItems.Add(link.Item);
+						}
 					}
 					bi.ItemLinks.Clear();
+					foreach (BarItem oldReportItem in oldReportItems)
+						oldReportItem.Dispose();
 					// The submenu is shown as an icon only: the caption moves into the hint the
 					// first time, and after that the caption is empty and the hint is kept.
 					bi.Links[0].UserPaintStyle = BarItemPaintStyle.CaptionGlyph;
@@ -739,10 +752,10 @@ namespace Calculation.Controls.Forms
 						} //if
 					} //if
 				} //if
-				if (e.Item.Tag is Database.Interfaces.ICustomCreateReport)
-				{
-					(e.Item.Tag as Database.Interfaces.ICustomCreateReport).Execute();
-				} //if
+			} //if
+			if (e.Item.Tag is Database.Interfaces.ICustomCreateReport)
+			{
+				(e.Item.Tag as Database.Interfaces.ICustomCreateReport).Execute();
 			} //if
 		}
 
