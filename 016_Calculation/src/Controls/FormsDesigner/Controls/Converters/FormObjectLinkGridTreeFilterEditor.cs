@@ -24,10 +24,9 @@ namespace Calculation.Controls.FormsDesigner.Controls.Converters
 			// Получаем табличную часть
 			if (context.Instance is FormObjectLinkGridTree)
 			{
-				// The tree is read before the null check, so that check only guards the instance,
-				// which the type test already established.
+				// The tree is read first and checked for null before it is used.
 				var treeElement = (context.Instance as FormObjectLinkGridTree).Tree;
-				if ((context.Instance as FormObjectLinkGridTree) != null)
+				if (treeElement != null)
 				{
 					// Получаем указанную таблицу
 					BaseChapter chapter = (context.Instance as FormObjectLinkGridTree).FilterChapter;
