@@ -36,6 +36,8 @@ namespace Calculation.Controls.FormsDesigner.Controls
         protected override void OnClosing(System.ComponentModel.CancelEventArgs e)
         {
             base.OnClosing(e);
+            if (!e.Cancel)
+                Calculation.BaseControls.HookManager.MouseDown -= new MouseEventHandler(HookManager_MouseDown);
             if (!TextBox.Timer.Enabled)
                 TextBox.Timer.Start();
         }
@@ -75,16 +77,16 @@ namespace Calculation.Controls.FormsDesigner.Controls
         {
             Point location = new Point(Left, Top);
             Rectangle formRectangle = new Rectangle(location, Size);
-            // This first test compares a screen point with the form's Left and Top; the rectangles
-            // below are built from Parent.PointToScreen.
+            // This first test compares a screen point with the form's Left and Top; the text box
+            // rectangle below is built from Parent.PointToScreen.
             if (!formRectangle.Contains(e.Location) && TextBox.Parent != null)
             {
                 Point scrLoc1 = TextBox.Parent.PointToScreen(TextBox.Location);
                 Point scrLocBR1 = TextBox.Parent.PointToScreen(new Point(TextBox.Right, TextBox.Bottom));
                 Rectangle rectangle1 = Rectangle.FromLTRB(scrLoc1.X, scrLoc1.Y, scrLocBR1.X, scrLocBR1.Y);
 
-                Point scrLoc = TextBox.Parent.PointToScreen(this.Location);
-                Point scrLocBR = TextBox.Parent.PointToScreen(new Point(this.Right, this.Bottom));
+                Point scrLoc = this.Location;
+                Point scrLocBR = new Point(this.Right, this.Bottom);
                 Rectangle rectangle = Rectangle.FromLTRB(scrLoc.X, scrLoc.Y, scrLocBR.X, scrLocBR.Y);
 
                 // A click on the owning text box also closes the drop-down, so clicking it again
