@@ -90,6 +90,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
                 // itself.
                 Hidded = false;
                 this.Visible = true;
+                autoCompleteTextBox.Enabled = true;
                 lockChanged = true;
                 try
                 {
@@ -127,7 +128,9 @@ namespace Calculation.Controls.FormsDesigner.Controls
                 };
                 autoCompleteTextBox.Enabled = false;
                 // Clears the text so no value from a previously bound object remains.
+                lockChanged = true;
                 autoCompleteTextBox.Text = "";
+                lockChanged = false;
             }
         }
 
