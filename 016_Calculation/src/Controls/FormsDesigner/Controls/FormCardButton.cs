@@ -267,6 +267,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
                     card.UseCachedObject = u;
                     card.CurrentObject = o;
                     card.ShowDialog();
+                    card.Dispose();
                 }
             }
         }
