@@ -161,8 +161,8 @@ namespace Calculation.Controls.FormsDesigner.Controls
                             }
                             else this.checkBox.Text = "Значение не найдено";
                             // An enum option is checked when the stored integer equals PropIndex;
-                            // this cast assumes the value is a non-null boxed int.
-                            this.checkBox.Checked = ((int)desc.Value == PropIndex);
+                            // an unset value leaves it unchecked.
+                            this.checkBox.Checked = (desc.Value != null && (int)desc.Value == PropIndex);
                         }
                     }
                     else
