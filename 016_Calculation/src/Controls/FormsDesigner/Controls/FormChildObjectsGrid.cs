@@ -71,6 +71,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
 
         private void Tree_Changed(object sender, EventArgs e)
         {
+            if (lockChanged) return;
             OnChanged();
         }
 
