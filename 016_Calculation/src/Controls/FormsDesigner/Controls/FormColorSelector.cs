@@ -37,7 +37,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
 
         /// <summary>
         /// Does nothing while PropName is empty, so objectSetted stays false and UpdateControls
-        /// returns early. When the list has no element at Index, obj keeps its previous value.
+        /// returns early. When the list has no element at Index, obj is cleared.
         /// </summary>
         void IDataFormElement.SetObjects(DBObjectList objs)
         {
@@ -48,6 +48,8 @@ namespace Calculation.Controls.FormsDesigner.Controls
                 objectSetted = true;
                 if (objects != null && objects.Count > Index)
                     obj = objects[Index];
+                else
+                    obj = null;
                 UpdateControls();
             }
             finally
