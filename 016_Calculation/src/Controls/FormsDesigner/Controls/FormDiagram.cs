@@ -156,8 +156,10 @@ namespace Calculation.Controls.FormsDesigner.Controls
 
         	ms = new IxsafenStream();
 		    diagramEditor.Designer.Save(ms);
+		    diagramEditor.Dispose();
 		    ms.Position = 0;
 		    designer.Open(ms);
+		    designer.EditMode = false;
         }
 		#endregion
 
