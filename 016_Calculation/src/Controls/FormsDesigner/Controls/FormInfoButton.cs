@@ -28,6 +28,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
             editor.AskSave = false;
             editor.Text = "Помощь";
             editor.ShowDialog();
+            editor.Dispose();
         }
 
         /// <summary>
