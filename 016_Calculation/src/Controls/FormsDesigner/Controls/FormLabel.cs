@@ -54,7 +54,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
             get
             {
                 // True only when a field is named and the label shows its value.
-                return PropName != "" && DataMode == true;
+                return !string.IsNullOrEmpty(PropName) && DataMode == true;
             }
         }
         Size IXtraResizableControl.MaxSize
