@@ -393,6 +393,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
             }
             set
             {
+                caption1 = value;
                 base.Text = value;
             }
         }
