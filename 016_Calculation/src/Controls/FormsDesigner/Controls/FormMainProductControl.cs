@@ -185,6 +185,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
                         ixsafenTextBox1.Text = "";
                     }
                     ixsafenTextBox1.ReadOnly = true;
+                    ixsafenTextBox1.Enabled = true;
                     bCard.Enabled = main != null;
 
                     bAdd.Enabled = obj.CanManualEdit();
@@ -233,6 +234,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
                 form.CurrentObject = main;
                 form.UseCachedObject = true;
                 form.ShowDialog();
+                form.Dispose();
             }
             // The display is reread after the card closes, since the card may have changed the
             // product's caption.
@@ -266,6 +268,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
                           
                       }
                   }
+                  form.Dispose();
               }
             }
         }
