@@ -997,7 +997,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
 						if ( !bargs.Cancel )
 						{
 							if ( SetNewAsChild )
-								obj.ParentObject = obj;
+								obj.ParentObject = this.obj as ObjectBase;
 							if ( AutoCreate )
 							{
 								// The record is created before the dialog saves, so the dialog's
@@ -1089,6 +1089,9 @@ namespace Calculation.Controls.FormsDesigner.Controls
 		}
 		void ixsafenTextBox1_DoubleClick(object sender, EventArgs e)
 		{
+			// Mouse double-clicks are handled in ixsafenTextBox1_MouseDoubleClick.
+			if (e is MouseEventArgs)
+				return;
 			if (bAdd.Enabled && bAdd.Visible)
 				bAdd_Click(null, null);
 		}
@@ -1106,6 +1109,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
 				// if it changed since the last programmatic update.
 				if (!lockChanged && obj != null && needChanged)
 				{
+					needChanged = false;
 					if (pd.Converter.CanConvertFrom(context, typeof (string)))
 					{
 						object newValue =
@@ -1205,6 +1209,10 @@ namespace Calculation.Controls.FormsDesigner.Controls
 			if (disposing && components != null)
 			{
 				components.Dispose();
+			}
+			if (disposing && popupContainerControl != null)
+			{
+				popupContainerControl.Dispose();
 			}
 			objects = null;
 			obj = null;
