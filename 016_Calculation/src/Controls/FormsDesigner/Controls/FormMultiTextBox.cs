@@ -443,7 +443,10 @@ namespace Calculation.Controls.FormsDesigner.Controls
                 Graphics gr = Graphics.FromImage(im);
                 PaintValueEventArgs arg = new PaintValueEventArgs(context, pd.GetValue(obj), gr, new Rectangle(0, 0, 16, 16));
                 ec.PaintValue(arg);
+                gr.Dispose();
+                Image old = pictureBox.Image;
                 pictureBox.Image = im;
+                if (old != null) old.Dispose();
             }
             else pictureBox.Image = null;
         }
@@ -493,6 +496,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
             {
                 Graphics gr = labelCaption.CreateGraphics();
                 labelWidth = (int)gr.MeasureString(labelCaption.Text, labelCaption.Font, 400).Width;
+                gr.Dispose();
             }
 
             int controlHeight = textBox.Height;
@@ -715,6 +719,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
             }
             catch (Exception)
             {
+                UpdateControls();
             }
         }
 
