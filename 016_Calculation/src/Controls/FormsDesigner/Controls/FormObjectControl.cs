@@ -60,6 +60,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
                     selectvalueEditorControl.Control = this;
                     // Any previous popup content is removed, so the container holds only the
                     // selection list from now on.
+                    if (popupContainerControl == null) popupContainerControl = new PopupContainerControl();
                     popupContainerControl.Controls.Clear();
                     popupContainerControl.Controls.Add(selectvalueEditorControl);
                 }
@@ -329,13 +330,13 @@ namespace Calculation.Controls.FormsDesigner.Controls
         /// </summary>
         public void UpdateControls()
         {
+            // This guard stops re-entry, because setting Visible, Text and PopupControl below
+            // can raise events that call back into UpdateControls. isUpdating is cleared in
+            // finally, so an early return still resets it.
+            if (isUpdating) return;
+            isUpdating = true;
             try
             {
-                // This guard stops re-entry, because setting Visible, Text and PopupControl below
-                // can raise events that call back into UpdateControls. isUpdating is cleared in
-                // finally, so an early return still resets it.
-                if (isUpdating) return;
-                isUpdating = true;
                 UpdateBounds();
                 // Until SetObjects has run there is nothing to bind. Returning here, after
                 // BeginInit/BeginUpdate have been skipped, still reaches the EndInit/EndUpdate in
@@ -769,8 +770,9 @@ namespace Calculation.Controls.FormsDesigner.Controls
                     if (!useCache && cl.IsNew) useCache = true;
                     if (!useCache && (this as IShowCard).ShowCachedCard) useCache = true;
                     cm.UseCachedObject = useCache;
-                    cm.CurrentObject = cl;
+                    cm.CurrentObject = ea.Object as ObjectBase;
                     cm.ShowDialog();
+                    cm.Dispose();
                 }
             }
             UpdateControls();
@@ -827,6 +829,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
                                 cl.Add(pobj);
                             }
                         }
+                        dlg.Dispose();
                     }
                 }
             }
@@ -927,6 +930,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
                 cl = ea.Object;
 
             }
+            if (ea.Cancel) return;
             // Handled means the handler has already linked the object, so only the notifications
             // and the refresh are left to do.
             if (ea.Handled)
@@ -991,8 +995,8 @@ namespace Calculation.Controls.FormsDesigner.Controls
                         if (!ea.Cancel)
                         {
                             // With SetNewAsChild on, the new object's ParentObject is set to the
-                            // object itself, exactly as this line assigns it.
-                            if (SetNewAsChild) cl.ParentObject = cl;
+                            // owning object.
+                            if (SetNewAsChild) cl.ParentObject = Object as ObjectBase;
                             if (AutoCreate)
                             {
                                 // With AutoCreate on, the object is written straight away and the
@@ -1110,7 +1114,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
                     }
                     else
                     {
-                        SelectvalueEditorControl.Rows = founded;
+                        if (multivalueEditorControl == null || multivalueEditorControl.Parent == null) SelectvalueEditorControl.Rows = founded;
                         bDropDown.Visible= founded.Count > 1;
                         if (founded.Count > 1)
                         {
@@ -1248,9 +1252,9 @@ namespace Calculation.Controls.FormsDesigner.Controls
                 }
                 else
                 {
-                    // Reading SelectvalueEditorControl creates the search list when it is missing
-                    // and clears the container, which replaces any named form.
-                    if (SelectvalueEditorControl != null && SelectvalueEditorControl.Parent != null)
+                    // The search list is filled only when it already exists in the container, so a
+                    // named form is left in place.
+                    if (selectvalueEditorControl != null && selectvalueEditorControl.Parent != null)
                     {
                         SelectvalueEditorControl.Rows = founded;
                     }
