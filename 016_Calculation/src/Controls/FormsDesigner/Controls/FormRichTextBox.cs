@@ -332,7 +332,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
         /// </summary>
         private void richTextBox_Validated(object sender, EventArgs e)
         {
-            if (!lockChanged && this.PropertyDescriptor != null)
+            if (!lockChanged && !this.richTextBox.Properties.ReadOnly && this.PropertyDescriptor != null)
             {
                 if (Convert.ToString(this.PropertyDescriptor.Value) != this.richTextBox.Text)
                 {
