@@ -209,7 +209,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
                     chapter.SetFlag(ObjectFlags.BaseNew);
                     chapter.ParentChapter = Part.ActivePart.Config.AllChapters;
                     chapter.Part = Part.ActivePart;
-                    chapter.Type = Site.Name;
+                    chapter.Type = Site != null ? Site.Name : null;
                 
                 }
                 // If the site gave no name, ChapterName is used as the chapter type.
@@ -249,6 +249,8 @@ namespace Calculation.Controls.FormsDesigner.Controls
                 // The row type is looked up in this order: the chapter's RowsType, then a name
                 // lookup in the form assembly, then DBWrapperCreator. If no type is found, the row
                 // stays null and is looked up again on the next read.
+                if (Chapter == null)
+                    return row;
                 Type t = Chapter.RowsType;
                 if(t == null && Chapter.Type != null && FormUserControl!=null)
                     t = FormUserControl.LoadableTypes(FormUserControl.GetType().Assembly).FirstOrDefault(x=>x.Name== Chapter.Type);
