@@ -177,6 +177,9 @@ namespace Calculation.Controls.FormsDesigner.Controls
 			PositionDropDownHolder();
 			f.TopMost = true;
 			f.ShowDialog();
+			f.panel.Controls.Remove(control);
+			f.Dispose();
+			f = null;
 		}
 		
 		/// <summary>
@@ -382,6 +385,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
 					{
 						bAction.Visible = false;
 						bComboAction.Visible = false;
+						pictureBox.Visible = PropertyImage != null;
 					}
 					if (EditButtonClick!=null) 
 					{
@@ -466,7 +470,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
 
 
 					comboBox.Enabled = !pd.IsReadOnly;
-					textBox.Properties.ReadOnly = pd.IsReadOnly;
+					textBox.Properties.ReadOnly = textBox.Properties.ReadOnly || pd.IsReadOnly;
 					// The text box is read-only when the property is read-only, when the converter
 					// cannot parse strings, or when a GetViewValue handler exists. In the last
 					// case the shown text may differ from the stored value, so typed text could
@@ -519,6 +523,8 @@ namespace Calculation.Controls.FormsDesigner.Controls
 		/// </summary>
 		private void SetImage()
 		{
+			Bitmap oldPainted = paintedImage;
+			paintedImage = null;
 			if (PropertyImage == null)
 			{
 				System.Drawing.Design.UITypeEditor Editor = 
@@ -533,12 +539,16 @@ namespace Calculation.Controls.FormsDesigner.Controls
 						g,
 						new Rectangle(0,0,16,16));
 					Editor.PaintValue(psa);
+					g.Dispose();
 					pictureBox.Image = bmp;
+					paintedImage = bmp;
 				}
 				else pictureBox.Image = null;
 			}
 			else pictureBox.Image = PropertyImage;
+			if (oldPainted != null) oldPainted.Dispose();
 		}
+		private Bitmap paintedImage = null;
 
 
 		protected override void OnLayout(LayoutEventArgs e)
@@ -596,6 +606,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
 				{
 					Graphics g = labelCaption.CreateGraphics();
 					captionWidth = (int) g.MeasureString(labelCaption.Text,labelCaption.Font,400).Width;
+					g.Dispose();
 				}
 				int h = textBox.Height;
 				if (!textBox.Visible) h = comboBox.Height;
@@ -739,8 +750,8 @@ namespace Calculation.Controls.FormsDesigner.Controls
 				throw;
 				
 			}
-			needChanged = false;
 			OnChanged();
+			needChanged = false;
 			this.OnValidated (e);
 		}
 
@@ -1140,8 +1151,9 @@ namespace Calculation.Controls.FormsDesigner.Controls
 			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(FormTextBox));
 			this.labelCaption = new Calculation.BaseControls.IxsafenLabel();
 			this.pictureBox = new System.Windows.Forms.PictureBox();
-			this.Timer = new System.Windows.Forms.Timer();
-			this.toolTip1 = new System.Windows.Forms.ToolTip();
+			this.components = new System.ComponentModel.Container();
+			this.Timer = new System.Windows.Forms.Timer(this.components);
+			this.toolTip1 = new System.Windows.Forms.ToolTip(this.components);
 			this.comboBox = new DevExpress.XtraEditors.ComboBoxEdit();
 			this.textBox = new DevExpress.XtraEditors.ButtonEdit();
 			((System.ComponentModel.ISupportInitialize)(this.pictureBox)).BeginInit();
