@@ -301,9 +301,10 @@ namespace Calculation.Controls.FormsDesigner.Controls
 
                         toolTip1.SetToolTip(labelCaption, pd.Description);
 
-                        if (pd.IsReadOnly) this.bAction.Visible = false;
+                        this.bAction.Visible = !pd.IsReadOnly;
 
                         string strText = "";
+                        bool convertFailed = false;
 
 
                         this.ixsafenNumericUpDown1.Properties.ReadOnly = false;
@@ -317,6 +318,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
                         catch (Exception e)
                         {
                             strText = e.Message;
+                            convertFailed = true;
                             this.ixsafenNumericUpDown1.Properties.ReadOnly = true;
                         }
 
@@ -357,7 +359,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
                             if (!int.TryParse(strText, out intVal))
                             {
                                 intVal = 0;
-                                if (obj != null) pd.SetValue(obj, intVal.ToString());
+                                if (obj != null && !convertFailed) pd.SetValue(obj, intVal.ToString());
                             }
 
                             this.labelCaption.Text = "Интервал";
@@ -375,7 +377,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
                             if (!TimeSpan.TryParseExact(strText, "hh\\:mm", CultureInfo.CurrentCulture, out timeSpanVal))
                             {
                                 timeSpanVal = TimeSpan.Zero;
-                                if (obj != null) pd.SetValue(obj, timeSpanVal.ToString("hh\\:mm"));
+                                if (obj != null && !convertFailed) pd.SetValue(obj, timeSpanVal.ToString("hh\\:mm"));
                             }
                             this.labelCaption.Text = "Время";
                             dateTimePicker1.Visible = true;
@@ -463,8 +465,10 @@ namespace Calculation.Controls.FormsDesigner.Controls
             // directly instead, wrapped at 400 pixels.
             if (width < 2)
             {
-                System.Drawing.Graphics gr = this.labelCaption.CreateGraphics();
-                width = (int)gr.MeasureString(this.labelCaption.Text, this.labelCaption.Font, 400).Width;
+                using (System.Drawing.Graphics gr = this.labelCaption.CreateGraphics())
+                {
+                    width = (int)gr.MeasureString(this.labelCaption.Text, this.labelCaption.Font, 400).Width;
+                }
             }
             int comboBoxHeight = this.ixsafenNumericUpDown1.Height;
             if (!ixsafenNumericUpDown1.Visible) comboBoxHeight = this.dateTimePicker1.Height;
