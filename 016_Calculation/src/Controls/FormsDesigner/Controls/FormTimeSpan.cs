@@ -147,9 +147,17 @@ namespace Calculation.Controls.FormsDesigner.Controls
             numericHours.Enabled = false;
             numericMinites.Enabled = false;
             // Zeroes the boxes, then ResetText clears the shown text for a missing property.
-            Value = TimeSpan.Zero;
-            numericHours.ResetText();
-            numericMinites.ResetText();
+            lockChanged = true;
+            try
+            {
+               Value = TimeSpan.Zero;
+               numericHours.ResetText();
+               numericMinites.ResetText();
+            }
+            finally
+            {
+               lockChanged = false;
+            }
             if (!DesignMode)
             {
                Hidded = true;
