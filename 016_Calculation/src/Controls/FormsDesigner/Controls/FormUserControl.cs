@@ -216,12 +216,13 @@ namespace Calculation.Controls.FormsDesigner.Controls
                                         if (link.Row != null)
                                         {
                                             
-                                            // The new link is added as a clone. Unlike the
-                                            // child-row branch, there is no existence check here,
-                                            // so a second Save notification for the same link adds
-                                            // it again.
+                                            // The new link is added as a clone. As in the
+                                            // child-row branch, the ObjectId lookup keeps a second
+                                            // Save notification for the same link from adding it
+                                            // again.
                                             Calculation.Database.Link newLink = link.Clone(false, false) as Link;
-                                            row.AddLink(newLink);
+                                            if (existLink == null)
+                                                row.AddLink(newLink);
                                         }
                                         
                                     }
@@ -615,7 +616,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
             {
                 
                 
-                if (Chapter.Properties.Count > 0)
+                if (Chapter != null && Chapter.Properties.Count > 0)
                 {
                     try
                     {
@@ -2199,7 +2200,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
                     return row;
                 else
                 {
-                    if (Chapter.Properties.Count > 0)
+                    if (Chapter != null && Chapter.Properties.Count > 0)
                     {
                         Type rc = Chapter.RowsType;
 
@@ -2452,6 +2453,8 @@ namespace Calculation.Controls.FormsDesigner.Controls
 
             if (disposing)
             {
+                refreshTimer.Stop();
+                refreshTimer.Dispose();
                 if (objects != null)
                 {
                     SetObjects(new DBObjectList());
