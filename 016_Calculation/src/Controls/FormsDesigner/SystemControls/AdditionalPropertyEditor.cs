@@ -41,6 +41,7 @@ namespace Calculation.Controls.FormsDesigner.SystemControls
                 property = value;
                 isAddAdditionalProperty = property == null;
                 UpdatePropControls();
+                RebindValuesList();
                 if (isAddAdditionalProperty)
                 {
                     propertyTextBox1.Enabled = true;
@@ -151,6 +152,7 @@ namespace Calculation.Controls.FormsDesigner.SystemControls
                     {
                         sl.Changed -= stringsList_Changed;
                         Controls.Remove(extUserControl1);
+                        extUserControl1.Dispose();
                         sl = null;
                     }
                     extUserControl1 = cl = new ChaptersList();
@@ -166,6 +168,7 @@ namespace Calculation.Controls.FormsDesigner.SystemControls
                     {
                         cl.Changed -= chaptersList_Changed;
                         Controls.Remove(extUserControl1);
+                        extUserControl1.Dispose();
                         cl = null;
                     }
                     extUserControl1 = sl = new StringsList();
@@ -203,6 +206,50 @@ namespace Calculation.Controls.FormsDesigner.SystemControls
         void stringsList_Changed(object sender, EventArgs e)
         {
             pt.DefaultValues = (extUserControl1 as StringsList).Value;
+        }
+        /// <summary>
+        /// Makes the values list match the current template's type and binds it to that template.
+        /// </summary>
+        private void RebindValuesList()
+        {
+            bool useChapters = pt.Type == PropertyType.Choice || pt.Type == PropertyType.Extended || pt.Type == PropertyType.MultipleExtended;
+            if (useChapters != (extUserControl1 is ChaptersList))
+            {
+                if (extUserControl1 is ChaptersList) (extUserControl1 as ChaptersList).Changed -= chaptersList_Changed;
+                else if (extUserControl1 is StringsList) (extUserControl1 as StringsList).Changed -= stringsList_Changed;
+                Controls.Remove(extUserControl1);
+                extUserControl1.Dispose();
+                if (useChapters)
+                {
+                    extUserControl1 = new ChaptersList();
+                    (extUserControl1 as ChaptersList).Changed += chaptersList_Changed;
+                }
+                else
+                {
+                    extUserControl1 = new StringsList();
+                    (extUserControl1 as StringsList).Caption = "Варианты значений:";
+                    (extUserControl1 as StringsList).Changed += stringsList_Changed;
+                }
+                extUserControl1.Location = new System.Drawing.Point(14, 208);
+                extUserControl1.Name = "extUserControl1";
+                extUserControl1.Size = new Size(Size.Width - 31, 95);
+                extUserControl1.TabIndex = 6;
+                Controls.Add(extUserControl1);
+                extUserControl1.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right);
+            }
+            ChaptersList cl = extUserControl1 as ChaptersList;
+            StringsList sl = extUserControl1 as StringsList;
+            if (cl != null)
+            {
+                cl.PropName = "PropertyChapters";
+                cl.SetObject(pt);
+            }
+            else if (sl != null)
+            {
+                sl.Changed -= stringsList_Changed;
+                sl.Value = Convert.ToString(pt.DefaultValues);
+                sl.Changed += stringsList_Changed;
+            }
         }
         void chaptersList_Changed(object sender, EventArgs e)
         {
