@@ -240,7 +240,7 @@ namespace Calculation.Controls.FormsDesigner.SystemControls
             this.propertyCheckBox2.Name = "propertyCheckBox2";
             this.propertyCheckBox2.PropCaption = "Разрешить";
             this.propertyCheckBox2.Properties.Caption = "propertyCheckBox2";
-            this.propertyCheckBox2.Properties.ReadOnly = true;
+            this.propertyCheckBox2.Properties.ReadOnly = false;
             this.propertyCheckBox2.PropName = "Commit";
             this.propertyCheckBox2.Size = new System.Drawing.Size(232, 19);
             this.propertyCheckBox2.TabIndex = 14;
