@@ -102,6 +102,7 @@ namespace Calculation.Controls
         }
 
         private bool objectSetted = false;
+        private bool updating = false;
 
         public void UpdateControls()
         {
@@ -115,14 +116,16 @@ namespace Calculation.Controls
                 try
                 {
                     string str = Convert.ToString(pd.GetValue(Instance));
-                    // Setting Text raises TextChanged, which writes the same string back through
-                    // the descriptor.
+                    // Setting Text raises TextChanged; the flag keeps it from writing the value
+                    // back through the descriptor.
+                    updating = true;
                     ixsafenTextBox1.Text = str;
                     ixsafenTextBox1.Enabled = true;
                     ixsafenTextBox1.ReadOnly = false;
                 }
                 finally
                 {
+                    updating = false;
                     
                 }
                 
@@ -159,7 +162,7 @@ namespace Calculation.Controls
         {
             // Writes on every keystroke and passes the raw text, so the property has to accept a
             // string.
-            if (pd != null && Instance != null)
+            if (!updating && pd != null && Instance != null)
                 pd.SetValue(Instance, ixsafenTextBox1.Text);
         }
 
