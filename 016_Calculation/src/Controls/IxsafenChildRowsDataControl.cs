@@ -416,7 +416,8 @@ namespace Calculation.Controls
                         {
                             while (goAhead)
                             {
-                                var f = new Calculation.Controls.Dialogs.LinkDialog(Chapter.IChapter, IxsafenDateTime.MaxTime);
+                                using (var f = new Calculation.Controls.Dialogs.LinkDialog(Chapter.IChapter, IxsafenDateTime.MaxTime))
+                                {
                                 var dlgres = f.ShowDialog(this);
                                 if (dlgres == System.Windows.Forms.DialogResult.OK || dlgres == System.Windows.Forms.DialogResult.Retry)
                                 {
@@ -455,6 +456,7 @@ namespace Calculation.Controls
                                 }
                                 else
                                     goAhead = false;
+                                }
                             }
                         }
                         Grid.RowSource = newrows;
@@ -755,6 +757,7 @@ namespace Calculation.Controls
                 form.CurrentObject = row;
 
                 form.ShowDialog();
+                form.Dispose();
                 // Repaints after the card closes, since it may have changed the row.
                 this.Refresh();
             }
@@ -902,7 +905,6 @@ namespace Calculation.Controls
                 case "OpenCard":
                     {
                         sender.Visible = (VisibleCommands == VisibleCommandEnum.All || FlagsEditor.FlagExist(VisibleCommands, VisibleCommandEnum.OpenCard) || Options.Instance.ViewOptions.DebugMode) || User.CurrentUser.IsAdmin;
-                        sender.Visible = true;
                         // Enabled only for exactly one selected row, because OpenCard opens just
                         // the first selected one.
                         sender.Enabled = Grid.Selected.Count == 1;
