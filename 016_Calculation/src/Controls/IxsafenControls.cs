@@ -1334,7 +1334,7 @@ namespace Calculation.Controls
                         {
                             // The constructor of the window type must take the dock wrapper as a
                             // BaseForm. Any failure in creating or configuring the window is
-                            // swallowed, and the panel is then left empty.
+                            // reported, and the panel is then left empty.
                             var window = Activator.CreateInstance(tp, (((this.DockManager as IxsafenDockManager).DockWrapper as IDockWrapper) as BaseForm)) as IxsafenToolWindow;
                             window.LoadConfiguration(persist);
                             this.IxsafenToolWindow = window;
@@ -1345,8 +1345,10 @@ namespace Calculation.Controls
                             window.DockPanel = this;
                             this.Controls.Add(window);
                         }
-                        catch (Exception)
+                        catch (Exception ex)
                         {
+                            this.IxsafenToolWindow = null;
+                            XtraMessageBox.Show(ex.Message);
                         }
                     }
                     else
