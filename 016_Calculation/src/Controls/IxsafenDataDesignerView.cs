@@ -816,6 +816,7 @@ namespace Calculation.Controls
                                 if (dg.SelectedRows.Count > 0 && (dg.SelectedRows[0] is ObjectBase))
                                     o = (dg.SelectedRows[0] as ObjectBase).CreateVersion();
                             }
+                            dg.Dispose();
                             // A new version is created from one picked row at most, so this path
                             // never repeats on Retry.
                             act = false;
@@ -869,7 +870,7 @@ namespace Calculation.Controls
                                 DialogResult res = dg.ShowDialog(this);
                                 if (res == System.Windows.Forms.DialogResult.OK || res == DialogResult.Retry)
                                 {
-                                    if (dg.SelectedRows.Count > 1)
+                                    if (dg.SelectedRows.Count > 0)
                                     {
                                         Row mainRow = dg.SelectedRows[0] as Row;
                                         Row or = MainProductHelper.GetForMainProduct(mainRow, ch);
@@ -896,6 +897,7 @@ namespace Calculation.Controls
                                     if (res == System.Windows.Forms.DialogResult.OK) act = false;
                                 }
                                 else act = false;
+                                dg.Dispose();
                             }
                             else act = false;
                         }
@@ -915,6 +917,7 @@ namespace Calculation.Controls
                                 if (res == System.Windows.Forms.DialogResult.OK) act = false;
                             }
                             else act = false;
+                            dg.Dispose();
                         }
                     }
                 }
