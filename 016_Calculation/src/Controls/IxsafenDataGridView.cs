@@ -270,7 +270,7 @@ namespace Calculation.Controls
                                     if (AddMode || MultiValue != null)
                                     {
                                         // ссылка
-                                        PropertyTemplate pt = MultiValue.Owner.GetPropertyTemplate(MultiValue.PropertyName);
+                                        PropertyTemplate pt = MultiValue == null ? null : MultiValue.Owner.GetPropertyTemplate(MultiValue.PropertyName);
 
                                         // A BeforeObjectCreated handler that sets Handled supplies
                                         // the objects itself, and the selection dialog is skipped.
@@ -279,10 +279,12 @@ namespace Calculation.Controls
                                         if (edummy.Handled)
                                             objs = edummy.Objects;
                                         else
-                                            objs = API.SelectObjects(pt.PropertyChapters, "");
+                                            objs = pt == null ? API.SelectObjects(ch, "") : API.SelectObjects(pt.PropertyChapters, "");
 
                                         if (objs != null)
                                             newobj = objs.First;
+                                        else
+                                            break;
                                     }
                                     else
                                     {
@@ -362,7 +364,7 @@ namespace Calculation.Controls
                                             }
                                             else
                                             {
-                                                ObjectEventArgs evdummy = new ObjectEventArgs(objs);
+                                                ObjectEventArgs evdummy = new ObjectEventArgs(newobj);
                                                 OnBeforeObjectAdded(evdummy);
                                                 if (!evdummy.Cancel)
                                                 {
@@ -579,6 +581,7 @@ namespace Calculation.Controls
                                     if (cache)
                                     {
                                         dialog.ShowDialog();
+                                        dialog.Dispose();
                                         this.Refresh();
                                     }
                                     else
@@ -609,6 +612,7 @@ namespace Calculation.Controls
                             if (cache)
                             {
                                 dialog.ShowDialog();
+                                dialog.Dispose();
                                 Refresh();
                             }
                             else
@@ -859,7 +863,6 @@ namespace Calculation.Controls
                             FlagsEditor.FlagExist(VisibleCommands, VisibleDataControlCommandEnum.OpenCard) ||
                             Options.Instance.ViewOptions.DebugMode;
 
-                        sender.Visible = true;
                         sender.Enabled = Grid.Selected.Count == 1 || OpenCardForAllSelected && Grid.Selected.Count > 0;
                         return true;
                     }
@@ -934,12 +937,12 @@ namespace Calculation.Controls
                             IGridFilter selectedFilter = gridFilterItem.EditValue as IGridFilter;
 
                             // The combo follows SelectedFilter when their names differ. If nothing
-                            // is shown yet, the first filter is displayed; with an empty filter
-                            // list that index is out of range.
+                            // is shown yet, the first filter is displayed when the filter list is
+                            // not empty.
                             if (SelectedFilter != null && selectedFilter?.Name != SelectedFilter.Name)
                                 gridFilterItem.EditValue = SelectedFilter;
                             else
-                            if (gridFilterItem.EditValue == null)
+                            if (gridFilterItem.EditValue == null && filters.Count > 0)
                                 gridFilterItem.EditValue = filters[0];
 
                             combo.EndUpdate();
@@ -1001,13 +1004,11 @@ namespace Calculation.Controls
                         sender.Visible = ch != null && ch.AllReportNames != null &&
                             ch.AllReportNames.Length != 0;
                         sender.Enabled = list.Count > 0;
-                        sender.Caption = "Report";
 
                         BarSubItem item = sender.GetToolBarButton() as BarSubItem;
 
                         if (ch != null && Visible && this.GetOwnerForm() != null)
                         {
-                            sender.Caption = "Report2222222222222";
                             item.BeginUpdate();
 
                             // Click handlers are detached before the items are cleared, because
@@ -1728,13 +1729,12 @@ namespace Calculation.Controls
                 ButtonFilters = buttonFilters;
 
                 // CheckedFilterList has the form "Name1=True;Name2=False". A filter is matched by
-                // substring, so a filter name contained in another filter's name can match the
-                // other entry. The part after '=' goes to bool.Parse, so it must be "True" or
+                // the exact name before '='. The part after '=' goes to bool.Parse, so it must be "True" or
                 // "False". Filters with no entry fall back to DefaultChecked.
                 List<string> checkedList = chapterViewOptions.CheckedFilterList.Split(';').ToList();
                 foreach(IGridButtonFilter item in ButtonFilters)
                 {
-                    string s = checkedList.Find(x => x.Contains(item.Name));
+                    string s = checkedList.Find(x => x.Split('=')[0] == item.Name);
                     if(s != null)
                     {
                         string[] ss = s.Split('=');
