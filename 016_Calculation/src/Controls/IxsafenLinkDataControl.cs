@@ -156,6 +156,7 @@ namespace Calculation.Controls
         cf.UseCachedObject = useCachedObj;
         cf.CurrentObject = obj;
         cf.ShowDialog();
+        cf.Dispose();
         Refresh();
       }
     }
@@ -321,7 +322,7 @@ namespace Calculation.Controls
         LinkList list = Grid.Row.OwnLinks.FindChapterLinks((obj as Link).ChildChapter);
         list.Sort("ItemIndex", ListSortDirection.Ascending, false);
         int index = list.IndexOf(obj);
-        if (index < list.Count - 1)
+        if (index >= 0 && index < list.Count - 1)
         {
           next = list[index + 1] as Link;
           int i1 = GetItemIndex(obj);
@@ -473,6 +474,7 @@ namespace Calculation.Controls
                   if (ldlg.SelectedRows[0] is ObjectBase)
                     obj = (ldlg.SelectedRows[0] as ObjectBase).CreateVersion();
               }
+              ldlg.Dispose();
               // A version is created once per call, so the loop ends even if the link dialog below
               // returns Retry.
               loop = false;
@@ -567,6 +569,7 @@ namespace Calculation.Controls
                 }
                 else
                   loop = false;
+                ldlg.Dispose();
               }
               else
               {
@@ -598,6 +601,7 @@ namespace Calculation.Controls
               }
               else
                 loop = false;
+              ldlg.Dispose();
             }
           }
         }
