@@ -154,6 +154,7 @@ namespace Calculation.Controls
         f.UseCachedObject = uc;
         f.CurrentObject = o;
         f.ShowDialog();
+        f.Dispose();
         // The grid is refreshed after the dialog closes, since the card may have changed the
         // object.
         Refresh();
@@ -171,10 +172,10 @@ namespace Calculation.Controls
       {
         case "Collapse":
           // Collapse and Expand act on the focused node and its descendants, not the whole tree.
-          Collapse_Command(Grid.FocusedNode);
+          if (Grid.FocusedNode != null) Collapse_Command(Grid.FocusedNode);
           return true;
         case "Expand":
-          Grid.FocusedNode.ExpandAll();
+          if (Grid.FocusedNode != null) Grid.FocusedNode.ExpandAll();
           return true;
         case "Refresh":
           this.OnRefreshGrid(EventArgs.Empty);
@@ -471,6 +472,7 @@ namespace Calculation.Controls
                   if (res == DialogResult.OK) loop = false;
                 }
                 else loop = false;
+                ld.Dispose();
               }
               else loop = false;
             }
@@ -497,6 +499,7 @@ namespace Calculation.Controls
                 if (res == DialogResult.OK) loop = false;
               }
               else loop = false;
+              ld.Dispose();
             }
           }
 
@@ -700,8 +703,8 @@ namespace Calculation.Controls
     {
       Grid.Links = links;
       Grid.Row = obj;
-      // The total count comes from visibleLinks, not the links passed in.
-      statusStrip.ItemLinks[0].Item.Caption = "Всего: " + visibleLinks.Count.ToString() + "   ";
+      // The total count comes from the links passed in.
+      statusStrip.ItemLinks[0].Item.Caption = "Всего: " + (links != null ? links.Count : 0).ToString() + "   ";
     }
 
     /// <summary>
