@@ -173,6 +173,7 @@ namespace Calculation.Controls
 				card.UseCachedObject=useCachedObject;
 				card.CurrentObject=row;
 				card.ShowDialog();
+				card.Dispose();
 				// Refreshes after the modal card closes so the grid shows edits made in it.
 				this.Refresh();
 			}
@@ -456,6 +457,8 @@ namespace Calculation.Controls
 											objRow2.Create(false);
 										}
 									}
+									if (objRow2 == null)
+										continue;
 									BaseLink lnk = objRow .CreateLink(typeof(Calculation.Database.Link), objRow2);
 									result.Add(lnk);
 								}
@@ -464,6 +467,7 @@ namespace Calculation.Controls
 							}
 							else
 								flag = false;
+							ld.Dispose();
 						}
 						else 
 							flag = false;
@@ -484,6 +488,7 @@ namespace Calculation.Controls
 						}
 						else
 							flag = false;
+						ld.Dispose();
 					}
 				}
 				else
@@ -669,8 +674,8 @@ namespace Calculation.Controls
 			Grid.Links = links;
 			Grid.Row = obj;
 
-			// The total comes from visibleLinks, not from the links passed in.
-			statusStrip.ItemLinks[0].Item.Caption = "Всего: " + visibleLinks.Count.ToString() + "   ";
+			// The total comes from the links passed in.
+			statusStrip.ItemLinks[0].Item.Caption = "Всего: " + (links != null ? links.Count : 0).ToString() + "   ";
 		}
 
 
