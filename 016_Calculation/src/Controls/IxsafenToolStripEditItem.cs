@@ -82,7 +82,7 @@ namespace Calculation.Controls
         /// </summary>
         public bool Visible
         {
-            get { return visible; }
+            get { return this.Visibility == BarItemVisibility.Always || this.Visibility == BarItemVisibility.OnlyInRuntime; }
             set
             {
                 visible = value;
