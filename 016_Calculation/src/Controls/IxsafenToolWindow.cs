@@ -179,6 +179,7 @@ namespace Calculation.Controls
 		internal void OnClosed1(EventArgs e)
 		{
 			this.OnClosed(e);
+			if (this.Document != null && this.Document.Manager!=null) this.Document.Manager.DocumentActivate -= new DocumentEventHandler(DocumentManager_DocumentActivate);
 			this.Dispose();
 		}
 
@@ -383,7 +384,7 @@ namespace Calculation.Controls
 
 		/// <summary>
 		/// Fires for every document in the manager, so it locates the hosted tool window from the
-		/// event's panel instead of assuming it is this instance.
+		/// event's panel and acts only when it is this instance.
 		/// </summary>
 		private void DocumentManager_DocumentActivate(object sender, DocumentEventArgs e)
 		{
@@ -394,7 +395,7 @@ namespace Calculation.Controls
 				// The tool window may sit directly in the panel or inside its ControlContainer, so
 				// both places are checked.
 				if (tw == null) if (dp.Controls[0] is ControlContainer && (dp.Controls[0] as ControlContainer).Controls.Count > 0) tw = (dp.Controls[0] as ControlContainer).Controls[0] as IxsafenToolWindow;
-				if (tw != null)
+				if (tw != null && tw == this)
 				{
 					tw.OnActivate();
 				}
@@ -517,14 +518,14 @@ namespace Calculation.Controls
 		}
 		public Command AddCommand1(string name, string text, Image image, bool beginGroup, bool addMainMenu, string beforeMenuItem, BarItem parentMenuItem, bool addContextMenu, string beforeContextMenuItem, BarItem parentContextMenuItem, bool addToToolbar, string beforeToolbarItem, DevExpress.XtraBars.Bar bar, ICommandManager manager)
 		{
-			var res = this.form.AddCommand(name, text, image, false, addMainMenu, beforeMenuItem, parentMenuItem, addContextMenu, beforeContextMenuItem, parentContextMenuItem, addToToolbar, beforeToolbarItem, bar, manager);
+			var res = this.form.AddCommand(name, text, image, beginGroup, addMainMenu, beforeMenuItem, parentMenuItem, addContextMenu, beforeContextMenuItem, parentContextMenuItem, addToToolbar, beforeToolbarItem, bar, manager);
 			this.commands.AddCommand(res);
 			return res;
 		}
 		
 		public Command AddCommand1(string name, string text, Image image, bool beginGroup, bool addMainMenu, string beforeMenuItem, BarItem parentMenuItem, bool addContextMenu, string beforeContextMenuItem, BarItem parentContextMenuItem, bool addToToolbar, string beforeToolbarItem, Type toolBarItemType, DevExpress.XtraBars.Bar bar, ICommandManager manager)
 		{
-			var res = this.form.AddCommand(name, text, image, false, addMainMenu, beforeMenuItem, parentMenuItem, addContextMenu, beforeContextMenuItem, parentContextMenuItem, addToToolbar, beforeToolbarItem, toolBarItemType, bar, manager);
+			var res = this.form.AddCommand(name, text, image, beginGroup, addMainMenu, beforeMenuItem, parentMenuItem, addContextMenu, beforeContextMenuItem, parentContextMenuItem, addToToolbar, beforeToolbarItem, toolBarItemType, bar, manager);
 			this.commands.AddCommand(res);
 			return res;
 		}
