@@ -490,7 +490,8 @@ namespace Calculation.Controls
             base.Dispose(disposing);
             // After this call, commands is null. UpdateStatus() then does nothing because
             // IsDisposed is true.
-            ck.Dispose();
+            if (disposing && ck != null)
+                ck.Dispose();
             ck = null;
             commands = null;
         }
