@@ -20,10 +20,11 @@ namespace Calculation.Controls {
 				return mainChapter;
 			}
 			set {
-				// ExpandAll runs even when the value is null, but the tree is rebuilt only for a
-				// non-null chapter, so old nodes stay.
+				// ExpandAll runs even when the value is null; the tree is rebuilt for a non-null
+				// chapter and emptied for null.
 				mainChapter = value;
 				if (mainChapter != null) UpdateTree();
+				else { SelectedNode = null; Nodes.Clear(); RebuildTree(); Refresh(); }
 				ExpandAll();
 			}
 		}
