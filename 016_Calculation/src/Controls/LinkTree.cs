@@ -14,6 +14,8 @@ namespace Calculation.Controls {
 	/// </summary>
 	public class LinkTree : CustomTreeView {
 		private Row row;
+		private ImageList loadedImages;
+		private Font boldFont;
 		public Row Row {
 			get {
 				return row;
@@ -36,6 +38,16 @@ namespace Calculation.Controls {
 		protected override void OnPaint(PaintEventArgs e) {
 			base.OnPaint(e);
 		}
+
+		protected override void Dispose(bool disposing) {
+			base.Dispose(disposing);
+			if (disposing) {
+				if (loadedImages != null) loadedImages.Dispose();
+				loadedImages = null;
+				if (boldFont != null) boldFont.Dispose();
+				boldFont = null;
+			}
+		}
 		public void Load() {
 			if (Row != null && Row.Chapter != null) {
 				ImageList il = new ImageList();
@@ -55,6 +67,8 @@ namespace Calculation.Controls {
 					}
 				}
 				ImageList = il;
+				if (loadedImages != null) loadedImages.Dispose();
+				loadedImages = il;
 				UpdateTree();
 			}
 		}
@@ -108,7 +122,10 @@ namespace Calculation.Controls {
 					// branches. Only rows with a parent also show links without a real row in
 					// bold.
 					if (!link.CanModify() || link.FlagExist(LinkFlags.Dublicate)) node.TextColor = Color.Gray;
-					if (link.RealRow == null) node.Font = new Font(Font,FontStyle.Bold);
+					if (link.RealRow == null) {
+						if (boldFont == null) boldFont = new Font(Font, FontStyle.Bold);
+						node.Font = boldFont;
+					}
 				}
 				else {
 					if (!link.CanModify() || link.FlagExist(LinkFlags.Dublicate)) node.TextColor = Color.Gray;
