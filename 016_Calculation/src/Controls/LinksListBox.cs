@@ -31,7 +31,8 @@ namespace Calculation.Controls
 
 
             if (this.Items.Count >= e.Index + 1)
-                e.Graphics.DrawString(this.Items[e.Index].ToString(), this.Font, new SolidBrush(this.ForeColor), new Point(x, y));
+                using (SolidBrush brush = new SolidBrush(this.ForeColor))
+                    e.Graphics.DrawString(this.Items[e.Index].ToString(), this.Font, brush, new Point(x, y));
 
             base.OnDrawItem(e);
         }
