@@ -92,10 +92,9 @@ namespace Calculation.Controls
                 {
                     if (!cRow.Permission.View) continue;
                     Command com = cRow.Command as Command;
-                    // The main-menu result is overwritten on the next line, so an unresolved menu
-                    // parent never triggers another pass on its own; the menu item is still
-                    // retried while other items fail.
+                    // An unresolved menu parent triggers another pass, like the other items.
                     bool r = CreateMainMenuItem(com, cRow, help);
+                    complite &= r;
                     r = CreateToolBarItem(com, cRow, help, form);
                     complite &= r;
                     r = CreateContextMenuItem(com, cRow, help);
@@ -207,12 +206,13 @@ namespace Calculation.Controls
                     Command com = form.commandHelper.FindCommand(name);
                     // An already registered custom command is skipped, so repeated calls add no
                     // duplicate buttons.
-                    if (com != null) continue;
+                    if (com != null) { newImage.Dispose(); continue; }
                     com = form.AddCommand(name, caption, newImage, false, null, false, null, true, customBar, form);
                     // The stored record is kept in Tag so the button's handler can reach its name
                     // and type.
                     com.Tag = c;
                 }
+                else newImage.Dispose();
             }
         }
 
@@ -303,7 +303,7 @@ namespace Calculation.Controls
                     Command cm = help.FindCommand(cRow.ContextMenuBefore);
                     if (cm != null)
                     {
-                        befButton = cm.GetMenuButton();
+                        befButton = cm.GetContextMenuButton();
                     }
                 }
                 if (befButton != null)
