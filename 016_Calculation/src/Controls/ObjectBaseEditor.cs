@@ -43,6 +43,7 @@ namespace Calculation.Controls
                     }
                 }
             }
+            dlg.Dispose();
             return value;
         }
 
