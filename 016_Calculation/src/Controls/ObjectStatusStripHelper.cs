@@ -10,7 +10,7 @@ namespace Calculation.Controls
     {
         /// <summary>
         /// Adds the creation-date item once and refreshes its caption on every call. Tag items are
-        /// added only when missing, so their glyph and tooltip keep their first values.
+        /// added when missing, refreshed on every call, and removed when the object lacks the tag.
         /// </summary>
         public static void SetStatus(Bar strip, Calculation.Database.ObjectBase obj)
         {
@@ -25,17 +25,26 @@ namespace Calculation.Controls
             }
             ttb.Caption = obj.CreationTime.Date.ToShortDateString();
 
+            for (int i = strip.LinksPersistInfo.Count - 1; i >= 0; i--)
+            {
+                BarItem item = strip.LinksPersistInfo[i].Item;
+                if (item is IxsafenToolStripItem && item.Name != "CreationDate" && !tags.ContainsKey(item.Name))
+                {
+                    strip.LinksPersistInfo.RemoveAt(i);
+                }
+            }
+
             foreach (KeyValuePair<string, SubRowTag> data in tags)
             {
                 IxsafenToolStripItem ti = FindItem(strip, data.Key);
                 if (ti == null)
                 {
                     ti = new IxsafenToolStripItem("", null);
-                    ti.Glyph = data.Value.StateImage;
-                    ti.ToolTipText(data.Value.StateText);
                     ti.Name = data.Key;
                     strip.LinksPersistInfo.Add(new LinkPersistInfo(ti));
                 }
+                ti.Glyph = data.Value.StateImage;
+                ti.ToolTipText(data.Value.StateText);
             }
         }
 

@@ -31,6 +31,14 @@ namespace DevExpress.XtraBars
             if (item.Item != null) links.Add(item.Item, item.BeginGroup);
         }
 
+        protected override void RemoveItem(int index)
+        {
+            BarItem item = Items[index].Item;
+            base.RemoveItem(index);
+            foreach (BarItemLink link in links)
+                if (link.Item == item) { links.Remove(link); break; }
+        }
+
         protected override void ClearItems()
         {
             base.ClearItems();
