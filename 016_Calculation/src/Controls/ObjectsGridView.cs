@@ -203,7 +203,7 @@ namespace Calculation.Controls
             if (AsyncMode)
             {
                 if (RowSource != null)
-                    Parallel.For(0, RowSource.Count - 1, RefreshMainData);
+                    Parallel.For(0, RowSource.Count, RefreshMainData);
             }
         }
 
@@ -624,6 +624,7 @@ namespace Calculation.Controls
         protected override void Dispose(bool disposing)
         {
             base.Dispose(disposing);
+            DBMessagesService.AfterObjectChanges -= new AfterDBObjectActionEventHandler(DBMessagesService_AfterObjectChanges);
             LockSelected();
             if (RowSource != null) RowSource.StructureChanged -= new EventHandler(RowSource_StructureChanged);
             RowSource = null;
