@@ -93,7 +93,10 @@ namespace Calculation.Controls
 
             // The image list is recreated on every rebuild. A missing resource leaves that key
             // without an image.
+            ImageList oldImageList = ImageList;
             ImageList = new ImageList();
+            if (oldImageList != null)
+                oldImageList.Dispose();
             Type t = GetType();
             Image img = global::Service.ImageHelper.LoadImage(t, "Calculation.Controls.Resources.Partfolder.png");
             if (img != null)
