@@ -29,6 +29,7 @@ namespace Calculation.Controls
 			}
 		}
 		bool createSub = true;
+		ImageList ownImages;
 
 
 		public ProjectTree()
@@ -85,7 +86,10 @@ namespace Calculation.Controls
 			this.Nodes.Add(ptn);
 			// A fresh ImageList on every rebuild, so images from a previous MainChapter never
 			// carry over.
-			this.ImageList = new ImageList();
+			ImageList previousImages = ownImages;
+			this.ImageList = ownImages = new ImageList();
+			if (previousImages != null)
+				previousImages.Dispose();
 			if (MainChapter.Image != null)
 				this.ImageList.Images.Add(MainChapter.Type, MainChapter.Image as Image);
 			ptn.Tag = MainChapter;
