@@ -36,8 +36,9 @@ namespace Calculation.Controls
             int top = e.Bounds.Top + ( e.Bounds.Bottom - e.Bounds.Top - Font.Height) / 2;
 
             if (Items.Count >= (e.Index + 1))
-                e.Graphics.DrawString(Items[e.Index].ToString(), Font,
-                    new SolidBrush(ForeColor), new Point(leftShift, top));
+                using (SolidBrush brush = new SolidBrush(ForeColor))
+                    e.Graphics.DrawString(Items[e.Index].ToString(), Font,
+                        brush, new Point(leftShift, top));
             base.OnDrawItem(e);
         }
     }  
