@@ -111,11 +111,17 @@ namespace Calculation.Controls.RowEditor
                             isCheckOut = true;
                         }
 
-                        DatabaseHelper.Connector.SaveRow(Value);
-                        if (isCheckOut)
+                        try
                         {
-                            DatabaseHelper.Connector.CheckIn(Value, true);
-                            Value.SetCheckIn();
+                            DatabaseHelper.Connector.SaveRow(Value);
+                        }
+                        finally
+                        {
+                            if (isCheckOut)
+                            {
+                                DatabaseHelper.Connector.CheckIn(Value, true);
+                                Value.SetCheckIn();
+                            }
                         }
                     }
                 }
