@@ -50,6 +50,7 @@ namespace Calculation.Controls
 			{
 				this.SelectedChapter = dlg.ConfigTree.SelectedChapter;
 			}
+			dlg.Dispose();
 		}
 	}
 
