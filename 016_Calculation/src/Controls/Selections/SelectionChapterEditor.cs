@@ -48,9 +48,11 @@ namespace Controls.Selections
 		/// </summary>
 		public static DialogResult Execute(Calculation.Database.Part part, Calculation.Database.SelectionChapter chap)
 		{
-			SelectionChapterEditor frm=new SelectionChapterEditor();
-			frm.Chapter=chap;
-			return frm.ShowDialog();
+			using(SelectionChapterEditor frm=new SelectionChapterEditor())
+			{
+				frm.Chapter=chap;
+				return frm.ShowDialog();
+			}
 		}
 
 		public int SelPage
@@ -202,7 +204,8 @@ namespace Controls.Selections
 						{
 							if(dlg.ShowDialog()==DialogResult.OK)
 							{
-								OfficeOpenXml.ExcelPackage epkg=new OfficeOpenXml.ExcelPackage(new FileInfo(dlg.FileName));
+								using(OfficeOpenXml.ExcelPackage epkg=new OfficeOpenXml.ExcelPackage(new FileInfo(dlg.FileName)))
+								{
 								// EPPlus 4 and earlier number worksheets from 1, so this takes the
 								// first sheet; with a zero-based EPPlus it would take the second.
 								OfficeOpenXml.ExcelWorksheet sheet=epkg.Workbook.Worksheets[1];
@@ -210,7 +213,7 @@ namespace Controls.Selections
 								DBObjectList list=new DBObjectList();
 								// Reading starts at row 1, so a header cell is also looked up as a
 								// code; a code with no matching row is skipped without notice.
-								for(int r=row;r<=sheet.Dimension.End.Row;r++)
+								for(int r=row;sheet.Dimension!=null && r<=sheet.Dimension.End.Row;r++)
 								{
 									OfficeOpenXml.ExcelRange cell=sheet.Cells[r,1,r,1];
 									string code=cell.Text;
@@ -224,6 +227,7 @@ namespace Controls.Selections
 									}
 								} // for(int r=row;r<=sheet.Dimension.End.Row;r++)
 								AddLinks(list);
+								}
 							}
 						}
 					}
