@@ -66,7 +66,8 @@ namespace Controls.Selections
 			if (Chapter.SelectionTypeChapter != null)
 				row = (Chapter.SelectionTypeChapter.CreateObject()) as Row;
 
-			row.SetFlag(ObjectFlags.IsSelectionStub);
+			if (row != null)
+				row.SetFlag(ObjectFlags.IsSelectionStub);
 
 			return row;
 		}
