@@ -49,6 +49,11 @@ namespace Calculation.Controls.Service
       }              
 		}
 
+		private static bool IsKnownElement(string name)
+		{
+			return name == "Properties" || name == "Objects" || name == "Links" || name == "ImportSettings";
+		}
+
 		void IXmlSerializable.ReadXml(XmlReader reader)
 		{
 			// An empty container element leaves all four members at their current values.
@@ -57,6 +62,11 @@ namespace Calculation.Controls.Service
 				reader.ReadStartElement();
         while (reader.NodeType == XmlNodeType.Element)
         {
+          if (!IsKnownElement(reader.LocalName))
+          {
+            reader.Skip();
+            continue;
+          }
           ReadElement(reader);
           // An empty child element is stepped over here so the loop can move to the next sibling.
           if (reader.IsEmptyElement) 
