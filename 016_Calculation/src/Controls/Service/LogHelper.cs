@@ -63,8 +63,8 @@ namespace Calculation.Controls.Service
                     }
                     finally
                     {
-                        // The stream is closed even if copying fails, but only on this path; when
-                        // there is no active part or no WorkLog chapter, it is left open.
+                        // The stream is closed even if copying fails; when there is no active part
+                        // or no WorkLog chapter, it is closed at the end of the method.
                         ms.Close();
                     }
 
@@ -79,6 +79,7 @@ namespace Calculation.Controls.Service
                 if (!silent)
                     IxsafenMessage.ShowError("Нет подключения к базе данных");
             }
+            ms.Close();
         }
 
         public static void SaveLog(DBObject obj, string path)
@@ -88,9 +89,10 @@ namespace Calculation.Controls.Service
             // overwrites any existing file at path.
             if (prop!=null && prop.DataValue!=null)
             {
-                FileStream fs = new FileStream(path, FileMode.Create);
-                fs.Write(prop.DataValue, 0, prop.DataValue.Length);
-                fs.Close();
+                using (FileStream fs = new FileStream(path, FileMode.Create))
+                {
+                    fs.Write(prop.DataValue, 0, prop.DataValue.Length);
+                }
             }
         }
     }
