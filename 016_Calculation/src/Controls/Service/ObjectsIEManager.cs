@@ -326,10 +326,11 @@ namespace Calculation.Controls.Service
                     if (oldObj is ChapterElement)
                     {
                         ChapterElement chap = oldObj as ChapterElement;
-                        if (!ApplicationOptions.IsSystemDatabase) chap.ChapterElementOverrides = (oldObj as ChapterElement).ChapterElementOverrides;
-                        if (chap.ChapterElementOverrides.HasFlag(ChapterElementOverrides.StatusSchemaGuid)) chap.StatusSchemaGuid = (oldObj as ChapterElement).StatusSchemaGuid;
-                        if (chap.ChapterElementOverrides.HasFlag(ChapterElementOverrides.HistoryMode)) chap.Options.HistoryMode = (oldObj as ChapterElement).Options.HistoryMode;
-                        if (chap.ChapterElementOverrides.HasFlag(ChapterElementOverrides.UseEditor)) chap.Options.UseEditor = (oldObj as ChapterElement).Options.UseEditor;
+                        ChapterElement newChap = objBase as ChapterElement;
+                        if (!ApplicationOptions.IsSystemDatabase) newChap.ChapterElementOverrides = chap.ChapterElementOverrides;
+                        if (newChap.ChapterElementOverrides.HasFlag(ChapterElementOverrides.StatusSchemaGuid)) newChap.StatusSchemaGuid = chap.StatusSchemaGuid;
+                        if (newChap.ChapterElementOverrides.HasFlag(ChapterElementOverrides.HistoryMode)) newChap.Options.HistoryMode = chap.Options.HistoryMode;
+                        if (newChap.ChapterElementOverrides.HasFlag(ChapterElementOverrides.UseEditor)) newChap.Options.UseEditor = chap.Options.UseEditor;
 
                         foreach (PropertyTemplate prop in chap.Properties)
                         {
