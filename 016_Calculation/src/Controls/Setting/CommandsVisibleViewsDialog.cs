@@ -78,7 +78,7 @@ namespace Calculation.Controls.Setting
             {
                 Command com = item.Object as Command;
                 string caption = com.CommandName + " - " + com.Caption;
-                if (InvisibleCommands.ContainsKey(com.CommandName))
+                if (InvisibleCommands.ContainsKey(com.CommandName) && InvisibleCommands[com.CommandName].Count > 0)
                     caption = "*** " + caption;
                 item.DisplayText = caption;
             }
@@ -118,6 +118,8 @@ namespace Calculation.Controls.Setting
             foreach (IxsafenListBoxItem item in ixsafenCheckedListbox1.SelectedItems)
 			{
                 Command com = item.Object as Command;
+                if (invisibleCommands.ContainsKey(com.CommandName) && object.ReferenceEquals(invisibleCommands[com.CommandName], permissionsListControl1.List))
+                    continue;
                 ObjectPermissionsList p = new ObjectPermissionsList(User.CurrentUser);
                 foreach (ObjectPermissions pp in permissionsListControl1.List)
                 {
