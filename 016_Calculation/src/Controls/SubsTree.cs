@@ -14,6 +14,8 @@ namespace Calculation.Controls
 	public class SubsTree : CustomTreeView
 	{
 		Row row;
+		ImageList ownImages;
+		Font boldFont;
 
 		public Row Row
 		{
@@ -67,14 +69,29 @@ namespace Calculation.Controls
                             imgs.Images.Add(chap.Type, im);
                     }
 				}
+				ImageList old = ownImages;
+				ownImages = imgs;
 				ImageList = imgs;
+				if (old != null)
+					old.Dispose();
 				UpdateTree();
+			}
+			else
+			{
+				Nodes.Clear();
+				RebuildTree();
+				this.Refresh();
 			}
 		}
 
 		public void UpdateTree()
 		{
 			Nodes.Clear();
+			if (boldFont != null)
+			{
+				boldFont.Dispose();
+				boldFont = null;
+			}
 			if (Row != null)
 			{
 
@@ -86,7 +103,9 @@ namespace Calculation.Controls
 					// Groups owned by the row itself are shown in bold; inherited ones are shown
 					// in the normal font.
 					if (Row.OwnSubstitutes.Contains(sgs[i])) {
-						node.Font = new Font(this.Font, FontStyle.Bold);
+						if (boldFont == null)
+							boldFont = new Font(this.Font, FontStyle.Bold);
+						node.Font = boldFont;
 					}
 					this.Nodes.Add(node);
 					UpdateTree(sgs[i], node);
