@@ -100,10 +100,9 @@ namespace Calculation.Controls
 							enableFont = true;
 
 
-                        // Only the last non-null calendar decides this flag, because each pass
-                        // overwrites it; a mismatch found in an earlier calendar is lost if the
-                        // last one matches the first.
-                        font = !(item.Holiday == firstItem.Holiday && item.Progul == firstItem.Progul && item.Celebration == firstItem.Celebration)
+                        // Any non-null calendar that differs from the first sets this flag, and
+                        // later passes keep it set.
+                        font |= !(item.Holiday == firstItem.Holiday && item.Progul == firstItem.Progul && item.Celebration == firstItem.Celebration)
                             || (calendar.DateExist(date) != calendars.FirstOrDefault().DateExist(date));
 					}
 				}
