@@ -187,6 +187,21 @@ namespace Calculation.Controls
             cbProgul.SelectedIndex = value + 1;
         }
 
+        private readonly Dictionary<DevExpress.Utils.AppearanceObject, Font> createdFonts = new Dictionary<DevExpress.Utils.AppearanceObject, Font>();
+
+        private void ReplaceFont(DevExpress.Utils.AppearanceObject appearance, Font font)
+        {
+            Font old;
+            appearance.Font = font;
+            // A null font leaves the editor on the last one, so that one is disposed only when
+            // a new font replaces it.
+            if (font == null)
+                return;
+            if (createdFonts.TryGetValue(appearance, out old) && old != null && old != font)
+                old.Dispose();
+            createdFonts[appearance] = font;
+        }
+
         /// <summary>
         /// Set while UpdateControls writes into the editors, so the change handlers skip writing
         /// those values back to the items. Without it, every refresh would re-enter the handlers
@@ -218,33 +233,33 @@ namespace Calculation.Controls
                     if (diffs["Holiday"])
                     {
                         FontStyle fontStyle = WorkCalendarItems[0].HolidayOwn ? FontStyle.Bold : FontStyle.Regular;
-                        cbHoliday.Properties.Appearance.Font = new Font(cbHoliday.Font, fontStyle);
+                        ReplaceFont(cbHoliday.Properties.Appearance, new Font(cbHoliday.Font, fontStyle));
                         cbHoliday.Checked = WorkCalendarItems[0].Holiday;
                     }
                     else
                     {
                         // Setting the font to null drops the custom appearance, so mixed fields
                         // fall back to the default font instead of keeping a stale bold.
-                        cbHoliday.Properties.Appearance.Font = null;
+                        ReplaceFont(cbHoliday.Properties.Appearance, null);
                         cbHoliday.CheckState = CheckState.Indeterminate;
                     }
 
                     if (diffs["Celebration"])
                     {
                         FontStyle fontStyle = WorkCalendarItems[0].CelebrationOwn ? FontStyle.Bold : FontStyle.Regular;
-                        cbCelebration.Properties.Appearance.Font = new Font(cbCelebration.Font, fontStyle);
+                        ReplaceFont(cbCelebration.Properties.Appearance, new Font(cbCelebration.Font, fontStyle));
                         cbCelebration.Checked = WorkCalendarItems[0].Celebration;
                     }
                     else
                     {
-                        cbCelebration.Properties.Appearance.Font = null;
+                        ReplaceFont(cbCelebration.Properties.Appearance, null);
                         cbCelebration.CheckState = CheckState.Indeterminate;
                     }
 
                     if (diffs["UseSmena1"])
                     {
                         FontStyle fontStyle = WorkCalendarItems[0].UsePeriodOwn(WorkPeriodType.First) ? FontStyle.Bold : FontStyle.Regular;
-                        cbSmena1.Properties.Appearance.Font = new Font(cbCelebration.Font, fontStyle);
+                        ReplaceFont(cbSmena1.Properties.Appearance, new Font(cbCelebration.Font, fontStyle));
                         cbSmena1.Checked = WorkCalendarItems[0].UsePeriod(WorkPeriodType.First);
                         // The check box caption acts as a marker. It is "!" when the value is
                         // uniform and empty when mixed.
@@ -252,7 +267,7 @@ namespace Calculation.Controls
                     }
                     else
                     {
-                        cbSmena1.Properties.Appearance.Font = null;
+                        ReplaceFont(cbSmena1.Properties.Appearance, null);
                         cbSmena1.CheckState = CheckState.Indeterminate;
                         cbSmena1.Text = "";
                     }
@@ -260,13 +275,13 @@ namespace Calculation.Controls
                     if (diffs["UseSmena2"])
                     {
                         FontStyle fontStyle = WorkCalendarItems[0].UsePeriodOwn(WorkPeriodType.Second) ? FontStyle.Bold : FontStyle.Regular;
-                        cbSmena2.Properties.Appearance.Font = new Font(cbCelebration.Font, fontStyle);
+                        ReplaceFont(cbSmena2.Properties.Appearance, new Font(cbCelebration.Font, fontStyle));
                         cbSmena2.Checked = WorkCalendarItems[0].UsePeriod(WorkPeriodType.Second);
                         cbSmena2.Text = "!";
                     }
                     else
                     {
-                        cbSmena2.Properties.Appearance.Font = null;
+                        ReplaceFont(cbSmena2.Properties.Appearance, null);
                         cbSmena2.CheckState = CheckState.Indeterminate;
                         cbSmena2.Text = "";
                     }
@@ -274,13 +289,13 @@ namespace Calculation.Controls
                     if (diffs["UseSmena3"])
                     {
                         FontStyle fontStyle = WorkCalendarItems[0].UsePeriodOwn(WorkPeriodType.Third) ? FontStyle.Bold : FontStyle.Regular;
-                        cbSmena3.Properties.Appearance.Font = new Font(cbCelebration.Font, fontStyle);
+                        ReplaceFont(cbSmena3.Properties.Appearance, new Font(cbCelebration.Font, fontStyle));
                         cbSmena3.Checked = WorkCalendarItems[0].UsePeriod(WorkPeriodType.Third);
                         cbSmena3.Text = "!";
                     }
                     else
                     {
-                        cbSmena3.Properties.Appearance.Font = null;
+                        ReplaceFont(cbSmena3.Properties.Appearance, null);
                         cbSmena3.CheckState = CheckState.Indeterminate;
                         cbSmena3.Text = "";
                     }
@@ -311,12 +326,12 @@ namespace Calculation.Controls
                         if (diffs["Progul"])
                         {
                             FontStyle fontStyle = WorkCalendarItems[0].ProgulOwn ? FontStyle.Bold : FontStyle.Regular;
-                            cbProgul.Properties.Appearance.Font = new Font(cbProgul.Font, fontStyle);
+                            ReplaceFont(cbProgul.Properties.Appearance, new Font(cbProgul.Font, fontStyle));
                             this.SetProgul(WorkCalendarItems[0].Progul);
                         }
                         else
                         {
-                            cbProgul.Properties.Appearance.Font = null;
+                            ReplaceFont(cbProgul.Properties.Appearance, null);
                             this.SetProgul(-2);
                         }
                     }
@@ -328,7 +343,7 @@ namespace Calculation.Controls
                     if (diffs["Nigth.Start"])
                     {
                         FontStyle fontStyle = WorkCalendarItems[0].NigthOwn ? FontStyle.Bold : FontStyle.Regular;
-                        tNigthStart.Properties.Appearance.Font = new Font(tNigthStart.Font, fontStyle);
+                        ReplaceFont(tNigthStart.Properties.Appearance, new Font(tNigthStart.Font, fontStyle));
                         // TimeEdit holds a DateTime, so the TimeSpan is added to DateTime's zero
                         // date. For example, 22:00 becomes 0001-01-01 22:00, and only its time of
                         // day is read back.
@@ -336,19 +351,19 @@ namespace Calculation.Controls
                     }
                     else
                     {
-                        tNigthStart.Properties.Appearance.Font = null;
+                        ReplaceFont(tNigthStart.Properties.Appearance, null);
                         tNigthStart.EditValue = null;
                     }
 
                     if (diffs["Nigth.End"])
                     {
                         FontStyle fontStyle = WorkCalendarItems[0].NigthOwn ? FontStyle.Bold : FontStyle.Regular;
-                        tNigthEnd.Properties.Appearance.Font = new Font(tNigthEnd.Font, fontStyle);
+                        ReplaceFont(tNigthEnd.Properties.Appearance, new Font(tNigthEnd.Font, fontStyle));
                         tNigthEnd.EditValue = new DateTime().Add(WorkCalendarItems[0].Nigth.End);
                     }
                     else
                     {
-                        tNigthEnd.Properties.Appearance.Font = null;
+                        ReplaceFont(tNigthEnd.Properties.Appearance, null);
                         tNigthEnd.EditValue = null;
                     }
 
@@ -358,144 +373,144 @@ namespace Calculation.Controls
                         // ownership flag, so the four editors of one shift are always bold
                         // together.
                         FontStyle fontStyle = WorkCalendarItems[0].WorkPeriodOwn(WorkPeriodType.First) ? FontStyle.Bold : FontStyle.Regular;
-                        t11SmenaStart.Properties.Appearance.Font = new Font(t11SmenaStart.Font, fontStyle);
+                        ReplaceFont(t11SmenaStart.Properties.Appearance, new Font(t11SmenaStart.Font, fontStyle));
                         t11SmenaStart.EditValue = new DateTime().Add(WorkCalendarItems[0].GetPeriod(WorkPeriodType.First, false).Start);
                     }
                     else
                     {
-                        t11SmenaStart.Properties.Appearance.Font = null;
+                        ReplaceFont(t11SmenaStart.Properties.Appearance, null);
                         t11SmenaStart.EditValue = null;
                     }
 
                     if (diffs["Smena1Start.End"])
                     {
                         FontStyle fontStyle = WorkCalendarItems[0].WorkPeriodOwn(WorkPeriodType.First) ? FontStyle.Bold : FontStyle.Regular;
-                        t11SmenaEnd.Properties.Appearance.Font = new Font(t11SmenaEnd.Font, fontStyle);
+                        ReplaceFont(t11SmenaEnd.Properties.Appearance, new Font(t11SmenaEnd.Font, fontStyle));
                         t11SmenaEnd.EditValue = new DateTime().Add(WorkCalendarItems[0].GetPeriod(WorkPeriodType.First, false).BreakStart);
                     }
                     else
                     {
-                        t11SmenaEnd.Properties.Appearance.Font = null;
+                        ReplaceFont(t11SmenaEnd.Properties.Appearance, null);
                         t11SmenaEnd.EditValue = null;
                     }
 
                     if (diffs["Smena1End.Start"])
                     {
                         FontStyle fontStyle = WorkCalendarItems[0].WorkPeriodOwn(WorkPeriodType.First) ? FontStyle.Bold : FontStyle.Regular;
-                        t12SmenaStart.Properties.Appearance.Font = new Font(t12SmenaStart.Font, fontStyle);
+                        ReplaceFont(t12SmenaStart.Properties.Appearance, new Font(t12SmenaStart.Font, fontStyle));
                         t12SmenaStart.EditValue = new DateTime().Add(WorkCalendarItems[0].GetPeriod(WorkPeriodType.First, false).BreakEnd);
                     }
                     else
                     {
-                        t12SmenaStart.Properties.Appearance.Font = null;
+                        ReplaceFont(t12SmenaStart.Properties.Appearance, null);
                         t12SmenaStart.EditValue = null;
                     }
 
                     if (diffs["Smena1End.End"])
                     {
                         FontStyle fontStyle = WorkCalendarItems[0].WorkPeriodOwn(WorkPeriodType.First) ? FontStyle.Bold : FontStyle.Regular;
-                        t12SmenaEnd.Properties.Appearance.Font = new Font(t12SmenaEnd.Font, fontStyle);
+                        ReplaceFont(t12SmenaEnd.Properties.Appearance, new Font(t12SmenaEnd.Font, fontStyle));
                         t12SmenaEnd.EditValue = new DateTime().Add(WorkCalendarItems[0].GetPeriod(WorkPeriodType.First, false).End);
                     }
                     else
                     {
-                        t12SmenaEnd.Properties.Appearance.Font = null;
+                        ReplaceFont(t12SmenaEnd.Properties.Appearance, null);
                         t12SmenaEnd.EditValue = null;
                     }
 
                     if (diffs["Smena2Start.Start"])
                     {
                         FontStyle fontStyle = WorkCalendarItems[0].WorkPeriodOwn(WorkPeriodType.Second) ? FontStyle.Bold : FontStyle.Regular;
-                        t21SmenaStart.Properties.Appearance.Font = new Font(t21SmenaStart.Font, fontStyle);
+                        ReplaceFont(t21SmenaStart.Properties.Appearance, new Font(t21SmenaStart.Font, fontStyle));
                         t21SmenaStart.EditValue = new DateTime().Add(WorkCalendarItems[0].GetPeriod(WorkPeriodType.Second, false).Start);
                     }
                     else
                     {
-                        t21SmenaStart.Properties.Appearance.Font = null;
+                        ReplaceFont(t21SmenaStart.Properties.Appearance, null);
                         t21SmenaStart.EditValue = null;
                     }
 
                     if (diffs["Smena2Start.End"])
                     {
                         FontStyle fontStyle = WorkCalendarItems[0].WorkPeriodOwn(WorkPeriodType.Second) ? FontStyle.Bold : FontStyle.Regular;
-                        t21SmenaEnd.Properties.Appearance.Font = new Font(t21SmenaEnd.Font, fontStyle);
+                        ReplaceFont(t21SmenaEnd.Properties.Appearance, new Font(t21SmenaEnd.Font, fontStyle));
                         t21SmenaEnd.EditValue = new DateTime().Add(WorkCalendarItems[0].GetPeriod(WorkPeriodType.Second, false).BreakStart);
                     }
                     else
                     {
-                        t21SmenaEnd.Properties.Appearance.Font = null;
+                        ReplaceFont(t21SmenaEnd.Properties.Appearance, null);
                         t21SmenaEnd.EditValue = null;
                     }
 
                     if (diffs["Smena2End.Start"])
                     {
                         FontStyle fontStyle = WorkCalendarItems[0].WorkPeriodOwn(WorkPeriodType.Second) ? FontStyle.Bold : FontStyle.Regular;
-                        t22SmenaStart.Properties.Appearance.Font = new Font(t22SmenaStart.Font, fontStyle);
+                        ReplaceFont(t22SmenaStart.Properties.Appearance, new Font(t22SmenaStart.Font, fontStyle));
                         t22SmenaStart.EditValue = new DateTime().Add(WorkCalendarItems[0].GetPeriod(WorkPeriodType.Second, false).BreakEnd);
                     }
                     else
                     {
-                        t22SmenaStart.Properties.Appearance.Font = null;
+                        ReplaceFont(t22SmenaStart.Properties.Appearance, null);
                         t22SmenaStart.EditValue = null;
                     }
 
                     if (diffs["Smena2End.End"])
                     {
                         FontStyle fontStyle = WorkCalendarItems[0].WorkPeriodOwn(WorkPeriodType.Second) ? FontStyle.Bold : FontStyle.Regular;
-                        t22SmenaEnd.Properties.Appearance.Font = new Font(t22SmenaEnd.Font, fontStyle);
+                        ReplaceFont(t22SmenaEnd.Properties.Appearance, new Font(t22SmenaEnd.Font, fontStyle));
                         t22SmenaEnd.EditValue = new DateTime().Add(WorkCalendarItems[0].GetPeriod(WorkPeriodType.Second, false).End);
                     }
                     else
                     {
-                        t22SmenaEnd.Properties.Appearance.Font = null;
+                        ReplaceFont(t22SmenaEnd.Properties.Appearance, null);
                         t22SmenaEnd.EditValue = null;
                     }
 
                     if (diffs["Smena3Start.Start"])
                     {
                         FontStyle fontStyle = WorkCalendarItems[0].WorkPeriodOwn(WorkPeriodType.Third) ? FontStyle.Bold : FontStyle.Regular;
-                        t31SmenaStart.Properties.Appearance.Font = new Font(t31SmenaStart.Font, fontStyle);
+                        ReplaceFont(t31SmenaStart.Properties.Appearance, new Font(t31SmenaStart.Font, fontStyle));
                         t31SmenaStart.EditValue = new DateTime().Add(WorkCalendarItems[0].GetPeriod(WorkPeriodType.Third, false).Start);
                     }
                     else
                     {
-                        t31SmenaStart.Properties.Appearance.Font = null;
+                        ReplaceFont(t31SmenaStart.Properties.Appearance, null);
                         t31SmenaStart.EditValue = null;
                     }
 
                     if (diffs["Smena3Start.End"])
                     {
                         FontStyle fontStyle = WorkCalendarItems[0].WorkPeriodOwn(WorkPeriodType.Third) ? FontStyle.Bold : FontStyle.Regular;
-                        t31SmenaEnd.Properties.Appearance.Font = new Font(t31SmenaEnd.Font, fontStyle);
+                        ReplaceFont(t31SmenaEnd.Properties.Appearance, new Font(t31SmenaEnd.Font, fontStyle));
                         t31SmenaEnd.EditValue = new DateTime().Add(WorkCalendarItems[0].GetPeriod(WorkPeriodType.Third, false).BreakStart);
                     }
                     else
                     {
-                        t31SmenaEnd.Properties.Appearance.Font = null;
+                        ReplaceFont(t31SmenaEnd.Properties.Appearance, null);
                         t31SmenaEnd.EditValue = null;
                     }
 
                     if (diffs["Smena3End.Start"])
                     {
                         FontStyle fontStyle = WorkCalendarItems[0].WorkPeriodOwn(WorkPeriodType.Third) ? FontStyle.Bold : FontStyle.Regular;
-                        t32SmenaStart.Properties.Appearance.Font = new Font(t32SmenaStart.Font, fontStyle);
+                        ReplaceFont(t32SmenaStart.Properties.Appearance, new Font(t32SmenaStart.Font, fontStyle));
                         t32SmenaStart.EditValue = new DateTime().Add(WorkCalendarItems[0].GetPeriod(WorkPeriodType.Third, false).BreakEnd);
                     }
                     else
                     {
-                        t32SmenaStart.Properties.Appearance.Font = null;
+                        ReplaceFont(t32SmenaStart.Properties.Appearance, null);
                         t32SmenaStart.EditValue = null;
                     }
 
                     if (diffs["Smena3End.End"])
                     {
                         FontStyle fontStyle = WorkCalendarItems[0].WorkPeriodOwn(WorkPeriodType.Third) ? FontStyle.Bold : FontStyle.Regular;
-                        t32SmenaEnd.Properties.Appearance.Font = new Font(t32SmenaEnd.Font, fontStyle);
+                        ReplaceFont(t32SmenaEnd.Properties.Appearance, new Font(t32SmenaEnd.Font, fontStyle));
                         t32SmenaEnd.EditValue = new DateTime().Add(WorkCalendarItems[0].GetPeriod(WorkPeriodType.Third, false).End);
                     }
                     else
                     {
-                        t32SmenaEnd.Properties.Appearance.Font = null;
+                        ReplaceFont(t32SmenaEnd.Properties.Appearance, null);
                         t32SmenaEnd.EditValue = null;
                     }
 
@@ -738,9 +753,9 @@ namespace Calculation.Controls
             {
                 foreach (var calend in this.WorkCalendars)
                 {
-                    // Every calendar in WorkCalendars gets its default reset, not only the
-                    // calendars that own a selected item.
-                    if (WorkCalendarItems[0].IsDefaultItem)
+                    // Only calendars whose default item is among the selected items get their
+                    // default reset.
+                    if (WorkCalendarItems[0].IsDefaultItem && Array.IndexOf(WorkCalendarItems, calend.DefaultItem) >= 0)
                     {
                         calend.DefaultItem = new WorkCalendarItem();
                     }
