@@ -27,8 +27,10 @@ namespace Calculation.Controls.WorkCalendars
 
             // The calendar must be set before clicking; the dialog reads its DefaultWeekend in the
             // constructor.
-            DaysForm form = new DaysForm(calendar);
-            form.ShowDialog();
+            using (DaysForm form = new DaysForm(calendar))
+            {
+                form.ShowDialog();
+            }
         }
     }
 }
