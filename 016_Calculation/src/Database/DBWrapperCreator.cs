@@ -66,7 +66,8 @@ namespace Calculation.Database
             string outputFileName = ApplicationOptions.TempPath + "Part_" + g.ToString() + ".dll";
             string fileName = ApplicationOptions.TempPath + "Part_" + g.ToString() + ".cs";
             cp.OutputAssembly = outputFileName;
-            System.IO.StreamWriter sw = new System.IO.StreamWriter(fileName);
+            using (System.IO.StreamWriter sw = new System.IO.StreamWriter(fileName))
+            {
 
 
             System.CodeDom.Compiler.CodeGeneratorOptions opts = new System.CodeDom.Compiler.CodeGeneratorOptions();
@@ -75,6 +76,7 @@ namespace Calculation.Database
 
             sw.Flush();
             sw.Close();
+            }
             string[] arr = new string[comp.ReferencedAssemblies.Count];
             comp.ReferencedAssemblies.CopyTo(arr, 0);
             cp.ReferencedAssemblies.AddRange(arr);
@@ -621,7 +623,8 @@ namespace Calculation.Database
             string fName = "Part_" + part.Id.ToString() + ".dll"; ;
             string fileName = ApplicationOptions.ProjectPath + "Part_" + part.Id.ToString() + ".cs";
             cp.OutputAssembly = ApplicationOptions.ProjectPath + fName;
-            System.IO.StreamWriter sw = new System.IO.StreamWriter(fileName);
+            using (System.IO.StreamWriter sw = new System.IO.StreamWriter(fileName))
+            {
 
             System.CodeDom.Compiler.CodeGeneratorOptions opts = new System.CodeDom.Compiler.CodeGeneratorOptions();
             opts.BlankLinesBetweenMembers = true;
@@ -630,6 +633,7 @@ namespace Calculation.Database
 
             sw.Flush();
             sw.Close();
+            }
 
             string[] arr = new string[comp.ReferencedAssemblies.Count];
             comp.ReferencedAssemblies.CopyTo(arr, 0);
@@ -963,7 +967,7 @@ namespace Calculation.Database
                 {
                     s = s + "if (value is {2})" + Environment.NewLine;
                     s = s + " {1} = ({2})value;" + Environment.NewLine;
-                    s = s + "else;" + Environment.NewLine;
+                    s = s + "else" + Environment.NewLine;
                     s = s + "{{" + Environment.NewLine;
                     s = s + " {1} = new {2}();" + Environment.NewLine;
                     s = s + " {1}.SetValue(value);" + Environment.NewLine;
@@ -992,7 +996,7 @@ namespace Calculation.Database
                 {
                     s = s + "if (value is {2})" + Environment.NewLine;
                     s = s + " {1} = ({2})value;" + Environment.NewLine;
-                    s = s + "else;" + Environment.NewLine;
+                    s = s + "else" + Environment.NewLine;
                     s = s + "{{" + Environment.NewLine;
                     s = s + " {1} = new {2}();" + Environment.NewLine;
                     s = s + " {1}.SetValue(value);" + Environment.NewLine;
@@ -1960,6 +1964,8 @@ namespace Calculation.Database
                         string propTypeStr = "";
                         if (propType == typeof(int))
                             propTypeStr = "ReadInt32()";
+                        if (propType == typeof(long))
+                            propTypeStr = "ReadInt64()";
                         if (propType == typeof(bool))
                             propTypeStr = "ReadBoolean()";
                         if (propType == typeof(byte))
@@ -2010,6 +2016,8 @@ namespace Calculation.Database
                         Type propType = GetPropertyReadWriteType(t);
                         string propTypeStr = "";
                         if (propType == typeof(int))
+                            propTypeStr = ".ToString(CultureInfo.InvariantCulture.NumberFormat)";
+                        if (propType == typeof(long))
                             propTypeStr = ".ToString(CultureInfo.InvariantCulture.NumberFormat)";
                         if (propType == typeof(bool))
                             propTypeStr = ".ToString(CultureInfo.InvariantCulture)";
@@ -2066,6 +2074,8 @@ namespace Calculation.Database
                         string propTypeStr = "";
                         if (propType == typeof(int))
                             propTypeStr = "int.Parse(s, CultureInfo.InvariantCulture.NumberFormat)";
+                        if (propType == typeof(long))
+                            propTypeStr = "long.Parse(s, CultureInfo.InvariantCulture.NumberFormat)";
                         if (propType == typeof(bool))
                             propTypeStr = "bool.Parse(s)";
                         if (propType == typeof(byte))
