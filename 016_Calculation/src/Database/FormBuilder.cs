@@ -178,7 +178,10 @@ namespace Calculation.Database
                 string stamp = "_" + form.ChangedTime.ToString("dd_MM_yyyy_HH_mm_ss");
 
 
-                string folderName = form.Name + stamp;
+                string safeName = form.Name;
+                foreach (char invalidFileNameChar in Path.GetInvalidFileNameChars())
+                    safeName = safeName.Replace(invalidFileNameChar, '_');
+                string folderName = safeName + stamp;
                 if (!Directory.Exists(ApplicationOptions.TempPath + folderName))
                     Directory.CreateDirectory(ApplicationOptions.TempPath + folderName);
                 // A forced rebuild deletes the stamped folder, ignoring any failure such as a
@@ -197,7 +200,7 @@ namespace Calculation.Database
                     folderName = folderName + "_TFolder_" + DateTime.Now.Ticks.ToString();
                     LogManager.Add("FolderName = " + folderName, true);
                 }
-                cp.OutputAssembly = ApplicationOptions.TempPath + folderName + "\\" + form.Name + ".dll";
+                cp.OutputAssembly = ApplicationOptions.TempPath + folderName + "\\" + safeName + ".dll";
                 
                 string className = GetClassName(form);
                 string space = GetNamespaceName(form);
@@ -303,7 +306,7 @@ namespace Calculation.Database
                     CompilerResults cr = null;
                     if (saveToFile)
                     {
-                    string scriptPath = ApplicationOptions.TempPath + folderName + "\\" + form.Name + ".cs";
+                    string scriptPath = ApplicationOptions.TempPath + folderName + "\\" + safeName + ".cs";
                     FileStream scriptStream = new FileStream(scriptPath, FileMode.Create);
                     StreamWriter sw = new StreamWriter(scriptStream);
                     sw.Write(codeForCompile);
