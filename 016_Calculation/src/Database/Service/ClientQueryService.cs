@@ -4,21 +4,25 @@ using Calculation.Interfaces;
 namespace Calculation.Database.Service
 {
     /// <summary>
-    /// A lazily created singleton holding recent queries. The lazy creation itself is not locked.
+    /// A lazily created singleton holding recent queries. The lazy creation is locked.
     /// </summary>
     class ClientQueryService : IServerQueryService
     {
         List<QueryLogData> bag = new List<QueryLogData>(1000);
         static ClientQueryService instance;
+        static readonly object instanceLock = new object();
         internal static ClientQueryService Instance
         {
-            get { if (instance == null) instance = new ClientQueryService(); return instance; }
+            get { lock (instanceLock) { if (instance == null) instance = new ClientQueryService(); return instance; } }
         } 
         public List<QueryLogData> GetQueryLog()
         {
-            // Returns the live list rather than a copy. Callers that enumerate it can conflict
-            // with concurrent AddQuery and RemoveQuery calls.
-            return bag;
+            // Returns a copy taken under the lock, so callers can enumerate it safely
+            // alongside concurrent AddQuery and RemoveQuery calls.
+            lock (bag)
+            {
+                return new List<QueryLogData>(bag);
+            }
         }
         
         public void RemoveQuery(QueryLogData data)
