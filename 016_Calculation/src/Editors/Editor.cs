@@ -175,8 +175,11 @@ namespace Calculation.Editors
 						templatePath = ApplicationOptions.ProgramPath + @"DialogTemplate.txt";
 					// The template file must exist under ProgramPath; File.OpenText throws if it
 					// does not.
-					StreamReader sr = File.OpenText(templatePath);
-					string tm = sr.ReadToEnd();
+					string tm;
+					using (StreamReader sr = File.OpenText(templatePath))
+					{
+						tm = sr.ReadToEnd();
+					}
 					body = tm;
 				}
 			}
@@ -268,8 +271,11 @@ namespace Calculation.Editors
 					}
 					if (isDialog)
 						templatePath = ApplicationOptions.ProgramPath + @"DialogTemplate.txt";
-					StreamReader sr = File.OpenText(templatePath);
-					string tm = sr.ReadToEnd();
+					string tm;
+					using (StreamReader sr = File.OpenText(templatePath))
+					{
+						tm = sr.ReadToEnd();
+					}
 					body = tm;
 				}
 			}
@@ -338,12 +344,12 @@ namespace Calculation.Editors
 		/// </summary>
 		public void LockFW(Guid guid)
 		{
-			lockedFW.Add(guid);
+			lock (Docs) lockedFW.Add(guid);
 		}
 
 		public void UnLockFW(Guid guid)
 		{
-			lockedFW.Remove(guid);
+			lock (Docs) lockedFW.Remove(guid);
 		}
 
 		private void fw_Deleted(object sender, FileSystemEventArgs e)
@@ -356,10 +362,13 @@ namespace Calculation.Editors
 			{
 				Guid g = new Guid(param);
 
-				if (lockedFW.Contains(g)) return;
-				if (Docs.ContainsKey(g))
+				lock (Docs)
 				{
-					Docs.Remove(g);
+					if (lockedFW.Contains(g)) return;
+					if (Docs.ContainsKey(g))
+					{
+						Docs.Remove(g);
+					}
 				}
 			}
 			finally
@@ -381,15 +390,21 @@ namespace Calculation.Editors
 			{
 				Guid g = new Guid(param);
 
-				if (lockedFW.Contains(g)) return;
-				if (Docs.ContainsKey(g))
+				lock (Docs)
 				{
-					try
+					if (lockedFW.Contains(g)) return;
+					if (Docs.ContainsKey(g))
 					{
-						SaveDoc(g);
-					}
-					finally
-					{
+						try
+						{
+							SaveDoc(g);
+						}
+						catch (IOException)
+						{
+						}
+						finally
+						{
+						}
 					}
 				}
 			}
@@ -469,7 +484,10 @@ namespace Calculation.Editors
 
         public void CloseDoc(Guid guid)
         {
-            if (Docs.ContainsKey(guid)) Docs.Remove(guid);
+            lock (Docs)
+            {
+                if (Docs.ContainsKey(guid)) Docs.Remove(guid);
+            }
         }
 
         public DocEditorInfo ExtractDoc(Document doc, bool saveToDB, bool edit)
@@ -498,7 +516,7 @@ namespace Calculation.Editors
             }
             // The entry is keyed by the new guid, not the document id, so the same document can be
             // extracted several times.
-            Docs[g] = info;
+            lock (Docs) Docs[g] = info;
             return info;
         }
 
@@ -549,7 +567,7 @@ namespace Calculation.Editors
             // earlier entry.
             Guid guid = doc.ObjectId;
 
-                Docs[guid] = info;
+                lock (Docs) Docs[guid] = info;
 
                     if (editor == null)
                     {
@@ -589,9 +607,12 @@ namespace Calculation.Editors
         public void SaveDoc(Guid guid)
         {
             DocEditorInfo info = null;
-            if (Docs.ContainsKey(guid))
+            lock (Docs)
             {
-                info = Docs[guid];
+                if (Docs.ContainsKey(guid))
+                {
+                    info = Docs[guid];
+                }
             }
 
             if (info != null)
