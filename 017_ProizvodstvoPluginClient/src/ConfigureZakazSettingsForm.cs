@@ -66,16 +66,18 @@ namespace Proizvodstvo.Plugin.Client
         /// </summary>
         public static ConfigureZakazSettings Execute(ConfigureZakazSettings res, bool showKolvo = false)
         {
-            ConfigureZakazSettingsForm fr = new ConfigureZakazSettingsForm(res);
-            fr.ShowKolvo = showKolvo;
-
-            // ShowDialog blocks until the form closes; the form is not disposed here.
-            if (fr.ShowDialog() == DialogResult.OK)
+            using (ConfigureZakazSettingsForm fr = new ConfigureZakazSettingsForm(res))
             {
-                return res;
+                fr.ShowKolvo = showKolvo;
+
+                // ShowDialog blocks until the form closes; the form is disposed on leaving this block.
+                if (fr.ShowDialog() == DialogResult.OK)
+                {
+                    return res;
+                }
+                else
+                    return null;
             }
-            else
-                return null;
 
         }
 
@@ -85,15 +87,17 @@ namespace Proizvodstvo.Plugin.Client
         public static ConfigureZakazSettings Execute(bool showKolvo = false)
         {
             ConfigureZakazSettings res = new ConfigureZakazSettings();
-            ConfigureZakazSettingsForm fr = new ConfigureZakazSettingsForm(res);
-            fr.ShowKolvo = showKolvo;
-
-            if (fr.ShowDialog() == DialogResult.OK)
+            using (ConfigureZakazSettingsForm fr = new ConfigureZakazSettingsForm(res))
             {
-                return res;
+                fr.ShowKolvo = showKolvo;
+
+                if (fr.ShowDialog() == DialogResult.OK)
+                {
+                    return res;
+                }
+                else
+                    return null;
             }
-            else
-                return null;
 
         }
 
