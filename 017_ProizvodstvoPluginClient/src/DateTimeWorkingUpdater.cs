@@ -137,7 +137,7 @@ namespace Proizvodstvo.Plugin.Client
 				// если обновление для всех заказов
 				if (selZakazs == null)
 				{
-					zakazs = dateazakazsRows;
+					zakazs = new ObjectBaseList();
 					foreach (DBObject zakaz in dateazakazsRows)
 						if (!zakazs.Contains(zakaz))
 							zakazs.Add(zakaz);
