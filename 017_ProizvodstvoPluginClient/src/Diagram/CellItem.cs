@@ -135,6 +135,8 @@ namespace Proizvodstvo.Plugin.Client.Diagram
             set
             {
                 obj = value;
+                if (value == null)
+                    code = "";
                 UpdateLabel();
             }
         }
