@@ -51,6 +51,10 @@ namespace Proizvodstvo.Plugin.Client.Diagram
                 {
                     defaultRabZoneId = defaultRabZone.ObjectId.ToString();
                 }
+                else
+                {
+                    defaultRabZoneId = "";
+                }
             }
         }
 
@@ -272,15 +276,15 @@ namespace Proizvodstvo.Plugin.Client.Diagram
             base.ReadAttributes(reader);
             // Missing attributes leave the default location at (0,0) and the zone id empty.
             // Reading the id does not load the zone row.
-            int x = 0;
-            int y = 0;
+            float x = 0;
+            float y = 0;
             string s = reader.GetAttribute("defl");
             if (s != null)
-                x = int.Parse(s, System.Globalization.CultureInfo.InvariantCulture);
+                x = float.Parse(s, System.Globalization.CultureInfo.InvariantCulture);
             s = reader.GetAttribute("deft");
             if (s != null)
-                y = int.Parse(s, System.Globalization.CultureInfo.InvariantCulture);
-            DefaultLocation = new Point(x, y);
+                y = float.Parse(s, System.Globalization.CultureInfo.InvariantCulture);
+            DefaultLocation = new PointF(x, y);
 
             s = reader.GetAttribute("drzId");
             if (s != null)
