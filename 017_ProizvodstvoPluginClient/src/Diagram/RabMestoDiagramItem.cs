@@ -193,6 +193,11 @@ namespace Proizvodstvo.Plugin.Client.Diagram
             set
             {
                 rabMesto = value;
+                if (value == null)
+                {
+                    code = "";
+                    Label.Text = "";
+                }
                 UpdateLabel();
             }
         }
