@@ -18,10 +18,12 @@ namespace Proizvodstvo.Plugin.Client.Diagram
             BaseChapter chapter = Part.GetChapter("RabMesto");
             if (chapter != null)
             {
-                SelectPropertyDialog dialog = new SelectPropertyDialog(chapter.Part, chapter as ChapterElement);
-                if (dialog.ShowDialog() == DialogResult.OK)
+                using (SelectPropertyDialog dialog = new SelectPropertyDialog(chapter.Part, chapter as ChapterElement))
                 {
-                    value = dialog.Selected.Name;
+                    if (dialog.ShowDialog() == DialogResult.OK)
+                    {
+                        value = dialog.Selected.Name;
+                    }
                 }
             }
             // A cancelled dialog or a missing chapter returns the value unchanged.
