@@ -108,6 +108,8 @@ namespace Proizvodstvo.Plugin.Client.Diagram
 					RabZone rz = rabZone as RabZone;
 					Label.Text = rz.Name;
 				}
+				else
+					code = "";
 			}
 		}
 
@@ -296,14 +298,16 @@ namespace Proizvodstvo.Plugin.Client.Diagram
             BaseChapter chapter = Calculation.Database.Part.GetChapter("RabZone");
             if (chapter != null)
             {
-                LinkDialog dlg = new LinkDialog(chapter, IxsafenDateTime.MaxTime);
-                dlg.MultiSelect = false;
-                if (dlg.ShowDialog() == DialogResult.OK)
+                using (LinkDialog dlg = new LinkDialog(chapter, IxsafenDateTime.MaxTime))
                 {
-                    if (dlg.SelectedRows.Count > 0)
-                        value = dlg.SelectedRows[0];
-                    else
-                        value = null;
+                    dlg.MultiSelect = false;
+                    if (dlg.ShowDialog() == DialogResult.OK)
+                    {
+                        if (dlg.SelectedRows.Count > 0)
+                            value = dlg.SelectedRows[0];
+                        else
+                            value = null;
+                    }
                 }
             }
 
