@@ -88,6 +88,8 @@ namespace Proizvodstvo.Plugin.Client.Diagram
 			set
 			{
 				rack = value;
+				if (value == null)
+					code = "";
 				UpdateLabel();
 			}
 		}
@@ -256,6 +258,7 @@ namespace Proizvodstvo.Plugin.Client.Diagram
                     // value.
                     value = dlg.Selected.Name;
                 }
+                dlg.Dispose();
             }
             return value;
         }
@@ -290,6 +293,7 @@ namespace Proizvodstvo.Plugin.Client.Diagram
                     else
                         value = null;
                 }
+                dlg.Dispose();
             }
 
             return value;
