@@ -29,6 +29,7 @@ namespace Proizvodstvo.Plugin.Client.Diagram
                     else
                         value = null;
                 }
+                dialog.Dispose();
             }
             return value;
         }
