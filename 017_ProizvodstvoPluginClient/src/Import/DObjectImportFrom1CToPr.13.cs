@@ -30,7 +30,7 @@ namespace Proizvodstvo.Plugin.Client.Import
 					 new object[]{ownerName})
 					.LoadRows().First as Row;
 			}
-			SetProperty(row,"Manager",ownerName,false);
+			SetProperty(row,"Manager",sotr,false);
 		}
 		
 		public void SetMaterialGroup(Row parentRow, Row row, Link lnk, DObject obj)
@@ -118,7 +118,7 @@ namespace Proizvodstvo.Plugin.Client.Import
                 PrTask.ConfigureZakazs(zakazs.Clone(), false, false);
                 foreach (Row r in zakazs)
                     if (updateStript != null)
-                        doOpen = (bool)updateStript.ExecuteMethod("AfterConfigureZakaz", new object[] { r });
+                        doOpen |= (bool)updateStript.ExecuteMethod("AfterConfigureZakaz", new object[] { r });
 
             }
 
