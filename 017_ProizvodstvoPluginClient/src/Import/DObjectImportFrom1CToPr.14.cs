@@ -30,7 +30,7 @@ namespace Proizvodstvo.Plugin.Client.Import
                 if ((obj.Childs.Count != cnt) && (obj.Parent != null))
                 {
                     cnt = obj.Childs.Count;
-                    i = 0;
+                    i = -1;
                 }
             }
 
