@@ -197,13 +197,15 @@ namespace Proizvodstvo.Plugin.Client.Import
                             int nn = st.IndexOf(" СБ ");
                             if (nn != -1)
                             {
-                                d.ObjectType = "Sb";
+                                itm = "Sb";
+                                d.ObjectType = itm;
                                 s = st.Substring(0, nn + 3);
                                 st1 = st.Substring(nn + 4, st.Length - (nn + 4));
                             }
                             else
                             {
-                                d.ObjectType = "Det";
+                                itm = "Det";
+                                d.ObjectType = itm;
                                 string[] words = st.Split(' ');
                                 if (words != null)
                                 {
@@ -238,7 +240,7 @@ namespace Proizvodstvo.Plugin.Client.Import
                                         }
                                     }
                                     s = sBig.Trim();
-                                    if (!String.IsNullOrEmpty(st1))
+                                    if (!String.IsNullOrEmpty(st1) && !String.IsNullOrEmpty(s))
                                         st1 = st1.Replace(s, "").Trim();
                                 }
                             }
