@@ -66,11 +66,11 @@ namespace Proizvodstvo.Plugin.Client.Import
                     "SELECT * FROM SubZakaz WHERE Name = ? AND ParentObjId = ?",
                     ObjectType.NO,
                     Convert.ToString(dynObj.PodZakaz),
-                    rowZakaz.Id
+                    rowZakaz?.Id
                     );
 
                 // If several rows match, only the first returned is linked.
-                Row rowSubZakaz = q.LoadRows().First as Row;
+                Row rowSubZakaz = rowZakaz != null ? q.LoadRows().First as Row : null;
 
 
                 string nomenc = Convert.ToString(dynObj.Product);
@@ -79,10 +79,10 @@ namespace Proizvodstvo.Plugin.Client.Import
                     "SELECT * FROM Product WHERE Code = ? AND ParentObjId = ?",
                     ObjectType.NO,
                     nomenc,
-                    rowZakaz.Id
+                    rowZakaz?.Id
                     );
 
-                Row rowProduct = q.LoadRows().First as Row;
+                Row rowProduct = rowZakaz != null ? q.LoadRows().First as Row : null;
 
                 string izdelie = Convert.ToString(dynObj.PF);
 
@@ -90,10 +90,10 @@ namespace Proizvodstvo.Plugin.Client.Import
                     "SELECT * FROM Izdelie WHERE Code = ? AND ParentObjId = ?",
                     ObjectType.NO,
                     izdelie,
-                    rowZakaz.Id
+                    rowZakaz?.Id
                     );
 
-                Row rowIzdelie = q.LoadRows().First as Row;
+                Row rowIzdelie = rowZakaz != null ? q.LoadRows().First as Row : null;
 
                 dynRes.Zakaz = rowZakaz;
                 dynRes.SubZakaz = rowSubZakaz;
