@@ -103,7 +103,7 @@ namespace Proizvodstvo.Plugin.Client.Import
             {
                 // Reuses a link whose child row already points at this item through ParentIzdelie,
                 // so repeated imports do not add duplicate links.
-                var product = parentRow.OwnLinks.Find(x => ((dynamic)x).ChildRow.GetLinkValue("ParentIzdelie") == izd.ObjectId) as Row;
+                var product = ((dynamic)parentRow.OwnLinks.Find(x => ((dynamic)x).ChildRow.GetLinkValue("ParentIzdelie") == izd.ObjectId))?.ChildRow as Row;
                 if (product == null)
                 {
                     var helper = new PrHelper();
