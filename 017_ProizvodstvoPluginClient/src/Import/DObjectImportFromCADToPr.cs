@@ -67,7 +67,7 @@ namespace Proizvodstvo.Plugin.Client.Import
                     if (obj.Parent != null)
                     {
                         tpc = obj.Childs.Count;
-                        i = 0;
+                        i = -1;
                     }
                 }
             }
@@ -118,11 +118,17 @@ namespace Proizvodstvo.Plugin.Client.Import
                     CreateObjects(task, null, obj, ref create_done_objects, DObject.GetAll(obj).Count);
                 }
                 CADScript.ExecuteMethod("AfterImport", GetFileType(obj), obj);
-                ((dynamic)(Calculation.Database.Part.ActivePart.FindChapter("TechMarshrut") as ChapterElement).ChapterScript).UnLockCorrector();
             }
             finally
             {
-                Calculation.Database.Service.DBMessagesService.Unlock();
+                try
+                {
+                    ((dynamic)(Calculation.Database.Part.ActivePart.FindChapter("TechMarshrut") as ChapterElement).ChapterScript).UnLockCorrector();
+                }
+                finally
+                {
+                    Calculation.Database.Service.DBMessagesService.Unlock();
+                }
             }
         }
 
