@@ -113,7 +113,7 @@ namespace Proizvodstvo.Plugin.Client.Import
 
 
             RabMesto.CreateVersion = false;
-            Oper.SetObjectTime = false;
+            RabMesto.SetObjectTime = false;
             RabMesto.CreateLink = CreateRabMestoLink;
 
             RabMesto.RemoveLink = RemoveLink;
@@ -1245,7 +1245,7 @@ namespace Proizvodstvo.Plugin.Client.Import
                         {
                             if(_sbid != -1)
                             {
-                                top.ObjectType = "Sb";
+                                _ObjectType = "Sb";
                                 // For "X СБ Y", the prefix keeps " СБ" (index + 3) and the name
                                 // starts after the trailing space (index + 4). Spaces are later
                                 // removed from the prefix, giving "XСБ".
@@ -1254,7 +1254,7 @@ namespace Proizvodstvo.Plugin.Client.Import
                             }
                             else
                             {
-                                top.ObjectType = "Det";
+                                _ObjectType = "Det";
                                 _sbid = FullName.IndexOf(" ");
                                 // Split on the first space only when the character before it is a
                                 // digit. For "123 Bolt" the prefix "123" becomes Description and
