@@ -30,7 +30,7 @@ namespace Proizvodstvo.Plugin.Client.Import
                
                  {
                     iChilds = obj.Childs.Count;
-                    z = 0;
+                    z = -1;
                       continue;
                 }
             }//for
