@@ -231,7 +231,7 @@ namespace Proizvodstvo.Plugin.Client.Import
         string OldSp = Sp;
         Sp = Sp.Trim();
         // Removes a trailing "СБ" left by the assembly split, so "АБ.01 СБ" is stored as "АБ.01".
-        if (Sp.EndsWith("СБ")) Sp = Sp.Remove(Sp.Length - 2, 2);
+        if (Sp.EndsWith("СБ")) Sp = Sp.Remove(Sp.Length - 2, 2).Trim();
         if (Sp != string.Empty && Sp != OldSp) o.Description = Sp;
       }
 
