@@ -41,18 +41,24 @@ namespace Proizvodstvo.Plugin.Client.Import
                 // Sub-order, product and item are searched only among children of the found order,
                 // so equal codes under other orders are not picked up; a missing match leaves that
                 // link null.
+                Row rowSubZakaz = null;
+                Row rowProduct = null;
+                Row rowIzdelie = null;
+                if (RowZakaz != null)
+                {
                 Query query = Query.Create("SELECT * FROM SubZakaz WHERE Name = ? AND ParentObjId = ?", default(ObjectType),
                     Convert.ToString(dObj.PodZakaz), RowZakaz.Id);
-                Row rowSubZakaz = query.LoadRows().First as Row;
+                rowSubZakaz = query.LoadRows().First as Row;
 
                 string productCode = Convert.ToString(dObj.Product);
                 query = Query.Create("SELECT * FROM Product WHERE Code = ? AND ParentObjId = ?", default(ObjectType),
                     productCode, RowZakaz.Id);
-                Row rowProduct = query.LoadRows().First as Row;
+                rowProduct = query.LoadRows().First as Row;
 
                 string pf = Convert.ToString(dObj.PF);
-                Row rowIzdelie = Query.Create("SELECT * FROM Izdelie WHERE Code = ? AND ParentObjId = ?", default(ObjectType),
+                rowIzdelie = Query.Create("SELECT * FROM Izdelie WHERE Code = ? AND ParentObjId = ?", default(ObjectType),
                     pf, RowZakaz.Id).LoadRows().First as Row;
+                }
 
                 dRet.Zakaz = RowZakaz;
                 dRet.SubZakaz = rowSubZakaz;
