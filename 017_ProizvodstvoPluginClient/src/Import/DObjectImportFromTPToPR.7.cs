@@ -108,7 +108,8 @@ namespace Proizvodstvo.Plugin.Client.Import
 
             // Only exact matches on the imported description are replaced; a description missing
             // from the table is left as imported.
-            if (izdDescriptions.ContainsKey((row as dynamic).Description))
+            string description = (row as dynamic).Description;
+            if (description != null && izdDescriptions.ContainsKey(description))
             {
                 (row as dynamic).Description = izdDescriptions[(row as dynamic).Description];
             }
