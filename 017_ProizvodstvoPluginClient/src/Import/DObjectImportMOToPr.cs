@@ -30,15 +30,20 @@ namespace Proizvodstvo.Plugin.Client.Import
                 int index = 0;
                 // A null parent row marks the root level. At that level no links are created and
                 // no stale links are removed.
-                CreateObjects(task, null, obj, ref index, DObject.GetAll(tmpObj).Count);
-
-                // Route maps are checked out while they are filled, so they are checked back in
-                // after the whole tree has been processed.
-                foreach (Row child in importedRows.Values)
+                try
                 {
-                    if (child.ChapterElement.Type == "TechMarshrut")
+                    CreateObjects(task, null, obj, ref index, DObject.GetAll(obj).Count);
+                }
+                finally
+                {
+                    // Route maps are checked out while they are filled, so they are checked back in
+                    // after the whole tree has been processed.
+                    foreach (Row child in importedRows.Values)
                     {
-                        child.CheckIn(false);
+                        if (child.ChapterElement.Type == "TechMarshrut")
+                        {
+                            child.CheckIn(false);
+                        }
                     }
                 }
             }
@@ -46,8 +51,7 @@ namespace Proizvodstvo.Plugin.Client.Import
             private void CreateObjects(Task task, Row objRow, DObject obj, ref int index,  int total)
             {
                 // Progress is the share of file objects visited so far. For example, 30 of 120
-                // gives 25. The total is counted from the first child's subtree, so the value can
-                // pass 100 when the root has more than one child.
+                // gives 25. The total is counted from the whole imported tree.
                 int percent = (int)((double)index / total * 100);
                 task.ReportProgress(percent, "Импорт объектов");
                 
