@@ -38,7 +38,7 @@ namespace Proizvodstvo.Plugin.Client.Import
         {
             OpenFileDialog fd = new OpenFileDialog();
             // The dialog also offers .spw, but DoTask acts only on ".xlsx", so picking any other
-            // file silently does nothing.
+            // file only shows a message.
             fd.Filter = "Excel files (*.xlsx)|*.xlsx| КОМПАС-Спецификации (*.spw)|*.spw";
             if (fd.ShowDialog() == DialogResult.OK)
             {
@@ -216,6 +216,7 @@ namespace Proizvodstvo.Plugin.Client.Import
             DataList dataList = new DataList(); 
             
             DataTable tb = ExcelExtensions.ToDataTable(worksheet, true);
+            package.Dispose();
 
             int i = 1;
             foreach(DataRow dr in tb.Rows)
@@ -244,9 +245,9 @@ namespace Proizvodstvo.Plugin.Client.Import
             System.IO.FileInfo fileInfo = new System.IO.FileInfo(fileName);
             ext = fileInfo.Extension;
 
-            // Anything other than ".xlsx" (extension compared case-sensitively) is ignored without
-            // a message.
-            if (ext == ".xlsx")
+            // Anything other than ".xlsx" (extension compared case-insensitively) is not imported
+            // and a message is shown.
+            if (String.Equals(ext, ".xlsx", StringComparison.OrdinalIgnoreCase))
             {
                 // Database messages stay locked for the whole import; the finally block guarantees
                 // the unlock even when validation throws.
@@ -313,11 +314,10 @@ namespace Proizvodstvo.Plugin.Client.Import
                         try 
                         {
                             // Commas count as level separators, so "2,3" and "2.3" are treated
-                            // alike. The "\n" removal runs first, which also strips the newline
-                            // from "\r\n".
+                            // alike. The "\r\n" removal runs before the "\n" removal.
                             pos = pos.Replace(",", ".");
-                            pos = pos.Replace("\n", "");
                             pos = pos.Replace("\r\n", "");
+                            pos = pos.Replace("\n", "");
 
                             var arr_pos = pos.Split('.');
                             // The last segment is the item number and the rest is the parent path,
@@ -331,6 +331,7 @@ namespace Proizvodstvo.Plugin.Client.Import
                             throw new NotifyException("Не удалось разобрать позицию в строке №"+item_index.ToString() + Environment.NewLine + e.Message);
                         }                        
                         
+                        obj.SetValue("SumPos", pos);
                         DObject findObject = root;
 
                         // A top-level position other than "1" is attached under position 1, making
@@ -386,6 +387,10 @@ namespace Proizvodstvo.Plugin.Client.Import
                 {
                     DBMessagesService.Unlock();
                 }
+            }
+            else
+            {
+                MessageBox.Show("Формат файла не поддерживается: " + ext);
             }
 
         }
