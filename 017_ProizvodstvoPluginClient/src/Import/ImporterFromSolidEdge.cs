@@ -235,7 +235,7 @@ namespace Proizvodstvo.Plugin.Client.Import
                         {
                             // A missing parent, such as a level jump from 1 to 3, aborts the whole
                             // import; the finally block still unlocks.
-                            throw new Exception("Не найден родитель для " + Convert.ToString(obj.GetValue("Description")) + ". Строка " + Convert.ToString(obj.GetValue("ItemIndex")));
+                            throw new Exception("Не найден родитель для " + Convert.ToString(obj.GetValue("Description")) + ". Строка " + Convert.ToString(dv.GetValue("ItemIndex")));
                         }
                         parent.AddChild(obj);
                     }
