@@ -55,10 +55,11 @@ namespace Proizvodstvo.Plugin.Client.Import
         private void DoTask(Task task, DoWorkEventArgs args)
         {
             DBMessagesService.Lock(true);
+            OfficeOpenXml.ExcelPackage package = null;
             try
             {
                 var file = (string)args.Argument;
-                var package = new OfficeOpenXml.ExcelPackage(new System.IO.FileInfo(file));
+                package = new OfficeOpenXml.ExcelPackage(new System.IO.FileInfo(file));
                 // EPPlus 4 worksheet indexes are 1-based, so index 1 is the first sheet of the
                 // workbook; only that sheet is imported.
                 var sheet = package.Workbook.Worksheets[1];
@@ -69,9 +70,9 @@ namespace Proizvodstvo.Plugin.Client.Import
 
                 task.ReportProgress(0, "Разбор файла");
                 int count = data.Rows.Count;
-                // Reads row 0 before any count check, so an empty sheet fails here. The value is
+                // Reads row 0 only when the sheet has rows. The value is
                 // overwritten in the second pass before it is used.
-                var posObj = Convert.ToString(data.Rows[index][0]);
+                var posObj = count > 0 ? Convert.ToString(data.Rows[index][0]) : "";
                 var recordedPos = new List<string>();
                 var posErrors = new List<string>();
                 // First pass only looks for duplicate positions across the whole sheet, so no
@@ -138,11 +139,10 @@ namespace Proizvodstvo.Plugin.Client.Import
                                 try
                                 {
                                     posObj = posObj.Replace(",", ".");
-                                    // Removing "\n" first already breaks every "\r\n", so the next
-                                    // Replace matches nothing and a lone "\r" stays in the
-                                    // position.
-                                    posObj = posObj.Replace("\n", "");
+                                    // Removing "\r\n" before "\n" clears both kinds of line
+                                    // break from the position.
                                     posObj = posObj.Replace("\r\n", "");
+                                    posObj = posObj.Replace("\n", "");
                                     var posSplit = posObj.Split(new char[] { '.' });
                                     num = Convert.ToInt32(posSplit[posSplit.Length - 1]);
                                     sum_pos = String.Join(".", posSplit, 0, posSplit.Length - 1);
@@ -254,15 +254,14 @@ namespace Proizvodstvo.Plugin.Client.Import
                                     var mat = Convert.ToString(row["MATERIAL"]);
 
                                     var all = matshort;
-                                    // Both parts give "semi/material". If only the semi-finished
-                                    // part is filled, the result is the material value, so the
-                                    // semi-finished value is dropped.
+                                    // Both parts give "semi/material". If only one part is
+                                    // filled, that part is used.
                                     if (!string.IsNullOrEmpty(matshort) && !string.IsNullOrEmpty(mat))
                                     {
                                         all = string.Join("/",matshort, mat);
                                     }
                                     else
-                                        all = mat;
+                                        all = string.IsNullOrEmpty(mat) ? matshort : mat;
                                     values.SetValue("ConstructorMaterial", all);
                                 }
                                 if (data.Columns["Покрытие"] != null)
@@ -310,6 +309,8 @@ namespace Proizvodstvo.Plugin.Client.Import
             }
             finally 
             {
+                if (package != null)
+                    package.Dispose();
                 DBMessagesService.Unlock();
             }
         }
@@ -716,7 +717,7 @@ namespace Proizvodstvo.Plugin.Client.Import
                         // Search order: article, then the Description1 value as the GARVAREN code, then
                         // that value as the article. Only the first match is taken and the deleted
                         // flag is not checked.
-                        if(article != null)
+                        if(!string.IsNullOrEmpty(article))
                             analog = Query.Create("SELECT * FROM AllPocup WHERE ParentObjId = ? AND Article = ?", ObjectType.Object, 0, article).LoadRows().First as Row;
                         if (analog == null && !String.IsNullOrEmpty(name1))
                         {
