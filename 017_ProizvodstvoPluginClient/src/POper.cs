@@ -300,6 +300,7 @@ namespace Proizvodstvo.Plugin.Client
           if (ParentOper == null)
           {
             LogManager.Add(Zakaz.Caption + " " + Izdelie.Caption + " " + Caption, false);
+            return parentOperId;
           }
           parentOperId = ParentOper.ObjectId;
         }
@@ -355,9 +356,9 @@ namespace Proizvodstvo.Plugin.Client
     {
       get
       {
-        // Once computed, the value is cached and returned regardless of IsShedulle. AfterShedulle
-        // does not clear this cache.
-        if (endBeforeOper.HasValue)
+        // Once computed, the value is cached, but the cache is used only while scheduling.
+        // AfterShedulle does not clear this cache.
+        if (endBeforeOper.HasValue && IsShedulle)
         {
           return endBeforeOper.Value;
         }
@@ -379,7 +380,7 @@ namespace Proizvodstvo.Plugin.Client
         }
         if (result == DateTime.MaxValue)
         {
-          if (sd.PSchedule != null && sd.PSchedule.GetEndBefore(Partia.Row.ObjectId) != IxsafenDateTime.MinValue)
+          if (Partia != null && sd.PSchedule != null && sd.PSchedule.GetEndBefore(Partia.Row.ObjectId) != IxsafenDateTime.MinValue)
           {
             DateTime date = sd.PSchedule.GetEndBefore(Partia.Row.ObjectId);
             if (date != IxsafenDateTime.MinValue && date < result)
@@ -426,7 +427,7 @@ namespace Proizvodstvo.Plugin.Client
                   }
                 }
                 else
-                  if (PIzdelie.PZakaz.EndBefore.IsNotNull() && Partia.PZakaz.EndBefore < result)
+                  if (PIzdelie.PZakaz.EndBefore.IsNotNull() && PIzdelie.PZakaz.EndBefore < result)
                     result = PIzdelie.PZakaz.EndBefore;
               }
             }
@@ -468,7 +469,7 @@ namespace Proizvodstvo.Plugin.Client
         }
         if (result == DateTime.MinValue)
         {
-          if (sd.PSchedule != null && sd.PSchedule.GetEndAfter(Partia.Row.ObjectId) != IxsafenDateTime.MinValue)
+          if (Partia != null && sd.PSchedule != null && sd.PSchedule.GetEndAfter(Partia.Row.ObjectId) != IxsafenDateTime.MinValue)
           {
             DateTime date = sd.PSchedule.GetEndAfter(Partia.Row.ObjectId);
             if (date != IxsafenDateTime.MinValue && date > result)
@@ -513,7 +514,7 @@ namespace Proizvodstvo.Plugin.Client
                 }
               }
               else
-                if (PIzdelie.PZakaz.EndAfter.IsNotNull() && Partia.PZakaz.EndAfter > result)
+                if (PIzdelie.PZakaz.EndAfter.IsNotNull() && PIzdelie.PZakaz.EndAfter > result)
                   result = PIzdelie.PZakaz.EndAfter;
             }
           }
@@ -553,7 +554,7 @@ namespace Proizvodstvo.Plugin.Client
           }
           if (result == DateTime.MinValue)
           {
-            if (shedulle && sd.PSchedule != null && sd.PSchedule.GetStartAfter(Partia.Row.ObjectId) != IxsafenDateTime.MinValue)
+            if (shedulle && Partia != null && sd.PSchedule != null && sd.PSchedule.GetStartAfter(Partia.Row.ObjectId) != IxsafenDateTime.MinValue)
             {
               DateTime date = sd.PSchedule.GetStartAfter(Partia.Row.ObjectId);
               if (date != IxsafenDateTime.MinValue && date > result)
@@ -598,7 +599,7 @@ namespace Proizvodstvo.Plugin.Client
                   }
                 }
                 else
-                  if (PIzdelie.PZakaz.StartAfter.IsNotNull() && Partia.PZakaz.StartAfter > result)
+                  if (PIzdelie.PZakaz.StartAfter.IsNotNull() && PIzdelie.PZakaz.StartAfter > result)
                     result = PIzdelie.PZakaz.StartAfter;
               }
             }
@@ -644,6 +645,7 @@ namespace Proizvodstvo.Plugin.Client
           Partia.PSubZakaz != null && Partia.PSubZakaz.TempStartAfter.HasValue))
         {
           tempDateTime = true;
+          startAfterOper = null;
         }
         if (startAfterOper.HasValue && !tempDateTime && IsShedulle)
         {
