@@ -240,6 +240,7 @@ namespace Proizvodstvo.Plugin.Client
             if(vr!=null && vr.Prioretet != "")
             {
                 var p = ProizvodstvoHandler.GetRealPrioretet(vr.Prioretet);
+                return p;
             }
             int c = -1;
             if (prioritetDict.TryGetValue(guid, out c))
