@@ -24,6 +24,8 @@ namespace Proizvodstvo.Plugin.Client
       itemIndexDict.Clear();
       prioritetDict.Clear();
       startAfterDict.Clear();
+      izdPartiaDict.Clear();
+      docizdelia.Clear();
       foreach (DBObject child in Row.ChildRows)
       {
         dynamic p = child;
@@ -43,7 +45,7 @@ namespace Proizvodstvo.Plugin.Client
             // A child that has an Oper link but no loaded operation is skipped, so its count never
             // goes onto the batch instead.
             if ((child as IElementWithProperties).GetLinkValue("Oper") != Guid.Empty) continue;
-            garvaren1 = ip;
+            garvaren1 = ip ?? iz;
           }
           // With neither batch nor product, the count goes on the order itself, even if an
           // operation was set.
