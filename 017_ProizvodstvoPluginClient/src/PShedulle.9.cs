@@ -153,8 +153,7 @@ namespace Proizvodstvo.Plugin.Client
         }
         public void LoadOperTimes()
         {
-            // Any failure while loading times is swallowed, so a broken stored value leaves the
-            // schedule partly loaded without error.
+            // Any failure while loading times is passed on to the caller.
             try
             {
                 BinaryProperty property = DatabaseHelper.Connector.LoadProperty(Row, "VirtualOperTimes", ObjectType.Empty) as BinaryProperty;
@@ -215,6 +214,7 @@ namespace Proizvodstvo.Plugin.Client
             }
             catch
             {
+                throw;
             }
 
         }
