@@ -680,9 +680,13 @@ namespace Proizvodstvo.Plugin.Client
             }
 
             List<POperTime> list = new List<POperTime>();
+            DateTime baseFrom = from;
+            DateTime baseTo = to;
 
             foreach (PRabMesto prm in prmList)
             {
+                from = baseFrom;
+                to = baseTo;
                 API.PrintOutputDebug("mesto " + prm.ToString());
                 prm.RabCalendar.LoadItems(from, to);
                 WorkCalendarItem first = prm.RabCalendar.GetItemByDate(from.Date);
