@@ -956,7 +956,7 @@ namespace Proizvodstvo.Plugin.Client
                             if (Options.CurrentSkladId != Guid.Empty)
                                 Options.CurrentSklad = Part.GetChapter("Sklad").LoadObject(Options.CurrentSkladId) as Row;
                         }
-                        ServiceManager.Instance.MainForm.SetStatus("RabMesto", "", Part.GetChapter("RabMesto").Image as Image, Options.CurrentRabMesto);
+                        ServiceManager.Instance.MainForm.SetStatus("Sklad", "", Part.GetChapter("Sklad").Image as Image, Options.CurrentSklad);
                     }
                     return true;
                 case "PCurrentRabMesto":
