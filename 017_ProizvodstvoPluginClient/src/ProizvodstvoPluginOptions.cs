@@ -516,6 +516,9 @@ namespace Proizvodstvo.Plugin.Client
                         case "HasResourceColor":
                             HasResourceColor = GetColor(Color.FromArgb(Int32.Parse(v)));
                             break;
+                        case "SettedColor":
+                            SettedColor = GetColor(Color.FromArgb(Int32.Parse(v)));
+                            break;
                         case "ImportInOneFile":
                             ImportInOneFile = Boolean.Parse(v);
                             break;
@@ -608,6 +611,7 @@ namespace Proizvodstvo.Plugin.Client
             writer.WriteElementString("ErrorColor", ErrorColor.ToArgb().ToString());
             writer.WriteElementString("NotResourceColor", NotResourceColor.ToArgb().ToString());
             writer.WriteElementString("HasResourceColor", HasResourceColor.ToArgb().ToString());
+            writer.WriteElementString("SettedColor", SettedColor.ToArgb().ToString());
             // bool.ToString gives "True"/"False", which Boolean.Parse in ReadXml accepts.
             writer.WriteElementString("ImportInOneFile", ImportInOneFile.ToString());
             // Guid.Empty is written as all zeros when nothing is selected and is read back the
