@@ -12,11 +12,12 @@ namespace Proizvodstvo.Plugin.Client
             // still ends up locked.
             row.LockLoad = true;
 
-            // The chapters are added on every call, even when the cache check below returns at
-            // once.
-            row.Applicabilitychapters.Add(Part.GetChapter("Izdelie"));
-            row.Applicabilitychapters.Add(Part.GetChapter("RabMestoNorma"));
-            row.Applicabilitychapters.Add(Part.GetChapter("RabMestoNorma"));
+            // The chapters are added on the first call only, even when the cache check below
+            // returns at once.
+            if (!row.Applicabilitychapters.Contains(Part.GetChapter("Izdelie")))
+                row.Applicabilitychapters.Add(Part.GetChapter("Izdelie"));
+            if (!row.Applicabilitychapters.Contains(Part.GetChapter("RabMestoNorma")))
+                row.Applicabilitychapters.Add(Part.GetChapter("RabMestoNorma"));
 
             // A cache that already holds objects counts as loaded and is kept as it is. A null or
             // empty cache triggers a full reload into a new DBCache.
@@ -448,6 +449,7 @@ namespace Proizvodstvo.Plugin.Client
         /// </summary>
         private static void AddToCache(DBCache cache, ObjectBaseList objs)
             {
+                lock (cache)
                 foreach (ObjectBase item in objs)
                 {
                     cache.Products[item.ProductId] = item;
@@ -489,6 +491,7 @@ namespace Proizvodstvo.Plugin.Client
 
         private static void AddToCache(DBCache cache, LinkList links)
         {
+            lock (cache)
             foreach (Link link in links)
             {
                 cache.AddLink(link.RowId, link.ParentChapterId, link);
@@ -522,6 +525,7 @@ namespace Proizvodstvo.Plugin.Client
             // Only an empty list that has a Parent is registered here, keyed by the parent's Id
             // and its chapter's ProductId. This lets a later lookup find zero links instead of
             // missing the entry. An empty list with no Parent adds nothing.
+            lock (cache)
             if (links.Count == 0 && links.Parent != null)
             {
                 cache.AddLinks(new LinksStruct(links.Parent.Id, links.Parent.Chapter.IChapter.ProductId), links);
