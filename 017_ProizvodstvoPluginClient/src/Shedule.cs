@@ -441,6 +441,8 @@ namespace Proizvodstvo.Plugin.Client
                     // rabMestoIndex from the removal point on is rewritten; RemoveAt relies on
                     // these indexes being exact.
                     UpdateOperTimeIndexes(index, operTimes.Count - 1);
+                    ownOperTimes.Remove(oldTime);
+                    operTimesAfterStartDate.Remove(oldTime);
                     operDict.Remove((time.Element as Row).ObjectId);
                 }
 
@@ -509,9 +511,9 @@ namespace Proizvodstvo.Plugin.Client
             // The indexer throws KeyNotFoundException when the slot's ObjectId is not registered,
             // so the ContainsKey check further down never sees a missing key.
             POperTime oldTime = operDict[(time.Element as Row).ObjectId];
-            // Removal goes by the slot's cached rabMestoIndex rather than a search, so the index
-            // has to be current; a slot that was never added here still carries -1.
-            int index = time.rabMestoIndex;
+            // Removal goes by the stored slot's cached rabMestoIndex rather than a search, so the
+            // index has to be current.
+            int index = oldTime.rabMestoIndex;
             operTimes.RemoveAt(index);
             UpdateOperTimeIndexes(index, operTimes.Count - 1);
             // Unlike AddOperTime, only POper is checked here, so a slot with only an assembly is
