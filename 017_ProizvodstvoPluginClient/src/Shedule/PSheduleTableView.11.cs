@@ -70,6 +70,9 @@ namespace Proizvodstvo.Plugin.Client.Shedule
                     totalNorma += IxsafenDateTime.GetTimeSpan(row.TShPlan * row.KolvoCreated);
                 }
 
+                if (totalNorma.TotalSeconds == 0)
+                    return;
+
                 // Scale factor of working time to total norm; for example 8 working hours over a 4
                 // hour norm gives 2.
                 double koe = workingTime.TotalSeconds / totalNorma.TotalSeconds;
