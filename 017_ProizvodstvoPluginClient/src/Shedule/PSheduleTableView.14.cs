@@ -70,7 +70,7 @@ namespace Proizvodstvo.Plugin.Client.Shedule
                         // The group must match only when searching at department level. A
                         // completed plan still counts if today lies within its CreationDate to
                         // CreationDateTo range.
-                        List<DBObject> docs = sd.PSchedule.DocPlanes.FindAll(delegate (DBObject x) { return !((ObjectBase)x).FlagExist(ObjectFlags.Deleted) && ((dynamic)x).RabMesto == rabMesto && ((dynamic)x).Podrazd == podrazd && (((dynamic)x).RabMestoGroup == rabMestoGroup || rabMesto != null) && (!((dynamic)x).Completed || (((dynamic)x).CreationDateTo >= time && ((dynamic)x).CreationDate <= time)); });
+                        List<DBObject> docs = sd.PSchedule.DocPlanes.FindAll(delegate (DBObject x) { return !((ObjectBase)x).FlagExist(ObjectFlags.Deleted) && ((dynamic)x).RabMesto == rabMesto && ((dynamic)x).Podrazd == podrazd && (((dynamic)x).RabMestoGroup == rabMestoGroup || rabMesto != null) && (!((dynamic)x).Completed || (((dynamic)x).CreationDateTo >= time.Date && ((dynamic)x).CreationDate <= time)); });
 
                         if ((docs != null) && (docs.Count > 0))
                         {
