@@ -173,6 +173,8 @@ namespace Proizvodstvo.Plugin.Client.Shedule
                 // also run here, even after a failure.
                 if (!isvirtual)
                 {
+                    try
+                    {
                     if (saveAll)
                     {
                         UpdateSortIndexes(docPlaneRows);
@@ -185,12 +187,16 @@ namespace Proizvodstvo.Plugin.Client.Shedule
 
                         Save(false, false);
                     }
+                    }
+                    finally
+                    {
 
                     // Unlocks run in this order, and the grid is refreshed only after all of them.
                     Form.UnLockUpdateStructure(false);
                     DBMessagesService.Unlock();
                     Form.UnLockUpdateChart();
                     grid.Refresh();
+                    }
 
                 }
                 Wait.HideWaitForm();
