@@ -178,12 +178,17 @@ namespace Proizvodstvo.Plugin.Client.Shedule
                      // from the start of the handler is released only in the finally block, so the
                      // early returns above still unlock.
                      Form.LockUpdateChart();
-                     SetCalculated(shedulle);
+                     try
+                     {
+                         SetCalculated(shedulle);
 
-                     // Without AutoSave the changes stay on the row until saved elsewhere.
-                     if (AutoSave) shedulle.Save();
-
-                     Form.UnLockUpdateChart();
+                         // Without AutoSave the changes stay on the row until saved elsewhere.
+                         if (AutoSave) shedulle.Save();
+                     }
+                     finally
+                     {
+                         Form.UnLockUpdateChart();
+                     }
                  }
 
             }
