@@ -69,7 +69,7 @@ namespace Proizvodstvo.Plugin.Client.Shedule
 
                         var izd = Sheduler.SD.GetIzdelie(row.ObjectId);
 
-                        if(izd.Opers.Count > 0 && izd.FirstOper != null)
+                        if(izd != null && izd.Opers.Count > 0 && izd.FirstOper != null)
                         {
                             // Partial completion start mode would tie the start to a forward
                             // event, so backward scheduling rejects it rather than mixing
