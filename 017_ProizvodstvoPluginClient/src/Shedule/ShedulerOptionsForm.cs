@@ -352,7 +352,7 @@ namespace Proizvodstvo.Plugin.Client.Shedule
                     }
                 }
             }
-            else
+            else if (result == 0)
             {
                 result = x.ItemIndex.CompareTo(y.ItemIndex);// - отсортируем по порядковому номеру запуска в составе
             }
