@@ -191,8 +191,9 @@ namespace Proizvodstvo.Plugin.Client.Shedule
                             // pieces, so this operation cannot start.
                             if (li.Count > 0)
                             {
-                                timeNeed = li[0].Time;
-                                timeNeed = oper.GetTimeStartAfterPrevOper(preOper, timeNeed);
+                                temp = oper.GetTimeStartAfterPrevOper(preOper, li[0].Time);
+                                if (temp > timeNeed)
+                                    timeNeed = temp;
                             }
                             else
                                 timeNeed = DateTime.MaxValue;
@@ -200,7 +201,9 @@ namespace Proizvodstvo.Plugin.Client.Shedule
                         else
                         {
                             temp = Sheduler.GetCompletedDateTime(preOper.ParentOper.ObjectId, partia.Row.ObjectId, curOperCount, false, true);
-                            timeNeed = oper.GetTimeStartAfterPrevOper(preOper, temp);
+                            temp = oper.GetTimeStartAfterPrevOper(preOper, temp);
+                            if (temp > timeNeed)
+                                timeNeed = temp;
                             oper.TempCreatedCount = null;
                         }
                     }
