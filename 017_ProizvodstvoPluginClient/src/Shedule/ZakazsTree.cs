@@ -107,14 +107,14 @@ namespace Proizvodstvo.Plugin.Client.Shedule
                     {
                         if (tag.Started)
                         {
-                            e.Graphics.FillRectangle(new SolidBrush(ProizvodstvoPlugin.Instance.Options.StartedColor), e.Bounds);
+                            using (SolidBrush brush = new SolidBrush(ProizvodstvoPlugin.Instance.Options.StartedColor)) e.Graphics.FillRectangle(brush, e.Bounds);
                         }
                         // A cell is shown as finished only when the completed quantity equals the
                         // operation quantity exactly and the tag is not a placeholder; this fill
                         // is drawn over the started fill.
                         if (tag.Completed == tag.KolvoInOper && !tag.Empty)
                         {
-                            e.Graphics.FillRectangle(new SolidBrush(ProizvodstvoPlugin.Instance.Options.СompletedColor), e.Bounds);
+                            using (SolidBrush brush = new SolidBrush(ProizvodstvoPlugin.Instance.Options.СompletedColor)) e.Graphics.FillRectangle(brush, e.Bounds);
                         }
                         string text = tag.Oper.NomerOper + " " + tag.Oper.Row.ToString();                        
                         Font font = Font;
@@ -621,7 +621,7 @@ namespace Proizvodstvo.Plugin.Client.Shedule
                     OperTag tag = GetOperTag(partia, null, index);
                     cellTag.Value = tag;
                     if (tag != null)
-                        cellTag.DisplayText = tag.Oper.ToString()+"11";
+                        cellTag.DisplayText = tag.Oper.ToString();
                     else
                         cellTag.DisplayText = null;
                 }
