@@ -320,7 +320,7 @@ namespace Proizvodstvo.Plugin.Client
             {
                 if (!SO.Backward)
                 {
-                    if (dt > end)
+                    if (dt > end || c2.Date > end)
                         return null;
                     // The calendar cursor may start before start's date, so days before it are
                     // skipped without planning.
@@ -334,7 +334,7 @@ namespace Proizvodstvo.Plugin.Client
                 {
                     // In backward mode dt may still be unset (either min value), and then it must
                     // not be read as overrunning end.
-                    if (dt != IxsafenDateTime.MinValue && dt != DateTime.MinValue && dt < end)
+                    if ((dt != IxsafenDateTime.MinValue && dt != DateTime.MinValue && dt < end) || c2.Date < end.Date)
                         return null;
                     if (c2.Date > start.Date)
                     {
@@ -451,6 +451,7 @@ namespace Proizvodstvo.Plugin.Client
                             // before them.
                             if (!bw)
                             {
+                                cs = periods[0].Start;
                                 foreach (TimePeriod tp in periods)
                                 {
                                     // Stops once cs has moved past a period's start, which happens
@@ -629,6 +630,7 @@ namespace Proizvodstvo.Plugin.Client
                                                                 if (cs < counts[0].Time)
                                                                 {
                                                                     start = counts[0].Time;
+                                                                    counts.RemoveAt(0);
                                                                     break;
                                                                 }
                                                                 else
@@ -977,7 +979,7 @@ namespace Proizvodstvo.Plugin.Client
                         {
                             rab = SD.RabMesta[norma.RabMesto.ObjectId];
                         }
-                        if (mestas.Contains(rab))
+                        if (rab == null || mestas.Contains(rab))
                             continue;
                         // UseSame widens the choice to every workstation sharing the name, and to
                         // the whole group when groups are enabled and a group code is set.
@@ -1013,7 +1015,7 @@ namespace Proizvodstvo.Plugin.Client
                 foreach (PRabMesto rab in mestas)
                 {
                     // Only active workstations open for planning become candidates.
-                    if (rab.Active && rab.CanPlan)
+                    if (rab != null && rab.Active && rab.CanPlan)
                     {
                         Guid rabMestoId = rab.Row.ObjectId;
                         DateTime dt = Strategy.StartOper(oper);
