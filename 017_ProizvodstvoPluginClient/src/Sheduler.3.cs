@@ -176,7 +176,7 @@ namespace Proizvodstvo.Plugin.Client
 			// Caps the workplace count at the per-operation option, or at the priority default
 			// when that option is -1.
 			int num7 = this.Get_RabMestoKolvo(curOper);
-			if (num7 < num5)
+			if (num7 != -1 && num7 < num5)
 			{
 				num5 = num7;
 			}
