@@ -36,6 +36,10 @@ namespace Proizvodstvo.Plugin.Client
 				// same order.
 				parents.Append("Objects.ParentObjId = ?");
 			}
+			if (zakazs.Count == 0)
+			{
+				parents.Append("1 = 0");
+			}
 			parents.Append(")");
 
 			first = parents.ToString();
