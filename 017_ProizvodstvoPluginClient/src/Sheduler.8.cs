@@ -70,10 +70,9 @@ namespace Proizvodstvo.Plugin.Client
                         result = r.Time;
                         if (decreaseCount)
                             r.Count = r.Count - (count - totalCount);
-                        // This stores only the amount taken from this last entry, not the running
-                        // total. For count 10 with entries 4 and 8, totalCount goes to 4 and then
-                        // ends as 6, so existCount is 6 and the shared pool is still consulted.
-                        totalCount = count - totalCount;
+                        // The need is now fully covered, so the running total becomes count and the
+                        // shared pool is not consulted.
+                        totalCount = count;
                         break;
                     }
                     else
@@ -108,7 +107,7 @@ namespace Proizvodstvo.Plugin.Client
                             if (r.Time > result) result = r.Time;
                             if (decreaseCount)
                                 r.Count = r.Count - (count - totalCount);
-                            totalCount = count - totalCount;
+                            totalCount = count;
                             break;
                         }
                         else
@@ -119,7 +118,7 @@ namespace Proizvodstvo.Plugin.Client
                         }
                     }
                 }
-                existCount = existCount + totalCount;
+                existCount = totalCount;
             }
             if (existCount < count)
                 result = DateTime.MaxValue;
@@ -151,8 +150,8 @@ namespace Proizvodstvo.Plugin.Client
         /// <summary>
         /// Walks the finished entries for izdId in sorted order and returns every entry touched
         /// until count is covered. Entries for other products are skipped without counting. The
-        /// running total is not increased in the else branch, so the loop stops only at an entry
-        /// that covers count alone or at the end of the list.
+        /// running total grows with each partial entry, so the loop stops once count is covered
+        /// or at the end of the list.
         /// </summary>
         internal List<CreatedCount> GetCompletedDateTimes(Guid objectId, Guid izdId, double count, bool decreaseCount, bool partia)
         {
@@ -179,6 +178,7 @@ namespace Proizvodstvo.Plugin.Client
                         else
                         {
                             result.Add(r);
+                            totalCount += r.Count;
                             if (decreaseCount)
                                 r.Count = 0;
                         }
@@ -215,7 +215,7 @@ namespace Proizvodstvo.Plugin.Client
                             result = r.Time;
                             if (decreaseCount)
                                 r.Count = r.Count - (count - totalCount);
-                            totalCount = count - totalCount;
+                            totalCount = count;
                             break;
                         }
                         else
