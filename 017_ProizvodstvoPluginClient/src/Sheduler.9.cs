@@ -529,9 +529,9 @@ namespace Proizvodstvo.Plugin.Client
                     tmpMestoRow = mesto;
 
                 List<OperItem> tmpItemList = null;
-                // The starting candidate is MaxValue. In backward mode no candidate can exceed it,
-                // so the loop never picks one and tmpItemList stays null.
-                DateTime tm = DateTime.MaxValue;
+                // The starting candidate is MaxValue forward and MinValue backward, so any
+                // produced candidate can beat it.
+                DateTime tm = SO.Backward ? DateTime.MinValue : DateTime.MaxValue;
 
                 if (tmpMestoRow != null)
                 {
@@ -645,6 +645,12 @@ namespace Proizvodstvo.Plugin.Client
             task.TaskCompleted -= new System.ComponentModel.RunWorkerCompletedEventHandler(task_TaskCompleted);
             if (e.Cancelled)
                 return;
+            // The error itself is shown by the task's runner (ProgressForm.Execute) after this handler.
+            if (e.Error != null)
+            {
+                this.task = null;
+                return;
+            }
 
             ShedulerData data = e.Result as ShedulerData;
 
