@@ -28,12 +28,12 @@ namespace Proizvodstvo.Plugin.Client
         /// </summary>
         protected void LoadProstoi(DateTime from, DateTime to, DBCache DBCache)
         {
-            // Loads downtimes of work stations for the window. A row is taken when it starts at or
-            // after from, or ends at or after from, and it also ends no later than to. The chapter
+            // Loads downtimes of work stations for the window. A row is taken when it ends at or
+            // after from and starts no later than to. The chapter
             // id of the work stations is passed as the first parameter, and the order of the
             // values must match the order of the ? marks.
-            Query q = Query.Create("SELECT * FROM RabMesto.OperTime WHERE Parent.ChapterId = ? AND (Objects.TimeStart >= ? OR Objects.TimeEnd >= ?) AND Objects.TimeEnd <= ?",
-                ObjectType.None, GuidHelper.RabMesto, from, from, to);
+            Query q = Query.Create("SELECT * FROM RabMesto.OperTime WHERE Parent.ChapterId = ? AND Objects.TimeEnd >= ? AND Objects.TimeStart <= ?",
+                ObjectType.None, GuidHelper.RabMesto, from, to);
             LinkList links = q.LoadLinks(IxsafenDateTime.MaxTime);
             foreach (Link link in links)
             {
@@ -367,16 +367,18 @@ namespace Proizvodstvo.Plugin.Client
             }
             // The span begins inside the break, so only the tail of the break counts. Example: a
             // break from 12:00 to 13:00 and a span starting at 12:30 give 13:00 − 12:30 = 30 min.
-            // This result replaces the one from the first check.
-            if (wp.BreakStart <= start.TimeOfDay && wp.BreakEnd >= start.TimeOfDay)
+            // When the span also ends inside the break, only the span itself counts.
+            else if (wp.BreakStart <= start.TimeOfDay && wp.BreakEnd >= start.TimeOfDay)
             {
                 ts = wp.BreakEnd - start.TimeOfDay;
+                if (end - start < ts)
+                    ts = end - start;
             }
             // The span ends inside the break, so only the head of the break counts. Example: a
             // break from 12:00 to 13:00 and a span ending at 12:20 give 12:20 − 12:00 = 20 min.
-            // This check runs last and overrides the earlier ones. A span from 12:10 to 12:40
-            // therefore returns 40 min, not 50 min.
-            if (wp.BreakStart <= end.TimeOfDay && wp.BreakEnd >= end.TimeOfDay)
+            // This check applies only when the earlier ones do not. A span from 12:10 to 12:40
+            // therefore returns 30 min.
+            else if (wp.BreakStart <= end.TimeOfDay && wp.BreakEnd >= end.TimeOfDay)
             {
                 ts = end.TimeOfDay - wp.BreakStart;
             }
