@@ -358,7 +358,7 @@ namespace Proizvodstvo.Plugin.Client
                             DateTime rds = zakaz.GetRealStartDateTime(subzakaz);
                             if (subzakaz.TempStartAfter == null)
                             {
-                                if (rd < subzakaz.EndBefore)
+                                if (rds != DateTime.MaxValue && rd != DateTime.MinValue && rd < subzakaz.EndBefore)
                                 {
                                     subzakaz.TempStartAfter = rds + (subzakaz.EndBefore - rd) - new TimeSpan(1, 0, 0, 0);
                                     update = true;
@@ -595,7 +595,10 @@ namespace Proizvodstvo.Plugin.Client
             {
                 Calculation.Database.Service.DBMessagesService.Unlock();
                 if (SD != null && SD.InternalData)
+                {
                     SD.Dispose();
+                    SD = null;
+                }
             }
         }
 
