@@ -165,7 +165,8 @@ namespace Proizvodstvo.Plugin.Client
 
                 // The ERP answer is written to the data folder on every order, so the file holds
                 // only the last order's answer.
-                dmaters.Save(ApplicationOptions.DataPath + "dmaters.txt");
+                if (dmaters != null)
+                    dmaters.Save(ApplicationOptions.DataPath + "dmaters.txt");
 
                 Dictionary<Guid, Row> zmats = materials[pz.Row.ObjectId]; // Материалы по заказу
                 Dictionary<Guid, Row> global = materials[Guid.Empty]; // Общие материалы
@@ -802,6 +803,7 @@ namespace Proizvodstvo.Plugin.Client
                             srcrabmesto.OperTimes.Clear();
 
                             RabMesta[rZ.ObjectId] = newrabmesto;
+                            RabMesta = RabMesta;
 
                             result = true;
                         }
