@@ -76,6 +76,10 @@ namespace Proizvodstvo.Plugin.Client
                 {
                     // Workstations without a division are gathered under a single shared "empty
                     // division" group keyed by emptyPodrazd.
+                    if (sd.PSchedule != null
+                        && sd.PSchedule.Podrazd != null
+                        && (sd.PSchedule.Podrazd != uchastok || sd.PSchedule.RabMestoGroup != c.RabMestoGroup))
+                        continue;
                     if (groups.ContainsKey(emptyPodrazd))
                         head = groups[emptyPodrazd];
                     else
