@@ -308,6 +308,7 @@ namespace Proizvodstvo.Plugin.Client
 
                 pot.TimeStart = st;
                 pot.TimeEnd = en;
+                pot.Row.SetFlag(ObjectFlags.ObjectTreeChanged);
             }
             
             UnLockUpdateStructure(true);
