@@ -36,8 +36,7 @@ namespace Proizvodstvo.Plugin.Client
 
         /// <summary>
         /// Runs on both the disposing and the finalizer path. Disposing this form also disposes the
-        /// Gantt control and sets it to null, so a second Dispose call would fail when it reaches
-        /// the Gantt chart view.
+        /// Gantt control and sets it to null, so a second Dispose call skips the Gantt chart view.
         /// </summary>
         protected override void Dispose(bool disposing)
         {
@@ -62,11 +61,14 @@ namespace Proizvodstvo.Plugin.Client
 
             // Unhook the chart view events before the control is disposed below, while it is still
             // non-null.
-            ganttChartControl.GanttChartView.MouseDoubleClick -= new MouseEventHandler(this.ganttChartControl_MouseDoubleClick);
-            ganttChartControl.GanttChartView.MouseMove -= new MouseEventHandler(this.ganttChartControl_MouseMove);
+            if (ganttChartControl != null)
+            {
+                ganttChartControl.GanttChartView.MouseDoubleClick -= new MouseEventHandler(this.ganttChartControl_MouseDoubleClick);
+                ganttChartControl.GanttChartView.MouseMove -= new MouseEventHandler(this.ganttChartControl_MouseMove);
 
-            ganttChartControl.Dispose();
-            ganttChartControl = null;
+                ganttChartControl.Dispose();
+                ganttChartControl = null;
+            }
             // The grid may not exist in every mode, so it is checked before its handlers are
             // removed.
             if (grid != null)
