@@ -44,9 +44,9 @@ namespace Proizvodstvo.Plugin.Client
             }
             if (Mode == Mode.ZakazTree)
             {
-                // The tree gives one operation and it is added without a null check, so the list
-                // may hold a single null entry.
-                ret.Add(zakazsView.ZakazsTree.SelectedOper);
+                // The tree gives one operation, which is added only when one is selected.
+                var treeOper = zakazsView.ZakazsTree.SelectedOper;
+                if (treeOper != null) ret.Add(treeOper);
             }
             return ret;
         }
