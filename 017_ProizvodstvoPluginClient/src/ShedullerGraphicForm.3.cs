@@ -80,6 +80,8 @@ namespace Proizvodstvo.Plugin.Client
             if (print)
             {
                 link.PrintDlg();
+                link.Dispose();
+                printSystem.Dispose();
             }
             else
             {
