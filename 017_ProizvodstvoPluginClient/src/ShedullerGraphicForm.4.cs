@@ -367,8 +367,8 @@ namespace Proizvodstvo.Plugin.Client
                     {
                         POperTime operTimeProperties = null;
                         // In the table and plan views there is no Gantt selection, so the card is
-                        // taken from the selected operation time. That branch does not check for
-                        // null.
+                        // taken from the selected operation time. Nothing opens when none is
+                        // selected.
                         if (Mode != Mode.Table && Mode != Mode.DocPlanes)
                         {
                             // A single selected bar wins over headers. Several selected bars fall
@@ -418,7 +418,9 @@ namespace Proizvodstvo.Plugin.Client
                         }
                         else
                         {
-                            CardForm.Execute(GetSelectedOperTime().Row);
+                            operTimeProperties = GetSelectedOperTime();
+                            if (operTimeProperties != null)
+                                CardForm.Execute(operTimeProperties.Row);
                         }
                         return true;
                     }
@@ -511,6 +513,8 @@ namespace Proizvodstvo.Plugin.Client
                             else
                             {
                                 var operTimeProperties = GetSelectedOperTime();
+                                if (operTimeProperties == null)
+                                    return true;
                                 var editor = new PEditorForm(ServiceManager.Instance.MainForm, operTimeProperties.POper.PIzdelie.PZakaz.ContentObjectRow, operTimeProperties.POper.PIzdelie.PZakaz.ContentObjectRow.CreationTime, true);
                                 editor.ShedullerGraphicForm = this;
                                 editor.DisableSave = true;
