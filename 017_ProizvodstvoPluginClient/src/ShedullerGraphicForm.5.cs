@@ -52,6 +52,7 @@ namespace Proizvodstvo.Plugin.Client
 
         public void ReloadData()
         {
+            var refreshStartTime = DateTime.Now;
             var operTimes = Query.CreateNormal("SELECT * FROM Oper.OperTime WHERE Objects.ChangedTime > ?", lastUpdateTime).LoadLinks();
         
             ObjectBaseList removedOperTimes = new ObjectBaseList();
@@ -97,9 +98,9 @@ namespace Proizvodstvo.Plugin.Client
                 changedObjects.Add(new DBObjectActionObject(ot, DBObjectAction.Remove));
             }
 
-            // The timestamp is taken after the queries, so rows changed while they ran get their
-            // changed time before it and are not picked up by the next refresh.
-            lastUpdateTime = DateTime.Now;
+            // The timestamp is taken before the queries, so rows changed while they ran are
+            // picked up by the next refresh.
+            lastUpdateTime = refreshStartTime;
 
             // UpdateStructure is called only when something changed.
             if (changedObjects.Count > 0)
