@@ -57,6 +57,7 @@ namespace Proizvodstvo.Plugin.Client
             if (EventsForm.Instance != null) EventsForm.Instance.MouseDoubleClick -= new MouseEventHandler(Instance_MouseDoubleClick);
 
             t.Tick -= new EventHandler(t_Tick);
+            t.Dispose();
             timer.Tick -= new EventHandler(timer_Tick);
 
             // Unhook the chart view events before the control is disposed below, while it is still

@@ -202,9 +202,9 @@ namespace Proizvodstvo.Plugin.Client
             // In the order tree the context menu appears only over a cell.
             if (Mode == Mode.ZakazTree)
             {
-                // The mouse position is converted to this form's client coordinates before hit
+                // The mouse position is converted to the tree's client coordinates before hit
                 // testing.
-                TreeListHitInfo hi = zakazsView.ZakazsTree.CalcHitInfo(this.PointToClient(Control.MousePosition));
+                TreeListHitInfo hi = zakazsView.ZakazsTree.CalcHitInfo(zakazsView.ZakazsTree.PointToClient(Control.MousePosition));
                 if (!(hi.HitInfoType == HitInfoType.Cell)) e.Cancel = true;
             }
 
@@ -212,7 +212,7 @@ namespace Proizvodstvo.Plugin.Client
             // or the empty row area, and is cancelled elsewhere.
             if (Mode == Mode.Table || Mode == Mode.DocPlanes)
             {
-                GridHitInfo hi = grid.Tree.MainView.CalcHitInfo(this.PointToClient(Control.MousePosition)) as GridHitInfo;
+                GridHitInfo hi = grid.Tree.MainView.CalcHitInfo(grid.Tree.PointToClient(Control.MousePosition)) as GridHitInfo;
                 // Any of these hits keeps the menu open. The empty branch is intentional.
                 if (hi.InRowCell || hi.HitTest == GridHitTest.EmptyRow || hi.HitTest == GridHitTest.RowDetail || hi.RowHandle >= 0) { } else
                     e.Cancel = true;
@@ -438,6 +438,7 @@ namespace Proizvodstvo.Plugin.Client
             // The current time marker is redrawn once a minute.
             t.Interval = 60000;
             t.Tick += t_Tick;
+            t.Start();
             // Changes made elsewhere in the database are pushed into this view as they happen.
             DBMessagesService.AfterObjectChanges += new AfterDBObjectActionEventHandler(DBMessagesService_AfterObjectChanges);
         }
