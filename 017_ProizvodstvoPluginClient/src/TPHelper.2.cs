@@ -79,7 +79,7 @@ namespace Proizvodstvo.Plugin.Client
                         {
                             newChild.AddDeleted(p);
                         }
-                        ObjectBaseList delcut = ((dynamic)newChild).GetCutOptions();
+                        ObjectBaseList delcut = ((dynamic)newChild).GetFasonCutOptions();
                         foreach (dynamic p in delcut)
                         {
                             newChild.AddDeleted(p);
