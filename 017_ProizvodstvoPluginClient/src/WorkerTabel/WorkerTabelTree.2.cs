@@ -78,30 +78,30 @@ namespace Proizvodstvo.Plugin.Client.WorkerTabel
 						// the non-working shifts greyed one by one.
 						if (isCelebration)
 						{
-							e.Graphics.FillRectangle(new SolidBrush(color3), r1);
-							e.Graphics.FillRectangle(new SolidBrush(color3), r2);
-							e.Graphics.FillRectangle(new SolidBrush(color3), r3);
+							using (SolidBrush brush = new SolidBrush(color3)) e.Graphics.FillRectangle(brush, r1);
+							using (SolidBrush brush = new SolidBrush(color3)) e.Graphics.FillRectangle(brush, r2);
+							using (SolidBrush brush = new SolidBrush(color3)) e.Graphics.FillRectangle(brush, r3);
 						}
 						else if (isHoliday)
 						{
-							e.Graphics.FillRectangle(new SolidBrush(color2), r1);
-							e.Graphics.FillRectangle(new SolidBrush(color2), r2);
-							e.Graphics.FillRectangle(new SolidBrush(color2), r3);
+							using (SolidBrush brush = new SolidBrush(color2)) e.Graphics.FillRectangle(brush, r1);
+							using (SolidBrush brush = new SolidBrush(color2)) e.Graphics.FillRectangle(brush, r2);
+							using (SolidBrush brush = new SolidBrush(color2)) e.Graphics.FillRectangle(brush, r3);
 						}
 						else
 						{
 							if (!isWorked1)
 							{
-								e.Graphics.FillRectangle(new SolidBrush(color1), r1);
+								using (SolidBrush brush = new SolidBrush(color1)) e.Graphics.FillRectangle(brush, r1);
 							}
 							if (!isWorked2)
 							{
-								e.Graphics.FillRectangle(new SolidBrush(color1), r2);
+								using (SolidBrush brush = new SolidBrush(color1)) e.Graphics.FillRectangle(brush, r2);
 
 							}
 							if (!isWorked3)
 							{
-								e.Graphics.FillRectangle(new SolidBrush(color1), r3);
+								using (SolidBrush brush = new SolidBrush(color1)) e.Graphics.FillRectangle(brush, r3);
 							}
 						}
 
@@ -109,9 +109,9 @@ namespace Proizvodstvo.Plugin.Client.WorkerTabel
 						// colours, covering the holiday, day-off or non-working fill.
 						if (tabel1 != null || tabel2 != null || tabel3 != null)
 						{
-							e.Graphics.FillRectangle(new SolidBrush(sel1), r1);
-							e.Graphics.FillRectangle(new SolidBrush(sel2), r2);
-							e.Graphics.FillRectangle(new SolidBrush(sel3), r3);
+							using (SolidBrush brush = new SolidBrush(sel1)) e.Graphics.FillRectangle(brush, r1);
+							using (SolidBrush brush = new SolidBrush(sel2)) e.Graphics.FillRectangle(brush, r2);
+							using (SolidBrush brush = new SolidBrush(sel3)) e.Graphics.FillRectangle(brush, r3);
 
 							if (tabel1 != null)
 							{
@@ -125,6 +125,7 @@ namespace Proizvodstvo.Plugin.Client.WorkerTabel
 								sf.LineAlignment = StringAlignment.Center;
 								sf.Alignment = StringAlignment.Near;
 								e.Graphics.DrawString(tabel1.Caption, this.Font, Brushes.Black, rWorker, sf);
+								sf.Dispose();
 							}
 							if (tabel2 != null)
 							{
@@ -135,6 +136,7 @@ namespace Proizvodstvo.Plugin.Client.WorkerTabel
 								sf.LineAlignment = StringAlignment.Center;
 								sf.Alignment = StringAlignment.Near;
 								e.Graphics.DrawString(tabel2.Caption, this.Font, Brushes.Black, rWorkerNight1, sf);
+								sf.Dispose();
 							}
 							if (tabel3 != null)
 							{
@@ -145,6 +147,7 @@ namespace Proizvodstvo.Plugin.Client.WorkerTabel
 								sf.LineAlignment = StringAlignment.Center;
 								sf.Alignment = StringAlignment.Near;
 								e.Graphics.DrawString(tabel3.Caption, this.Font, Brushes.Black, rWorkerNight2, sf);
+								sf.Dispose();
 							}
 						}
 					}
@@ -163,7 +166,7 @@ namespace Proizvodstvo.Plugin.Client.WorkerTabel
 				{
 					// The focus frame is one pixel smaller than the bounds, so its right and
 					// bottom edges stay inside the cell.
-					e.Graphics.DrawRectangle(new Pen(new SolidBrush(Color.CadetBlue), 2f), new Rectangle(e.Bounds.Location, new Size(e.Bounds.Width - 1, e.Bounds.Height - 1)));
+					using (Pen pen = new Pen(Color.CadetBlue, 2f)) e.Graphics.DrawRectangle(pen, new Rectangle(e.Bounds.Location, new Size(e.Bounds.Width - 1, e.Bounds.Height - 1)));
 				}
 
 			}
