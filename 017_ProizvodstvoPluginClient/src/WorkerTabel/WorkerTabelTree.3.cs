@@ -38,7 +38,7 @@ namespace Proizvodstvo.Plugin.Client.WorkerTabel
                 {
                     foreach (var item in rabMesto.Items)
                     {
-                        foreach (DBObject tabelRow in item.Items)
+                        foreach (DBObject tabelRow in item.Items.Take(1))
                         {
                             // The summary row's Rows and its Tag hold this same list of all
                             // entries for the workplace and day.
