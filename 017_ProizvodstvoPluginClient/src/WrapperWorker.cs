@@ -417,17 +417,22 @@ namespace Proizvodstvo.Plugin.Client
         LinkList ls = row.OwnLinks;
         foreach (Link link in ls)
         {
-          // An ObjectId already in rows is skipped, so each product appears once; every other link
-          // to a new product is kept in applicabilities as a parent usage.
-          if ((link.ChildChapterId == GuidHelper.Izdelie) && (rows.FindByObjectId(link.ChildRow.ObjectId) == null))
+          // An ObjectId already in rows is not added again, so each product appears once; every
+          // link to a product is kept in applicabilities as a parent usage.
+          if (link.ChildChapterId == GuidHelper.Izdelie)
           {
             var d = link.ChildRow as Row;
             if (!applicabilities.ContainsKey(d))
             {
               applicabilities[d] = new LinkList();
             }
-            applicabilities[d].Add(link);
-            rows.Add(d);
+            bool listed = false;
+            foreach (Link l in applicabilities[d])
+              if (l == link) listed = true;
+            if (!listed)
+              applicabilities[d].Add(link);
+            if (rows.FindByObjectId(d.ObjectId) == null)
+              rows.Add(d);
           }
           // Recursion goes through every child link, not just product links, and stops only at
           // "SubZakaz" rows or null children; a cycle in the links would not end.
