@@ -80,7 +80,8 @@ namespace Proizvodstvo.Plugin.Client
       ClonedObject.GetLinkObjectLinkList("ParentId").BindingData(opers);
       foreach (TechProcessOper oper in opers)
         oper.Save();
-      row.CurrentZakazOperId = 0;
+      if (row != null)
+        row.CurrentZakazOperId = 0;
     }
   }
 }
