@@ -113,7 +113,12 @@ namespace Proizvodstvo.Plugin.Client
                         // The wait form is hidden even when a deletion throws, so it never stays
                         // on screen after a failure.
                         Wait.HideWaitForm();
+                        applicabilitiesDialog.Dispose();
                     }
+                }
+                else
+                {
+                    applicabilitiesDialog.Dispose();
                 }
             }
         }
