@@ -381,21 +381,34 @@ namespace CalculationServer
 				VelraTro.UpdateDatabase();
 				dBUpdaterService.UpdateConfiguration(null);
 				VelraTro.UpdateDatabase();
-				Wait.HideWaitForm();
 			}
 			catch (Exception ex)
 			{
 				ex.Show("");
+			}
+			finally
+			{
+				Wait.HideWaitForm();
 			}
 		}
 
 		private void bClearBD_Click(object sender, EventArgs e)
 		{
 			Wait.ShowWaitForm();
-			DBUpdaterService dBUpdaterService = new DBUpdaterService();
-			dBUpdaterService.Connector = (DataSchema.Instance.Connector as LocalConnector);
-			dBUpdaterService.ClearDatabase();
-			Wait.HideWaitForm();
+			try
+			{
+				DBUpdaterService dBUpdaterService = new DBUpdaterService();
+				dBUpdaterService.Connector = (DataSchema.Instance.Connector as LocalConnector);
+				dBUpdaterService.ClearDatabase();
+			}
+			catch (Exception ex)
+			{
+				ex.Show("");
+			}
+			finally
+			{
+				Wait.HideWaitForm();
+			}
 		}
 
 		private void bSetVirtual_Click(object sender, EventArgs e)
@@ -410,11 +423,14 @@ namespace CalculationServer
 				dBUpdaterService.SetLinksAbstract(SystemConsts.ProizvodstvoPart, "Izdelie", "IzdPartia");
 				dBUpdaterService.SetLinksAbstract(SystemConsts.ProizvodstvoPart, "Izdelie", "Oper");
 				VelraTro.UpdateDatabase();
-				Wait.HideWaitForm();
 			}
 			catch (Exception ex)
 			{
 				ex.Show("");
+			}
+			finally
+			{
+				Wait.HideWaitForm();
 			}
 		}
 
@@ -426,11 +442,14 @@ namespace CalculationServer
 				DBUpdaterService dBUpdaterService = new DBUpdaterService();
 				dBUpdaterService.Connector = (DataSchema.Instance.Connector as LocalConnector);
 				dBUpdaterService.ShrinkDatabase();
-				Wait.HideWaitForm();
 			}
 			catch (Exception ex)
 			{
 				ex.Show("");
+			}
+			finally
+			{
+				Wait.HideWaitForm();
 			}
 		}
 
