@@ -142,6 +142,8 @@ namespace CalculationServer
                             DU.CreateSystemUser(Connection);
                             user = LoadUser(caption, connectData.Password, false);
                         }
+                        else
+                            throw;
                     }
 
                     if (user == null && caption == "Admin")
@@ -421,6 +423,8 @@ namespace CalculationServer
             IDbTransaction transaction = transactions[trans];
             ActiveTransaction = null;
             transaction.Commit();
+            transactions.Remove(trans);
+            transaction.Dispose();
         }
 
         /// <summary>
@@ -432,6 +436,8 @@ namespace CalculationServer
             IDbTransaction transaction = transactions[trans];
             ActiveTransaction = null;
             transaction.Rollback();
+            transactions.Remove(trans);
+            transaction.Dispose();
         }
 
         /// <summary>
@@ -671,7 +677,7 @@ namespace CalculationServer
                     newDBObj2.ChangedTime = newDBObj.CreationTime;
                     SaveNewCheckedObject(newDBObj2, newDBObj.Id, createOptions, true, false, ObjectType.Normal, ObjectType.Deleted, 0);
                     DeleteObjectInternal((DBObject)newDBObj, false, false, true, ObjectType.Deleted);
-                    return newDBObj;
+                    return newDBObj2;
                 }
                 catch
                 {
@@ -943,6 +949,7 @@ namespace CalculationServer
                 }
                 catch
                 {
+                    throw;
                 }
             }
             ObjectType oType = GetObjectType(connection);
@@ -1331,8 +1338,9 @@ namespace CalculationServer
                     if (readq.Read())
                     {
                         res = 0;
-                        readq.Close();
                     }
+                    readq.Close();
+                    comq.Dispose();
                 }
             }
             else
@@ -1357,6 +1365,7 @@ namespace CalculationServer
                             res = 0;
                         }
                     }
+                    reader.Close();
                     textCommand = string.Format("SELECT TOP (100) Id FROM {0} ORDER BY Id DESC", tableName);
                     command = LC.CreateCommand(textCommand, Connection);
                     reader = command.ExecuteReader1();
@@ -1368,6 +1377,7 @@ namespace CalculationServer
                         
                         reader.Close();
                     }
+                    reader.Close();
                     if (objType == ObjectType.Normal && Connection1 != null)
                     {
                         textCommand = string.Format("SELECT TOP (100) Id FROM {0} ORDER BY Id", tableName);
@@ -1380,6 +1390,7 @@ namespace CalculationServer
                             command.Cancel();
                             reader.Close();
                         }
+                        reader.Close();
                     }
                     lock (idsNormal)
                     {
@@ -1576,19 +1587,21 @@ namespace CalculationServer
                 string SQL = "SELECT * FROM Parts WHERE Id = @Id";
                 DbCommand command = LC.CreateCommand(SQL, Connection);
                 command.Parameters.Add(CreateParam(DbType.Int32, "@Id", partId));
-                DbDataReader reader = command.ExecuteReader1();
-                Config newConfig = null;
-                if (reader.Read())
+                using (DbDataReader reader = command.ExecuteReader1())
                 {
-                    object configData = reader.GetValue(ColumnIndexByReaderName(reader, "Config"));
-                    byte[] buffer = configData as byte[];
-                    if (buffer == null)
-                        return null;
-                    IxsafenStream stream = new IxsafenStream(buffer);
-                    newConfig = (Config)SerializeHelper.Load(stream, typeof(Config));
+                    Config newConfig = null;
+                    if (reader.Read())
+                    {
+                        object configData = reader.GetValue(ColumnIndexByReaderName(reader, "Config"));
+                        byte[] buffer = configData as byte[];
+                        if (buffer == null)
+                            return null;
+                        IxsafenStream stream = new IxsafenStream(buffer);
+                        newConfig = (Config)SerializeHelper.Load(stream, typeof(Config));
+                    }
+                    reader.Close();
+                    return newConfig;
                 }
-                reader.Close();
-                return newConfig;
             }
             catch
             {
@@ -3281,6 +3294,8 @@ namespace CalculationServer
                         {
                             if (!CurrentUser.Permission.UsersEdit)
                             {
+                                if (user.Id != CurrentUser.Id)
+                                    user.Password = string.Empty;
                             }
                         }
                         res.Add(user);
@@ -3303,7 +3318,7 @@ namespace CalculationServer
             User oldUser = LoadUser(user.Id, user.Password, false);
             if (oldUser != null && oldUser.GroupId != 0 && user.GroupId == 0)
             {
-                MessageBox.Show("GroupId");
+                LogManager.Add("GroupId", false);
                 throw new Exception("GroupId");
             }
             if (oldUser == null)
