@@ -478,7 +478,7 @@ namespace CalculationServer
 
         public bool Connected(Guid connectionGuid)
         {
-            LocalConnector conn = GetConnector(connectionGuid);
+            LocalConnector conn = server.GetConnector(connectionGuid) as LocalConnector;
             if (conn != null)
             {
                 return conn.Connected;
@@ -493,7 +493,7 @@ namespace CalculationServer
 
         public bool ConnectedDeleted(Guid connectionGuid)
         {
-            LocalConnector conn = GetConnector(connectionGuid);
+            LocalConnector conn = server.GetConnector(connectionGuid) as LocalConnector;
             if (conn != null)
                 return conn.ConnectedDeleted;
             return false;
