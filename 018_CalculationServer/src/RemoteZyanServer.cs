@@ -450,7 +450,7 @@ namespace CalculationServer
         {
             if (connectionGuid == Guid.Empty)
                 return false;
-            LocalConnector conn = GetConnector(connectionGuid);
+            LocalConnector conn = server.GetConnector(connectionGuid) as LocalConnector;
             if (conn != null)
                 return conn.Connected;
             return false;
@@ -458,7 +458,7 @@ namespace CalculationServer
 
         public bool ConnectedDeleted(Guid connectionGuid)
         {
-            LocalConnector conn = GetConnector(connectionGuid);
+            LocalConnector conn = server.GetConnector(connectionGuid) as LocalConnector;
             if (conn != null)
                 return conn.ConnectedDeleted;
             return false;
