@@ -103,7 +103,7 @@ namespace CalculationServer
             this.pcbDBLogFile.Name = "pcbDBLogFile";
             this.pcbDBLogFile.Properties.Buttons.AddRange(new DevExpress.XtraEditors.Controls.EditorButton[] { new DevExpress.XtraEditors.Controls.EditorButton(DevExpress.XtraEditors.Controls.ButtonPredefines.Combo) });
             this.pcbDBLogFile.Size = new System.Drawing.Size(459, 20);
-            this.pcbDBLogFile.TabIndex = 7;
+            this.pcbDBLogFile.TabIndex = 5;
             // 
             // pcbRecycleLogFile
             // 
