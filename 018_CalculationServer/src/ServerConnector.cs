@@ -24,17 +24,21 @@ namespace CalculationServer
         public ServerConnector() { }
 
         private static ServerConnector instance = null;
+        private static readonly object instanceLock = new object();
         internal static ServerConnector Instance
         {
             get
             {
-                // Lazy creation without locking, so two threads that arrive first at the same time
-                // can each build an instance.
-                if (instance == null)
+                // Lazy creation under a lock, so threads that arrive first at the same time
+                // share a single instance.
+                lock (instanceLock)
                 {
-                    instance = new ServerConnector();
+                    if (instance == null)
+                    {
+                        instance = new ServerConnector();
+                    }
+                    return instance;
                 }
-                return instance;
             }
         }
 
@@ -62,9 +66,10 @@ namespace CalculationServer
         /// </summary>
         public IDatabaseConnector GetConnector(Guid connectionGuid)
         {
-            if (connectors.ContainsKey(connectionGuid))
+            ConnectorInfo info;
+            if (connectors.TryGetValue(connectionGuid, out info))
             {
-                var res = connectors[connectionGuid].Connector;
+                var res = info.Connector;
                 if (res != null && res.CurrentUser == null)
                 {
                     LogManager.Add("ERROR текущий пользователь отсутствует",true);
@@ -72,8 +77,8 @@ namespace CalculationServer
                 }
                 // Each successful lookup marks the session as in use, so CheckConnectors will not
                 // drop it.
-                connectors[connectionGuid].LastUseTime = DateTime.Now;
-                return connectors[connectionGuid].Connector;
+                info.LastUseTime = DateTime.Now;
+                return info.Connector;
             }
             else
                 return null;
