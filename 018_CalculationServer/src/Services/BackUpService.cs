@@ -175,7 +175,7 @@ namespace CalculationServer.Services
                 {
                     backUpDate = DateTime.Parse(value, CultureInfo.InvariantCulture);
                 }
-                if (DateTime.Now > backUpDate.AddDays(BackUpOptions.Instance.Days) | force)
+                if (force || DateTime.Now > backUpDate.AddDays(BackUpOptions.Instance.Days))
                 {
                     string path = BackUpOptions.Instance.Path;
 
