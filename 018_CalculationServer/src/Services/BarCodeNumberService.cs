@@ -163,7 +163,7 @@ namespace CalculationServer.Services
 
 						BarCodeNumberService srv = (DataSchema.Instance.Connector as LocalConnector).Services.GetService<IBarCodeNumberService>() as BarCodeNumberService;
 
-						srv.SaveBarCode(ss, (obj as Row).ChapterElement.ObjectId, Guid.Empty, obj.ObjectId);
+						srv.SaveBarCode(ss, (obj is Row) ? (obj as Row).ChapterElement.ObjectId : Guid.Empty, Guid.Empty, obj.ObjectId);
 
 						o1.SetFieldValue("BarCode", ss);
 
@@ -229,7 +229,8 @@ namespace CalculationServer.Services
 				string s = "INSERT INTO `Alneza_BarCodes` (`Code`, `ChapterId`, `ChildChapterId`, `ObjectId`) VALUES (@Code, @ChapterId, @ChildChapterId, @ObjectId)";
 
 
-				System.Data.Common.DbCommand c = this.Connector.LC.CreateCommand(s, this.Connector.Connection);
+				using (System.Data.Common.DbCommand c = this.Connector.LC.CreateCommand(s, this.Connector.Connection))
+				{
 
 
 				c.Parameters.Add(LocalConnectorBase.CreateParam(DbType.AnsiStringFixedLength, "@Code", barCode));
@@ -244,6 +245,8 @@ namespace CalculationServer.Services
 
 				c.ExecuteNonQuery1();
 
+				}
+
 			}
 			catch (Exception ex)
 			{
@@ -252,6 +255,7 @@ namespace CalculationServer.Services
 				{
 					throw new Exception(string.Format("Штрихкод '{0}' уже существует в БД", barCode));
 				}
+				throw;
 			}
 		}
 
@@ -271,7 +275,8 @@ namespace CalculationServer.Services
 
 				c.CommandText = this.Connector.LC.SetCommandText(cc);
 
-				System.Data.Common.DbDataReader rd = c.ExecuteReader1();
+				using (System.Data.Common.DbDataReader rd = c.ExecuteReader1())
+				{
 
 				BarCodeStruct res = new BarCodeStruct("", Guid.Empty, Guid.Empty, Guid.Empty);
 				while (rd.Read())
@@ -302,6 +307,7 @@ namespace CalculationServer.Services
 				rd.Close();
 
 				return res;
+				}
 
 			}
 
