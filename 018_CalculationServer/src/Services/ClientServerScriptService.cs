@@ -91,7 +91,8 @@ namespace CalculationServer.Services
 			catch (Exception ex)
 			{
 
-				Calculation.Service.LogManager.Add("user = " + Connector.CurrentUser.Caption, false);
+				if (Connector.CurrentUser != null)
+					Calculation.Service.LogManager.Add("user = " + Connector.CurrentUser.Caption, false);
 
 				Calculation.Service.LogManager.Add(ex);
 
