@@ -189,7 +189,7 @@ namespace Calculation.Controls
                 }
                 else
                 {
-                    if (!(this.ColumnView is BandedGridView) || this.ColumnView.Name != "MainView")
+                    if (this.ColumnView?.GetType() != typeof(BandedGridView) || this.ColumnView.Name != "MainView")
                     {
                         BandedGridView view = new BandedGridView(this);
                         view.Name = "MainView";
@@ -199,7 +199,7 @@ namespace Calculation.Controls
             }
             else
             {
-                if (!(this.ColumnView is DevExpress.XtraGrid.Views.Grid.GridView) || this.ColumnView.Name != "MainView")
+                if (this.ColumnView?.GetType() != typeof(DevExpress.XtraGrid.Views.Grid.GridView) || this.ColumnView.Name != "MainView")
                 {
                     DevExpress.XtraGrid.Views.Grid.GridView gridView = new DevExpress.XtraGrid.Views.Grid.GridView(this);
                     gridView.Name = "MainView";
@@ -1737,7 +1737,8 @@ namespace Calculation.Controls
                         // no descriptor.
                         if (e.Column.Name == "_Check")
                         {
-                            cellTag.Value = e.Value;
+                            if (cellTag != null)
+                                cellTag.Value = e.Value;
                             tag.CheckedState = Convert.ToBoolean(e.Value);
                             OnCheckedChanged();
                         }
@@ -2769,7 +2770,7 @@ namespace Calculation.Controls
         }
 
         /// <summary>
-        /// Memo maps to Integer and Float to Decimal. Link, time and zone types stay Object.
+        /// Memo maps to String and Float to Decimal. Link, time and zone types stay Object.
         /// </summary>
         UnboundColumnType GetColumnType(Calculation.Database.PropertyType pt)
         {
@@ -2780,7 +2781,7 @@ namespace Calculation.Controls
                     result = UnboundColumnType.Integer;
                     break;
                 case Calculation.Database.PropertyType.Memo:
-                    result = UnboundColumnType.Integer;
+                    result = UnboundColumnType.String;
                     break;
                 case Calculation.Database.PropertyType.Float:
                     result = UnboundColumnType.Decimal;
@@ -2926,6 +2927,7 @@ namespace Calculation.Controls
             }
 
             GridColumnSortInfo[] columnsToSort = new GridColumnSortInfo[0];
+            bool comparerSorted = false;
 
             ObjectsGridViewComparer objectComparer = comparer as ObjectsGridViewComparer;
             
@@ -3193,10 +3195,10 @@ namespace Calculation.Controls
                     else
                         column.Visible = true;
 
-                    // Uses objectComparer.ColumnName, which is null when comparer is not an
-                    // ObjectsGridViewComparer.
-                    if (comparer != null && column.Name == objectComparer.ColumnName)
+                    // Only an ObjectsGridViewComparer names a sort column.
+                    if (objectComparer != null && column.Name == objectComparer.ColumnName)
                     {
+                        comparerSorted = true;
                         if (objectComparer.Direction == ListSortDirection.Ascending)
                             column.SortOrder = DevExpress.Data.ColumnSortOrder.Ascending;
                         else
@@ -3215,13 +3217,15 @@ namespace Calculation.Controls
             }
             columnsToSort = sortInfos.ToArray();
 
-            // The last sort info is the plain sort column; every one before it is a group level.
+            // When a comparer column was added, the last sort info is the plain sort column and
+            // every one before it is a group level; otherwise every sort info is a group level.
             // Example: two groups plus a sort column gives GroupCount 2. With only a comparer
             // column, that column is used for sorting and nothing is grouped.
-            view.SortInfo.GroupCount = columnsToSort.Length - 1;
+            int groupCount = comparerSorted ? columnsToSort.Length - 1 : columnsToSort.Length;
+            view.SortInfo.GroupCount = groupCount;
 
-            view.GroupCount = columnsToSort.Length - 1;
-            view.SortInfo.ClearAndAddRange(columnsToSort, columnsToSort.Length - 1);
+            view.GroupCount = groupCount;
+            view.SortInfo.ClearAndAddRange(columnsToSort, groupCount);
 
             OnAfterCreateColumns();
         }
@@ -3305,11 +3309,10 @@ namespace Calculation.Controls
                     CreateColumns(pair.Value, createTypeColumn, createStatusColumn, createCheckColumn, Filter,
                         Comparer, UserColumns);
                 }
-                // Not in the finally block. An exception during creation leaves refresh suspended.
-                ResumeRefresh();
             }
             finally
             {
+                ResumeRefresh();
                 UnLockSelected();
             }
         }
