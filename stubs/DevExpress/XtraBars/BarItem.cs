@@ -114,12 +114,13 @@ namespace DevExpress.XtraBars
             links.Add(link);
         }
 
-        // A disposed item leaves the bars and menus that show it.
+        // A disposed item leaves the bars and menus that show it, and its manager.
         protected override void Dispose(bool disposing)
         {
             if (disposing)
                 foreach (BarItemLink link in links.ToArray())
                     link.Links.Remove(link);
+            if (disposing) Manager?.Items.Remove(this);
             base.Dispose(disposing);
         }
 
