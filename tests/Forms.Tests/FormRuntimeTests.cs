@@ -120,4 +120,16 @@ namespace scriptNamespace
         Assert.Equal("Заказ 2 готов", saved["Name"]);
         Assert.Equal(new DateTime(2026, 12, 1), saved["Srok"]);
     }
+
+    // A field the row hides (as a dialog hides one it does not ask for) keeps its value in an auto-complete box bound to it.
+    [Fact]
+    public void AutoCompleteBoxKeepsTheValueOfAFieldTheRowHides()
+    {
+        Row row = fixture.Orders().CreateObject() as Row;
+        row["Name"] = "Заказ 3";
+        ((IElementWithProperties)row).SetPropertyBrowsable("Name", false);
+        using (var box = new FormAutoCompleteTextBox { PropName = "Name" })
+            ((IDataFormElement)box).SetObjects(new DBObjectList(row));
+        Assert.Equal("Заказ 3", row["Name"]);
+    }
 }
