@@ -76,4 +76,27 @@ public class SystemEditorsTests
         if (checkOut)
             saved.CheckIn(true);
     }
+
+    // "Разрешить" clicked for a permission entry added in the editor of a new row of "Permissions" turns the entry's Commit.
+    [Fact]
+    public void AllowOfAnAddedPermissionEntryIsClicked()
+    {
+        fixture.Explorer();
+        BaseChapter chapter = DataSchema.Instance.ActivePart.Config.AllChapters.GetAllChapters().Cast<BaseChapter>().Single(c => c.Type == "Permissions");
+        ObjectBase row = (ObjectBase)chapter.CreateObject();
+
+        using (var window = new Form())
+        using (Card card = new Card())
+        {
+            window.Controls.Add(card);
+            window.Show();
+            card.CurrentObj = row;
+            card.ShowView(typeof(FormCardView));
+            PermissionEditor editor = (PermissionEditor)((FormCardView)card.SelectedView).FormControl;
+            Dialogs.All(editor).OfType<Calculation.BaseControls.IxsafenButton>().Single(b => b.Name == "bAdd").PerformClick();
+            Assert.True(editor.Selected.Commit);
+            Dialogs.All(editor).OfType<Calculation.BaseControls.PropertyCheckBox>().Single().Toggle();
+            Assert.False(editor.Selected.Commit);
+        }
+    }
 }
