@@ -464,8 +464,9 @@ namespace Calculation.Controls
                         newRow.Create(false);
                       }
                     }
-                    // If no local chapter matches the main product, newRow stays null and a link
-                    // to null is still created.
+                    // If no local chapter matches the main product, newRow stays null and no link
+                    // is created.
+                    if (newRow == null) continue;
                     BaseLink l = row.CreateLink(typeof(Link), newRow);
                     links.Add(l);
                   }
