@@ -545,8 +545,8 @@ namespace Calculation.Controls
                     Row commonObj = ldlg.SelectedRows[i] as Row;
                     // Reuses an existing row tied to the shared object when one is found.
                     // Otherwise a row is created in the matching chapter and filled from the
-                    // shared object. When no matching chapter exists, row stays null and a link is
-                    // still created for it.
+                    // shared object. When no matching chapter exists, row stays null and no link is
+                    // created for it.
                     Row row = MainProductHelper.GetForMainProduct(commonObj, chapter_element);
 
                     BaseLink lnk;
@@ -561,6 +561,7 @@ namespace Calculation.Controls
                         row.Create(false);
                       }
                     }
+                    if (row == null) continue;
                     lnk = parent.CreateLink(typeof(Link), row);
                     list.Add(lnk);
                   }
