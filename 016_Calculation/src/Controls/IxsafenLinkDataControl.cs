@@ -849,14 +849,13 @@ namespace Calculation.Controls
     }
 
     /// <summary>
-    /// Links must be assigned before Row. The total is read from visibleLinks, not from the links
-    /// passed in.
+    /// Links must be assigned before Row. The total is read from the links passed in.
     /// </summary>
     public void SetObject(Row obj, LinkList links)
     {
       Grid.Links = links;
       Grid.Row = obj;
-      statusStrip.ItemLinks[0].Item.Caption = "Всего: " + visibleLinks.Count.ToString() + "   ";
+      statusStrip.ItemLinks[0].Item.Caption = "Всего: " + (links != null ? links.Count : 0).ToString() + "   ";
     }
 
     public override void Refresh()
