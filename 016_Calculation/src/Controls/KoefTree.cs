@@ -58,7 +58,9 @@ namespace Calculation.Controls {
 			Nodes.Clear();
 			IxsafenTreeNode parentNode = new IxsafenTreeNode(MainChapter.Caption, MainChapter.Type);
 			Nodes.Add(parentNode);
+			ImageList oldImageList = ImageList;
 			ImageList = new ImageList();
+			if (oldImageList != null) oldImageList.Dispose();
 			// Images are keyed by chapter type, so two chapters of the same type add the same key
 			// twice.
 			if (MainChapter.Image != null) ImageList.Images.Add(MainChapter.Type, MainChapter.Image as Image);
