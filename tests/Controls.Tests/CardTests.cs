@@ -89,5 +89,20 @@ namespace Controls.Tests
         Assert.Null(view.pgProps.SelectedObject);
       }
     }
+
+    [Fact]
+    public void TheStatusStripDropsTheMarkOfATagTheNextObjectLacks()
+    {
+      DataSchema.Instance = new DataSchema();
+      Row fixedRow = new Row();
+      fixedRow.SetFlag(ObjectFlags.isfixed);
+      DevExpress.XtraBars.Bar strip = new DevExpress.XtraBars.Bar();
+      ObjectStatusStripHelper.SetStatus(strip, fixedRow);
+      Assert.Equal(2, strip.ItemLinks.Count);
+      ObjectStatusStripHelper.SetStatus(strip, new Row());
+      Assert.Equal(1, strip.ItemLinks.Count);
+      ObjectStatusStripHelper.SetStatus(strip, fixedRow);
+      Assert.Equal(2, strip.ItemLinks.Count);
+    }
   }
 }
