@@ -73,4 +73,39 @@ public class ExplorerCommandTests : ExplorerTestBase
         Run("MainContent_ToDataCollector");
         Assert.Contains(row.ObjectId, ((DataCollectorRow)DatabaseHelper.Connector.LoadObject(collector.Id, typeof(ObjectBase), true, collector.Chapter)).ObjectIds);
     }
+
+    // A command of the part's chapter of commands is put into the main menu under its parent command, also when the
+    // parent comes after it in their order.
+    [Fact]
+    public void ConfiguredCommandIsPutUnderItsParentMenuItemMadeAfterIt()
+    {
+        BaseChapter chapter = DataSchema.Instance.ActivePart.FindChapter(GuidHelper.Commands);
+        Row child = AddCommand(chapter, "TestMenuChild", "TestMenuParent");
+        Row parent = AddCommand(chapter, "TestMenuParent", "File");
+        try
+        {
+            Calculation.Controls.MainMenuCommandsHelper.Instance.CreateCommands(form);
+            Assert.NotNull(form.FindCommand("TestMenuChild").GetMenuButton());
+        }
+        finally
+        {
+            DatabaseHelper.Connector.DeleteObject(child);
+            DatabaseHelper.Connector.DeleteObject(parent);
+            form.commandHelper.Commands.RemoveCommand(form.FindCommand("TestMenuChild"));
+            form.commandHelper.Commands.RemoveCommand(form.FindCommand("TestMenuParent"));
+        }
+    }
+
+    private static Row AddCommand(BaseChapter chapter, string name, string menuIn)
+    {
+        Row row = (Row)chapter.CreateObject();
+        row["Command_Name"] = name;
+        row["Command_Caption"] = name;
+        row["Command_MainMenuIn"] = menuIn;
+        row["Command_CreateMainMenu"] = true;
+        row["Command_CreateToolbar"] = false;
+        row["Command_CreateContextMenu"] = false;
+        row.Create();
+        return row;
+    }
 }
