@@ -57,8 +57,11 @@ namespace Reports.Plugin
             // The folder and DLL names carry the template's change time to the second, so an
             // edited template gets a new assembly and an unchanged one reuses the cached DLL.
             string addedSufix = "_" + template.ChangedTime.ToString("dd_MM_yyyy_HH_mm_ss");
-            string tmpReportPath = template.Name + addedSufix;
-            parameters.OutputAssembly = ApplicationOptions.TempPath + tmpReportPath + "\\" + template.Name + addedSufix + ".dll";
+            string safeName = template.Name;
+            foreach (char invalidFileNameChar in Path.GetInvalidFileNameChars())
+                safeName = safeName.Replace(invalidFileNameChar, '_');
+            string tmpReportPath = safeName + addedSufix;
+            parameters.OutputAssembly = ApplicationOptions.TempPath + tmpReportPath + "\\" + safeName + addedSufix + ".dll";
 
             // Проверка, существует ли уже сборка с таким именем в TempPath + tmpReportsPath + "\\" (есть ли смысл ее компилировать)
             // Имя каждого отчета содержит дату последнего обновления.
@@ -122,7 +125,7 @@ namespace Reports.Plugin
                 // lines.
                 if (debug)
                 {
-                    string pathToScript = ApplicationOptions.TempPath + tmpReportPath + "\\" + template.Name + addedSufix + ".cs";
+                    string pathToScript = ApplicationOptions.TempPath + tmpReportPath + "\\" + safeName + addedSufix + ".cs";
                     FileStream aFile = new FileStream(pathToScript, FileMode.Create);
                     StreamWriter aFileStreamWrite = new StreamWriter(aFile);
                     aFileStreamWrite.Write(script);
