@@ -28,8 +28,11 @@ namespace CalculationServer.Services
 
         public List<QueryLogData> GetQueryLog()
         {
-            // Returns the live list; callers read it outside the lock.
-            return bag;
+            // Returns a copy taken under the lock, so it is not read while queries are added.
+            lock (bag)
+            {
+                return new List<QueryLogData>(bag);
+            }
         }
 
         public void RemoveQuery(QueryLogData data)
