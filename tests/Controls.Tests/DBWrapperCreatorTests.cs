@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Calculation.Database;
+using Service;
 using Xunit;
 
 namespace Controls.Tests
@@ -52,6 +53,30 @@ namespace Controls.Tests
       Assert.Equal(7, stored["Count"]);
       Assert.Equal(TimeSpan.FromMinutes(90), stored["Cycle"]);
       Assert.Equal(detal.ObjectId, stored.GetLinkValue("Main"));
+    }
+
+    [Fact]
+    public void UpdateDataCompilesAPartWithALongProperty()
+    {
+      PartSchema.UseTempFolder();
+      PartSchema schema = new PartSchema(7);
+      schema.Izdelie.Properties.Add(new PropertyTemplate("Serial", "Серийный номер") { Type = PropertyType.Long });
+      // Compile errors would go to a message box: without a provider they go to the log.
+      IIxsafenMessageProvider messages = ServiceProvider.GetService<IIxsafenMessageProvider>();
+      ServiceProvider.AddService<IIxsafenMessageProvider>(null);
+      try
+      {
+        DBWrapperCreator.UpdateData(schema.Part);
+      }
+      finally
+      {
+        ServiceProvider.AddService<IIxsafenMessageProvider>(messages);
+      }
+
+      Row row = (Row)schema.Izdelie.CreateObject();
+      Assert.Equal("PartNamespace7.Izdelie", row.GetType().FullName);
+      row["Serial"] = 5000000000L;
+      Assert.Equal(5000000000L, row["Serial"]);
     }
   }
 }
