@@ -330,6 +330,7 @@ namespace Proizvodstvo.Plugin.Client.Diagram
                 {
                     value = spd.Selected.Name;
                 }
+                spd.Dispose();
             }
             return value;
         }
@@ -363,6 +364,7 @@ namespace Proizvodstvo.Plugin.Client.Diagram
                     else
                         value = null;
                 }
+                ld.Dispose();
             }
             return value;
         }
