@@ -120,6 +120,8 @@ namespace Proizvodstvo.Plugin.Client.Diagram
             set
             {
                 obj = value;
+                if (value == null)
+                    code = "";
                 UpdateLabel();
             }
         }
@@ -329,6 +331,7 @@ namespace Proizvodstvo.Plugin.Client.Diagram
                 {
                     value = spd.Selected.Name;
                 }
+                spd.Dispose();
             }
             return value;
         }
@@ -362,6 +365,7 @@ namespace Proizvodstvo.Plugin.Client.Diagram
                     else
                         value = null;
                 }
+                ld.Dispose();
             }
             return value;
         }
