@@ -80,6 +80,8 @@ namespace Proizvodstvo.Plugin.Client.Diagram
 			set
 			{
 				sklad = value;
+				if (value == null)
+					code = "";
 				UpdateLabel();
 			}
 		}
@@ -229,6 +231,7 @@ namespace Proizvodstvo.Plugin.Client.Diagram
                     // Keeps the chosen field's Name; Cancel returns the old value.
                     value = dlg.Selected.Name;
                 }
+                dlg.Dispose();
             }
             return value;
         }
@@ -262,6 +265,7 @@ namespace Proizvodstvo.Plugin.Client.Diagram
                     else
                         value = null;
                 }
+                dlg.Dispose();
             }
 
             return value;
