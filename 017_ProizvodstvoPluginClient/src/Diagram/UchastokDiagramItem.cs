@@ -94,6 +94,8 @@ namespace Proizvodstvo.Plugin.Client.Diagram
                     code = uchastok.ObjectId.ToString();
                     Label.Text = (uchastok as Proizvodstvo.ObjectTypes.Uchastok).Caption;
                 }
+                else
+                    code = "";
             }
         }
 
