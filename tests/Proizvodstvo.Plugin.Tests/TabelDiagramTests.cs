@@ -113,4 +113,31 @@ public class TabelDiagramTests
         Assert.Equal(new PointF(200, 40), store.Location);
         Assert.Equal(sklad.ObjectId, store.Sklad.ObjectId);
     }
+
+    // A dynamic work place moved to a place between pixels is saved with its default place, and the diagram opens again.
+    [Fact]
+    public void DynamicWorkPlaceAtAFractionalPlaceIsOpenedAgain()
+    {
+        fixture.OpenPart();
+        var diagram = new FormDiagram();
+        diagram.Document.AddElement(new DynamicRabMestoDiagramItem(10, 10, 50, 50) { DefaultLocation = new PointF(10.5f, 20.25f) });
+
+        var reopened = new FormDiagram { DiagramBody = diagram.DiagramBody };
+        Assert.Equal(new PointF(10.5f, 20.25f), ((DynamicRabMestoDiagramItem)reopened.Document.Elements[0]).DefaultLocation);
+    }
+
+    // The work place picker confirmed with no row clears the item's link, and the diagram is saved without it.
+    [Fact]
+    public void ClearedWorkPlaceLinkIsNotSaved()
+    {
+        Part part = fixture.OpenPart();
+        Row rabMesto = Create(part, "RabMesto", "InvNomer", "D-8");
+        var diagram = new FormDiagram();
+        var item = new RabMestoDiagramItem(20, 30, 100, 100) { RabMesto = rabMesto };
+        diagram.Document.AddElement(item);
+        item.RabMesto = null;
+
+        var reopened = new FormDiagram { DiagramBody = diagram.DiagramBody };
+        Assert.Null(((RabMestoDiagramItem)reopened.Document.Elements[0]).RabMesto);
+    }
 }
