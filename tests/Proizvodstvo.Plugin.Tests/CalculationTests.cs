@@ -226,22 +226,21 @@ public class CalculationTests
         Assert.Equal(2, (int)time.Kolvo);
     }
 
-    // A new order (the Приоритет a new row gets) formed by "Сформировать заказы": the copies of its item's operations 10 and
-    // 20 on two work places are placed, the second after the first's pieces.
-    [Fact]
-    public void SheduleOfANewFormedOrderPlacesTheSecondOperationAfterTheFirst()
+    // An order З-<number> whose item (kolvo pieces) has operations 10 and 20 on two work places of the shift, formed by
+    // "Сформировать заказы" and scheduled: the times of the copies of its two operations, which the check reads.
+    private void SheduleTwoOperations(string number, int kolvo, string station, Row calendar, Action<List<List<dynamic>>> check)
     {
         Part part = fixture.OpenPart();
-        Row zakaz = SheduleTests.Create("Zakaz", null, "Nomer", "З-340", "Name", "Новый заказ", "Active", true);
+        Row zakaz = SheduleTests.Create("Zakaz", null, "Nomer", "З-" + number, "Name", "Новый заказ", "Active", true);
         Row product = SheduleTests.Create("Product", zakaz, "Name", "Рама");
-        Row izdelie = SheduleTests.Create("Izdelie", zakaz, "Code", "И-340", "Kolvo", 2);
+        Row izdelie = SheduleTests.Create("Izdelie", zakaz, "Code", "И-" + number, "Kolvo", kolvo);
         SheduleTests.Link(zakaz, product);
         SheduleTests.Link(product, izdelie);
         Row type = SheduleTests.Create("OperType", null, "Name", "Mech", "Type", 1);
         var techs = new List<Row>();
         foreach (string nomer in new[] { "10", "20" })
         {
-            Row rabMesto = SheduleTests.Create("RabMesto", null, "Name", "Станок " + nomer, "Active", true, "CanPlan", true, "WorkCoef", 1.0, "Calendar", Shift());
+            Row rabMesto = SheduleTests.Create("RabMesto", null, "Name", station + nomer, "Active", true, "CanPlan", true, "WorkCoef", 1.0, "Calendar", calendar);
             Row tech = SheduleTests.Create("Oper", zakaz, "Name", "Операция " + nomer, "NomerOper", nomer, "Izdelie", izdelie, "UseOper", true, "OperType", type);
             SheduleTests.Link(izdelie, tech);
             SheduleTests.Link(tech, SheduleTests.Create("RabMestoNorma", zakaz, "RabMesto", rabMesto, "TSh", 30.0, "UseNorma", true));
@@ -254,14 +253,37 @@ public class CalculationTests
             Assert.NotNull(Shedule(Monday));
 
             ShedulerData data = ProizvodstvoHandler.Instance.GetActiveData(true);
-            var times = techs.Select(t => Times(data, (Row)Query.CreateNormal("SELECT * FROM Oper WHERE ParentOper = ?", t.ObjectId).LoadRows().First)).ToList();
-            Assert.NotEmpty(times[0]);
-            Assert.True(times[1].Min(t => (DateTime)t.TimeStart) >= times[0].Max(t => (DateTime)t.TimeEnd));
+            check(techs.Select(t => Times(data, (Row)Query.CreateNormal("SELECT * FROM Oper WHERE ParentOper = ?", t.ObjectId).LoadRows().First)).ToList());
         }
         finally
         {
             zakaz.Delete();
         }
+    }
+
+    // A new order (the Приоритет a new row gets) formed by "Сформировать заказы": the copies of its item's operations 10 and
+    // 20 on two work places are placed, the second after the first's pieces.
+    [Fact]
+    public void SheduleOfANewFormedOrderPlacesTheSecondOperationAfterTheFirst()
+    {
+        SheduleTwoOperations("340", 2, "Станок ", Shift(), times =>
+        {
+            Assert.NotEmpty(times[0]);
+            Assert.True(times[1].Min(t => (DateTime)t.TimeStart) >= times[0].Max(t => (DateTime)t.TimeEnd));
+        });
+    }
+
+    // The same with four pieces on work places of a one-hour shift: the first operation's pieces are made on two days (two
+    // times of two pieces), and the second is placed after the last of them.
+    [Fact]
+    public void SheduleOfAFirstOperationOverTwoDaysPlacesTheSecondAfterAllItsPieces()
+    {
+        SheduleTwoOperations("342", 4, "Станок 342-", Shift(new WorkPeriod(TimeSpan.FromHours(8), TimeSpan.FromHours(9))), times =>
+        {
+            Assert.Equal(2, times[0].Count);
+            Assert.NotEmpty(times[1]);
+            Assert.True(times[1].Min(t => (DateTime)t.TimeStart) >= times[0].Max(t => (DateTime)t.TimeEnd));
+        });
     }
 
     // An order whose item no product of it names has no main item: its schedule closes it though its operation is not
