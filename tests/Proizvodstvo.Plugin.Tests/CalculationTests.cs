@@ -497,6 +497,27 @@ public class CalculationTests
         }
     }
 
+    // "Расчет расписания" on a saved schedule whose row names an item of the order (no batch, no operation) opens the
+    // window of the schedule.
+    [Fact]
+    public void SheduleOfASavedScheduleWithARowOfAnItemOpensItsWindow()
+    {
+        fixture.OpenPart();
+        Row[] rows = SheduleTests.Order("З-325");
+        Row schedule = SheduleTests.Create("Schedule", null, "Name", "Расписание З-325");
+        SheduleTests.Create("Schedule_Row", schedule, "Zakaz", rows[0], "Izdelie", rows[2]);
+
+        try
+        {
+            Assert.NotNull(Shedule(Monday, schedule));
+            Assert.Equal(schedule.ObjectId, ((Row)((dynamic)ProizvodstvoHandler.Instance.GetActiveData(true).PSchedule).Row).ObjectId);
+        }
+        finally
+        {
+            rows[0].Delete();
+        }
+    }
+
     // "Расчет расписания" of a department's saved schedule with "Пересчитывать выданное": the row of its shift task under
     // way (OperStatus 2) whose shift has ended is finished without pieces at the shift's end, and the task's next row
     // (OrderIndex) takes the pieces from the start date; both applied (ItemApplied).
