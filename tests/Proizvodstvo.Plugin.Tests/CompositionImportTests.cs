@@ -57,20 +57,16 @@ public class CompositionImportTests : IDisposable
         return Dialogs.All(Calculation.Controls.ServiceManager.Instance.MainForm).OfType<DObjectImportForm>().ToArray();
     }
 
-    [Fact]
-    public void BraverioSheetCreatesTheAssemblyAndItsPart()
+    // A Braverio sheet of these rows (under its header) is imported through the command; the sheet's tree is shown in the
+    // import window, which imports it.
+    private void ImportBraverioSheet(params object[][] rows)
     {
         string file = Path.Combine(ApplicationOptions.TempPath, "braverio.xlsx");
         File.Delete(file);
         using (var package = new ExcelPackage(new FileInfo(file)))
         {
             ExcelWorksheet sheet = package.Workbook.Worksheets.Add("Спецификация");
-            object[][] cells =
-            {
-                new object[] { "N", "Раздел спецификации", "Обозначение", "Наименование", "Количество" },
-                new object[] { "1", "Сборочные единицы", "СБ-200", "Рама", "1" },
-                new object[] { "1.1", "Детали", "Д-201", "Стойка", "4 шт" },
-            };
+            object[][] cells = new[] { new object[] { "N", "Раздел спецификации", "Обозначение", "Наименование", "Количество" } }.Concat(rows).ToArray();
             for (int r = 0; r < cells.Length; r++)
                 for (int c = 0; c < cells[r].Length; c++)
                     sheet.Cells[r + 1, c + 1].Value = cells[r][c];
@@ -79,9 +75,15 @@ public class CompositionImportTests : IDisposable
         DObjectImportForm[] before = Windows();
         Dialogs.AnswerFile(file);
         Dialogs.Run(() => form.Execute(form.FindCommand("PImportBraverio")));
-
-        // the sheet's tree is shown in the import window, which imports it
         Windows().Except(before).Single().Import(false);
+    }
+
+    [Fact]
+    public void BraverioSheetCreatesTheAssemblyAndItsPart()
+    {
+        ImportBraverioSheet(
+            new object[] { "1", "Сборочные единицы", "СБ-200", "Рама", "1" },
+            new object[] { "1.1", "Детали", "Д-201", "Стойка", "4 шт" });
         Row assembly = Linked("Sb", "СБ-200");
         Assert.Equal("Рама", assembly["Name"]);
         Link link = (Link)Assert.Single(assembly.OwnLinks);
@@ -89,6 +91,19 @@ public class CompositionImportTests : IDisposable
         Row part = Query.Create("SELECT * FROM Det WHERE Description = ?", ObjectType.Object, "Д-201").LoadRows().FirstOrDefault() as Row;
         Assert.Equal(part.ObjectId, link.ChildRowId);
         Assert.Equal("Стойка", part["Name"]);
+    }
+
+    // Positions written with commas ("1,1,1") find their parents as dotted ones do.
+    [Fact]
+    public void BraverioSheetWithCommasInPositionsCreatesTheNestedPart()
+    {
+        ImportBraverioSheet(
+            new object[] { "1", "Сборочные единицы", "СБ-210", "Рама", "1" },
+            new object[] { "1,1", "Сборочные единицы", "СБ-211", "Опора", "2" },
+            new object[] { "1,1,1", "Детали", "Д-212", "Стойка", "3" });
+        Link link = (Link)Assert.Single(Linked("Sb", "СБ-211").OwnLinks);
+        Row part = Query.Create("SELECT * FROM Det WHERE Description = ?", ObjectType.Object, "Д-212").LoadRows().FirstOrDefault() as Row;
+        Assert.Equal(part.ObjectId, link.ChildRowId);
     }
 
     [Fact]
