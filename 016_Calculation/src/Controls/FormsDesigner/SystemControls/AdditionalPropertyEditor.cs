@@ -75,25 +75,7 @@ namespace Calculation.Controls.FormsDesigner.SystemControls
             // Choice and the two Extended types pick linked sections from a ChaptersList, and
             // every other type gets a plain StringsList of allowed values. The same rule is
             // applied again on each type change.
-            if (pt.Type == PropertyType.Choice || pt.Type == PropertyType.Extended || pt.Type == PropertyType.MultipleExtended)
-            {
-                extUserControl1 = new ChaptersList();
-                ((extUserControl1 as ChaptersList)).Changed += chaptersList_Changed;
-            }
-            else
-            {
-                extUserControl1 = new StringsList();
-                ((extUserControl1 as StringsList)).Caption = "Варианты значений:";
-                (extUserControl1 as StringsList).Changed += stringsList_Changed;
-            }
-            extUserControl1.Location = new System.Drawing.Point(14, 208);
-            extUserControl1.Name = "extUserControl1";
-            // The width is taken from the panel so the list lines up with the text boxes. For
-            // example, 445 - 31 = 414, the width the designer gives them.
-            extUserControl1.Size = new Size(Size.Width - 31, 95);
-            extUserControl1.TabIndex = 6;
-            Controls.Add(extUserControl1);
-            extUserControl1.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right);          
+            AddValuesList(pt.Type == PropertyType.Choice || pt.Type == PropertyType.Extended || pt.Type == PropertyType.MultipleExtended);
             if ((extUserControl1 is ChaptersList)) (extUserControl1 as ChaptersList).SetObject(pt);
         }
 
@@ -208,6 +190,32 @@ namespace Calculation.Controls.FormsDesigner.SystemControls
             pt.DefaultValues = (extUserControl1 as StringsList).Value;
         }
         /// <summary>
+        /// Adds the values list: a ChaptersList of linked sections, or a StringsList of allowed values.
+        /// </summary>
+        private void AddValuesList(bool useChapters)
+        {
+            if (useChapters)
+            {
+                extUserControl1 = new ChaptersList();
+                ((extUserControl1 as ChaptersList)).Changed += chaptersList_Changed;
+            }
+            else
+            {
+                extUserControl1 = new StringsList();
+                ((extUserControl1 as StringsList)).Caption = "Варианты значений:";
+                (extUserControl1 as StringsList).Changed += stringsList_Changed;
+            }
+            extUserControl1.Location = new System.Drawing.Point(14, 208);
+            extUserControl1.Name = "extUserControl1";
+            // The width is taken from the panel so the list lines up with the text boxes. For
+            // example, 445 - 31 = 414, the width the designer gives them.
+            extUserControl1.Size = new Size(Size.Width - 31, 95);
+            extUserControl1.TabIndex = 6;
+            Controls.Add(extUserControl1);
+            extUserControl1.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right);          
+        }
+
+        /// <summary>
         /// Makes the values list match the current template's type and binds it to that template.
         /// </summary>
         private void RebindValuesList()
@@ -219,23 +227,7 @@ namespace Calculation.Controls.FormsDesigner.SystemControls
                 else if (extUserControl1 is StringsList) (extUserControl1 as StringsList).Changed -= stringsList_Changed;
                 Controls.Remove(extUserControl1);
                 extUserControl1.Dispose();
-                if (useChapters)
-                {
-                    extUserControl1 = new ChaptersList();
-                    (extUserControl1 as ChaptersList).Changed += chaptersList_Changed;
-                }
-                else
-                {
-                    extUserControl1 = new StringsList();
-                    (extUserControl1 as StringsList).Caption = "Варианты значений:";
-                    (extUserControl1 as StringsList).Changed += stringsList_Changed;
-                }
-                extUserControl1.Location = new System.Drawing.Point(14, 208);
-                extUserControl1.Name = "extUserControl1";
-                extUserControl1.Size = new Size(Size.Width - 31, 95);
-                extUserControl1.TabIndex = 6;
-                Controls.Add(extUserControl1);
-                extUserControl1.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right);
+                AddValuesList(useChapters);
             }
             ChaptersList cl = extUserControl1 as ChaptersList;
             StringsList sl = extUserControl1 as StringsList;
