@@ -46,6 +46,8 @@ namespace CalculationServer.Services
 
                 {
 
+                    if (kvp.Value == null || kvp.Value.Connector == null || kvp.Value.Connector.CurrentUser == null)
+                        continue;
                     res.Add(kvp.Value.Connector.CurrentUser.Id);
 
                 }
