@@ -58,9 +58,9 @@ namespace CalculationServer.Services
 
                 u.UpdateConfiguration(Calculation.Database.DataSchema.Instance.Parts.FindById(partId, true) as Calculation.Database.Part);
             }
-            catch
+            catch (Exception ex)
             {
-
+                Calculation.Service.LogManager.Add(ex);
             }
 		}
 	}
