@@ -135,7 +135,7 @@ namespace CalculationServer.Services
         /// <summary>
         /// Steps run in a fixed order: date tokens, then field tokens, then {999} global counters,
         /// then {T999} local counters. Each step sees the text left by the one before it. Any
-        /// exception stops processing and the partly substituted text is returned.
+        /// exception stops processing and is passed on to the caller.
         /// </summary>
         public GeneratedValue ParseFormula(string formula, ObjectBase obj, string globalCounterName, string counterName, DateTime date, CounterOptions opts)
         {
@@ -309,6 +309,7 @@ namespace CalculationServer.Services
             }
             catch (Exception)
             {
+                throw;
             }
             val.Value = formula;
             return val;
