@@ -41,7 +41,8 @@ namespace CalculationServer.Services
                 string sql = "INSERT INTO `ObjectsHistory` (`ObjectId`, `UserId`, `ChangeDate`, `ChangeText`, `ChangeType`, `OldValue`, `NewValue`) " +
                 "VALUES (@ObjectId, @UserId, @ChangeDate, @ChangeText, @ChangeType, @OldValue, @NewValue)";
 
-                DbCommand cmd = Connector.LC.CreateCommand(sql, Connection);
+                using (DbCommand cmd = Connector.LC.CreateCommand(sql, Connection))
+                {
                 cmd.Parameters.Add(LocalConnectorBase.CreateParam(DbType.Guid, "@ObjectId", objectGuid));
                 cmd.Parameters.Add(LocalConnectorBase.CreateParam(DbType.Int32, "@UserId", Connector.CurrentUser.Id));
                 cmd.Parameters.Add(LocalConnectorBase.CreateParam(DbType.DateTime, "@ChangeDate", DateTime.Now));
@@ -50,6 +51,7 @@ namespace CalculationServer.Services
                 cmd.Parameters.Add(LocalConnectorBase.CreateParam(DbType.AnsiStringFixedLength, "@OldValue", Convert.ToString(oldValue)));
                 cmd.Parameters.Add(LocalConnectorBase.CreateParam(DbType.AnsiStringFixedLength, "@NewValue", Convert.ToString(newValue)));
                 cmd.ExecuteNonQuery1();
+                }
             }
             catch (Exception)
             {
@@ -123,13 +125,15 @@ namespace CalculationServer.Services
             string sql = "INSERT INTO `ObjectsHistory` (`ObjectId`, `UserId`, `ChangeDate`, `ChangeText`, `ChangeType`) " +
             "VALUES (@ObjectId, @UserId, @ChangeDate, @ChangeText, @ChangeType)";
 
-            DbCommand cmd = Connector.LC.CreateCommand(sql, Connection);
+            using (DbCommand cmd = Connector.LC.CreateCommand(sql, Connection))
+            {
             cmd.Parameters.Add(LocalConnectorBase.CreateParam(DbType.Guid, "@ObjectId", objectGuid));
             cmd.Parameters.Add(LocalConnectorBase.CreateParam(DbType.Int32, "@UserId", Connector.CurrentUser.Id));
             cmd.Parameters.Add(LocalConnectorBase.CreateParam(DbType.DateTime, "@ChangeDate", DateTime.Now));
             cmd.Parameters.Add(LocalConnectorBase.CreateParam(DbType.AnsiStringFixedLength, "@ChangeText", change));
             cmd.Parameters.Add(LocalConnectorBase.CreateParam(DbType.AnsiStringFixedLength, "@ChangeType", changeType));
             cmd.ExecuteNonQuery1();
+            }
             return true;
         }
 
@@ -139,6 +143,7 @@ namespace CalculationServer.Services
         /// </summary>
         public void MoveData()
         {
+            if (Connector.Connection1 == null) return;
             using(DbCommand cmd = Connector.LC.CreateCommand())
             {
             string sql = "";
@@ -156,17 +161,23 @@ namespace CalculationServer.Services
                 Int32 UserId = Convert.ToInt32(r["UserId"]);
                 string ChangeText = Convert.ToString(r["ChangeText"]);
                 string ChangeType = Convert.ToString(r["ChangeType"]);
+                object OldValue = r["OldValue"];
+                object NewValue = r["NewValue"];
 
-                sql = "INSERT INTO `ObjectsHistory` (`ObjectId`, `UserId`, `ChangeDate`, `ChangeText`, `ChangeType`) " +
-                "VALUES (@ObjectId, @UserId, @ChangeDate, @ChangeText, @ChangeType)";
+                sql = "INSERT INTO `ObjectsHistory` (`ObjectId`, `UserId`, `ChangeDate`, `ChangeText`, `ChangeType`, `OldValue`, `NewValue`) " +
+                "VALUES (@ObjectId, @UserId, @ChangeDate, @ChangeText, @ChangeType, @OldValue, @NewValue)";
 
-                DbCommand cmd2 = Connector.LC.CreateCommand(sql, Connection);
+                using (DbCommand cmd2 = Connector.LC.CreateCommand(sql, Connection))
+                {
                 cmd2.Parameters.Add(LocalConnectorBase.CreateParam(DbType.Guid, "@ObjectId", ObjectId));
                 cmd2.Parameters.Add(LocalConnectorBase.CreateParam(DbType.Int32, "@UserId", UserId));
                 cmd2.Parameters.Add(LocalConnectorBase.CreateParam(DbType.DateTime, "@ChangeDate", ChangeDate));
                 cmd2.Parameters.Add(LocalConnectorBase.CreateParam(DbType.AnsiStringFixedLength, "@ChangeText", ChangeText));
                 cmd2.Parameters.Add(LocalConnectorBase.CreateParam(DbType.AnsiStringFixedLength, "@ChangeType", ChangeType));
+                cmd2.Parameters.Add(LocalConnectorBase.CreateParam(DbType.AnsiStringFixedLength, "@OldValue", OldValue));
+                cmd2.Parameters.Add(LocalConnectorBase.CreateParam(DbType.AnsiStringFixedLength, "@NewValue", NewValue));
                 cmd2.ExecuteNonQuery1();
+                }
             }
             // Runs after the copy loop, so a failed insert leaves the source rows in place.
             sql = "Delete * FROM ObjectsHistory";
