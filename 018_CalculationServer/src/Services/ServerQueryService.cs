@@ -15,14 +15,18 @@ namespace CalculationServer.Services
         /// </summary>
         List<QueryLogData> bag = new List<QueryLogData>(1000);
         static ServerQueryService instance = null;
+        static readonly object instanceLock = new object();
         internal static ServerQueryService Instance
         {
             get
             {
-                // Lazy creation without a lock; concurrent first calls may create separate
-                // instances.
-                if (instance == null) instance = new ServerQueryService();
-                return instance;
+                // Lazy creation under a lock, so concurrent first calls share one
+                // instance.
+                lock (instanceLock)
+                {
+                    if (instance == null) instance = new ServerQueryService();
+                    return instance;
+                }
             }
         }
 
