@@ -20,9 +20,8 @@ namespace CalculationServer.Services
         {
             Interfaces.IScript script = ScriptManager.Instance.GetNewInstanceByName(name, overrided);
             IDatabaseScript ids = script as IDatabaseScript;
-            // This tests script rather than ids, so a script that is not an IDatabaseScript makes
-            // the assignment throw.
-            if (script != null)
+            // Only a script that is an IDatabaseScript is bound to the connector.
+            if (ids != null)
             {
                 ids.Connector = this.Connector;
             }
@@ -34,7 +33,7 @@ namespace CalculationServer.Services
             // Always returns a new instance, the same as GetNewInstanceByName.
             Interfaces.IScript script = ScriptManager.Instance.GetNewInstanceByName(name, overrided);
             IDatabaseScript ids = script as IDatabaseScript;
-            if (script != null)
+            if (ids != null)
             {
                 ids.Connector = this.Connector;
             }
