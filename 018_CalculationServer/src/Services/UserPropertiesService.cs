@@ -36,6 +36,8 @@ namespace CalculationServer.Services
         public void SetProperty(int userId, string name, string value)
         {
             string sql = "";
+            // A null value throws here, before the old row is deleted.
+            byte[] ba = System.Text.Encoding.Unicode.GetBytes(value);
             using(DbCommand cmd = Connector.LC.CreateCommand())
             {
             sql = "DELETE FROM UserProps WHERE UserId = @Id AND PropKey = @PropKey";
@@ -51,8 +53,6 @@ namespace CalculationServer.Services
             using(DbCommand cmd = Connector.LC.CreateCommand(sql, Connector.Connection)) {
             cmd.Parameters.Add(LocalConnectorBase.CreateParam(DbType.Int32, "@UserId", userId));
             cmd.Parameters.Add(LocalConnectorBase.CreateParam(DbType.AnsiStringFixedLength, "@PropKey", name));
-            // A null value throws here, after the old row has already been deleted.
-            byte[] ba = System.Text.Encoding.Unicode.GetBytes(value);
             cmd.Parameters.Add(LocalConnectorBase.CreateParam(DbType.Binary, "@PropValue", ba));
             cmd.ExecuteNonQuery1();
             }
