@@ -378,11 +378,27 @@ namespace Calculation
 			{
 				SetReadOnly(c, false);
 				if (val)
-					c.Font = new Font(c.Font, FontStyle.Bold); 
+					SetFontStyle(c, FontStyle.Bold);
 				else
-					c.Font = new Font(c.Font, FontStyle.Regular); 
+					SetFontStyle(c, FontStyle.Regular);
 				c.Enabled = true;
 			}
+		}
+
+		// The font made for each control, by control: fonts compare by value, so an inherited font
+		// can equal one made here and must never be taken for it.
+		private readonly System.Collections.Generic.Dictionary<Control, Font> createdFonts = new System.Collections.Generic.Dictionary<Control, Font>();
+
+		private void SetFontStyle(Control c, FontStyle style)
+		{
+			Font old = c.Font;
+			if (old.Style == style)
+				return;
+			c.Font = new Font(old, style);
+			Font created;
+			if (createdFonts.TryGetValue(c, out created))
+				created.Dispose();
+			createdFonts[c] = c.Font;
 		}
 
 		/// <summary>
