@@ -47,9 +47,8 @@ namespace Calculation.Configurator.Controls
         private void UpdateStatus()
         {
             bAdd.Enabled = Context != null;
-            // The &= can only turn the button off. UpdateControls sets it first, and this narrows
-            // it to having a selection.
-            bRemove.Enabled &= ixsafenListBox3.SelectedItem != null;
+            // Remove needs a context and a selection.
+            bRemove.Enabled = Context != null && ixsafenListBox3.SelectedItem != null;
         }
 
         public void UpdateControls()
