@@ -99,9 +99,8 @@ namespace Calculation.Configurator.Controls
         private void UpdateStatus()
         {
             bAdd.Enabled = Instance != null && pd != null;
-            // The &= can only turn the button off, narrowing the value set by UpdateControls to
-            // having a selection.
-            bRemove.Enabled &= ixsafenListBox3.SelectedItem != null;
+            // Remove is available only with a bound property and a selection.
+            bRemove.Enabled = Instance != null && pd != null && ixsafenListBox3.SelectedItem != null;
         }
 
         public void UpdateControls()
