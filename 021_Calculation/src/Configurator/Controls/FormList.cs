@@ -84,7 +84,7 @@ namespace Calculation.Configurator.Controls
                         }
                         pd.SetValue( Instance, newValue );
                         UpdateControls();
-                        ixsafenListBox3.SelectedValue = newValue;
+                        ixsafenListBox3.SelectedIndex = ixsafenListBox3.Items.Count - 1;
                     }
                 }
             }
