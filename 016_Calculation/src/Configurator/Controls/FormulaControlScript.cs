@@ -59,6 +59,7 @@ namespace Calculation.Configurator.Controls
              CardForm fc = new CardForm();
              fc.CurrentObject = fb;
              fc.ShowDialog();
+             fc.Dispose();
 
             }
 
@@ -128,6 +129,7 @@ namespace Calculation.Configurator.Controls
 
                     }
                 }
+                fd.Dispose();
             }
         }
 
@@ -261,6 +263,7 @@ namespace Calculation.Configurator.Controls
                         // The value changes only through the buttons, so the box always shows what
                         // the property holds.
                         this.ixsafenTextBox1.ReadOnly = true;
+                        ixsafenTextBox1.Enabled = true;
                         // There is no card to show for an empty name.
                         bCard.Enabled = (n != string.Empty);
                         bAdd.Enabled = true;
