@@ -41,6 +41,7 @@ namespace Calculation.Configurator.Controls
                 LinkTemplate link = new LinkTemplate(chapter);
                 Links.Add(link);
                 UpdateControls();
+                OnChanged();
                 // This runs after UpdateControls because the rebuild clears every item. The new
                 // link is selected by the object itself.
                 ixsafenListBox3.SelectedValue = link;
@@ -99,6 +100,7 @@ namespace Calculation.Configurator.Controls
         {
             Links.Remove(Selected);
             UpdateControls();
+            OnChanged();
         }
 
         /// <summary>
