@@ -77,8 +77,7 @@ namespace Calculation.Configurator.Controls
             propertyTextBoxDirection.SetObject(LinkTemplate);
             linkPermissionsListControl1.List = this.LinkTemplate != null ? this.LinkTemplate.Permissions : null;
 			// The six optimisation check boxes bind to the template's OptimizationOptions object,
-			// not to the template itself. On null they are skipped and keep their previous
-			// binding, unlike the fields above.
+			// not to the template itself. On null they are cleared, like the fields above.
 			if (this.LinkTemplate != null)
 			{
 				propertyCheckBoxCheckExistance.SetObject(LinkTemplate.OptimizationOptions);
@@ -87,6 +86,15 @@ namespace Calculation.Configurator.Controls
 				propertyCheckBoxCreateByDocuments.SetObject(LinkTemplate.OptimizationOptions);
 				propertyCheckBoxCanReplace.SetObject(LinkTemplate.OptimizationOptions);
 				propertyCheckBoxCanSubstitute.SetObject(LinkTemplate.OptimizationOptions);
+			}
+			else
+			{
+				propertyCheckBoxCheckExistance.SetObject(null);
+				propertyCheckBoxCustomTable.SetObject(null);
+				propertyCheckBoxSaveFlags.SetObject(null);
+				propertyCheckBoxCreateByDocuments.SetObject(null);
+				propertyCheckBoxCanReplace.SetObject(null);
+				propertyCheckBoxCanSubstitute.SetObject(null);
 			}
 			
 			// Calls the tab-changing handler directly with tab three as the target, so the
