@@ -48,6 +48,7 @@ namespace Calculation.Configurator.Controls
 
 			IReportManager rm = ServiceProvider.GetService(typeof(IReportManager)) as IReportManager;
 			ObjectBase o = rm.GetReportObject(s);
+			if (o == null) return;
 			EditorBase ed = EditorHelper.Instance.GetEditor(o.GetType(), (DBObject)o);
 			if (ed != null) ed.Edit((DBObject)o);
 		}
