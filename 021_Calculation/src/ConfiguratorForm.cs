@@ -282,10 +282,10 @@ namespace Calculation
                 case "Config_DeleteChapter":
                     {
                         BaseChapter chapter = configTree.SelectedChapter;
-                        // Enabled only when a chapter is selected. For the root chapter
-                        // ParentChapter is read before the question, and Remove is then called on
-                        // it.
+                        // Enabled only when a chapter is selected. The root chapter has no
+                        // ParentChapter, so nothing is removed for it.
                         BaseChapter parent = chapter.ParentChapter;
+                        if (parent == null) return true;
                         if (IxsafenMessage.ShowQuestion("Вы уверены что хотите удалить раздел?") == MessageResult.Yes)
                         {
                             parent.Chapters.Remove(chapter);
