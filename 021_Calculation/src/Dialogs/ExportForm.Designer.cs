@@ -92,6 +92,8 @@ namespace Calculation.Dialogs
 
     private void AddRow(ObjectBase obj, bool getVersions)
     {
+      if (rows.ContainsKey(obj.ObjectId))
+        return;
       rows[obj.ObjectId] = obj;
       LinkList links;
       links = DatabaseHelper.Connector.LoadLinks(obj.Id, Guid.Empty, obj.Chapter, 0, ObjectType.Empty, global::Service.IxsafenDateTime.CurrentTime);
