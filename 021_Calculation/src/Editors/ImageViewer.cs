@@ -40,7 +40,7 @@ namespace Calculation.Editors
             catch (System.Exception e)
             {
                 string filename = doc.FileName;
-                FileStream stream = new FileStream(filename, FileMode.Create);
+                MemoryStream stream = new MemoryStream();
                 doc.CopyToStream(stream);
                 bitmap = new System.Drawing.Bitmap(stream);
             }
