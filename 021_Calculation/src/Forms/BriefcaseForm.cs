@@ -67,6 +67,9 @@ namespace Calculation.Forms
         {
 	        var selectedIndex = this.ixsafenListBox.SelectedIndex;
             this.ixsafenListBox.Items.Clear();
+            var imageList = this.ixsafenListBox.ImageList as ImageList;
+            if (imageList != null)
+                imageList.Images.Clear();
 
             DBObjectList objs = null;
             objs = BriefcaseManager.Instance.Objs;
@@ -214,7 +217,8 @@ namespace Calculation.Forms
         {
             if (e.Item == this.bOpen)
             {
-                var openFileDialog = new OpenFileDialog();
+                using (var openFileDialog = new OpenFileDialog())
+                {
                 openFileDialog.Filter = "Файлы портфеля (*" + ObjectsIEManager.Extension + ")|*" +
                                                       ObjectsIEManager.Extension;
                 if (openFileDialog.ShowDialog() == DialogResult.OK)
@@ -232,25 +236,30 @@ namespace Calculation.Forms
                         this.UpdateForm();
                     }
                 }
+                }
             }
             if ( e.Item == this.bImport )
             {
-                var openFileDialog = new OpenFileDialog();
+                using (var openFileDialog = new OpenFileDialog())
+                {
                 openFileDialog.Filter = "Файлы портфеля (*" + ObjectsIEManager.Extension + ")|*" + ObjectsIEManager.Extension;
                 if ( openFileDialog.ShowDialog() == DialogResult.OK )
                 {
                     if ( openFileDialog.FileName != string.Empty && File.Exists( openFileDialog.FileName ) )
                         BriefcaseManager.Instance.Import( openFileDialog.FileName, false );
                 }
+                }
             }
             if (e.Item == this.bExport)
             {
-                var saveFileDialog = new SaveFileDialog();
+                using (var saveFileDialog = new SaveFileDialog())
+                {
                 saveFileDialog.Filter = "Файлы портфеля (*" + ObjectsIEManager.Extension + ")|*" + ObjectsIEManager.Extension;
                 if (saveFileDialog.ShowDialog() == DialogResult.OK)
                 {
                     var s = new ObjectsIEManager();
                     s.Export(saveFileDialog.FileName, BriefcaseManager.Instance.Objs, (ImportSettings)null);
+                }
                 }
             }
             // A null selection skips the card entirely, even though the button may be enabled.
