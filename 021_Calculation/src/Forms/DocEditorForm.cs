@@ -92,8 +92,6 @@ namespace Calculation.Forms
             info.Doc = myDoc;
             info.File = fi;
 
-            docs.Add(info);
-
             // FileMode.Create truncates an existing file, so opening the same document again
             // overwrites its earlier temporary copy.
             FileStream fs = fi.Open(FileMode.Create, FileAccess.Write);
@@ -109,6 +107,8 @@ namespace Calculation.Forms
 
             // This replaces all other attributes, so the file is no longer read-only or hidden.
             fi.Attributes = FileAttributes.Temporary;
+
+            docs.Add(info);
 
             EditDoc(info);
 
@@ -182,10 +182,13 @@ namespace Calculation.Forms
             // rows.
             if (e.ColumnIndex == ColumnAction.Index && e.RowIndex != -1)
             {
-                StringFormat format = new StringFormat();
-                format.Alignment = StringAlignment.Center;
-                format.LineAlignment = StringAlignment.Center;
-                e.Graphics.DrawString(e.FormattedValue.ToString(), e.CellStyle.Font, new SolidBrush(e.CellStyle.ForeColor), e.CellBounds, format);
+                using (StringFormat format = new StringFormat())
+                using (SolidBrush brush = new SolidBrush(e.CellStyle.ForeColor))
+                {
+                    format.Alignment = StringAlignment.Center;
+                    format.LineAlignment = StringAlignment.Center;
+                    e.Graphics.DrawString(e.FormattedValue.ToString(), e.CellStyle.Font, brush, e.CellBounds, format);
+                }
                 e.Handled = true;
             }
         }
@@ -196,9 +199,9 @@ namespace Calculation.Forms
 
         private void Grid_CellContentClick(object sender, DataGridViewCellEventArgs e)
         {
-            // This event also fires for the name text in column 0, so clicking a document name
-            // saves it too.
-            if (e.RowIndex != -1)
+            // This event also fires for the name text in column 0, so only the button column
+            // saves.
+            if (e.RowIndex != -1 && e.ColumnIndex == ColumnAction.Index)
             {
                 SaveDoc(docs[e.RowIndex]);
             }
