@@ -181,8 +181,6 @@ namespace Calculation.Forms.Import
 						DObjectImportBase editor=DObjectHelper.Instance.GetEditor(ImportRow,obj);
 						if (editor!=null)
 							editor.Prepare(obj);
-						if (editor!=null)
-							editor.Prepare(obj);
 					}
 					catch (Exception ex)
 					{
@@ -264,22 +262,28 @@ namespace Calculation.Forms.Import
 			// The row is checked out for the write and checked in afterwards. The serialized
 			// package is stored as the binary property named by ImportBody.
 			importRow.CheckOut();
-			BinaryProperty bp=new BinaryProperty();
-			bp.Name=ImportBody;
-
-			IxsafenStream ps=new IxsafenStream();
 			try
 			{
-				Object.Save(ps);
-				bp.DataValue=new DataFile(ps,true,Calculation.Service.DataType.Other,"").DataStream.GetBuffer();
+				BinaryProperty bp=new BinaryProperty();
+				bp.Name=ImportBody;
+
+				IxsafenStream ps=new IxsafenStream();
+				try
+				{
+					Object.Save(ps);
+					bp.DataValue=new DataFile(ps,true,Calculation.Service.DataType.Other,"").DataStream.GetBuffer();
+				}
+				finally
+				{
+					ps.Close();
+				}
+				bp.Parent=ImportRow;
+				Database.DatabaseHelper.Connector.SaveProperty(bp);
 			}
 			finally
 			{
-				ps.Close();
+				ImportRow.CheckIn(false);
 			}
-			bp.Parent=ImportRow;
-			Database.DatabaseHelper.Connector.SaveProperty(bp);
-			ImportRow.CheckIn(false);
 		}
 		private void SaveAs()
 		{
@@ -696,9 +700,9 @@ DataGridViewTextBoxColumn column1 = new DataGridViewTextBoxColumn();
 			task.DoWork-=new DoWorkEventHandler(task_DoWork);
 			task.TaskCompleted-=new RunWorkerCompletedEventHandler(task_TaskCompleted);
 
-			// Marks the record as applied once the task completes. Any failure while saving the
-			// flag is swallowed.
-			if (ImportRow!=null)
+			// Marks the record as applied once the task completes successfully. Any failure while
+			// saving the flag is swallowed.
+			if (ImportRow!=null && e.Error==null && !e.Cancelled)
 			{
 				try
 				{
