@@ -73,8 +73,8 @@ namespace Calculation.Forms.Import
 
 				if (ImportRow != null)
 				{
-					// Any failure during check-out, save or check-in is swallowed, and the row
-					// stays unapplied with no message.
+					// Any failure during check-out, save or check-in is shown to the user, and the
+					// row stays unapplied.
 					try
 					{
 						ImportRow.CheckOut();
@@ -82,8 +82,9 @@ namespace Calculation.Forms.Import
 						DatabaseHelper.Connector.SaveRow(ImportRow);
 						ImportRow.CheckIn(true);
 					}
-					catch
+					catch (Exception ex)
 					{
+						IxsafenMessage.ShowError(ex.Message);
 					}
 
 
@@ -114,7 +115,7 @@ namespace Calculation.Forms.Import
 
 			/// <summary>
 			/// Unsubscribes first so that a reused Task does not run these handlers twice, then
-			/// records that the import was applied.
+			/// records that the import was applied unless the work failed or was cancelled.
 			/// </summary>
 			void task_TaskCompletedStatic(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
 			{
@@ -125,7 +126,7 @@ namespace Calculation.Forms.Import
 					task.TaskCompleted -= task_TaskCompletedStatic;
 				}
 
-				if (ImportRow != null)
+				if (ImportRow != null && e.Error == null && !e.Cancelled)
 				{
 					try
 					{
@@ -134,8 +135,9 @@ namespace Calculation.Forms.Import
 						DatabaseHelper.Connector.SaveRow(ImportRow);
 						ImportRow.CheckIn(true);
 					}
-					catch
+					catch (Exception ex)
 					{
+						IxsafenMessage.ShowError(ex.Message);
 					}
 				}
 			}
