@@ -22,7 +22,7 @@ namespace Calculation.Forms.Import
         /// </summary>
         internal static DObjectListener Instance;
         FileSystemWatcher fw;
-        DateTime lastTime = DateTime.MinValue;
+        Dictionary<string, DateTime> lastTimes = new Dictionary<string, DateTime>();
 
         #endregion
         #region methods
@@ -134,13 +134,16 @@ namespace Calculation.Forms.Import
                 if (Part.ActivePart == null) return;
 
                 DateTime now = System.DateTime.Now;
-                // Events within 5 seconds of the last accepted one are dropped, even for a
-                // different file. For example, a second file at 3 s after the first is never
-                // loaded.
-                if ((now - lastTime).TotalSeconds < 5) return;
+                // Events within 5 seconds of the last accepted one for the same file are dropped;
+                // other files are still loaded.
+                lock (lastTimes)
+                {
+                    DateTime last;
+                    if (lastTimes.TryGetValue(path, out last) && (now - last).TotalSeconds < 5) return;
+                    lastTimes[path] = now;
+                }
                 // Short pause so the writer can finish before the file is opened.
                 Thread.Sleep(100);
-                lastTime = now;
                 AutoLoad(path);
             }
             catch
