@@ -136,7 +136,7 @@ namespace Calculation.Forms
         {
             partsTree.Parts = DataSchema.Instance.Parts;
             partsTree.UpdateTree();
-            header.Text = "";
+            lDescription.Text = "";
         }
 
         public Part SelectedPart
@@ -211,6 +211,7 @@ namespace Calculation.Forms
 
                         CustomizeParts();
                     }
+                    dialog.Dispose();
                     return true;
                 case "Part_Remove":
                     if (IxsafenMessage.ShowQuestion("Удалить часть") == MessageResult.Yes)
@@ -238,6 +239,7 @@ namespace Calculation.Forms
 
                         CustomizeParts();
                     }
+                    dialog.Dispose();
                     return true;
                 case "Part_Open":
                     OpenPart(SelectedPart);
@@ -378,9 +380,9 @@ namespace Calculation.Forms
             form.UpdateStatus();
 
             if (SelectedPart != null)
-                header.Text = SelectedPart.Description;
+                lDescription.Text = SelectedPart.Description;
             else
-                header.Text = "";
+                lDescription.Text = "";
         }
 
         #region Component Designer generated code
