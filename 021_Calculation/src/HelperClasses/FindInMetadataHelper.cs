@@ -73,7 +73,7 @@ namespace Calculation.HelperClasses
                     {
                         if (replace)
                         {
-                            s = s.Replace(manager.FindWhat, manager.ReplaceWith);
+                            s = Regex.Replace(s, $@"\b{Regex.Escape(findText)}\b", m => manager.ReplaceWith);
                         }
                         // Line numbers printed here are zero-based.
                         API.PrintOutput($"{obj.Caption}:  строка {i} : {s}");
