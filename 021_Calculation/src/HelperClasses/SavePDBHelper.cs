@@ -23,10 +23,12 @@ namespace Calculation.HelperClasses
 
         public void SaveToFile(string path)
         {
-            // The file is created or overwritten; the stream is not closed if Save throws.
-            FileStream fileStream = new FileStream(path, FileMode.Create);
-            Save(fileStream);
-            fileStream.Close();
+            // The file is created or overwritten; the stream is closed even if Save throws.
+            using (FileStream fileStream = new FileStream(path, FileMode.Create))
+            {
+                Save(fileStream);
+                fileStream.Close();
+            }
         }
 
         public void Save(Stream stream)
