@@ -108,7 +108,7 @@ namespace NamespaceShedulleForm
                 dynamic o = obj;
                 // The section is copied only when the object's subdivision is of type "Uchastok";
                 // any other subdivision leaves the report's section unset.
-                if ((o.Podrazd as Row).ChapterElement.Type == "Uchastok")
+                if ((o.Podrazd as Row) != null && (o.Podrazd as Row).ChapterElement.Type == "Uchastok")
                     r.Uchastok = o.Podrazd;
                 // Start and end dates are both set to today's date with the time part dropped, so
                 // the report covers a single day.
