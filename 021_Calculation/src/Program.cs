@@ -238,6 +238,7 @@ namespace Calculation
                                 var pathDocOld = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\Alneza\\" + localdi.Name + "\\ProjectOld\\";
                                 if (Directory.Exists(prOld))
                                 {
+                                    Directory.CreateDirectory(pathDoc);
                                     var allfiles = Directory.GetFiles(prOld);
                                     foreach (var item in allfiles)
                                         File.Copy(item, Path.Combine(pathDoc, Path.GetFileName(item)), true);
@@ -373,6 +374,7 @@ namespace Calculation
                                     WriteArray(bwTE1, 52, byt1);
                                     int dd = 123456789;
                                     Write(bwTE1, 0, dd);
+                                    bwTE1.Close();
                                 }
                             }
                             else
@@ -676,6 +678,7 @@ namespace Calculation
                         }
                     }
                 }
+                GC.KeepAlive(mutex);
             }
             catch (Exception ex)
             {
