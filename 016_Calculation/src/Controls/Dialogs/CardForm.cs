@@ -550,7 +550,14 @@ namespace Calculation.Controls.Dialogs
             card.UseCachedObject = useCachedObject;
             card.CurrentObject = currentObject;
 
-            return card.ShowDialog();
+            try
+            {
+                return card.ShowDialog();
+            }
+            finally
+            {
+                card.Dispose();
+            }
         }
 
         public bool UseCachedObject
@@ -565,6 +572,7 @@ namespace Calculation.Controls.Dialogs
             card.UseCachedObject = useCached;
             card.CurrentObject = obj;
             card.ShowDialog();
+            card.Dispose();
         }
 
         /// <summary>
@@ -579,6 +587,7 @@ namespace Calculation.Controls.Dialogs
             if (dialog)
             {
                 card.ShowDialog();
+                card.Dispose();
             }
             else
             {
@@ -744,6 +753,7 @@ namespace Calculation.Controls.Dialogs
                         UpdateHeader();
                     }
                 }
+                dlg.Dispose();
             }
         }
     }
