@@ -96,8 +96,9 @@ namespace Calculation
                                 g.Save(false);
                         }
                     }
-                    catch
+                    catch (Exception ex)
                     {
+                        IxsafenMessage.ShowError("Не удалось сохранить изменения для '" + g.Caption + "':" + Environment.NewLine + ex.Message);
                     }
                 }
                 // Refreshes the shared user data after all writes have been made.
