@@ -51,14 +51,17 @@ namespace C1.Plugin
             (sender as BackgroundWorker).RunWorkerCompleted -= new RunWorkerCompletedEventHandler(bw_RunWorkerCompleted);
             (sender as BackgroundWorker).DoWork -= new DoWorkEventHandler(bw_DoWork);
 
-            // Errors in the worker are dropped silently; the callback runs only on success.
+            // Errors in the worker are shown to the user; the callback runs only on success.
             if (e.Error == null)
             {
                 DObject obj = (DObject)(e.Result as Array).GetValue(0);
+                if (obj == null) obj = new DObject();
                 API.PrintOutput("ERP"+obj.Childs.Count.ToString());
                 MethodExecutedDelegate meth = (MethodExecutedDelegate)(e.Result as Array).GetValue(1);
                 meth(obj);
             }
+            else
+                API.PrintError(e.Error.GetErrorText(false), "Обмен с 1С", null);
         }
 
         private List<Process> GetAll1C()
@@ -791,11 +794,12 @@ namespace C1.Plugin
             {
 
                 // Errors are shown to the user and not rethrown, so the waiting caller receives an
-                // empty object.
+                // object carrying the error text.
                 API.PrintOutput(ex);
                 API.PrintError(ex.GetErrorText(false), "Импорт из 1С", null);
                 DObject res = new DObject();
                 ((dynamic)res).Error = ex.GetErrorText(false);
+                e.Result = res;
             }
         }
 
