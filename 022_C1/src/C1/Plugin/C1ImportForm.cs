@@ -260,7 +260,7 @@ namespace C1.Plugin
                     try
                     {
                         Object.Save(memstream);
-                        prop.DataValue = memstream.GetBuffer();
+                        prop.DataValue = memstream.ToArray();
                     }
                     finally
                     {
@@ -278,9 +278,9 @@ namespace C1.Plugin
                     ImportRow = pRow;
                 }
             }
-            catch
+            catch (Exception ex)
             {
-
+                MessageBox.Show(ex.Message);
             }
         }
 
