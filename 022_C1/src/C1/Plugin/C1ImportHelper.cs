@@ -102,6 +102,9 @@ namespace C1.Plugin
             Task task = Task.GetTask(sender);
             task.DoWork -= new DoWorkEventHandler(task_DoWork);
             task.TaskCompleted -= new RunWorkerCompletedEventHandler(task_TaskCompleted);
+            // A failed task has no result; its error is shown by the task's runner.
+            if (e.Error != null)
+                return;
             Prepare(e.Result as DObject);
             if (OpenForm)
                 DObjectImportForm.Execute(e.Result as DObject, null, true);
@@ -118,7 +121,7 @@ namespace C1.Plugin
         {
             object [] args = e.Argument as object[];
             // Disconnect runs in both catch and finally, so on failure it is called twice. Any
-            // exception is swallowed and the result is null.
+            // exception is passed on to the caller.
             C1Server c1Server = C1Plugin.Instance.GetC1Connector();
             // This value is never used.
             string ret = c1Server.Result();
@@ -129,6 +132,7 @@ namespace C1.Plugin
             }
             catch {
                 c1Server.Disconnect();
+                throw;
             }
             finally
             {
@@ -185,21 +189,20 @@ namespace C1.Plugin
                             if (inddex != -1)
                             {
                                 // Takes everything up to the space before "Рукав" as Description.
-                                // If the name is exactly "Рукав", inddex is 0 and Substring(0, -1)
-                                // throws.
-                                desc = name.Substring(0, inddex-1);
+                                // If the name is exactly "Рукав", Description is empty.
+                                desc = name.Substring(0, Math.Max(0, inddex-1));
                                 caption = name.Substring(inddex, name.Length - inddex);
                             }
                         }
                         if (inddex == -1)
                         {
                             inddex = name.IndexOf("(Д)");
-                            if (inddex != -1)
+                            if (inddex != -1 && inddex + 3 < name.Length)
                             {
                                 // The "(Д)" marker stays in Description and one further character
                                 // is skipped. For "К5(Д) Вал", inddex goes from 2 to 5, giving
                                 // Description "К5(Д)" and Name "Вал". If "(Д)" is last in the
-                                // name, the Substring start is past the end and it throws.
+                                // name, the name is left whole.
                                 inddex += 3;
                                 desc = name.Substring(0, inddex);
                                 caption = name.Substring(inddex + 1, name.Length - (inddex + 1));
