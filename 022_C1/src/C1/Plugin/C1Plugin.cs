@@ -123,15 +123,15 @@ namespace C1.Plugin
             switch (sender.CommandName)
             {
                 case ("1C_Refresh"):
-                    C1SelectDateDialog f1 = new C1SelectDateDialog();
-                    f1.ShowDialog();
+                    using (C1SelectDateDialog f1 = new C1SelectDateDialog())
+                        f1.ShowDialog();
                     return true;
                 case ("1C_TestImport"):
                     ImportFromFile();
                     return true;
                 case ("1C_Chapter"):
-                    GetChapterDataForm f2 = new GetChapterDataForm();
-                    f2.ShowDialog();
+                    using (GetChapterDataForm f2 = new GetChapterDataForm())
+                        f2.ShowDialog();
                     return true;
                 case ("1C_ImportForm"):
                     C1ImportForm.Execute(null, false);
