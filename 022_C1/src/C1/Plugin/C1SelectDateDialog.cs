@@ -184,16 +184,21 @@ namespace C1.Plugin
                             lastObj = DatabaseHelper.Connector.CheckOut(lastObj);
                             isEdit = true;
                         }
-                        ((lastObj as Row)).Chapter = obj.Chapter;
-                        ObjectHelper.SetProperty(lastObj as Row, "Cena", material.Cena);
+                        try
+                        {
+                            ((lastObj as Row)).Chapter = obj.Chapter;
+                            ObjectHelper.SetProperty(lastObj as Row, "Cena", material.Cena);
 
-                        // The save comes before check-in, so the checked-in version carries the
-                        // new price.
-                        DatabaseHelper.Connector.SaveRow(lastObj);
-
-                        // выполняем операции с версией
-                        if (isEdit)
-                            DatabaseHelper.Connector.CheckIn(lastObj, isNew);
+                            // The save comes before check-in, so the checked-in version carries the
+                            // new price.
+                            DatabaseHelper.Connector.SaveRow(lastObj);
+                        }
+                        finally
+                        {
+                            // выполняем операции с версией
+                            if (isEdit)
+                                DatabaseHelper.Connector.CheckIn(lastObj, isNew);
+                        }
 
                         eventsControl1.CreateLogItem(new ImportEvent(String.Format("Объект {0} обновлен", obj.ToString()), EventResult.Sucessful));
                     }
@@ -366,7 +371,7 @@ namespace C1.Plugin
             C1Material matr_0 = (x as C1Material);
             C1Material matr_1 = (y as C1Material);
             int cmp = matr_0.Cena.CompareTo(matr_1.Cena);
-            if (cmp == 1)
+            if (cmp == 0)
                 return -matr_0.Date.CompareTo(matr_1.Date); // сортируем по убыванию
             else
                 return cmp;
