@@ -181,11 +181,13 @@ namespace C1.Plugin
                     string cmdText = "SELECT C1.Date, DT2833.SP2850 AS Cena, DT2833.SP16495 AS Coef, SC1817.CODE " +
                     "FROM DH2833 INNER JOIN 1SJOURN AS C1 ON DH2833.iddoc = C1.iddoc INNER JOIN DT2833 ON DH2833.iddoc = DT2833.iddoc INNER JOIN " +
                     "SC1817 ON DT2833.SP2848 = SC1817.id WHERE C1.Date >= ? AND C1.Date <= ? AND SC1817.CODE = ?";
-                    OleDbCommand cmd = new OleDbCommand(cmdText, Connection);
+                    using (OleDbCommand cmd = new OleDbCommand(cmdText, Connection))
+                    {
                     cmd.Parameters.AddWithValue("@From", from);
                     cmd.Parameters.AddWithValue("@To", to);
                     cmd.Parameters.AddWithValue("@Code", objectCode);
-                    OleDbDataReader dr = cmd.ExecuteReader();
+                    using (OleDbDataReader dr = cmd.ExecuteReader())
+                    {
                     bool bFound = false;
                     if (dr.HasRows)
                     {
@@ -229,6 +231,8 @@ namespace C1.Plugin
                             }
 
                         }
+                    }
+                    }
                     }
                 }
                 Connection.Close();
@@ -392,7 +396,7 @@ namespace C1.Plugin
                     {
                         double quantityS = Convert.ToDouble(InvokeMethod("СНД", b_i, new object[] { "С" }));
                         double quantityK = Convert.ToDouble(InvokeMethod("СНД", b_i, new object[] { "К" }));
-                        currPrice = quantityS / quantityK;
+                        currPrice = quantityK != 0 ? quantityS / quantityK : 0;
                         object obj1 = InvokeMethod("Субконто", b_i, new object[] { 2 });
                         object objZ=GetProperty("ПриходныйДокумент", obj1);
                         if (objZ != null)
