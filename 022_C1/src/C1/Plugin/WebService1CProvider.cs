@@ -96,15 +96,21 @@ namespace C1.Plugin
 
             if (wrp != null)
             {
-                // Прочитаем все данные:
-                Stream
-                Strm = wrp.GetResponseStream();
-                // Создаем читателя данных.
-                StreamReader sr = new StreamReader(Strm, Encoding.UTF8);
-                serviceDescription = ServiceDescription.Read(sr);
+                try
+                {
+                    // Прочитаем все данные:
+                    Stream
+                    Strm = wrp.GetResponseStream();
+                    // Создаем читателя данных.
+                    StreamReader sr = new StreamReader(Strm, Encoding.UTF8);
+                    serviceDescription = ServiceDescription.Read(sr);
 
-                sr.Close();
-                wrp.Close();
+                    sr.Close();
+                }
+                finally
+                {
+                    wrp.Close();
+                }
 
                 //*************************************************************************************
                 // Code Generate part.
@@ -146,9 +152,12 @@ namespace C1.Plugin
                 //Compile the Codes.
                 compilerResults = provider.CompileAssemblyFromDom(compilerParameters, compileUnit);
                 // Check For Errors.
-                if (compilerResults.Errors.Count > 0)
+                if (compilerResults.Errors.HasErrors)
                 {
-                    throw new Exception(compilerResults.Errors.ToString());
+                    StringBuilder errors = new StringBuilder();
+                    foreach (CompilerError error in compilerResults.Errors)
+                        errors.AppendLine(error.ToString());
+                    throw new Exception(errors.ToString());
                 }
 
                 WEBServiceProxyObject =//CompiledAssembly - the executable code
@@ -197,7 +206,7 @@ namespace C1.Plugin
             {
                 throw new Exception("WebService1CProvider.CallWSMethod: прокси класс веб-клиента 1С не скомпилирован. Вызовите Initialize().");
             }
-            if (compilerResults.Errors.Count > 0)
+            if (compilerResults.Errors.HasErrors)
             {
                 throw new Exception("WebService1CProvider.CallWSMethod: прокси класс веб-клиента 1С был скомпилирован с ошибками.");
             }
