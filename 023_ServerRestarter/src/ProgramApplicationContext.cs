@@ -62,6 +62,7 @@ namespace ServerRestarter
         {
             LogManager.Add("Start", false);
             Thread thread = new Thread(TimerProc);
+            thread.IsBackground = true;
             thread.Start();
         }
 
