@@ -42,7 +42,7 @@ namespace Calculation.Database
             // Does nothing unless debug mode is on; values are formatted with string.Format, so
             // braces in text must be escaped when values are passed.
             if (!ApplicationOptions.DebugMode) return;
-            if (values != null)
+            if (values != null && values.Length > 0)
             {
                 text = string.Format(text, values);
             }
