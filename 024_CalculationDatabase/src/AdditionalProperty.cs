@@ -168,6 +168,8 @@ namespace Calculation.Database
                 // доп.свойство
                 writer.WriteRemotableObject(this.PropertyTemplate);
             }
+            else
+                writer.WriteRemotableObject(new PropertyTemplate());
             // The two ids follow the template in the stream, and Read takes them in the same
             // order.
             writer.Write(prototypeId);
