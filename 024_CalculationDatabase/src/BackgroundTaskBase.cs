@@ -88,6 +88,7 @@ namespace Calculation.Database
         public void Execute(object arg)
         {
             ExecuteNow = true;
+            lastStart = global::Service.IxsafenDateTime.CurrentTime;
             System.ComponentModel.BackgroundWorker worker = new System.ComponentModel.BackgroundWorker();
             worker.DoWork += new System.ComponentModel.DoWorkEventHandler(Bw_DoWork);
             worker.RunWorkerCompleted += new System.ComponentModel.RunWorkerCompletedEventHandler(Bw_RunWorkerCompleted);
