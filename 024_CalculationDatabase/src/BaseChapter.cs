@@ -1438,7 +1438,7 @@ namespace Calculation.Database
         /// <summary>
         /// Loads top-level rows of this chapter's data type created up to the given time, links
         /// each row to its chapter and in-list parent, and marks it unchanged. It then recurses
-        /// into non-selection children. The merge step assumes the connector returned a list.
+        /// into non-selection children. The merge step skips any list the connector did not return.
         /// </summary>
         public virtual ObjectBaseList ReloadRows( DateTime? time )
         {
@@ -1488,7 +1488,13 @@ namespace Calculation.Database
             foreach( BaseChapter ch in this.Chapters )
             {
                 if( !(ch is SelectionChapter) )
-                    rows.AddRange( ch.ReloadRows( time ) );
+                {
+                    ObjectBaseList childRows = ch.ReloadRows( time );
+                    if( rows == null )
+                        rows = childRows;
+                    else if( childRows != null )
+                        rows.AddRange( childRows );
+                }
             }
             return rows;
         }
