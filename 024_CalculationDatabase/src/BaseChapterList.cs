@@ -43,7 +43,17 @@ namespace Calculation.Database
             }
             set
             {
+                BaseChapter old = base[index];
+                if (Parent != null)
+                    old.Part.RemoveChapter(old);
+                if (idDict != null)
+                    idDict.Remove(old.ProductId);
+                if (Parent != null)
+                    value.ParentChapter = Parent;
+                value.Part.SetChapter(value);
                 base[index] = value;
+                if (idDict != null)
+                    idDict[value.ProductId] = value;
             }
         }
 
@@ -53,10 +63,16 @@ namespace Calculation.Database
             set
             {
                 searchable = value;
-                // Turning the flag on or off always replaces the index with an empty one. Items
-                // already in the list are not indexed, and an index stays in use even when the
-                // flag is false.
-                idDict = new Dictionary<Guid, BaseChapter>();
+                // Turning the flag on builds the index from the items already in the list;
+                // turning it off drops the index.
+                if (value)
+                {
+                    idDict = new Dictionary<Guid, BaseChapter>();
+                    foreach (BaseChapter ce in this)
+                        idDict[ce.ProductId] = ce;
+                }
+                else
+                    idDict = null;
             }
         }
 
@@ -128,8 +144,7 @@ namespace Calculation.Database
 
         public BaseChapter FindByProductId(Guid id)
         {
-            // With an index, only indexed items are found; items added before the index was
-            // created return null.
+            // With an index, lookup uses the index instead of scanning the list.
             if (idDict != null)
             {
                 BaseChapter ce = null;
@@ -193,7 +208,7 @@ namespace Calculation.Database
 			public BaseChapterComparer(){}
 
             /// <summary>
-            /// Orders by SortIndex and then by Caption. Any exception, such as a null Caption,
+            /// Orders by SortIndex and then by Caption; a null Caption sorts first. Any exception
             /// makes the pair count as equal.
             /// </summary>
             public int Compare(BaseChapter x, BaseChapter y)
@@ -202,7 +217,7 @@ namespace Calculation.Database
                 {
                     int r = x.SortIndex.CompareTo(y.SortIndex);
                     if (r == 0)
-                        r = x.Caption.CompareTo(y.Caption);
+                        r = string.Compare(x.Caption, y.Caption);
                     return r;
                 }
                 catch
@@ -228,7 +243,10 @@ namespace Calculation.Database
             reader.ReadStartElement();
 
             if (reader.NodeType == XmlNodeType.EndElement)
+            {
+                reader.ReadEndElement();
                 return;
+            }
 
             // Each child is a "Chapter" element whose namespace URI is the numeric type id; a
             // non-numeric URI throws.
