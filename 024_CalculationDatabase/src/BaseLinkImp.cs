@@ -67,7 +67,10 @@ namespace Calculation.Database
             get
             {
                 if (childChapterId is Guid) return (Guid)childChapterId;
-                if (childRow != null) return childRow.Chapter.IChapter.ProductId;
+                if (childRow != null)
+                {
+                    if (childRow.Chapter != null) return childRow.Chapter.IChapter.ProductId;
+                }
                 return Guid.Empty;
             }
             // Setting Guid.Empty clears the stored id so the getter falls back to the child row
