@@ -306,7 +306,7 @@ namespace Calculation.Database
 
 			value = reader.GetAttribute("DateValue");
 			if(value != null)
-				DateValue = DateTime.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
+				DateValue = DateTime.Parse(value, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.RoundtripKind);
 
 			value = reader.GetAttribute("PartId");
 			if (value != null)
