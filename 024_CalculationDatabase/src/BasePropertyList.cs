@@ -147,7 +147,9 @@ namespace Calculation.Database
 
 			void IEnumerator.Reset()
 			{
-				((IEnumerator)this.props).Reset();
+				IEnumerator boxed = this.props;
+				boxed.Reset();
+				this.props = (List<BaseProperty>.Enumerator)boxed;
 			}
 
 			#endregion
