@@ -152,7 +152,7 @@ namespace Calculation.Database
                 {
 
                         List<FieldCondition> fc = new List<FieldCondition>();
-                        fc.Add(new FieldCondition(Fields.PartId, LogicalOperators.AND, RelationalOperators.Equal, PartId));
+                        fc.Add(new FieldCondition(Fields.PartId, LogicalOperators.NONE, RelationalOperators.Equal, PartId));
 
                         List<PropertyCondition> pc = new List<PropertyCondition>();
 			// propertyValues must be at least as long as propertyNames. The first condition uses
