@@ -212,8 +212,8 @@ namespace Calculation.Database
 			{
 				string lname=reader.LocalName;
 				this.ReadElement(reader);
-				// Advances past an empty child that ReadElement left in place, for example an
-				// unknown element. This prevents an endless loop.
+				// Advances past an empty child that ReadElement left in place. This prevents an
+				// endless loop.
 				if (reader.IsEmptyElement && reader.LocalName==lname)reader.ReadStartElement();
 			}
 			if (reader.NodeType==XmlNodeType.EndElement) reader.ReadEndElement();
@@ -228,6 +228,9 @@ namespace Calculation.Database
 				opl.ReadXml(reader);
                 opl.Parent=this.Chapter;
 				this.Permissions=opl;
+				break;
+				default:
+				reader.Skip();
 				break;
 			}
 		}
