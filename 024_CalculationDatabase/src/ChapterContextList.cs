@@ -118,8 +118,8 @@ namespace Calculation.Database
 
 		public void ReadXml(System.Xml.XmlReader reader)
 		{
-			// An empty list element has no children and no end tag, so there is nothing to
-			// consume.
+			// An empty list element has no children and no end tag, so only the element
+			// itself is consumed.
 			if (!reader.IsEmptyElement)
 			{
 				string lname=reader.LocalName;
@@ -138,6 +138,7 @@ namespace Calculation.Database
 				}
 				if (reader.LocalName==lname) reader.ReadEndElement();
 			}
+			else reader.Read();
 		}
 
 		public void WriteXml(System.Xml.XmlWriter writer)
