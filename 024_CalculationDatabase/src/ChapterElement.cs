@@ -676,10 +676,9 @@ namespace Calculation.Database {
             {
                 row = Connector.LoadObject(objectId, typeof(ObjectBase), loadData, objectType, this);
                 ObjectBase r = row as ObjectBase;
-                // Unlike the Id overload, a null result does not trigger the fallback here; only a
-                // non-null row from another chapter does. A deleted object the connector cannot
-                // find by guid therefore returns null.
-                if (r != null && (r.Chapter == null || r.Chapter.IChapter != this))
+                // As in the Id overload, the fallback runs when nothing was found or the row
+                // belongs to another chapter, and only for ObjectType.Deleted.
+                if (r == null || r.Chapter == null || r.Chapter.IChapter != this)
                 {
                     if (objectType == ObjectType.Deleted)
                     {
