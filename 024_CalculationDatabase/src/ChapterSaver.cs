@@ -66,6 +66,12 @@ namespace Calculation.Database
             saveValue = reader.GetAttribute("FilterLinks");
             if (saveValue != null)
                 Dictionary["FilterLinks"] = saveValue;
+			saveValue = reader.GetAttribute("Keys");
+			if (saveValue != null)
+				Dictionary["Keys"] = saveValue;
+			saveValue = reader.GetAttribute("Overrides");
+			if (saveValue != null)
+				Dictionary["Overrides"] = (BaseChapterOverrides)Int32.Parse(saveValue);
             
 			
 // Нельзя используя Convert.ToDouble и Parse конвертировать 
@@ -123,8 +129,8 @@ namespace Calculation.Database
 			writer.WriteAttributeString("Filter", chap.filter);
 			writer.WriteAttributeString("FilterLinks", chap.filterLinks);
 			writer.WriteAttributeString("SortName", chap.SortName);
-			// Keys and Overrides are written here but ReadAttributes does not read them, so
-			// SetValuesToChapter applies them only when something else has put them in Dictionary.
+			// Keys and Overrides are written here, read back by ReadAttributes and
+			// applied by SetValuesToChapter.
 			writer.WriteAttributeString("Keys", chap.Keys.SaveToString());
             writer.WriteAttributeString("Overrides", ((int)chap.Overrides).ToString());
 			
