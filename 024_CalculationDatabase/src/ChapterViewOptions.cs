@@ -176,7 +176,7 @@ namespace Calculation.Database
 				FilterOptions=reader.GetAttribute("FilterOptions");
 				VersionsSelector=reader.GetAttribute("VersionsSelector");
                 // bool.Parse throws if the attribute is missing. The other string attributes
-                // become null when missing, which then breaks WriteAttributes.
+                // become null when missing.
                 ShowWithParent = bool.Parse(reader.GetAttribute("ShowWithParent"));
 				UncheckedStatusList=reader.GetAttribute("UncheckedStatusList");
 				CheckedFilterList=reader.GetAttribute("CheckedFilterList");
@@ -195,17 +195,18 @@ namespace Calculation.Database
 				}
 				if (reader.NodeType==XmlNodeType.EndElement) reader.ReadEndElement();
 			}
+			else reader.Read();
 		}
 
 		public void WriteAttributes(XmlWriter writer)
 		{
-			// ToString throws on a null property; FilterName and the others can be null after
-			// ReadAttributes.
-			writer.WriteAttributeString("FilterName", FilterName.ToString());
-			writer.WriteAttributeString("FilterOptions", FilterOptions.ToString());
-			writer.WriteAttributeString("VersionsSelector", VersionsSelector.ToString());
+			// FilterName and the others can be null after ReadAttributes; they are then
+			// written as empty attributes.
+			writer.WriteAttributeString("FilterName", FilterName);
+			writer.WriteAttributeString("FilterOptions", FilterOptions);
+			writer.WriteAttributeString("VersionsSelector", VersionsSelector);
 			writer.WriteAttributeString("ShowWithParent", ShowWithParent.ToString());
-			writer.WriteAttributeString("UncheckedStatusList", UncheckedStatusList.ToString());
+			writer.WriteAttributeString("UncheckedStatusList", UncheckedStatusList);
 			writer.WriteAttributeString("CheckedFilterList", CheckedFilterList.ToString());
 		}
 
