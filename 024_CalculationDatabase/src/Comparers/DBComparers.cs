@@ -438,7 +438,7 @@ namespace Calculation.Database.Comparers
 				var v = l[Name];
 				if (v != null)
 				{
-					v = value;
+					l[Name] = value;
 					return;
 				}
 			}
@@ -448,7 +448,7 @@ namespace Calculation.Database.Comparers
 				var val = r[Name];
 				if (val != null)
 				{
-					val = value;
+					r[Name] = value;
 				}
 			}
 		}
