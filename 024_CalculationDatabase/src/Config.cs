@@ -100,16 +100,14 @@ namespace Calculation.Database
             }
         }
         /// <summary>
-        /// Reads and fills the same docChapter field as DocumentsChapter. Whichever of the two
-        /// getters runs first decides which chapter both return until AllChapters is reassigned.
+        /// Looked up by the DocTemplates Guid on every access. It is not cached, so it never shares
+        /// the docChapter field with DocumentsChapter. The section is a TemplateDocumentsChapter.
         /// </summary>
-        public MainDocumentsChapter DocumentsTemplateChapter
+        public BaseChapter DocumentsTemplateChapter
         {
             get
             {
-                if (docChapter == null)
-                    docChapter = (MainDocumentsChapter)Part.FindChapter(GuidHelper.DocTemplates);
-                return docChapter;
+                return Part.FindChapter(GuidHelper.DocTemplates);
             }
         }
 
@@ -144,6 +142,7 @@ namespace Calculation.Database
                 // next access instead of returning chapters from the previous tree.
                 chapters = null;
                 docChapter = null;
+                eventsChapter = null;
                 mainFormsChapter = null;
                 koefChapter = null;
             }
@@ -1261,9 +1260,8 @@ namespace Calculation.Database
             prop.DefaultValue = "0";
             prop.Calculated = true;
             prop.Saveble = false;
-            // Unlike Pribil_Proc, this yields a fraction, not a percent. For example, 30 on 200
-            // gives 0.15.
-            prop.ScriptString = ScriptHelper.FromEditor("if (Fix_Cena)res = F_Pribil/F_Poln_Sebestoim;else res = $('Pribil_koef');");
+            // Percent form, as in Pribil_Proc. For example, 30 on 200 gives 15.
+            prop.ScriptString = ScriptHelper.FromEditor("if (Fix_Cena)res = F_Pribil/F_Poln_Sebestoim * 100;else res = $('Pribil_koef') * 100;");
             defprops.Add(prop);
 
             prop = new DefaultPropertyTemplate("Opt_Cena", "Оптовая цена");
