@@ -30,9 +30,10 @@ namespace Calculation.Database
 				Type type = this.GetType();
 				if (reader.NodeType == XmlNodeType.EndElement)
 				{
+					reader.ReadEndElement();
 					return;
 				}
-				while (reader.Name == "Object")
+				while (reader.NodeType == XmlNodeType.Element && reader.Prefix == "Object")
 				{
 					bool isEmptyElement = reader.IsEmptyElement;
 					object item = Activator.CreateInstance(ResolveItemType(reader.NamespaceURI));
@@ -48,6 +49,10 @@ namespace Calculation.Database
 				{
 					reader.ReadEndElement();
 				}
+			}
+			else
+			{
+				reader.Read();
 			}
 		}
 
