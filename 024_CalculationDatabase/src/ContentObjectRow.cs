@@ -180,7 +180,7 @@ namespace Calculation.Database
             {
                 if (wrappersRows1[lnk.ChildRow.ProductId].ContainsKey(izdelieId))
                     subst = wrappersRows1[lnk.ChildRow.ProductId][izdelieId] as Row;
-                else
+                else if (wrappersRows1[lnk.ChildRow.ProductId].ContainsKey(Guid.Empty))
                     subst = wrappersRows1[lnk.ChildRow.ProductId][Guid.Empty] as Row;
             }
             // возвращаем запись
@@ -319,19 +319,21 @@ namespace Calculation.Database
 						// Blocks the child-row loader while the object's own child rows are
 						// merged, so the merge does not trigger a database load for the rows being
 						// added.
+						bool prevLock = LockLoadChildRows;
 						LockLoadChildRows = true;
 						if (dl.childRowsInternal != null && dl.childRowsInternal.Count > 0)
 							AddAllChildRows(obj as Row, dl.childRowsInternal,true);
-						LockLoadChildRows = false;
+						LockLoadChildRows = prevLock;
 					}
 					else if (baseObj == null)
 					{
 						if (dl.ownLinksInternal != null && dl.ownLinksInternal.Count > 0)
 							AddAllLinks(obj as Row, dl.ownLinksInternal, null, false);
+						bool prevLock = LockLoadChildRows;
 						LockLoadChildRows = true;
 						if (dl.childRowsInternal != null && dl.childRowsInternal.Count > 0)
 							AddAllChildRows(obj as Row, dl.childRowsInternal,false);
-						LockLoadChildRows = false;
+						LockLoadChildRows = prevLock;
 					}
 				}
 			}
@@ -834,20 +836,20 @@ namespace Calculation.Database
 							// ищем подстановки по изделию и элементу
 							if (wrappersRows[obj.ProductId].ContainsKey(izdelieId))
 								subst = wrappersRows[obj.ProductId][izdelieId] as Row;
-							else
+							else if (wrappersRows[obj.ProductId].ContainsKey(Guid.Empty))
 								subst = wrappersRows[obj.ProductId][Guid.Empty] as Row;
-							Guid izdelie = ((IElementWithProperties)subst).GetLinkValue("Izdelie");
+							Guid izdelie = subst != null ? ((IElementWithProperties)subst).GetLinkValue("Izdelie") : Guid.Empty;
 							// The substitute target is used only when the substitution is generic
 							// or belongs to this link's product. The link then takes the
 							// substitution's quantity coefficient, its comment, and the name of
 							// the substituted row, all under the change lock so the row is not
 							// marked dirty.
-							if (izdelie == Guid.Empty || izdelie == blnk.Row.ProductId)
+							if (subst != null && (izdelie == Guid.Empty || izdelie == blnk.Row.ProductId))
 							{
 								Guid lchld = ((IElementWithProperties)subst).GetLinkValue("Subst_To"); ;
 								obj = GetForProductID(lchld, e.Chapter, !subst.FlagExist(ObjectFlagsTemp.Loaded));
 							}
-							if (izdelie == blnk.Row.ProductId || izdelie == Guid.Empty)
+							if (subst != null && (izdelie == blnk.Row.ProductId || izdelie == Guid.Empty))
 							{
 								((global::Calculation.Interfaces.ILockChanged)blnk).LockChanged();
 								try
@@ -1233,7 +1235,7 @@ namespace Calculation.Database
 
 
 		/// <summary>
-		/// Removing a substitution row also drops its source-product index entry, and the row is
+		/// Removing a substitution row also drops its source-product and target-product index entries, and the row is
 		/// deleted from the cache.
 		/// </summary>
 		public void RemoveChildRow(ObjectBase row)
@@ -1246,6 +1248,10 @@ namespace Calculation.Database
 				Guid from = ((IElementWithProperties)rw).GetLinkValue("Subst_From");
 				if (wrappersRows.ContainsKey(from))
 					wrappersRows.Remove(from);
+				Guid to = ((IElementWithProperties)rw).GetLinkValue("Subst_To");
+				Guid izdelie = ((IElementWithProperties)rw).GetLinkValue("Izdelie");
+				if (wrappersRows1.ContainsKey(to) && wrappersRows1[to].ContainsKey(izdelie) && wrappersRows1[to][izdelie].ObjectId == row.ObjectId)
+					wrappersRows1[to].Remove(izdelie);
 
 			}
 			if (ChildRows.Contains(row)) ChildRows.Remove(row);
@@ -1698,7 +1704,7 @@ namespace Calculation.Database
 							}
 							DBCache.DeleteObject(row);
 
-							changed = found != null;
+							changed = changed || found != null;
 						}
 					}
 					if (obj.Object is Link)
@@ -2234,9 +2240,9 @@ namespace Calculation.Database
 			{
 				if (rows.ContainsKey(r1.ObjectId))
 				{
+					invest = rows[r1.ObjectId] as Row;
 					if (!Calculation.Service.FlagsHelper.FlagExist(r1.ChapterElement.ChapterElementFlags, ChapterElementFlagsEnum.CreateOneClone))
 					{
-						invest = rows[r1.ObjectId] as Row;
 						return invest;
 					}
 				}
