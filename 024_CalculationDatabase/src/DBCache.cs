@@ -302,7 +302,8 @@ namespace Calculation.Database
                 if (!(obj.Chapter.IChapter is ICustomTableChapter) || !((obj.Chapter.IChapter as ICustomTableChapter).IsCustom))
                 {
                     type = string.Empty;
-                    allRowsId.TryRemove(new IdStruct(obj.Id, type), out o);
+                    if (allRowsId.TryGetValue(new IdStruct(obj.Id, type), out o) && o.Chapter != null && o.Chapter.IChapter.Type == obj.Chapter.IChapter.Type)
+                        allRowsId.TryRemove(new IdStruct(obj.Id, type), out o);
                 }
                 allRowsId.TryRemove(new IdStruct(obj.Id, obj.Chapter.IChapter.Type), out o);
             }
