@@ -757,7 +757,7 @@ namespace Calculation.Database
 				SetStatus(ObjectStatusValues.DBObject_IsNew, value);
 				if (value)
 				{
-					if (Connector != null)
+					if ((Connector != null) && (Connector.CurrentUser != null))
 						if (OwnerId == 0)
 							this.OwnerId = Connector.CurrentUser.Id;
 				}
@@ -966,6 +966,8 @@ namespace Calculation.Database
 			get { return partId; }
 			set
 			{
+				if (part != null && part.Id != value)
+					part = null;
 				partId = value;
 
 			}
@@ -1284,9 +1286,15 @@ namespace Calculation.Database
 		public void ReadXml(System.Xml.XmlReader reader)
 		{
 			((ILockChanged)this).LockChanged();
-			ReadAttributes(reader);
-			ReadElements(reader);
-			((ILockChanged)this).UnlockChanged();
+			try
+			{
+				ReadAttributes(reader);
+				ReadElements(reader);
+			}
+			finally
+			{
+				((ILockChanged)this).UnlockChanged();
+			}
 		}
 
 		public void WriteXml(System.Xml.XmlWriter writer)
@@ -1521,6 +1529,7 @@ namespace Calculation.Database
 					}
 					break;
 				default:
+					reader.Skip();
 					break;
 			}
 
@@ -1825,7 +1834,7 @@ namespace Calculation.Database
 			return Clone();
 		}
 		bool IDBObject.Exist {
-			get { return IsNew; }
+			get { return !IsNew; }
 		}
 
 		void IDisposable.Dispose()
