@@ -232,13 +232,14 @@ namespace Calculation.Database
 			lock (this)
 			{
 
-                // Only the ObjectId index entry is dropped; the Id index still holds the record.
+                // Both the ObjectId and the Id index entries are dropped.
                 result = base.Remove(row);
                 if (row != null)
                 {
                     if (Searchable)
                     {
                         cache.IdObjDict.Remove(row.ObjectId);
+                        cache.IdDict.Remove(row.Id);
                     }
 
                 }
@@ -361,8 +362,7 @@ namespace Calculation.Database
 			}
 		}
         /// <summary>
-        /// With check set, the indexed path also tries the negated id, but the linear path tries it
-        /// only when check is false, so the two paths can give different results.
+        /// With check not set, both the indexed and the linear path also try the negated id.
         /// </summary>
         public DBObject FindById(int id, bool check)
 		{
@@ -372,7 +372,7 @@ namespace Calculation.Database
 					return cache.IdDict[id];
 				else
 				{
-					if (check)
+					if (!check)
 					{
 						if (cache.IdDict.ContainsKey(-id))
 							return cache.IdDict[-id];

@@ -933,6 +933,7 @@ namespace Calculation.Database
             bool res = ExecuteWait<bool>(() => { return server.SavePart(part.RemoteObject, ConnectionGuid); }, 10 * 60 * 1000);
             if (res)
             {
+                part.ResetChanged();
                 if (DataSchema.Instance.Parts.FindById(part.Id) == null)
                 {
                     DataSchema.Instance.Parts.Add(part);
