@@ -30,7 +30,8 @@ namespace Calculation.Database
 
 		public override int GetHashCode()
 		{
-			// Throws when the element is not a Row, because Row is then null.
+			// When the element is not a Row, Row is null and a constant hash is used.
+			if (Row == null) return 0;
 			return Row.ObjectId.GetHashCode();
 		}
 
