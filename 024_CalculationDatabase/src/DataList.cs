@@ -79,7 +79,15 @@ namespace Calculation.Database
 
         public bool Remove(DataValue value)
         {
-            return values.Remove(value);
+            bool removed = values.Remove(value);
+            if (removed && !values.Contains(value))
+            {
+                foreach (var k in keys.Where(kv => kv.Value == value).Select(kv => kv.Key).ToList())
+                {
+                    keys.Remove(k);
+                }
+            }
+            return removed;
         }
         public int Count
         {
