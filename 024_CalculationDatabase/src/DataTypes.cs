@@ -75,8 +75,9 @@ namespace Calculation.Database
 		/// </summary>
 		public static void RemoveType(int typeId)
 		{
-			// Only the id-to-type map is updated; types1 keeps its entry, so GetTypeId still
-			// returns the old id.
+			// Both maps are updated so GetTypeId no longer returns the removed id.
+			if (types.TryGetValue(typeId, out Type removed))
+				types1.Remove(removed);
 			types.Remove(typeId);
 		}
 
