@@ -76,9 +76,9 @@ namespace Calculation.Database
                 info.AddValue("Properties.Key" + count.ToString(), kvp.Key);
                 if (kvp.Value != null)
                 {
-                    // FullName carries no assembly name. This limits which types can be found
-                    // again on restore.
-                    string typeName = kvp.Value.GetType().FullName;
+                    // AssemblyQualifiedName carries the assembly name, so types from other
+                    // assemblies can be found again on restore.
+                    string typeName = kvp.Value.GetType().AssemblyQualifiedName;
 
                     if (kvp.Value is DBObject)
                     {
