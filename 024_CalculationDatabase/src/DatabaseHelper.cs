@@ -48,7 +48,7 @@ namespace Calculation.Database
 				{
 					if (obj is Link)
 					{
-						if ((obj as Link).LinkTemplate.IsCustomTable())
+						if ((obj as Link).LinkTemplate != null && (obj as Link).LinkTemplate.IsCustomTable())
 						{
 							res = GetTableName((obj as Link).LinkTemplate);
 						}
