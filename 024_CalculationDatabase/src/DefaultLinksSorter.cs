@@ -13,8 +13,8 @@ namespace Calculation.Database
         {
             Link a = x as Link;
             Link b = y as Link; 
-            // Links without a child row on either side compare equal, so they keep no defined
-            // order against others.
+            // Links without a child row sort before links that have one and compare equal
+            // to each other.
             if (a.ChildRow != null && b.ChildRow != null)
             {
                 IElementWithProperties ox = a.ChildRow as IElementWithProperties;
@@ -42,6 +42,8 @@ namespace Calculation.Database
                 }
                 return index;
             }
+            else if (a.ChildRow != null) return 1;
+            else if (b.ChildRow != null) return -1;
             else return 0;
         }
 
