@@ -141,9 +141,9 @@ namespace Calculation.Database
 					if (item != null) list.Add(item);
 				}
 			}
-			// With no configured folder the result is null, even if documents were built from
-			// properties above.
-			if (ApplicationOptions.ExternalDocumentsFilesPath == "") return null;
+			// With no configured folder only the documents built from properties above are
+			// returned.
+			if (ApplicationOptions.ExternalDocumentsFilesPath == "") return list;
 			List<string> comments = new List<string>();
 			// Each line of comments.txt has the form 'full path'=comment.
 			if (File.Exists(ApplicationOptions.ExternalDocumentsFilesPath + "//" + commentsFile)) comments = new List<string>(File.ReadAllLines(ApplicationOptions.ExternalDocumentsFilesPath + "//" + commentsFile));
@@ -195,6 +195,7 @@ namespace Calculation.Database
 		public void SetComment(string comment)
 		{
 			string docPath = FileName;
+			if (comment != null) comment = comment.Replace("\r\n", " ").Replace('\r', ' ').Replace('\n', ' ');
 			List<string> comments = new List<string>();
 			if (File.Exists(ApplicationOptions.ExternalDocumentsFilesPath + "//" + commentsFile)) comments = new List<string>(File.ReadAllLines(ApplicationOptions.ExternalDocumentsFilesPath + "//" + commentsFile));
 			bool exists = false;
