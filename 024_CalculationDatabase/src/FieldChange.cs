@@ -205,6 +205,10 @@ namespace Calculation.Database
 				{
 					result = ((int)value).ToString(CultureInfo.InvariantCulture.NumberFormat);
 				}
+				if (value is long)
+				{
+					result = ((long)value).ToString(CultureInfo.InvariantCulture.NumberFormat);
+				}
 				if (value is bool)
 				{
 					result = ((bool)value).ToString(CultureInfo.InvariantCulture);
