@@ -212,7 +212,7 @@ namespace Calculation.Database
 		}
 	
 		/// <summary>
-		/// Shared element loop. An empty wrapper element is left unread. Each child is handed to
+		/// Shared element loop. An empty wrapper element is stepped over. Each child is handed to
 		/// ReadElement. If a child was not consumed (still positioned on the same empty element),
 		/// it is stepped over so the loop cannot spin on it. The wrapper's end tag is consumed only
 		/// if the reader stands on it.
@@ -232,6 +232,8 @@ namespace Calculation.Database
 				if (reader.NodeType == XmlNodeType.EndElement)
 					reader.ReadEndElement();
 			}
+			else
+				reader.Skip();
 		}
 
 		public virtual void WriteAttributes(XmlWriter writer)
@@ -252,14 +254,16 @@ namespace Calculation.Database
 		public virtual void ReadElement(XmlReader reader)
 		{
 			string temp;
-			// Element names that are not recognised are left unread here. ReadElements then skips
-			// them only when they are empty.
+			// Element names that are not recognised are skipped here, together with their content.
 			switch(temp = reader.LocalName)
 			{
 				case "References":
 					// Appends rather than replaces, so reading into an instance that already has
 					// references accumulates duplicates.
 					References.Add(reader.ReadElementString());
+					break;
+				default:
+					reader.Skip();
 					break;
 			}
 		
