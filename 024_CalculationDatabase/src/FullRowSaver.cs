@@ -255,7 +255,7 @@ namespace Calculation.Database
         public static bool saveToLog1 = true;
         /// <summary>
         /// Entry point. DB messages are locked for the whole save and always unlocked. Errors
-        /// saving the top object itself are only logged, while errors from the nested save
+        /// saving the top object itself are logged and, like errors from the nested save,
         /// propagate, and in that case nothing in check gets checked in.
         /// </summary>
         public virtual void SaveAll(ObjectBase obj)
@@ -290,6 +290,7 @@ namespace Calculation.Database
                         catch (Exception e)
                         {
                             LogManager.Add(e);
+                            throw;
                         }
                     }
                     SaveObject(row as Row);
