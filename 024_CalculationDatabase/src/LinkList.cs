@@ -165,12 +165,15 @@ namespace Calculation.Database
 		public override bool Remove(DBObject l)
 		{
 			BaseLink link = l as BaseLink;
-			// The index entry is dropped before the base removal so the index never holds a link
-			// the list no longer has.
+			// The index entry is dropped before the base removal, and only when it holds the link
+			// the base removal takes out, so another link with the same ObjectId stays indexed.
 			if(chapterLinks != null) {
 				Dictionary<Guid, BaseLink> dict = null;
 				if(chapterLinks.TryGetValue(link.ChildChapterId, out dict)) {
-					dict.Remove(link.ObjectId);
+					BaseLink indexed = null;
+					int at = IndexOf(l);
+					if(at >= 0 && dict.TryGetValue(link.ObjectId, out indexed) && object.ReferenceEquals(indexed, this[at]))
+						dict.Remove(link.ObjectId);
 				}
 			}
 			return base.Remove( l );

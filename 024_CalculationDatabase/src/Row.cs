@@ -895,14 +895,14 @@ namespace Calculation.Database
           this.OwnLinks.Remove((BaseLink) lnk);
           this.AddDeleted((DBObject) lnk);
           // When there is no parent, every remaining own link with the same ObjectId, such as
-          // other versions, is also deleted. The loop runs backwards so RemoveAt does not skip
+          // other versions, is also deleted. The loop runs backwards so a removal does not skip
           // entries.
           for (int index = this.OwnLinks.Count - 1; index >= 0; --index)
           {
             if (this.OwnLinks[index].ObjectId == lnk.ObjectId)
             {
               this.AddDeleted((DBObject) this.OwnLinks[index]);
-              this.OwnLinks.RemoveAt(index);
+              this.OwnLinks.Remove(this.OwnLinks[index]);
             }
           }
           // Removing a virtual-template link detaches the child by zeroing its ParentLinkId, and
