@@ -94,9 +94,8 @@ namespace Calculation.Database
         {
             for (int i = 0; i < Count; i++)
             {
-                // ChildChapter is read before the null check, so every template must have a child
-                // chapter here.
-                if (this[i].ChildChapter.Type == type) return this[i];
+                // Templates without a child chapter are skipped.
+                if (this[i].ChildChapter != null && this[i].ChildChapter.Type == type) return this[i];
                 if (recursive && this[i].ChildChapter != null)
                 {
                     BaseChapter c = this[i].ChildChapter.Part.FindChapter(type);
@@ -110,9 +109,8 @@ namespace Calculation.Database
         {
             for (int i = 0; i < Count; i++)
             {
-                // ParentChapter is read before the null check, so every template must have a
-                // parent chapter here.
-                if (this[i].ParentChapter.Type == type) return this[i];
+                // Templates without a parent chapter are skipped.
+                if (this[i].ParentChapter != null && this[i].ParentChapter.Type == type) return this[i];
                 if (recursive && this[i].ParentChapter != null)
                 {
                     BaseChapter c = this[i].ParentChapter.Part.FindChapter(type);
