@@ -258,8 +258,8 @@ namespace Calculation.Database
                     int i = 0;
                     while (i < cnt)
                     {
-                        // A failed option entry is skipped and the loop goes on to the next one.
-                        // The reader may then be out of step for the entries after it.
+                        // A failed option entry is passed on to the outer handler, since the
+                        // reader would be out of step for the entries after it.
                         try
                         {
                             Guid key = reader.ReadGuid();
@@ -269,6 +269,7 @@ namespace Calculation.Database
                         }
                         catch 
                         {
+                            throw;
                         }
                         i++;
                     }
