@@ -62,7 +62,7 @@ namespace Calculation.Database
                     for (int i = 0; i < stra.Length; i++)
                     {
                         if (!string.IsNullOrEmpty(stra[i]))
-                            this.SetValue(DateTime.Parse(stra[i]), i);
+                            this.SetValue(DateTime.Parse(stra[i], CultureInfo.InvariantCulture), i);
                     }
                 }
             }
