@@ -56,7 +56,7 @@ namespace Calculation.Database
                     for (int i = 0; i < stra.Length; i++)
                     {
                         if (!string.IsNullOrEmpty(stra[i]))
-                            this.SetValue(Double.Parse(stra[i]), i);
+                            this.SetValue(Double.Parse(stra[i], CultureInfo.InvariantCulture), i);
                     }
                 }
             }
