@@ -542,10 +542,9 @@ namespace Calculation.Database
 			foreach(string propName in propertyDict.Keys)
 			{
 				object pVal = (obj as IElementWithProperties)[ propName ];
-				// A null value is keyed as Guid.Empty here, the same key FindByProperty uses for
-				// null.
+				// A null value is keyed by its link value, the same key Add used.
 				if( pVal == null)
-					pVal = Guid.Empty;
+					pVal = (obj as IElementWithProperties).GetLinkValue(propName);
 				if( pVal is ObjectBase )
 				{
 					if(propertyDict[ propName ].Type == PropertyType.ProductLink)
