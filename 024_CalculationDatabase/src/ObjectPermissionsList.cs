@@ -102,7 +102,10 @@ namespace Calculation.Database
 				reader.ReadStartElement();
 				// An opening tag closed at once with no children means the list is empty.
 				if(reader.NodeType == XmlNodeType.EndElement)
+				{
+					reader.ReadEndElement();
 					return;
+				}
 				while(reader.Name == "Permission")
 				{
 					bool empty = reader.IsEmptyElement;
