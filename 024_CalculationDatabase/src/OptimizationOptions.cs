@@ -192,7 +192,7 @@ namespace Calculation.Database
 		/// </summary>
 		public bool IsEmpty()
 		{
-			return cacheSize==0 && !cache && loadedChaps=="" && !customTable && saveFlags && checkExistance && 
+			return cacheSize==0 && !cache && loadedChaps=="" && customTable && saveFlags && checkExistance && 
 				 checkInChildRows && checkInLinks && checkInProperties && !deleteVirtual && createByDocuments && !canLock && canSetParentObject && !canSetPermissions;
 		}
 		
