@@ -162,6 +162,8 @@ namespace Calculation.Database
             if (dictGuid.ContainsKey(ch.ProductId))
                 // если словарь содержит раздел с таким ProductID, то удаляем его оттуда
                 dictGuid.Remove(ch.ProductId);
+            if (ch.ObjectId != Guid.Empty && dictGuid.ContainsKey(ch.ObjectId))
+                dictGuid.Remove(ch.ObjectId);
             if (ch.Type != null && dictType.ContainsKey(ch.Type))
                 // если словарь содержит раздел с таким типом, то удаляем его оттуда
                 dictType.Remove(ch.Type);
@@ -606,7 +608,7 @@ namespace Calculation.Database
                     BaseChapter newChapter = chapter.Clone(false, false) as BaseChapter;
                     if (chapter is MainConfigChapter)
                     {
-                        res.Config.AllChapters = chapter as MainConfigChapter;
+                        res.Config.AllChapters = newChapter as MainConfigChapter;
                     }
                     else
                     {
