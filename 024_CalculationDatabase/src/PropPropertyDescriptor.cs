@@ -122,8 +122,8 @@ namespace Calculation.Database
 				{
 					return true;
 				}
-				if(!pt.Permission.ManualEdit)return true;
-				if(!pt.Permission.Edit)return true;
+				if(pt.Permission != null && !pt.Permission.ManualEdit)return true;
+				if(pt.Permission != null && !pt.Permission.Edit)return true;
 				return false;
 			}
 		}
@@ -205,7 +205,7 @@ namespace Calculation.Database
 						case Calculation.Database.PropertyType.Double:
 							defaultValueAttribute = new DefaultValueAttribute(pt.GetValue(pt.DefaultValue, false));
 							typeConverter = new TypeConverterAttribute(typeof(IxsafenDoubleConverter));
-							if (pt.DefaultValues != null)
+							if (!string.IsNullOrWhiteSpace(pt.DefaultValues))
 							{
 							}
 							else
