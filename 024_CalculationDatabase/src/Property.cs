@@ -135,7 +135,7 @@ namespace Calculation.Database
         {
             if (value is DBNull)
                 return;
-            if (value is double || value is decimal || value is byte || value is int)
+            if (value is double || value is decimal || value is byte || value is int || value is long)
                 DoubleValue = Convert.ToDouble(value);
             if (value is Guid)
                 LinkValue = (Guid)value;
@@ -365,6 +365,8 @@ namespace Calculation.Database
                     }
                 }
             }
+            else
+                ret = _val;
             return ret;
         }
         /// <summary>
@@ -520,7 +522,7 @@ namespace Calculation.Database
         private object GetNullValue(object val)
         {
             object obj = val;
-            if (val == null)
+            if (val == null && PropertyTemplate != null)
             {
                 switch (PropertyTemplate.Type)
                 {
@@ -529,8 +531,10 @@ namespace Calculation.Database
                         break;
                     case PropertyType.Integer:
                     case PropertyType.Enum:
-                    case PropertyType.Long:
                         obj = 0;
+                        break;
+                    case PropertyType.Long:
+                        obj = 0L;
                         break;
                     case PropertyType.Boolean:
                         obj = false;
@@ -731,9 +735,10 @@ namespace Calculation.Database
                                     if (args.Handled)
                                     {
                                         value = args.ReturnedObject;
-                                        // There is no break after a handled answer, so later
-                                        // chapters can still replace the value.
+                                        // From here on Value also resolves the link through the
+                                        // owner's handlers.
                                         linkHandling = true;
+                                        break;
                                     }
                                     else
                                     {
@@ -827,7 +832,7 @@ namespace Calculation.Database
                     case PropertyType.Enum:
                         if(value is int || value is double)
                         {
-                            _val = value;
+                            _val = Convert.ToInt32(value);
                             DoubleValue = Convert.ToDouble(value);
                         }
                         if (value is Enum)
@@ -853,7 +858,7 @@ namespace Calculation.Database
                         }
                         break;
                     case PropertyType.Double:
-                        if (value is double || value is float || value is decimal)
+                        if (value is double || value is float || value is decimal || value is int)
                         {
                             _val = Convert.ToDouble(value);
                             if (PropertyTemplate.DigitsCount > 0)
@@ -952,7 +957,7 @@ namespace Calculation.Database
                         val = PropertyTemplate.ExecuteScriptMethod(PropertyTemplate.Formula, new object[] { this });
                         if (val is ObjectBase)
                         {
-                            val = GetLinkValue(val);
+                            val = GetLinkValue((ObjectBase)val);
                             if (val is ICalculatable)
                             {
                                 (val as ICalculatable).Recalculate(recalcId);
