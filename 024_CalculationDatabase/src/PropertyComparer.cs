@@ -75,8 +75,10 @@ namespace Calculation.Database
 					{
                         List<Int32> sortIndexes1 = GetSortIndexes(row1.Chapter as Chapter);
                         List<Int32> sortIndexes2 = GetSortIndexes(row2.Chapter as Chapter);
+						sortIndexes1.Reverse();
+						sortIndexes2.Reverse();
 						// Chapter lists of different lengths compare only over their common
-						// prefix. For example, [3, 1] and [3] compare equal.
+						// prefix. For example, [1, 3] and [1] compare equal.
 						for (int j = 0; j < sortIndexes1.Count; j++)
 						{
 							if (sortIndexes2.Count <= j)
