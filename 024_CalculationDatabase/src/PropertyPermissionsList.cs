@@ -115,8 +115,8 @@ namespace Calculation.Database
         }
 
         /// <summary>
-        /// Reads consecutive "Permission" elements after the root; an empty root element is left
-        /// unread.
+        /// Reads consecutive "Permission" elements after the root; an empty root element is
+        /// consumed.
         /// </summary>
         public void ReadXml(XmlReader reader)
         {
@@ -127,7 +127,10 @@ namespace Calculation.Database
                 reader.ReadStartElement();
 
                 if (reader.NodeType == XmlNodeType.EndElement)
+                {
+                    reader.ReadEndElement();
                     return;
+                }
 
                 while (reader.Name == "Permission")
                 {
@@ -141,6 +144,10 @@ namespace Calculation.Database
                 }
                 if (reader.NodeType == XmlNodeType.EndElement && reader.LocalName == rootEl)
                     reader.ReadEndElement();
+            }
+            else
+            {
+                reader.Read();
             }
         }
 
