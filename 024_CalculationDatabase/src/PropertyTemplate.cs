@@ -137,6 +137,13 @@ namespace Calculation.Database
             this.type = Type;
             this.digitsCount = DigitsCount;
             this.defaultValue = DefaultValue;
+            this.defaultValues = DefaultValues;
+            this.autoSave = AutoSave;
+            this.autoLoad = AutoLoad;
+            this.saveCaption = SaveLinkCaptions;
+            this.saveFlags = SaveFlags;
+            this.createFormula = CreateFormula;
+            this.flags = Flags;
             this.calculated = Calculated;
             this.browsable = Browsable;
             this.savble = Saveble;
@@ -291,10 +298,10 @@ namespace Calculation.Database
                 case PropertyType.Double:
                     double dval;
                     bool dResult = IxsafenDoubleConverter.TryParse(value, out dval);
-                    // A parsed number is returned only when DigitsCount is above zero. It is
+                    // A parsed number is returned. When DigitsCount is above zero it is
                     // rounded to that many digits. For example, "2.71828" with DigitsCount 3 gives
                     // 2.718.
-                    if (dResult && DigitsCount > 0)
+                    if (dResult)
                     {
                         if (DigitsCount > 0)
                             dval = Math.Round((double)dval, DigitsCount);
@@ -1060,6 +1067,8 @@ namespace Calculation.Database
         public object[] GetDefaultValuesList()
         {
             string sval = GetDefaultValues();
+            if (sval == null)
+                return new object[0];
             string[] strList = sval.Split(new string[] { Environment.NewLine }, StringSplitOptions.None);
             object[] oo = new object[strList.Length];
             for(int i = 0; i < strList.Length; i++)
@@ -1077,7 +1086,7 @@ namespace Calculation.Database
             object[] oo = GetDefaultValuesList();
             for (int i = 0; i < oo.Length ; i++)
             {
-                if (oo[i].Equals(value))
+                if (object.Equals(oo[i], value))
                     return i;
             }
             return -1;
@@ -1218,8 +1227,8 @@ namespace Calculation.Database
         [Category("Тип данных")]
         public int DigitsCount
         {
-            // An unset value without a parent reads as 0, which makes GetValue return null for
-            // Double input.
+            // An unset value without a parent reads as 0, which makes GetValue leave Double
+            // input unrounded.
             get
             {
                 if (Parent == null || digitsCount != null)
@@ -2078,9 +2087,12 @@ namespace Calculation.Database
             else
                 savble = null;
 
-            // The stored chapter ids are read but not used; the field is always left null.
-            o = info.GetValue("PropChapterGuid", typeof(Guid));
-            propChapterGuid = null;
+            // The stored chapter ids are restored in their text form.
+            o = info.GetValue("PropChapterGuid", typeof(string));
+            if (o != null)
+                PropChapterGuid = Convert.ToString(o);
+            else
+                propChapterGuid = null;
 
             o = info.GetValue("Overrides", typeof(int));
             if (o != null)
