@@ -87,6 +87,7 @@ namespace Calculation.Database
                         dict[pt.parentName] = pt;
                 }
                 if (chapter != null) pt.Chapter = chapter;
+                if (lt != null) pt.LinkTemplate = lt;
             }
             base.AddRange(collection);
         }
@@ -127,6 +128,12 @@ namespace Calculation.Database
                 dict.Remove(pt.Name);
                 dict1.Remove(pt.Name);
             }
+            if (string.IsNullOrEmpty(pt.name) && !string.IsNullOrEmpty(pt.parentName))
+            {
+                dict.Remove(pt.parentName);
+                dict1.Remove(pt.parentName);
+            }
+            if (calculatableProperties != null) calculatableProperties.Remove(pt);
             base.Remove(pt);
         }
         public PropertyTemplateList(int capacity)
