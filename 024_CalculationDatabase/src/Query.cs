@@ -770,6 +770,7 @@ namespace Calculation.Database
                 whereBuilder.Append("(");
             }
             var attParams = new List<DbParameter>();
+            var propWritten = false;
         	// Property conditions are written only when the first condition has a resolved chapter
         	// type. The whole list is repeated once for each chapter type it names.
         	if(propConditions!=null && propConditions.Length!=0 && propConditions[0].ChapterType!=null)
@@ -778,6 +779,7 @@ namespace Calculation.Database
 				{
 					var propertyTable = "Objects";
 					if (!(cusChild!=null && cusChild.IsCustom)) propertyTable = "ObjectsProp";
+					var written = 0;
 					for (var index = 0; index < propConditions.Length; index++)
 					{
 						var cond = propConditions[index];
@@ -794,10 +796,12 @@ namespace Calculation.Database
 						// value chosen just above.
 						propertyTable = cond.Type.ToString();
 						// pci goes into the parameter names, so each chapter-type pass gets
-						// distinct names. index decides whether a leading operator is written.
-						var attCondText = GetString(cond, propertyTable, out fieldParams, pci, index);
+						// distinct names. written decides whether a leading operator is written.
+						var attCondText = GetString(cond, propertyTable, out fieldParams, pci, written);
 						attParams.AddRange(fieldParams);
 						whereBuilder.Append(attCondText);
+						written++;
+						propWritten = true;
 					}
 				}
         	}
@@ -810,8 +814,10 @@ namespace Calculation.Database
                 foreach (FieldCondition cond in fieldConditions)
                 {
                     // A field condition that has something before it, whether an earlier field
-                    // condition or any property condition, gets AND when no operator was set.
-                    if ((index != 0 || (propConditions != null && propConditions.Length != 0)) && cond.LogicalOperator == LogicalOperators.NONE) cond.LogicalOperator = LogicalOperators.AND;
+                    // condition or a written property condition, gets AND when no operator was set.
+                    // The first one with nothing written before it gets no operator.
+                    if (index == 0 && !propWritten) cond.LogicalOperator = LogicalOperators.NONE;
+                    else if (cond.LogicalOperator == LogicalOperators.NONE) cond.LogicalOperator = LogicalOperators.AND;
                     string attCondText = GetString(cond, out attrCondParams, index, chapter);
                     parametrs.AddRange(attrCondParams);
                     whereBuilder.Append(attCondText);
@@ -986,7 +992,7 @@ namespace Calculation.Database
                     case RelationalOperators.StartString:
 						if (linkAsString)
 						{
-							result.AppendFormat(" LIKE '{0}'", CreateParam(pc.Value));
+							result.AppendFormat(" LIKE '{0}%'", CreateParam(pc.Value).Trim('\''));
 						}
 						else
 						{
