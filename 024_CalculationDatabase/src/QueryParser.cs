@@ -168,10 +168,6 @@ namespace Calculation.Database
 						isField = Enum.TryParse<Fields>(name, out field);
                     }
 
-					// The name counts as a field if it parses as either a Fields or a LinkFields
-					// member, whatever the type prefix.
-					isField = Enum.TryParse<Fields>(name, out field) ||
-						Enum.TryParse<LinkFields>(name, out linkField);
 					if (isField &&
 						(typeName == null || typeName == "Objects" || typeName == "Links" || typeName == "Parent" || typeName == "Object"))
 					{
