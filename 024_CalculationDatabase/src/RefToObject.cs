@@ -59,6 +59,7 @@ namespace Calculation.Database
             set
             {
                 part = value;
+                obj = null;
             }
         }
         public string Chapter
@@ -70,6 +71,7 @@ namespace Calculation.Database
             set
             {
                 chapter = value;
+                obj = null;
             }
         }
 
@@ -82,6 +84,7 @@ namespace Calculation.Database
             set
             {
                 objectId = value;
+                obj = null;
             }
         }
 
