@@ -39,7 +39,7 @@ namespace Calculation.Database
                 if (type != string.Empty)
                 {
                     Type t = Type.GetType(type, false);
-                    if (t != null)
+                    if (t != null && typeof(IRemotable).IsAssignableFrom(t))
                     {
                         IRemotable obj = System.Activator.CreateInstance(t) as IRemotable;
                         if (obj is BaseChapter)
