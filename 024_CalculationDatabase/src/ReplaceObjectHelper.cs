@@ -30,7 +30,8 @@ namespace Calculation.Database
                     {
                         foreach (DBObject item in rows)
                         {
-                            Replace(item as Row, newRow);
+                            if (item.ObjectId != newRow.ObjectId)
+                                Replace(item as Row, newRow);
                         }
                     }
                 }
