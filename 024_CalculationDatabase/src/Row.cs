@@ -266,7 +266,7 @@ namespace Calculation.Database
         this.CreationTime = IxsafenDateTime.CurrentTime;
       // Status is always cleared on a new row, after defaults are applied, so no default status
       // survives.
-      if (this.PropertiesTemplates["Status"] != null)
+      if (this.PropertiesTemplates != null && this.PropertiesTemplates["Status"] != null)
         this["Status"] = (object) null;
       if (this.ChapterElement != null && FlagsHelper.FlagExist((Enum) this.ChapterElement.ChapterElementFlags, (Enum) ChapterElementFlagsEnum.IsDocument) && this["CreationDate"] != null)
         this["CreationDate"] = (object) IxsafenDateTime.CurrentTime;
@@ -1167,8 +1167,14 @@ namespace Calculation.Database
     {
       XmlSerializer xmlSerializer = new XmlSerializer(typeof (Row));
       TextWriter textWriter = (TextWriter) new StreamWriter(filename);
-      xmlSerializer.Serialize(textWriter, (object) this);
-      textWriter.Close();
+      try
+      {
+        xmlSerializer.Serialize(textWriter, (object) this);
+      }
+      finally
+      {
+        textWriter.Close();
+      }
     }
 
     public string SaveToBase64String()
@@ -1187,8 +1193,15 @@ namespace Calculation.Database
     {
       XmlSerializer xmlSerializer = new XmlSerializer(typeof (Row));
       TextReader textReader = (TextReader) new StreamReader(filename);
-      Row row = xmlSerializer.Deserialize((TextReader) textReader) as Row;
-      textReader.Close();
+      Row row;
+      try
+      {
+        row = xmlSerializer.Deserialize((TextReader) textReader) as Row;
+      }
+      finally
+      {
+        textReader.Close();
+      }
       return row;
     }
 
@@ -1422,9 +1435,10 @@ namespace Calculation.Database
     public override void CopyDataReferences(DBObject source)
     {
       base.CopyDataReferences(source);
-      this.OwnLinks = new LinkList();
+      LinkList linkList = new LinkList();
+      this.OwnLinks = linkList;
       foreach (Link ownLink in (LinkList) ((Row) source).OwnLinks)
-        this.OwnLinks.Add(ownLink);
+        linkList.Add(ownLink);
     }
 
     AttributeCollection ICustomTypeDescriptor.GetAttributes()
@@ -1697,7 +1711,7 @@ namespace Calculation.Database
       // A pass id of -1 means "do not recalculate". A row that already carries this pass id is
       // skipped, which stops cycles through links and child rows from recursing forever. Deleted
       // rows are never recalculated.
-      if (recalcId == -1 || recalcId == this.RecalcId || this.Deleted)
+      if (recalcId == -1 || (int) (byte) recalcId == this.RecalcId || this.Deleted)
         return;
       // The id is stamped before any script or child runs, so a path that leads back to this row
       // during the same pass returns at the guard above.
@@ -1749,7 +1763,7 @@ namespace Calculation.Database
       set
       {
         // RecalcId is stored in a byte, so only the low 8 bits survive: setting 300 stores 44, and
-        // a later Recalculate(300) will not match 44 and runs again. Passes whose ids differ by a
+        // Recalculate compares only the low 8 bits of the pass id. Passes whose ids differ by a
         // multiple of 256 look identical, so the second one is skipped.
         this.recalcId = (byte) value;
       }
