@@ -592,7 +592,6 @@ public class RowPropertyHelperOld
                     else
                         val = null;
                     if (b == 254) val = (int)-1;
-                    val = b;
                     break;
                 case PropertyType.TimeSpan:
                     d = GetDoubleValue(value);
@@ -736,7 +735,7 @@ public class RowPropertyHelperOld
     {
         object value = elem.GetFieldValue(name);
         {
-            if (value == null)
+            if (value == null && !elem.GetPropertyNullable(name))
                 value = GetNullValue(value, PropertyTemplate.Type);
             object val = DBNull.Value;
             switch (PropertyTemplate.Type)
