@@ -280,6 +280,7 @@ namespace Calculation.Database
                 else
                 {
                     LinkList rows = Links;
+                    if (rows != null)
                     foreach (BaseLink link in rows)
                     {
                         // Points the link back at this chapter so ChildRow can resolve through
@@ -300,6 +301,7 @@ namespace Calculation.Database
 	    public override bool Save(bool force = false)
         {
             base.Save(false);
+            if (Links != null)
             foreach (BaseLink link in Links)
 			{
 				if(link.IsNew)
