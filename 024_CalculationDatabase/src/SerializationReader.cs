@@ -119,7 +119,7 @@ namespace Calculation.Database
                     d[(T)ReadObject()] = (U)ReadObject();
                 }
                 catch
-                {}
+                { throw; }
                 i++;
             }
 
