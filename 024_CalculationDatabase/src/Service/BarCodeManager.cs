@@ -78,7 +78,7 @@ namespace Calculation.Database.Service
                 qrString = qrString + letter;
             }
             qrString = qrString.ToUpper();
-            return s;
+            return qrString;
         }
     }
 }
