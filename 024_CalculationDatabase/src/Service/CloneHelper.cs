@@ -311,8 +311,8 @@ namespace Calculation.Database.Service
 		}
 
 		/// <summary>
-		/// Builds link clones, but the returned list is always empty because nothing is added to
-		/// res.
+		/// Builds link clones and returns them in res; links whose child row yields no clone are
+		/// not returned.
 		/// </summary>
 		private LinkList CloneLinks(LinkList links, Row mainRow, out bool isNew, bool createLinks, bool createProps, bool createChildRows, bool ignoreParent, bool clone)
 		{
@@ -350,6 +350,7 @@ namespace Calculation.Database.Service
                             }
                         }
                     }
+                    res.Add(link);
                 }
 			}
             return res;
