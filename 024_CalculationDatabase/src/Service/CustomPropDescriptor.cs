@@ -159,9 +159,9 @@ namespace Calculation.Database.Service
 				return this.descriptor.ShouldSerializeValue(component);
 			else
 			{
-				// With a default set, a null current value throws here.
+				// With a default set, a null current value counts as differing from it.
 				object value = GetValue(component);
-				bool should = !value.Equals(defaultValue);
+				bool should = !object.Equals(value, defaultValue);
 				return should;
 			}
 		}
