@@ -58,7 +58,7 @@ namespace Calculation.Database.Service.Import
             if (obj == null)            
                 Log.AddLine(string.Format("{0}    DObj = {1} ", text, dobj.ToString()));
             else
-                Log.AddLine(string.Format("{0}   Id = {1} Caption = {2} Type = {3} ParentObjId = [4] DObj = {5} ", text,obj.Id,obj.Caption,obj.Chapter.Type,obj.ParentObjId,dobj.ToString()));
+                Log.AddLine(string.Format("{0}   Id = {1} Caption = {2} Type = {3} ParentObjId = {4} DObj = {5} ", text,obj.Id,obj.Caption,obj.Chapter.Type,obj.ParentObjId,dobj.ToString()));
         }
 
         public static void AddToLog(string text, Link link, Calculation.Service.DObject dobj)
