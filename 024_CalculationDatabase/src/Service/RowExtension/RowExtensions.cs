@@ -159,7 +159,7 @@ namespace Calculation.Database.Service.RowExtension
 				{
 					foreach (Link l in findst)
 					{
-						FindParentLinks(l.ChildRow as Row, type, propertyName, value, newlist, links);
+						FindParentLinks(l.Row as Row, type, propertyName, value, newlist, links);
 					}
 				}
 				else
