@@ -104,15 +104,14 @@ namespace Calculation.Database.Service
 		private Dictionary<string, Type> dictSysTypeNames = new Dictionary<string, Type>();
 
 		/// <summary>
-		/// Clears caches of loaded scripts, types and resolved names but keeps dictSysNames, so
-		/// scripts registered through AddScript(string, IScript) survive a reset.
+		/// Clears caches of loaded scripts, types and resolved names but keeps dictSysNames and
+		/// dictSysTypeNames, so scripts registered through AddScript survive a reset.
 		/// </summary>
 		public void ResetForms()
 		{
 			dictNames.Clear();
 			dictScriptNames.Clear();
 			dictFormNames.Clear();
-			dictSysTypeNames.Clear();
 			dictTypeNames.Clear();
 		}
 
@@ -362,23 +361,32 @@ namespace Calculation.Database.Service
 					
 					// Waits while another caller is compiling the same name, then rechecks the
 					// cache so the form is built once.
-					while (loadNow.ContainsKey(name))
+					while (true)
 					{
+						lock (loadNow)
+						{
+							if (!loadNow.ContainsKey(name))
+							{
+								dictTypeNames.TryGetValue(name, out type);
+								// Marks the name as loading; the finally block always clears the
+								// mark, even on failure.
+								if (type == null)
+									loadNow[name] = true;
+								break;
+							}
+						}
 						Thread.Sleep(50);
 					}
-					dictTypeNames.TryGetValue(name, out type);
 					if (type == null)
 					{
-						// Marks the name as loading; the finally block always clears the mark,
-						// even on failure.
-						loadNow[name] = true;
 						DataForm form = GetScriptFormByName(name, false);
 						if (form != null)
 						{
 							string code;
 							type = form.CreateFormType(out code, false);
 						}
-						dictTypeNames[name] = type;
+						lock (loadNow)
+							dictTypeNames[name] = type;
 					}
 				}
 				catch (Exception ex)
@@ -400,7 +408,8 @@ namespace Calculation.Database.Service
 				}
 				finally
 				{
-					loadNow.Remove(name);
+					lock (loadNow)
+						loadNow.Remove(name);
 				}
 			}
 			if (type != null)
@@ -433,12 +442,14 @@ namespace Calculation.Database.Service
 				// current connector.
 				script.DataFormName = name;
 				(script as IDatabaseScript).Connector = Connector;
-				dictTypeNames[name] = type;
+				lock (loadNow)
+					dictTypeNames[name] = type;
 				return script;
 			}
 			else
 			{
-				dictTypeNames[name] = null;
+				lock (loadNow)
+					dictTypeNames[name] = null;
 				return null;
 			}
 		}
