@@ -22,14 +22,18 @@ namespace Calculation.Database.Service
 		private Dictionary<string, SystemNotifyEventHandler> activeHandlers = new Dictionary<string, SystemNotifyEventHandler>();
 
 		static SystemNotifyService inst = null;
+		private static readonly object instLock = new object();
 
 		public static SystemNotifyService Instance
 		{
 			get
 			{
-				if(inst == null)
-					inst = new SystemNotifyService();
-				return inst;
+				lock (instLock)
+				{
+					if(inst == null)
+						inst = new SystemNotifyService();
+					return inst;
+				}
 			}
 		}
 
