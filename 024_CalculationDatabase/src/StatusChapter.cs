@@ -27,8 +27,12 @@ namespace Calculation.Database
             {
                 lock (this)
                 {
-                    statuses = GetRows();
-                    statuses.Searchable = true;
+                    if (statuses.Count == 0)
+                    {
+                        ObjectBaseList rows = GetRows();
+                        rows.Searchable = true;
+                        statuses = rows;
+                    }
                 }
             }
             //Затем получем строку со статусом по ид объекта
@@ -156,7 +160,8 @@ namespace Calculation.Database
         {
             StatusRow strow = base.Clone(initNew, setchanged) as StatusRow;
             // The image has to be copied explicitly when cloning.
-            strow.StatusImage = StatusImage;
+            strow.byteImage = byteImage;
+            strow.im = im;
             return strow;
         }
         public string Name
