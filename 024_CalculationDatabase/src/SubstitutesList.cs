@@ -86,7 +86,10 @@ namespace Calculation.Database
                 reader.ReadStartElement();
                 System.Type itemType = this.GetType();
                 if (reader.NodeType == XmlNodeType.EndElement)
+                {
+                    reader.ReadEndElement();
                     return;
+                }
 
                 while (reader.Name == "SubstitutesGroup")
                 {
@@ -105,6 +108,8 @@ namespace Calculation.Database
                 if (reader.NodeType == XmlNodeType.EndElement && reader.LocalName == name)
                     reader.ReadEndElement();
             }
+            else
+                reader.Read();
         }
 
         public void WriteXml(XmlWriter writer)
