@@ -163,7 +163,8 @@ namespace Calculation.Database
         {
             if (tasks.Count == 0)
                 LoadRows();
-            foreach (TaskRow item in tasks)
+            List<TaskRow> current = tasks;
+            foreach (TaskRow item in current)
             {
                 if (item.Name == name)
                     return item;
@@ -196,7 +197,7 @@ namespace Calculation.Database
                     return;
                 }
             }
-            tasks.Clear();
+            List<TaskRow> loaded = new List<TaskRow>();
             // With no active part or no task chapter the list stays empty.
             if (Part.ActivePart != null && Part.ActivePart.FindChapter(GuidHelper.Tasks) != null)
             {
@@ -204,9 +205,10 @@ namespace Calculation.Database
                 foreach (DBObject item in rows)
                 {
                     // Rows that are not TaskRow are added as null.
-                    tasks.Add(item as TaskRow);
+                    loaded.Add(item as TaskRow);
                 }
             }
+            tasks = loaded;
         }
     }
 }
