@@ -52,9 +52,11 @@ namespace Calculation.Database
             {
                 int sec = 0;
                 if (!int.TryParse(TimeOptions, out sec)) sec = 0;
-                // Minute: seconds are set within the minute LastEnd fell in; a value above 59
-                // throws, which NeedExecute turns into false.
+                // Minute: seconds are set within the minute LastEnd fell in, or the next minute
+                // when that moment is not later; a value above 59 throws, which NeedExecute
+                // turns into false.
                 timeExecute = new DateTime(startTime.Year, startTime.Month, startTime.Day, startTime.Hour, startTime.Minute, sec);
+                if (timeExecute <= startTime) timeExecute = timeExecute.AddMinutes(1);
             }
             return timeExecute;
         }
