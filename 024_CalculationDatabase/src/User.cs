@@ -135,6 +135,7 @@ namespace Calculation.Database
             this.permission.ParentObject=this;
         }
         string vPassword = "";
+        bool vPasswordSet = false;
         string password = "";
 
         [DisplayName("Пароль")]
@@ -151,6 +152,7 @@ namespace Calculation.Database
                 IsChanged = true;
                 password = Calculation.Database.Password.MD5Crypt(value);
                 vPassword=value;
+                vPasswordSet = true;
             }
         }
         [DebugProperty]
@@ -174,6 +176,7 @@ namespace Calculation.Database
             set
             {
                 password=value;
+                vPasswordSet = false;
                 if (!String.IsNullOrWhiteSpace(password))
                 {
                     vPassword = "***";
@@ -235,9 +238,9 @@ namespace Calculation.Database
 
             Connector.SaveUser(this);
             ResetChanged();
-            if (UserObject != null && ((dynamic)UserObject).UserName != UserCaption)
+            if (UserObject != null && ((dynamic)UserObject).UserName != ToString())
             {
-                ((dynamic)UserObject).UserName = UserCaption;
+                ((dynamic)UserObject).UserName = ToString();
                 UserObject.Save();
 
                 var helper = new ReplaceObjectHelper();
@@ -252,7 +255,7 @@ namespace Calculation.Database
                     }
                 }
             }
-            if (vPassword != String.Empty)
+            if (vPasswordSet && vPassword != String.Empty)
                 SetProperty("User.Password", vPassword);
             return true;
         }
@@ -391,6 +394,8 @@ namespace Calculation.Database
             if (Calculation.Database.Part.ActivePart == null)
                 return null;
             var user_part=Calculation.Database.Part.ActivePart.FindChapter("Users") as ChapterElement;
+            if (user_part == null)
+                return null;
             var object_row=user_part.CreateObject() as Row;
             ((dynamic)object_row).UserName = UName;
 			((dynamic)object_row).UserNameId = Id;
@@ -445,14 +450,16 @@ namespace Calculation.Database
 										userObject.Save();
 									}
 								}
-								else
-									userObject = CreateUserObject();
 							}
+							if (userObject != null)
+								break;
 						}
 						
 					}
 					
                 }
+                if (userObject == null)
+                    userObject = CreateUserObject();
                 return userObject;
             }
         }
