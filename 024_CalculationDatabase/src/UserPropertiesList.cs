@@ -31,7 +31,7 @@ namespace Calculation.Database
 
         public void ReadXml(XmlReader reader)
         {
-            // An empty element means an empty list, and nothing is consumed from the reader.
+            // An empty element means an empty list, and only that element is consumed from the reader.
             if (!reader.IsEmptyElement)
             {
                 // вошли в привязку
@@ -50,12 +50,16 @@ namespace Calculation.Database
                         // element makes the whole read fail.
                         this.Add(name, value);
                     }
+                    else
+                        reader.Skip();
                 }
                 // Consumes the closing tag so the reader ends up positioned after this list's
                 // element.
                 if (reader.NodeType == XmlNodeType.EndElement)
                     reader.ReadEndElement();
             }
+            else
+                reader.Read();
         }
 
         public void WriteXml(XmlWriter writer)
