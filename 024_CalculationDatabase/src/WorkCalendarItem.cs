@@ -1265,7 +1265,8 @@ namespace Calculation.Database
             // Each optional value is written as a presence boolean followed by the object. Read
             // relies on this exact sequence, so Write and Read must change together.
             writer.Write(nigth != null);
-            writer.WriteRemotableObject(nigth);
+            if (nigth != null)
+                writer.WriteRemotableObject(nigth);
             // The slot count is written before the slots, so Read rebuilds a list of the same
             // length, nulls included.
             writer.Write(WorkPeriods.Count);
