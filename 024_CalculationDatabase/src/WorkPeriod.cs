@@ -61,10 +61,10 @@ namespace Calculation.Database
 
 			if(plus)
 			{
-				// A forward step that runs past the break end from before it jumps the whole
+				// A forward step that reaches or runs past the break end from before it jumps the whole
 				// break. Example: break 12:00-12:30, current 11:00, offset 2h gives 13:00 plus 30
 				// minutes, so 13:30.
-				if(toReturn > BreakEnd && current < BreakEnd)
+				if(toReturn >= BreakEnd && current < BreakEnd)
 				{
 					// Pause drauf
 					toReturn += BreakLength;
@@ -145,6 +145,16 @@ namespace Calculation.Database
 			{
 				return base.Equals (obj);
 			}
+		}
+
+		/// <summary>
+		/// Hash code that agrees with Equals.
+		/// </summary>
+		/// <returns></returns>
+		public override int GetHashCode()
+		{
+			return Start.GetHashCode() ^ (End.GetHashCode() * 31) ^
+				(BreakStart.GetHashCode() * 17) ^ (BreakEnd.GetHashCode() * 7);
 		}
 
 		#endregion
