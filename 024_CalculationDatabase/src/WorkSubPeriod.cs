@@ -86,6 +86,15 @@ namespace Calculation.Database
 			}
 		}
 
+		/// <summary>
+		/// Hash code from Start and End, agreeing with Equals.
+		/// </summary>
+		/// <returns></returns>
+		public override int GetHashCode()
+		{
+			return Start.GetHashCode() ^ (End.GetHashCode() * 397);
+		}
+
 		#region public props
 
 		/// <summary>
