@@ -441,7 +441,8 @@ namespace Calculation.Database.Service
 				// Each instance is stamped with the resolved (possibly overridden) name and the
 				// current connector.
 				script.DataFormName = name;
-				(script as IDatabaseScript).Connector = Connector;
+				if (script is IDatabaseScript)
+					(script as IDatabaseScript).Connector = Connector;
 				lock (loadNow)
 					dictTypeNames[name] = type;
 				return script;
@@ -530,7 +531,8 @@ namespace Calculation.Database.Service
 							Calculation.Service.LogManager.Add("Скрипт создан " + name, true);
 						}
 						result.DataFormName = name;
-						(result as IDatabaseScript).Connector = Connector;
+						if (result is IDatabaseScript)
+							(result as IDatabaseScript).Connector = Connector;
 						dictNames[name] = result;
 					}
 					else
