@@ -87,6 +87,18 @@ public class ServerTests
     }
 
     [Fact]
+    public void SettingKeepsItsValueWhenANullValueIsRefused()
+    {
+        RemoteConnector admin = new RemoteConnector(null);
+        admin.Connect("Admin", "<default-admin-password>", true);
+        IUserPropertiesService properties = admin.GetService<IUserPropertiesService>();
+        properties.SetProperty(1, "KeptKey", "старое");
+
+        Assert.ThrowsAny<Exception>(() => properties.SetProperty(1, "KeptKey", null));
+        Assert.Equal("старое", properties.GetProperty(1, "KeptKey"));
+    }
+
+    [Fact]
     public void BackUpDumpsTheDatabase()
     {
         RemoteConnector admin = new RemoteConnector(null);
