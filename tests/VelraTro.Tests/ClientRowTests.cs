@@ -191,6 +191,27 @@ public class ClientRowTests
     }
 
     /// <summary>
+    /// A server script that is no form (no connector to take) runs as well.
+    /// </summary>
+    [Fact]
+    public void PlainScriptMethodRunsOnTheServer()
+    {
+        RemoteConnector client = OpenClient();
+        client.CurrentPart = PartOf();
+        DataForm script = client.CurrentPart.FindChapter(GuidHelper.ScriptForms).CreateObject() as DataForm;
+        script.Name = "PlainCalc";
+        script.DesignScriptBody = System.Text.Encoding.Unicode.GetBytes("namespace scriptNamespace { public class Script1 : " +
+            "Interfaces.IScript, Interfaces.IScript2 { public string DataFormName { get; set; } " +
+            "public void Execute(params object[] values) { } public string GetBarCode(object row) { return null; } " +
+            "public object CheckBarCode(string barcode) { return null; } public bool HasMethod(string name) { return name == \"Twice\"; } " +
+            "public object ExecuteMethodServer(string name, params object[] p) { return null; } " +
+            "public object ExecuteMethod(string name, params object[] p) { return (int)p[0] * 2; } } }");
+        script.Create();
+
+        Assert.Equal(42, client.GetService<IClientServerScriptService>().ExecuteMethod("PlainCalc", "Twice", new object[] { 21 }));
+    }
+
+    /// <summary>
     /// Unlicensed (no licence file), the server keeps at most the rows its check allows in
     /// chapter "Zakaz": once it holds more than 10, the next one is refused.
     /// </summary>
