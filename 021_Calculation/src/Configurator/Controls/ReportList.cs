@@ -155,11 +155,10 @@ namespace Calculation.Configurator.Controls
 		/// </summary>
 		private void UpdateStatus()
 		{
-            // The &= only narrows what UpdateControls set: a button it disabled stays disabled
-            // here, whatever the selection.
-            bCard.Enabled &= ixsafenEditableListBox.SelectedValue != null;
+            // Card and Remove need a bound property and a selection.
+            bCard.Enabled = Instance != null && pd != null && ixsafenEditableListBox.SelectedValue != null;
 			bAdd.Enabled = true;
-            bRemove.Enabled &= ixsafenEditableListBox.SelectedValue != null;
+            bRemove.Enabled = Instance != null && pd != null && ixsafenEditableListBox.SelectedValue != null;
             // Disabling Down on the last row and Up on the first keeps bDown_Click and bUp_Click
             // inside the list bounds.
             bDown.Enabled = ixsafenEditableListBox.SelectedValue != null && ixsafenEditableListBox.SelectedIndex != (ixsafenEditableListBox.Items.Count - 1);
