@@ -34,6 +34,7 @@ namespace Calculation.Configurator.Controls
             var permissions = new LinkPermissions();
             List.Add(permissions);
             UpdateControls();
+            OnChanged();
             // This runs after UpdateControls because the rebuild clears every item. The new entry
             // is selected by the object itself, not by its index.
             ixsafenListBox3.SelectedValue = permissions;
@@ -98,6 +99,7 @@ namespace Calculation.Configurator.Controls
         {
             List.Remove(Selected);
             UpdateControls();
+            OnChanged();
         }
 
         /// <summary>
