@@ -192,6 +192,26 @@ public class ConfiguratorTests
         configurator.Close();
     }
 
+    // A chapter selected in a chapter's list of the documents it creates enables the remove button, which takes it out of
+    // the chapter's DocumentName.
+    [Fact]
+    public void DocumentChapterSelectedInAChapterListIsRemoved()
+    {
+        form.Show();
+        var employees = (ChapterElement)configurator.Config.Part.FindChapter(GuidHelper.Sotrudnik);
+        employees.DocumentName = "Sotrudnik";
+        tree.SelectedChapter = employees;
+        var page = Dialogs.All(configurator).OfType<DevExpress.XtraTab.XtraTabPage>().Single(p => p.Text == "Формы\\События");
+        ((IxsafenNavigator)page.Parent).SelectedPage = page;
+        var list = Dialogs.All(page).OfType<Calculation.Configurator.Controls.ChaptersListControl>().Single(c => c.Name == "chaptersListControl2");
+        Dialogs.All(list).OfType<Calculation.BaseControls.IxsafenListBox>().Single().SelectedIndex = 0;
+        var remove = Dialogs.All(list).OfType<Button>().Single(b => b.Name == "bRemove");
+        Assert.True(remove.Enabled);
+        remove.PerformClick();
+        Assert.Equal("", employees.DocumentName);
+        configurator.Close();
+    }
+
     // On the page of the configuration's common properties a property is added, selected and deleted again.
     [Fact]
     public void CommonPropertyIsAddedAndDeleted()
