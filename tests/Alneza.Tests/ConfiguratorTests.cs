@@ -212,6 +212,25 @@ public class ConfiguratorTests
         configurator.Close();
     }
 
+    // A report selected in a chapter's report list enables the remove button, which takes it out of the chapter's ReportName.
+    [Fact]
+    public void ReportSelectedInAChapterListIsRemoved()
+    {
+        form.Show();
+        var employees = (ChapterElement)configurator.Config.Part.FindChapter(GuidHelper.Sotrudnik);
+        employees.ReportName = "Табель";
+        tree.SelectedChapter = employees;
+        var page = Dialogs.All(configurator).OfType<DevExpress.XtraTab.XtraTabPage>().Single(p => p.Text == "Формы\\События");
+        ((IxsafenNavigator)page.Parent).SelectedPage = page;
+        var list = Dialogs.All(page).OfType<Calculation.Configurator.Controls.ReportList>().Single();
+        Dialogs.All(list).OfType<Calculation.BaseControls.IxsafenEditableListBox>().Single().SelectedIndex = 0;
+        var remove = Dialogs.All(list).OfType<Button>().Single(b => b.Name == "bRemove");
+        Assert.True(remove.Enabled);
+        remove.PerformClick();
+        Assert.Equal("", employees.ReportName);
+        configurator.Close();
+    }
+
     // On the page of the configuration's common properties a property is added, selected and deleted again.
     [Fact]
     public void CommonPropertyIsAddedAndDeleted()
