@@ -174,6 +174,24 @@ public class ConfiguratorTests
         configurator.Close();
     }
 
+    // A caption typed on one chapter and the editor option ticked on another turn their fields bold in turn, and the
+    // font the page's fields inherit still draws text.
+    [Fact]
+    public void FieldsMarkedOnTwoChaptersLeaveTheInheritedFontUsable()
+    {
+        var page = Dialogs.All(configurator).OfType<ChapterPropertiesControl>().Single();
+        var caption = Dialogs.All(page).OfType<Calculation.BaseControls.PropertyTextBox>().Single(b => b.Name == "propertyTextBoxCaption");
+        var useEditor = Dialogs.All(page).OfType<Calculation.BaseControls.PropertyCheckBox>().Single(b => b.Name == "propertyCheckBoxUseEditor");
+        tree.SelectedChapter = configurator.Config.Part.FindChapter(GuidHelper.Sotrudnik);
+        caption.Controls.OfType<Calculation.BaseControls.IxsafenTextBox>().Single().Text = "Персонал";
+        tree.SelectedChapter = configurator.Config.Part.FindChapter(GuidHelper.Documents);
+        useEditor.Checked = !useEditor.Checked;
+        Assert.True(useEditor.Font.Bold);
+        Assert.False(caption.Font.Bold);
+        Assert.NotEqual(System.Drawing.Size.Empty, TextRenderer.MeasureText("Документы", useEditor.Parent.Font));
+        configurator.Close();
+    }
+
     // A form selected in a chapter's "Формы\События" list enables the remove button, which takes it out of the chapter's FormName.
     [Fact]
     public void FormSelectedInAChapterListIsRemoved()
