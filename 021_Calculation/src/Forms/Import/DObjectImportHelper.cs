@@ -64,8 +64,6 @@ namespace Calculation.Forms.Import
 					if (editor != null)
 						editor.Prepare(obj);
 					if (editor != null)
-						editor.Prepare(obj);
-					if (editor != null)
 						editor.Import(task, ImportRow, obj);
 					else
 						IxsafenMessage.ShowError("Не найден обработчик импорта");
@@ -166,8 +164,6 @@ namespace Calculation.Forms.Import
 							if (editor != null)
 								editor.Prepare(childTemp);
 							if (editor != null)
-								editor.Prepare(childTemp);
-							if (editor != null)
 								editor.Import(task, ImportRow, childTemp);
 							else
 								IxsafenMessage.ShowError("Не найден обработчик импорта");
@@ -177,8 +173,6 @@ namespace Calculation.Forms.Import
 					{
 						editor = DObjectHelper.Instance.GetEditor(ImportRow, obj);
 						obj.SetParent();
-						if (editor != null)
-							editor.Prepare(obj);
 						if (editor != null)
 							editor.Prepare(obj);
 						if (editor != null)
