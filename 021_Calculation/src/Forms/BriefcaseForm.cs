@@ -270,6 +270,7 @@ namespace Calculation.Forms
                 cardForm.UseCachedObject = true;
                 cardForm.CurrentObject = (this.ixsafenListBox.SelectedValue as DBObject);
                 cardForm.ShowDialog();
+                cardForm.Dispose();
             }
             if (e.Item == this.bDelete)
             {
