@@ -132,6 +132,7 @@ namespace Calculation
                     {
                         Calculation.Dialogs.UserPermissionsDialog dlg = new Calculation.Dialogs.UserPermissionsDialog(Database.Part.ActivePart.Config, user);
                         dlg.ShowDialog();
+                        dlg.Dispose();
                     }
                     return true;
 
