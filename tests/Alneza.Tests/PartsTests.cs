@@ -72,4 +72,20 @@ public class PartsTests
         Run("Part_Add");
         Assert.Equal(count, DataSchema.Instance.Parts.Count);
     }
+
+    [Fact]
+    public void SelectedPartShowsItsDescription()
+    {
+        PartsForm parts = form.PartsForm;
+        Dialogs.Answer<PartDialog>(DialogResult.OK, d => { d.Current.Caption = "Архив"; d.Current.Category = "Учёт"; d.Current.Description = "Документы прошлых лет"; });
+        Run("Part_Add");
+        Part part = Find("Архив");
+
+        Dialogs.Run(() => parts.SelectedPart = part);
+        Assert.Equal("Документы прошлых лет", Dialogs.All(parts).Single(c => c.Name == "lDescription").Text);
+
+        parts.SelectedPart = part;
+        Dialogs.AnswerMessage(DialogResult.Yes);
+        Run("Part_Remove");
+    }
 }
