@@ -33,4 +33,20 @@ public class FindInMetadataTests
         var saved = (ReportTemplate)part.FindChapter("ReportsTemplates").LoadObject(template.ObjectId);
         Assert.Equal("// ВедомостьНовая", saved.ReportOptions.Script);
     }
+
+    [Fact]
+    public void ReplaceAllOfAWholeWordLeavesLongerWordsAlone()
+    {
+        Part part = fixture.OpenPart();
+        ReportTemplate template = (ReportTemplate)part.FindChapter("ReportsTemplates").CreateObject();
+        template.DocName = "Остатки.drep";
+        template.ReportOptions.Script = "var Остатки = ОстаткиСклада;";
+        template.Create();
+
+        var manager = new IxsafenFindReplaceManager(new FindInMetadataHelper()) { FindWhat = "Остатки", ReplaceWith = "Итоги", MatchCase = true, MatchWholeWord = true };
+        Dialogs.Run(() => manager.ReplaceAll());
+
+        var saved = (ReportTemplate)part.FindChapter("ReportsTemplates").LoadObject(template.ObjectId);
+        Assert.Equal("var Итоги = ОстаткиСклада;", saved.ReportOptions.Script);
+    }
 }
