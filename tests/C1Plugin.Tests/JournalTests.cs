@@ -106,4 +106,45 @@ public class JournalTests
         Assert.Equal("Стойка", row["Name"]);
         Assert.True(row.Id > 0);
     }
+
+    // A handler whose import breaks off with a message, as one does when a row is refused.
+    private class FailingImport : Calculation.Database.Service.Import.DObjectImportBase
+    {
+        public override bool CanImport(Row row, DObject obj)
+        {
+            return Convert.ToString(obj.GetValue("FileType")) == "Сбой";
+        }
+
+        public override void Prepare(DObject obj)
+        {
+        }
+
+        public override void Import(Calculation.Forms.Task task, Row row, DObject obj)
+        {
+            throw new NotifyException("Импорт прерван");
+        }
+    }
+
+    [Fact]
+    public void FailedImportLeavesItsJournalRowUnapplied()
+    {
+        dynamic package = new DObject();
+        package.FileType = "Сбой";
+        dynamic material = package.AddChild();
+        material.Code = "А-8";
+        material.Name = "Лист 3мм";
+        Calculation.Database.Service.Import.DObjectHelper.Instance.AddEditor(typeof(FailingImport), new FailingImport());
+        DObjectImportForm window = null;
+        string message = null;
+        Dialogs.AnswerMessage(DialogResult.OK, text => message = text);
+        Dialogs.Run(() =>
+        {
+            window = DObjectImportForm.Execute((DObject)package, null, true);
+            window.Import(false);
+        });
+
+        Assert.Contains("Импорт прерван", message);
+        Row row = (Row)Part.ActivePart.FindChapter(GuidHelper.ImportChanges).LoadObject(window.ImportRow.ObjectId);
+        Assert.False(Convert.ToBoolean(row["Applyed"]));
+    }
 }
