@@ -112,6 +112,33 @@ public class TestModeTests
         Assert.Single(System.IO.Directory.GetFiles(ApplicationOptions.DataPath + "1CLog", "to1c.NormiZakaz_*.dobj"));
     }
 
+    // An answer of 1C that cannot be read: the user is told so, and no import window opens.
+    [Fact]
+    public void UnreadableAnswerToOrderDataIsReported()
+    {
+        System.IO.File.WriteAllText(ApplicationOptions.DataPath + "test.dobj", "not a package");
+        try
+        {
+            var before = Windows();
+            string error = null;
+            Dialogs.Answer<GetObjectsDataForm>(DialogResult.OK, f =>
+            {
+                f.Code = "З-18";
+                f.Zakaz = true;
+                ((Button)f.Controls.Find("bGet", true)[0]).PerformClick();
+            });
+            Dialogs.Answer<Calculation.Dialogs.CommonErrorDialog>(DialogResult.OK, d => error = Dialogs.All(d).OfType<TextBox>().First().Text);
+            Dialogs.Run(() => new GetObjectsDataForm().ShowDialog());
+
+            Assert.Contains("Задача `Обновление данных по составу` завершена с ошибкой", error);
+            Assert.Empty(Windows().Except(before));
+        }
+        finally
+        {
+            System.IO.File.Delete(ApplicationOptions.DataPath + "test.dobj");
+        }
+    }
+
     [Fact]
     public void PriceRefreshForChosenDatesFindsNoConnectionTo1C()
     {
