@@ -50,6 +50,8 @@ namespace C1.Plugin
             // in GetAll1CObjects, so those handlers stay subscribed.
             task.DoWork -= new DoWorkEventHandler(task_DoWork);
             task.TaskCompleted -= new RunWorkerCompletedEventHandler(task_TaskCompleted);
+            if (e.Error != null)
+                return;
             Prepare(e.Result as DObject);
             if (OpenForm)
                 DObjectImportForm.Execute(e.Result as DObject, null, true);
