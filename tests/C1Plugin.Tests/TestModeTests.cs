@@ -75,6 +75,26 @@ public class TestModeTests
         Assert.Equal("1C", answer.GetValue("FileType"));
     }
 
+    // Semi-finished names that are the hose alone, or end in the part mark, are taken whole.
+    [Fact]
+    public void NamesThatEndInTheirMarkArePrepared()
+    {
+        dynamic answer = new DObject();
+        dynamic hose = answer.AddChild();
+        hose.Name = "Рукав";
+        hose.GroupCode = "ПФ";
+        dynamic part = answer.AddChild();
+        part.Name = "К5(Д)";
+        part.GroupCode = "ПФ";
+
+        new C1ImportHelper().Prepare(answer);
+
+        Assert.Equal("Рукав", hose.Name);
+        Assert.Equal("", hose.Description);
+        Assert.Equal("К5(Д)", part.Name);
+        Assert.Equal("", part.Description);
+    }
+
     [Fact]
     public void ChapterDataFromExchangeFileIsShownForImport()
     {
