@@ -68,6 +68,21 @@ namespace Database.Tests
 		}
 
 		[Fact]
+		public void AdditionalFieldWithOnlyAPrototypeSurvivesTheWireFormat()
+		{
+			TestRow prototype = new TestRow();
+			prototype.ObjectId = Guid.NewGuid();
+			prototype.ChapterId = Guid.NewGuid();
+			AdditionalProperty prop = new AdditionalProperty();
+			prop.Prototype = prototype;
+			byte[] data = prop.AdditionalPropertyDataToStream();
+
+			AdditionalProperty copy = new AdditionalProperty();
+			Assert.True(copy.AdditionalPropertyDataFromStream(data));
+			Assert.Equal(data, copy.AdditionalPropertyDataToStream());
+		}
+
+		[Fact]
 		public void NullStringAndNullBytesStayNull()
 		{
 			SerializationWriter writer = SerializationWriter.GetWriter(100);
