@@ -61,8 +61,10 @@ public class TestImportTests
         });
         Dialogs.Run(() => new TestImportFrom1C().ShowDialog());
 
-        // the chapter has no script From1C: its error is reported and 1C gets an empty answer
-        Assert.Empty(DObject.Load(ApplicationOptions.DataPath + "importfrom1ctest.dobj").Childs);
+        // the chapter has no script From1C: its error is reported, and 1C gets it in an answer without objects
+        DObject answer = DObject.Load(ApplicationOptions.DataPath + "importfrom1ctest.dobj");
+        Assert.Empty(answer.Childs);
+        Assert.False(string.IsNullOrEmpty((string)answer.GetValue("Error")));
         Assert.Equal(chapter, User.CurrentUser.GetProperty("C1Test.ImportCode"));
     }
 }
