@@ -271,7 +271,7 @@ namespace Calculation.Forms.Import
 				try
 				{
 					Object.Save(ps);
-					bp.DataValue=new DataFile(ps,true,Calculation.Service.DataType.Other,"").DataStream.GetBuffer();
+					bp.DataValue=new DataFile(ps,true,Calculation.Service.DataType.Other,"").DataStream.ToArray();
 				}
 				finally
 				{
@@ -334,7 +334,7 @@ namespace Calculation.Forms.Import
 				try
 				{
 					obj.Save(ps);
-					bp.DataValue=new DataFile(ps,true,Calculation.Service.DataType.Other,"").DataStream.GetBuffer();
+					bp.DataValue=new DataFile(ps,true,Calculation.Service.DataType.Other,"").DataStream.ToArray();
 				}
 				finally
 				{
