@@ -114,6 +114,8 @@ namespace Proizvodstvo.Plugin.Client.Import
 			// leaving them attached would make that run fire them twice.
 			task.DoWork -= task_DoWork;
 			task.TaskCompleted -= task_TaskCompleted;
+			if (e.Error != null)
+				return;
 			C1.Plugin.C1ImportHelper h = new C1.Plugin.C1ImportHelper();
 			// Prepare runs before both the form and the direct import, so either path sees the
 			// prepared object.
@@ -149,6 +151,8 @@ namespace Proizvodstvo.Plugin.Client.Import
 			Task task = Task.GetTask(sender);
 			task.DoWork -= task_DoWorkKZ;
 			task.TaskCompleted -= task_TaskCompletedKZ;
+			if (e.Error != null)
+				return;
 
 			if (OpenForm)
 				DObjectImportForm.Execute(e.Result as DObject, null, true);
