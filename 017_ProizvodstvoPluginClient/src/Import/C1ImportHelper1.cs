@@ -94,6 +94,8 @@ namespace Proizvodstvo.Plugin.Client.Import
                 task.DoWork -= new DoWorkEventHandler(task_DoWork);
                 task.TaskCompleted -= new RunWorkerCompletedEventHandler(task_TaskCompleted);
             }
+            if (e.Error != null)
+                return;
 
             C1.Plugin.C1ImportHelper importhelper = new C1.Plugin.C1ImportHelper();
 
