@@ -15,6 +15,8 @@ namespace Database.Tests
 		public User User = new User { Id = 7 };
 		public Part Part;
 		public int Saves;
+		public Exception SaveError;
+		public DatabaseConnectorData Data = new DatabaseConnectorData();
 		public ObjectBaseList Rows = new ObjectBaseList();
 
 		public FakeConnector() : base(typeof(IDatabaseConnector))
@@ -35,10 +37,14 @@ namespace Database.Tests
 					return Return(User, call);
 				case "get_CurrentPart":
 					return Return(Part, call);
+				case "get_ConnectorData":
+					return Return(Data, call);
 				case "NewId":
 					return Return(++lastId, call);
 				case "SaveRow":
 				case "SaveLink":
+					if (SaveError != null)
+						return new ReturnMessage(SaveError, call);
 					Saves++;
 					return Return(true, call);
 				case "LoadRows":

@@ -48,6 +48,20 @@ namespace Database.Tests
 		}
 
 		[Fact]
+		public void SaveThatTheServerRefusesIsReported()
+		{
+			FakeConnector fake = new FakeConnector { SaveError = new InvalidOperationException("refused") };
+			DatabaseHelper.Connector = FakeConnector.Create(fake);
+			TestRow row = new TestRow { Id = 40 };
+			row.Connector = DatabaseHelper.Connector;
+			row.Chapter = new ChapterElement();
+			row.SetCheckOut();
+			row.IsChanged = true;
+
+			Assert.Throws<InvalidOperationException>(() => row.SaveAll());
+		}
+
+		[Fact]
 		public void SetParentCopiesValuesAndDeleteParentDetaches()
 		{
 			TestRow parent = new TestRow { ObjectId = Guid.NewGuid() };
