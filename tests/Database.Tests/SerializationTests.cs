@@ -83,6 +83,21 @@ namespace Database.Tests
 		}
 
 		[Fact]
+		public void ChapterKeptInTheCommonTableStaysThereAfterReload()
+		{
+			Guid chapter = Guid.NewGuid();
+			MainConfigChapter config = new MainConfigChapter();
+			config.OptimizationOptionsDict[chapter] = new OptimizationOptions { CustomTable = false };
+			config.OptimizationOptionsDict[Guid.NewGuid()] = new OptimizationOptions();
+
+			MainConfigChapter copy = new MainConfigChapter();
+			copy.SetObject(config.GetObject());
+
+			Assert.True(copy.OptimizationOptionsDict.ContainsKey(chapter));
+			Assert.False(copy.OptimizationOptionsDict[chapter].CustomTable);
+		}
+
+		[Fact]
 		public void NullStringAndNullBytesStayNull()
 		{
 			SerializationWriter writer = SerializationWriter.GetWriter(100);
