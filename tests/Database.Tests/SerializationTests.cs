@@ -1,4 +1,6 @@
 using System;
+using System.Globalization;
+using System.Threading;
 using Calculation.Database;
 using Xunit;
 
@@ -95,6 +97,29 @@ namespace Database.Tests
 
 			Assert.True(copy.OptimizationOptionsDict.ContainsKey(chapter));
 			Assert.False(copy.OptimizationOptionsDict[chapter].CustomTable);
+		}
+
+		[Fact]
+		public void MultiValueNumbersAndDatesReadBackUnderARussianLocale()
+		{
+			CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+			Thread.CurrentThread.CurrentCulture = new CultureInfo("ru-RU");
+			try
+			{
+				MultiValueDouble number = new MultiValueDouble(2.5);
+				MultiValueDouble numberCopy = new MultiValueDouble();
+				numberCopy.SetValue(number.GetFieldStringValue());
+				Assert.Equal(2.5, numberCopy.Value);
+
+				MultiValueDate date = new MultiValueDate(new DateTime(2024, 1, 13, 7, 8, 9));
+				MultiValueDate dateCopy = new MultiValueDate();
+				dateCopy.SetValue(date.GetFieldStringValue());
+				Assert.Equal(new DateTime(2024, 1, 13, 7, 8, 9), dateCopy.Value);
+			}
+			finally
+			{
+				Thread.CurrentThread.CurrentCulture = culture;
+			}
 		}
 
 		[Fact]
