@@ -61,6 +61,29 @@ namespace Database.Tests
 			Assert.Throws<InvalidOperationException>(() => row.SaveAll());
 		}
 
+		private class UnloadedOwnerRow : TestRow
+		{
+			protected override object GetProperty(string n)
+			{
+				return n == "Owner" ? null : base.GetProperty(n);
+			}
+		}
+
+		[Fact]
+		public void RowWhoseLinkIsNotLoadedIsFoundByItUntilRemoved()
+		{
+			Guid owner = Guid.NewGuid();
+			UnloadedOwnerRow row = new UnloadedOwnerRow();
+			row["Owner"] = owner;
+			ObjectBaseList list = new ObjectBaseList();
+			list.AddIndex("Owner", PropertyType.Link);
+			list.Add(row);
+
+			Assert.Contains(row, list.FindByProperty("Owner", owner));
+			list.Remove(row);
+			Assert.Empty(list.FindByProperty("Owner", owner));
+		}
+
 		[Fact]
 		public void SetParentCopiesValuesAndDeleteParentDetaches()
 		{
