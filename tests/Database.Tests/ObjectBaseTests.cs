@@ -85,6 +85,25 @@ namespace Database.Tests
 		}
 
 		[Fact]
+		public void LinkLeftAfterRemovingItsOtherVersionIsStillListedInItsChapter()
+		{
+			ChapterElement chapter = new ChapterElement { ProductId = Guid.NewGuid() };
+			LinkList links = new LinkList();
+			for (int i = 0; i < 5; i++)
+				links.Add(new Link { ObjectId = Guid.NewGuid(), ChildChapterId = chapter.ProductId, ChildRowId = Guid.NewGuid() });
+			Guid id = Guid.NewGuid();
+			Link older = new Link { ObjectId = id, ChildChapterId = chapter.ProductId, ChildRowId = Guid.NewGuid() };
+			Link newer = new Link { ObjectId = id, ChildChapterId = chapter.ProductId, ChildRowId = Guid.NewGuid() };
+			links.Add(older);
+			links.Add(newer);
+
+			links.Remove(older);
+
+			Assert.True(links.SearchableLinks);
+			Assert.True(links.FindChapterLinks(chapter).Contains(newer));
+		}
+
+		[Fact]
 		public void SetParentCopiesValuesAndDeleteParentDetaches()
 		{
 			TestRow parent = new TestRow { ObjectId = Guid.NewGuid() };
