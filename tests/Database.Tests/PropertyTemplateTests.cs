@@ -24,5 +24,19 @@ namespace Database.Tests
 			Assert.Equal(5.0, row["Qty"]);
 		}
 
+		[Fact]
+		public void APropertyTakenOffItsParentKeepsWhatItInherited()
+		{
+			PropertyTemplate parent = new PropertyTemplate("Unit", "Единица") { DefaultValues = "шт" + Environment.NewLine + "кг" };
+			PropertyTemplate pt = new PropertyTemplate("Unit", "Единица");
+			pt.AssignParent(parent, true);
+			pt.SaveFlags = true;
+
+			pt.AssignParent(null, false);
+
+			Assert.Null(pt.Parent);
+			Assert.Equal("шт" + Environment.NewLine + "кг", pt.DefaultValues);
+			Assert.True(pt.SaveFlags);
+		}
 	}
 }
