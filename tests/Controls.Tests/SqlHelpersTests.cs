@@ -167,5 +167,16 @@ namespace Controls.Tests
       Assert.Equal("SELECT * FROM CH_6_Izdelie WHERE Id = 1 ", lc.SetCommandText("SELECT * FROM CH_6_Izdelie WHERE Id = 1 AND "));
       Assert.Equal("DELETE FROM CH_6_MOTOR", lc.SetCommandText("DELETE FROM CH_6_MOTOR"));
     }
+
+    [Fact]
+    public void AnEmptySelectionInAFilterLeavesTheRestOfTheConditionsAsValidSql()
+    {
+      Query q = Query.Create("SELECT * FROM Izdelie WHERE Name = ? AND Price = ? AND Id > ?", ObjectType.Normal, schema.Connector, new object[0], 2.5, 1);
+      List<DbParameter> parameters;
+
+      string where = q.GetWhereString(out parameters);
+
+      Assert.Equal("((Objects.Price = @Price0_2) AND Objects.Id > 1)", where);
+    }
   }
 }
