@@ -91,6 +91,21 @@ namespace scriptNamespace
         Assert.False(Load(kept).FlagExist(ObjectFlags.MarkDeleted));
     }
 
+    // The object chosen for the selected rows is one of them: it stays as it is.
+    [Fact]
+    public void ObjectChosenAsItsOwnReplacementIsKept()
+    {
+        Row kept = Add("Петров");
+        Dialogs.Answer<SelectChildRowsDialog>(DialogResult.OK, d =>
+        {
+            ListBox list = Dialogs.All(d).OfType<ListBox>().Single();
+            list.SelectedItem = list.Items.Cast<ObjectBase>().Single(o => o.ObjectId == kept.ObjectId);
+        });
+        Dialogs.AnswerMessage(DialogResult.Yes);
+        Run("App_ReplaceObject");
+        Assert.False(Load(kept).FlagExist(ObjectFlags.MarkDeleted));
+    }
+
     // The card shows the chapter's form, whose script marks the element before each save.
     [Fact]
     public void ElementIsResavedThroughItsCard()
