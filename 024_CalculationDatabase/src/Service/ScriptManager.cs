@@ -491,20 +491,23 @@ namespace Calculation.Database.Service
 					int time = 0;
 					// Waits for a concurrent load of the same name at most 100 polls of 50 ms,
 					// about 5 s, then loads it itself.
-					while (loadNow.ContainsKey(name) && time < 100)
+					while (true)
 					{
-						time++;
-						if (dictNames.TryGetValue(name, out result))
+						lock (loadNow)
 						{
-							return result;
+							if (dictNames.TryGetValue(name, out result))
+							{
+								return result;
+							}
+							if (!loadNow.ContainsKey(name) || time >= 100)
+							{
+								loadNow[name] = true;
+								break;
+							}
 						}
+						time++;
 						Thread.Sleep(50);
 					}
-					if (dictNames.TryGetValue(name, out result))
-					{
-						return result;
-					}
-					loadNow[name] = true;
 					Type type = null;
 					DataForm form = GetScriptFormByName(name, false);
 					if (form != null)
@@ -533,11 +536,13 @@ namespace Calculation.Database.Service
 						result.DataFormName = name;
 						if (result is IDatabaseScript)
 							(result as IDatabaseScript).Connector = Connector;
-						dictNames[name] = result;
+						lock (loadNow)
+							dictNames[name] = result;
 					}
 					else
 					{
-						dictNames[name] = null;
+						lock (loadNow)
+							dictNames[name] = null;
 					}
 				}
 				catch (Exception ex)
@@ -558,7 +563,8 @@ namespace Calculation.Database.Service
 				}
 				finally
 				{
-					loadNow.Remove(name);
+					lock (loadNow)
+						loadNow.Remove(name);
 				}
 			}
 			return result;
