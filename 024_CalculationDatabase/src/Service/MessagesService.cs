@@ -9,18 +9,19 @@ namespace Calculation.Database.Service
     /// </summary>
     public class MessagesService
     {
-        /// <summary>
-        /// Lazy singleton without locking; two threads on first access can each create an instance.
-        /// </summary>
         private static MessagesService instance;
+        private static readonly object instanceLock = new object();
 
         public static MessagesService Instance
         {
             get
             {
-                if (instance == null)
-                    instance = new MessagesService();
-                return instance;
+                lock (instanceLock)
+                {
+                    if (instance == null)
+                        instance = new MessagesService();
+                    return instance;
+                }
             }
         }
 
