@@ -43,6 +43,7 @@ namespace Database.Tests
 					return Return(++lastId, call);
 				case "SaveRow":
 				case "SaveLink":
+				case "SaveUser":
 					if (SaveError != null)
 						return new ReturnMessage(SaveError, call);
 					Saves++;
