@@ -1204,12 +1204,13 @@ namespace Calculation.Database
 					row.AutoLoad = false;
 				else
 					autoLoad = false;
+				bool prevLock = LockLoadChildRows;
 				LockLoadChildRows = true;
 				foreach (ObjectBase childRow in row.ChildRows)
 				{
 					ResetChanged(childRow as Row);
 				}
-				LockLoadChildRows = false;
+				LockLoadChildRows = prevLock;
 				if (row.ChangedObjects != null)
 				{
 					foreach (ObjectBase childRow in row.ChangedObjects)
