@@ -111,6 +111,9 @@ namespace Calculation.Database
                     if (sourceString != null) bin = Convert.FromBase64String(sourceString);
 					Dictionary.Add("Image",	bin);
 					break;
+				default:
+					reader.Skip();
+					break;
 			}
 		}
 
