@@ -1810,6 +1810,7 @@ namespace Calculation.Database
         // The Properties element is deliberately skipped here and is not passed to the base
         // reader.
         case "Properties":
+          reader.Skip();
           break;
         case "Substitutes":
           SubstitutesList substitutesList = new SubstitutesList();
