@@ -33,5 +33,21 @@ namespace Database.Tests
 			config.CreateDefaultChapters();
 			Assert.Equal(count, config.AllChapters.Chapters.Count);
 		}
+
+		[Fact]
+		public void DocumentTemplatesAndJournalsAreTheirOwnSections()
+		{
+			DatabaseHelper.Connector = FakeConnector.Create(new FakeConnector());
+			DataSchema.Instance = new DataSchema();
+			Part part = new Part();
+			part.Id = 1;
+			DataSchema.Instance.Parts.Add(part);
+			Config config = new Config(part);
+			config.CreateDefaultChapters();
+
+			Assert.NotNull(config.DocumentsChapter);
+			Assert.Same(part.FindChapter(GuidHelper.DocTemplates), config.DocumentsTemplateChapter);
+			Assert.Single(config.AllChapters.Chapters, c => c.ProductId == GuidHelper.Journal);
+		}
 	}
 }
