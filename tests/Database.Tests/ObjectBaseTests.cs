@@ -1,4 +1,7 @@
 using System;
+using System.IO;
+using System.Threading.Tasks;
+using System.Xml;
 using Calculation.Database;
 using Xunit;
 
@@ -115,6 +118,26 @@ namespace Database.Tests
 			row.DeleteParent();
 			Assert.Null(row.Parent);
 			Assert.Equal(Guid.Empty, row.ParentId);
+		}
+
+		[Fact]
+		public void RowXmlWithAnElementTheRowDoesNotKnowLoads()
+		{
+			Guid id = Guid.NewGuid();
+			string xml = "<Row Id=\"5\" ObjectId=\"" + id + "\" OwnerId=\"0\" PartId=\"1\"><DocBody>AQID</DocBody><Substitutes /></Row>";
+			TestRow row = new TestRow();
+			Task read = Task.Run(() =>
+			{
+				using (XmlReader reader = XmlReader.Create(new StringReader(xml)))
+				{
+					reader.MoveToContent();
+					row.ReadXml(reader);
+				}
+			});
+
+			Assert.True(read.Wait(10000), "reading the row does not end");
+			Assert.Equal(5, row.Id);
+			Assert.Equal(id, row.ObjectId);
 		}
 	}
 }
