@@ -139,5 +139,19 @@ namespace Database.Tests
 			Assert.Equal(5, row.Id);
 			Assert.Equal(id, row.ObjectId);
 		}
+
+		[Fact]
+		public void IndexedListFindsWhatItHoldsById()
+		{
+			DBObjectList list = new DBObjectList();
+			list.Searchable = true;
+			TestRow row = new TestRow { Id = 40 };
+			row.SetCheckOut();
+			list.Add(row);
+			Assert.Same(row, list.FindById(40));
+
+			list.Remove(row);
+			Assert.Null(list.FindById(-40));
+		}
 	}
 }
