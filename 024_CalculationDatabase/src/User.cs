@@ -404,12 +404,15 @@ namespace Calculation.Database
                 //этап производство
                 if (Calculation.Database.Part.ActivePart.Id == SystemConsts.ProizvodstvoPart)
                 {
-                    var t = Query.CreateNormal("SELECT * FROM Master WHERE UserName = ?", UName).LoadRows().First;
+                    // A part that lacks the chapter is not queried: a query on an unknown chapter drops its
+                    // conditions and cannot be run.
+                    var part = Calculation.Database.Part.ActivePart;
+                    var t = part.FindChapter("Master") == null ? null : Query.CreateNormal("SELECT * FROM Master WHERE UserName = ?", UName).LoadRows().First;
                     if (t != null)
                         ((dynamic)object_row).Name = ((dynamic)t).Name;
                     else
                     {
-                        var t2 = Query.CreateNormal("SELECT * FROM Worker WHERE UserName = ?", UName).LoadRows().First;
+                        var t2 = part.FindChapter("Worker") == null ? null : Query.CreateNormal("SELECT * FROM Worker WHERE UserName = ?", UName).LoadRows().First;
                         if (t2 != null)
                             ((dynamic)object_row).Name = ((dynamic)t2).Name;
                         else
