@@ -39,7 +39,6 @@ namespace Calculation.Editors
             }
             catch (System.Exception e)
             {
-                string filename = doc.FileName;
                 MemoryStream stream = new MemoryStream();
                 doc.CopyToStream(stream);
                 bitmap = new System.Drawing.Bitmap(stream);

@@ -27,7 +27,6 @@ namespace Calculation.HelperClasses
             using (FileStream fileStream = new FileStream(path, FileMode.Create))
             {
                 Save(fileStream);
-                fileStream.Close();
             }
         }
 
