@@ -586,8 +586,8 @@ namespace QuadeDor.Export {
 
 				if (dfl.FirstRun == 0xffff) {
 					DflWriteHuffCode(dfl, data, pHuffLit);
-					circdata[(int)dfl.CircBufLen] = data;
-					circnext[(int)dfl.CircBufLen] = 0xffff;
+					circdata[dfl.CircBufLen] = data;
+					circnext[dfl.CircBufLen] = 0xffff;
 					dfl.CircBufLen = (ushort)(dfl.CircBufLen + 1);
 					dfl.FirstRun = 0xffff;
 					dfl.RunLen = 0;
@@ -643,13 +643,13 @@ namespace QuadeDor.Export {
 							if (pfr == 0xffff)
 								bestrun = fr;
 							else
-								circnext[(int)pfr] = fr;
+								circnext[pfr] = fr;
 							pfr = fr;
 							}
 						}
 					nextrun = fr;
 					fr = circnext[fr];
-					circnext[(int)nextrun] = 0xffff;
+					circnext[nextrun] = 0xffff;
 					}
 
 				if (bestrun != 0xffff) {
@@ -731,7 +731,7 @@ namespace QuadeDor.Export {
 							{ return false; }
 
 				// Distance counts back from the current end of the buffer to the start of the run.
-				dist = (ushort)( (int)dfl.CircBufLen - (int)from );
+				dist = (ushort)( dfl.CircBufLen - from );
 
 				for (n = 1; n < 30; n++) {
 					if (distval[n] > dist)

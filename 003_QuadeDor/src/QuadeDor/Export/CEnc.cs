@@ -400,7 +400,7 @@ namespace QuadeDor.Export {
         }
 
         private void MdPass(ClsMd5 md, byte chr) {
-            md.data[md.pos / 4] |= ((uint)(chr)) << (int)((md.pos % 4) * 8);
+            md.data[md.pos / 4] |= ((uint)(chr)) << ((md.pos % 4) * 8);
             md.pos++;
 
             if (md.pos >= 64) {
@@ -414,7 +414,7 @@ namespace QuadeDor.Export {
 
             uint tmp = md.count[0];
             md.count[0] += 8;
-            if ((uint)(tmp) > (uint)(md.count[0])) {
+            if (tmp > md.count[0]) {
                 md.count[1]++;
             }
         }

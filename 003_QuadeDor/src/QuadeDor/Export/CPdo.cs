@@ -520,7 +520,7 @@ namespace QuadeDor.Export
             {
                 // Any char above 255 cannot be written as one byte, so the whole value switches to
                 // the UTF-16 form.
-                if ((int)pVal[i] > 255)
+                if (pVal[i] > 255)
                     IsUnicode = true;
             }
 
@@ -620,7 +620,7 @@ namespace QuadeDor.Export
             char[] chars = new char[len];
             for (int i = 0; i < len; i++)
             {
-                chars[i] = (char)((byte)bytes[i]);
+                chars[i] = (char)bytes[i];
             }
             return WritePdfText(pdf, new string(chars, 0, len), flush);
         }

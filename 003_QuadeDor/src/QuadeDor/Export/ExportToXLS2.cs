@@ -98,7 +98,7 @@ namespace QuadeDor.Export
 					// 0, 100, 200, 250.
 					if (pos > 100)
 					{
-						decimal oldPos = (decimal)pos;
+						decimal oldPos = pos;
 						decimal tpos = 0;
 						if (i > 0) tpos = linesY[i - 1];
 
@@ -221,7 +221,7 @@ namespace QuadeDor.Export
 									cellTopLeft.Style.Fill.BackgroundColor.SetColor(c);
 								}
 							}
-							Rectangle rect = Rectangle.FromLTRB((int)left, (int)top, (int)right, (int)bottom);
+							Rectangle rect = Rectangle.FromLTRB(left, top, right, bottom);
 							SetBorder(rec, cellRange, BorderType.Left, rect);
 							SetBorder(rec, cellRange, BorderType.Right, rect);
 							SetBorder(rec, cellRange, BorderType.Top, rect);

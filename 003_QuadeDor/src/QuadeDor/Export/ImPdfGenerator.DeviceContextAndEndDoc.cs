@@ -57,7 +57,7 @@ namespace QuadeDor.Export{
 				Br.lbStyle = BS_NULL;
 			else if (CurBrushIdx < HandleTableSize && HandleTable[CurBrushIdx].InUse) {
 				Br.lbStyle = HandleTable[CurBrushIdx].style;
-				Br.lbColor = (uint)HandleTable[CurBrushIdx].color;
+				Br.lbColor = HandleTable[CurBrushIdx].color;
 			}
 			else {
 
@@ -445,7 +445,7 @@ namespace QuadeDor.Export{
 		/// 'l'&lt;&lt;8 | 'g'.
 		/// </summary>
 		internal uint MakeTableName(string x) {
-			return (uint)((((uint)x[3]) << 24) + (((uint)x[2]) << 16) + (((uint)x[1]) << 8) + x[0]);
+			return (((uint)x[3]) << 24) + (((uint)x[2]) << 16) + (((uint)x[1]) << 8) + x[0];
 		}
 
 		internal int MetaLogToWorldX(int val) {

@@ -147,9 +147,9 @@ namespace QuadeDor.Export
             string s;
             // The colour is read as a GDI COLORREF with red in the low byte. For example, 0x0080FF
             // gives red 255, green 128 (128/255 ≈ 0.502) and blue 0.
-            byte red = (byte)(color & (uint)0x000000FF);
-            byte green = (byte)((color >> 8) & (uint)0x000000FF);
-            byte blue = (byte)((color >> 16) & (uint)0x000000FF);
+            byte red = (byte)(color & 0x000000FF);
+            byte green = (byte)((color >> 8) & 0x000000FF);
+            byte blue = (byte)((color >> 16) & 0x000000FF);
             // The foreground sets the stroke colour (RG); otherwise the fill colour (rg) is set.
             string FillAndStroke = IsForeground ? "RG" : "rg";
             pc.ClsPdfOut p = pPdf;

@@ -416,8 +416,8 @@ namespace QuadeDor.Export {
 								BitShift = I % Repeat;
 								BitShift = Repeat - 1 - BitShift;
 								int res4 = BitShift * BitCount;
-								ib =(byte) ((int)ib >> res4);
-								BitShift = (byte)ib & Msk;
+								ib =(byte) (ib >> res4);
+								BitShift = ib & Msk;
 								if (IsImplementedRop(dwRop)) {
 									buf[xi++] = pColor[BitShift].rgbRed;
 									buf[xi++] = pColor[BitShift].rgbGreen;

@@ -88,8 +88,8 @@ namespace QuadeDor.Export
 			;
 			int[] Dx2 = null;
 			int Dx2Ofs = 0;
-			int xs = (int) pHeader.RefPointX;
-			int ys = (int) pHeader.RefPointY;
+			int xs = pHeader.RefPointX;
+			int ys = pHeader.RefPointY;
 			uint ta = (uint) GetTextAlign();
 			int widthWorld = pHeader.BoundsRight - pHeader.BoundsLeft;
 			widthWorld = MetaLogToWorldX(widthWorld);
@@ -360,7 +360,7 @@ namespace QuadeDor.Export
 						if (True(lfOptions & COp.ETO_GLYPH_INDEX)) {
 							for (i = 0; i <= nChars - 1; i++) {
 								pChStr[i] = UniBuf[i];
-								AddToGlyphTable(hDC, FontIndex, pChStr[i], unchecked((ushort) 0xFFFF), unchecked((ushort) 0xFFFF), unchecked((ushort) 0xFFFF));
+								AddToGlyphTable(hDC, FontIndex, pChStr[i], 0xFFFF, 0xFFFF, 0xFFFF);
 							}
 							;
 						} else {
@@ -787,7 +787,7 @@ namespace QuadeDor.Export
 			IntPtr pRegionData = (IntPtr) ((int) pData + Marshal.SizeOf(DataRecord));
 			pc.StrRgnDataHeader RegionData = (pc.StrRgnDataHeader) Marshal.PtrToStructure(pRegionData, typeof(pc.StrRgnDataHeader));
 			;
-			int rectsCount = (int) RegionData.nCount;
+			int rectsCount = RegionData.nCount;
 			// nRgnSize must equal count times rectangle size, and the rectangles must fit in the
 			// record, or nothing is drawn.
 			if (rectsCount != 0) {

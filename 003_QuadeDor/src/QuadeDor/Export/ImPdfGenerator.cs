@@ -488,26 +488,26 @@ namespace QuadeDor.Export
             //Array stuff
             MaxSysColors = 20;
             SysColor = new RGBQUAD[20];
-            SetSysColor((int)0, 0);            // Rgb(0x00, 0x00, 0x00)
-            SetSysColor((int)1, 0x00FFFFFF);   // Rgb(0xFF, 0xFF, 0xFF)
-            SetSysColor((int)2, 0x000000FF);   // Rgb(0xFF, 0x00, 0x00)
-            SetSysColor((int)3, 0x0000FF00);   // Rgb(0x00, 0xFF, 0x00)
-            SetSysColor((int)4, 0x0000FFFF);   // Rgb(0xFF, 0xFF, 0x00)
-            SetSysColor((int)5, 0x00FF0000);   // Rgb(0x00, 0x00, 0xFF)
-            SetSysColor((int)6, 0x00FF00FF);   // Rgb(0xFF, 0x00, 0xFF)
-            SetSysColor((int)7, 0x00FFFF00);   // Rgb(0x00, 0xFF, 0xFF)
-            SetSysColor((int)8, 0x00808080);   // Rgb(0x80, 0x80, 0x80)
-            SetSysColor((int)9, 0x00C0C0C0);   // Rgb(0xC0, 0xC0, 0xC0)
-            SetSysColor((int)10, 0x00000080);  // Rgb(0x80, 0x00, 0x00)
-            SetSysColor((int)11, 0x00008000);  // Rgb(0x00, 0x80, 0x00)
-            SetSysColor((int)12, 0x00008080);  // Rgb(0x80, 0x80, 0x00)
-            SetSysColor((int)13, 0x00800000);  // Rgb(0x00, 0x00, 0x80)
-            SetSysColor((int)14, 0x00800080);  // Rgb(0x80, 0x00, 0x80)
-            SetSysColor((int)15, 0x00808000);  // Rgb(0x00, 0x80, 0x80)
-            SetSysColor((int)16, 0x00C0DCC0);  // Rgb(0xC0, 0xDC, 0xC0)
-            SetSysColor((int)17, 0x00F0C8A4);  // Rgb(0xA4, 0xC8, 0xF0)
-            SetSysColor((int)18, 0x00F0FBFF);  // Rgb(0xFF, 0xFB, 0xF0)
-            SetSysColor((int)19, 0x00A4A0A0);  // Rgb(0xA0, 0xA0, 0xA4) 
+            SetSysColor(0, 0);            // Rgb(0x00, 0x00, 0x00)
+            SetSysColor(1, 0x00FFFFFF);   // Rgb(0xFF, 0xFF, 0xFF)
+            SetSysColor(2, 0x000000FF);   // Rgb(0xFF, 0x00, 0x00)
+            SetSysColor(3, 0x0000FF00);   // Rgb(0x00, 0xFF, 0x00)
+            SetSysColor(4, 0x0000FFFF);   // Rgb(0xFF, 0xFF, 0x00)
+            SetSysColor(5, 0x00FF0000);   // Rgb(0x00, 0x00, 0xFF)
+            SetSysColor(6, 0x00FF00FF);   // Rgb(0xFF, 0x00, 0xFF)
+            SetSysColor(7, 0x00FFFF00);   // Rgb(0x00, 0xFF, 0xFF)
+            SetSysColor(8, 0x00808080);   // Rgb(0x80, 0x80, 0x80)
+            SetSysColor(9, 0x00C0C0C0);   // Rgb(0xC0, 0xC0, 0xC0)
+            SetSysColor(10, 0x00000080);  // Rgb(0x80, 0x00, 0x00)
+            SetSysColor(11, 0x00008000);  // Rgb(0x00, 0x80, 0x00)
+            SetSysColor(12, 0x00008080);  // Rgb(0x80, 0x80, 0x00)
+            SetSysColor(13, 0x00800000);  // Rgb(0x00, 0x00, 0x80)
+            SetSysColor(14, 0x00800080);  // Rgb(0x80, 0x00, 0x80)
+            SetSysColor(15, 0x00808000);  // Rgb(0x00, 0x80, 0x80)
+            SetSysColor(16, 0x00C0DCC0);  // Rgb(0xC0, 0xDC, 0xC0)
+            SetSysColor(17, 0x00F0C8A4);  // Rgb(0xA4, 0xC8, 0xF0)
+            SetSysColor(18, 0x00F0FBFF);  // Rgb(0xFF, 0xFB, 0xF0)
+            SetSysColor(19, 0x00A4A0A0);  // Rgb(0xA0, 0xA0, 0xA4) 
 
         }
         //
@@ -521,7 +521,7 @@ namespace QuadeDor.Export
             i = FontFile[idx].FontDataSize;
             int ptr = 0;
             ptr = GetFontTablePtr(DataPtr, "maxp", out _) + 4;
-            int p = (int)MakeUshort(DataPtr, ref ptr);
+            int p = MakeUshort(DataPtr, ref ptr);
             p = FixShort((ushort)p);
             ptr = GetFontTablePtr(DataPtr, "head", out _) + 50;
             uint f = MakeUshort(DataPtr, ref ptr);
@@ -610,7 +610,7 @@ namespace QuadeDor.Export
             ab = (StrAlphaBlend)Marshal.PtrToStructure(pData, typeof(StrAlphaBlend));
             if ((ab.cbBitsSrc != 0)
                         && (!IsInRecord(DataSize, cbSize, ab.offBmiSrc, 1)
-                        || !IsInRecord(DataSize, cbSize, ab.offBitsSrc, (uint)ab.cbBitsSrc)))
+                        || !IsInRecord(DataSize, cbSize, ab.offBitsSrc, ab.cbBitsSrc)))
             {
                 return false;
             }
@@ -633,8 +633,8 @@ namespace QuadeDor.Export
             StrArc ar;
             ar = new StrArc();
             ar = (StrArc)Marshal.PtrToStructure(pData, typeof(StrArc));
-            OP_POINT pt1 = (OP_POINT)ar.ptlStart;
-            OP_POINT pt2 = (OP_POINT)ar.ptlEnd;
+            OP_POINT pt1 = ar.ptlStart;
+            OP_POINT pt2 = ar.ptlEnd;
             if (False(hMetaDC))
             {
                 hMetaDC = GetMetaDC();
@@ -664,15 +664,15 @@ namespace QuadeDor.Export
                         - ar.rclBox.left);
             int y2 = (ar.rclBox.bottom 
                         - ar.rclBox.top);
-            int w2 = (int)(x2 / 2);
-            int h2 = (int)(y2 / 2);
+            int w2 = x2 / 2;
+            int h2 = y2 / 2;
             double k = 0.57d;
             int xa = (int)((w2 * k));
             int ya = (int)((h2 * k));
             int xc = (ar.rclBox.left
-                        + ((int)(x2 / 2)));
+                        + (x2 / 2));
             int yc = (ar.rclBox.top
-                        + ((int)(y2 / 2)));
+                        + (y2 / 2));
             double alpha = GetAngleD(xc, yc, pt1.x, pt1.y);
             double beta = GetAngleD(xc, yc, pt2.x, pt2.y);
             if ((alpha == beta))
@@ -715,16 +715,16 @@ namespace QuadeDor.Export
                             switch (Rq)
                             {
                                 case 0:
-                                    ba = (int)0;
+                                    ba = 0;
                                     break;
                                 case 1:
-                                    ba = (int)90;
+                                    ba = 90;
                                     break;
                                 case 2:
-                                    ba = (int)180;
+                                    ba = 180;
                                     break;
                                 case 3:
-                                    ba = (int)270;
+                                    ba = 270;
                                     break;
                             }
                             ArcToBezier(aa, ba, w2, h2, xc, yc, ref Cad, IsPie, IsArcTo);
@@ -734,7 +734,7 @@ namespace QuadeDor.Export
                             if ((Rq == qn2))
                             {
                                 ba = beta;
-                                aa = (int)0;
+                                aa = 0;
                                 if ((Rq == 0))
                                 {
                                     aa = 90;
@@ -771,20 +771,20 @@ namespace QuadeDor.Export
                         if ((Cad.Length == 0))
                         {
                             aa = alpha;
-                            ba = (double)(int)0;
+                            ba = 0;
                             switch (Rq)
                             {
                                 case 0:
-                                    ba = (int)90;
+                                    ba = 90;
                                     break;
                                 case 1:
-                                    ba = (int)180;
+                                    ba = 180;
                                     break;
                                 case 2:
-                                    ba = (int)270;
+                                    ba = 270;
                                     break;
                                 case 3:
-                                    ba = (int)0;
+                                    ba = 0;
                                     break;
                             }
                             ArcToBezier(aa, ba, w2, h2, xc, yc, ref Cad, IsPie, IsArcTo);
@@ -794,7 +794,7 @@ namespace QuadeDor.Export
                             if ((Rq == qn2))
                             {
                                 ba = beta;
-                                aa = (int)0;
+                                aa = 0;
                                 if ((Rq == 0))
                                 {
                                     aa = 0;
@@ -879,7 +879,7 @@ namespace QuadeDor.Export
             bb = (StrBitBlt)Marshal.PtrToStructure(pData, typeof(StrBitBlt));
             if ((bb.cbBitsSrc != 0)
                         && (!IsInRecord(DataSize, cbSize, bb.offBmiSrc, 1)
-                        || !IsInRecord(DataSize, cbSize, bb.offBitsSrc, (uint)bb.cbBitsSrc)))
+                        || !IsInRecord(DataSize, cbSize, bb.offBitsSrc, bb.cbBitsSrc)))
             {
                 return false;
             }
@@ -977,8 +977,8 @@ namespace QuadeDor.Export
                 var y1 =rc.BoundsTop;
                 var x2 = (rc.BoundsRight - rc.BoundsLeft);
                 var y2 = (rc.BoundsBottom - rc.BoundsTop);
-                var w2 = (int)(x2 / 2);
-                var h2 = (int)(y2 / 2);
+                var w2 = x2 / 2;
+                var h2 = y2 / 2;
                 float k = 0.57F;
                 var xa = (int)(w2 * k);
                 var ya = (int)(h2 * k);
