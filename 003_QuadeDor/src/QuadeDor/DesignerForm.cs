@@ -542,7 +542,7 @@ namespace QuadeDor
                     {
                         PageElementItem pageElement = item as PageElementItem;
                         if (pageElement != null)
-                            page = (pageElement as PageElementItem).Page;
+                            page = pageElement.Page;
                     }
 
                     if (page != null && undoItemsBefore.Find(x => x.Id == page.Id) == null)
@@ -1312,7 +1312,7 @@ namespace QuadeDor
                         {
                             if (activeTable.Columns.Count > i)
                             {
-                                TableColumnItem column = (TableColumnItem)activeTable.Columns[i];
+                                TableColumnItem column = activeTable.Columns[i];
                                 column.CopyParams(columns[i]);
                             }
                             else

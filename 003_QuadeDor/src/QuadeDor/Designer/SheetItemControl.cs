@@ -429,7 +429,7 @@ namespace QuadeDor.Designer
             int itop = (int)page.Converter.ConvertMMToPixels(page.TopMargin, false);
             // RealLocation is the origin of the printable area in client pixels; GetSheetPoint
             // adds it to a point.
-            realLocation = new Point((int)PageLocation.X + ileft, (int)PageLocation.Y + itop);
+            realLocation = new Point(PageLocation.X + ileft, PageLocation.Y + itop);
             page.Document.UpdateLayout();
         }
 

@@ -451,7 +451,7 @@ namespace QuadeDor.Import
 			item.Border = border;
 			item.Locked = true;
 
-			return item as TableItem;
+			return item;
 		}
 
 

@@ -490,7 +490,7 @@ namespace QuadeDor.Items
                 {
                     // Pages after the first share the first sibling page's converter, so all pages
                     // use one scale. A page with no parent throws here.
-                    if (Parent.Items[0] as PageItem != this as PageItem)
+                    if (Parent.Items[0] as PageItem != this)
                         return (Parent.Items[0] as PageItem).Converter;
                     converter = new Converter();
                 }

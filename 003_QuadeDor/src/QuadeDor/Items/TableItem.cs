@@ -671,7 +671,7 @@ namespace QuadeDor.Items
                         }
                         else
                         {
-                            pH += (row as TableRowItem).PercentHeight;
+                            pH += row.PercentHeight;
                         }
                     }
                 }

@@ -512,7 +512,7 @@ namespace Reports.Plugin
 
 				//присваиваем документу непосредственно привязанный к нему DocumentItem
 				cs.ResultDocument = document;
-				(document as ReportDocument).ReportItem = resDoc;
+				document.ReportItem = resDoc;
 				cs.ResultDocumentItem = resDoc;
 				e.Result = resDoc;
 			} 

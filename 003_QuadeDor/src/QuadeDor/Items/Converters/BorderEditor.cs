@@ -113,7 +113,7 @@ namespace QuadeDor.Items.Converters
 			ls.Style = (LineStyle)Value;
 			ls.LineWidth = 2;
 			ls.StyleSelected += new EventHandler(ls_StyleSelected);
-			edSvc.DropDownControl((Control)ls);
+			edSvc.DropDownControl(ls);
 			return ls.Style;
 		}
 	}
