@@ -147,9 +147,8 @@ namespace QuadeDor.Designer
         /// </summary>
         public Point GetSheetPoint(Point p)
         {
-            Point res = new Point(p.X + PageLocation.X,
+            return new Point(p.X + PageLocation.X,
                 p.Y + PageLocation.Y);
-            return res;
         }
 
         //Нужен ли скроллинг страниц?
@@ -234,8 +233,7 @@ namespace QuadeDor.Designer
             height += (int)(lastpage.Location.Y + page.Converter.ConvertMMToPixels(lastpage.Size.Height, false) - page.Location.Y);
 
             width += page.Converter.ConvertMMToPixels(w1, false);
-            Size size = new Size(width, height);
-            return size;
+            return new Size(width, height);
         }
 
         private System.Drawing.Size ExistSize()
@@ -246,14 +244,12 @@ namespace QuadeDor.Designer
 
             int width = ClientSize.Width;
             int height = ClientSize.Height;
-            System.Drawing.Size size = new System.Drawing.Size(width, height);
-            return size;
+            return new System.Drawing.Size(width, height);
         }
         private Rectangle ExistRectangle()
         {
-            Rectangle r = new Rectangle(new Point(hScrollBar1.Value, vScrollBar1.Value),
+            return new Rectangle(new Point(hScrollBar1.Value, vScrollBar1.Value),
                ExistSize());
-            return r;
         }
         protected override void OnMouseWheel(MouseEventArgs e)
         {

@@ -91,8 +91,7 @@ namespace QuadeDor.Designer
 
         public Point GetSheetPoint(Point p)
         {
-            Point pp = new Point(p.X + RealLocation.X, p.Y + RealLocation.Y);
-            return pp;
+            return new Point(p.X + RealLocation.X, p.Y + RealLocation.Y);
         }
 
         /// <summary>
@@ -696,8 +695,7 @@ namespace QuadeDor.Designer
 
         MouseEventArgs GetArgs(MouseEventArgs e)
         {
-            MouseEventArgs me = e;
-            return me;
+            return e;
         }
 
         [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]

@@ -771,8 +771,7 @@ namespace QuadeDor.Export {
 			uint byte2 = (val >> 16) & 0xff;
 			uint byte3 = (val >> 8) & 0xff;
 			uint byte4 = val & 0xff;
-			uint newval = (byte4 << 24) + (byte3 << 16) + (byte2 << 8) + byte1;
-			return newval;
+			return (byte4 << 24) + (byte3 << 16) + (byte2 << 8) + byte1;
 			}
 
 		/// <summary>

@@ -229,8 +229,7 @@ namespace QuadeDor.Export {
             }
             catch (Exception) {
                 error = true;
-                double n = 0;
-                return n;
+                return 0;
             }
         }
 
@@ -247,8 +246,7 @@ namespace QuadeDor.Export {
             }
             catch(Exception) {
                 error = true;
-                int n = 0;
-                return n;
+                return 0;
             }
         }
     }

@@ -39,8 +39,7 @@ namespace QuadeDor.Items
     }
 	protected override BaseUI GetUI()
 		{
-			ChartUI l = new ChartUI();
-			return l;
+			return new ChartUI();
 		}
 		#endregion
 		#region Properties

@@ -172,8 +172,7 @@ namespace QuadeDor.Items
             {
                 if (TopDocument != null)
                 {
-                    int pg = TopDocument.GetAllPages().IndexOf(this);
-                    return pg;
+                    return TopDocument.GetAllPages().IndexOf(this);
                 }
                 return -1;
             }
@@ -469,8 +468,7 @@ namespace QuadeDor.Items
             {
                 float w = Converter.ConvertMMToPixels(this.Width, false);
                 float h = Converter.ConvertMMToPixels(this.Height, false);
-                Rectangle r = new Rectangle((int)Location.X, (int)Location.Y, (int)w, (int)h);
-                return r;
+                return new Rectangle((int)Location.X, (int)Location.Y, (int)w, (int)h);
             }
         }
         [DisplayName("Количество страниц")]

@@ -55,8 +55,7 @@ namespace QuadeDor.Items
 
         private RectangleF GetTextBounds(RectangleF bounds)
         {
-            RectangleF result = bounds;
-            return result;
+            return bounds;
         }
 
         /// <summary>

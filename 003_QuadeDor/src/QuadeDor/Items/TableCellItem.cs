@@ -336,8 +336,7 @@ namespace QuadeDor.Items
                 int i = Parent.Items.IndexOf(this);
                 if (i > 0)
                 {
-                    TableCellItem cell = Parent.Items[i - 1] as TableCellItem;
-                    return cell;
+                    return Parent.Items[i - 1] as TableCellItem;
                 }
                 else
                     return null;
@@ -351,8 +350,7 @@ namespace QuadeDor.Items
                 int i = Parent.Items.IndexOf(this);
                 if (i < Parent.Items.Count - 1)
                 {
-                    TableCellItem cell = Parent.Items[i + 1] as TableCellItem;
-                    return cell;
+                    return Parent.Items[i + 1] as TableCellItem;
                 }
                 else
                     return null;
@@ -372,8 +370,7 @@ namespace QuadeDor.Items
                 if (i > 0 && j!=-1)
                 {
                     TableRowItem tr=Parent.Parent.Items[i-1] as TableRowItem;
-                    TableCellItem cell = tr.Items[j] as TableCellItem;
-                    return cell;
+                    return tr.Items[j] as TableCellItem;
                 }
                 else
                     return null;
@@ -389,8 +386,7 @@ namespace QuadeDor.Items
                 if (i < Parent.Parent.Items.Count - 1 && j!=-1)
                 {
                     TableRowItem tr = Parent.Parent.Items[i + 1] as TableRowItem;
-                    TableCellItem cell = tr.Items[j] as TableCellItem;
-                    return cell;
+                    return tr.Items[j] as TableCellItem;
                 }
                 else
                     return null;

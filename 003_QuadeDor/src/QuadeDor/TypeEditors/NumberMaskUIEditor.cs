@@ -29,8 +29,7 @@ namespace QuadeDor.TypeEditors
             // reached.
             if (mask != null)
             {
-                Reports.Plugin.QuadeDor.Items.Service.Mask mask2 = EditFill(mask);
-                return mask2;
+                return EditFill(mask);
             }
             return Value;
         }

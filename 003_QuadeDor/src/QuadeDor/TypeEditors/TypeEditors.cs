@@ -47,8 +47,7 @@ namespace QuadeDor.TypeEditors
 
             if (fill != null)
             {
-                Mask res = EditFill(fill, doc);
-                return res;
+                return EditFill(fill, doc);
             }
             return Value;
         }

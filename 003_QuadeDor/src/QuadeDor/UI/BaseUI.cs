@@ -37,8 +37,7 @@ namespace QuadeDor.UI
             {
                 int x = ownerPage.Converter.ConvertMMToPixels(ownerPage.LeftMargin, false);
                 int y = ownerPage.Converter.ConvertMMToPixels(ownerPage.TopMargin, false);
-                MouseEventArgs e2 = new MouseEventArgs(e.Button, e.Clicks, e.X - (int)ownerPage.Location.X - x, e.Y - (int)ownerPage.Location.Y - y, e.Delta);
-                return e2;
+                return new MouseEventArgs(e.Button, e.Clicks, e.X - (int)ownerPage.Location.X - x, e.Y - (int)ownerPage.Location.Y - y, e.Delta);
             }
             return e;
         }
@@ -70,8 +69,7 @@ namespace QuadeDor.UI
                 ry = ry - (int)ownerPage.Location.Y - y;
             }
             // FromLTRB keeps the width and height, since all four edges move by the same offset.
-            Rectangle e2 = Rectangle.FromLTRB(lx, ly, rx, ry);
-            return e2;
+            return Rectangle.FromLTRB(lx, ly, rx, ry);
         }
 
         /// <summary>

@@ -97,8 +97,7 @@ namespace QuadeDor.UI
                 }
             }
             y = ys[j];
-            PointF p2 = new PointF(x, y);
-            return p2;
+            return new PointF(x, y);
 
         }
 

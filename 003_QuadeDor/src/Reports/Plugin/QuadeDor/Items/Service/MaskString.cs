@@ -57,8 +57,7 @@ namespace Reports.Plugin.QuadeDor.Items.Service
 		/// </summary>
 		public object Clone()
 		{
-			MaskString m = new MaskString(Mask, Caption, Sample);
-			return m;
+			return new MaskString(Mask, Caption, Sample);
 		}
 
 		#endregion
