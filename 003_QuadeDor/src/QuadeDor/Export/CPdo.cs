@@ -135,7 +135,7 @@ namespace QuadeDor.Export
 
                 // StreamType 1 collects lines into the content buffer and 2 into the resource
                 // buffer; any other value writes straight to the output.
-                if (pdf.StreamType == 1)
+                if (pdf.StreamType == STREAM_CONTENT)
                 {
                     /* 如果大于缓冲区，需要扩充缓冲区 */
                     if (pdf.ContentLen + pdf.TextLen > pdf.ContentMaxLen - 50)
@@ -161,7 +161,7 @@ namespace QuadeDor.Export
                     CopyArray(pdf.text, pdf.pContent, pdf.ContentLen, pdf.TextLen);
                     pdf.ContentLen += pdf.TextLen;
                 }
-                else if (pdf.StreamType == 2)
+                else if (pdf.StreamType == STREAM_RESOURCE)
                 {
                     if (pdf.ResourceLen + pdf.TextLen > pdf.ResourceMaxLen - 50)
                     {
@@ -655,7 +655,7 @@ namespace QuadeDor.Export
             if (flush)
                 FlushPdfLine(pdf);
 
-            if (e.PathFlag == 1)	/* Indicate that we have text for this path segment */
+            if (e.PathFlag == PATH_BEGUN)	/* Indicate that we have text for this path segment */
                 e.PathWritten = true;
             return true;
         }

@@ -599,7 +599,7 @@ namespace QuadeDor.Export{
 				WebPageBandNo = PageBandNo;
 
 				// This will not be the Form, although there is a similarity
-				OutFile.StreamType = 1;
+				OutFile.StreamType = STREAM_CONTENT;
 
 				WriteMatrix = false;
 				OutFile.StateCount = 0;
@@ -899,7 +899,7 @@ namespace QuadeDor.Export{
 				WritePdfText(OutFile,"Q",true);
 			OutFile.StateCount = 0;
 			FlushPdfLine(OutFile);
-			OutFile.StreamType = 0;
+			OutFile.StreamType = STREAM_NONE;
 			OutFile.indents = 0;
 
 			ObjContent = BeginPdfObject();
@@ -970,13 +970,13 @@ namespace QuadeDor.Export{
 	
 			// Write Annotation Clause if Hyperlink is specified.
 			for (i=PageFirstLnk ; i<TotalPdfLnks ; ++i) {
-				if (PdfLnk[i].type == 0 || PdfLnk[i].type == 1)
+				if (PdfLnk[i].type == Pdf.HLINKPDF_HYPERLINK || PdfLnk[i].type == Pdf.HLINKPDF_INTERNAL)
 					break;
 			}
 			if (i < TotalPdfLnks) {
 				WritePdfText(OutFile,"/Annots [ ",true);
 				for (i=PageFirstLnk ; i<TotalPdfLnks ; ++i) {
-					if (PdfLnk[i].type == 0 || PdfLnk[i].type == 1) {
+					if (PdfLnk[i].type == Pdf.HLINKPDF_HYPERLINK || PdfLnk[i].type == Pdf.HLINKPDF_INTERNAL) {
 						// Reserves object numbers for the annotations, to be written later by
 						// WriteHlinkObj.
 						++OutFile.TotalObjects;

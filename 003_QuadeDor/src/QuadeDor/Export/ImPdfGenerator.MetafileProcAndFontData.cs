@@ -112,7 +112,7 @@ namespace QuadeDor.Export
                                 // once the path is stroked, filled or aborted. WritingPath is true
                                 // only between BeginPath and EndPath, and most drawing records are
                                 // skipped while it is set.
-                                PathFlag = 1;
+                                PathFlag = PATH_BEGUN;
                                 WritingPath = true;
                                 PathWritten = false;
                                 PathEndWritten = false;
@@ -124,7 +124,7 @@ namespace QuadeDor.Export
                             else if (type == EmfPlusRecordType.EmfEndPath)
                             {
                                 WritingPath = false;
-                                PathFlag = 2;
+                                PathFlag = PATH_ENDED;
                                 break;
                             }
                             else if (type == EmfPlusRecordType.EmfAbortPath)
@@ -132,7 +132,7 @@ namespace QuadeDor.Export
                                 // An aborted path is ended with the PDF "n" operator, which ends
                                 // the path without painting it, and then all path flags are reset.
                                 WritePdfText(pPdf, "n ", true);
-                                PathFlag = 0;
+                                PathFlag = PATH_NONE;
                                 PathWritten = false;
                                 WritingPath = false;
                                 PathEndWritten = false;
@@ -304,7 +304,7 @@ namespace QuadeDor.Export
                                 DoStrokePath(DataSize, pData);
                                 PostProcess();
 
-                                PathFlag = 0;
+                                PathFlag = PATH_NONE;
                                 PathWritten = false;
                                 WritingPath = false;
                                 PathEndWritten = false;
@@ -317,7 +317,7 @@ namespace QuadeDor.Export
                                 DoFillPath(DataSize, pData);
                                 PostProcess();
 
-                                PathFlag = 0;
+                                PathFlag = PATH_NONE;
                                 PathWritten = false;
                                 WritingPath = false;
                                 PathEndWritten = false;
@@ -330,7 +330,7 @@ namespace QuadeDor.Export
                                 DoStrokeFillPath(DataSize, pData);
                                 PostProcess();
 
-                                PathFlag = 0;
+                                PathFlag = PATH_NONE;
                                 PathWritten = false;
                                 WritingPath = false;
                                 PathEndWritten = false;

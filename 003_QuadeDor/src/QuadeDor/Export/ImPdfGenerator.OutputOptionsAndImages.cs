@@ -974,7 +974,7 @@ namespace QuadeDor.Export {
 			xf = new XFORM();
 			xf.eM11 = xf.eM22 = 1.0f;
 			xf = GetWorldTransform();
-			if (PathFlag != 0) {
+			if (PathFlag != PATH_NONE) {
 				if (!((CurXm.eM11 == 1.0) && (CurXm.eM22 == 1.0) && (CurXm.eM12 == 0.0) && (CurXm.eM21 == 0.0) &&
 				     (CurXm.eDx == 0.0) && (CurXm.eDy == 0.0))) {
 					// In path mode the previously emitted transform is undone with its inverse

@@ -439,7 +439,7 @@ namespace QuadeDor.Export
 
             hRefDC = Export.COp.Win32.GetDC(IntPtr.Zero);
 
-            pPdf.StreamType = 1;
+            pPdf.StreamType = STREAM_CONTENT;
             WriteMatrix = false;
 
             pPdf.StateCount = 0;
@@ -725,7 +725,7 @@ namespace QuadeDor.Export
 
                     // A pending path flag is ended with "n", which discards the current path
                     // without painting, before the GDI path is replayed.
-                    if (PathFlag != 0)
+                    if (PathFlag != PATH_NONE)
                     {
                         WritePdfText(pPdf, "n ", true);
                     }
@@ -924,7 +924,7 @@ namespace QuadeDor.Export
             {
                 // Only links of type 0 with relative text are prefixed with the base; other types,
                 // empty links and absolute links are returned unchanged.
-                if (PdfLnk[idx].type != 0)
+                if (PdfLnk[idx].type != Pdf.HLINKPDF_HYPERLINK)
                     return true;
 
                 HyperLink = PdfLnk[idx].url;
