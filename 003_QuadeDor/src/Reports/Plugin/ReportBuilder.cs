@@ -172,8 +172,8 @@ namespace Reports.Plugin
                 {
                     // Only the base type is tested, so a type implementing IReport directly but
                     // deriving from a class without it is not returned.
-                    Type ttt = type.BaseType == null ? null : type.BaseType.GetInterface("IReport");
-                    if (ttt != null)
+                    Type reportInterface = type.BaseType == null ? null : type.BaseType.GetInterface("IReport");
+                    if (reportInterface != null)
                         return type;
                 }
             }
