@@ -595,7 +595,7 @@ namespace Reports.Plugin
                 {
                     try
                     {
-                        form.LoaquadeDor(obj as ReportTemplate);
+                        form.LoadQuadeDor(obj as ReportTemplate);
                         form.SaveReport();
                     }
                     finally

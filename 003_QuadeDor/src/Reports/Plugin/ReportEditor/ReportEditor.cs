@@ -53,7 +53,7 @@ namespace Reports.Plugin.ReportEditor
             {
                 form = new ReportEditorForm(Calculation.Controls.ServiceManager.Instance.MainForm);
                 Calculation.Controls.ServiceManager.Instance.MainForm.AddDockControl(form, Calculation.Controls.DockState.Document);
-                form.LoaquadeDor(obj as Server.ReportTemplate);
+                form.LoadQuadeDor(obj as Server.ReportTemplate);
             }
             else
             {

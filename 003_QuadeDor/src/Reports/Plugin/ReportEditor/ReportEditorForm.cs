@@ -313,7 +313,7 @@ namespace Reports.Plugin.ReportEditor
 		/// checked out. An empty script means a new report, which gets the default template and
 		/// references.
 		/// </summary>
-		public void LoaquadeDor(Reports.Plugin.Server.ReportTemplate template)
+		public void LoadQuadeDor(Reports.Plugin.Server.ReportTemplate template)
 		{
 			if (Edit && template.CanCheckOut())
 			{ template.CheckOut();}
