@@ -258,20 +258,20 @@ namespace QuadeDor.Designer
             // PreviewControl below.
             if (ModifierKeys != Keys.Control)
             {
-                int vvv = vScrollBar1.Value;
+                int scrollValue = vScrollBar1.Value;
                 // One wheel notch is 120 units, so each notch moves one LargeChange. A positive
                 // Delta scrolls up, and Delta -240 scrolls down two LargeChanges.
                 int v = e.Delta / 120;
-                vvv -= this.vScrollBar1.LargeChange * v;
-                if (vvv < vScrollBar1.Minimum)
-                    vvv = vScrollBar1.Minimum;
+                scrollValue -= this.vScrollBar1.LargeChange * v;
+                if (scrollValue < vScrollBar1.Minimum)
+                    scrollValue = vScrollBar1.Minimum;
                 // The value is clamped to the highest reachable scroll position. When Maximum is
                 // smaller than LargeChange the limit is negative, and the check below then leaves
                 // Value unchanged.
-                if (vvv > vScrollBar1.Maximum - vScrollBar1.LargeChange)
-                    vvv = vScrollBar1.Maximum - vScrollBar1.LargeChange;
-                if (vvv >= 0)
-                    vScrollBar1.Value = vvv;
+                if (scrollValue > vScrollBar1.Maximum - vScrollBar1.LargeChange)
+                    scrollValue = vScrollBar1.Maximum - vScrollBar1.LargeChange;
+                if (scrollValue >= 0)
+                    vScrollBar1.Value = scrollValue;
             }
             if (PreviewControl != null) PreviewControl.OnMouseWheel1(e); //костыль для последующего скроллинга списка страниц слева
         }
