@@ -481,7 +481,7 @@ namespace QuadeDor
         /// Lets child controls forward wheel events here so that Ctrl+wheel zooms from anywhere in
         /// the panel.
         /// </summary>
-        internal void OnMouseWheel1(MouseEventArgs e)
+        internal void ForwardMouseWheel(MouseEventArgs e)
         {
             OnMouseWheel(e);
         }

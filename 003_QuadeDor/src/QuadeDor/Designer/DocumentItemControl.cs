@@ -273,7 +273,7 @@ namespace QuadeDor.Designer
                 if (scrollValue >= 0)
                     vScrollBar1.Value = scrollValue;
             }
-            if (PreviewControl != null) PreviewControl.OnMouseWheel1(e); //костыль для последующего скроллинга списка страниц слева
+            if (PreviewControl != null) PreviewControl.ForwardMouseWheel(e); //костыль для последующего скроллинга списка страниц слева
         }
 
         public override void Refresh()
