@@ -372,17 +372,17 @@ namespace Calculation.Controls.CardViews
       switch( sender.CommandName )
       {
         case "Links_Add":
-          en = linkGridTree.SelectedLinkTemplate != null && CanModify( Objects[0] as ObjectBase );
+          en = linkGridTree.SelectedLinkTemplate != null && CanModify( Objects[0] );
           sender.Enabled = en;
           sender.Visible = vis;
           return true;
         case "Links_AddFromCommon":
-          en = linkGridTree.SelectedLinkTemplate != null && CanModify(Objects[0] as ObjectBase);
+          en = linkGridTree.SelectedLinkTemplate != null && CanModify(Objects[0]);
           sender.Enabled = en;
           sender.Visible = vis;
           return true;
         case "Links_New":
-          en = linkGridTree.SelectedLinkTemplate != null && CanModify( Objects[0] as ObjectBase );
+          en = linkGridTree.SelectedLinkTemplate != null && CanModify( Objects[0] );
           sender.Enabled = en;
           sender.Visible = vis;
           return true;
@@ -392,19 +392,19 @@ namespace Calculation.Controls.CardViews
             en = false;
             foreach (Link l in sels )
               if ( l.CanEdit() ) { en = true; break; }
-            sender.Enabled = en && CanModify( Objects[0] as ObjectBase );
+            sender.Enabled = en && CanModify( Objects[0] );
             sender.Visible = vis;
             return true;
           }       
         case "Links_CreateSubGroup":
           Link link = linkGridTree.SelectedLink;
-          en = link != null && link.SubstituteId == Guid.Empty && link.CanEdit() && CanModify( Objects[0] as ObjectBase );
+          en = link != null && link.SubstituteId == Guid.Empty && link.CanEdit() && CanModify( Objects[0] );
           sender.Enabled = en;
           sender.Visible = vis;
           return true;
         case "Links_ViewHide":
           link = linkGridTree.SelectedLink;
-          sender.Enabled = link != null && link.CanEdit() && CanModify( Objects[0] as ObjectBase );
+          sender.Enabled = link != null && link.CanEdit() && CanModify( Objects[0] );
           sender.Visible = vis;
           if (sender.Enabled && link.FlagExist( LinkFlags.Hidden ) )
             sender.Checked = true;
@@ -422,12 +422,12 @@ namespace Calculation.Controls.CardViews
           return true;
         case "Links_Replace":
           link = linkGridTree.SelectedLink;
-          sender.Enabled = link != null && CanModify( Objects[0] as ObjectBase );
+          sender.Enabled = link != null && CanModify( Objects[0] );
           sender.Visible = vis;
           return true;
         case "Links_ReplaceRemove" :
           link = linkGridTree.SelectedLink;
-          sender.Enabled = link != null && CanModify( Objects[0] as ObjectBase ) && link.ReplacedId != Guid.Empty ;
+          sender.Enabled = link != null && CanModify( Objects[0] ) && link.ReplacedId != Guid.Empty ;
           sender.Visible = vis;
           return true;
         case "LinkOpenCard":
@@ -490,7 +490,7 @@ namespace Calculation.Controls.CardViews
       {
         if ( rows[i] != null )
         {
-          link = ( (ObjectBase)row ).CreateLink( typeof( Link ), (Row)rows[i] ) as Link;
+          link = row.CreateLink( typeof( Link ), (Row)rows[i] ) as Link;
           row.AddLink( link );
           if ( !card.UseCachedObject )
             DatabaseHelper.Connector.SaveLink( link );
@@ -599,7 +599,7 @@ namespace Calculation.Controls.CardViews
           {
             closeCheckout = false;
             repeat = true;
-            LinkDialog ldlg = new LinkDialog( (Chapter)linkGridTree.SelectedLinkTemplate.ChildChapter, Objects[0].CreationTime );
+            LinkDialog ldlg = new LinkDialog( linkGridTree.SelectedLinkTemplate.ChildChapter, Objects[0].CreationTime );
             ldlg.ShowAdd = true;
             while ( repeat )
             {
@@ -632,7 +632,7 @@ namespace Calculation.Controls.CardViews
           repeat = true;
           if (Part.CommonPart != null)
           {
-            Chapter ch = Part.CommonPart.FindChapter( ((Chapter)linkGridTree.SelectedLinkTemplate.ChildChapter ).KeyChapter ) as Chapter;
+            Chapter ch = Part.CommonPart.FindChapter( linkGridTree.SelectedLinkTemplate.ChildChapter.KeyChapter ) as Chapter;
             if (ch != null)
             {
               LinkDialog ldlgcommon = new LinkDialog( ch, Objects[0].CreationTime );
@@ -652,7 +652,7 @@ namespace Calculation.Controls.CardViews
                   {
                     Row r = ldlgcommon.SelectedRows[i] as Row;
                     //Режим зависимости от главной продукции
-                    Row o = MainProductHelper.GetForMainProduct( r, (Chapter)linkGridTree.SelectedLinkTemplate.ChildChapter );
+                    Row o = MainProductHelper.GetForMainProduct( r, linkGridTree.SelectedLinkTemplate.ChildChapter );
                     if ( o == null )
                     {
                       Chapter ch1 = MainProductHelper.GetChapterForMainProduct( r.Chapter, linkGridTree.SelectedLinkTemplate.ChildChapter );
@@ -787,7 +787,7 @@ namespace Calculation.Controls.CardViews
           }
         case "Links_Replace":
           Link lnk = linkGridTree.SelectedLink;
-          LinkDialog ld = new LinkDialog( (Chapter)linkGridTree.SelectedLinkTemplate.ChildChapter, Objects[0].CreationTime );
+          LinkDialog ld = new LinkDialog( linkGridTree.SelectedLinkTemplate.ChildChapter, Objects[0].CreationTime );
 
           ld.MultiSelect = false;
           Link replaceLink = null;
@@ -801,7 +801,7 @@ namespace Calculation.Controls.CardViews
             }
             Row parent = (Row)Objects[0];
             Row child = ld.SelectedRows[0] as Row;
-            replaceLink = ((ObjectBase)parent).CreateLink( typeof( Link ), child ) as Link;
+            replaceLink = parent.CreateLink( typeof( Link ), child ) as Link;
             // A replacement always points at the first replaced link, so replacing a replacement
             // does not build a chain.
             if (lnk.Replaced != null )

@@ -39,7 +39,7 @@ namespace Calculation.Controls.CardViews
             }
             // Records of a chapter of type "Calendar" put this tab near the front; all others
             // place it further back.
-            if (obj != null && obj.Count > 0 && obj[0] is Row && ((obj[0] as Row).ChapterElement as BaseChapter).Type == "Calendar")
+            if (obj != null && obj.Count > 0 && obj[0] is Row && (obj[0] as Row).ChapterElement.Type == "Calendar")
             {
                 Order = 5;
             }

@@ -153,7 +153,7 @@ namespace Calculation.Controls.CommonControls
 			lastPercent = progressBar.Properties.Minimum;
 			// The task starts last, after the bar, the caption and the duplicate-check state have
 			// been reset.
-			task.StartTask1 ( (object)task.Argument );
+			task.StartTask1 ( task.Argument );
 		}
 
 		private void buttonCancel_Click ( object sender, EventArgs e )

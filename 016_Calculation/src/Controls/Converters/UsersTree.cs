@@ -278,7 +278,7 @@ namespace Calculation.Controls.Converters
 				if (SelectedNode != null)
 				{
 					UsersGroup ug = GetRootNode(SelectedNode).Tag as UsersGroup;
-					return (UsersGroup)ug;
+					return ug;
 				}
 				return null;
 			}

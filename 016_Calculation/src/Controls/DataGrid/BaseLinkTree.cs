@@ -582,7 +582,7 @@ namespace Calculation.Controls.DataGrid
 						{
 						if (cellTag.StateText != null)
 							{
-							tooltip = cellTag.StateText as string;
+							tooltip = cellTag.StateText;
 							}
 						else
 							{

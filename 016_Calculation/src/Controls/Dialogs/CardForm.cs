@@ -743,8 +743,8 @@ namespace Calculation.Controls.Dialogs
                 {
                     BaseChapter newChapter = dlg.ConfigTree.SelectedChapter;
 
-                    Type newType = (Type)newChapter.GetDataType();
-                    Type oldType = (Type)obj.Chapter.GetDataType();
+                    Type newType = newChapter.GetDataType();
+                    Type oldType = obj.Chapter.GetDataType();
                     // The move is applied only when both chapters report the same non-null data
                     // type. Otherwise the selection is ignored silently.
                     if (newType != null && oldType != null && newType.Equals(oldType)) // разрешено только в пределах текущего типа

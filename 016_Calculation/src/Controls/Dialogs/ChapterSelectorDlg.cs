@@ -69,7 +69,7 @@ namespace Calculation.Controls.Dialogs
                 d.ConfigTree.ExpandAll();
                 if (d.ShowDialog() == DialogResult.OK)
                 {
-                    return (BaseChapterList)d.ConfigTree.SelectedChapters;
+                    return d.ConfigTree.SelectedChapters;
                 }
                 else return null;
             }

@@ -727,7 +727,7 @@ namespace Calculation.Controls.Forms
 			else
 			{
 				doc.SaveAll();
-				Database.API.PrintOutput(new Calculation.Interfaces.ImportEvent(String.Format("Создан документ {0}", (doc as Database.ObjectBase).ToString()), Calculation.Interfaces.EventResult.Success, "Создание документов", doc), false);
+				Database.API.PrintOutput(new Calculation.Interfaces.ImportEvent(String.Format("Создан документ {0}", doc.ToString()), Calculation.Interfaces.EventResult.Success, "Создание документов", doc), false);
 				Database.API.Open(doc);
 			} //else
 		}

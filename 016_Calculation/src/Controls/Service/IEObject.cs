@@ -40,7 +40,7 @@ namespace Calculation.Controls.Service
           break;
         case "Links":
           Links = new LinkList();
-		  (Links as DBObjectList).ReadXml(reader);
+		  Links.ReadXml(reader);
 		  break;
         case "ImportSettings":
             ImportSettings = new ImportSettings();
@@ -80,10 +80,10 @@ namespace Calculation.Controls.Service
 		void IXmlSerializable.WriteXml(XmlWriter writer) 
     {
 		writer.WriteStartElement("Objects");
-		(Objects as DBObjectList).WriteXml(writer);
+		Objects.WriteXml(writer);
 		writer.WriteEndElement();
 		writer.WriteStartElement("Links");
-		(Links as DBObjectList).WriteXml(writer);
+		Links.WriteXml(writer);
 		writer.WriteEndElement();
 		writer.WriteStartElement("Properties");
 		Properties.WriteXml(writer);

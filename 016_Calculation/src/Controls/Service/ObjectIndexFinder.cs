@@ -36,7 +36,7 @@ namespace Calculation.Controls.Service
                 // Only objects with ParentObjId 0 are searched; str is passed as a parameter,
                 // while the table and column names are placed into the query text.
                 ObjectBaseList list = Query.CreateNormal((string.Format("SELECT * FROM {0} WHERE ParentObjId = ? AND {1} CONTAIN ?",
-                    ((prop.Chapter as ChapterElement) as BaseChapter).Type, prop.Name)), new object[] { 0, str }).LoadRows();
+                    (prop.Chapter as ChapterElement).Type, prop.Name)), new object[] { 0, str }).LoadRows();
                 lock (res)
                 {
                     res.AddRange(list);

@@ -381,7 +381,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
         {
             if (ModifierKeys == Keys.Alt)
             {
-                IPropertyDescriptorItem descriptorItem = this as IPropertyDescriptorItem;
+                IPropertyDescriptorItem descriptorItem = this;
                 FormLayoutControlItem.EditFlags(descriptorItem);
             }
         }

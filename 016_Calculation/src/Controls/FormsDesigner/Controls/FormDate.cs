@@ -63,7 +63,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
             objectSetted = true;
             if (objects != null && objects.Count > Index)
             {
-               obj = objects[Index] as DBObject;
+               obj = objects[Index];
                PropertyDescriptorCollection allPropertiesColl = TypeDescriptor.GetProperties(obj);
 
                pd = null;

@@ -853,7 +853,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
                     // Zero or one selected object is written as a single value. cl.First on an
                     // empty list is passed through as it is. Two or more replace the whole
                     // multi-value collection, and the owner's property is flagged as changed.
-                    if (cl.Count<=1) PropertyDescriptor.SetValue(cl.First as ObjectBase);
+                    if (cl.Count<=1) PropertyDescriptor.SetValue(cl.First);
                     else
                     {
                         (PropertyMultiValueObject).Clear();

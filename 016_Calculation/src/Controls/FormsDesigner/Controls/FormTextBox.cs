@@ -406,7 +406,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
 					// into the property.
 					try
 					{
-						v = (string)pd.Converter.ConvertToString(context,pd.GetValue(obj));
+						v = pd.Converter.ConvertToString(context,pd.GetValue(obj));
 					}
 					catch (Exception ex)
 					{
@@ -444,7 +444,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
 							List<string> list = new List<string>();
 							foreach (object o in vals)
 							{
-								list.Add((string)pd.Converter.ConvertToString(context,o));
+								list.Add(pd.Converter.ConvertToString(context,o));
 							}
 							list.Sort();
 							comboBox.Properties.Items.AddRange(list);
@@ -534,7 +534,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
 					Bitmap bmp = new Bitmap(16,16);
 					Graphics g = Graphics.FromImage(bmp);
 					System.Drawing.Design.PaintValueEventArgs psa = new System.Drawing.Design.PaintValueEventArgs(
-						(ITypeDescriptorContext) context,
+						context,
 						pd.GetValue(obj),
 						g,
 						new Rectangle(0,0,16,16));

@@ -33,8 +33,8 @@ namespace Calculation.Controls.FormsDesigner.Controls
          InitializeComponent();
          // Raises the designer's 23-hour limit so durations over a day fit, e.g. 50 h 30 min shows
          // as 50 and 30.
-         numericHours.Maximum = (decimal)100000000;
-         numericMinites.Maximum = (decimal)100000000;
+         numericHours.Maximum = 100000000;
+         numericMinites.Maximum = 100000000;
       }
 
       public override bool FilterProp(string name)
@@ -77,7 +77,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
             // Unlike FormDate, an empty or short list leaves the earlier record bound.
             if (objects != null && objects.Count > Index)
             {
-               obj = objects[Index] as DBObject;
+               obj = objects[Index];
                UpdateControls();
             }
          }
