@@ -111,8 +111,7 @@ namespace Calculation.Controls.CardViews
                 return new string[0];
             }
 
-            var result = s.Split(new char[] { ';' });
-            return result;
+            return s.Split(new char[] { ';' });
         }
 
 

@@ -170,8 +170,7 @@ namespace Calculation.Controls.CommonControls
         ObjectBaseList ISelectObjectService.SelectObjects(BaseChapter chapter, string dialogCaption, bool selectionInorder)
         {
             bool retry = false;
-            var objs = SelectObjects(new BaseChapterList() { chapter }, false, true, out retry, dialogCaption, selectionInorder);
-            return objs;
+            return SelectObjects(new BaseChapterList() { chapter }, false, true, out retry, dialogCaption, selectionInorder);
         }
 
         ObjectBase ISelectObjectService.SelectObject(BaseChapterList chapters, bool selectVersion, string dialogCaption)
@@ -193,8 +192,7 @@ namespace Calculation.Controls.CommonControls
         ObjectBaseList ISelectObjectService.SelectObjects(BaseChapterList chapters, string dialogCaption, bool selectionInorder)
         {
             bool retry = false;
-            var objs = SelectObjects(chapters, false, true, out retry, dialogCaption, selectionInorder);
-            return objs;
+            return SelectObjects(chapters, false, true, out retry, dialogCaption, selectionInorder);
         }
         
         /// <summary>

@@ -48,8 +48,7 @@ namespace Calculation.Controls.Converters
 				}
 				// Items are offered sorted by caption in ascending order.
 				bList.Sort("Caption", ListSortDirection.Ascending, false);
-				System.ComponentModel.TypeConverter.StandardValuesCollection values = new System.ComponentModel.TypeConverter.StandardValuesCollection(bList);
-				return values;
+				return new System.ComponentModel.TypeConverter.StandardValuesCollection(bList);
 
 			}
 			else

@@ -277,8 +277,7 @@ namespace Calculation.Controls.Converters
 			{
 				if (SelectedNode != null)
 				{
-					UsersGroup ug = GetRootNode(SelectedNode).Tag as UsersGroup;
-					return ug;
+					return GetRootNode(SelectedNode).Tag as UsersGroup;
 				}
 				return null;
 			}

@@ -1194,8 +1194,7 @@ namespace Calculation.Controls.DataGrid
 
 		protected virtual Link GetLink(Prop p, DBObject obj)
 			{
-			Link lnk = obj as Link;
-			return lnk;
+			return obj as Link;
 			}
 
 		public virtual Type FilterType

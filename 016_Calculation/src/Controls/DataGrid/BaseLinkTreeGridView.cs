@@ -184,8 +184,7 @@ namespace Controls.DataGrid
         /// </summary>
         protected virtual Calculation.Database.Link GetLink(Calculation.Database.Filters.Prop p, Calculation.Database.DBObject obj)
         {
-            Calculation.Database.Link result = obj as Calculation.Database.Link;
-            return result;
+            return obj as Calculation.Database.Link;
         }
         /// <summary>
         /// Передача данных в незаполненные ячейки таблицы

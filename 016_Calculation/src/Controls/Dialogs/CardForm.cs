@@ -632,8 +632,7 @@ namespace Calculation.Controls.Dialogs
             {
                 if (Card.SelectedView != null && Card.SelectedView.Objects.Count > 0)
                 {
-                    ObjectBase obj = Card.SelectedView.Objects[0];
-                    return obj;
+                    return Card.SelectedView.Objects[0];
                 }
                 else
                     return Card.CurrentObj;

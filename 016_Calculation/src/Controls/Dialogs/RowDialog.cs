@@ -294,8 +294,7 @@ namespace Calculation.Controls.Dialogs
                 {
                     dlg.okCancelBar.ShowAdd = false;   
                 }
-                DialogResult dr = dlg.ShowDialog();
-                return dr;
+                return dlg.ShowDialog();
             }
         }
 

@@ -345,8 +345,7 @@ namespace Controls.Dialogs
             bool f = false;
             if (strs[1] == "F")
                 f = true;
-            SelectedProperty res = new SelectedProperty(strs[0], f);
-            return res;
+            return new SelectedProperty(strs[0], f);
         }
 
         /// <summary>

@@ -34,8 +34,7 @@ namespace Controls.Filters
 			byte[] b = new byte[ms.Length];
 			ms.Position = 0;
 			ms.Read(b, 0, (int)ms.Length);
-			string s = Convert.ToBase64String(b);
-			return s;
+			return Convert.ToBase64String(b);
 		}
 
 		public virtual ColumnFilter GetObject(string s)

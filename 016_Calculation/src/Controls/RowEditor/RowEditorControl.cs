@@ -208,8 +208,7 @@ namespace Calculation.Controls.RowEditor
                 {
                     if (page.ViewType.IsSubclassOf(typeof(ContentRowView)) || page.ViewType == typeof(ContentRowView))
                     {
-                        ContentRowView res = page.View as ContentRowView;
-                        return res;
+                        return page.View as ContentRowView;
                     }
                 }
                 return null;

@@ -19,9 +19,7 @@ namespace Calculation.Controls.DataGrid.Editor
             if (infoField != null)
             {
                 object BaseEditObject = infoField.GetValue(this);
-                 EventHandler fieldValue = (EventHandler)Events[BaseEditObject];
-             
-                return fieldValue;
+                return (EventHandler)Events[BaseEditObject];
             }
             return null;
         }

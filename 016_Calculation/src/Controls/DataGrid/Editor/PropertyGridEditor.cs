@@ -429,9 +429,7 @@ namespace Calculation.Controls.DataGrid.Editor
 			int top = 0;
 			int bottom = this.Height;
 
-			Rectangle r = Rectangle.FromLTRB(left, top, right, bottom);
-
-			return r;
+			return Rectangle.FromLTRB(left, top, right, bottom);
 		}
 
 		protected override void OnLoad(EventArgs e)

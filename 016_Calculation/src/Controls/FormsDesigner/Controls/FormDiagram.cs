@@ -57,9 +57,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
                 ms.Position = 0;
                 ms.Read(buf, 0, (int)ms.Length);
 
-                string r = Convert.ToBase64String(buf);
-
-                return r;
+                return Convert.ToBase64String(buf);
             }
             set
             {

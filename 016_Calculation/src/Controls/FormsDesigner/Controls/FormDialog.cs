@@ -97,8 +97,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
             }
             else
             {
-                FormDialog dialog = Activator.CreateInstance(t) as FormDialog;
-                return dialog;
+                return Activator.CreateInstance(t) as FormDialog;
             }
         }
 
@@ -237,8 +236,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
                     return true;
                 }
             }
-            bool b = base.ProcessCmdKey(ref msg, keyData);
-            return b;
+            return base.ProcessCmdKey(ref msg, keyData);
         }
         #endregion
 

@@ -153,14 +153,12 @@ namespace Calculation.Controls.FormsDesigner.Controls
         /// </summary>
         public override BaseLayoutItem CreateLayoutItem(LayoutGroup parent)
         {
-            BaseLayoutItem newItem = new FormLayoutControlItem(parent as LayoutControlGroup);
-            return newItem;
+            return new FormLayoutControlItem(parent as LayoutControlGroup);
         }
 
         public override LayoutGroup CreateLayoutGroup(LayoutGroup parent)
         {
-            FormLayoutGroup newItem = new FormLayoutGroup(parent);
-            return newItem;
+            return new FormLayoutGroup(parent);
         }
 
         protected override void OnParentChanged(EventArgs e)

@@ -561,9 +561,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
             }
 
             // FromLTRB takes edges, so w and h here are right and bottom, not sizes.
-            Rectangle res = Rectangle.FromLTRB(x, y, w, h);
-            
-            return res;
+            return Rectangle.FromLTRB(x, y, w, h);
         }
 
         int lockedChange = 0;

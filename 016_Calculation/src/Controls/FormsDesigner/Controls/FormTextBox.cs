@@ -664,8 +664,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
 				}
 			}
 
-			Rectangle r = Rectangle.FromLTRB(logLeft,logrTop,rigth,bottom);
-			return r;
+			return Rectangle.FromLTRB(logLeft,logrTop,rigth,bottom);
 		}
 
 		bool needChanged=false;

@@ -517,8 +517,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
             {
                 this.Height = this.ixsafenNumericUpDown1.Height;
             }
-            Rectangle res = Rectangle.FromLTRB(Left, Top, Right, Bottom);
-            return res;
+            return Rectangle.FromLTRB(Left, Top, Right, Bottom);
         }
       
         /// <summary>

@@ -415,8 +415,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
 
         public Command FindCommand(string name)
         {
-            Command com = commands.FindCommand(name);
-            return com;
+            return commands.FindCommand(name);
         }
         /// <summary>
         /// Only the toolbar link is removed. The command stays in the commands list and keeps any
@@ -587,8 +586,7 @@ namespace Calculation.Controls.FormsDesigner.Controls
         {
             get
             {
-                string result = "RowSettingsStr_" + DataFormName.ToString();
-                return result;
+                return "RowSettingsStr_" + DataFormName.ToString();
             }
         }
 
