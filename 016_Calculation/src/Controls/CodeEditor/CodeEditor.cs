@@ -36,7 +36,7 @@ namespace Calculation.Controls.CodeEditor
 
         private CommandHelper ch;
         private Dictionary<string, RefToObject> referencesToObjs = new Dictionary<string, RefToObject>();
-        private Dictionary<string, string> referencesToObjs1 = new Dictionary<string, string>();
+        private Dictionary<string, string> referenceCaptions = new Dictionary<string, string>();
 
         private class IndentStruct
         {
@@ -565,7 +565,7 @@ namespace Calculation.Controls.CodeEditor
                         IxsafenMessage.ShowInformation("Объект не найден в системе");
                     return true;
                 case "DeleteRef":
-                    RemoveSelectedRef1();
+                    RemoveSelectedRef();
                     return true;
                 // The file's bytes are inserted at the caret as one Base64 string literal in
                 // quotes. The whole file is held in memory.
@@ -600,7 +600,7 @@ namespace Calculation.Controls.CodeEditor
                 // Visibility is checked with the caption-only lookup, so the command also shows
                 // for a caption that has no stored reference.
                 case "DeleteRef":
-                    sender.Visible = GetSelectedRef1() != null;
+                    sender.Visible = GetSelectedRefCaption() != null;
                     return true;
                 default:
                     break;
@@ -613,7 +613,7 @@ namespace Calculation.Controls.CodeEditor
             return true;
         }
 
-        private string GetSelectedRef1()
+        private string GetSelectedRefCaption()
         {
             string res = null;
             // Link captions are delimited by LinkCharS/LinkCharE. The lazy pattern matches the
@@ -636,7 +636,7 @@ namespace Calculation.Controls.CodeEditor
             return res;
         }
 
-        private void RemoveSelectedRef1()
+        private void RemoveSelectedRef()
         {
             string str1 = LinkCharS + ".*?" + LinkCharE;
             var line = Editor.ActiveView.CurrentSnapshot.Lines[Editor.Caret.Position.Line];
@@ -685,7 +685,7 @@ namespace Calculation.Controls.CodeEditor
             Editor.Document.InsertText(ActiproSoftware.Text.TextChangeTypes.Paste, offset, s);
             Editor.Document.SetText(RefreshText(GetText()));
             string insertedCaption;
-            if (referencesToObjs1.TryGetValue(s, out insertedCaption))
+            if (referenceCaptions.TryGetValue(s, out insertedCaption))
                 offset += insertedCaption.Length;
             else
                 offset += s.Length;
@@ -705,7 +705,7 @@ namespace Calculation.Controls.CodeEditor
             if (reload)
             {
                 referencesToObjs.Clear();
-                referencesToObjs1.Clear();
+                referenceCaptions.Clear();
             }
 
             string pattern = "new RefToObject.*?_Object";
@@ -760,9 +760,9 @@ namespace Calculation.Controls.CodeEditor
                     {
                         // A known expression keeps its earlier caption, so the editor text stays
                         // stable across refreshes.
-                        if (referencesToObjs1.ContainsKey(matchStr))
+                        if (referenceCaptions.ContainsKey(matchStr))
                         {
-                            caption = referencesToObjs1[matchStr];
+                            caption = referenceCaptions[matchStr];
                         }
                         else
                         {
@@ -798,9 +798,9 @@ namespace Calculation.Controls.CodeEditor
                             }
                         }
                         // Both maps must stay in step: referencesToObjs turns a caption back into
-                        // the expression, and referencesToObjs1 keeps expression-to-caption
+                        // the expression, and referenceCaptions keeps expression-to-caption
                         // lookups stable.
-                        referencesToObjs1[matchStr] = caption;
+                        referenceCaptions[matchStr] = caption;
                         referencesToObjs[caption] = refToObj;
                         res = res.Replace(matchStr, caption);
                     }
