@@ -102,9 +102,9 @@ namespace Calculation.Controls.Converters
 								// Finds current rows whose edit property equals the typed text;
 								// when several match, the first returned row wins, and no match
 								// gives null.
-								PropertyCondition condITnHash = new PropertyCondition(lProp.Name, elem.PartId, new string[] { elem.Type },
+								PropertyCondition condition = new PropertyCondition(lProp.Name, elem.PartId, new string[] { elem.Type },
 								  LogicalOperators.and, RelationalOperators.eq, lProp.Type, Convert.ToString(value));
-								Query query = new Query(null, new PropertyCondition[] { condITnHash }, null, ObjectType.Actual);
+								Query query = new Query(null, new PropertyCondition[] { condition }, null, ObjectType.Actual);
 								query.PartId = elem.PartId;
 								query.ChapterGuid = elem.ProductId;
 								ObjectBaseList loadRows = elem.LoadRows(query);
