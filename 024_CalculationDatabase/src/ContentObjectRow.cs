@@ -1730,7 +1730,7 @@ namespace Calculation.Database
 						{
 							if (link.Row != null)
 							{
-								Link practat = link.Clone(false, false) as Link;
+								Link clonedLink = link.Clone(false, false) as Link;
 								ObjectBase baseRow = null;
 								baseRow = FindRowByObjectId(link.Row.ObjectId);
 
@@ -1741,12 +1741,12 @@ namespace Calculation.Database
 								// the cached instance when one exists.
 								if (baseRow != null && baseLnk == null)
 								{
-									if ((baseRow as Row).OwnLinks.FindByObjectId(practat.ObjectId) == null)
+									if ((baseRow as Row).OwnLinks.FindByObjectId(clonedLink.ObjectId) == null)
 									{
 										ObjectBase obChild = FindRowByObjectId(link.ChildRow.ObjectId);
 										if (obChild != null)
-											practat.ChildRow = obChild;
-										(baseRow as Row).AddLink(practat);
+											clonedLink.ChildRow = obChild;
+										(baseRow as Row).AddLink(clonedLink);
 										changed = true;
 									}
 								}
