@@ -28,10 +28,10 @@ namespace Calculation.Database
     IObject
   {
     private static readonly PropertyDescriptorCollection _descrs;
-    private LinkList applicabilities = (LinkList) null;
-    private DBObjectList deletedObjects = (DBObjectList) null;
-    private DBObjectList changedObjects = (DBObjectList) null;
-    private string caption = (string) null;
+    private LinkList applicabilities = null;
+    private DBObjectList deletedObjects = null;
+    private DBObjectList changedObjects = null;
+    private string caption = null;
     private byte recalcId = 0;
     private PropertyTemplateList propertiesTemplates;
     private RowPropertyHelper rowPropertyHelper;
@@ -57,12 +57,12 @@ namespace Calculation.Database
     protected override void Dispose()
     {
       base.Dispose();
-      this.childRows = (ObjectBaseList) null;
+      this.childRows = null;
       this.SetStatus(ObjectStatusValues.Row_ChildRowsLoaded, false);
-      this.ownLinks = (LinkList) null;
-      this.substitutes = (SubstitutesList) null;
-      this.changedObjects = (DBObjectList) null;
-      this.deletedObjects = (DBObjectList) null;
+      this.ownLinks = null;
+      this.substitutes = null;
+      this.changedObjects = null;
+      this.deletedObjects = null;
     }
 
     protected override bool NeedChangeTime(string propName, object oldValue, object newValue)
@@ -90,27 +90,27 @@ namespace Calculation.Database
       {
         if (binder.Name == "FindRow")
         {
-          result = (object) new FindRowExtension() { Multi = false, Row = this };
+          result = new FindRowExtension() { Multi = false, Row = this };
           return true;
         }
         if (binder.Name == "FindRows")
         {
-          result = (object) new FindRowExtension() { Multi = true, Row = this };
+          result = new FindRowExtension() { Multi = true, Row = this };
           return true;
         }
         if (binder.Name == "FindLink")
         {
-          result = (object) new FindLinkExtension() { Multi = false, Row = this };
+          result = new FindLinkExtension() { Multi = false, Row = this };
           return true;
         }
         if (binder.Name == "FindLinks")
         {
-          result = (object) new FindLinkExtension() { Multi = true, Row = this };
+          result = new FindLinkExtension() { Multi = true, Row = this };
           return true;
         }
         if (binder.Name == "Find")
         {
-          result = (object) new FindExtension() { Row = this };
+          result = new FindExtension() { Row = this };
           return true;
         }
         result = RowExtensions.FindRow(this, binder.Name);
@@ -134,8 +134,8 @@ namespace Calculation.Database
         {
           try
           {
-            Property property = new Property(propertyTemplate, (DBObject) this);
-            return propertyTemplate.ExecuteScriptMethod(formula, new object[] { (object) property });
+            Property property = new Property(propertyTemplate, this);
+            return propertyTemplate.ExecuteScriptMethod(formula, new object[] { property });
           }
           catch (Exception ex)
           {
@@ -143,12 +143,12 @@ namespace Calculation.Database
           }
         }
       }
-      return (object) null;
+      return null;
     }
 
     protected virtual object GetProperty(string name)
     {
-      return (object) null;
+      return null;
     }
 
     protected virtual void SetProperty(string name, object value)
@@ -164,8 +164,8 @@ namespace Calculation.Database
         int num = base.TryInvokeMember(binder, args, out result) ? 1 : 0;
         if (num != 0)
           return num != 0;
-        ArrayList arrayList = new ArrayList((ICollection) args);
-        arrayList.Insert(0, (object) this);
+        ArrayList arrayList = new ArrayList(args);
+        arrayList.Insert(0, this);
         result = this.ChapterElement.ExecuteScriptMethod(binder.Name, arrayList.ToArray());
         return true;
       }
@@ -216,9 +216,9 @@ namespace Calculation.Database
         // templates and pushes the new connector into auto-loaded link objects.
         IDatabaseConnector connector = this.Connector;
         base.Connector = value;
-        if (!object.ReferenceEquals((object) value, (object) connector))
+        if (!object.ReferenceEquals(value, connector))
         {
-          this.propertiesTemplates = (PropertyTemplateList) null;
+          this.propertiesTemplates = null;
           // Connector propagation applies only to script connectors, only to link properties with
           // a non-empty Guid, and only when the template has AutoLoad set.
           if (value is IDatabaseScriptConnector)
@@ -243,7 +243,7 @@ namespace Calculation.Database
 
     public Row()
     {
-      this.rowPropertyHelper = new RowPropertyHelper((IElementWithProperties) this);
+      this.rowPropertyHelper = new RowPropertyHelper(this);
     }
 
     protected override PropertyDescriptorCollection Descriptors
@@ -262,14 +262,14 @@ namespace Calculation.Database
         this.LoadDefaultValues();
       if (this.ChapterElement != null && this.ChapterElement.ChapterType != ChapterType.Normal)
         this.CreationTime = IxsafenDateTime.CurrentTime;
-      if (this.ChapterElement != null && this.ChapterElement.ChapterElementFlags.HasFlag((Enum) ChapterElementFlagsEnum.IsDocument))
+      if (this.ChapterElement != null && this.ChapterElement.ChapterElementFlags.HasFlag(ChapterElementFlagsEnum.IsDocument))
         this.CreationTime = IxsafenDateTime.CurrentTime;
       // Status is always cleared on a new row, after defaults are applied, so no default status
       // survives.
       if (this.PropertiesTemplates != null && this.PropertiesTemplates["Status"] != null)
-        this["Status"] = (object) null;
-      if (this.ChapterElement != null && FlagsHelper.FlagExist((Enum) this.ChapterElement.ChapterElementFlags, (Enum) ChapterElementFlagsEnum.IsDocument) && this["CreationDate"] != null)
-        this["CreationDate"] = (object) IxsafenDateTime.CurrentTime;
+        this["Status"] = null;
+      if (this.ChapterElement != null && FlagsHelper.FlagExist(this.ChapterElement.ChapterElementFlags, ChapterElementFlagsEnum.IsDocument) && this["CreationDate"] != null)
+        this["CreationDate"] = IxsafenDateTime.CurrentTime;
       ((ILockChanged) this).UnlockChanged();
     }
 
@@ -282,7 +282,7 @@ namespace Calculation.Database
       string seriesName = prop.DefaultValue.TrimStart('$');
       if (!seriesName.StartsWith("#"))
       {
-        this[prop.Name] = prop.GetValue(((Calculation.Database.Interfaces.ICounterGenerator) this.Connector.GetService<Calculation.Database.Interfaces.ICounterGenerator>()).GenerateCounter(seriesName, prop.Name, "DefaultPropValue", (ObjectBase) this, new DateTime?(IxsafenDateTime.CurrentTime)).Value, false);
+        this[prop.Name] = prop.GetValue(this.Connector.GetService<Calculation.Database.Interfaces.ICounterGenerator>().GenerateCounter(seriesName, prop.Name, "DefaultPropValue", this, new DateTime?(IxsafenDateTime.CurrentTime)).Value, false);
       }
       else
         this[prop.Name] = prop.GetValue("", false);
@@ -328,7 +328,7 @@ namespace Calculation.Database
     {
       get
       {
-        Row row = (Row) null;
+        Row row = null;
         Guid guid = Guid.Empty;
         if (this.ChapterElement.Properties["DocumentRow"] != null)
         {
@@ -343,16 +343,16 @@ namespace Calculation.Database
           ChapterElement chapterElement = this.Part.FindChapter(this.DocumentType) as ChapterElement;
           if (chapterElement != null)
           {
-            row = this.RowPropertyHelper.GetValueForLink((object) null, PropertyType.Link, chapterElement.ChildRowsChapters, guid) as Row;
+            row = this.RowPropertyHelper.GetValueForLink(null, PropertyType.Link, chapterElement.ChildRowsChapters, guid) as Row;
             if (row != null)
-              this.SetFieldValue("DocumentRow", (object) row);
+              this.SetFieldValue("DocumentRow", row);
           }
         }
-        return (ObjectBase) row;
+        return row;
       }
       set
       {
-        this["DocumentRow"] = (object) value;
+        this["DocumentRow"] = value;
       }
     }
 
@@ -368,7 +368,7 @@ namespace Calculation.Database
           {
             base.MainProduct = DatabaseHelper.Connector.LoadObject(this.MainProductId, typeof (ObjectBase), true, ObjectType.Normal, Calculation.Database.Part.CommonPart.FindChapter(this.Chapter.KeyChapter)) as ObjectBase;
             if (base.MainProduct != null && !(base.MainProduct.PartId == SystemConsts.CommonPart))
-              base.MainProduct = (ObjectBase) null;
+              base.MainProduct = null;
           }
           else if (this.Chapter != null && !this.HasStatus(ObjectStatusValues.Row_MainProductLoaded))
           {
@@ -412,7 +412,7 @@ namespace Calculation.Database
         // with a list so the loader below is not run again.
         if (this.HasStatus(ObjectStatusValues.Row_ChildRowsLoaded) && this.childRows == null)
           this.childRows = new ObjectBaseList();
-        NeedChildRowsEventArgs e = new NeedChildRowsEventArgs((Row) this);
+        NeedChildRowsEventArgs e = new NeedChildRowsEventArgs(this);
         e.Objects = this.childRows;
         // A NeedChildRows handler may supply the list. If it sets Handled, its Objects replace the
         // cached children and the database load is skipped.
@@ -442,9 +442,9 @@ namespace Calculation.Database
                     BaseChapter baseChapter = this.Part.FindChapter(chapter);
                     if (baseChapter != null)
                     {
-                      FieldCondition[] conditions = new FieldCondition[1]{ new FieldCondition(Fields.ParentObjId, LogicalOperators.NONE, RelationalOperators.Equal, (object) this.Id)};
-                      PropertyCondition[] propertyConditions = (PropertyCondition[]) null;
-                      SortCondition[] sortConditions = (SortCondition[]) null;
+                      FieldCondition[] conditions = new FieldCondition[1]{ new FieldCondition(Fields.ParentObjId, LogicalOperators.NONE, RelationalOperators.Equal, this.Id)};
+                      PropertyCondition[] propertyConditions = null;
+                      SortCondition[] sortConditions = null;
                       Query query = new Query(conditions, propertyConditions, sortConditions, this.ObjectType);
                       DateTime actualDate = this.ActualDate;
                       query.DateTime = actualDate;
@@ -461,14 +461,14 @@ namespace Calculation.Database
                   // empty.
                   if (this.ChapterElement != null && ((ICustomTableChapter) this.ChapterElement).IsCustom)
                     flag = false;
-                  this.childRows = !flag ? new ObjectBaseList() : this.Connector.LoadRows(this.Id, 0, this.ObjectType, (BaseChapter) null);
+                  this.childRows = !flag ? new ObjectBaseList() : this.Connector.LoadRows(this.Id, 0, this.ObjectType, null);
                 }
               }
               else
                 this.childRows = new ObjectBaseList();
             }
             else
-              this.childRows = (ObjectBaseList) null;
+              this.childRows = null;
             if (this.childRows != null)
             {
               foreach (ObjectBase childRow in (List<DBObject>) this.childRows)
@@ -476,7 +476,7 @@ namespace Calculation.Database
                 // The "Oper" value is read and discarded. Only the side effect of reading it on
                 // each child before parenting is kept.
                 object obj = ((Row) childRow)["Oper"];
-                childRow.ParentObject = (ObjectBase) this;
+                childRow.ParentObject = this;
               }
             }
           }
@@ -492,7 +492,7 @@ namespace Calculation.Database
         // to the returned empty list are not adding to this row.
         if (this.childRows.Count == 0)
         {
-          this.childRows = (ObjectBaseList) null;
+          this.childRows = null;
           return new ObjectBaseList();
         }
         return this.childRows;
@@ -503,7 +503,7 @@ namespace Calculation.Database
     {
       get
       {
-        NeedObjectEventArgs e = (NeedObjectEventArgs) null;
+        NeedObjectEventArgs e = null;
         // A parent is requested through the NeedObject event only when it is not cached and
         // ParentObjId is non-zero. If no handler sets Handled, null is returned and the lookup
         // repeats on the next access.
@@ -513,7 +513,7 @@ namespace Calculation.Database
           // chapter.
           if (this.ChapterElement.ParentObjectChapters.First == null)
             LogManager.Add("ChapterElement.ParentObjectChapters.First == null" + this.ChapterElement.ToString() + "    " + this.ToString(), false);
-          e = new NeedObjectEventArgs((IElementWithProperties) this, Guid.Empty, IdType.Id, "ParentObject", this.ChapterElement.ParentObjectChapters.First) { NeedId = this.ParentObjId };
+          e = new NeedObjectEventArgs(this, Guid.Empty, IdType.Id, "ParentObject", this.ChapterElement.ParentObjectChapters.First) { NeedId = this.ParentObjId };
           this.OnNeedObject(e);
           if (e.Handled)
             base.ParentObject = e.ReturnedObject as ObjectBase;
@@ -590,7 +590,7 @@ namespace Calculation.Database
           linkList2.AddRange(((Row) this.Parent).AllLinks);
           foreach (Link link in (List<DBObject>) linkList2)
           {
-            link.RealRow = (Row) this;
+            link.RealRow = this;
             linkList1.Add(link);
           }
         }
@@ -600,7 +600,7 @@ namespace Calculation.Database
         // a child row are dropped from the combined view.
         foreach (Link link1 in (List<DBObject>) linkList3)
         {
-          link1.RealRow = (Row) null;
+          link1.RealRow = null;
           if (link1.ChildRowId != Guid.Empty)
             linkList1.Add(link1);
         }
@@ -620,7 +620,7 @@ namespace Calculation.Database
               link.Replaced = baseLink;
             }
             else
-              linkList4.Remove((BaseLink) link);
+              linkList4.Remove(link);
           }
         }
         linkList1.Clear();
@@ -679,7 +679,7 @@ namespace Calculation.Database
     public virtual bool AddChildRow(ObjectBase row)
     {
       row.Deleted = false;
-      row.ParentObject = (ObjectBase) this;
+      row.ParentObject = this;
       // Children added by the user who owns this row are checked out along with it.
       if (this.UserId == this.Connector.CurrentUser.Id)
         row.SetCheckOut();
@@ -691,7 +691,7 @@ namespace Calculation.Database
       // The duplicate check runs only in debug mode. Outside it, the same object can be added
       // twice.
       if (ApplicationOptions.DebugMode && this.childRows.FindByObjectId(row.ObjectId) != null)
-        throw new Exception(string.Format("Объект {0} уже добавлен", (object) row.Caption));
+        throw new Exception(string.Format("Объект {0} уже добавлен", row.Caption));
       PropertyTemplate propertyTemplate1 = ((Row) row).PropertiesTemplates["ItemIndex"];
       if (propertyTemplate1 != null)
       {
@@ -703,12 +703,12 @@ namespace Calculation.Database
         if (index == num1 || index == 0)
         {
           int num2 = num1;
-          ObjectBaseList objList = new ObjectBaseList((DBObjectList) childRows.FindByChapter(row.Chapter.IChapter));
+          ObjectBaseList objList = new ObjectBaseList(childRows.FindByChapter(row.Chapter.IChapter));
           if (objList.Count > 0)
           {
-            num2 = objList.Max<DBObject>((Func<DBObject, int>) (x => (int) ((dynamic) x).ItemIndex)) + num1;
+            num2 = objList.Max<DBObject>(x => (int) ((dynamic) x).ItemIndex) + num1;
           }
-          ((Row) row)["ItemIndex"] = (object) num2;
+          ((Row) row)["ItemIndex"] = num2;
         }
       }
       this.childRows.Add(row);
@@ -719,9 +719,9 @@ namespace Calculation.Database
 
     public virtual bool RemoveChildRow(ObjectBase row)
     {
-      this.ChildRows.Remove((DBObject) row);
-      this.AddDeleted((DBObject) row);
-      row.ParentObject = (ObjectBase) null;
+      this.ChildRows.Remove(row);
+      this.AddDeleted(row);
+      row.ParentObject = null;
       this.OnChildRowRemoved(new ChildRowRemovedEventArgs(row));
       this.OnStructureChanged();
       return true;
@@ -729,7 +729,7 @@ namespace Calculation.Database
 
     public virtual Link AddLink(Row childRow, DateTime creationTime)
     {
-      Link link = this.CreateLink(typeof (Link), (ObjectBase) childRow, creationTime) as Link;
+      Link link = this.CreateLink(typeof (Link), childRow, creationTime) as Link;
       if (link != null)
         this.AddLink(link);
       return link;
@@ -742,7 +742,7 @@ namespace Calculation.Database
 
     public Link CreateLink(Row childRow)
     {
-      return this.CreateLink(typeof (Link), (ObjectBase) childRow) as Link;
+      return this.CreateLink(typeof (Link), childRow) as Link;
     }
 
     public virtual bool AddLink(Link link)
@@ -761,7 +761,7 @@ namespace Calculation.Database
       if (this.ownLinks == null)
       {
         this.ownLinks = new LinkList();
-        this.ownLinks.Parent = (ObjectBase) this;
+        this.ownLinks.Parent = this;
       }
       if (this.Parent == null)
         this.ownLinks.Add(link);
@@ -807,9 +807,9 @@ namespace Calculation.Database
                 num1 = ((dynamic) ((Link) withChapterElement[0]).ChildRow).ItemIndex + num2;
             }
             if (flag)
-              link["ItemIndex"] = (object) num1;
+              link["ItemIndex"] = num1;
             else
-              childRow["ItemIndex"] = (object) num1;
+              childRow["ItemIndex"] = num1;
           }
         }
       }
@@ -890,10 +890,10 @@ namespace Calculation.Database
     {
       if (this.Parent == null)
       {
-        if (this.OwnLinks.Contains((DBObject) lnk))
+        if (this.OwnLinks.Contains(lnk))
         {
-          this.OwnLinks.Remove((BaseLink) lnk);
-          this.AddDeleted((DBObject) lnk);
+          this.OwnLinks.Remove(lnk);
+          this.AddDeleted(lnk);
           // When there is no parent, every remaining own link with the same ObjectId, such as
           // other versions, is also deleted. The loop runs backwards so a removal does not skip
           // entries.
@@ -901,7 +901,7 @@ namespace Calculation.Database
           {
             if (this.OwnLinks[index].ObjectId == lnk.ObjectId)
             {
-              this.AddDeleted((DBObject) this.OwnLinks[index]);
+              this.AddDeleted(this.OwnLinks[index]);
               this.OwnLinks.Remove(this.OwnLinks[index]);
             }
           }
@@ -911,14 +911,14 @@ namespace Calculation.Database
           {
             lnk.ChildRow.ParentLinkId = 0;
             lnk.ChildRow.IsChanged = true;
-            this.AddChangedObjects((DBObject) lnk.ChildRow);
+            this.AddChangedObjects(lnk.ChildRow);
           }
         }
       }
-      else if (this.OwnLinks.Contains((DBObject) lnk))
+      else if (this.OwnLinks.Contains(lnk))
       {
-        this.OwnLinks.Remove((BaseLink) lnk);
-        this.AddDeleted((DBObject) lnk);
+        this.OwnLinks.Remove(lnk);
+        this.AddDeleted(lnk);
       }
       this.OnLinkRemoved(new LinkRemovedEventArgs(lnk));
       return true;
@@ -948,9 +948,9 @@ namespace Calculation.Database
         if (this.AutoLoad)
         {
           if (this.ownLinks != null && this.ownLinks.Count == 0)
-            this.ownLinks = (LinkList) null;
+            this.ownLinks = null;
           if (this.childRows != null && this.childRows.Count == 0)
-            this.childRows = (ObjectBaseList) null;
+            this.childRows = null;
         }
       }
     }
@@ -961,13 +961,13 @@ namespace Calculation.Database
     {
       get
       {
-        NeedLinksEventArgs e = (NeedLinksEventArgs) null;
+        NeedLinksEventArgs e = null;
         // A new row has nothing stored, so it starts with an empty owned list instead of asking
         // the connector.
         if (this.IsNew && this.ownLinks == null)
         {
           this.ownLinks = new LinkList();
-          this.ownLinks.Parent = (ObjectBase) this;
+          this.ownLinks.Parent = this;
         }
         if (this.HasStatus(ObjectStatusValues.Row_LinksLoaded) && this.ownLinks == null)
           this.ownLinks = new LinkList();
@@ -976,13 +976,13 @@ namespace Calculation.Database
         // time.
         if (this.ownLinks == null || this.ownLinks != null && !this.FlagExist(ObjectFlagsTemp.NotLoadAllTimes))
         {
-          e = new NeedLinksEventArgs((Row) this);
+          e = new NeedLinksEventArgs(this);
           this.OnNeedLinks(e);
         }
         if (e != null && e.Handled)
         {
           this.ownLinks = e.Links;
-          this.ownLinks.Parent = (ObjectBase) this;
+          this.ownLinks.Parent = this;
         }
         else if (this.ownLinks == null)
         {
@@ -992,7 +992,7 @@ namespace Calculation.Database
             // Links are loaded as of the date part of ActualDate, so the result reflects the row's
             // version time rather than the current time.
             list = this.Connector.LoadLinks(this.Id, Guid.Empty, this.Chapter, 0, this.ObjectType, IxsafenDateTime.GetDate(this.ActualDate));
-            list.Parent = (ObjectBase) this;
+            list.Parent = this;
           }
           else
             list = new LinkList();
@@ -1007,7 +1007,7 @@ namespace Calculation.Database
         // creates its own list for this reason.
         if (this.ownLinks.Count == 0)
         {
-          this.ownLinks = (LinkList) null;
+          this.ownLinks = null;
           return new LinkList();
         }
         return this.ownLinks;
@@ -1017,7 +1017,7 @@ namespace Calculation.Database
         this.ownLinks = value;
         if (this.ownLinks == null)
           return;
-        this.ownLinks.Parent = (ObjectBase) this;
+        this.ownLinks.Parent = this;
       }
     }
 
@@ -1114,7 +1114,7 @@ namespace Calculation.Database
           case Chapter _:
             return (chapter as Chapter).ChapterElement;
           default:
-            return (ChapterElement) null;
+            return null;
         }
       }
     }
@@ -1166,10 +1166,10 @@ namespace Calculation.Database
     public void Save(string filename)
     {
       XmlSerializer xmlSerializer = new XmlSerializer(typeof (Row));
-      TextWriter textWriter = (TextWriter) new StreamWriter(filename);
+      TextWriter textWriter = new StreamWriter(filename);
       try
       {
-        xmlSerializer.Serialize(textWriter, (object) this);
+        xmlSerializer.Serialize(textWriter, this);
       }
       finally
       {
@@ -1180,23 +1180,23 @@ namespace Calculation.Database
     public string SaveToBase64String()
     {
       IxsafenStream ixsafenStream = new IxsafenStream();
-      this.Save((Stream) ixsafenStream);
+      this.Save(ixsafenStream);
       return Convert.ToBase64String(ixsafenStream.ToArray());
     }
 
     public void Save(Stream stream)
     {
-      SerializeHelper.Save(stream, (object) this);
+      SerializeHelper.Save(stream, this);
     }
 
     public static Row Load(string filename)
     {
       XmlSerializer xmlSerializer = new XmlSerializer(typeof (Row));
-      TextReader textReader = (TextReader) new StreamReader(filename);
+      TextReader textReader = new StreamReader(filename);
       Row row;
       try
       {
-        row = xmlSerializer.Deserialize((TextReader) textReader) as Row;
+        row = xmlSerializer.Deserialize(textReader) as Row;
       }
       finally
       {
@@ -1232,9 +1232,9 @@ namespace Calculation.Database
         // editing them.
         if (this.EditMode == EditMode.CheckOut && this.Id > 0 && !this.IsNew)
         {
-          bool flag2 = this.ChapterElement != null && FlagsHelper.FlagExist((Enum) this.ChapterElement.BaseChapterFlags, (Enum) BaseChapterFlagsEnum.AutoCheckOut);
+          bool flag2 = this.ChapterElement != null && FlagsHelper.FlagExist(this.ChapterElement.BaseChapterFlags, BaseChapterFlagsEnum.AutoCheckOut);
           flag1 &= flag2;
-          if (this.ChapterElement != null && this.ChapterElement.ChapterElementFlags.HasFlag((Enum) ChapterElementFlagsEnum.IsDocument) && (this.ChapterElement.Properties["ItemApplied"] != null && (bool) this["ItemApplied"]) && !this.ChapterElement.Options.DocOptions.CanEditCommited)
+          if (this.ChapterElement != null && this.ChapterElement.ChapterElementFlags.HasFlag(ChapterElementFlagsEnum.IsDocument) && (this.ChapterElement.Properties["ItemApplied"] != null && (bool) this["ItemApplied"]) && !this.ChapterElement.Options.DocOptions.CanEditCommited)
             flag1 = false;
         }
       }
@@ -1274,17 +1274,17 @@ namespace Calculation.Database
       // A new version always starts with a cleared Status before the script's after-create hook
       // runs.
       if (row.PropertiesTemplates["Status"] != null)
-        row["Status"] = (object) null;
+        row["Status"] = null;
       if (row.ChapterElement.ChapterScript is IDBObjectScript chapterScript)
-        chapterScript.AfterCreateVersion((Row) row, (Row) this);
-      return (ObjectBase) row;
+        chapterScript.AfterCreateVersion(row, this);
+      return row;
     }
 
     public override bool CanCheckOut()
     {
       bool flag = base.CanCheckOut();
       // A committed document cannot be checked out unless editing committed documents is allowed.
-      if (this.ChapterElement != null && FlagsHelper.FlagExist((Enum) this.ChapterElement.ChapterElementFlags, (Enum) ChapterElementFlagsEnum.IsDocument) && (this.ChapterElement.Properties["ItemApplied"] != null && (bool) this["ItemApplied"]) && !this.ChapterElement.Options.DocOptions.CanEditCommited)
+      if (this.ChapterElement != null && FlagsHelper.FlagExist(this.ChapterElement.ChapterElementFlags, ChapterElementFlagsEnum.IsDocument) && (this.ChapterElement.Properties["ItemApplied"] != null && (bool) this["ItemApplied"]) && !this.ChapterElement.Options.DocOptions.CanEditCommited)
         flag = false;
       if (flag && this.ChapterElement.ChapterScript is IDBObjectScript chapterScript)
         flag = chapterScript.CanCheckOut(this);
@@ -1361,7 +1361,7 @@ namespace Calculation.Database
           object obj = property.Value;
           // Multi-values are cloned so that the two rows never share one mutable instance.
           if (obj is IMultiValue)
-            obj = (object) (obj as ICloneable).Clone();
+            obj = (obj as ICloneable).Clone();
           this[property.Key] = obj;
           PropertyFlags propertyFlags = ((IElementWithProperties) source).GetPropertyFlags(property.Key);
           // When manual changes are not overwritten, copied flags lose ManualChanged, so later
@@ -1386,8 +1386,8 @@ namespace Calculation.Database
             // old and new Guid so change tracking sees it.
             if (linkProperty.Value != linkValue)
             {
-              ((IElementWithProperties) this).SetDBValue(linkProperty.Key, (object) linkProperty.Value);
-              this.PropertyIsChanged(linkProperty.Key, (object) linkValue, (object) linkProperty.Value, true);
+              ((IElementWithProperties) this).SetDBValue(linkProperty.Key, linkProperty.Value);
+              this.PropertyIsChanged(linkProperty.Key, linkValue, linkProperty.Value, true);
             }
           }
           PropertyFlags propertyFlags = ((IElementWithProperties) source).GetPropertyFlags(linkProperty.Key);
@@ -1408,9 +1408,9 @@ namespace Calculation.Database
         // Any mode other than Copy blanks BarCode, so a derived row does not reuse the source's
         // code.
         if (property.Key == "BarCode" && mode != CopyFieldsMode.Copy)
-          obj = (object) "";
+          obj = "";
         if (obj is IMultiValue)
-          obj = (object) (obj as ICloneable).Clone();
+          obj = (obj as ICloneable).Clone();
         this[property.Key] = obj;
         this.SetPropertyFlags(property.Key, ((IElementWithProperties) source).GetPropertyFlags(property.Key));
       }
@@ -1419,8 +1419,8 @@ namespace Calculation.Database
         Guid linkValue = ((IElementWithProperties) this).GetLinkValue(linkProperty.Key);
         if (linkProperty.Value != linkValue)
         {
-          ((IElementWithProperties) this).SetDBValue(linkProperty.Key, (object) linkProperty.Value);
-          this.PropertyIsChanged(linkProperty.Key, (object) linkValue, (object) linkProperty.Value, true);
+          ((IElementWithProperties) this).SetDBValue(linkProperty.Key, linkProperty.Value);
+          this.PropertyIsChanged(linkProperty.Key, linkValue, linkProperty.Value, true);
           this.IsChanged = true;
         }
         this.SetPropertyFlags(linkProperty.Key, ((IElementWithProperties) source).GetPropertyFlags(linkProperty.Key));
@@ -1437,53 +1437,53 @@ namespace Calculation.Database
       base.CopyDataReferences(source);
       LinkList linkList = new LinkList();
       this.OwnLinks = linkList;
-      foreach (Link ownLink in (LinkList) ((Row) source).OwnLinks)
+      foreach (Link ownLink in ((Row) source).OwnLinks)
         linkList.Add(ownLink);
     }
 
     AttributeCollection ICustomTypeDescriptor.GetAttributes()
     {
-      return TypeDescriptor.GetAttributes((object) this, true);
+      return TypeDescriptor.GetAttributes(this, true);
     }
 
     string ICustomTypeDescriptor.GetClassName()
     {
-      return TypeDescriptor.GetClassName((object) this, true);
+      return TypeDescriptor.GetClassName(this, true);
     }
 
     string ICustomTypeDescriptor.GetComponentName()
     {
-      return TypeDescriptor.GetComponentName((object) this, true);
+      return TypeDescriptor.GetComponentName(this, true);
     }
 
     TypeConverter ICustomTypeDescriptor.GetConverter()
     {
-      return TypeDescriptor.GetConverter((object) this, true);
+      return TypeDescriptor.GetConverter(this, true);
     }
 
     EventDescriptor ICustomTypeDescriptor.GetDefaultEvent()
     {
-      return TypeDescriptor.GetDefaultEvent((object) this, true);
+      return TypeDescriptor.GetDefaultEvent(this, true);
     }
 
     PropertyDescriptor ICustomTypeDescriptor.GetDefaultProperty()
     {
-      return TypeDescriptor.GetDefaultProperty((object) this, true);
+      return TypeDescriptor.GetDefaultProperty(this, true);
     }
 
     object ICustomTypeDescriptor.GetEditor(Type editorBaseType)
     {
-      return TypeDescriptor.GetEditor((object) this, editorBaseType, true);
+      return TypeDescriptor.GetEditor(this, editorBaseType, true);
     }
 
     EventDescriptorCollection ICustomTypeDescriptor.GetEvents()
     {
-      return TypeDescriptor.GetEvents((object) this, true);
+      return TypeDescriptor.GetEvents(this, true);
     }
 
     EventDescriptorCollection ICustomTypeDescriptor.GetEvents(Attribute[] attributes)
     {
-      return TypeDescriptor.GetEvents((object) this, attributes, true);
+      return TypeDescriptor.GetEvents(this, attributes, true);
     }
 
     PropertyDescriptorCollection ICustomTypeDescriptor.GetProperties()
@@ -1494,7 +1494,7 @@ namespace Calculation.Database
     PropertyDescriptorCollection ICustomTypeDescriptor.GetProperties(Attribute[] attributes)
     {
       PropertyDescriptorCollection properties = TypeDescriptor.GetProperties(this.GetType(), attributes);
-      PropertyDescriptor[] array = (PropertyDescriptor[]) null;
+      PropertyDescriptor[] array = null;
       List<PropertyDescriptor> propertyDescriptorList = new List<PropertyDescriptor>();
       // Properties are made read-only unless editing is enabled and manual edit is allowed, or
       // AllowEditing overrides. Template properties take precedence over same-named CLR
@@ -1509,11 +1509,11 @@ namespace Calculation.Database
         {
           if (this.PropertiesTemplates[index].Name != string.Empty)
           {
-            PropPropertyDescriptor propPropertyDescriptor = new PropPropertyDescriptor((Row) this, this.PropertiesTemplates[index].Name);
-            dictionary[propPropertyDescriptor.Name] = (PropertyDescriptor) propPropertyDescriptor;
+            PropPropertyDescriptor propPropertyDescriptor = new PropPropertyDescriptor(this, this.PropertiesTemplates[index].Name);
+            dictionary[propPropertyDescriptor.Name] = propPropertyDescriptor;
             if (!manualChange && !this.AllowEditing)
               propPropertyDescriptor.SetReadOnly(true);
-            propertyDescriptorList.Add((PropertyDescriptor) propPropertyDescriptor);
+            propertyDescriptorList.Add(propPropertyDescriptor);
           }
         }
       }
@@ -1522,7 +1522,7 @@ namespace Calculation.Database
         if (!dictionary.ContainsKey(properties[index].Name))
         {
           Calculation.Database.Service.CustomPropDescriptor customPropDescriptor = new Calculation.Database.Service.CustomPropDescriptor(properties[index], this);
-          propertyDescriptorList.Add((PropertyDescriptor) customPropDescriptor);
+          propertyDescriptorList.Add(customPropDescriptor);
           if (!manualChange && !this.AllowEditing)
             customPropDescriptor.SetReadOnly(true);
         }
@@ -1540,11 +1540,11 @@ namespace Calculation.Database
         foreach (AdditionalProperty additionalProperty in additionalPropertyList)
         {
           PropertyTemplate propertyTemplate = additionalProperty.PropertyTemplate;
-          ValuePropPropertyDescriptor propPropertyDescriptor = new ValuePropPropertyDescriptor((Row) this, additionalProperty.Name);
-          dictionary[propPropertyDescriptor.Name] = (PropertyDescriptor) propPropertyDescriptor;
+          ValuePropPropertyDescriptor propPropertyDescriptor = new ValuePropPropertyDescriptor(this, additionalProperty.Name);
+          dictionary[propPropertyDescriptor.Name] = propPropertyDescriptor;
           if (!manualChange && !this.AllowEditing)
             propPropertyDescriptor.SetReadOnly(true);
-          propertyDescriptorList.Add((PropertyDescriptor) propPropertyDescriptor);
+          propertyDescriptorList.Add(propPropertyDescriptor);
         }
       }
       array = new PropertyDescriptor[propertyDescriptorList.Count];
@@ -1569,7 +1569,7 @@ namespace Calculation.Database
 
     object ICustomTypeDescriptor.GetPropertyOwner(PropertyDescriptor pd)
     {
-      return (object) this;
+      return this;
     }
 
     protected override void OnIsChangedValue(IsChanged_EventArgs e)
@@ -1578,7 +1578,7 @@ namespace Calculation.Database
       if (this.ChapterElement != null && this.ChapterElement.ChapterScript is IChapterScript chapterScript)
         chapterScript.OnIsChangedRowValue(e);
       // Any value change invalidates the cached caption, so Caption is rebuilt on the next read.
-      this.caption = (string) null;
+      this.caption = null;
     }
 
     public override string DebugCaption
@@ -1591,18 +1591,18 @@ namespace Calculation.Database
         try
         {
           this.AutoLoad = false;
-          string str1 = (string) null;
+          string str1 = null;
           if (this.caption == null)
           {
             object obj1 = this["Name"];
-            object obj2 = (object) null;
+            object obj2 = null;
             if (this.GetPropertyTemplate("Caption") != null)
               obj2 = this["Caption"];
             object obj3 = this["Code"];
             str1 = "";
             if (obj2 != null && Convert.ToString(obj2) != string.Empty)
               str1 = obj2.ToString();
-            else if (this.ChapterElement.ChapterElementFlags.HasFlag((Enum) ChapterElementFlagsEnum.IsDocument))
+            else if (this.ChapterElement.ChapterElementFlags.HasFlag(ChapterElementFlagsEnum.IsDocument))
             {
               object obj4 = this["DocNumber"];
               if (obj4 != null && Convert.ToString(obj4) != string.Empty)
@@ -1640,7 +1640,7 @@ namespace Calculation.Database
         if (this.caption == null)
         {
           object obj1 = this["Name"];
-          object obj2 = (object) null;
+          object obj2 = null;
           if (this.GetPropertyTemplate("Caption") != null)
           {
             try
@@ -1653,7 +1653,7 @@ namespace Calculation.Database
               // Otherwise the error propagates.
               if (this.Chapter.Connector.IsSystem)
               {
-                obj2 = (object) null;
+                obj2 = null;
               }
               else
                 throw;
@@ -1667,7 +1667,7 @@ namespace Calculation.Database
           }
           else
           {
-            if (this.ChapterElement.ChapterElementFlags.HasFlag((Enum) ChapterElementFlagsEnum.IsDocument))
+            if (this.ChapterElement.ChapterElementFlags.HasFlag(ChapterElementFlagsEnum.IsDocument))
             {
               object obj4 = this["DocNumber"];
               if (obj4 != null && Convert.ToString(obj4) != string.Empty)
@@ -1700,9 +1700,9 @@ namespace Calculation.Database
       // Returns null when there are no own substitution groups. Otherwise it returns the groups
       // serialized in binary form.
       if (this.OwnSubstitutes.Count <= 0)
-        return (byte[]) null;
+        return null;
       SerializationWriter serializationWriter = SerializationWriter.GetWriter(100);
-      serializationWriter.WriteRemotableObject((object) this.OwnSubstitutes);
+      serializationWriter.WriteRemotableObject(this.OwnSubstitutes);
       return serializationWriter.GetStream();
     }
 
@@ -1711,14 +1711,14 @@ namespace Calculation.Database
       // A pass id of -1 means "do not recalculate". A row that already carries this pass id is
       // skipped, which stops cycles through links and child rows from recursing forever. Deleted
       // rows are never recalculated.
-      if (recalcId == -1 || (int) (byte) recalcId == this.RecalcId || this.Deleted)
+      if (recalcId == -1 || (byte) recalcId == this.RecalcId || this.Deleted)
         return;
       // The id is stamped before any script or child runs, so a path that leads back to this row
       // during the same pass returns at the guard above.
       this.RecalcId = recalcId;
       try
       {
-        this.ChapterElement.ExecuteScriptMethod(this.ChapterElement.BeforeCalculate, new object[] { (object) this, null });
+        this.ChapterElement.ExecuteScriptMethod(this.ChapterElement.BeforeCalculate, new object[] { this, null });
         try
         {
           ((ILockChanged) this).LockChanged();
@@ -1739,7 +1739,7 @@ namespace Calculation.Database
         // read child or link values see the results of this pass.
         foreach (PropertyTemplate current in this.PropertiesTemplates.CalculatableProperties)
           this.RecalculateValue(current.Name, current, recalcId);
-        this.ChapterElement.ExecuteScriptMethod(this.ChapterElement.AfterCalculate, new object[] { (object) this, null });
+        this.ChapterElement.ExecuteScriptMethod(this.ChapterElement.AfterCalculate, new object[] { this, null });
         // Row-level script recalculation runs only when the schema is not in server mode.
         if (!DataSchema.Instance.Server)
           CalculateHelper.Instance.RecalculateScripts(this);
@@ -1758,7 +1758,7 @@ namespace Calculation.Database
     {
       get
       {
-        return (int) this.recalcId;
+        return this.recalcId;
       }
       set
       {
@@ -1825,7 +1825,7 @@ namespace Calculation.Database
 
     public override void GetObjectData(SerializationInfo info, StreamingContext context)
     {
-      info.AddValue("Substitutes", (object) this.OwnSubstitutes);
+      info.AddValue("Substitutes", this.OwnSubstitutes);
       base.GetObjectData(info, context);
     }
 
@@ -1840,7 +1840,7 @@ namespace Calculation.Database
     public override void Write(SerializationWriter writer)
     {
       base.Write(writer);
-      writer.WriteRemotableObject((object) this.OwnSubstitutes);
+      writer.WriteRemotableObject(this.OwnSubstitutes);
     }
 
     public override void Read(SerializationReader reader)
@@ -1850,7 +1850,7 @@ namespace Calculation.Database
       {
         base.Read(reader);
         SubstitutesList substitutesList = new SubstitutesList();
-        reader.ReadObject((object) substitutesList);
+        reader.ReadObject(substitutesList);
         // An empty substitutes block leaves the current own substitutes in place.
         if (substitutesList.Count > 0)
           this.OwnSubstitutes = substitutesList;
@@ -2099,7 +2099,7 @@ namespace Calculation.Database
 
     protected virtual object GetDBValue(string name)
     {
-      return (object) DBNull.Value;
+      return DBNull.Value;
     }
 
     protected virtual void SetDBValue(string name, object value)
@@ -2108,7 +2108,7 @@ namespace Calculation.Database
 
     protected virtual object GetFieldValue(string name)
     {
-      return (object) null;
+      return null;
     }
 
     protected virtual void SetFieldValue(string name, object value)
@@ -2122,7 +2122,7 @@ namespace Calculation.Database
 
     protected virtual ObjectBase GetLinkObject(string name)
     {
-      return (ObjectBase) null;
+      return null;
     }
 
     public virtual Guid GetLinkValue(string name)
@@ -2176,12 +2176,12 @@ namespace Calculation.Database
     {
       if (this.PropertiesTemplates[name] != null)
       {
-        PropPropertyDescriptor propPropertyDescriptor = new PropPropertyDescriptor((Row) this, name);
+        PropPropertyDescriptor propPropertyDescriptor = new PropPropertyDescriptor(this, name);
         if (this.DisableEditing)
           propPropertyDescriptor.SetReadOnly(true);
         else if (!this.CanManualEdit() && !this.AllowEditing)
           propPropertyDescriptor.SetReadOnly(true);
-        return (PropertyDescriptor) propPropertyDescriptor;
+        return propPropertyDescriptor;
       }
       return base.GetDescriptor(name);
     }
