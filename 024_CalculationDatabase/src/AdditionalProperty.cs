@@ -203,7 +203,7 @@ namespace Calculation.Database
         {
             get
             {
-                return (int)readVersion;
+                return readVersion;
             }
             set
             {

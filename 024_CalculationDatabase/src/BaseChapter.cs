@@ -293,7 +293,7 @@ namespace Calculation.Database
         public virtual ObjectBase LoadObject(byte[] data)
         {
             IxsafenStream str = new IxsafenStream(data);
-            return LoadObject((Stream)str);
+            return LoadObject(str);
         }
         /// <summary>
         /// A null object type returns null without reading the stream. When deserialization fails,

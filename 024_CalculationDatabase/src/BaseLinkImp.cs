@@ -260,7 +260,7 @@ namespace Calculation.Database
         public override void Write(SerializationWriter writer)
         {
             byte version2 = 1;
-            ((System.IO.BinaryWriter)writer).Write(version2);
+            writer.Write(version2);
             writer.Write(ReplacedId);
             writer.Write(SubstituteId);
             writer.Write(ChildChapterId);

@@ -82,8 +82,8 @@ namespace Calculation.Database
 		/// </summary>
 		public void Add(BaseProperty row)
 		{
-			BaseProperty pt = row as BaseProperty;
-			if(Parent != null)pt.Parent = Parent as DBObject;
+			BaseProperty pt = row;
+			if(Parent != null)pt.Parent = Parent;
 			dict1.Add(row);
 			dict[pt.Name] = pt;
 		}
@@ -100,7 +100,7 @@ namespace Calculation.Database
 		/// </summary>
 		public void Remove(BaseProperty row) 
 		{
-			BaseProperty pt = row as BaseProperty;
+			BaseProperty pt = row;
 			if(dict.ContainsKey(pt.Name)) 
 			{
 				dict.Remove(pt.Name);
@@ -224,7 +224,7 @@ namespace Calculation.Database
 		{
 			foreach(BaseProperty o in this.dict1)
 			{
-				BaseProperty pt = o as BaseProperty;
+				BaseProperty pt = o;
 
 				// The type id is written as the element namespace so ReadXml can pick the concrete
 				// class back.
@@ -246,9 +246,9 @@ namespace Calculation.Database
 			writer.Write(this.Count);
 			foreach (BaseProperty o in this.dict1)
 			{
-				BaseProperty pt = o as BaseProperty;
+				BaseProperty pt = o;
 				writer.Write((pt as IType).TypeId);
-				IRemotable obj = pt as IRemotable;
+				IRemotable obj = pt;
 				writer.WriteRemotableObject(obj);
 			}
 		}

@@ -146,14 +146,14 @@ namespace Calculation.Database
 		{
 			get
 			{
-				return (int)1;
+				return 1;
 			}
 		}
 
 		byte readVersion = 0;
 		int IRemotable.ReadVersion
 		{
-			get{return (int)readVersion;}
+			get{return readVersion;}
 			set{readVersion=(byte)value;}
 		}
 

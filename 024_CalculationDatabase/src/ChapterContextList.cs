@@ -19,7 +19,7 @@ namespace Calculation.Database
 		/// </summary>
 		public ChapterContext this[int index]
 		{
-			get{ return (ChapterContext)base[index]; }
+			get{ return base[index]; }
 			set{ base[index] = value; }
 		}
 
@@ -185,7 +185,7 @@ namespace Calculation.Database
 	  {
 		get
 		{
-		  return (int)1;
+		  return 1;
 		}
 	  }
 
@@ -195,7 +195,7 @@ namespace Calculation.Database
 	  byte readVersion = 0;
 	  int IRemotable.ReadVersion
 	  {
-		get{return (int)readVersion;}
+		get{return readVersion;}
 		set{readVersion=(byte)value;}
 	  }
 

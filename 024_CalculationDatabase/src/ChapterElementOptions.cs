@@ -160,7 +160,7 @@ namespace Calculation.Database
 		private byte readVersion=0;
 		int IRemotable.ReadVersion
 		{
-			get{return (int)readVersion;}
+			get{return readVersion;}
 			set{readVersion=(byte)value;}
 		}
 
@@ -220,7 +220,7 @@ namespace Calculation.Database
 		private byte readVersion=0;
 		int IRemotable.ReadVersion
 		{
-			get{return (int)readVersion;}
+			get{return readVersion;}
 			set{readVersion=(byte)value;}
 		}
 

@@ -143,7 +143,7 @@ namespace Calculation.Database
 		{
 			if (chap.ImageSource != null)
 			{
-				byte[] bin = (byte[])chap.ImageSource;
+				byte[] bin = chap.ImageSource;
 				writer.WriteElementString("Image", Convert.ToBase64String(bin));
 			}
 		}

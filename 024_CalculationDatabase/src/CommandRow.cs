@@ -323,7 +323,7 @@ namespace Calculation.Database
             if (command_Image != null)
                 str = Convert.ToBase64String(command_Image);
 
-            ((BinaryWriter)writer).Write(str);
+            writer.Write(str);
         }
 
         public override void Read(SerializationReader reader)

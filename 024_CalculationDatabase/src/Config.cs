@@ -1553,7 +1553,7 @@ namespace Calculation.Database
             AllChapters = chapter as MainConfigChapter;
             if (AllChapters != null)
             {
-                GenerateChaptersTree((BaseChapter)AllChapters, chapters);
+                GenerateChaptersTree(AllChapters, chapters);
             }
         }
 

@@ -425,7 +425,7 @@ namespace Calculation.Database
 								BaseChapter ch = obj.Part.FindChapter(chapter);
 								if (ch != null)
 								{
-									Query query = new Query(new FieldCondition[] { new FieldCondition(Fields.ParentObjId, LogicalOperators.NONE, RelationalOperators.Equal, obj.Id) }, (PropertyCondition[])null, (SortCondition[])null, obj.ObjectType);
+									Query query = new Query(new FieldCondition[] { new FieldCondition(Fields.ParentObjId, LogicalOperators.NONE, RelationalOperators.Equal, obj.Id) }, null, null, obj.ObjectType);
 									query.Connector = obj.Connector;
 									query.DateTime = obj.ActualDate;
 									ObjectBaseList lrows = ch.LoadRows(query);
@@ -1985,7 +1985,7 @@ namespace Calculation.Database
 					obj = ch.LoadObject(id, false, ObjectType.Normal) as ObjectBase;
 				}
 				else
-					obj = Connector.LoadObject(id, typeof(ObjectBase), false, ObjectType.Normal, (BaseChapter)null) as ObjectBase;
+					obj = Connector.LoadObject(id, typeof(ObjectBase), false, ObjectType.Normal, null) as ObjectBase;
 			}
 			if (obj != null)
 				return obj.ObjectId;
@@ -2011,7 +2011,7 @@ namespace Calculation.Database
 					obj = ch.LoadObject(productId, ActualDate, false, ObjectType.Normal);
 				}
 				else
-					obj = Connector.LoadObject(productId, Part.Id, ActualDate, false, ObjectType.Normal, (BaseChapter)null);
+					obj = Connector.LoadObject(productId, Part.Id, ActualDate, false, ObjectType.Normal, null);
 			}
 
 			if (obj != null)
@@ -2046,7 +2046,7 @@ namespace Calculation.Database
 						obj = ch.LoadObject(objectId, true, ObjectType.Normal) as ObjectBase;
 					}
 					else
-						obj = (ObjectBase)Connector.LoadObject(objectId, typeof(ObjectBase), true, ObjectType.Normal, (BaseChapter)null);
+						obj = (ObjectBase)Connector.LoadObject(objectId, typeof(ObjectBase), true, ObjectType.Normal, null);
 				}
 			}
 			if (obj != null)
@@ -2387,7 +2387,7 @@ namespace Calculation.Database
 		}
 
 		public ContentObjectRow()
-			: this((Row)null, global::Service.IxsafenDateTime.CurrentTime)
+			: this(null, global::Service.IxsafenDateTime.CurrentTime)
 		{
 		}
 

@@ -221,7 +221,7 @@ namespace Calculation.Database
             {
                 BeforeAddObject(obj);
                 if (obj.ObjectId != Guid.Empty)
-                    Objects[obj.ObjectId] = (DBObject)obj;
+                    Objects[obj.ObjectId] = obj;
             }
         }
 
@@ -235,7 +235,7 @@ namespace Calculation.Database
             {
                 BeforeAddObject(obj as ObjectBase);
                 if (objectId != Guid.Empty)
-                    Objects[objectId] = obj as DBObject;
+                    Objects[objectId] = obj;
             }
         }
 
@@ -250,8 +250,8 @@ namespace Calculation.Database
                 BeforeAddObject(obj);
                 if (obj.ObjectId != Guid.Empty)
                 {
-                    Products[obj.ProductId] = (DBObject)obj;
-                    Objects[obj.ObjectId] = (DBObject)obj;
+                    Products[obj.ProductId] = obj;
+                    Objects[obj.ObjectId] = obj;
                     AddAllRowsId(obj);
                 }
             }
@@ -267,7 +267,7 @@ namespace Calculation.Database
                 BeforeAddObject(obj);
                 if (obj.ObjectId != Guid.Empty)
                 {
-                    Objects[obj.ObjectId] = (DBObject)obj;
+                    Objects[obj.ObjectId] = obj;
                     AddAllRowsId(obj);
                 }
             }

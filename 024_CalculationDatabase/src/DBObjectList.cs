@@ -92,7 +92,7 @@ namespace Calculation.Database
             get
             {
                 if (Count > 0)
-                    return this[0] as DBObject;
+                    return this[0];
                 else
                     return null;
             }
@@ -102,7 +102,7 @@ namespace Calculation.Database
             get
             {
                 if (Count > 0)
-                    return this[Count - 1] as DBObject;
+                    return this[Count - 1];
                 else
                     return null;
             }
@@ -349,7 +349,7 @@ namespace Calculation.Database
 				{
 					for (int i = 0; i < Count; i++)
 					{
-						DBObject row = this[i] as DBObject;
+						DBObject row = this[i];
 						if(row!=null)
 						{
 							cache.IdDict[row.Id]=row;
@@ -567,7 +567,7 @@ namespace Calculation.Database
 					}
 					else
 					{
-						IRemotable remObj = this[i] as IRemotable;
+						IRemotable remObj = this[i];
 						writer.WriteRemotableObject(remObj);
 					}
 				}
@@ -762,7 +762,7 @@ namespace Calculation.Database
                     }
                     else
                     {
-                        IRemotable remObj = row as IRemotable;
+                        IRemotable remObj = row;
                         writer.WriteRemotableObject(remObj);
                     }
                     

@@ -324,7 +324,7 @@ namespace Calculation.Database
 				{
 					BinaryProperty binaryProperty = new BinaryProperty();
 					binaryProperty.Name = "DocBody";
-					binaryProperty.DataValue = (byte[])DocBody;
+					binaryProperty.DataValue = DocBody;
 					binaryProperty.Parent = this;
 					connector.SaveProperty(binaryProperty);
 				}
@@ -338,10 +338,10 @@ namespace Calculation.Database
 					{
 						prop = new FilePathProperty() { Name = "Document.DocBody" };
 					}
-					((FilePathProperty)prop).Parent = this;
-					((FilePathProperty)prop).Info.DataType = Calculation.Service.DataType.url;
-					((FilePathProperty)prop).Info.FileName = this.DocName;
-					((FilePathProperty)prop).SaveFile(ms);
+					prop.Parent = this;
+					prop.Info.DataType = Calculation.Service.DataType.url;
+					prop.Info.FileName = this.DocName;
+					prop.SaveFile(ms);
 				}
 			}
 		}
@@ -440,9 +440,9 @@ namespace Calculation.Database
 		{
 			base.Write(writer);
 			writer.Write(docBody);
-			((BinaryWriter)writer).Write(DocName);
-			((BinaryWriter)writer).Write(Name);
-			((BinaryWriter)writer).Write(DocCaption);
+			writer.Write(DocName);
+			writer.Write(Name);
+			writer.Write(DocCaption);
 		}
 
 		public override void Read(SerializationReader reader)

@@ -149,7 +149,7 @@ namespace Calculation.Database
 		/// </summary>
 		public void Recalculate(int recalcId)
 		{
-			if (recalcId == -1 || (int)(byte)recalcId == RecalcId || Deleted || PropertiesTemplates == null)
+			if (recalcId == -1 || (byte)recalcId == RecalcId || Deleted || PropertiesTemplates == null)
 				return;
 			RecalcId = recalcId;
 			foreach (PropertyTemplate current in PropertiesTemplates.CalculatableProperties)

@@ -175,7 +175,7 @@ namespace Calculation.Database
                         if (test.IsCustom)
                             return true;
                     }
-                    test = ChildChapter as ICustomTableChapter;
+                    test = ChildChapter;
                     if (test != null)
                     {
                         if (test.IsCustom)

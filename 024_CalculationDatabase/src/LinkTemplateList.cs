@@ -187,7 +187,7 @@ namespace Calculation.Database
             // the same keys, so the names must stay in step.
             info.AddValue("ListCount", Count);
             for(int i = 0; i < Count; i++) {
-                LinkTemplate o = (LinkTemplate)this[i];
+                LinkTemplate o = this[i];
                 info.AddValue("Object"+i, o);
             }
         }
@@ -214,7 +214,7 @@ namespace Calculation.Database
             writer.Write(Count);
             for (int i = 0; i < Count; i++)
             {
-                LinkTemplate o = (LinkTemplate)this[i];
+                LinkTemplate o = this[i];
                 writer.WriteRemotableObject(o);
             }
         }
@@ -234,7 +234,7 @@ namespace Calculation.Database
         {
             get
             {
-                return (int)1;
+                return 1;
             }
         }
 
@@ -243,7 +243,7 @@ namespace Calculation.Database
         {
             get
             {
-                return (int)readVersion;
+                return readVersion;
             }
             set
             {

@@ -113,7 +113,7 @@ namespace Calculation.Database
         {
             get
             {
-                return (BaseChapter)(Chapters[i]);
+                return Chapters[i];
             }
             set
             {

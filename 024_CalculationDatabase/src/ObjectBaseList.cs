@@ -221,7 +221,7 @@ namespace Calculation.Database
 				}
 				if(sv)
 				{
-					return r as ObjectBase;
+					return r;
 				}
 			}
 			return null;
@@ -291,7 +291,7 @@ namespace Calculation.Database
 				}
 				if(sv)
 				{
-					lst.Add(r as ObjectBase);
+					lst.Add(r);
 				}
 			}
 			return lst;

@@ -886,7 +886,7 @@ namespace Calculation.Database
 
             set
             {
-                part = (DBObject)value as Part;
+                part = value as Part;
             }
         }
         #region IIxsafenSerializable Members

@@ -60,7 +60,7 @@ namespace Calculation.Database
 			{
 				this.Count = this.Parent.PropertiesTemplates.Count;
 			}
-			Property pt = row as Property;
+			Property pt = row;
 			if(Parent != null)pt.Parent = Parent as DBObject;
 
 			int pt1 =Parent.PropertiesTemplates.IndexOfPropertyTemplate(name);
@@ -199,7 +199,7 @@ namespace Calculation.Database
 			foreach(Property o in dict)
 			{
 				if (o == null) continue;
-				Property pt = o as Property;
+				Property pt = o;
 
 				writer.WriteStartElement("Prop", (pt as IType).TypeId.ToString());
 				pt.WriteXml(writer);
@@ -220,7 +220,7 @@ namespace Calculation.Database
 			foreach (Property o in this)
 			{
 				if (o == null) continue;
-				Property pt = o as Property;
+				Property pt = o;
 				if(!pt.Saveble)continue;
 				if (pt.PropertyTemplate == null) continue;
 				count++;
@@ -229,10 +229,10 @@ namespace Calculation.Database
 			foreach (Property o in this)
 			{
 				if (o == null) continue;
-				Property pt = o as Property;
+				Property pt = o;
 				if(!pt.Saveble)continue;
 				if (pt.PropertyTemplate == null) continue;
-				IRemotable obj = pt as IRemotable;
+				IRemotable obj = pt;
 				writer.WriteRemotableObject(pt); 
 			}
 		}

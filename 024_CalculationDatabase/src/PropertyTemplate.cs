@@ -1588,165 +1588,165 @@ namespace Calculation.Database
         /// </summary>
         public void ReadAttributes(XmlReader reader)
         {
-            string s = (string)reader.GetAttribute("Name");
+            string s = reader.GetAttribute("Name");
             if (s != null)
                 Name = s;
             else
                 name = null;
 
-            s = (string)reader.GetAttribute("Calculated");
+            s = reader.GetAttribute("Calculated");
             if (s != null)
                 Calculated = bool.Parse(s);
             else
                 calculated = null;
 
 
-            s = (string)reader.GetAttribute("AutoCalculate");
+            s = reader.GetAttribute("AutoCalculate");
             if (s != null)
                 AutoCalculate = bool.Parse(s);
             else
                 autoCalculate = null;
 
-            s = (string)reader.GetAttribute("CalculateValue");
+            s = reader.GetAttribute("CalculateValue");
             if (s != null)
                 CalculateValue = bool.Parse(s);
             else
                 calculateValue = null;
 
-            s = (string)reader.GetAttribute("AutoSave");
+            s = reader.GetAttribute("AutoSave");
             if (s != null)
                 AutoSave = bool.Parse(s);
             else
                 autoSave = null;
 
-            s = (string)reader.GetAttribute("SaveLinkCaptions");
+            s = reader.GetAttribute("SaveLinkCaptions");
             if (s != null)
                 SaveLinkCaptions = bool.Parse(s);
             else
                 saveCaption = null;
 
-            s = (string)reader.GetAttribute("SaveFlags");
+            s = reader.GetAttribute("SaveFlags");
             if (s != null)
                 SaveFlags = bool.Parse(s);
             else
                 saveFlags = null;
 
 
-            s = (string)reader.GetAttribute("AutoLoad");
+            s = reader.GetAttribute("AutoLoad");
             if (s != null)
                 AutoLoad = bool.Parse(s);
             else
                 autoLoad = null;
 
-            s = (string)reader.GetAttribute("Caption");
+            s = reader.GetAttribute("Caption");
             if (s != null)
                 Caption = s;
             else
                 caption = null;
 
-            s = (string)reader.GetAttribute("DefaultValue");
+            s = reader.GetAttribute("DefaultValue");
             if (s != null)
                 DefaultValue = s;
             else
                 defaultValue = null;
 
-            s = (string)reader.GetAttribute("DigitsCount");
+            s = reader.GetAttribute("DigitsCount");
             if (s != null)
                 DigitsCount = int.Parse(s);
             else
                 digitsCount = null;
 
-            s = (string)reader.GetAttribute("ScriptString");
+            s = reader.GetAttribute("ScriptString");
             if (s != null)
                 ScriptString = s;
             else
                 scriptString = null;
 
-            s = (string)reader.GetAttribute("Formula");
+            s = reader.GetAttribute("Formula");
             if (s != null)
                 Formula = s;
             else
                 formula = null;
 
-            s = (string)reader.GetAttribute("CreateFormula");
+            s = reader.GetAttribute("CreateFormula");
             if (s != null)
                 CreateFormula = s;
             else
                 CreateFormula = null;
 
-            s = (string)reader.GetAttribute("Type");
+            s = reader.GetAttribute("Type");
             if (s != null)
                 Type = (PropertyType)int.Parse(s);
             else
                 type = null;
 
-            s = (string)reader.GetAttribute("OptimizationType");
+            s = reader.GetAttribute("OptimizationType");
             if (s != null)
                 OptimizationType = (OptimizationType)int.Parse(s);
             else
                 optimizationType = null;
 
-            s = (string)reader.GetAttribute("Description");
+            s = reader.GetAttribute("Description");
             if (s != null)
                 Description = s;
             else
                 description = null;
 
-            s = (string)reader.GetAttribute("DefaultValues");
+            s = reader.GetAttribute("DefaultValues");
             if (s != null)
                 DefaultValues = s;
             else
                 defaultValues = null;
 
-            s = (string)reader.GetAttribute("Category");
+            s = reader.GetAttribute("Category");
             if (s != null)
                 Category = s;
             else
                 category = null;
 
-            s = (string)reader.GetAttribute("Browsable");
+            s = reader.GetAttribute("Browsable");
             if (s != null)
                 Browsable = bool.Parse(s);
             else
                 browsable = null;
 
-            s = (string)reader.GetAttribute("MultiValue");
+            s = reader.GetAttribute("MultiValue");
             if (s != null)
                 MultiValue = bool.Parse(s);
             else
                 multiValue = null;
 
-            s = (string)reader.GetAttribute("RegistrType");
+            s = reader.GetAttribute("RegistrType");
             if (s != null)
                 RegistrType = (RegistrType)int.Parse(s);
             else
                 registrType = null;
 
-            s = (string)reader.GetAttribute("Flags");
+            s = reader.GetAttribute("Flags");
             if (s != null)
                 Flags = (PropertyTemplateFlags)int.Parse(s);
             else
                 flags = null;
 
-            s = (string)reader.GetAttribute("ReadOnly");
+            s = reader.GetAttribute("ReadOnly");
             if (s != null)
                 ReadOnly = bool.Parse(s);
             else
                 readOnly = null;
 
-            s = (string)reader.GetAttribute("Saveble");
+            s = reader.GetAttribute("Saveble");
             if (s != null)
                 Saveble = bool.Parse(s);
             else
                 savble = null;
 
-            s = (string)reader.GetAttribute("PropChapterGuid");
+            s = reader.GetAttribute("PropChapterGuid");
             if (s != null)
                 PropChapterGuid = s;
             else
                 propChapterGuid = null;
 
-            s = (string)reader.GetAttribute("ParentName");
+            s = reader.GetAttribute("ParentName");
             if (s != null)
             {
                 ParentName = s;
@@ -1754,17 +1754,17 @@ namespace Calculation.Database
 
             // A missing Overrides or Index attribute leaves the current value unchanged instead of
             // clearing it.
-            s = (string)reader.GetAttribute("Overrides");
+            s = reader.GetAttribute("Overrides");
             if (s != null)
                 Overrides = (PropertyTemplateOverrides)int.Parse(s);
 
-            s = (string)reader.GetAttribute("Name1");
+            s = reader.GetAttribute("Name1");
             if (s != null)
                 Name1 = s;
             else
                 name1 = null;
 
-            s = (string)reader.GetAttribute("Index");
+            s = reader.GetAttribute("Index");
             if (s != null)
                 Index = int.Parse(s);
         }

@@ -162,7 +162,7 @@ namespace Calculation.Database
                             var rows = Query.CreateNormal($"SELECT * FROM {newChapter.Type} WHERE {prop.Name} = ?", row).LoadRows();
                             foreach (Row queryRow in rows)
                             {
-                                newList.Add(queryRow as Row);
+                                newList.Add(queryRow);
                             }
                         }
                     }

@@ -697,7 +697,7 @@ namespace Calculation.Database
                                 {
                                     if ((elem as DBObject).AutoLoad)
                                     {
-                                        if((ObjectBase) chapter != null)
+                                        if(chapter != null)
                                             val = chapter.LoadObject(linkval, true, (elem as DBObject).ObjectType);
                                         else
                                             val =
@@ -757,7 +757,7 @@ namespace Calculation.Database
                                 {
                                     if ((elem as DBObject).AutoLoad)
                                     {
-                                        if ((ObjectBase) chapter != null)
+                                        if (chapter != null)
                                             val = chapter.LoadObject(linkval, IxsafenDateTime.MaxTime, true,
                                                                      (elem as DBObject).ObjectType);
                                         else
@@ -1326,7 +1326,7 @@ namespace Calculation.Database
 			if (displayNameDict == null)
 				return null;
 			else if (displayNameDict.ContainsKey(name))
-				return (String)displayNameDict[name];
+				return displayNameDict[name];
 			else
 				return null;
 		}
@@ -1348,7 +1348,7 @@ namespace Calculation.Database
 			if (readOnlyDict == null)
 				return false;
 			else if (readOnlyDict.ContainsKey(name))
-				return (bool)readOnlyDict[name];
+				return readOnlyDict[name];
 			else
 				return false;
 		}
@@ -1366,7 +1366,7 @@ namespace Calculation.Database
 			if (browsableDict == null)
 				return true;
 			else if (browsableDict.ContainsKey(name))
-				return (bool)browsableDict[name];
+				return browsableDict[name];
 			else
 				return true;
 		}
@@ -1384,7 +1384,7 @@ namespace Calculation.Database
 			if (nullableDict == null)
 				return false;
 			else if (nullableDict.ContainsKey(name))
-				return (bool)nullableDict[name];
+				return nullableDict[name];
 			else
 				return false;
 		}

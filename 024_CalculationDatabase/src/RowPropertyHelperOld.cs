@@ -234,7 +234,7 @@ public class RowPropertyHelperOld
                     res = 0;
                     break;
                 case PropertyType.Enum:
-                    res = (int)0;
+                    res = 0;
                     break;
                 case PropertyType.Boolean:
                     res = false;
@@ -591,7 +591,7 @@ public class RowPropertyHelperOld
                         val = Convert.ToInt32(b);
                     else
                         val = null;
-                    if (b == 254) val = (int)-1;
+                    if (b == 254) val = -1;
                     break;
                 case PropertyType.TimeSpan:
                     d = GetDoubleValue(value);

@@ -137,7 +137,7 @@ namespace Calculation.Database
         public double Coef(string name)
         {
             Coefficient coef = null;
-            coef = (CalculateHelper.Instance.ActiveObject as ICoefficients).Coefficients.FindByName(name) as Coefficient;
+            coef = (CalculateHelper.Instance.ActiveObject as ICoefficients).Coefficients.FindByName(name);
 
             if (coef == null)
             {
@@ -194,7 +194,7 @@ namespace Calculation.Database
         }
         #endregion
 
-        object result = (int)0;
+        object result = 0;
         public object Result
         {
             get

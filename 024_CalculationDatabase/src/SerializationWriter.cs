@@ -56,7 +56,7 @@ namespace Calculation.Database
 		{
 			if (b == null)
 			{
-				Write((Int32) (-1));
+				Write(-1);
 			}
 			else
 			{
@@ -71,7 +71,7 @@ namespace Calculation.Database
 		{
 			if (c == null)
 			{
-				Write((Int32) (-1));
+				Write(-1);
 			}
 			else
 			{
@@ -102,7 +102,7 @@ namespace Calculation.Database
 		{
 			if (c == null)
 			{
-				Write((Int32) (-1));
+				Write(-1);
 			}
 			else
 			{
@@ -116,7 +116,7 @@ namespace Calculation.Database
 		{
 			if (d == null)
 			{
-				Write((Int32) (-1));
+				Write(-1);
 			}
 			else
 			{

@@ -276,7 +276,7 @@ namespace Calculation.Database
             string s = "";
             if(byteImage != null)
                 s = Convert.ToBase64String(byteImage);
-            ((BinaryWriter)writer).Write(s);
+            writer.Write(s);
         }
         public override void Read(SerializationReader reader)
         {

@@ -79,10 +79,10 @@ namespace Calculation.Database
 
         public virtual void GetObjectData(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
         {
-            info.AddValue("ObjectId", (object)this.ObjectId);
-            info.AddValue("ActiveLink", (object)this.ActiveLink);
-            info.AddValue("MainLink", (object)this.MainLink);
-            info.AddValue("Caption", (object)this.Caption);
+            info.AddValue("ObjectId", this.ObjectId);
+            info.AddValue("ActiveLink", this.ActiveLink);
+            info.AddValue("MainLink", this.MainLink);
+            info.AddValue("Caption", this.Caption);
         }
 
         public virtual void SetObjectData(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)

@@ -98,7 +98,7 @@ namespace Calculation.Database
                     // The group reads only attributes and does not advance the reader, so the loop
                     // moves past empty elements itself.
                     row.ReadXml(reader);
-                    Add((SubstitutesGroup)row);
+                    Add(row);
 
                     if (bIsEmptyElement)
                         reader.ReadStartElement();

@@ -134,7 +134,7 @@ namespace Calculation.Database
         {
             get
             {
-                return (int)readVersion;
+                return readVersion;
             }
             set
             {

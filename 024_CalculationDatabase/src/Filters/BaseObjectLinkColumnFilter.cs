@@ -49,7 +49,7 @@ namespace Calculation.Database.Filters
 		{
 			if (DefaultFilter != null && DefaultFilter.VisibleFields.Count > 0)
 			{
-				BaseObjectLinkColumnFilter filter = DefaultFilter.Clone() as BaseObjectLinkColumnFilter;
+				BaseObjectLinkColumnFilter filter = DefaultFilter.Clone();
 				VisibleFields = filter.VisibleFields;
 				ColumnsWidths = filter.ColumnsWidths;
 				return;

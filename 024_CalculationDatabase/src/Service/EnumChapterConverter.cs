@@ -34,7 +34,7 @@ namespace Calculation.Database.Service
                 var coeff = context.Instance as Coefficient;
                 if (coeff != null)
                 {
-                    Property prop = coeff.Property as Property;
+                    Property prop = coeff.Property;
                     pt = prop.PropertyTemplate;
                 }
 
@@ -109,7 +109,7 @@ namespace Calculation.Database.Service
                 var coeff = context.Instance as Coefficient;
                 if (coeff != null)
                 {
-                    Property prop = coeff.Property as Property;
+                    Property prop = coeff.Property;
                     pt = prop.PropertyTemplate;
                 }
 
@@ -149,7 +149,7 @@ namespace Calculation.Database.Service
             var coeff = context.Instance as Coefficient;
             if (coeff != null)
             {
-                Property prop = coeff.Property as Property;
+                Property prop = coeff.Property;
                 pt = prop.PropertyTemplate;
             }
 
@@ -190,7 +190,7 @@ namespace Calculation.Database.Service
                 var coeff = context.Instance as Coefficient;
                 if (coeff != null)
                 {
-                    Property prop = coeff.Property as Property;
+                    Property prop = coeff.Property;
                     pt = prop.PropertyTemplate;
                 }
 

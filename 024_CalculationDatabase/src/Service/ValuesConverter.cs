@@ -50,7 +50,7 @@ namespace Calculation.Database.Service
 
                 if (pt != null)
                 {
-                    PropertyTemplate dpt = (PropertyTemplate)pt;
+                    PropertyTemplate dpt = pt;
                     object dd = dpt.GetValue((value as string), false);
                     return dd;
                 }
@@ -86,7 +86,7 @@ namespace Calculation.Database.Service
 
             if (pt != null)
             {
-                PropertyTemplate dpt = (PropertyTemplate)pt;
+                PropertyTemplate dpt = pt;
                 // есть определённые значения.
                 string vals = dpt.GetDefaultValues();
                 // Отсекаю «непечатные»
@@ -137,7 +137,7 @@ namespace Calculation.Database.Service
 
                 if (pt != null)
                 {
-                    PropertyTemplate dpt = (PropertyTemplate)pt;
+                    PropertyTemplate dpt = pt;
                     // есть определённые значения.
                     string vals = dpt.GetDefaultValues();
                     // Отсекаю «непечатные»

@@ -51,7 +51,7 @@ namespace Calculation.Service
                     char del = '║';
                     string[] strs1 = item.Split(del);
                     TKey key = (TKey)Convert.ChangeType(strs1[0], typeof(TKey));
-                    string val = (string)strs1[1];
+                    string val = strs1[1];
                     dict[key] = (TValue)Convert.ChangeType(val, typeof(TValue));
                 }
             }

@@ -403,7 +403,7 @@ namespace Calculation.Database.Service.Import
                                             bool? exists = rule.RemoveLink1(lnk, c1Obj, childObj);
                                             if (exists != null)
                                             {
-                                                if(notAffectedLinks.Contains((DBObject)lnk))
+                                                if(notAffectedLinks.Contains(lnk))
                                                     notAffectedLinks.Remove(lnk);
 
                                                 if (exists == true)
@@ -426,7 +426,7 @@ namespace Calculation.Database.Service.Import
                                             // cannot belong to the parent's chapter or when
                                             // GetParentForLink gives no parent; in that case no
                                             // link is made.
-                                            Link lnk = GetLink(childRule, childObj, obj, child, date) as Link;
+                                            Link lnk = GetLink(childRule, childObj, obj, child, date);
                                             if (lnk != null)
                                             {
                                                 importedLinks[childObj] = lnk;
