@@ -31,20 +31,17 @@ namespace Calculation.Database
 
         public static ObjectBase CheckIn(ObjectBase obj, bool createHistory)
         {
-            ObjectBase res = DatabaseHelper.Connector.CheckIn(obj, createHistory);
-            return res;
+            return DatabaseHelper.Connector.CheckIn(obj, createHistory);
         }
 
         public static ObjectBase CheckOut(ObjectBase obj)
         {
-            ObjectBase res = DatabaseHelper.Connector.CheckOut(obj);
-            return res;
+            return DatabaseHelper.Connector.CheckOut(obj);
         }
 
         public static ObjectBase UndoCheckOut(ObjectBase obj)
         {
-            ObjectBase res = DatabaseHelper.Connector.UndoCheckOut(obj);
-            return res;
+            return DatabaseHelper.Connector.UndoCheckOut(obj);
         }
 
         public static void LockRow(ObjectBase obj)

@@ -1365,8 +1365,7 @@ namespace Calculation.Database
             if (this.IChapter != null)
                 q.ChapterGuid = this.IChapter.ProductId;
 
-            ObjectBaseList ret = q.LoadRows();
-            return ret;
+            return q.LoadRows();
         }
 
         public virtual ObjectBaseList GetRows()

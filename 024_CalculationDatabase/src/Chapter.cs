@@ -178,8 +178,7 @@ namespace Calculation.Database
                         q.ChapterGuid = this.ChapterElement.ProductId;
                         q.PartId = PartId;
 
-                        ObjectBaseList obl = Connector.LoadRows(q);
-		return obl;
+                        return Connector.LoadRows(q);
 		}
 
 		public ObjectBase GetBaseRow(string[] propertyNames, object[] propertyValues)

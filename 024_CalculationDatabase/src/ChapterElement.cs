@@ -1380,8 +1380,7 @@ namespace Calculation.Database {
                         Connector.ConnectorData.ScriptManager.GetScriptName(this), ChapterElement.Type));
                 if (script != null && script.HasMethod(name))
                 {
-                    var result = script.ExecuteMethod(name, parameters);
-                    return result;
+                    return script.ExecuteMethod(name, parameters);
                 }
                 else
                 {
@@ -1408,8 +1407,7 @@ namespace Calculation.Database {
                         // so a missing method there surfaces from the form script itself.
                         if (script != null)
                         {
-                            var result = script.ExecuteMethod(name, parameters);
-                            return result;
+                            return script.ExecuteMethod(name, parameters);
                         }
                     }
 

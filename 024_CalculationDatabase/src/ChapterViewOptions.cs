@@ -21,16 +21,14 @@ namespace Calculation.Database
 			byte[] buffer=new byte[stream.Length];
 			stream.Position=0;
 			stream.Read(buffer,0,(int)stream.Length);
-			string res=Convert.ToBase64String(buffer);
-			return res;
+			return Convert.ToBase64String(buffer);
 		}
 		
 		public static ChapterViewOptions GetObject(string s)
 		{
 			// Throws FormatException on text that is not valid Base64.
 			System.IO.MemoryStream stream=new System.IO.MemoryStream(Convert.FromBase64String(s));
-			ChapterViewOptions options=(ChapterViewOptions)global::Service.SerializeHelper.Load(stream,typeof(ChapterViewOptions));
-			return options;
+			return (ChapterViewOptions)global::Service.SerializeHelper.Load(stream,typeof(ChapterViewOptions));
 		}
 
 		private string filterName="";

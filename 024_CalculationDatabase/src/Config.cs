@@ -319,8 +319,7 @@ namespace Calculation.Database
         {
             Type myType = typeof(Config);
             IDatabaseConnector dbConnect = DataSchema.Instance.Connector;
-            MainConfigChapter allChapters = new MainConfigChapter();       
-            return allChapters;
+            return new MainConfigChapter();
         }
 
         /// <summary>

@@ -2210,8 +2210,7 @@ namespace Calculation.Database
 			{
 				ScriptManager.Lock = false;
 			}
-			ContentObjectRow clone = LoadObject(BaseRow, ActualDate, Edit, true);
-			return clone;
+			return LoadObject(BaseRow, ActualDate, Edit, true);
 		}
 
 		protected override void SetDBValue(string name, object value)

@@ -83,8 +83,7 @@ namespace Calculation.Database
 		{
 			get
 			{
-				AttributeCollection col = CreateAttributeCollection();
-				return col;
+				return CreateAttributeCollection();
 			}
 		}
 

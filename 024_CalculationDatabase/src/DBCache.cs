@@ -645,8 +645,7 @@ namespace Calculation.Database
 
         public override string ToString()
         {
-            string result = Id.ToString() + "-" + ChapterId.ToString();
-            return result;
+            return Id.ToString() + "-" + ChapterId.ToString();
         }
 
         public override int GetHashCode()

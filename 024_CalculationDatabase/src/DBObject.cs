@@ -463,8 +463,7 @@ namespace Calculation.Database
 			get
 			{
 
-				RemoteObject remote = new RemoteObject(this);
-				return remote;
+				return new RemoteObject(this);
 			}
 		}
 
@@ -472,8 +471,7 @@ namespace Calculation.Database
 		{
 			get
 			{
-				RemoteObject remote = new RemoteObject(this);
-				return remote;
+				return new RemoteObject(this);
 			}
 		}
 
@@ -999,8 +997,7 @@ namespace Calculation.Database
 		public User Owner {
 			get
 			{
-				User u = DataSchema.Instance.AllUsers.FindById(OwnerId) as User;
-				return u;
+				return DataSchema.Instance.AllUsers.FindById(OwnerId) as User;
 			}
 		}
 

@@ -130,8 +130,7 @@ namespace Calculation.Database
 		{
 			get
 			{
-				RemoteObject ro = new RemoteObject(this);
-				return ro;
+				return new RemoteObject(this);
 			}
 		}
 		public virtual IDatabaseConnector Connector

@@ -241,8 +241,7 @@ namespace Calculation.Database
 			{
 				// The group is found by its caption text; if no user has that caption, or the
 				// match is not a UsersGroup, the result is null.
-				UsersGroup adminGroup = (AllUsers.Find(x => (x as User).UserCaption == "Администраторы")) as UsersGroup;
-				return adminGroup;
+				return (AllUsers.Find(x => (x as User).UserCaption == "Администраторы")) as UsersGroup;
 			}
 		}
 

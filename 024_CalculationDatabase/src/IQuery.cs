@@ -104,8 +104,7 @@ namespace Calculation.Database
             t2 += text;
             List<object> t7 = new System.Collections.Generic.List<object>(Values);
             t7.AddRange(values);
-            QueryStatement t6 = new QueryStatement(Builder, t2, t7.ToArray());
-            return t6;
+            return new QueryStatement(Builder, t2, t7.ToArray());
         }
 
         public String Text

@@ -534,8 +534,7 @@ namespace Calculation.Database
         /// </summary>
         public override string ToString()
         {
-            var s = string.Join(";", Values.Select(x => Convert.ToString(x)).ToArray());
-            return s;
+            return string.Join(";", Values.Select(x => Convert.ToString(x)).ToArray());
         }
         #endregion ToString
     }

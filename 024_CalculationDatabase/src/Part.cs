@@ -978,8 +978,7 @@ namespace Calculation.Database
             byte[] buffer = System.Text.Encoding.Unicode.GetBytes(text);
             System.Security.Cryptography.MD5CryptoServiceProvider hasher = new System.Security.Cryptography.MD5CryptoServiceProvider();
             byte[] hash = hasher.ComputeHash(buffer);
-            string res = Convert.ToBase64String(hash);
-            return res;
+            return Convert.ToBase64String(hash);
         }
 
     }

@@ -84,8 +84,7 @@ namespace Calculation.Database
                             {
                                 // This may return null, and then the object has no parent and its
                                 // own values apply unchanged.
-                                Permissions permission = obj.Chapter.GetPermission(GetUser());
-                                return permission;
+                                return obj.Chapter.GetPermission(GetUser());
                             }
 							return GetUser().Permission;
 						}
@@ -316,8 +315,7 @@ namespace Calculation.Database
 			// deserialization error.
 			if(strm.Length > 0)
 			{
-				Permissions res = (Permissions)global::Service.SerializeHelper.Load(strm,typeof(Permissions));
-				return res;
+				return (Permissions)global::Service.SerializeHelper.Load(strm,typeof(Permissions));
 			}
 			else
 				return new Permissions();

@@ -131,8 +131,7 @@ namespace Calculation.Database
 		{
 			get
 			{
-				AttributeCollection ac = this.CreateAttributeCollection();;
-				return ac;
+				return this.CreateAttributeCollection();
 			}
 		}
 
@@ -303,10 +302,7 @@ namespace Calculation.Database
 
 		public override object GetValue(object component)
 		{
-			object value = Elem[propName];
-
-
-			return value;
+			return Elem[propName];
 		}
 
 		public override void ResetValue(object component)
@@ -431,8 +427,7 @@ namespace Calculation.Database
 		}
 		public override object GetValue(object component)
 		{
-			object value = Elem.RowPropertyHelper.GetAdditionalPropertyValue(Name);
-			return value;
+			return Elem.RowPropertyHelper.GetAdditionalPropertyValue(Name);
 		}
 
 		public override void SetValue(object component, object value)

@@ -662,8 +662,7 @@ namespace Calculation.Database
 		{
 			// Table names take the form CH_<PartId>_<chapter type>; part 5 with type Item gives
 			// "CH_5_Item".
-			var table = string.Format("CH_{0}_{1}", chapter.PartId, chapter.Type);
-			return table;
+			return string.Format("CH_{0}_{1}", chapter.PartId, chapter.Type);
 		}
 
     	/// <summary>
@@ -1598,8 +1597,7 @@ namespace Calculation.Database
             get
             {
                 var lcb = global::Service.ServiceProvider.GetService<ILocalConnectorBuilder>();
-                ILocalConnectorHelper lch = lcb.GetHelper(Connector);
-                return lch;
+                return lcb.GetHelper(Connector);
             }
         }
 

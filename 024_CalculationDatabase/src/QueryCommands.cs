@@ -11,8 +11,7 @@ namespace Calculation.Database
             // The chapter type text is placed directly into the SQL as the table name, while docId
             // is passed as a parameter. Rows come back newest first.
             Query q = Query.Create(string.Format("SELECT * FROM {0} WHERE DocumentId = ? ORDER BY CreationTime DESC",ch.Type), ObjectType.Normal, docId);
-            ObjectBaseList list = DatabaseHelper.Connector.LoadRows(q);
-            return list;
+            return DatabaseHelper.Connector.LoadRows(q);
         }
 
         public static void DeleteDocumentRows(System.Guid docId, BaseChapter ch)
@@ -39,8 +38,7 @@ namespace Calculation.Database
 
             Query q = new Query(fields.ToArray(), properties.ToArray(), sort.ToArray(), ObjectType.Normal);
 
-            ObjectBaseList list = DatabaseHelper.Connector.LoadRows(q);
-            return list;
+            return DatabaseHelper.Connector.LoadRows(q);
         }
 
         public static void DeleteDocumentRows(System.Guid docId)
@@ -228,9 +226,7 @@ namespace Calculation.Database
             
             q.Connector = connector;
 
-            ObjectBaseList list = connector.LoadRows(q);
-
-            return list;
+            return connector.LoadRows(q);
         }
 
         public static List<FieldCondition> GetChapterFieldConditions(BaseChapter chapter, bool includeChilds)

@@ -60,14 +60,12 @@ namespace Calculation.Database
 		public ObjectBaseList GetRowsByDocumentRow(Row documentRow)
 		{
 			DocumentHelper dh = new DocumentHelper();
-			ObjectBaseList ret = dh.GetRowsByDocumentRow(documentRow, this);
-			return ret;
+			return dh.GetRowsByDocumentRow(documentRow, this);
 		}
 		public ObjectBaseList GetRows(Row document)
 		{
 			DocumentHelper dh = new DocumentHelper();
-			ObjectBaseList ret = dh.GetDocumentRows(document, this);
-			return ret;
+			return dh.GetDocumentRows(document, this);
 		}
 		/// <summary>
 		/// A null measurements list means grouping by all dimensions.

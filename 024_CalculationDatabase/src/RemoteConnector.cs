@@ -70,8 +70,7 @@ namespace Calculation.Database
                 return Activator.GetObject(typeof(IRemoteServer), string.Format("tcp://{0}:{1}/IRemoteServer", ApplicationOptions.Address, ApplicationOptions.Port)) as IRemoteServer;
             else
             {
-                var res = ZyanConnection.CreateProxy<IRemoteServer>();
-                return res;
+                return ZyanConnection.CreateProxy<IRemoteServer>();
             }
         }
 
@@ -843,8 +842,7 @@ namespace Calculation.Database
                 return ExecuteWait<DataTable>(() => { return Local.LoadRowsData(query); });
             else
             {
-                DataTable rowsData = server.LoadRowsData(query, ConnectionGuid);
-                return rowsData;
+                return server.LoadRowsData(query, ConnectionGuid);
             }
         }
 

@@ -1620,8 +1620,7 @@ namespace Calculation.Database
             str1 = this.caption;
           if (str1 == null || str1 == "")
             str1 = this.ChapterElement.Caption;
-          string str2 = str1 +  " " + (object) this.GetType().Name;
-          return str2;
+          return str1 +  " " + (object) this.GetType().Name;
         }
         finally
         {

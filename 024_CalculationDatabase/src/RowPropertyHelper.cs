@@ -654,9 +654,7 @@ namespace Calculation.Database
 
         public object GetValueForLink(object oldValue, PropertyType type, PropertyTemplate pt, Guid linkval)
         {
-            object val = GetValueForLink(oldValue, type, pt.PropertyChapters, linkval);
-
-            return val;
+            return GetValueForLink(oldValue, type, pt.PropertyChapters, linkval);
         }
 
         /// <summary>

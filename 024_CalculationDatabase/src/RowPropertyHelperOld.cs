@@ -297,8 +297,7 @@ public class RowPropertyHelperOld
                         ((Calculation.Interfaces.ICalculatable)elem).RecalcId != elem.GetRecalcId(name))
                     {
                         elem.SetRecalcId(name, ((Calculation.Interfaces.ICalculatable)elem).RecalcId);
-                        object ret = CalculateValue(elem, PropertyTemplate, name, ((Calculation.Interfaces.ICalculatable)elem).RecalcId);
-                        return ret;
+                        return CalculateValue(elem, PropertyTemplate, name, ((Calculation.Interfaces.ICalculatable)elem).RecalcId);
                     }
                 }
             }

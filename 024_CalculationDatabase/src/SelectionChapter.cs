@@ -225,8 +225,7 @@ namespace Calculation.Database
                         
                     }
                 }
-                var rows = this.Connector.LoadRows(query);
-                return rows;
+                return this.Connector.LoadRows(query);
             }
             return new ObjectBaseList();
 		}

@@ -245,8 +245,7 @@ namespace Calculation.Database
 
 		public byte[] GetStream()
 		{
-			byte[] buf = ((IxsafenStream) BaseStream).ToArray();
-			return buf;
+			return ((IxsafenStream) BaseStream).ToArray();
 		}
 	}
 }

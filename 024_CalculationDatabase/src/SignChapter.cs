@@ -49,8 +49,7 @@ namespace Calculation.Database
         /// </summary>
         public ObjectBaseList GetObjSigns(ObjectBase obj)
         {
-            ObjectBaseList res = new ObjectBaseList();
-            return res;
+            return new ObjectBaseList();
         }
 
         public bool CanSignObj(ObjectBase obj)

@@ -286,8 +286,7 @@ namespace Calculation.Database
         {
             DateTime date = time.Date;
             if (time.TimeOfDay < WorkDayStart) date = date.AddDays(-1);
-            WorkCalendarItem item = GetItemByDate(date);
-            return item;
+            return GetItemByDate(date);
         }
 
         public WorkCalendarItem GetItemByDate(DateTime date)

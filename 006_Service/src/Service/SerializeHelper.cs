@@ -33,8 +33,7 @@ namespace Service
         {
             XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(t, new System.Xml.Serialization.XmlRootAttribute(name));
 
-            object obj = serializer.Deserialize(reader);
-            return obj;
+            return serializer.Deserialize(reader);
         }
 
         /// <summary>
@@ -168,8 +167,7 @@ namespace Service
         /// </summary>
         public static object LoadFromXml(object obj)
         {
-            var res = ((ISerialize)obj).LoadFromXml();
-            return res;
+            return ((ISerialize)obj).LoadFromXml();
         }
 
         /// <summary>

@@ -495,8 +495,7 @@ namespace Calculation.Database.Comparers
 
 		public virtual double Calculate(DBObject x, double curValue, double value)
 		{
-			var result = curValue + value;
-			return result;
+			return curValue + value;
 		}
 
 		/// <summary>
@@ -532,8 +531,7 @@ namespace Calculation.Database.Comparers
 	{
 		public override double Calculate(DBObject x, double curValue, double value)
 		{
-			var result = curValue * value;
-			return result;
+			return curValue * value;
 		}
 	}
 }

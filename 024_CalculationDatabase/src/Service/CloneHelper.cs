@@ -18,8 +18,7 @@ namespace Calculation.Database.Service
             // Reset per call so clones from an earlier run are never reused.
             rows = new Dictionary<Guid, ObjectBase>();
             bool isNew;
-            LinkList res = CloneLinks(links, ParentObject, out isNew, createLinks, createProps, createChildRows, ignoreParent, true);
-            return res;
+            return CloneLinks(links, ParentObject, out isNew, createLinks, createProps, createChildRows, ignoreParent, true);
         }
 
         public virtual void BeforeCreateClone(Row BaseRow, Row ParentObject)

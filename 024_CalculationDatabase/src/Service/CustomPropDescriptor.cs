@@ -65,8 +65,7 @@ namespace Calculation.Database.Service
 		{
 			get
 			{
-				AttributeCollection result = CreateAttributeCollection();
-				return result;
+				return CreateAttributeCollection();
 			}
 		}
 
@@ -161,8 +160,7 @@ namespace Calculation.Database.Service
 			{
 				// With a default set, a null current value counts as differing from it.
 				object value = GetValue(component);
-				bool should = !object.Equals(value, defaultValue);
-				return should;
+				return !object.Equals(value, defaultValue);
 			}
 		}
 

@@ -55,8 +55,7 @@ namespace Calculation.Database.Service
                     if (EnumChapter.Items.ContainsKey(n))
                     {
 
-                        string zz = EnumChapter.Items[n].Caption;
-                        return zz;
+                        return EnumChapter.Items[n].Caption;
                     }
                     else if (EnumChapter.FlagsChapter)
                     {
@@ -80,8 +79,7 @@ namespace Calculation.Database.Service
             }
             if (value is EnumRow)
             {
-                string val = (value as EnumRow).Caption;
-                return val;
+                return (value as EnumRow).Caption;
             }
             else
                 return base.ConvertTo(context, culture, value, destinationType);
@@ -207,8 +205,7 @@ namespace Calculation.Database.Service
                     {
                         values.Add(kv.Value);
                     }
-                    var res = new System.ComponentModel.TypeConverter.StandardValuesCollection(values);
-                    return res;
+                    return new System.ComponentModel.TypeConverter.StandardValuesCollection(values);
                 }
                 else
                     return null;

@@ -101,8 +101,7 @@ namespace Calculation.Database.Service
                 double d = System.Convert.ToDouble(value);
                 NumberFormatInfo nfi = CultureInfo.InvariantCulture.NumberFormat.Clone() as NumberFormatInfo;
                 nfi.NumberGroupSeparator = " ";
-                string s = d.ToString("##,0.#################", nfi);
-                return s;
+                return d.ToString("##,0.#################", nfi);
             }
             else
                 return base.ConvertTo(context, culture, value, destinationType);
@@ -110,8 +109,7 @@ namespace Calculation.Database.Service
 
         public static string ConvertToString(float value)
         {
-            string res = value.ToString();
-            return res;
+            return value.ToString();
         }
 
         /// <summary>

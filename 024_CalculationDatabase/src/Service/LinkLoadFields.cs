@@ -128,8 +128,7 @@ namespace Calculation.Database.Service
 
             // Strips the trailing ", " left by the last appended column. If no column qualifies,
             // the result is "UPDATE `t` SET" with nothing after it.
-            var res = su.ToString().TrimEnd().TrimEnd(',');
-            return res;
+            return su.ToString().TrimEnd().TrimEnd(',');
         }
     }
 }

@@ -29,8 +29,7 @@ namespace Calculation.Database.Service
 		{
 			get
 			{
-				AttributeCollection results = CreateAttributeCollection();
-				return results;
+				return CreateAttributeCollection();
 			}
 		}
 

@@ -93,8 +93,7 @@ namespace Calculation.Database.Service
             }
 
             // Drops the trailing comma; with no matching parameters the result ends at "SET".
-            var res = su.ToString().TrimEnd().TrimEnd(',');
-            return res;
+            return su.ToString().TrimEnd().TrimEnd(',');
         }
 
         /// <summary>

@@ -278,8 +278,7 @@ namespace Calculation.Database.Service
 		{
 			get
 			{
-				IScript script = GetScriptByName("MainScript");
-				return script;
+				return GetScriptByName("MainScript");
 			}
 		}
 
@@ -331,8 +330,7 @@ namespace Calculation.Database.Service
 				return null;
 			if (findoverride)
 				name = GetScriptOverrideName(name);
-			DataForm form = QueryCommands.GetObjectByCustomProperty("FormName", name, PropertyType.String, SystemConsts.EmptyPart, Connector) as DataForm;
-			return form;
+			return QueryCommands.GetObjectByCustomProperty("FormName", name, PropertyType.String, SystemConsts.EmptyPart, Connector) as DataForm;
 		}
 
 		/// <summary>

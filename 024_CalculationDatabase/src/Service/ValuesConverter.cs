@@ -51,8 +51,7 @@ namespace Calculation.Database.Service
                 if (pt != null)
                 {
                     PropertyTemplate dpt = pt;
-                    object dd = dpt.GetValue((value as string), false);
-                    return dd;
+                    return dpt.GetValue((value as string), false);
                 }
                 else
                     return "";
@@ -149,8 +148,7 @@ namespace Calculation.Database.Service
                         {
                             values[i] = dpt.GetValue(valsArray[i], false);
                         }
-                        var res = new StandardValuesCollection(values);
-                        return res;
+                        return new StandardValuesCollection(values);
                     }
                     else
                         return null;

@@ -60,8 +60,7 @@ namespace Calculation.Database.Service
 		public override StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)
 		{
 			object[] values = { 0, 1, 2 };
-			StandardValuesCollection sv = new StandardValuesCollection(values);
-			return sv;
+			return new StandardValuesCollection(values);
 		}
 
 		/// <summary>

@@ -340,8 +340,7 @@ namespace Calculation.Service
       {
          if (properties.ContainsKey(name))
          {
-            object v1 = properties[name];
-            return v1;
+            return properties[name];
          }
       
          return null;

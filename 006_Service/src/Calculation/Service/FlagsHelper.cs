@@ -27,8 +27,7 @@ namespace Calculation.Service
 
             if (FlagExist(enumVal, flag))
             {
-                int n3 = val1 & ~val2;
-                return n3;
+                return val1 & ~val2;
             }
             else return val1;            
         }

@@ -93,8 +93,7 @@ namespace Calculation.Database.Service.RowExtension
 		public static Link FindLink(Row row, string type, string propertyName, object value)
 		{
 			// Null when nothing matches, since First is cast with "as".
-			Link result = FindLinks(row, type, propertyName, value).First as Link;
-			return result;
+			return FindLinks(row, type, propertyName, value).First as Link;
 		}
 
 		public static LinkList FindLinks(Row row, string type, string propertyName, object value)
