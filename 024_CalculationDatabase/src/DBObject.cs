@@ -237,7 +237,7 @@ namespace Calculation.Database
 
 
 		// јгрегированные в пам¤ти параметры объекта
-		private short objectStatus = 1;
+		private short objectStatus = (short)ObjectStatusValues.DBObject_AutoLoad;
 
 
 

@@ -37,7 +37,7 @@ namespace Calculation.Database
         {
             get
             {
-                if (commonPart == null) commonPart = DataSchema.Instance.Parts.FindById(0) as Part;
+                if (commonPart == null) commonPart = DataSchema.Instance.Parts.FindById(SystemConsts.CommonPart) as Part;
                 return commonPart;
             }
            
