@@ -1620,7 +1620,7 @@ namespace Calculation.Database
             str1 = this.caption;
           if (str1 == null || str1 == "")
             str1 = this.ChapterElement.Caption;
-          return str1 +  " " + (object) this.GetType().Name;
+          return str1 +  " " + this.GetType().Name;
         }
         finally
         {
