@@ -29,7 +29,7 @@ namespace Calculation.Database
 			get
 			{
 				BaseChapter p = this;
-				while (!((p as IChapter) is IChapter))
+				while (!(p is IChapter))
 				{
 					p = p.ParentChapter;
 				}

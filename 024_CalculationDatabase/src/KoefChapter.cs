@@ -16,7 +16,7 @@ namespace Calculation.Database
 				BaseChapter p = this;
 				// Like IChapter lookup in subchapters: requires a MainKoefChapter ancestor,
 				// otherwise the loop fails on a null parent.
-				while (!((p as MainKoefChapter) is MainKoefChapter))
+				while (!(p is MainKoefChapter))
 				{
 					p = p.ParentChapter;
 				}
