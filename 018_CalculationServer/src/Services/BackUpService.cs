@@ -29,7 +29,7 @@ namespace CalculationServer.Services
         /// </summary>
         public class MappedDriveResolver
         {
-            public String RealneZaUNC(String pPath)
+            public String ResolveToUNC(String pPath)
             {
                
                 // Paths starting with "\\" are returned as they are.
@@ -41,7 +41,7 @@ namespace CalculationServer.Services
                 else
                 {
 
-                    String sRootUNCPath = RealneZaRootUNC(pPath);
+                    String sRootUNCPath = ResolveToRootUNC(pPath);
 
                     // A local drive resolves to its own root, so the path comes back unchanged. A
                     // network drive swaps its letter for the share, e.g. "Z:\data" on Z mapped to
@@ -58,7 +58,7 @@ namespace CalculationServer.Services
                 }
             }
 
-            public String RealneZaRootUNC(String pPath)
+            public String ResolveToRootUNC(String pPath)
             {
                 System.Management.ManagementObject mo = new System.Management.ManagementObject();
                 if (pPath.StartsWith (@"\\"))
