@@ -84,18 +84,18 @@ namespace ServerRestarter
         {
             string ret = "";
 
-            bool clientExist = false;
+            bool serviceExist = false;
             if (server)
             {
                 foreach (ServiceController s in GetServices(ref ret))
                 { 
                     if (s.ServiceName == "VelraTroService")
                     {   
-                        clientExist = true;
+                        serviceExist = true;
                         break;
                     }   
                 }
-                if (clientExist)
+                if (serviceExist)
                 {
                     try
                     {
@@ -121,16 +121,16 @@ namespace ServerRestarter
             }
             if (client)
             {
-                clientExist = false;
+                serviceExist = false;
                 foreach (ServiceController s in GetServices(ref ret))
                 {
                     if (s.ServiceName == "AlnezaClientService")
                     {
-                        clientExist = true;
+                        serviceExist = true;
                         break;
                     }
                 }
-                if (clientExist)
+                if (serviceExist)
                 {
                     try
                     {
