@@ -38,8 +38,8 @@ namespace Calculation.HelperClasses
             {
                 // First pass covers configuration chapters: properties of each element and of
                 // every link to a consisted chapter.
-                BaseChapterList allCharpters = Part.ActivePart.Config.AllChapters.GetAllChapters();
-                foreach (BaseChapter chapter in allCharpters)
+                BaseChapterList allChapters = Part.ActivePart.Config.AllChapters.GetAllChapters();
+                foreach (BaseChapter chapter in allChapters)
                 {
                     ChapterElement element = chapter as ChapterElement;
                     if (element != null)
