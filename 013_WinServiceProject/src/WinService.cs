@@ -73,11 +73,11 @@ namespace WinServiceProject
 				AddToLog(AppDomain.CurrentDomain.BaseDirectory + "\\VelraTro.exe.config");
 				var confstart = conf.DocumentElement.SelectSingleNode("startup");
 				var confuserSettings = conf.DocumentElement.SelectSingleNode("userSettings");
-                var conapplicationSettings = conf.DocumentElement.SelectSingleNode("applicationSettings");
+                var confapplicationSettings = conf.DocumentElement.SelectSingleNode("applicationSettings");
                 XmlNode confsetting = null;
 				// applicationSettings is tried first, so a password there wins over userSettings.
 				if (confsetting == null)
-					if (conapplicationSettings != null) confsetting = conapplicationSettings.SelectSingleNode("CalculationServer.Properties.Settings");
+					if (confapplicationSettings != null) confsetting = confapplicationSettings.SelectSingleNode("CalculationServer.Properties.Settings");
 				if (confsetting == null)
 					if (confuserSettings != null) confsetting = confuserSettings.SelectSingleNode("CalculationServer.Properties.Settings");
 				XmlNode confsettingpass = null;
