@@ -807,7 +807,7 @@ namespace CalculationServer
         /// </summary>
         public void UpdateMainTables(DbConnection connection)
         {
-            CreateObectsTable("Objects", null, connection);
+            CreateObjectsTable("Objects", null, connection);
             CreateLinkTable("Links", null, connection);
             CreateLinksIndexes(connection, null, "Links");
             CreateObjectsIndexes(connection, "Objects", null);
@@ -1224,7 +1224,7 @@ namespace CalculationServer
         /// columns on a table that already exists. The same layout serves both the shared Objects
         /// table and custom chapter tables.
         /// </summary>
-        private void CreateObectsTable(string tableName, ICustomTableChapter chapter, DbConnection connection)
+        private void CreateObjectsTable(string tableName, ICustomTableChapter chapter, DbConnection connection)
         {
             bool exist = TableExist(connection, tableName);
             LogManager.Add("CreateObectsTable exists "+tableName + "  " + exist.ToString());
@@ -1307,7 +1307,7 @@ namespace CalculationServer
 
         internal void CreateCustomPropertyTable(string tableName, DbConnection connection, ICustomTableChapter chapter)
         {
-            CreateObectsTable(tableName, chapter, connection);
+            CreateObjectsTable(tableName, chapter, connection);
         }
 
         /// <summary>
