@@ -1620,7 +1620,7 @@ CREATE TABLE {0} (
             DbCommand com = LConnector.LC.CreateCommand();
             com.Connection = connection;
             string script = string.Format("INSERT INTO Users (`Id`, `GroupId`, `Active`, `Caption`) VALUES (1, -1, {0}, 'Admin')",
-                LocalConnectorHelper.CreateParam(DbType.Boolean, (bool)false));
+                LocalConnectorHelper.CreateParam(DbType.Boolean, false));
             com.CommandText = LConnector.LC.SetCommandText(MySqlDialect(script));
             com.ExecuteNonQuery1();
         }

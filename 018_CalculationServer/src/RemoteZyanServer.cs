@@ -503,7 +503,7 @@ namespace CalculationServer
             }
             else
             {
-                MarshalByRefObject service = (object)global::Service.ServiceProvider.GetService<T>() as MarshalByRefObject;
+                MarshalByRefObject service = global::Service.ServiceProvider.GetService<T>() as MarshalByRefObject;
                 if (service != null)
                 {
                     if (RemotingServices.GetObjectUri(service) == null)
