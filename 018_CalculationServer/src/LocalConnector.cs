@@ -1045,7 +1045,7 @@ namespace CalculationServer
                 {
                     DbCommand command = LC.CreateCommand(newCommand, connection);
                     command.Parameters.AddRange(parameters.ToArray());
-                    var rrr = command.ExecuteNonQuery1();
+                    command.ExecuteNonQuery1();
                     AfterSaveRow(row, check, connection, isNew, saveAutoLoad);
                 }
             }
@@ -1060,7 +1060,7 @@ namespace CalculationServer
             string newCommand = string.Join(Environment.NewLine, data.Commands);
             DbCommand command = LC.CreateCommand(newCommand, Connection);
             command.Parameters.AddRange(data.Parameters.ToArray());
-            var rrr = command.ExecuteNonQuery1();
+            command.ExecuteNonQuery1();
             foreach (CalculationServer.Services.SaveRowData item in data.SaveRowDatas.Values)
             {
                 AfterSaveRow(item.Object, item.Check, Connection, item.IsNew, item.AutoLoad);
@@ -1246,7 +1246,7 @@ namespace CalculationServer
                 DbCommand command = LC.CreateCommand(newCommand, connection);
                 command.Parameters.AddRange(parameters.ToArray());
                 command.Parameters.Add(CreateParam(DbType.Int32, rName + "OldId" + id.ToString(), oldId));
-                var rrr = command.ExecuteNonQuery1();
+                command.ExecuteNonQuery1();
                 if (row is IUserSaveLoad && (row.Id < 0 || row.EditMode == EditMode.Edit))
                 {
                     try

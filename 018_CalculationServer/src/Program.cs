@@ -170,8 +170,7 @@ namespace CalculationServer
             if (assemblyFiles != null && assemblyFiles.Length > 0)
             {
                 LogManager.Add("CUSTOMLOAD ASSSEMBLY " + asmName.Name + ".dll " + ApplicationOptions.DataPath, true);
-                Assembly asm = DBWrapperCreator.GetAssembly(asmName.Name + ".dll", assemblyFiles[0], true);
-                return asm;
+                return DBWrapperCreator.GetAssembly(asmName.Name + ".dll", assemblyFiles[0], true);
             }
             return null;
         }

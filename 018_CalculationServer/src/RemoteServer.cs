@@ -38,8 +38,7 @@ namespace CalculationServer
 
         public Guid Connect(ConnectData connectData)
         {
-            Guid guid = server.Connect(connectData);
-            return guid;
+            return server.Connect(connectData);
         }
 
         public bool Disconnect(Guid connectionGuid)
@@ -49,8 +48,7 @@ namespace CalculationServer
 
         public bool SaveRow(RemoteObject row, Guid connectionGuid)
         {
-            bool res = GetConnector(connectionGuid).SaveRow(row.Value as ObjectBase);
-            return res;
+            return GetConnector(connectionGuid).SaveRow(row.Value as ObjectBase);
         }
 
         public RemoteObject CreateRow(RemoteObject row, Guid connectionGuid, bool edit)
@@ -120,8 +118,7 @@ namespace CalculationServer
 
         public DataTable LoadRowsData(Query query, Guid connectionGuid)
         {
-            DataTable res = GetConnector(connectionGuid).LoadRowsData(query);
-            return res;
+            return GetConnector(connectionGuid).LoadRowsData(query);
         }
 
         public RemoteObject LoadRows(Guid chapterId, int partId, int typeId, ObjectType objectType, DateTime? time, Guid connectionGuid)
@@ -216,8 +213,7 @@ namespace CalculationServer
 
         public bool SavePart(RemoteObject part, Guid connectionGuid)
         {
-            bool res = GetConnector(connectionGuid).SavePart(part.Value as Part);
-            return res;
+            return GetConnector(connectionGuid).SavePart(part.Value as Part);
         }
 
         public RemoteObject LoadLinks(int parentId, Guid childId, int partId, Guid chapterId, int typeId, ObjectType objectType, Guid connectionGuid)
@@ -264,8 +260,7 @@ namespace CalculationServer
 
         public DataTable LoadLinksData(Query q, DateTime date, Guid connectionGuid)
         {
-            DataTable res = GetConnector(connectionGuid).LoadLinksData(q, date);
-            return res;
+            return GetConnector(connectionGuid).LoadLinksData(q, date);
         }
 
         public RemoteObject LoadLinks(Query q, DateTime date, Guid connectionGuid)
@@ -398,8 +393,7 @@ namespace CalculationServer
 
         public bool DeleteObject(RemoteObject obj, Guid connectionGuid)
         {
-            bool res = GetConnector(connectionGuid).DeleteObject(obj.Value);
-            return res;
+            return GetConnector(connectionGuid).DeleteObject(obj.Value);
         }
 
         public RemoteObject CheckIn(RemoteObject obj, bool createHistory, Guid connectionGuid)
@@ -525,8 +519,7 @@ namespace CalculationServer
 
         public bool SaveUser(RemoteObject user, Guid connectionGuid)
         {
-            bool res = GetConnector(connectionGuid).SaveUser(user.Value as User);
-            return res;
+            return GetConnector(connectionGuid).SaveUser(user.Value as User);
         }
 
         /// <summary>

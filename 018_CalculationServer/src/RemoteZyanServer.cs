@@ -47,8 +47,7 @@ namespace CalculationServer
 
         public bool SaveRow(RemoteObject row, Guid connectionGuid)
         {
-            bool res = GetConnector(connectionGuid).SaveRow(row.Value as ObjectBase);
-            return res;
+            return GetConnector(connectionGuid).SaveRow(row.Value as ObjectBase);
         }
 
         public RemoteObject CreateRow(RemoteObject row, Guid connectionGuid, bool edit)
@@ -118,8 +117,7 @@ namespace CalculationServer
 
         public DataTable LoadRowsData(Query query, Guid connectionGuid)
         {
-            DataTable res = GetConnector(connectionGuid).LoadRowsData(query);
-            return res;
+            return GetConnector(connectionGuid).LoadRowsData(query);
         }
 
         public RemoteObject LoadRows(Guid chapterId, int partId, int typeId, ObjectType objectType, DateTime? time, Guid connectionGuid)
@@ -202,8 +200,7 @@ namespace CalculationServer
 
         public bool SavePart(RemoteObject part, Guid connectionGuid)
         {
-            bool res = GetConnector(connectionGuid).SavePart(part.Value as Calculation.Database.Part);
-            return res;
+            return GetConnector(connectionGuid).SavePart(part.Value as Calculation.Database.Part);
         }
 
         public RemoteObject LoadLinks(int parentId, Guid childId, int partId, Guid chapterId, int typeId, ObjectType objectType, Guid connectionGuid)
@@ -244,8 +241,7 @@ namespace CalculationServer
 
         public DataTable LoadLinksData(Query q, DateTime date, Guid connectionGuid)
         {
-            DataTable res = GetConnector(connectionGuid).LoadLinksData(q, date);
-            return res;
+            return GetConnector(connectionGuid).LoadLinksData(q, date);
         }
 
         public RemoteObject LoadLinks(Query q, DateTime date, Guid connectionGuid)
@@ -263,8 +259,7 @@ namespace CalculationServer
             BaseLink bLink = link.Value as BaseLink;
             Link l = link.Value as Link;
             IDatabaseConnector con = GetConnector(connectionGuid);
-            bool res = con.SaveLink(bLink);
-            return res;
+            return con.SaveLink(bLink);
         }
 
         public int NewId(string str, ObjectType objType, Guid connectionGuid)
@@ -364,8 +359,7 @@ namespace CalculationServer
 
         public bool DeleteObject(RemoteObject obj, Guid connectionGuid)
         {
-            bool res = GetConnector(connectionGuid).DeleteObject(obj.Value);
-            return res;
+            return GetConnector(connectionGuid).DeleteObject(obj.Value);
         }
 
         public RemoteObject CheckIn(RemoteObject obj, bool createHistory, Guid connectionGuid)
@@ -490,8 +484,7 @@ namespace CalculationServer
 
         public bool SaveUser(RemoteObject user, Guid connectionGuid)
         {
-            bool res = GetConnector(connectionGuid).SaveUser(user.Value as User);
-            return res;
+            return GetConnector(connectionGuid).SaveUser(user.Value as User);
         }
 
         public T GetService<T>(Guid connectionGuid)
@@ -546,8 +539,7 @@ namespace CalculationServer
         
             public Guid Connect(ConnectData connectData)
             {
-                Guid res = server.Connect(connectData);
-                return res;
+                return server.Connect(connectData);
             }
         
     }

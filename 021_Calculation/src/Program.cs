@@ -799,8 +799,7 @@ namespace Calculation
             if (str != null && str.Length > 0)
             {
                 LogManager.Add("CUSTOMLOAD ASSSEMBLY " + an.Name + ".dll " + ApplicationOptions.DataPath, true);
-                Assembly assembly = DBWrapperCreator.GetAssembly(an.Name + ".dll", str, true);
-                return assembly;
+                return DBWrapperCreator.GetAssembly(an.Name + ".dll", str, true);
             }
             else
                 return null;

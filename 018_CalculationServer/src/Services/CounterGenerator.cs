@@ -56,8 +56,7 @@ namespace CalculationServer.Services
             {
                 // Auto lets the date tokens in the formula pick the reset period: a y token gives
                 // yearly numbering, an M token monthly.
-                GeneratedValue gv = ParseCounter(formula, obj, globalCounterName, counterName, date, DocumentNumberType.Auto);
-                return gv;
+                return ParseCounter(formula, obj, globalCounterName, counterName, date, DocumentNumberType.Auto);
             }
         }
 
