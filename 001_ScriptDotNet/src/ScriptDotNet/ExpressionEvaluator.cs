@@ -48,7 +48,7 @@ namespace ScriptDotNet
         /// <param name="o1"></param>
         /// <param name="o2"></param>
         /// <returns></returns>
-        public static object LE(object o1, object o2)
+        public static object LT(object o1, object o2)
         {
             // If either side is a string, both are compared as text under the current culture, so
             // "10" < "9" is true. Otherwise both become doubles, and ChangeType throws for values
@@ -64,9 +64,9 @@ namespace ScriptDotNet
         /// <param name="o1"></param>
         /// <param name="o2"></param>
         /// <returns></returns>
-        public static object GE(object o1, object o2)
+        public static object GT(object o1, object o2)
         {
-            // Strict greater-than, with the same string and double rules as LE.
+            // Strict greater-than, with the same string and double rules as LT.
             if (o1 is string || o2 is string)
                 return o1.ToString().CompareTo(o2.ToString()) > 0;
             else

@@ -531,17 +531,16 @@ namespace ScriptDotNet
     {
       switch (op)
       {
-        // The comparison helpers are named GE and LE but are called for strict > and <; their
-        // exact semantics live in ExpressionEvaluator. Both operands are always evaluated, left
-        // first.
+        // The strict comparisons > and < have their exact semantics in ExpressionEvaluator. Both
+        // operands are always evaluated, left first.
         case "+": return ExpressionEvaluator.SUM(e1.evaluate(Context), e2.evaluate(Context));
         case "-": return ExpressionEvaluator.DIF(e1.evaluate(Context), e2.evaluate(Context));
         case "*": return ExpressionEvaluator.MUL(e1.evaluate(Context), e2.evaluate(Context));
         case "/": return ExpressionEvaluator.DIV(e1.evaluate(Context), e2.evaluate(Context));
         case "==": return ExpressionEvaluator.EQ(e1.evaluate(Context), e2.evaluate(Context));
         case "!=": return ExpressionEvaluator.NEQ(e1.evaluate(Context), e2.evaluate(Context));
-        case ">": return ExpressionEvaluator.GE(e1.evaluate(Context), e2.evaluate(Context));
-        case "<": return ExpressionEvaluator.LE(e1.evaluate(Context), e2.evaluate(Context));
+        case ">": return ExpressionEvaluator.GT(e1.evaluate(Context), e2.evaluate(Context));
+        case "<": return ExpressionEvaluator.LT(e1.evaluate(Context), e2.evaluate(Context));
         // A node with no operator just forwards to e1, which is how wrapper nodes such as
         // Condition evaluate.
         default: return e1.evaluate(Context);
