@@ -561,16 +561,16 @@ namespace Excel.Plugin
 
                     //Создаю словарь соответствия колонок в excel свойствам раздела вида {"ПРь_Года_Наименование":"Test 2"} 
                     Dictionary<PropertyTemplate, Row> dict = new Dictionary<PropertyTemplate, Row>();
-                    foreach (object rrrr in this.pdgvFields.RowSource)
+                    foreach (object mappingRow in this.pdgvFields.RowSource)
                     {
                         // Columns with no target property are not imported.
-                        if (((dynamic)rrrr).Properties == string.Empty)
+                        if (((dynamic)mappingRow).Properties == string.Empty)
                             continue;
 
-                        PropertyTemplate eTemplate = this.SelectedChapterElement.Properties.FindPropertyTemplateByCaption(((dynamic)rrrr).Properties);
+                        PropertyTemplate eTemplate = this.SelectedChapterElement.Properties.FindPropertyTemplateByCaption(((dynamic)mappingRow).Properties);
                         string sKeyValue = eTemplate.Name;
                         if (sKeyValue != string.Empty)
-                            dict.Add(eTemplate, (Row)rrrr);
+                            dict.Add(eTemplate, (Row)mappingRow);
                     }
                     int iFirstStringNum = 0;
                     // The field accepts only values above zero. Anything else leaves 0, which
@@ -694,10 +694,10 @@ namespace Excel.Plugin
                                             ChapterElement ele = row.ChapterElement.Properties[kk.Key.Name].PropertyChapter as ChapterElement;
                                             if (ele != null)
                                             {
-                                                object sValue = dict[kk.Key];
-                                                if (((dynamic)sValue).Properties1 != "" && kk.Value != null)
+                                                object mappingRow = dict[kk.Key];
+                                                if (((dynamic)mappingRow).Properties1 != "" && kk.Value != null)
                                                 {
-                                                    PropertyTemplate propLink = ele.Properties.FindPropertyTemplateByCaption(((dynamic)sValue).Properties1);
+                                                    PropertyTemplate propLink = ele.Properties.FindPropertyTemplateByCaption(((dynamic)mappingRow).Properties1);
                                                     if (propLink != null)
                                                     {
                                                         // The linked record is looked up by the chosen
