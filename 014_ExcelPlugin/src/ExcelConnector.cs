@@ -53,8 +53,7 @@ namespace Excel.Plugin
 			
 			foreach (OfficeOpenXml.ExcelWorksheet ws in package.Workbook.Worksheets)
             {
-				var headerRow = hasHeaderRow;
-                DataTable tbl = ws.ToDataTable(headerRow);
+                DataTable tbl = ws.ToDataTable(hasHeaderRow);
                 list.Add(tbl);
             }
 			return list;

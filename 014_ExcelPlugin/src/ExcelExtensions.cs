@@ -73,9 +73,7 @@ namespace Excel.Plugin
 		
 		private static string GetColmnName(string sRangeName)
 		{
-			string _name = "";
-			_name = sRangeName.TrimEnd('1');
-			return _name;
+			return sRangeName.TrimEnd('1');
 		}
     }
 }
