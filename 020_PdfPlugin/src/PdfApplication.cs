@@ -14,8 +14,7 @@ namespace Pdf.Plugin
         public PdfDocument CreateSpireDocument()
         {
             // Each call returns a separate new document, and the caller owns and must dispose it.
-            PdfDocument newDoc = new PdfDocument();
-            return newDoc;
+            return new PdfDocument();
         }
     }
 }
