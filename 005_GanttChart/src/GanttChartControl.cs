@@ -220,8 +220,7 @@ namespace GanttChart {
         public DateTime CreateKey(DateTime time) {
             // Truncates to the whole hour, dropping minutes and seconds: 14:37:52 becomes 14:00:00
             // on the same day.
-            DateTime t = new DateTime(time.Year, time.Month, time.Day, time.Hour, 0, 0);
-            return t;
+            return new DateTime(time.Year, time.Month, time.Day, time.Hour, 0, 0);
         }
 
         /// <summary>

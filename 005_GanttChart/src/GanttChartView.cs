@@ -357,8 +357,7 @@ namespace GanttChart
 
         GetStatusEventArgs GetStatus(Header h, DateTime time)
         {
-            GetStatusEventArgs res = new GetStatusEventArgs() { Blink = false, Status = HeaderStatus.Green, Header = h,Time = time };
-            return res;
+            return new GetStatusEventArgs() { Blink = false, Status = HeaderStatus.Green, Header = h,Time = time };
         }
 
         /// <summary>
@@ -630,8 +629,7 @@ namespace GanttChart
         /// </summary>
         public DateTime CreateKey(DateTime time)
         {
-            DateTime t = new DateTime(time.Year, time.Month, time.Day, time.Hour, 0, 0);
-            return t;
+            return new DateTime(time.Year, time.Month, time.Day, time.Hour, 0, 0);
         }
 
         protected override void WndProc(ref Message m)
@@ -1407,8 +1405,7 @@ namespace GanttChart
                 right = Width;
             }
 
-            Rectangle R = Rectangle.FromLTRB(left, 0, right, Height);
-            return R;
+            return Rectangle.FromLTRB(left, 0, right, Height);
         }
 
         /// <summary>

@@ -180,9 +180,7 @@ namespace GanttChart
         public Rectangle GetGlyphRect()
         {
             Header h = this.Item as Header;
-            Rectangle rect = new Rectangle(this.Bounds.X + indent * h.Level, this.Bounds.Y, indent, this.Bounds.Height);
-            
-            return rect;
+            return new Rectangle(this.Bounds.X + indent * h.Level, this.Bounds.Y, indent, this.Bounds.Height);
         }
 
         public override void Draw(Graphics g)
