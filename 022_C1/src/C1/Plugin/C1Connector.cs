@@ -615,8 +615,7 @@ namespace C1.Plugin
                 obj.SetValue("FileType", "1C");
                 try
                 {
-                    DObject res = dict[name](obj);
-                    return res;
+                    return dict[name](obj);
                 }
                 finally
                 {
@@ -627,8 +626,7 @@ namespace C1.Plugin
                 obj.SetValue("FileType", "1C");
                 try
                 {
-                    DObject res = Import(obj, name, true);
-                    return res;
+                    return Import(obj, name, true);
                 }
                 finally
                 {
@@ -661,9 +659,8 @@ namespace C1.Plugin
                 obj.Save(LogPath + string.Format("importfrom1c.{0}_{1}.dobj", name, Service.IxsafenDateTime.CurrentTime.ToDateTimeStringWithTicks()).ReplaceInvalidPathSymbols());
                 try
                 {
-                    DObject res123 = dict[name](obj);
-                    string gg = res123.SaveToString();
-                    return gg;
+                    DObject res = dict[name](obj);
+                    return res.SaveToString();
                 }
                 finally
                 {
@@ -677,8 +674,7 @@ namespace C1.Plugin
                 try
                 {
                     DObject res = Import(obj, name, wait);
-                    string gg = res.SaveToString();
-                    return gg;
+                    return res.SaveToString();
                 }
                 finally
                 {

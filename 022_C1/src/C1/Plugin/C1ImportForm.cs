@@ -330,8 +330,7 @@ namespace C1.Plugin
 
         BaseChapter GetChapter(DObject obj)
         {
-            BaseChapter tempChapter = C1ImportHelper.GetChapter(obj);
-            return tempChapter;
+            return C1ImportHelper.GetChapter(obj);
         }
 
         void UpdateLevel(IxsafenTreeNode parentNode)
