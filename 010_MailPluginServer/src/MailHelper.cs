@@ -12,11 +12,10 @@ namespace Mail.Plugin.Server
         /// </summary>
         public static string GetObjectText(Row obj)
         {
-            string link = string.Format("<a href = \"obj:{0}.{1}\">{2} </a>",
+            return string.Format("<a href = \"obj:{0}.{1}\">{2} </a>",
                                 ((ObjectBase)obj.Chapter.IChapter).ProductId.ToString(),
                                 obj.ObjectId.ToString(),
                                 obj.Caption);
-            return link;
         }
 
         /// <summary>

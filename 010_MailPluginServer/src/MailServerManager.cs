@@ -203,7 +203,6 @@ namespace Mail.Plugin.Server
 
                 try
                 {
-                    string userState = msg.Subject;
                     smtpClient.Send(msg);
                 }
                 catch (Exception ex)
@@ -268,9 +267,7 @@ namespace Mail.Plugin.Server
                 msg.IsBodyHtml = true;
 
                 // проверяем на наличие ссылок на объекты игнорируем их
-                string text = CheckBody(body);
-
-                msg.Body = text;
+                msg.Body = CheckBody(body);
                 return msg;
             }
             else
