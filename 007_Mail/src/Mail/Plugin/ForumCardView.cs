@@ -65,8 +65,7 @@ namespace Mail.Plugin
             Query q = new Query(null, pc, sort, ObjectType.Forum);
             q.ChapterGuid = ForumChapter.Instance.ProductId;
             q.PartId = ((DBObject)ForumChapter.Instance).PartId;
-            ObjectBaseList objs = ForumChapter.Instance.LoadRows(q);
-            Rows = objs;
+            Rows = ForumChapter.Instance.LoadRows(q);
             ReloadForum();
         }
 
@@ -137,8 +136,7 @@ namespace Mail.Plugin
             string citObj = parseString.Substring(iStart + 5, iEnd - (iStart + 5));
             if (GuidHelper.IsGuid(citObj))
             {
-                string tmp = parseString.Remove(iStart, iEnd + citEnd.Length - iStart);
-                parseString = tmp;
+                parseString = parseString.Remove(iStart, iEnd + citEnd.Length - iStart);
 
                 System.Guid id = new System.Guid(citObj);
                 ForumRow forum = Rows.FindByObjectId(id) as ForumRow;
