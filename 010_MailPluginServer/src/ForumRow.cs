@@ -11,7 +11,7 @@ namespace Mail.Plugin.Server
         {
             get
             {
-                return 9504;
+                return ForumRow.TypeId;
             }
         }
 
