@@ -28,7 +28,7 @@ namespace ScriptDotNet
 
 // The invariant culture makes "." the decimal separator whatever the host locale is, so "1.5"
 // always gives 1.5.
-yylval=(object)Double.Parse(yytext, CultureInfo.InvariantCulture);
+yylval=Double.Parse(yytext, CultureInfo.InvariantCulture);
 		}
 	}
 	internal class StringLiteral:TOKEN
