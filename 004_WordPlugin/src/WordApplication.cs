@@ -76,11 +76,10 @@ namespace Word.Plugin
 
         public void CloseWordApplication(Microsoft.Office.Interop.Word.Application application)
         {
-            Microsoft.Office.Interop.Word.Application wordApplication = application as Microsoft.Office.Interop.Word.Application;
             object saveChanges = Type.Missing;
             object originalFormat = Type.Missing;
             object routeDocument = Type.Missing;
-            ((Microsoft.Office.Interop.Word._Application)wordApplication).Quit(ref saveChanges, ref originalFormat, ref routeDocument);
+            ((Microsoft.Office.Interop.Word._Application)application).Quit(ref saveChanges, ref originalFormat, ref routeDocument);
             try
             {
                 application.DisplayAlerts = WdAlertLevel.wdAlertsAll;
