@@ -368,11 +368,9 @@ namespace C1.Plugin
         /// </summary>
         public int Compare(C1Material x, C1Material y)
         {
-            C1Material matr_0 = (x as C1Material);
-            C1Material matr_1 = (y as C1Material);
-            int cmp = matr_0.Cena.CompareTo(matr_1.Cena);
+            int cmp = x.Cena.CompareTo(y.Cena);
             if (cmp == 0)
-                return -matr_0.Date.CompareTo(matr_1.Date); // сортируем по убыванию
+                return -x.Date.CompareTo(y.Date); // сортируем по убыванию
             else
                 return cmp;
         }

@@ -168,7 +168,7 @@ namespace C1.Plugin
                     throw new Exception("WebService1CProvider.Initialize: прокси класс " + WebServiceClass + " не найден.");
                 }
                 WEBServiceProxyObject.Credentials =
-                (NetworkCredential)networkCredential;
+                networkCredential;
                 
                 // Тайм - аут. 3 часа.
                 WEBServiceProxyObject.Timeout = 3 * 60 * 60 * 1000;
