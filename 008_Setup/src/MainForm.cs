@@ -788,7 +788,7 @@ namespace Setup
 
         private void backgroundWorker1_ProgressChanged(object sender, ProgressChangedEventArgs e)
         {
-            this.progressBar.Value = (int)e.ProgressPercentage;
+            this.progressBar.Value = e.ProgressPercentage;
             SetupProcessTag tag = e.UserState as SetupProcessTag;
             this.ShowMessage(tag);
         }

@@ -115,7 +115,7 @@ namespace Setup
                     // After the final message, the int at offset 0 is set to zero. Then the
                     // readers, the writers and the stream are released and cleared. The next call
                     // reopens the file.
-                    Write(bW, 0, (int)0);
+                    Write(bW, 0, 0);
                     br.Dispose();
                     bW.Dispose();
                     file.Dispose();
