@@ -663,7 +663,7 @@ namespace Excel.Plugin
                             // one is found it is updated instead of a duplicate being created.
                             Row row = this.SelectedChapterElement.GetLastRow(sKeyField, vKey, Service.IxsafenDateTime.MaxTime) as Row;
                             if (row != null)
-                            {  //Если такой объект уже есть - redmine 54049
+                            {  //Если такой объект уже есть
                                 // The existing row must be checked out before its properties are
                                 // changed. It is saved and checked in again once all mapped values
                                 // are set.
@@ -688,7 +688,7 @@ namespace Excel.Plugin
                                          row.ChapterElement.Properties[kk.Key.Name].Type == PropertyType.Dictionary))
                                     {
                                         Row row2 = null;
-                                        //Если в excel-файле поле не задано, то не таскаем ссылки, а задаем пустую ссылку, redmine 54511
+                                        //Если в excel-файле поле не задано, то не таскаем ссылки, а задаем пустую ссылку
                                         if (kk.Value != null)
                                         {
                                             ChapterElement ele = row.ChapterElement.Properties[kk.Key.Name].PropertyChapter as ChapterElement;
