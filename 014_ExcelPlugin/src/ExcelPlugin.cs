@@ -28,9 +28,9 @@ namespace Excel.Plugin
 		void IPlugin.InitPlugin()
 		{
 			Command applications = ServiceManager.Instance.MainForm.FindCommand("Applications");
-			Command importFromCSV = ServiceManager.Instance.MainForm.FindCommand("App_Import");
+			Command importMenu = ServiceManager.Instance.MainForm.FindCommand("App_Import");
 			Command cnn = ServiceManager.Instance.MainForm.AddCommand("App_ImportExcel", "Импорт из Excel (Общий)",null,
-					true, importFromCSV.GetMenuButton(), false, null, false, null, this);
+					true, importMenu.GetMenuButton(), false, null, false, null, this);
 			cnn = ServiceManager.Instance.MainForm.AddCommand("App_ImportExcelObject", "Импорт из Excel (Общий)",null,
 					false, null, true, null, false, null, this);
 		}
