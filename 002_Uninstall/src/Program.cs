@@ -30,11 +30,11 @@ namespace Uninstall
                 p.BeginOutputReadLine();
                 p.BeginErrorReadLine();
 
-                var rr = new System.Runtime.InteropServices.RegistrationServices();
+                var regSrv = new System.Runtime.InteropServices.RegistrationServices();
                 // The path is built from the working directory, not the executable's folder, so
                 // the tool must be started from the folder holding the server.
                 var _assembly = System.Reflection.Assembly.LoadFile(Environment.CurrentDirectory + "\\Alneza1CCOMServer.exe");
-                if (rr.UnregisterAssembly(_assembly))
+                if (regSrv.UnregisterAssembly(_assembly))
                     Console.WriteLine("Uninnstalled");
 
                 p.WaitForExit();
