@@ -78,8 +78,7 @@ namespace Setup.Elements
                 str = str.Insert(0, parent.DestnationDir + "\\");
                 parent = parent.Parent;
             }
-            str = Helper.CheckPath(str);
-            return str;
+            return Helper.CheckPath(str);
         }
         
         
