@@ -158,8 +158,7 @@ namespace Calculation.Controls
                 // object is used only when no view is selected or the view has no objects.
                 if (SelectedView != null && SelectedView.Objects.Count > 0)
                 {
-                    ObjectBase column = SelectedView.Objects[0] ;
-                    return column;
+                    return SelectedView.Objects[0];
                 }
                 else
                     return CurrentObj;

@@ -77,8 +77,7 @@ namespace Calculation.Controls
 		static public ChapterElement GetRowChapter()
 		{
 			string type = GetRowChapterType();
-			var ch = Part.GetChapter(type) as ChapterElement;
-			return ch;
+			return Part.GetChapter(type) as ChapterElement;
 		}
 		//---------------------------------------------------------------------------
 		static public string GetRowChapterType()
@@ -101,8 +100,7 @@ namespace Calculation.Controls
 				{
 					if (fmts[i] == "RowChapter")
 					{
-						var ss = (string)data.GetData(fmts[i]);
-						return ss;
+						return (string)data.GetData(fmts[i]);
 					}
 				}
 			}

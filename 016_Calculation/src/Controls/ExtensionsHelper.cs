@@ -27,8 +27,7 @@ namespace Calculation.Controls
 		}
 		public static Image GetImage(this BaseChapter chapter)
 		{
-			Image image = new Bitmap(new IxsafenStream(chapter.ImageSource));
-			return image;
+			return new Bitmap(new IxsafenStream(chapter.ImageSource));
 		}
 		public static void SetImage(this BaseChapter chapter, Image image)
 		{

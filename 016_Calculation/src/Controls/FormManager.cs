@@ -155,8 +155,7 @@ namespace Calculation.Controls
         {
             get
             {
-                var script = ScriptManager.Instance.GetScriptByName("MainFormScript");
-                return script;
+                return ScriptManager.Instance.GetScriptByName("MainFormScript");
             }
         }
 
@@ -205,8 +204,7 @@ namespace Calculation.Controls
         {
             if (findOverride) name = Calculation.Database.Service.ScriptManager.GetScriptOverrideName(name);
             // Searches the active part, or SystemConsts.EmptyPart when no part is active.
-            var dataForm = QueryCommands.GetObjectByCustomProperty("FormName", name, PropertyType.String, Part.ActivePart != null ? Part.ActivePart.Id : SystemConsts.EmptyPart, null) as DataForm;
-            return dataForm;
+            return QueryCommands.GetObjectByCustomProperty("FormName", name, PropertyType.String, Part.ActivePart != null ? Part.ActivePart.Id : SystemConsts.EmptyPart, null) as DataForm;
         }
 
         public Type GetFormTypeByName(string name)

@@ -2729,8 +2729,7 @@ namespace Calculation.Controls
 
         protected virtual RepositoryItem GetRepositaryItem(CellTag tag)
         {
-            RepositoryItem repositoryItem = null;
-            return repositoryItem;
+            return null;
         }
 
         /// <summary>

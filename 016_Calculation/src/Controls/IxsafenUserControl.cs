@@ -77,8 +77,7 @@ namespace Calculation.Controls
         /// <returns>Найденная команда</returns>
         public Command FindCommand(string name)
         {
-            Command command = commands.FindCommand(name);
-            return command;
+            return commands.FindCommand(name);
         }
         /// <summary>
         /// Удалит команду по ее имени
@@ -238,8 +237,7 @@ namespace Calculation.Controls
             DevExpress.XtraBars.BarItem parentContextMenuItem = null)
         {
             // A null nextCom always appends to the end.
-            Command succCommand = InsertCommand(name, text, image, null, toolbarItem, typeofToolbarItem, contextMenuItem, beginGroup, parentContextMenuItem);
-            return succCommand;
+            return InsertCommand(name, text, image, null, toolbarItem, typeofToolbarItem, contextMenuItem, beginGroup, parentContextMenuItem);
         }
         /// <summary>
         /// Вставит в строку меню новую команду
@@ -254,8 +252,7 @@ namespace Calculation.Controls
             DevExpress.XtraBars.BarItem parentContextMenuItem = null)
         {
             // Appends a BarButtonItem; by default it goes on the toolbar only.
-            Command succCommand = InsertCommand(name, text, image, null, toolbarItem, contextMenuItem, beginGroup, parentContextMenuItem);
-            return succCommand;
+            return InsertCommand(name, text, image, null, toolbarItem, contextMenuItem, beginGroup, parentContextMenuItem);
         }
         /// <summary>
         /// Автоматический вызов обработчика из Tool или Context Menu

@@ -282,8 +282,7 @@ namespace Calculation.Controls
             }
             protected override TreeNodeCellState CalcRowCellState(CellInfo cell)
             {
-                TreeNodeCellState state = base.CalcRowCellState(cell);
-                return state;
+                return base.CalcRowCellState(cell);
             }
 
         }
@@ -395,8 +394,7 @@ namespace Calculation.Controls
                         {
                             if (filterRow is IChapterType)
                             {
-                                string filterName = (filterRow as IChapterType).ChapterType + "_LinkGridTree";
-                                return filterName;
+                                return (filterRow as IChapterType).ChapterType + "_LinkGridTree";
                             }
                         }
                         return "";
@@ -418,13 +416,11 @@ namespace Calculation.Controls
         }
         public ObjectBaseList GetSelectedRows()
         {
-            ObjectBaseList list = new ObjectBaseList();
-            return list;
+            return new ObjectBaseList();
         }
         public LinkList GetSelectedLinks()
         {
-            LinkList list = new LinkList();
-            return list;
+            return new LinkList();
         }
 
         [Browsable(false)]

@@ -185,8 +185,7 @@ namespace Calculation.Controls {
 		public LinkTemplate SelectedLinkTemplate {
 			get {
 				if (SelectedNode != null) {
-					LinkTemplate templ = GetRootNode(SelectedNode).Tag as LinkTemplate;
-					return templ;
+					return GetRootNode(SelectedNode).Tag as LinkTemplate;
 				}
 				return null;
 			}

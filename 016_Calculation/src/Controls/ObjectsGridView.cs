@@ -705,8 +705,7 @@ namespace Calculation.Controls
                         // row is returned.
                         if (iselect < 0)
                         {
-                            object prns = (ColumnView as GridView).GetGroupRowValue(iselect);
-                            return prns;
+                            return (ColumnView as GridView).GetGroupRowValue(iselect);
                         }
                     }
 
@@ -903,8 +902,7 @@ namespace Calculation.Controls
                     {
                         if (obj is IChapterType)
                         {
-                            string sectionName = (obj as IChapterType).ChapterType + "_DataGrid";
-                            return sectionName;
+                            return (obj as IChapterType).ChapterType + "_DataGrid";
                         }
                     }
                     return "";

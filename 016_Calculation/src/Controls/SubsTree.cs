@@ -177,8 +177,7 @@ namespace Calculation.Controls
 			{
 				if (SelectedNode != null)
 				{
-					SubstitutesGroup sg = GetRootNode(SelectedNode).Tag as SubstitutesGroup;
-					return sg;
+					return GetRootNode(SelectedNode).Tag as SubstitutesGroup;
 				}
 				return null;
 			}
