@@ -180,8 +180,7 @@ namespace CalculationServer
             sb.Append(whereSB.ToString());
 
             // 2. Составили полный запрос
-            string s = sb.ToString();
-            return s;
+            return sb.ToString();
 
         }
 
@@ -866,8 +865,7 @@ namespace CalculationServer
             sb.Append(whereSB.ToString());
 
             // 2. Составили полный запрос
-            string s = sb.ToString();
-            return s;
+            return sb.ToString();
 
         }
 

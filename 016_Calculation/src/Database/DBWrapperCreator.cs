@@ -99,8 +99,7 @@ namespace Calculation.Database
                         return arr1[0];
                     string nmsps = "PartNamespace" + 0;
                     string nam = ch.Type;
-                    System.Type t = asm.GetType(nmsps + "." + nam);
-                    return t;
+                    return asm.GetType(nmsps + "." + nam);
                 }
             }
             return null;

@@ -51,8 +51,7 @@ namespace Calculation.Database
                     {
                         string className = GetClassName(form);
                         string space = GetNamespaceName(form);                        
-                        Type t = assembly.GetType(space + "." + className);
-                        return t;
+                        return assembly.GetType(space + "." + className);
                     }
                 }
             }
@@ -101,8 +100,7 @@ namespace Calculation.Database
 
             // A null name still yields "Class". Concatenating null gives an empty string and
             // throws nothing.
-            string className = "Class" + name;
-            return className;
+            return "Class" + name;
         }
 
         private string GetNamespaceName(FormBase form)
@@ -124,8 +122,7 @@ namespace Calculation.Database
                 name = name.Replace('.', '_');
             }
 
-            string space = "Namespace" + name;
-            return space;
+            return "Namespace" + name;
         }
          
         /// <summary>
