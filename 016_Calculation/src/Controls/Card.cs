@@ -887,7 +887,7 @@ namespace Calculation.Controls
                 case "Status":
                     // When the chapter element has no status schema, nothing is changed, but the
                     // view is still marked changed.
-                    if (((ObjectBase)(cur as Row).ChapterElement.StatusSchema) != null)
+                    if ((cur as Row).ChapterElement.StatusSchema != null)
                     {
                         ObjectBaseList resultAvailableState = (cur as Row).ChapterElement.StatusSchema.GetAvailableNewStatus((cur as Row)["Status"] as StatusRow).ToObjectsList();
                         // A placeholder status flagged OutOfSchema is appended so the user can
@@ -905,7 +905,7 @@ namespace Calculation.Controls
                                 ObjectBase o = dbo as ObjectBase;
                                 if (o != null)
                                 {
-                                    if (((DBObject)newStatus).Caption == "Статус не выбран")
+                                    if (newStatus.Caption == "Статус не выбран")
                                     {
                                         (o as Row)["Status"] = null;
                                     }

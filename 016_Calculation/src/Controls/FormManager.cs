@@ -274,7 +274,7 @@ namespace Calculation.Controls
                 // on a worker thread, the control is created on the calling thread.
                 if (ServiceManager.Instance.MainForm.InvokeRequired & invoke)
                 {
-                    var uc = ServiceManager.Instance.MainForm.Invoke(new ReturnValueDelegate(() => { return CreateControl(name, t, invoke) as FormUserControl; }));
+                    var uc = ServiceManager.Instance.MainForm.Invoke(new ReturnValueDelegate(() => { return CreateControl(name, t, invoke); }));
                     return uc as Controls.FormsDesigner.Controls.FormUserControl;
                 }
                 else

@@ -1335,7 +1335,7 @@ namespace Calculation.Controls
                             // The constructor of the window type must take the dock wrapper as a
                             // BaseForm. Any failure in creating or configuring the window is
                             // reported, and the panel is then left empty.
-                            var window = Activator.CreateInstance(tp, (((this.DockManager as IxsafenDockManager).DockWrapper as IDockWrapper) as BaseForm)) as IxsafenToolWindow;
+                            var window = Activator.CreateInstance(tp, ((this.DockManager as IxsafenDockManager).DockWrapper as BaseForm)) as IxsafenToolWindow;
                             window.LoadConfiguration(persist);
                             this.IxsafenToolWindow = window;
                             
@@ -1356,7 +1356,7 @@ namespace Calculation.Controls
 
                     }
                 }
-                ((this.DockManager as IxsafenDockManager).DockWrapper as IDockWrapper).Deserialize(this);
+                (this.DockManager as IxsafenDockManager).DockWrapper.Deserialize(this);
             }
         }
         /// <summary>

@@ -751,8 +751,8 @@ namespace Calculation.Controls
 
                         if (groupChap)
                         {
-                            RowTag tag1 = GetRowTag(row1 as DBObject);
-                            RowTag tag2 = GetRowTag(row2 as DBObject);
+                            RowTag tag1 = GetRowTag(row1);
+                            RowTag tag2 = GetRowTag(row2);
                             int sort1 = 0;
                             // Chapter order is applied only to columns that are not grouped.
                             // Grouped columns compare by value, so each group stays one block.
@@ -4100,7 +4100,7 @@ namespace Calculation.Controls
                 if (statusWidth < RowTag.StateImageSize * nodeTags.Count)
                     statusWidth = RowTag.StateImageSize * nodeTags.Count + 4;
             }
-            RowTag tag = new RowTag(nodeTags, obj as Calculation.Database.DBObject);
+            RowTag tag = new RowTag(nodeTags, obj);
             OnGetAllRowTagEvent(new CellTagEventArgs(obj, tag, null));
             return tag;
         }

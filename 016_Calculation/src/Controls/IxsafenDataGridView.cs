@@ -1665,7 +1665,7 @@ namespace Calculation.Controls
                 string val = User.CurrentUser.GetProperty(optionsName);
 
                 if (val != null)
-                    chapterViewOptions = ChapterViewOptions.GetObject(val) as ChapterViewOptions;
+                    chapterViewOptions = ChapterViewOptions.GetObject(val);
                 else
                 {
                     chapterViewOptions = new ChapterViewOptions();

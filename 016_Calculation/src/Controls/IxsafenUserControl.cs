@@ -158,7 +158,7 @@ namespace Calculation.Controls
                 typeofToolbarItem = typeof(BarSubItem);
             BarItem barItem = Activator.CreateInstance(typeofToolbarItem) as BarItem;
             barItem.Caption = text;
-            barItem.Glyph = command.Image as Image;
+            barItem.Glyph = command.Image;
             barItem.Name = name;
             // popupMenu_BeforePopup reads Tag back to get the command's BeginGroup.
             barItem.Tag = command;

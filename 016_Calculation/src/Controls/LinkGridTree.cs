@@ -183,7 +183,7 @@ namespace Calculation.Controls
                 // Row.Links or in Links, but only when ShowEmptyLinkTemplates is off.
                 for (int i = 0; i < ((row.Chapter as Chapter).ChapterElement.ConsistedChapters.Count); i++)
                 {
-                    LinkTemplate lt = (row.Chapter as Chapter).ChapterElement.ConsistedChapters[i] as LinkTemplate;
+                    LinkTemplate lt = (row.Chapter as Chapter).ChapterElement.ConsistedChapters[i];
                     if (VisibleLinkTemplatesArray != null && VisibleLinkTemplatesArray.Count > 0 && !VisibleLinkTemplatesArray.Contains(lt.ChildChapter.Type))
                         continue;
                     if (!ShowEmptyLinkTemplates && row.Links.FindChapterLinks(lt.ChildChapter).Count == 0)
@@ -338,7 +338,7 @@ namespace Calculation.Controls
             BeginUnboundLoad();
             BeginUpdate();
             LockSelected();
-            DataSource = (object)Row;
+            DataSource = Row;
             // Columns are created only when there is a Row to take them from.
             if (DataSource != null)
                 CreateTreeColumns();
@@ -507,7 +507,7 @@ namespace Calculation.Controls
                         LinkTemplate result = null;
                         for (int i = 0; i < (row.Chapter as Chapter).ChapterElement.ConsistedChapters.Count; i++)
                         {
-                            LinkTemplate lt = (row.Chapter as Chapter).ChapterElement.ConsistedChapters[i] as LinkTemplate;
+                            LinkTemplate lt = (row.Chapter as Chapter).ChapterElement.ConsistedChapters[i];
                             if (VisibleLinkTemplatesArray != null && VisibleLinkTemplatesArray.Count > 0 && !VisibleLinkTemplatesArray.Contains(lt.ChildChapter.Type))
                                 continue;
                             result = lt;

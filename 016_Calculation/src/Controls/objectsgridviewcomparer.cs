@@ -57,8 +57,8 @@ namespace Calculation.Controls
 		/// </summary>
 		public int Compare(DBObject x, DBObject y)
 		{
-		    DBObject a = x as DBObject;
-		    DBObject b = y as DBObject;
+		    DBObject a = x;
+		    DBObject b = y;
             
             BaseLink ab = x as BaseLink;
             BaseLink bb = y as BaseLink;

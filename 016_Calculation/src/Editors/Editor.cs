@@ -450,7 +450,7 @@ namespace Calculation.Editors
             Document doc = DatabaseHelper.Connector.LoadObject(obj.Id, typeof(Document), true, obj.ObjectType, (obj as ObjectBase).Chapter) as Document;
 			if (doc != null)
             {
-                if (doc.CanCheckOut()) (doc as ObjectBase).CheckOut();
+                if (doc.CanCheckOut()) doc.CheckOut();
                 // Editing is allowed when nobody owns the document (UserId 0) or the current user
                 // owns it.
                 EditDoc(doc, true, doc.UserId == 0 || doc.UserId == User.CurrentUser.Id);
