@@ -41,7 +41,7 @@ namespace CalculationServer
                         if (part.Config.AllChapters != null)
                         {
 
-                            var chapters = ((BaseChapter)part.Config.AllChapters).GetAllChapters();
+                            var chapters = part.Config.AllChapters.GetAllChapters();
                             foreach (BaseChapter chapter_ in chapters)
                             {
                                 // Only ChapterElement chapters have a Cache switch; other chapter
@@ -52,7 +52,7 @@ namespace CalculationServer
                                     if (chapter.Cache)
                                     {
 
-                                        var rows = ((BaseChapter)chapter).GetRows();
+                                        var rows = chapter.GetRows();
                                         foreach (DBObject row_ in rows)
                                         {
                                             ((DBCache)connector.DBCache).AddObjectToObjects(row_ as ObjectBase);
@@ -82,7 +82,7 @@ namespace CalculationServer
                 if (part.Config != null && part.Config.AllChapters != null)
                 {
 
-                    var chapters = ((BaseChapter)part.Config.AllChapters).GetAllChapters();
+                    var chapters = part.Config.AllChapters.GetAllChapters();
                     foreach (BaseChapter chapter in chapters)
                     {
                         // This pre-fills the object and link column caches for every chapter in
@@ -1062,7 +1062,7 @@ namespace CalculationServer
                             loadFields.ParentObjId = true;
                             // ChapterId is stored only when the chapter has sub-chapters, and
                             // ParentLinkId only when parent link chapters exist.
-                            loadFields.ChapterId = (Chapter.GetSubChapters() as BaseChapterList).Count > 0;
+                            loadFields.ChapterId = Chapter.GetSubChapters().Count > 0;
                             loadFields.ParentId = Chapter.BaseChapterFlags.HasFlag(BaseChapterFlagsEnum.Nested) == false && cr == false;
                             loadFields.ObjectFlags = true;
                             loadFields.PartId = false;
@@ -1079,7 +1079,7 @@ namespace CalculationServer
                             // Document columns exist only for chapters created by documents.
                             loadFields.DocumentID = Chapter.OptimizationOptions.CreateByDocuments;
                             loadFields.DocumentType = Chapter.OptimizationOptions.CreateByDocuments;
-                            loadFields.ParentLinkId = (Chapter.ParentLinksChapters as BaseChapterList).Count > 0;
+                            loadFields.ParentLinkId = Chapter.ParentLinksChapters.Count > 0;
 
                             objectLoadFields[strName] = loadFields;
                         }

@@ -363,11 +363,11 @@ namespace CalculationServer
                     customTable = ((ICustomTableChapter)chap).IsCustom;
                     propTemplates = chap.Properties;
                
-                    if (!customTable) prefix = DatabaseHelper.GetTableName((BaseChapter)chap); else { prefix = tableNameAs; saveF = ((ICustomTableChapter)chap).SaveFlags; }
+                    if (!customTable) prefix = DatabaseHelper.GetTableName(chap); else { prefix = tableNameAs; saveF = ((ICustomTableChapter)chap).SaveFlags; }
 
                     if (customTable)
                     {
-                        tableName = DatabaseHelper.GetTableName((BaseChapter)chap);
+                        tableName = DatabaseHelper.GetTableName(chap);
                         linktableNameAs = tableNameAs;
                     }
                 }
