@@ -24,7 +24,7 @@ namespace CalculationServer
         /// Clear empties them for all.
         /// </summary>
         private static Dictionary<string, ObjectLoadFields> objectLoadFields = new Dictionary<string, ObjectLoadFields>();
-        private static Dictionary<string, LinkLoadFields> linkLoadFieldss = new Dictionary<string, LinkLoadFields>();
+        private static Dictionary<string, LinkLoadFields> linkLoadFields = new Dictionary<string, LinkLoadFields>();
 
         /// <summary>
         /// This walks every chapter marked Cache and adds its rows to the connector's DBCache. Any
@@ -1013,7 +1013,7 @@ namespace CalculationServer
         public void Clear()
         {
             LocalConnectorHelper.objectLoadFields.Clear();
-            LocalConnectorHelper.linkLoadFieldss.Clear();
+            LocalConnectorHelper.linkLoadFields.Clear();
         }
 
         public ObjectLoadFields GetObjectLoadFields(ICustomTableChapter ch)
@@ -1138,7 +1138,7 @@ namespace CalculationServer
                 }
                 if (strName != "")
                 {
-                    if (LocalConnectorHelper.linkLoadFieldss.TryGetValue(strName, out loadFields))
+                    if (LocalConnectorHelper.linkLoadFields.TryGetValue(strName, out loadFields))
                     {
 
                     }
@@ -1171,7 +1171,7 @@ namespace CalculationServer
                                 // lt.ParentChapter must be set, or building the description
                                 // throws.
                                 loadFields.UserId = lt.ParentChapter.ChapterEditMode == EditMode.User;
-                                linkLoadFieldss[strName] = loadFields;
+                                linkLoadFields[strName] = loadFields;
                             }
                         }
                         if (loadFields.Id) loadFields.Fields.Add("Id", null);
