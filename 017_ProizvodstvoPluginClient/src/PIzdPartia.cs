@@ -33,7 +33,7 @@ namespace Proizvodstvo.Plugin.Client
         /// </summary>
         Dictionary<Guid, List<POper>> prevopersDict = new Dictionary<Guid, List<POper>>();
         Dictionary<Guid, List<POper>> nextopersDict = new Dictionary<Guid, List<POper>>();
-        POper lasrOper;
+        POper lastOper;
         POper firstOper;
         /// <summary>
         /// -1 or 0 marks the cached sum as not yet computed.
@@ -130,12 +130,12 @@ namespace Proizvodstvo.Plugin.Client
             get
             {
                 
-                return lasrOper;
+                return lastOper;
             }
             set
             {
                 
-                lasrOper = value;
+                lastOper = value;
             }
         }
         public POper FirstOper

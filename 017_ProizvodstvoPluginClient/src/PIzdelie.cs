@@ -8,7 +8,7 @@ namespace Proizvodstvo.Plugin.Client
     //Изделие
     public class PIzdelie : PartNamespace2.DBW_Izdelie
     {
-        private POper lasrOper;
+        private POper lastOper;
         private POper firstOper;
         private Row mainMaterial = null;
         private List<POper> copers = new List<POper>();
@@ -103,11 +103,11 @@ namespace Proizvodstvo.Plugin.Client
         {
             get
             {
-                return lasrOper;
+                return lastOper;
             }
             set
             {
-                lasrOper = value;
+                lastOper = value;
             }
         }
         public POper FirstOper

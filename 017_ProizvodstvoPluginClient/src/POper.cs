@@ -32,7 +32,7 @@ namespace Proizvodstvo.Plugin.Client
     private bool isshedulle = false;
     private DateTime completedDateTime = DateTime.MinValue;
     private int fullPrioretet = -1;
-    private int maxPriorete = -1;
+    private int maxPrioretet = -1;
     private bool stepCompleted = false;
     private DateTime startOnStep1 = DateTime.MaxValue;
     private bool inSelectedOpers = false;
@@ -228,8 +228,8 @@ namespace Proizvodstvo.Plugin.Client
     }
     public int MaxPrioretet
     {
-      get { return maxPriorete; }
-      set { maxPriorete = value; }
+      get { return maxPrioretet; }
+      set { maxPrioretet = value; }
     }
     /// <summary>
     /// This is a single shared options object created lazily and flagged Virtual. Every operation

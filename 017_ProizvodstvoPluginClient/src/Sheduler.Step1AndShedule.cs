@@ -471,7 +471,7 @@ namespace Proizvodstvo.Plugin.Client
             partiasDict[izd.Row.ObjectId] = izd;
         }
         #endregion
-        private DateTime firstRabMestorTime = DateTime.MaxValue;
+        private DateTime firstRabMestoTime = DateTime.MaxValue;
 
         private Dictionary<PRabMesto, List<SomeRabMestoClass>> waitDictionary = new Dictionary<PRabMesto, List<SomeRabMestoClass>>();
 

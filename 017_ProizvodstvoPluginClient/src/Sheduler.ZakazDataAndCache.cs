@@ -100,7 +100,7 @@ namespace Proizvodstvo.Plugin.Client
         #endregion
 
         #region Рассчет графика
-        private void RecalaculateZakaz(DBObject dbObj)
+        private void RecalculateZakaz(DBObject dbObj)
         {
         }
         #endregion
