@@ -303,24 +303,24 @@ namespace Proizvodstvo.Plugin.Client
             switch (sender.CommandName)
             {
                 case "EditCalendar":
-                    bool exs0 = false;
+                    bool canShow = false;
                     ContentForm cf = ServiceManager.Instance.ActiveDocumentWindow as ContentForm;
                     if (cf != null)
-                            exs0 = cf.GridActive;
-                    return exs0;
+                            canShow = cf.GridActive;
+                    return canShow;
                 case "PImportIzdelieTech":
-                    exs0 = false;
+                    canShow = false;
                     cf = ServiceManager.Instance.ActiveDocumentWindow as ContentForm;
                     if (cf != null)
-                            exs0 = cf.GridActive;
-                    return exs0;
+                            canShow = cf.GridActive;
+                    return canShow;
 
                 case "PImportIzdelieTechTree":
-                    exs0 = false;
+                    canShow = false;
                     cf = ServiceManager.Instance.ActiveDocumentWindow as ContentForm;
                     if (cf != null)
-                        exs0 = cf.GridActive;
-                    return exs0;
+                        canShow = cf.GridActive;
+                    return canShow;
 
             }
             return false;
@@ -478,24 +478,24 @@ namespace Proizvodstvo.Plugin.Client
                     Query q = Query.CreateNormal("SELECT * FROM Izdelie.Izdelie");
                     q.LoadParents = true;
                     q.LoadChilds = true;
-                    LinkList puk = q.LoadLinks();
+                    LinkList allLinks = q.LoadLinks();
 
-                    LinkList puk2 = new LinkList();
-                    foreach (Link l2 in puk)
+                    LinkList brokenLinks = new LinkList();
+                    foreach (Link l2 in allLinks)
                     {
                         // Only links carrying Flag2 are collected. These are the rows written to
                         // linksbroken.txt.
                         if (l2.FlagExist(LinkFlags.Flag2))
                         {
-                            puk2.Add(l2);
+                            brokenLinks.Add(l2);
                         }
                     }
-                    int countall = puk.Count;
-                    int count1 = puk2.Count;
+                    int countall = allLinks.Count;
+                    int count1 = brokenLinks.Count;
                     int count2 = 0;
                     API.PrintOutput("count1 = " + count1.ToString());
                     List<int> parentidsl = new List<int>();
-                    foreach (Link l2 in puk2)
+                    foreach (Link l2 in brokenLinks)
                     {
                         if (l2.Row.ParentObjId != 0)
                         {
@@ -524,7 +524,7 @@ namespace Proizvodstvo.Plugin.Client
                     }
                     // Both files go to the data folder. The link file written here is the input
                     // that "PUpdateIzdelia" reads back.
-                    SerializeHelper.Save(ApplicationOptions.DataPath + "linksbroken.txt", typeof(LinkList), puk2);
+                    SerializeHelper.Save(ApplicationOptions.DataPath + "linksbroken.txt", typeof(LinkList), brokenLinks);
                     SerializeHelper.Save(ApplicationOptions.DataPath + "zakazsbroken.txt", typeof(ObjectBaseList), zs);
                     return true;
                 case "PUpdateIzdelia":
@@ -590,21 +590,21 @@ namespace Proizvodstvo.Plugin.Client
                         Query q1 = Query.CreateNormal("SELECT * FROM Izdelie.Izdelie");
                         q1.LoadParents = true;
                         q1.LoadChilds = true;
-                        LinkList pup1 = q1.LoadLinks();
+                        LinkList allLinks1 = q1.LoadLinks();
 
-                        LinkList pup2 = new LinkList();
-                        foreach (Link l2 in pup1)
+                        LinkList brokenLinks1 = new LinkList();
+                        foreach (Link l2 in allLinks1)
                         {
                             if (l2.FlagExist(LinkFlags.Flag2))
                             {
-                                pup2.Add(l2);
+                                brokenLinks1.Add(l2);
                             }
                         }
-                        int countall1 = pup1.Count;
-                        int count11 = pup2.Count;
+                        int countall1 = allLinks1.Count;
+                        int count11 = brokenLinks1.Count;
 
                         ids = new List<int>();
-                        foreach (Calculation.Database.Link l in pup2)
+                        foreach (Calculation.Database.Link l in brokenLinks1)
                         {
                             ids.Add(l.Id);
                         }
