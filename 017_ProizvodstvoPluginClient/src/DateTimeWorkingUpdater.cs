@@ -125,20 +125,20 @@ namespace Proizvodstvo.Plugin.Client
 				// The orders scheduled on a day are cached per date, so repeated calls for the
 				// same day (for example from UpdateAll over several orders) query the scheduler
 				// only once.
-				ObjectBaseList dateazakazsRows = null;
+				ObjectBaseList dateZakazsRows = null;
 				if (datezakazsDict.ContainsKey(start))
-					dateazakazsRows = datezakazsDict[start];
+					dateZakazsRows = datezakazsDict[start];
 				else
 				{
-					dateazakazsRows = sheduler.GetZakazs(start, end);
-					datezakazsDict[start] = dateazakazsRows;
+					dateZakazsRows = sheduler.GetZakazs(start, end);
+					datezakazsDict[start] = dateZakazsRows;
 				}
 
 				// если обновление для всех заказов
 				if (selZakazs == null)
 				{
 					zakazs = new ObjectBaseList();
-					foreach (DBObject zakaz in dateazakazsRows)
+					foreach (DBObject zakaz in dateZakazsRows)
 						if (!zakazs.Contains(zakaz))
 							zakazs.Add(zakaz);
 				}
@@ -299,14 +299,14 @@ namespace Proizvodstvo.Plugin.Client
 				{
 					List<PZakaz> pZakazs = new List<PZakaz>(data.Zakazs);
 					if (pZakazs != null)
-						foreach (PZakaz zpako in pZakazs)
+						foreach (PZakaz pz in pZakazs)
 						{
 							if (updateComplitingTime)
-								zpako.UpdateComplitingTime(false);
+								pz.UpdateComplitingTime(false);
 							// Only orders that the scheduler placed on this day add to the totals;
 							// other orders loaded with data are skipped.
-							if (dateazakazsRows.Contains(zpako.Row))
-								UpdateZakazData(zpako);
+							if (dateZakazsRows.Contains(pz.Row))
+								UpdateZakazData(pz);
 						}
 				}
 				else
@@ -330,12 +330,12 @@ namespace Proizvodstvo.Plugin.Client
 
 						List<PZakaz> pZakazs = new List<PZakaz>(dataz.Zakazs);
 						if (pZakazs != null)
-							foreach (PZakaz zpako in pZakazs)
+							foreach (PZakaz pz in pZakazs)
 							{
 								if (updateComplitingTime)
-									zpako.UpdateComplitingTime(false);
-								if (dateazakazsRows.Contains(zpako.Row))
-									UpdateZakazData(zpako);
+									pz.UpdateComplitingTime(false);
+								if (dateZakazsRows.Contains(pz.Row))
+									UpdateZakazData(pz);
 							}
 
 						// Content rows changed by UpdateComplitingTime are saved per batch before
@@ -582,8 +582,8 @@ namespace Proizvodstvo.Plugin.Client
 									bool startCompliting = false;
 									bool endCompliting = false;
 
-									foreach (POperTime opertion in pOp.OperTimes)
-										if (opertion != null && opertion.Completed)
+									foreach (POperTime pOperTime in pOp.OperTimes)
+										if (pOperTime != null && pOperTime.Completed)
 										{
 											// The setup time is assigned, not added, so it counts
 											// once per operation however many completed time
@@ -597,10 +597,10 @@ namespace Proizvodstvo.Plugin.Client
 											// start. With start at 00:00 on the 5th, a piece from
 											// 22:00 on the 4th to 02:00 on the 5th counts, and one
 											// ending at 01:00 on the 6th does not.
-											startInterval = (opertion.TimeStart >= start || opertion.TimeEnd >= start) && opertion.TimeEnd <= end;
+											startInterval = (pOperTime.TimeStart >= start || pOperTime.TimeEnd >= start) && pOperTime.TimeEnd <= end;
 											// Any piece ending no later than end counts toward the
 											// cumulative total, including pieces on earlier days.
-											endInterval = opertion.TimeEnd <= end;
+											endInterval = pOperTime.TimeEnd <= end;
 
 											if (endInterval)
 												endCompliting = true;
@@ -610,15 +610,15 @@ namespace Proizvodstvo.Plugin.Client
 											// Only Work and Queue pieces add piece time; other
 											// piece types can still set the start and end flags,
 											// so setup time alone may be booked.
-											if (opertion.OperTimeType == 0 /*Work*/ || opertion.OperTimeType == 0x04 /*Queue*/ )
+											if (pOperTime.OperTimeType == 0 /*Work*/ || pOperTime.OperTimeType == 0x04 /*Queue*/ )
 											{
 												if (startInterval)
 												{
-													timeDays += shOperTime * opertion.Kolvo;
+													timeDays += shOperTime * pOperTime.Kolvo;
 												}
 
 												if (endInterval)
-													timeCompliting += shOperTime * opertion.Kolvo;
+													timeCompliting += shOperTime * pOperTime.Kolvo;
 											}
 										}
 
