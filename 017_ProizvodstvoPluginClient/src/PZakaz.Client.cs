@@ -275,7 +275,7 @@ namespace Proizvodstvo.Plugin.Client
             // The order closes when every counted operation is done. It also closes when the main
             // product is ready and the "UseSklad" coefficient is off, so side products may still
             // be short.
-            if (allOk || (mainReady && !(bool)(object)Part.ActivePart.Coefficients["UseSklad"]))
+            if (allOk || (mainReady && !(bool)Part.ActivePart.Coefficients["UseSklad"]))
             {
                 API.PrintOutput(string.Format("Заказ {0} убрано активный", Row.Caption), EventResult.Success, "", Row);
                 LogManager.Add(string.Format("Заказ {0} убрано активный", Row.Caption), false);

@@ -306,7 +306,7 @@ namespace Proizvodstvo.Plugin.Client
                                 {
                                     nextTime = rm.OperTimesAfterStartDate[k];
                                     //перескакиваем операторы и сборы (как чужих так и своих взявшихся ниоткуда).
-                                    if (nextTime.POper == null && (nextTime.OperTimeType == (int)OperTimeType.Storon || nextTime.OperTimeType == (int)OperTimeType.Sbor))
+                                    if (nextTime.POper == null && (nextTime.OperTimeType == OperTimeType.Storon || nextTime.OperTimeType == OperTimeType.Sbor))
                                     {
                                         skippedDataList.Add(nextTime);
                                         nextTime = null;
@@ -442,7 +442,7 @@ namespace Proizvodstvo.Plugin.Client
                                 {
                                     prevTime = rm.OperTimesAfterStartDate[k];
                                     //перескакиваем операторы и сборы (как чужих так и своих взявшихся ниоткуда).
-                                    if (prevTime.POper == null && (prevTime.OperTimeType == (int)OperTimeType.Storon || prevTime.OperTimeType == (int)OperTimeType.Sbor))
+                                    if (prevTime.POper == null && (prevTime.OperTimeType == OperTimeType.Storon || prevTime.OperTimeType == OperTimeType.Sbor))
                                     {
                                         skippedDataList.Add(prevTime);
                                         prevTime = null;
@@ -607,7 +607,7 @@ namespace Proizvodstvo.Plugin.Client
             res.Kolvo = item.Kolvo;
             // the pieces the next operation of the batch waits for (AddCompletedCount)
             res.KolvoForUse = item.Kolvo;
-            res.OperTimeType = (int)item.ItemType;
+            res.OperTimeType = item.ItemType;
             res.RabMesto = item.RabMesto.Row;
             res.TPz = oper.GetTPz(item.RabMesto);
             res.TSh = oper.GetTSh(item.RabMesto);

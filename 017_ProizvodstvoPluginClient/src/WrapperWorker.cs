@@ -453,7 +453,7 @@ namespace Proizvodstvo.Plugin.Client
 
       foreach (DBObject obj in objs)
       {
-        IElementWithProperties row = (IElementWithProperties)(object)obj;
+        IElementWithProperties row = (IElementWithProperties)obj;
         // T must have a public constructor that takes a single IElementWithProperties, or
         // CreateInstance throws.
         T t = (T)Activator.CreateInstance(typeof(T), new object[] { row });
