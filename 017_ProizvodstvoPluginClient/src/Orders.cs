@@ -31,8 +31,7 @@ namespace Proizvodstvo.Plugin.Client
         /// </summary>
         public ContentObjectRow CreateOrder(ContentObjectRow obj)
         {
-            ContentObjectRow nobj = obj.CreateFullClone();
-            return nobj;          
+            return obj.CreateFullClone();
         }
 
         /// <summary>

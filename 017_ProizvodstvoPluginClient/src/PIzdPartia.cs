@@ -428,8 +428,7 @@ namespace Proizvodstvo.Plugin.Client
         {
             get
             {
-                LinkList materials = Row.OwnLinks.FindChapterLinks("AllPocup");
-                return materials;
+                return Row.OwnLinks.FindChapterLinks("AllPocup");
             }
         }
         /// <summary>

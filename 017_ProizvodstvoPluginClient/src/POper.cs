@@ -723,8 +723,7 @@ namespace Proizvodstvo.Plugin.Client
       }
       if (opertimes.Count > 0)
       {
-        DateTime result = opertimes.Min(x => x.TimeStart);
-        return result;
+        return opertimes.Min(x => x.TimeStart);
       }
       else
       {
@@ -740,8 +739,7 @@ namespace Proizvodstvo.Plugin.Client
       }
       if (opertimes.Count > 0)
       {
-        DateTime result = opertimes.Max(x => x.TimeEnd);
-        return result;
+        return opertimes.Max(x => x.TimeEnd);
       }
       else
       {

@@ -239,8 +239,7 @@ namespace Proizvodstvo.Plugin.Client
 
             if(vr!=null && vr.Prioretet != "")
             {
-                var p = ProizvodstvoHandler.GetRealPrioretet(vr.Prioretet);
-                return p;
+                return ProizvodstvoHandler.GetRealPrioretet(vr.Prioretet);
             }
             int c = -1;
             if (prioritetDict.TryGetValue(guid, out c))

@@ -781,8 +781,7 @@ namespace Proizvodstvo.Plugin.Client
 
         public ContentObjectRow CreateOrder(ContentObjectRow obj)
         {
-            ContentObjectRow order = Orders.Instance.CreateOrder(obj);
-            return order;
+            return Orders.Instance.CreateOrder(obj);
         }
 
         public void Recalculate(ContentObjectRow row)

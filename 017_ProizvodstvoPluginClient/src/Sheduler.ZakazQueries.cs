@@ -143,8 +143,7 @@ namespace Proizvodstvo.Plugin.Client
 			Query q = Query.Create("SELECT * FROM Zakaz WHERE Active = ?",
 				ObjectType.Price, true);
 
-			ObjectBaseList zakazs = DatabaseHelper.Connector.LoadRows(q);
-			return zakazs;
+			return DatabaseHelper.Connector.LoadRows(q);
 		}
 
 		public ShedulerData GetActiveZakazs(bool recalc)

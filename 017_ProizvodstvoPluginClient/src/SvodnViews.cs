@@ -16,8 +16,7 @@ namespace Proizvodstvo.Plugin.Client
     /// </summary>
     public static ObjectBase GetSvodn(ObjectBaseList rows, SvodnType type, List<double> counts = null)
     {
-      var Svodn = CreateLinks(rows, type, counts);
-      return Svodn;
+      return CreateLinks(rows, type, counts);
     }
 
     public static void CreatePodrazquadeDor(Row mainRow, Row SvodnRow, BaseChapter ch)
