@@ -610,7 +610,7 @@ namespace Proizvodstvo.Plugin.Client
 											// Only Work and Queue pieces add piece time; other
 											// piece types can still set the start and end flags,
 											// so setup time alone may be booked.
-											if (pOperTime.OperTimeType == 0 /*Work*/ || pOperTime.OperTimeType == 0x04 /*Queue*/ )
+											if (pOperTime.OperTimeType == POperTime.POperTimeType.Work || pOperTime.OperTimeType == 0x04 /*Queue*/ )
 											{
 												if (startInterval)
 												{

@@ -455,9 +455,9 @@ namespace Proizvodstvo.Plugin.Client
                         e.TopElement = TopElementStyle.NextElement;
                         e.BorderColor = Color.Red;
                         s.AddElement(e);
-                        if (ot.OperTimeType == 2)
+                        if (ot.OperTimeType == (int)Enum_Enum_OperTimeType.Remont)
                             e.ApplyStyle(ProizvodstvoPlugin.Instance.Options.RemontStyle);
-                        if (ot.OperTimeType == 3)
+                        if (ot.OperTimeType == (int)Enum_Enum_OperTimeType.Prostoi)
                             e.ApplyStyle(ProizvodstvoPlugin.Instance.Options.ProstoiStyle);
                         if (ot.Completed)
                         {
