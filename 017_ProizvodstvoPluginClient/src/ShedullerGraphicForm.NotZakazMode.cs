@@ -230,10 +230,10 @@ namespace Proizvodstvo.Plugin.Client
                                                 e.HatchStyle = HatchStyle.ForwardDiagonal;
                                             }
                                             e.Tag = ot;
-                                            int kkk = op.Kolvo;
+                                            int kolvo = op.Kolvo;
                                             if (sd.PSchedule != null)
-                                                kkk = sd.PSchedule.GetCount1(op);
-                                            e.Caption = iz2.PZakaz.Row.Caption + "--" + iz2.PIzdelie.Row.Caption + "--" + op.Name + "-" + kkk.ToString() + " шт.";
+                                                kolvo = sd.PSchedule.GetCount1(op);
+                                            e.Caption = iz2.PZakaz.Row.Caption + "--" + iz2.PIzdelie.Row.Caption + "--" + op.Name + "-" + kolvo.ToString() + " шт.";
                                             e.ToolTip = e.Caption + " приоритет: " + GetPrioretet(ot);
                                             // Once a first element exists for this operation
                                             // group, later elements are nested under it rather
