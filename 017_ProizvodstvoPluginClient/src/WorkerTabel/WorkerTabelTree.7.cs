@@ -1,8 +1,0 @@
-namespace Proizvodstvo.Plugin.Client.WorkerTabel
-{
-    using Calculation.Controls;
-
-    public partial class WorkerTabelTree : ObjectLinkTree
-    {
-    }
-}
