@@ -92,8 +92,8 @@ namespace Proizvodstvo.Plugin.Client.Shedule
                 ObjectBaseList v = new ObjectBaseList();
                 // Checked rows take priority over the selection, so commands act on checked rows
                 // whenever any are checked.
-                if (((List<DBObject>)grid.Grid.Grid.Checked).Count > 0) v.AddRange((IEnumerable<DBObject>)grid.Grid.Grid.Checked);
-                else v.AddRange((IEnumerable<DBObject>)grid.Selected);
+                if (grid.Grid.Grid.Checked.Count > 0) v.AddRange(grid.Grid.Grid.Checked);
+                else v.AddRange(grid.Selected);
 
                 return v;
             }

@@ -105,7 +105,7 @@ namespace Proizvodstvo.Plugin.Client.Shedule
                 tableView.Visible = true;
                 return;
             }
-            tableView = FormManager.Instance.GetFormByName("P.TableShedulleView") as FormUserControl;
+            tableView = FormManager.Instance.GetFormByName("P.TableShedulleView");
             if (tableView != null)
             {
                 ((dynamic)tableView).View = this;
@@ -116,11 +116,11 @@ namespace Proizvodstvo.Plugin.Client.Shedule
                 ((dynamic)this.tableView.Row).Uchastok = sd.PSchedule.Podrazd;/////////////////////// важно присваивать графику
 
 
-                (grid.Grid.Grid as IxsafenDXTreeGridView).CreateStatusColumn = false;
-                (grid.Grid.Grid as IxsafenDXTreeGridView).CreateTypeColumn = false;
+                grid.Grid.Grid.CreateStatusColumn = false;
+                grid.Grid.Grid.CreateTypeColumn = false;
                 this.grid.ShowCheckBoxes = true;
                 this.grid.Tree.AllowDrop = true;
-                (grid.Tree as IxsafenDXTreeGridView).SelectionInOrder = true;
+                grid.Tree.SelectionInOrder = true;
 
                 ////////////////////////////////////// отборы
 
@@ -131,10 +131,10 @@ namespace Proizvodstvo.Plugin.Client.Shedule
                 grid.Grid.GridFilters.Add(new FuncGridFilter("", "FilterNotFinished", "Не выполненные в составе планов", new Predicate<ObjectBase>(FilterNotFinished)));
 
                 //////////////////////////////////////////////////////////////////////////
-                ((IxsafenDXTreeGridView)grid.Grid.Grid).GetAllRowTagEvent += new CellTagEventHandler(Grid_GetAllRowTagEvent);///////////////////////// Тэг у строки
+                grid.Grid.Grid.GetAllRowTagEvent += new CellTagEventHandler(Grid_GetAllRowTagEvent);///////////////////////// Тэг у строки
 
                 this.grid.GetCellTagEvent += new CellTagEventHandler(grid_GetCellTagEvent);
-                ((IxsafenDXTreeGridView)grid.Grid.Grid).PopupMenu = Form.PopupMenu;
+                grid.Grid.Grid.PopupMenu = Form.PopupMenu;
                 //////////////////////////////////////
 
                 grid.Grid.GetCustomCard += new DBObjectEventHandler(Grid_GetCustomCard);
@@ -145,9 +145,9 @@ namespace Proizvodstvo.Plugin.Client.Shedule
                 grid.Tree.DragOver += new DragEventHandler(Tree_DragOver);
                 grid.Tree.DragDrop += new DragEventHandler(Tree_DragDrop);
 
-                (grid.Tree as IxsafenDXTreeGridView).CustomObjectFilter += new DBObjectEventHandler(Tree_CustomObjectFilter);
-                (grid.Tree as IxsafenDXTreeGridView).BeforeCreateColumns += new EventHandler(Tree_BeforeCreateColumns);
-                (grid.Tree as IxsafenDXTreeGridView).AfterCreateColumns += new EventHandler(Tree_AfterCreateColumns); ;
+                grid.Tree.CustomObjectFilter += new DBObjectEventHandler(Tree_CustomObjectFilter);
+                grid.Tree.BeforeCreateColumns += new EventHandler(Tree_BeforeCreateColumns);
+                grid.Tree.AfterCreateColumns += new EventHandler(Tree_AfterCreateColumns); ;
                 grid.CustomColumnSort += new SortObjectEventHandler(grid_CustomColumnSort);
                 tableView.Chapter.FormName = "ShedullerTableView";
                 tableView.Chapter.AfterCalculate = "AfterCalculate";
@@ -174,7 +174,7 @@ namespace Proizvodstvo.Plugin.Client.Shedule
             {
                 // Under the default sort, only SortIndex can be sorted and only the workplace
                 // column can be grouped, so users cannot break the plan order.
-                foreach (GridColumn col in (grid.Tree as IxsafenDXTreeGridView).ColumnView.Columns)
+                foreach (GridColumn col in grid.Tree.ColumnView.Columns)
                 {
                     if (col.FieldName != "SortIndex.O")
                     {
@@ -195,32 +195,32 @@ namespace Proizvodstvo.Plugin.Client.Shedule
             }
             // Guarded because the TimeStart column exists only when that field is among the
             // visible fields; indexing a missing column yields null.
-            if ((grid.Grid.Grid as IxsafenDXTreeGridView).ColumnView.Columns["TimeStart.O"] != null)
-                (grid.Grid.Grid as IxsafenDXTreeGridView).ColumnView.Columns["TimeStart.O"].MinWidth = 50;
+            if (grid.Grid.Grid.ColumnView.Columns["TimeStart.O"] != null)
+                grid.Grid.Grid.ColumnView.Columns["TimeStart.O"].MinWidth = 50;
         }
 
         void Tree_BeforeCreateColumns(object sender, EventArgs e)
         {
             // SortIndex is added to the visible fields only once, because this runs every time
             // columns are rebuilt; it gets a narrow width of 10 so it takes little space.
-            if ((grid.Tree as IxsafenDXTreeGridView).Filter.VisibleFields.Find(x => x.Name == "SortIndex") == null)
+            if (grid.Tree.Filter.VisibleFields.Find(x => x.Name == "SortIndex") == null)
             {
                 Prop p = new Prop("SortIndex", false);
-                (grid.Tree as IxsafenDXTreeGridView).Filter.VisibleFields.Add(p);
-                (grid.Tree as IxsafenDXTreeGridView).Filter.ColumnsWidths["SortIndex.O"] = 10;
+                grid.Tree.Filter.VisibleFields.Add(p);
+                grid.Tree.Filter.ColumnsWidths["SortIndex.O"] = 10;
             }
 
             if (Form.DefaultSort)
             {
-                Prop rabMestoGroupCode = (grid.Tree as IxsafenDXTreeGridView).Filter.VisibleFields.Find(x => x.Name == "RabMestoGroupCode");
-                Prop rabMestoGroup = (grid.Tree as IxsafenDXTreeGridView).Filter.VisibleFields.Find(x => x.Name == "RabMestoGroup");
-                Prop rabMesto = (grid.Tree as IxsafenDXTreeGridView).Filter.VisibleFields.Find(x => x.Name == "RabMesto");
+                Prop rabMestoGroupCode = grid.Tree.Filter.VisibleFields.Find(x => x.Name == "RabMestoGroupCode");
+                Prop rabMestoGroup = grid.Tree.Filter.VisibleFields.Find(x => x.Name == "RabMestoGroup");
+                Prop rabMesto = grid.Tree.Filter.VisibleFields.Find(x => x.Name == "RabMesto");
                 int start = 0;
                 // Every existing grouping is cleared first, so the fields found above get
                 // consecutive indexes from 0 in a fixed order: group, group code, workplace. With
                 // all three present they become 0, 1 and 2; a missing one is skipped without
                 // leaving a gap.
-                foreach (Prop p in (grid.Tree as IxsafenDXTreeGridView).Filter.VisibleFields)
+                foreach (Prop p in grid.Tree.Filter.VisibleFields)
                 {
                     p.GroupIndex = -1;
                 }

@@ -167,10 +167,10 @@ namespace Proizvodstvo.Plugin.Client.Shedule {
 							// Columns are read before RowSource is set; if none existed, this
 							// assignment builds them, and only then is the auto filter row
 							// switched on.
-							bool noColumns = ((IxsafenDXTreeGridView)grid.Grid.Grid).ColumnView.Columns.Count == 0;
+							bool noColumns = grid.Grid.Grid.ColumnView.Columns.Count == 0;
 							grid.RowSource = allrows;
 							if (noColumns) {
-								(((IxsafenDXTreeGridView)grid.Grid.Grid).ColumnView as GridView).OptionsView.ShowAutoFilterRow = true;
+								(grid.Grid.Grid.ColumnView as GridView).OptionsView.ShowAutoFilterRow = true;
 							}
 						}
 						finally {
