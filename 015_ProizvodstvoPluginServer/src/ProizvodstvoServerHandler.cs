@@ -55,7 +55,7 @@ namespace Proizvodstvo.Plugin.Server
                 if (niz == null)
                 {
                     // Вытягиваем приоритет из цеха
-                    niz = GetVisualPrioretet(((dynamic)((Row)oper).ParentObject).Prioretet);
+                    niz = GetVisualPrioretet(((dynamic)oper.ParentObject).Prioretet);
                     current[0] = niz[2];
                 }
             }

@@ -170,7 +170,7 @@ namespace Proizvodstvo.Plugin.Client.Import
                 Row OldTP = list.Find(x => ((dynamic)x).Name == tp) as Row;
                 if (OldTP == null)
                 {
-                    OldTP = CreateObject(Part.GetChapter("TechProcess")) as Row;
+                    OldTP = CreateObject(Part.GetChapter("TechProcess"));
                     ((dynamic)OldTP).Name = tp;
                     AddLink(row, OldTP);
 
@@ -825,7 +825,7 @@ namespace Proizvodstvo.Plugin.Client.Import
                     {
                         if (parentLinks == null)
                         {
-                            LinkList list = DatabaseHelper.Connector.LoadLinks(parentRow.Id, parentRow.Chapter, new Guid[] { ((BaseChapter)Part.GetChapter("Oper")).ProductId }, 0, ObjectType.Normal, Service.IxsafenDateTime.MaxTime);
+                            LinkList list = DatabaseHelper.Connector.LoadLinks(parentRow.Id, parentRow.Chapter, new Guid[] { Part.GetChapter("Oper").ProductId }, 0, ObjectType.Normal, Service.IxsafenDateTime.MaxTime);
 
                             ParentOper = new ObjectBaseList(list.ToObjectsList().FindAll(x => (x as IElementWithProperties).GetLinkValue("OperType") == operType.ObjectId));
                         }

@@ -24,7 +24,7 @@ namespace Proizvodstvo.Plugin.Client.Import
         /// </summary>
         public override bool CanImport(Row row, DObject obj)
         {
-            return ((DBObject)Part.ActivePart).Id == SystemConsts.ProizvodstvoPart &&
+            return Part.ActivePart.Id == SystemConsts.ProizvodstvoPart &&
                 (Convert.ToString(obj.TopParent.GetValue("FileType")) == "Braverio" ||
                 Convert.ToString(obj.TopParent.GetValue("FileType1")) == "Braverio");
         }

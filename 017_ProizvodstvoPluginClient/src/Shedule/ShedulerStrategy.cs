@@ -327,7 +327,7 @@ namespace Proizvodstvo.Plugin.Client.Shedule
         /// <returns></returns>
         public virtual List<POper> AddNextOpersToRabMesta(POper oper)
         {
-            PIzdPartia partia = (PIzdPartia)oper.Partia;
+            PIzdPartia partia = oper.Partia;
             List<POper> NextOpers = partia.GetNextOpers(oper);
 
             // When the started operation is the last in its batch, the follow-ups are the first
