@@ -44,18 +44,18 @@ namespace Proizvodstvo.Plugin.Client.Shedule
             // resource folder breaks every LoadImage call below.
             String sPath = "Proizvodstvo.Plugin.Client.Resources.PShedulleTableView.";// вспомогательный путь для изображений
             Image image_replacerabmesto = Service.ImageHelper.LoadImage(GetType(), sPath + "addd.png");
-            Command deleteTablePlanesCMD = Form.AddCommand1("PTableView.Planes", "Сменные задания", Calculation.Database.Part.GetChapter("DocDayPlane").Image as Image, true, false, null, true, null, false, null, this);
+            Command planesCMD = Form.AddCommand1("PTableView.Planes", "Сменные задания", Calculation.Database.Part.GetChapter("DocDayPlane").Image as Image, true, false, null, true, null, false, null, this);
             // The parent command's GetContextMenuButton() result is the tenth argument, which puts
             // this command under "Сменные задания" rather than at the top level; the submenu
             // commands for "Выделение" are passed the same way.
-            Command justreadCMD = Form.AddCommand1("PTableView.CreateDocDayPlanes", "Добавить в сменное задание", Service.ImageHelper.LoadImage(GetType(), sPath + "addd.png"), false, null, true, deleteTablePlanesCMD.GetContextMenuButton(), false, null, this);
+            Command justreadCMD = Form.AddCommand1("PTableView.CreateDocDayPlanes", "Добавить в сменное задание", Service.ImageHelper.LoadImage(GetType(), sPath + "addd.png"), false, null, true, planesCMD.GetContextMenuButton(), false, null, this);
             // BeginGroup is set only on the first submenu item, so a separator divides it from
             // what comes before; later reassignments of justreadCMD do not carry this flag.
             justreadCMD.BeginGroup = true;
-            justreadCMD = Form.AddCommand1("PTableView.RemoveFromPlane", "Исключить из сменного задания", Service.ImageHelper.LoadImage(GetType(), sPath + "delete2.png"), false, null, true, deleteTablePlanesCMD.GetContextMenuButton(), false, null, this);
-            justreadCMD = Form.AddCommand1("PTableView.OpenPlane", "Открыть сменное задание", Service.ImageHelper.LoadImage(GetType(), sPath + "View.png"), false, null, true, deleteTablePlanesCMD.GetContextMenuButton(), false, null, this);
-            justreadCMD = Form.AddCommand1("PTableView.ZakazCompliting", "Готовность заказов", null, false, null, true, deleteTablePlanesCMD.GetContextMenuButton(), false, null, this);
-            justreadCMD = Form.AddCommand1("PTableView.PShedulleRabMestaReport", "Отчет по позициям", null, false, null, true, deleteTablePlanesCMD.GetContextMenuButton(), false, null, this);
+            justreadCMD = Form.AddCommand1("PTableView.RemoveFromPlane", "Исключить из сменного задания", Service.ImageHelper.LoadImage(GetType(), sPath + "delete2.png"), false, null, true, planesCMD.GetContextMenuButton(), false, null, this);
+            justreadCMD = Form.AddCommand1("PTableView.OpenPlane", "Открыть сменное задание", Service.ImageHelper.LoadImage(GetType(), sPath + "View.png"), false, null, true, planesCMD.GetContextMenuButton(), false, null, this);
+            justreadCMD = Form.AddCommand1("PTableView.ZakazCompliting", "Готовность заказов", null, false, null, true, planesCMD.GetContextMenuButton(), false, null, this);
+            justreadCMD = Form.AddCommand1("PTableView.PShedulleRabMestaReport", "Отчет по позициям", null, false, null, true, planesCMD.GetContextMenuButton(), false, null, this);
 
             Command checkControlCMD = Form.AddCommand1("PTableView.Checking", "Выделение", Service.ImageHelper.LoadImage(GetType(), sPath + "check2.png"), false, null, true, null, false, null, this);
             justreadCMD = Form.AddCommand1("PTableView.Check.Today", "Можно сделать сегодня", null, false, null, true, checkControlCMD.GetContextMenuButton(), false, null, this);
@@ -68,8 +68,8 @@ namespace Proizvodstvo.Plugin.Client.Shedule
             Command replaceRabMestoCMD = Form.AddCommand1("PTableView.ReplaceMaterial", "Заменить материал", null, true, false, null, true, null, false, null, this);
             // These two commands have no image and no parent, so they appear at the top level next
             // to the material replacement command.
-            Command justred1CMD = Form.AddCommand1("PTableView.NotHaveMaterial", "Отсутствует материал", null, false, null, true, null, false, null, this);
-            Command justred2CMD = Form.AddCommand1("PTableView.HaveMaterial", "Материал появился", null, false, null, true, null, false, null, this);
+            Command notHaveMaterialCMD = Form.AddCommand1("PTableView.NotHaveMaterial", "Отсутствует материал", null, false, null, true, null, false, null, this);
+            Command haveMaterialCMD = Form.AddCommand1("PTableView.HaveMaterial", "Материал появился", null, false, null, true, null, false, null, this);
 
             // The variable from the material command is reused here for the workplace command;
             // only the last command registered stays in it.
