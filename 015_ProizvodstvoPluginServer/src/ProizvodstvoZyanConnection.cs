@@ -1,5 +1,6 @@
 using Calculation.Database;
 using Calculation.Service;
+using Service;
 using System;
 using System.IO;
 using System.Linq;
@@ -113,7 +114,7 @@ namespace Proizvodstvo.Plugin.Server
                             {
                                 // Создаем строку табеля
                                 Row docDayPlaneRow = null;
-                                docDayPlaneRow = Part.FindPart(2).FindChapter("TabelRow").CreateObject(Connector) as Row;
+                                docDayPlaneRow = Part.FindPart(SystemConsts.ProizvodstvoPart).FindChapter("TabelRow").CreateObject(Connector) as Row;
                                 ((dynamic)docDayPlaneRow).RabMesto = rabObj;
                                 ((dynamic)docDayPlaneRow).Date = DateTimeNow.Date;
                                 switch (smenaIndex)
@@ -184,7 +185,7 @@ namespace Proizvodstvo.Plugin.Server
                                 // Документа учета на эту смену нет, создаем его
                                 if (docDayPlaneRow == null)
                                 {
-                                    docDayPlaneRow = Part.FindPart(2).FindChapter("DocDayPlane").CreateObject(Connector);
+                                    docDayPlaneRow = Part.FindPart(SystemConsts.ProizvodstvoPart).FindChapter("DocDayPlane").CreateObject(Connector);
                                     (docDayPlaneRow as DBObject).Connector = Connector;
                                     ((dynamic)docDayPlaneRow).CreationDate = DateTimeNow.Date;
                                     ((dynamic)docDayPlaneRow).CreationDateTo = DateTimeNow.Date;
@@ -222,7 +223,7 @@ namespace Proizvodstvo.Plugin.Server
                                     if (lastRow != null)
                                         itemIndex = lastRow.ItemIndex + 1;
 
-                                    rowListObj = Part.FindPart(2).FindChapter("DocDayPlane_Row").CreateObject() as Row;
+                                    rowListObj = Part.FindPart(SystemConsts.ProizvodstvoPart).FindChapter("DocDayPlane_Row").CreateObject() as Row;
                                     rowListObj.Connector = Connector;
                                     rowListObj.RabMesto = rabObj;
                                     ((dynamic)docDayPlaneRow).UpdateDocPlaneRow(rowListObj, ((dynamic)operObj).Zakaz, operObj);
