@@ -283,35 +283,35 @@ namespace Proizvodstvo.Plugin.Client.Shedule
                 ret += "Порядок расчета: обратный" + Environment.NewLine;
             }
             ret += "-----------------------------------------" + Environment.NewLine;
-            string prrr = "";
+            string orderText = "";
             switch (this.Prioretet)
             {
-                case IzdPrioretetEnum.MaxOper: prrr = "Максимальное время выполнения"; break;
-                case IzdPrioretetEnum.MinOper: prrr = "Минимальное время выполнения"; break;
+                case IzdPrioretetEnum.MaxOper: orderText = "Максимальное время выполнения"; break;
+                case IzdPrioretetEnum.MinOper: orderText = "Минимальное время выполнения"; break;
             }
-            ret += "Порядок выполнения изделий: " + prrr + Environment.NewLine;
+            ret += "Порядок выполнения изделий: " + orderText + Environment.NewLine;
             CustomBooleanConverter cbv = new CustomBooleanConverter();
             ret += "Учитывать приоритет изделий: " + cbv.ConvertToString(this.UseIzdPrioretet) + Environment.NewLine;
 
-            prrr = "";
+            orderText = "";
             switch (this.RabMestoPrioretet)
             {
-                case RabMestoPrioretetEnum.Max: prrr = "Максимальная загрузка"; break;
-                case RabMestoPrioretetEnum.Same: prrr = "Равномерная загрузка"; break;
-                case RabMestoPrioretetEnum.Min: prrr = "Минимальная загрузка"; break;
+                case RabMestoPrioretetEnum.Max: orderText = "Максимальная загрузка"; break;
+                case RabMestoPrioretetEnum.Same: orderText = "Равномерная загрузка"; break;
+                case RabMestoPrioretetEnum.Min: orderText = "Минимальная загрузка"; break;
             }
             ret += "-----------------------------------------" + Environment.NewLine;
-            ret += "Порядок выбора рабочих мест: " + prrr + Environment.NewLine;
+            ret += "Порядок выбора рабочих мест: " + orderText + Environment.NewLine;
 
-            prrr = "";
+            orderText = "";
             switch (this.PrioretetOper)
             {
-                case OperPrioretetEnum.MaxOper: prrr = "Максимальное время выполнения"; break;
-                case OperPrioretetEnum.MinOper: prrr = "Минимальное время выполнения"; break;
-                case OperPrioretetEnum.StepByStep: prrr = "В порядки подачи на рабочее место"; break;
+                case OperPrioretetEnum.MaxOper: orderText = "Максимальное время выполнения"; break;
+                case OperPrioretetEnum.MinOper: orderText = "Минимальное время выполнения"; break;
+                case OperPrioretetEnum.StepByStep: orderText = "В порядки подачи на рабочее место"; break;
             }
             ret += "-----------------------------------------" + Environment.NewLine;
-            ret += "Порядок выполнения операций: " + prrr + Environment.NewLine;
+            ret += "Порядок выполнения операций: " + orderText + Environment.NewLine;
             ret += "Учитывать приоритет операций: " + cbv.ConvertToString(this.UseOperPrioretet) + Environment.NewLine;
             ret += "Минимум переналадок: " + cbv.ConvertToString(this.MinPerenalad) + Environment.NewLine;
 
