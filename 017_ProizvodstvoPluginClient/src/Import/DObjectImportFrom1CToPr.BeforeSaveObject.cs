@@ -17,7 +17,7 @@ namespace Proizvodstvo.Plugin.Client.Import
             base.BeforeSave(obj);
             // The script hook runs before children are processed. BeforeSave1 runs after all
             // reorganisation.
-            updateStript.ExecuteMethod("BeforeSave", new object[] { obj });
+            updateScript.ExecuteMethod("BeforeSave", new object[] { obj });
             // Очистка данных для сборочных едениц в составе детали
             int cnt = obj.Childs.Count;
             // Processing a child can fold a nested assembly into this object, which changes the
@@ -108,7 +108,7 @@ namespace Proizvodstvo.Plugin.Client.Import
                 }
                    
               }
-            updateStript.ExecuteMethod("BeforeSave1", new object[] { obj });
+            updateScript.ExecuteMethod("BeforeSave1", new object[] { obj });
             }
 
         void CreateCloneProducts(DObject obj)

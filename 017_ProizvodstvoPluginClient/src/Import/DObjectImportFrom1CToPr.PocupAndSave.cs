@@ -89,7 +89,7 @@ namespace Proizvodstvo.Plugin.Client.Import
         {
             // The script is looked up before each save, and stays null when it is absent, which
             // skips every hook.
-            updateStript = ScriptManager.Instance.GetScriptByName("ImportFrom1C.Script", true) as IScript2;
+            updateScript = ScriptManager.Instance.GetScriptByName("ImportFrom1C.Script", true) as IScript2;
             base.BeforeSave();
             Reset();
         }
@@ -97,8 +97,8 @@ namespace Proizvodstvo.Plugin.Client.Import
         public override void AfterSaveObject(DObject obj, Row row)
         {
             base.AfterSaveObject(obj, row);
-            if (updateStript != null)
-                updateStript.ExecuteMethod("AfterSaveObject", new object[] { obj, row });
+            if (updateScript != null)
+                updateScript.ExecuteMethod("AfterSaveObject", new object[] { obj, row });
         }
 
         public override void AfterSave()
@@ -106,8 +106,8 @@ namespace Proizvodstvo.Plugin.Client.Import
             base.AfterSave();
 
             foreach (Row r in zakazs)
-                if (updateStript != null)
-                    updateStript.ExecuteMethod("BeforeConfigureZakaz", new object[] { r });
+                if (updateScript != null)
+                    updateScript.ExecuteMethod("BeforeConfigureZakaz", new object[] { r });
 
             bool doOpen = false;
 
@@ -117,8 +117,8 @@ namespace Proizvodstvo.Plugin.Client.Import
                 // next.
                 PrTask.ConfigureZakazs(zakazs.Clone(), false, false);
                 foreach (Row r in zakazs)
-                    if (updateStript != null)
-                        doOpen |= (bool)updateStript.ExecuteMethod("AfterConfigureZakaz", new object[] { r });
+                    if (updateScript != null)
+                        doOpen |= (bool)updateScript.ExecuteMethod("AfterConfigureZakaz", new object[] { r });
 
             }
 

@@ -11,7 +11,7 @@ namespace Proizvodstvo.Plugin.Client.Import
 {
     public partial class DObjectImportFrom1CToPr : DObjectImportBase
     {
-        IScript2 updateStript;
+        IScript2 updateScript;
         /// <summary>
         /// When false, operations and workplaces under a process not bound to an order are skipped.
         /// </summary>
@@ -315,9 +315,9 @@ namespace Proizvodstvo.Plugin.Client.Import
             Add(rabMesto);
         }
 
-        IScript2 UpdateStript
+        IScript2 UpdateScript
         {
-            get { return updateStript; }
+            get { return updateScript; }
         }
 
         /// <summary>
