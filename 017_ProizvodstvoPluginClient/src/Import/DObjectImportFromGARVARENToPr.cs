@@ -838,14 +838,14 @@ namespace Proizvodstvo.Plugin.Client.Import
                     {
                         if (row == null && codeGarvaren != null && codeGarvaren != string.Empty)
                         {
-                            List<DBObject> ExitstRow = ParentOper.FindAll(x => ((dynamic)x).CodeGARVAREN == codeGarvaren);
-                            if (ExitstRow.Count > 1)
+                            List<DBObject> ExistRows = ParentOper.FindAll(x => ((dynamic)x).CodeGARVAREN == codeGarvaren);
+                            if (ExistRows.Count > 1)
                             {
-                                row = ExitstRow.Find(x => (x as ObjectBase).FlagExist(ObjectFlags.BLOCKED)) as Row;
+                                row = ExistRows.Find(x => (x as ObjectBase).FlagExist(ObjectFlags.BLOCKED)) as Row;
                             }
 
                             if (row == null)
-                                row = ExitstRow.FirstOrDefault() as Row;
+                                row = ExistRows.FirstOrDefault() as Row;
                         }
 
                         if (row == null && nomer != null && nomer != string.Empty)

@@ -99,7 +99,7 @@ namespace Proizvodstvo.Plugin.Client.Import
                     string Code = GetAttributeValue(childnode, "Обозначение");
                     string Caption = GetAttributeValue(childnode, "Наименование");
                     string Raz = GetAttributeValue(childnode, "Раздел");
-                    string Materisl = GetAttributeValue(childnode, "Материал");
+                    string Material = GetAttributeValue(childnode, "Материал");
                     string Formats = GetAttributeValue(childnode, "Масса");
 
                     double Formats_Val = 0;
@@ -175,7 +175,7 @@ namespace Proizvodstvo.Plugin.Client.Import
                         obj.SetValue("Type", type);
                         obj.SetValue("ObjectType", ObjectType);
                         obj.SetValue("Weight", Formats_Val);
-                        obj.SetValue("Material", Materisl);
+                        obj.SetValue("Material", Material);
                         obj.SetValue("Article", Article);
                         obj.SetValue("Ed_Izm", "шт");
                     }
