@@ -337,8 +337,7 @@ namespace Proizvodstvo.Plugin.Client.Diagram
 
         public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context)
         {
-            UITypeEditorEditStyle medit = UITypeEditorEditStyle.Modal;
-            return medit;
+            return UITypeEditorEditStyle.Modal;
         }
 
         public override bool GetPaintValueSupported(ITypeDescriptorContext context)
@@ -371,8 +370,7 @@ namespace Proizvodstvo.Plugin.Client.Diagram
 
         public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context)
         {
-            UITypeEditorEditStyle medit = UITypeEditorEditStyle.Modal;
-            return medit;
+            return UITypeEditorEditStyle.Modal;
         }
 
         public override bool GetPaintValueSupported(ITypeDescriptorContext context)

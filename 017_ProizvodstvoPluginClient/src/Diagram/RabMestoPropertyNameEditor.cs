@@ -32,8 +32,7 @@ namespace Proizvodstvo.Plugin.Client.Diagram
 
         public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context)
         {
-            UITypeEditorEditStyle result = UITypeEditorEditStyle.Modal;
-            return result;
+            return UITypeEditorEditStyle.Modal;
         }
 
         public override bool GetPaintValueSupported(ITypeDescriptorContext context)

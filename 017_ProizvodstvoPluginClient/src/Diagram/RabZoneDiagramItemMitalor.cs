@@ -316,8 +316,7 @@ namespace Proizvodstvo.Plugin.Client.Diagram
 
         public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context)
         {
-            UITypeEditorEditStyle style = UITypeEditorEditStyle.Modal;
-            return style;
+            return UITypeEditorEditStyle.Modal;
         }
 
         public override bool GetPaintValueSupported(ITypeDescriptorContext context)

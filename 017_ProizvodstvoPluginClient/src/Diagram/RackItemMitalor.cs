@@ -265,8 +265,7 @@ namespace Proizvodstvo.Plugin.Client.Diagram
 
         public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context)
         {
-            UITypeEditorEditStyle style = UITypeEditorEditStyle.Modal;
-            return style;
+            return UITypeEditorEditStyle.Modal;
         }
 
         public override bool GetPaintValueSupported(ITypeDescriptorContext context)
@@ -301,8 +300,7 @@ namespace Proizvodstvo.Plugin.Client.Diagram
 
         public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context)
         {
-            UITypeEditorEditStyle style = UITypeEditorEditStyle.Modal;
-            return style;
+            return UITypeEditorEditStyle.Modal;
         }
 
         public override bool GetPaintValueSupported(ITypeDescriptorContext context)

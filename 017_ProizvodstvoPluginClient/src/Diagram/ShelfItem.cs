@@ -338,8 +338,7 @@ namespace Proizvodstvo.Plugin.Client.Diagram
 
         public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context)
         {
-            UITypeEditorEditStyle medit = UITypeEditorEditStyle.Modal;
-            return medit;
+            return UITypeEditorEditStyle.Modal;
         }
 
         public override bool GetPaintValueSupported(ITypeDescriptorContext context)
@@ -372,8 +371,7 @@ namespace Proizvodstvo.Plugin.Client.Diagram
 
         public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context)
         {
-            UITypeEditorEditStyle medit = UITypeEditorEditStyle.Modal;
-            return medit;
+            return UITypeEditorEditStyle.Modal;
         }
 
         public override bool GetPaintValueSupported(ITypeDescriptorContext context)

@@ -111,8 +111,7 @@ namespace Proizvodstvo.Plugin.Client.Import
             if (row.ChapterElement.Type == "Tool")
             {
                 // The lookup here uses ObjectId, while CreateOperLink checks by ProductId.
-                var resLink = links.FindChapterLinks("Tool").FindByChildRowId(row.ObjectId).First as Link;
-                return resLink;
+                return links.FindChapterLinks("Tool").FindByChildRowId(row.ObjectId).First as Link;
             }
 
             return null;

@@ -65,8 +65,7 @@ namespace Proizvodstvo.Plugin.Client.Import
 				return false;
 			if (obj.HasValue("CanUpdate"))
 			{
-				bool b = Convert.ToBoolean(obj.GetValue("CanUpdate"));
-				return b;
+				return Convert.ToBoolean(obj.GetValue("CanUpdate"));
 			}
 			return true;
 		}

@@ -92,9 +92,7 @@ namespace Proizvodstvo.Plugin.Client.Import
             // The SubZakaz Name column is matched against the source object's Code.
             string name = System.Convert.ToString(obj.GetValue("Code"));
 
-            Row subzakaz = Query.Create($"SELECT * FROM SubZakaz WHERE Name = ? AND ParentObjId = ?", ObjectType.Unknown, name, parentRow.Id).LoadRows().First as Row;
-
-            return subzakaz;
+            return Query.Create($"SELECT * FROM SubZakaz WHERE Name = ? AND ParentObjId = ?", ObjectType.Unknown, name, parentRow.Id).LoadRows().First as Row;
         }
     }
 }

@@ -130,8 +130,7 @@ namespace Proizvodstvo.Plugin.Client.Import
 
         protected override Row CreateObject(Row parentRow, DObject obj)
         {
-            var newObject = base.CreateObject(parentRow, obj);
-            return newObject;
+            return base.CreateObject(parentRow, obj);
         }
     }
 }

@@ -19,8 +19,7 @@ namespace Proizvodstvo.Plugin.Client.Shedule
                  return null;
              // Only the first selected row is used, even when several are selected.
              dynamic selected = this.grid.Selected[0];
-             POperTime time = (POperTime)selected.OperTime;
-             return time;
+             return (POperTime)selected.OperTime;
          }
         private Row CreateTableItem(POperTime time)
         {

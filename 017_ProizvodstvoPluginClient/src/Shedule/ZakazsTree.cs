@@ -568,8 +568,7 @@ namespace Proizvodstvo.Plugin.Client.Shedule
         {
             // Column names have the form "Oper<n>_", so the digits between the 4-character prefix
             // and the underscore give the slot, e.g. "Oper12_" yields 12.
-            int index = Convert.ToInt32(columnName.Substring(4, columnName.IndexOf('_') - 4));
-            return index;
+            return Convert.ToInt32(columnName.Substring(4, columnName.IndexOf('_') - 4));
         }
         protected override bool GetCellTagData(DBObject obj, Calculation.Controls.RowTag rowTag, Calculation.Controls.CellTag cellTag)
         {

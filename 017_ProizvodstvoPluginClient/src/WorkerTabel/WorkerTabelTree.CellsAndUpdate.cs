@@ -69,8 +69,7 @@ namespace Proizvodstvo.Plugin.Client.WorkerTabel
             string a = columnName.Replace("Day_", "");
             a = a.Replace(".O", "");
             int b = Convert.ToInt32(a);
-              DateTime dateTime = new DateTime(Date.Year,Date.Month,b);
-            return dateTime;
+            return new DateTime(Date.Year,Date.Month,b);
         }
 
 

@@ -68,8 +68,7 @@ namespace Proizvodstvo.Plugin.Client.WorkerTabel
             float r = (255 - color.R) * x + color.R;
             float g = (255 - color.G) * x + color.G;
             float b = (255 - color.B) * x + color.B;
-            Color result = Color.FromArgb(color.A, (int)r, (int)g, (int)b);
-            return result;
+            return Color.FromArgb(color.A, (int)r, (int)g, (int)b);
         }
         ObjectBaseList selectedUchastoks = null;
         ObjectBaseList podrazds = new ObjectBaseList();
