@@ -27,7 +27,7 @@ namespace Proizvodstvo.Plugin.Server
         /// access.
         /// </summary>
         public static List<Connection> connections = new List<Connection>();
-        private static TcpListener myList;
+        private static TcpListener listener;
         private static ZyanComponentHost host;
 
         public class Connection
@@ -196,7 +196,7 @@ namespace Proizvodstvo.Plugin.Server
         public static void Stop()
         {
             StopServer = true;
-            if (myList != null) myList.Stop();
+            if (listener != null) listener.Stop();
             if (host != null) host.Dispose();
             host = null;
         }
