@@ -34,5 +34,18 @@ namespace Service.Tests
             Assert.Same(root, grandChild.FindValueInParents("NotCheckTP"));
             Assert.Null(grandChild.FindValueInParents("Missing"));
         }
+
+        [Fact]
+        public void CloneWithChildren_CopiesTheWholeTree()
+        {
+            DObject root = new DObject();
+            root.AddChild().AddChild().SetValue("Name", "Операция");
+
+            DObject clone = root.Clone(true);
+
+            Assert.Same(clone, clone.Childs[0].Parent);
+            Assert.Equal("Операция", clone.Childs[0].Childs[0].GetCaption());
+            Assert.Same(clone.Childs[0], clone.Childs[0].Childs[0].Parent);
+        }
     }
 }

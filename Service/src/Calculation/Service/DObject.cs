@@ -201,8 +201,8 @@ namespace Calculation.Service
          {
             foreach (DObject child in Childs)
             {
-               DObject childCloned = child.Clone(false);
-               obj.Childs.Add(childCloned);
+               DObject childCloned = child.Clone(true);
+               obj.AddChild(childCloned);
             }
          }
          return obj;
