@@ -90,6 +90,42 @@ namespace Controls.Tests
       }
     }
 
+    /// <summary>
+    /// A row that keeps the links it is given, as a part's compiled row class does.
+    /// </summary>
+    private class LinkedRow : Row
+    {
+      private LinkList links;
+
+      protected override LinkList ownLinks
+      {
+        get { return links; }
+        set { links = value; }
+      }
+    }
+
+    [Fact]
+    public void ApplyInTheLinksTabSavesTheLinksAfterOneWhoseObjectIsGone()
+    {
+      DataSchema.Instance = new DataSchema();
+      DatabaseHelper.Connector = (IDatabaseConnector)new EmptyConnector().GetTransparentProxy();
+      Row row = new LinkedRow();
+      row.Connector = DatabaseHelper.Connector;
+      row.Chapter = new ChapterElement { Caption = "Изделия" };
+      // Neither link's object can be found: the first one's is gone, the second was changed.
+      LinkTemplate template = new LinkTemplate(new ChapterElement { Caption = "Детали" });
+      Link gone = new Link { Connector = DatabaseHelper.Connector, LinkTemplate = template };
+      Link changed = new Link { Connector = DatabaseHelper.Connector, LinkTemplate = template, IsChanged = true };
+      row.OwnLinks = new LinkList { gone, changed };
+
+      using (Card card = new Card { UseCachedObject = true })
+      using (var view = new Calculation.Controls.CardViews.LinksCardView(card, new ObjectBaseList(row), true))
+        typeof(Calculation.Controls.CardViews.LinksCardView).GetMethod("bApply_Click", BindingFlags.NonPublic | BindingFlags.Instance)
+          .Invoke(view, new object[] { null, EventArgs.Empty });
+
+      Assert.False(changed.IsChanged);
+    }
+
     [Fact]
     public void TheStatusStripDropsTheMarkOfATagTheNextObjectLacks()
     {

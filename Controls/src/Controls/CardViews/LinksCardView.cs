@@ -1007,7 +1007,7 @@ namespace Calculation.Controls.CardViews
           }
           // Child rows are checked out, saved and checked in one by one, independent of the owning
           // row's check-out.
-          if ( link.ChildRow.IsChanged && link.ChildRow.CanEdit())
+          if ( link.ChildRow != null && link.ChildRow.IsChanged && link.ChildRow.CanEdit())
           {
             link.ChildRow.CheckOut();
             link.ChildRow.Save( false );
