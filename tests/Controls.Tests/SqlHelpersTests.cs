@@ -133,6 +133,24 @@ namespace Controls.Tests
     }
 
     [Fact]
+    public void LinksCopiedUnderATemplateWithoutItsOwnTableAreCopiedInLinks()
+    {
+      List<DbParameter> parameters;
+      schema.Sostav.OptimizationOptions.CustomTable1 = false;
+      try
+      {
+        string copy = schema.Connector.QuerySelector.GetCreateNewLinksString(42, -42, schema.Sostav, out parameters, 1);
+        Assert.StartsWith("INSERT INTO Links (", copy);
+        Assert.EndsWith(" FROM Links WHERE ParentObjId = @ParentObjId", copy);
+        Assert.DoesNotContain("Qty", copy);
+      }
+      finally
+      {
+        schema.Sostav.OptimizationOptions.CustomTable1 = null;
+      }
+    }
+
+    [Fact]
     public void AChangedPropertyTheUserMayNotEditIsRefused()
     {
       Row row = StoredRow();

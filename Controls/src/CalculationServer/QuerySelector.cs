@@ -987,13 +987,14 @@ namespace CalculationServer
             StringBuilder linksSB = new StringBuilder();
             parametrs = new List<DbParameter>();
 
-            // The INSERT target is the template's property table, but the column list starts with
-            // every LinkFields name. The statement works only if that table has those columns.
-            string prefix = DatabaseHelper.GetTableName(template);
+            // The links are in Links, or with their properties in the table of a template that
+            // has its own table.
+            bool customTable = template != null && template.IsCustomTable();
+            string prefix = customTable ? DatabaseHelper.GetTableName(template) : "Links";
             linksSB.Append(string.Format("INSERT INTO {0} ", prefix));
             List<string> namesList = new List<string>(Enum.GetNames(typeof(LinkFields)));
             // GetPropNames also lists ParentObjId, which is already among the link fields.
-            if (template != null) namesList.AddRange(GetPropNames(template).Where(n => n != LinkFields.ParentObjId.ToString()));
+            if (customTable) namesList.AddRange(GetPropNames(template).Where(n => n != LinkFields.ParentObjId.ToString()));
             string[] names = namesList.ToArray();
 
             linksSB.Append("(");
