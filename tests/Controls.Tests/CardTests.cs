@@ -4,6 +4,8 @@ using System.Reflection;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using Calculation.Controls;
+using Calculation.Controls.FormsDesigner.Controls;
+using Calculation.Controls.RowEditor;
 using Calculation.Database;
 using Xunit;
 
@@ -124,6 +126,23 @@ namespace Controls.Tests
           .Invoke(view, new object[] { null, EventArgs.Empty });
 
       Assert.False(changed.IsChanged);
+    }
+
+    [Fact]
+    public void TheRowEditorsStatusPassLeavesTheFormListTheUiThreadReadsWhole()
+    {
+      DataSchema.Instance = new DataSchema();
+      DatabaseHelper.Connector = (IDatabaseConnector)new EmptyConnector().GetTransparentProxy();
+      List<FormUserControl> forms = new List<FormUserControl> { null };
+      IEnumerator<FormUserControl> reading = forms.GetEnumerator();
+      reading.MoveNext();
+
+      using (RowEditorControl editor = new RowEditorControl())
+      using (Card card = new Card())
+        typeof(RowEditorControl).GetMethod("GetControls", BindingFlags.NonPublic | BindingFlags.Instance, null,
+          new[] { typeof(Card), typeof(List<FormUserControl>).MakeByRefType() }, null).Invoke(editor, new object[] { card, forms });
+
+      Assert.False(reading.MoveNext());
     }
 
     [Fact]

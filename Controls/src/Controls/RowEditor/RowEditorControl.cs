@@ -541,7 +541,9 @@ namespace Calculation.Controls.RowEditor
         /// <param name="userControls">Возвращает управляющие элементы формы</param>
         private List<IAddRemoveControl> GetControls(Card card,  ref List<FormsDesigner.Controls.FormUserControl>userControls)
         {
-            userControls.Clear();
+            // A new list is filled and handed over at the end: the UI thread may be enumerating
+            // the old one (Status_Copy, Execute_Copy, Status_Paste) while this runs on the worker.
+            List<FormsDesigner.Controls.FormUserControl> newUserControls = new List<FormsDesigner.Controls.FormUserControl>();
             List<IAddRemoveControl> controls = new List<IAddRemoveControl>();
             foreach (Calculation.Controls.CardViews.ViewTab page in card.Pages)
             {
@@ -556,7 +558,7 @@ namespace Calculation.Controls.RowEditor
                         // they are looked up.
                         uc.InitInternal();
 
-                        userControls.Add(uc);
+                        newUserControls.Add(uc);
 
                         // When uc.Row equals CurrentObj, the same controls are added a second
                         // time, so the list can hold duplicates. The status code only tests
@@ -569,6 +571,7 @@ namespace Calculation.Controls.RowEditor
                     }
                 }
             }
+            userControls = newUserControls;
             return controls;
         }
         /// <summary>
