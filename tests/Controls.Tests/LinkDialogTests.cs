@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
+using Calculation.Controls.DataGrid;
 using Calculation.Controls.Dialogs;
 using Calculation.Database;
 using Calculation.Database.Interfaces;
@@ -80,6 +82,24 @@ namespace Controls.Tests
         dlg.MultiSelect = false;
         list.SelectedIndex = 1;
         Assert.Equal(new DBObject[] { b }, dlg.SelectedRows.ToArray());
+      }
+    }
+
+    [Fact]
+    public void FindNextOfTheOlderFindDialogSelectsTheNextMatchingNode()
+    {
+      using (BaseLinkTree tree = new BaseLinkTree())
+      using (FindFormOld form = new FindFormOld())
+      {
+        tree.FocusedColumn = tree.Columns.Add();
+        tree.AppendNode(new object[] { "Болт" }, null);
+        var nut = tree.AppendNode(new object[] { "Гайка" }, null);
+        typeof(FindFormOld).GetField("FindReplaceManager", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, new FindReplaceManager(tree));
+        form.FindWhat = "гайка";
+
+        form.FindNext();
+
+        Assert.Same(nut, tree.FocusedNode);
       }
     }
   }

@@ -115,9 +115,10 @@ namespace Calculation.Controls.DataGrid
         public void FindNext()
         {
             Calculation.BaseControls.Wait.ShowWaitForm();
-            // The dialog's values are pushed first and then read back, so the history list and
-            // fields show whatever the manager now holds.
+            // The dialog's values are pushed first, searched for in the manager's tree and then
+            // read back, so the history list and fields show whatever the manager now holds.
             ToManager();
+            FindReplaceManager.Find(FindOperation.Find, new IxsafenFindReplaceManager(FindReplaceManager) { FindWhat = FindWhat, MatchCase = MatchCase, MatchWholeWord = MatchWholeWord });
             FromManager();
             Calculation.BaseControls.Wait.HideWaitForm();
         }
