@@ -116,6 +116,12 @@ public class DesignerItemsTests
         designer.ActiveSheetItemControl.Selected = new BaseItemsList(new BaseItem[] { designer.ActivePage });
         designer.Execute(fixture.Form.FindCommand("Paste"));
         Assert.Equal(2, designer.ActivePage.Items.OfType<SimpleTextItem>().Count(t => t.Fill is HatchFill));
+
+        // pasted again right after a delete, which leaves nothing selected: onto the page
+        designer.ActiveSheetItemControl.Selected = new BaseItemsList(new BaseItem[] { text });
+        designer.Execute(fixture.Form.FindCommand("Delete"));
+        designer.Execute(fixture.Form.FindCommand("Paste"));
+        Assert.Equal(2, designer.ActivePage.Items.OfType<SimpleTextItem>().Count(t => t.Fill is HatchFill));
         form.Close();
     }
 

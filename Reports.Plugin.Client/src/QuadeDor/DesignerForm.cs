@@ -700,7 +700,7 @@ namespace QuadeDor
                     return true;
                 case "Paste":
                     {
-                        if (ActiveSheetItemControl.Selected[0].EditorActive)
+                        if (ActiveSheetItemControl.Selected.Count > 0 && ActiveSheetItemControl.Selected[0].EditorActive)
                             return false;
 
                         if (this.ActiveControl is SheetItemControl || this.ActiveControl is Sheet
