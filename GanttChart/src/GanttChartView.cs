@@ -615,6 +615,7 @@ namespace GanttChart
                 // slot keys are built with CreateKey, which drops minutes.
                 start += new TimeSpan(1, 0, 0);
             }
+            if (d != null && d.End != DateTime.MinValue) this.dates.Add(d);
             
         }
 

@@ -149,6 +149,15 @@ namespace GanttChart.Tests
         }
 
         [Fact]
+        public void RangeWithinOneDayGetsItsDayBand()
+        {
+            chart.End = Day.AddHours(23);
+            Redraw();
+
+            Assert.IsType<DateItemUI>(chart.HitTest(new Point(500, 10)));
+        }
+
+        [Fact]
         public void GoToDateTimeScrollsTheTimeToTheBodyStart()
         {
             chart.GoToDateTime(Day.AddHours(10));
