@@ -125,6 +125,19 @@ public class DesignerItemsTests
         form.Close();
     }
 
+    [Fact]
+    public void BottomDockedItemsStackUpwardFromTheBottomOfTheirParent()
+    {
+        var parent = new RectangleItem { Bounds = new System.Drawing.RectangleF(0, 0, 100, 100) };
+        var first = new RectangleItem { Bounds = new System.Drawing.RectangleF(0, 0, 100, 10), Dock = DockStyle.Bottom };
+        var second = new RectangleItem { Bounds = new System.Drawing.RectangleF(0, 0, 100, 20), Dock = DockStyle.Bottom };
+        parent.AddItem(first);
+        parent.AddItem(second);
+        parent.UpdateLayout();
+        Assert.Equal(90f, first.Top);
+        Assert.Equal(70f, second.Top);
+    }
+
     // the property grid's side of an editor's call: it hands the editor its window service
     private class GridEditorService : System.IServiceProvider, System.Windows.Forms.Design.IWindowsFormsEditorService
     {

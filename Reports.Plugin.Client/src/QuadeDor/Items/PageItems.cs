@@ -114,8 +114,8 @@ namespace QuadeDor.Items
                         bounds.X = parentBounds.Left;
                         bounds.Width = parentBounds.Width;
                         // A bottom-docked item is placed directly above the previous sibling's
-                        // bottom edge, or at the parent's bottom edge when it is the first one.
-                        if (prevItem != null) bounds.Y = prevItem.Bottom - Bounds.Height;
+                        // top edge, or at the parent's bottom edge when it is the first one.
+                        if (prevItem != null) bounds.Y = prevItem.Top - Bounds.Height;
                         else bounds.Y = parentBounds.Bottom - Bounds.Height;
                         break;
                     case DockStyle.Top:
