@@ -127,7 +127,7 @@ namespace QuadeDor.Items
 
         public override bool CanAddItemTo(BaseItem item)
         {
-            if(item is TableRowItem && base.CanAddItem(item))
+            if(item is TableRowItem && base.CanAddItemTo(item))
                 return true;
             return false;
         }
