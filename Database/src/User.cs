@@ -256,7 +256,7 @@ namespace Calculation.Database
                 }
             }
             if (vPasswordSet && vPassword != String.Empty)
-                SetProperty("User.Password", vPassword);
+                SetProperty("User.Password", password);
             return true;
         }
 

@@ -7,7 +7,7 @@ namespace Database.Tests
 {
 	/// <summary>
 	/// In-memory IDatabaseConnector for tests without a server: current user and part, new ids,
-	/// no-op saves and a fixed list of rows for every query; every other call fails.
+	/// no-op saves, a fixed list of rows for every query and the service it is given; every other call fails.
 	/// </summary>
 	public class FakeConnector : RealProxy
 	{
@@ -18,6 +18,7 @@ namespace Database.Tests
 		public Exception SaveError;
 		public DatabaseConnectorData Data = new DatabaseConnectorData();
 		public ObjectBaseList Rows = new ObjectBaseList();
+		public object Service;
 
 		public FakeConnector() : base(typeof(IDatabaseConnector))
 		{
@@ -51,7 +52,7 @@ namespace Database.Tests
 				case "LoadRows":
 					return Return(Rows, call);
 				case "GetService":
-					return Return(null, call);
+					return Return(Service, call);
 			}
 			return new ReturnMessage(new NotSupportedException(call.MethodName), call);
 		}
