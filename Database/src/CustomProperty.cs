@@ -141,12 +141,11 @@ namespace Calculation.Database
 		} 
 
 		/// <summary>
-		/// DataValue is left out of this comparison. Because NaN never equals NaN, two properties
-		/// with an unset number never count as the same.
+		/// DataValue is left out of this comparison. Two unset numbers (NaN) count as the same.
 		/// </summary>
 		public virtual bool Same(CustomProperty prop)
 		{
-			return (DoubleValue == prop.DoubleValue && StringValue == prop.StringValue &&
+			return (DoubleValue.Equals(prop.DoubleValue) && StringValue == prop.StringValue &&
 				prop.LinkValue == LinkValue && prop.DateValue == DateValue);
 		}
 

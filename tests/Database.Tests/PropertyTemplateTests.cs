@@ -38,5 +38,14 @@ namespace Database.Tests
 			Assert.Equal("шт" + Environment.NewLine + "кг", pt.DefaultValues);
 			Assert.True(pt.SaveFlags);
 		}
+
+		[Fact]
+		public void TwoPropertiesWithTheSameUnsetNumberAreTheSame()
+		{
+			CustomProperty a = new CustomProperty { StringValue = "шт" };
+			CustomProperty b = new CustomProperty { StringValue = "шт" };
+
+			Assert.True(a.Same(b));
+		}
 	}
 }
