@@ -267,7 +267,7 @@ namespace Calculation.Database
 
 		public override bool CheckIn(bool createHistory)
 		{
-			// The working copy is read back, saved, and then deleted, even when saving throws.
+			// The working copy is read back and saved; it is deleted only when saving did not throw.
 			if (File.Exists(FileName))
 			{
 				FileStream fileStream = new FileStream(FileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
@@ -279,8 +279,8 @@ namespace Calculation.Database
 				finally
 				{
 					fileStream.Close();
-					File.Delete(FileName);
 				}
+				File.Delete(FileName);
 			}
 			return base.CheckIn(createHistory);
 		}

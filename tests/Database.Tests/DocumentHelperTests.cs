@@ -1,3 +1,4 @@
+using System;
 using Calculation.Database;
 using Xunit;
 
@@ -38,6 +39,24 @@ namespace Database.Tests
 			TestRow plain = NewDocument("");
 			Assert.False(documents.IsDocument(plain));
 			Assert.False(documents.CanCommit(plain, false));
+		}
+
+		[Fact]
+		public void CheckInThatFailsToSaveKeepsTheWorkingCopy()
+		{
+			WorkingDocument document = new WorkingDocument { Path = System.IO.Path.GetTempFileName() };
+			System.IO.File.WriteAllText(document.Path, "правка");
+			fake.SaveError = new InvalidOperationException("нет связи");
+
+			Assert.Throws<InvalidOperationException>(() => document.CheckIn(false));
+			Assert.True(System.IO.File.Exists(document.Path));
+			System.IO.File.Delete(document.Path);
+		}
+
+		private class WorkingDocument : Document
+		{
+			public string Path;
+			public override string FileName { get { return Path; } set { } }
 		}
 	}
 }
