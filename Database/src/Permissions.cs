@@ -512,8 +512,7 @@ namespace Calculation.Database
 		public virtual void WriteAttributes(XmlWriter writer)
 		{
 			// Writes the raw fields rather than the inherited values, so a round trip keeps local
-			// settings unchanged by the parent; Select is the exception and goes through its
-			// getter.
+			// settings unchanged by the parent.
 			writer.WriteAttributeString("Delete",delete.ToString());
 			writer.WriteAttributeString("Edit",edit.ToString());
 			writer.WriteAttributeString("EditPermissions",editPermissions.ToString());
@@ -521,7 +520,7 @@ namespace Calculation.Database
 			writer.WriteAttributeString("Locking",locking.ToString());
 			writer.WriteAttributeString("View",view.ToString());
 			writer.WriteAttributeString("Commit",commit.ToString());
-			writer.WriteAttributeString("Select",Select.ToString());
+			writer.WriteAttributeString("Select",select.ToString());
 		}
 
 		public virtual void WriteElements(XmlWriter writer)

@@ -139,5 +139,15 @@ namespace Database.Tests
 			Assert.Null(reader.ReadObject());
 			Assert.Equal(42L, reader.ReadObject());
 		}
+
+		[Fact]
+		public void OwnSelectRightSurvivesTheXmlWhenTheGroupDeniesIt()
+		{
+			UsersGroup group = new UsersGroup { Id = 3 };
+			group.Permission.Select = false;
+			User user = new User { Id = 4, Group = group };
+
+			Assert.True(Permissions.SetObject(user.Permission.GetObject()).Select);
+		}
 	}
 }
