@@ -76,9 +76,9 @@ namespace Calculation.Database
         /// <summary>
         /// Returns an empty list for null or empty input, never null.
         /// </summary>
-        public static ObjectPermissionsList SetObject(byte[] obj)
+        public static PropertyPermissionsList SetObject(byte[] obj)
         {
-            ObjectPermissionsList list = new ObjectPermissionsList();
+            PropertyPermissionsList list = new PropertyPermissionsList();
             if (obj != null && obj.Length != 0)
             {
                 SerializationReader reader = SerializationReader.GetReader(obj);

@@ -149,5 +149,18 @@ namespace Database.Tests
 
 			Assert.True(Permissions.SetObject(user.Permission.GetObject()).Select);
 		}
+
+		[Fact]
+		public void PropertyRightsListSurvivesTheWireFormat()
+		{
+			PropertyPermissionsList list = new PropertyPermissionsList();
+			list.Add(new PropertyPermissions { UserId = 5, Edit = false });
+
+			object copy = PropertyPermissionsList.SetObject(list.GetObject());
+
+			PropertyPermissions perm = Assert.Single(Assert.IsType<PropertyPermissionsList>(copy));
+			Assert.Equal(5, perm.UserId);
+			Assert.False(perm.Edit);
+		}
 	}
 }
