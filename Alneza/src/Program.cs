@@ -768,9 +768,9 @@ namespace Calculation
 
         static System.Collections.Generic.Dictionary<string, string> sfiles;
         /// <summary>
-        /// Assemblies the runtime cannot find are looked up by simple name among all DLLs under the
-        /// data folder. The list is built on the first miss and never rebuilt, so DLLs added later
-        /// are not seen. When two files share a name, the last one listed wins.
+        /// Assemblies the runtime cannot find are looked up by simple name among the parts' row classes
+        /// (Part_&lt;id&gt;.dll) the client keeps in the data folder. The list is built on the first miss and
+        /// never rebuilt, so DLLs added later are not seen.
         /// </summary>
         static Assembly CurrentDomain_AssemblyResolve(object sender, ResolveEventArgs args)
         {
@@ -782,7 +782,7 @@ namespace Calculation
                 if (sfiles == null)
                 {
                     sfiles = new System.Collections.Generic.Dictionary<string, string>();
-                    var files = Directory.GetFiles(ApplicationOptions.DataPath, "*.dll", System.IO.SearchOption.AllDirectories);
+                    var files = Directory.GetFiles(ApplicationOptions.DataPath, "Part_*.dll", System.IO.SearchOption.TopDirectoryOnly);
                     if (files != null && files.Length > 0)
                     {
                         foreach (var item in files)

@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Calculation;
 using Calculation.Controls;
@@ -7,6 +9,7 @@ using Calculation.Database;
 using Calculation.Dialogs;
 using Calculation.Forms;
 using Calculation.Interfaces;
+using Service;
 using Xunit;
 
 /// <summary>
@@ -133,6 +136,16 @@ public class ClientTests
             ServiceManager.Instance = manager;
         }
         Assert.Contains("Не найден AlnezaAutoUpdater.exe", text);
+    }
+
+    // A missing assembly is taken from the data folder only among the parts' row classes (Part_<id>.dll) kept there.
+    [Fact]
+    public void MissingAssemblyIsResolvedOnlyFromThePartsRowClasses()
+    {
+        File.Copy(typeof(Part).Assembly.Location, ApplicationOptions.DataPath + "Extra.dll", true);
+        MethodInfo resolve = typeof(MainForm).Assembly.GetType("Calculation.Program").GetMethod("CurrentDomain_AssemblyResolve", BindingFlags.NonPublic | BindingFlags.Static);
+        Assert.NotNull(resolve.Invoke(null, new object[] { null, new ResolveEventArgs("Part_" + SystemConsts.ProizvodstvoPart) }));
+        Assert.Null(resolve.Invoke(null, new object[] { null, new ResolveEventArgs("Extra") }));
     }
 
     [Fact]
