@@ -353,6 +353,26 @@ public class ServerWindow : MarshalByRefObject
     }
 
     /// <summary>
+    /// A link template Sotrudnik -> Sotrudnik without properties handed to DBUpdaterService.SetLinksNotAbstract,
+    /// first as it is made, then made abstract; returns its type after each call.
+    /// </summary>
+    public LinkTemplateType[] SetLinksNotAbstract()
+    {
+        return On(form =>
+        {
+            Part part = (Part)DataSchema.Instance.Parts.FindById(SystemConsts.ProizvodstvoPart);
+            var template = new LinkTemplate { ChildChapterId = GuidHelper.Sotrudnik };
+            ((ChapterElement)part.FindChapter(GuidHelper.Sotrudnik)).ConsistedChapters.Add(template);
+            var service = new CalculationServer.Services.DBUpdaterService { Connector = (LocalConnector)DataSchema.Instance.Connector };
+            service.SetLinksNotAbstract(part.Id, "Sotrudnik", "Sotrudnik");
+            LinkTemplateType first = template.LinkTemplateType;
+            template.LinkTemplateType = LinkTemplateType.Abstract;
+            service.SetLinksNotAbstract(part.Id, "Sotrudnik", "Sotrudnik");
+            return new[] { first, template.LinkTemplateType };
+        });
+    }
+
+    /// <summary>
     /// The server plugins the window's server loaded.
     /// </summary>
     public string[] Plugins()

@@ -126,6 +126,12 @@ public class ServerWindowTests : IClassFixture<ServerWindowFixture>
     }
 
     [Fact]
+    public void SetLinksNotAbstractClearsTheAbstractTypeOnly()
+    {
+        Assert.Equal(new[] { LinkTemplateType.General, LinkTemplateType.General }, window.Window.SetLinksNotAbstract());
+    }
+
+    [Fact]
     public void ServerPluginFromThePluginsFolderIsLoadedAndInitialized()
     {
         Assert.Contains("TestServerPlugin True", window.Window.Plugins());

@@ -494,12 +494,11 @@ namespace CalculationServer.Services
             LinkTemplate lt = parentChapter.ConsistedChapters.FindByChildChapterType(childChapterType, true);
             LinkTemplateType lpt = lt.LinkTemplateType;
 
-            // Only templates that are not abstract yet and have no properties are changed, since
-            // an abstract link keeps no property values.
-            if (lt.LinkTemplateType != Calculation.Database.LinkTemplateType.Abstract &&
-                lt.Properties.Count == 0)
+            // Only abstract templates are changed; their links are still in the link table.
+            if (lt.LinkTemplateType == Calculation.Database.LinkTemplateType.Abstract)
             {
-                SetLinksAbstract(lt, Connector.Connection);
+                lt.LinkTemplateType = Calculation.Database.LinkTemplateType.General;
+                lt.ParentChapter.Save(true);
             }
         }
 
