@@ -131,7 +131,14 @@ namespace Proizvodstvo.Plugin.Server
                     // the loop through the catch.
                     var name = br.ReadString();
                     var length = br.ReadInt32();
-                    var obj = br.ReadBytes(length);
+                    // Read in parts, so the buffer grows with the bytes that arrive and not with
+                    // the length the client claims; a negative length throws and ends the loop.
+                    var ms = new MemoryStream();
+                    var part = new byte[Math.Min(length, 65536)];
+                    int read;
+                    while (ms.Length < length && (read = br.Read(part, 0, (int)Math.Min(part.Length, length - ms.Length))) > 0)
+                        ms.Write(part, 0, read);
+                    var obj = ms.ToArray();
                     var pc = new ProizvodstvoZyanConnection();
                     // "DISCONNECT" removes this socket from the list instead of dispatching; a
                     // reply is still sent afterwards.
