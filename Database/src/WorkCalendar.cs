@@ -270,8 +270,8 @@ namespace Calculation.Database
             if(item1.Date!=item2.Date) {
                 result+=item1.GetWorkingTimeAfter(start);
                 date=date.AddDays(1);
-                // The loop bound is end.Date rather than day2.
-                for(; date<end.Date; date=date.AddDays(1)) {
+                // The loop stops before day2, the last working day, whose head is counted below.
+                for(; date<day2; date=date.AddDays(1)) {
                     WorkCalendarItem item=GetItemByDate(date);
                     result+=item.GetWorkingTime();
                 }
