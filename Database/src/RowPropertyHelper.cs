@@ -631,13 +631,15 @@ namespace Calculation.Database
                     else
                     {
                         // A calculated, non-auto property is worked out at most once per
-                        // recalculation id of the element. When the id already matches, val stays
-                        // null and SetValue below converts that null.
+                        // recalculation id of the element. Otherwise the value already worked out,
+                        // oldValue, is kept.
                         if (elem is ICalculatable && (elem as ICalculatable).RecalcId != elem.GetRecalcId(name))
                         {
                             elem.SetRecalcId(name, (elem as ICalculatable).RecalcId);
                             val = CalculateValue(elem, prop, name, (elem as ICalculatable).RecalcId);
                         }
+                        else
+                            return oldValue;
                     }
                     // The computed value is turned into the property's declared type, for example
                     // rounded to DigitsCount for a Double.

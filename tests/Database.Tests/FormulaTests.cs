@@ -26,5 +26,24 @@ namespace Database.Tests
 
 			Assert.Equal(10.0, row["Total"]);
 		}
+
+		[Fact]
+		public void CalculatedPropertyReadAgainInTheSamePassKeepsItsValue()
+		{
+			DataSchema.Instance = new DataSchema();
+			ChapterElement chapter = new ChapterElement();
+			chapter.Properties.Add(new PropertyTemplate("Price", "Цена") { Type = PropertyType.Double });
+			PropertyTemplate total = new PropertyTemplate("Total", "Сумма") { Type = PropertyType.Double };
+			total.Calculated = true;
+			total.ScriptString = "sh.Result = Price * 2;";
+			chapter.Properties.Add(total);
+			TestRow row = new TestRow();
+			row.Chapter = chapter;
+			row["Price"] = 2.5;
+			row.RecalcId = 1;
+			row.RowPropertyHelper.RecalculateValue(total, "Total", 1);
+
+			Assert.Equal(5.0, row.RowPropertyHelper.GetValue("Total", PropertyType.Double, 0, row["Total"], true, false));
+		}
 	}
 }
