@@ -878,7 +878,7 @@ namespace Calculation.Database
                 {
                     case PropertyType.String:
                         // These casts assume SetValue produced the matching CLR type. An Enum is
-                        // wrapped from an int, though SetValue returns a byte for it.
+                        // wrapped as an int from the byte SetValue returns for it.
                         PropValue = new MultiValueString((String)PropValue);
                         break;
 
@@ -899,7 +899,7 @@ namespace Calculation.Database
                         break;
 
                     case PropertyType.Enum:
-                        PropValue = new MultiValueInteger((Int32)PropValue);
+                        PropValue = new MultiValueInteger(Convert.ToInt32(PropValue));
                         break;
 
                     case PropertyType.DateTime:

@@ -45,5 +45,13 @@ namespace Database.Tests
 
 			Assert.Equal(5.0, row.RowPropertyHelper.GetValue("Total", PropertyType.Double, 0, row["Total"], true, false));
 		}
+
+		[Fact]
+		public void MultiValueEnumTakesASingleNumber()
+		{
+			TestRow row = new TestRow();
+			MultiValueInteger value = Assert.IsType<MultiValueInteger>(row.RowPropertyHelper.SetMultiValue(PropertyType.Enum, true, 0, 3, null, "State"));
+			Assert.Equal(3, value.Value);
+		}
 	}
 }
