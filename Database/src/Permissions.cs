@@ -534,13 +534,14 @@ namespace Calculation.Database
 		}
 		public virtual void GetObjectData(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
 		{
-			// This path stores only five flags; View, Commit and Select are not kept and take
-			// their defaults after deserialization.
 			info.AddValue("Delete",delete);
 			info.AddValue("Edit",edit);
 			info.AddValue("EditPermissions",editPermissions);
 			info.AddValue("UsersEdit",usersEdit);
 			info.AddValue("Locking",locking);
+			info.AddValue("View",view);
+			info.AddValue("Commit",commit);
+			info.AddValue("Select",select);
 		}
 
 		public virtual void SetObjectData(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
@@ -550,6 +551,9 @@ namespace Calculation.Database
 			EditPermissions = info.GetBoolean("EditPermissions");
 			UsersEdit = info.GetBoolean("UsersEdit");
 			Locking = info.GetBoolean("Locking");
+			View = info.GetBoolean("View");
+			Commit = info.GetBoolean("Commit");
+			Select = info.GetBoolean("Select");
 		}
 
 		/// <summary>

@@ -1,5 +1,7 @@
 using System;
 using System.Globalization;
+using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Threading;
 using Calculation.Database;
 using Xunit;
@@ -148,6 +150,18 @@ namespace Database.Tests
 			User user = new User { Id = 4, Group = group };
 
 			Assert.True(Permissions.SetObject(user.Permission.GetObject()).Select);
+		}
+
+		[Fact]
+		public void DeniedViewCommitAndSelectSurviveTheBinaryFormatter()
+		{
+			Permissions perm = new Permissions { View = false, Commit = false, Select = false };
+			MemoryStream stream = new MemoryStream();
+			new BinaryFormatter().Serialize(stream, perm);
+			stream.Position = 0;
+
+			Permissions copy = (Permissions)new BinaryFormatter().Deserialize(stream);
+			Assert.False(copy.View || copy.Commit || copy.Select);
 		}
 
 		[Fact]
