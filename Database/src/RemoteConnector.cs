@@ -636,7 +636,8 @@ namespace Calculation.Database
                 {
                     row.Part.ClearCoefficients();
                 }
-                result.SetFlag(ObjectFlagsTemp.IsNew);
+                if (result != null)
+                    result.SetFlag(ObjectFlagsTemp.IsNew);
             }
             catch (Exception ex)
             {

@@ -7,7 +7,8 @@ namespace Database.Tests
 {
 	/// <summary>
 	/// In-memory IDatabaseConnector for tests without a server: current user and part, new ids,
-	/// no-op saves, a fixed list of rows for every query and the service it is given; every other call fails.
+	/// no-op saves, no row made by CreateRow, a fixed list of rows for every query and the service it is given;
+	/// every other call fails.
 	/// </summary>
 	public class FakeConnector : RealProxy
 	{
@@ -53,6 +54,8 @@ namespace Database.Tests
 					return Return(Rows, call);
 				case "GetService":
 					return Return(Service, call);
+				case "CreateRow":
+					return Return(null, call);
 			}
 			return new ReturnMessage(new NotSupportedException(call.MethodName), call);
 		}

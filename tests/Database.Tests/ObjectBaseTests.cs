@@ -64,6 +64,15 @@ namespace Database.Tests
 			Assert.Throws<InvalidOperationException>(() => row.SaveAll());
 		}
 
+		[Fact]
+		public void RowOfWhichTheServerCreatesNothingComesBackNull()
+		{
+			RemoteConnector connector = new RemoteConnector(FakeConnector.Create(new FakeConnector())) { ServerMode = true };
+			TestRow row = new TestRow { Chapter = new ChapterElement() };
+
+			Assert.Null(connector.CreateRow(row, false));
+		}
+
 		private class UnloadedOwnerRow : TestRow
 		{
 			protected override object GetProperty(string n)
