@@ -51,4 +51,29 @@ public class DesignerTests
         Assert.Equal(2, designer.Document.GetPages().Count);
         form.Close();
     }
+
+    [Fact]
+    public void RedoOfTheRemovalOfTheShownPageShowsAPageLeft()
+    {
+        var form = new Form { Width = 900, Height = 700 };
+        var designer = new DesignerForm { Dock = DockStyle.Fill };
+        form.Controls.Add(designer);
+        form.Show();
+        designer.Document = new DocumentItem();
+        var commands = (Calculation.Controls.CommandHelper)typeof(DesignerForm).GetField("ch", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(designer);
+        var tabs = (DevExpress.XtraTab.XtraTabControl)typeof(DesignerForm).GetField("ixsafenNavigator", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(designer);
+        designer.Execute(commands.FindCommand("NewPage"));
+        designer.Execute(commands.FindCommand("NewPage"));
+
+        // the second page removed, the removal undone, the page shown again and the removal redone
+        tabs.SelectedTabPage = tabs.TabPages[1];
+        designer.Execute(commands.FindCommand("RemovePage"));
+        designer.Execute(fixture.Form.FindCommand("Undo"));
+        Assert.Equal(2, designer.Document.GetPages().Count);
+        tabs.SelectedTabPage = tabs.TabPages[1];
+        designer.Execute(fixture.Form.FindCommand("Redo"));
+        Assert.Single(designer.Document.GetPages());
+        Assert.Same(designer.Document.GetPages()[0], designer.ActivePage);
+        form.Close();
+    }
 }

@@ -750,8 +750,11 @@ namespace QuadeDor
                 case "Redo":
                     ret = undoRedoMng.Redo();
                     oldPage = Document.FindById(ActiveSheetItemControl.Page.Id) as PageItem;
-                    ActiveSheetItemControl.Page = oldPage;
-                    ActiveSheetItemControl.Selected = new BaseItemsList(new BaseItem[] { oldPage });
+                    if (oldPage != null)
+                    {
+                        ActiveSheetItemControl.Page = oldPage;
+                        ActiveSheetItemControl.Selected = new BaseItemsList(new BaseItem[] { oldPage });
+                    }
                     if (ret)
                     {
                         ixsafenNavigator.BeginInit();
