@@ -126,6 +126,29 @@ public class DesignerItemsTests
     }
 
     [Fact]
+    public void AllColumnsPickedFromATextInsteadOfATableLeaveTheTableAsItWas()
+    {
+        var form = new Form { Width = 1000, Height = 800 };
+        var designer = new DesignerForm { Dock = DockStyle.Fill };
+        form.Controls.Add(designer);
+        form.Show();
+        designer.Document = new DocumentItem();
+        var commands = (Calculation.Controls.CommandHelper)Field(designer, "ch");
+        designer.Execute(commands.FindCommand("NewPage"));
+        Application.DoEvents();
+        Place<SimpleTextItem>(designer, 60, 60);
+        var table = Assert.IsType<TableItem>(Place<TableItem>(designer, 60, 260));
+
+        // the text ticked in the dialog's tree of the document
+        designer.ActiveSheetItemControl.Selected = new BaseItemsList(new BaseItem[] { table });
+        Dialogs.Answer<SelectItemsForm>(DialogResult.OK, f => Dialogs.All(f).OfType<TreeView>().Single().Nodes[0].Nodes[0].Nodes
+            .Cast<TreeNode>().Last(n => n.Tag is SimpleTextItem).Checked = true);
+        Dialogs.Run(() => designer.Execute(commands.FindCommand("Table_SelectAllColumns")));
+        Assert.Single(table.Columns);
+        form.Close();
+    }
+
+    [Fact]
     public void BottomDockedItemsStackUpwardFromTheBottomOfTheirParent()
     {
         var parent = new RectangleItem { Bounds = new System.Drawing.RectangleF(0, 0, 100, 100) };

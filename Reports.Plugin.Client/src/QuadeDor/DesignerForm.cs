@@ -1353,7 +1353,7 @@ namespace QuadeDor
                 if (activeTable != null)
                 {
                     BaseItemsList items = SelectItemsForm.Execute(Document.Clone(true) as Items.DocumentItem);
-                    if (items != null && items.Count > 0)
+                    if (items != null && items.Count > 0 && items.First() is TableItem)
                     {
                         BaseItemsList undoList = new BaseItemsList(new BaseItem[] { ActiveSheetItemControl.Selected[0] });
                         undoRedoMng.Do(undoList, "", false);
