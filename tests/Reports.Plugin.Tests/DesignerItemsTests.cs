@@ -149,6 +149,27 @@ public class DesignerItemsTests
     }
 
     [Fact]
+    public void ColumnsAreAddedToTwoTablesWithACellSelectedInEach()
+    {
+        var form = new Form { Width = 1000, Height = 800 };
+        var designer = new DesignerForm { Dock = DockStyle.Fill };
+        form.Controls.Add(designer);
+        form.Show();
+        designer.Document = new DocumentItem();
+        var commands = (Calculation.Controls.CommandHelper)Field(designer, "ch");
+        designer.Execute(commands.FindCommand("NewPage"));
+        Application.DoEvents();
+        var first = Assert.IsType<TableItem>(Place<TableItem>(designer, 60, 60));
+        var second = Assert.IsType<TableItem>(Place<TableItem>(designer, 60, 260));
+
+        designer.ActiveSheetItemControl.Selected = new BaseItemsList(new BaseItem[] { first.GetCell(0, 0), second.GetCell(0, 0) });
+        designer.Execute(commands.FindCommand("AddColumn"));
+        Assert.Equal(2, first.Columns.Count);
+        Assert.Equal(2, second.Columns.Count);
+        form.Close();
+    }
+
+    [Fact]
     public void BottomDockedItemsStackUpwardFromTheBottomOfTheirParent()
     {
         var parent = new RectangleItem { Bounds = new System.Drawing.RectangleF(0, 0, 100, 100) };

@@ -979,7 +979,7 @@ namespace QuadeDor
                                 foreach (TableRowItem row in table.Items)
                                 {
                                     TableCellItem sourceCell = row.GetItem(cell.Column);
-                                    TableCellItem newCell = sourceCell.NextItem as TableCellItem;
+                                    TableCellItem newCell = sourceCell != null ? sourceCell.NextItem as TableCellItem : null;
 
                                     if (sourceCell != null && newCell != null)
                                     {
