@@ -170,6 +170,19 @@ public class DesignerItemsTests
     }
 
     [Fact]
+    public void FindParentFindsTheParentOfAnItem()
+    {
+        var table = new TableItem();
+        var row = new TableRowItem();
+        var cell = new TableCellItem();
+        table.AddItem(row);
+        row.AddItem(cell);
+        MethodInfo find = typeof(BaseItem).GetMethod("FindParent", BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(BaseItem) }, null);
+        Assert.Same(row, find.Invoke(cell, new object[] { row }));
+        Assert.Same(table, find.Invoke(cell, new object[] { table }));
+    }
+
+    [Fact]
     public void BottomDockedItemsStackUpwardFromTheBottomOfTheirParent()
     {
         var parent = new RectangleItem { Bounds = new System.Drawing.RectangleF(0, 0, 100, 100) };

@@ -213,13 +213,11 @@ namespace QuadeDor.Items
 		{
 			BaseItem baseItem = this.Parent;
 
-			// The immediate parent is skipped: the loop steps up once before comparing, so the
-			// search starts at the grandparent.
 			while (baseItem != null) {                
-				baseItem = baseItem.Parent;
 				if (baseItem == parent) {
 					return baseItem;
 				}
+				baseItem = baseItem.Parent;
 			}
 
 			return null;
@@ -235,10 +233,10 @@ namespace QuadeDor.Items
 			BaseItem baseItem = this.Parent;
 
 			while (baseItem != null) { 
-				baseItem = baseItem.Parent;
 				if (baseItem != null && baseItem.TemplateId == templateId) {
 					return baseItem;
 				}
+				baseItem = baseItem.Parent;
 			}
 
 			return null;
@@ -268,10 +266,10 @@ namespace QuadeDor.Items
 			BaseItem baseItem = this.Parent;
 
 			while (baseItem != null) {
-				baseItem = baseItem.Parent;
 				if (baseItem != null && baseItem.GetType() == type) {
 					return baseItem;
 				}
+				baseItem = baseItem.Parent;
 			}
 
 			return null;
