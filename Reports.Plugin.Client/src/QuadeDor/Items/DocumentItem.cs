@@ -277,7 +277,9 @@ namespace QuadeDor.Items
                         PageItem p = Items[i] as PageItem;
                         Metafile mf = p.CreatePageMetafile(PointF.Empty);
                         string fn = string.Format("{0}_{1}{2}", name, i, fi.Extension);
-                        mf.Save(fn);
+                        IntPtr hemf = mf.GetHenhmetafile();
+                        PageItem.DeleteEnhMetaFile(PageItem.CopyEnhMetaFile(hemf, fn));
+                        PageItem.DeleteEnhMetaFile(hemf);
                         mf.Dispose();
 
                     }

@@ -201,6 +201,12 @@ namespace QuadeDor.Items
         [DllImport("user32.dll", CharSet = CharSet.Unicode)]
         public static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
 
+        [DllImport("gdi32.dll", CharSet = CharSet.Unicode)]
+        public static extern IntPtr CopyEnhMetaFile(IntPtr hemfSrc, string lpszFile);
+
+        [DllImport("gdi32.dll")]
+        public static extern bool DeleteEnhMetaFile(IntPtr hemf);
+
         /// <summary>
         /// Records the page as a vector EMF in millimetres, content pass first and border pass
         /// second, so borders draw over content. The dpi argument is not used.
