@@ -1468,10 +1468,10 @@ namespace GanttChart
             {
                 DateTime start = GetDateTime(currentItem.PreviewBounds.Left);
                 DateTime end = GetDateTime(currentItem.PreviewBounds.Right);
-                // Nothing is committed unless the new start lies after Start. A drop at or before
-                // the first slot, or beyond the last slot where GetDateTime returns the default
-                // value, is discarded.
-                if (start > this.Start)
+                // Nothing is committed unless the new start and end lie after Start. A drop at or
+                // before the first slot, or beyond the last slot where GetDateTime returns the
+                // default value, is discarded.
+                if (start > this.Start && end > this.Start)
                 {
                     if (currentItem.Item is Element)
                     {

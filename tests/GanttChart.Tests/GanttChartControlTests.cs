@@ -107,6 +107,22 @@ namespace GanttChart.Tests
         }
 
         [Fact]
+        public void ShiftDragPastTheLastSlotLeavesTheElement()
+        {
+            Control view = chart.GanttChartView;
+
+            Mouse(view, "OnMouseDown", 550, 89);
+            SetShift(true);
+            Mouse(view, "OnMouseMove", 550, 89);
+            Mouse(view, "OnMouseMove", 2800, 89);
+            Mouse(view, "OnMouseUp", 2800, 89);
+            SetShift(false);
+
+            Assert.Equal(Day.AddHours(2), element.End);
+            Assert.Equal(Day.AddHours(1), element.Start);
+        }
+
+        [Fact]
         public void NewChartKeepsDefaultZoomAndShiftWheelZoomsIn()
         {
             Assert.Equal(2, chart.XScale);
