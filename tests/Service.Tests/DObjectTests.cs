@@ -1,3 +1,4 @@
+using System.Drawing;
 using Calculation.Service;
 using Xunit;
 
@@ -20,6 +21,15 @@ namespace Service.Tests
             Assert.Single(loaded.Childs);
             Assert.Equal("Деталь", loaded.Childs[0].GetCaption());
             Assert.Same(loaded, loaded.Childs[0].Parent);
+        }
+
+        [Fact]
+        public void LoadFromString_ReadsAValueOfATypeOutsideTheCoreLibrary()
+        {
+            DObject root = new DObject();
+            root.SetValue("Color", Color.Red);
+
+            Assert.Equal(Color.Red, DObject.LoadFromString(root.SaveToString()).GetValue("Color"));
         }
 
         [Fact]

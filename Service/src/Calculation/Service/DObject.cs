@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.InteropServices;
 using System.Runtime.Serialization;
 using System.Text;
@@ -451,7 +452,7 @@ namespace Calculation.Service
             else
                 if (!WasEmpty)
             {
-               Type t = Type.GetType(reader.NamespaceURI);
+               Type t = Type.GetType(reader.NamespaceURI) ?? AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(reader.NamespaceURI)).FirstOrDefault(a => a != null);
                string key = reader.Name;
                string v = reader.ReadElementString();
                Object obj = System.ComponentModel.TypeDescriptor.GetConverter(t).ConvertFromInvariantString(v);
