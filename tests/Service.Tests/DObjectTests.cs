@@ -1,4 +1,6 @@
 using System.Drawing;
+using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
 using Calculation.Service;
 using Xunit;
 
@@ -30,6 +32,18 @@ namespace Service.Tests
             root.SetValue("Color", Color.Red);
 
             Assert.Equal(Color.Red, DObject.LoadFromString(root.SaveToString()).GetValue("Color"));
+        }
+
+        [Fact]
+        public void BinaryRoundTrip_KeepsAValueOfATypeOutsideTheCoreLibrary()
+        {
+            DObject root = new DObject();
+            root.SetValue("Color", Color.Red);
+            MemoryStream m = new MemoryStream();
+            new BinaryFormatter().Serialize(m, root);
+            m.Position = 0;
+
+            Assert.Equal(Color.Red, ((DObject)new BinaryFormatter().Deserialize(m)).GetValue("Color"));
         }
 
         [Fact]

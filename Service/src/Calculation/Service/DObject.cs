@@ -550,7 +550,7 @@ namespace Calculation.Service
             string type = info.GetString("Properties.Type" + i);
             if (type != "null")
             {
-               Type t = Type.GetType(type);
+               Type t = Type.GetType(type) ?? AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(type)).FirstOrDefault(a => a != null);
                string key = info.GetString("Properties.Key" + i);
                object value = info.GetValue("Properties.Value" + i, t);
                Properties[key] = value;
