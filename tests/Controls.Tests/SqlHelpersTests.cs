@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Data.Common;
+using System.Globalization;
 using System.Linq;
+using System.Threading;
 using Calculation.Database;
 using Calculation.Service;
 using CalculationServer;
@@ -176,6 +178,21 @@ namespace Controls.Tests
     {
       Assert.Equal("'2024-03-01T10:20:30.005'", LocalConnectorHelper.CreateParam(new DateTime(2024, 3, 1, 10, 20, 30, 5)));
       Assert.Equal(@"'O''Neil C:\\Docs\\'", LocalConnectorHelper.CreateParam(@"O'Neil C:\Docs\"));
+    }
+
+    [Fact]
+    public void ANumberWrittenIntoTheTextKeepsItsPointUnderACommaCulture()
+    {
+      CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+      Thread.CurrentThread.CurrentCulture = new CultureInfo("ru-RU");
+      try
+      {
+        Assert.Equal("2.5", LocalConnectorHelper.CreateParam(2.5));
+      }
+      finally
+      {
+        Thread.CurrentThread.CurrentCulture = culture;
+      }
     }
 
     [Fact]

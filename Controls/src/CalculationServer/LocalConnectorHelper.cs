@@ -221,12 +221,12 @@ namespace CalculationServer
         }
 
         /// <summary>
-        /// Without type-specific handling, the result is Convert.ToString of the value, so numbers
-        /// use the current culture's format.
+        /// Without type-specific handling, the result is Convert.ToString of the value in the
+        /// invariant culture, so numbers keep a point as the decimal separator.
         /// </summary>
         public static string CreateParam(DbType type, object value)
         {
-            string result = Convert.ToString(value);
+            string result = Convert.ToString(value, CultureInfo.InvariantCulture);
 
             if (DatabaseHelper.DBType == DBType.MsAccess)
             {
