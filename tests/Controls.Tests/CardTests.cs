@@ -3,10 +3,12 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
+using System.Windows.Forms;
 using Calculation.Controls;
 using Calculation.Controls.FormsDesigner.Controls;
 using Calculation.Controls.RowEditor;
 using Calculation.Database;
+using Service;
 using Xunit;
 
 namespace Controls.Tests
@@ -126,6 +128,71 @@ namespace Controls.Tests
           .Invoke(view, new object[] { null, EventArgs.Empty });
 
       Assert.False(changed.IsChanged);
+    }
+
+    /// <summary>
+    /// The empty database's connector, whose deletes fail; it counts the check-ins.
+    /// </summary>
+    private class FailingDeleteConnector : EmptyConnector
+    {
+      public int CheckIns;
+
+      public override IMessage Invoke(IMessage msg)
+      {
+        IMethodCallMessage call = (IMethodCallMessage)msg;
+        if (call.MethodName == "DeleteObject")
+          return new ReturnMessage(new InvalidOperationException("Нельзя удалить заблокированный объект"), call);
+        if (call.MethodName == "CheckIn")
+          CheckIns++;
+        return base.Invoke(msg);
+      }
+    }
+
+    private class YesMessages : IIxsafenMessageProvider
+    {
+      public DialogResult Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon)
+      {
+        return DialogResult.Yes;
+      }
+    }
+
+    // "Удалить связь" on a card of a stored row whose link the database refuses to delete (its row is locked).
+    [Fact]
+    public void ALinkTheDatabaseRefusesToDeleteLeavesTheRowCheckedIn()
+    {
+      DataSchema.Instance = new DataSchema();
+      FailingDeleteConnector connector = new FailingDeleteConnector();
+      DatabaseHelper.Connector = (IDatabaseConnector)connector.GetTransparentProxy();
+      LinkTemplate template = new LinkTemplate(new ChapterElement { Caption = "Детали" });
+      ChapterElement chapter = new ChapterElement { Caption = "Изделия", ChapterEditMode = EditMode.CheckOut };
+      chapter.ConsistedChapters.Add(template);
+      Row row = new LinkedRow { Id = 5, IsNew = false };
+      row.Connector = DatabaseHelper.Connector;
+      row.Chapter = chapter;
+      Link link = new Link { Connector = DatabaseHelper.Connector, LinkTemplate = template, Id = 7 };
+      row.OwnLinks = new LinkList { link };
+      IIxsafenMessageProvider messages = ServiceProvider.GetService<IIxsafenMessageProvider>();
+      ServiceProvider.AddService<IIxsafenMessageProvider>(new YesMessages());
+      try
+      {
+        using (Card card = new Card { UseCachedObject = true })
+        using (var view = new Calculation.Controls.CardViews.LinksCardView(card, new ObjectBaseList(row), true))
+        {
+          view.ShowView();
+          card.UseCachedObject = false;
+          LinkGridTree tree = (LinkGridTree)typeof(Calculation.Controls.CardViews.LinksCardView)
+            .GetField("linkGridTree", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view);
+          tree.SelectedLinks = new LinkList { link };
+          Assert.Single(tree.SelectedLinks);
+          Assert.Throws<InvalidOperationException>(() => view.Execute(new Command("Links_Remove")));
+        }
+      }
+      finally
+      {
+        ServiceProvider.AddService<IIxsafenMessageProvider>(messages);
+      }
+
+      Assert.Equal(1, connector.CheckIns);
     }
 
     [Fact]

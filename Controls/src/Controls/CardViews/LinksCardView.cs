@@ -533,7 +533,8 @@ namespace Calculation.Controls.CardViews
 
     /// <summary>
     /// Each modifying command follows the same order: check out only if the row allows it and the
-    /// card is not cached, change and save, then check in only if this command did the check-out.
+    /// card is not cached, change and save, then check in only if this command did the check-out,
+    /// in a finally block, so a failed change or save does not leave the row checked out.
     /// </summary>
     public override bool Execute( ICommand sender )
     {
@@ -548,56 +549,62 @@ namespace Calculation.Controls.CardViews
 
           // Retry from the dialog saves the current object and reopens the dialog for another one;
           // OK saves and stops; any other result stops without saving.
-          while( repeat )
+          try
           {
-            ObjectBase childobj = linkGridTree.SelectedLinkTemplate.ChildChapter.CreateObject();
-            // The new object gets its owner as the link data controls give it: a top-level row whose chapter takes
-            // child rows of its chapter becomes its parent, otherwise it shares the row's parent.
-            if (row.ParentObjId == 0)
+            while( repeat )
             {
-              if (((Row)row).ChapterElement.ChildRowsChapters.FindByType(childobj.Chapter.IChapter.Type) != null)
-                childobj.ParentObject = row;
-            }
-            else
-              childobj.ParentObjId = row.ParentObjId;
-            using ( RowDialog d = new RowDialog( childobj ) )
-            {
-              DialogResult dr = d.ShowDialog( this );
-              DBObjectList lst = new DBObjectList();
-              lst.Add( childobj );
-              if ( dr == DialogResult.OK || dr == DialogResult.Retry)
+              ObjectBase childobj = linkGridTree.SelectedLinkTemplate.ChildChapter.CreateObject();
+              // The new object gets its owner as the link data controls give it: a top-level row whose chapter takes
+              // child rows of its chapter becomes its parent, otherwise it shares the row's parent.
+              if (row.ParentObjId == 0)
               {
-                if (!card.UseCachedObject)
-                {
-                  childobj = DatabaseHelper.Connector.CreateRow( childobj, false ) ;
-                }
-                // Check-out is repeated on every Retry pass, but closeCheckout ensures a single
-                // CheckIn after the loop.
-                if (!card.UseCachedObject && row.CanCheckOut() )
-                {
-                  CheckOut();
-                  closeCheckout = true;
-                }
-
-                AddLinks( lst );
-                if ( dr == DialogResult.OK )
-                  repeat = false;
+                if (((Row)row).ChapterElement.ChildRowsChapters.FindByType(childobj.Chapter.IChapter.Type) != null)
+                  childobj.ParentObject = row;
               }
               else
-                repeat = false;
+                childobj.ParentObjId = row.ParentObjId;
+              using ( RowDialog d = new RowDialog( childobj ) )
+              {
+                DialogResult dr = d.ShowDialog( this );
+                DBObjectList lst = new DBObjectList();
+                lst.Add( childobj );
+                if ( dr == DialogResult.OK || dr == DialogResult.Retry)
+                {
+                  if (!card.UseCachedObject)
+                  {
+                    childobj = DatabaseHelper.Connector.CreateRow( childobj, false ) ;
+                  }
+                  // Check-out is repeated on every Retry pass, but closeCheckout ensures a single
+                  // CheckIn after the loop.
+                  if (!card.UseCachedObject && row.CanCheckOut() )
+                  {
+                    CheckOut();
+                    closeCheckout = true;
+                  }
 
+                  AddLinks( lst );
+                  if ( dr == DialogResult.OK )
+                    repeat = false;
+                }
+                else
+                  repeat = false;
+
+              }
             }
           }
-
-          if ( closeCheckout )
-            CheckIn();
+          finally
+          {
+            if ( closeCheckout )
+              CheckIn();
+          }
 
           base.DoAfterObjectChanges( ObjectAction.ModifyLinks );
           UpdateStatus();
           return true;
         case "Links_Add":
+          closeCheckout = false;
+          try
           {
-            closeCheckout = false;
             repeat = true;
             LinkDialog ldlg = new LinkDialog( linkGridTree.SelectedLinkTemplate.ChildChapter, Objects[0].CreationTime );
             ldlg.ShowAdd = true;
@@ -620,8 +627,11 @@ namespace Calculation.Controls.CardViews
 
             }
           }
-          if ( closeCheckout )
-            CheckIn();
+          finally
+          {
+            if ( closeCheckout )
+              CheckIn();
+          }
           base.DoAfterObjectChanges( ObjectAction.ModifyLinks );
           UpdateStatus();
       
@@ -637,47 +647,52 @@ namespace Calculation.Controls.CardViews
             {
               LinkDialog ldlgcommon = new LinkDialog( ch, Objects[0].CreationTime );
               ldlgcommon.ShowAdd = true;
-              while ( repeat )
+              try
               {
-                DialogResult dr1 = ldlgcommon.ShowDialog( this );
-                if ( dr1 == DialogResult.OK || dr1 == DialogResult.Retry )
+                while ( repeat )
                 {
-                  if (!card.UseCachedObject && row.CanCheckOut() )
+                  DialogResult dr1 = ldlgcommon.ShowDialog( this );
+                  if ( dr1 == DialogResult.OK || dr1 == DialogResult.Retry )
                   {
-                    CheckOut();
-                    closeCheckout = true;
-                  }
-                  DBObjectList objs = new DBObjectList();
-                  for (int i = 0; i < ldlgcommon.SelectedRows.Count; i++ )
-                  {
-                    Row r = ldlgcommon.SelectedRows[i] as Row;
-                    //Режим зависимости от главной продукции
-                    Row o = MainProductHelper.GetForMainProduct( r, linkGridTree.SelectedLinkTemplate.ChildChapter );
-                    if ( o == null )
+                    if (!card.UseCachedObject && row.CanCheckOut() )
                     {
-                      Chapter ch1 = MainProductHelper.GetChapterForMainProduct( r.Chapter, linkGridTree.SelectedLinkTemplate.ChildChapter );
-                      if ( ch1 != null )
-                      {
-                        o = ch1.CreateObject() as Row;
-                        o.MainProduct = r;
-                        MainProductHelper.SetFromMainProduct( o );
-                        o.Create( false );
-                      }
+                      CheckOut();
+                      closeCheckout = true;
                     }
-                    // When no matching chapter is found, o stays null and is added anyway;
-                    // AddLinks skips null entries.
-                    objs.Add( o );
+                    DBObjectList objs = new DBObjectList();
+                    for (int i = 0; i < ldlgcommon.SelectedRows.Count; i++ )
+                    {
+                      Row r = ldlgcommon.SelectedRows[i] as Row;
+                      //Режим зависимости от главной продукции
+                      Row o = MainProductHelper.GetForMainProduct( r, linkGridTree.SelectedLinkTemplate.ChildChapter );
+                      if ( o == null )
+                      {
+                        Chapter ch1 = MainProductHelper.GetChapterForMainProduct( r.Chapter, linkGridTree.SelectedLinkTemplate.ChildChapter );
+                        if ( ch1 != null )
+                        {
+                          o = ch1.CreateObject() as Row;
+                          o.MainProduct = r;
+                          MainProductHelper.SetFromMainProduct( o );
+                          o.Create( false );
+                        }
+                      }
+                      // When no matching chapter is found, o stays null and is added anyway;
+                      // AddLinks skips null entries.
+                      objs.Add( o );
+                    }
+                    AddLinks( objs );
+                    if ( dr1 == DialogResult.OK )
+                      repeat = false;
                   }
-                  AddLinks( objs );
-                  if ( dr1 == DialogResult.OK )
+                  else
                     repeat = false;
                 }
-                else
-                  repeat = false;
               }
-              
-              if ( closeCheckout )
-                CheckIn();
+              finally
+              {
+                if ( closeCheckout )
+                  CheckIn();
+              }
               base.DoAfterObjectChanges( ObjectAction.ModifyLinks );
             }
           }
@@ -691,24 +706,29 @@ namespace Calculation.Controls.CardViews
           if (IxsafenMessage.ShowQuestion("Удалить выбранные элементы?") == MessageResult.Yes )
           {
             closeCheckout = false;
-            if (!card.UseCachedObject && row.CanCheckOut() )
+            try
             {
-              CheckOut();
-              closeCheckout = true;
-            }
-            foreach (Link link in linkGridTree.SelectedLinks )
-            {
-              Row r = Objects[0] as Row; 
-              r.RemoveLink( link );
-              if (!card.UseCachedObject)
+              if (!card.UseCachedObject && row.CanCheckOut() )
               {
-                DatabaseHelper.Connector.DeleteObject( link );
+                CheckOut();
+                closeCheckout = true;
+              }
+              foreach (Link link in linkGridTree.SelectedLinks )
+              {
+                Row r = Objects[0] as Row; 
+                r.RemoveLink( link );
+                if (!card.UseCachedObject)
+                {
+                  DatabaseHelper.Connector.DeleteObject( link );
+                }
               }
             }
-
-            if ( closeCheckout )
+            finally
             {
-              CheckIn();
+              if ( closeCheckout )
+              {
+                CheckIn();
+              }
             }
             base.DoAfterObjectChanges( ObjectAction.ModifyLinks );
 
@@ -736,23 +756,28 @@ namespace Calculation.Controls.CardViews
           {
              Link link1 = linkGridTree.SelectedLink;
              closeCheckout = false;
-             if ( !card.UseCachedObject && row.CanCheckOut() )
+             try
              {
-               CheckOut();
-               closeCheckout = true;
+               if ( !card.UseCachedObject && row.CanCheckOut() )
+               {
+                 CheckOut();
+                 closeCheckout = true;
+               }
+               if ( link1.FlagExist( LinkFlags.Hidden ) )
+                 link1.ResetFlag( LinkFlags.Hidden );
+               else
+                 link1.SetFlag( LinkFlags.Hidden );
+               if (!card.UseCachedObject)
+               {
+                 DatabaseHelper.Connector.SaveLink( link1 );
+               }
              }
-             if ( link1.FlagExist( LinkFlags.Hidden ) )
-               link1.ResetFlag( LinkFlags.Hidden );
-             else
-               link1.SetFlag( LinkFlags.Hidden );
-             if (!card.UseCachedObject)
+             finally
              {
-               DatabaseHelper.Connector.SaveLink( link1 );
-             }
-
-             if ( closeCheckout )
-             {
-                CheckIn();
+               if ( closeCheckout )
+               {
+                  CheckIn();
+               }
              }
 
              base.DoAfterObjectChanges( ObjectAction.ModifyLinks );
@@ -794,35 +819,40 @@ namespace Calculation.Controls.CardViews
           if (ld.ShowDialog() == DialogResult.OK )
           {
             closeCheckout = false;
-            if (!card.UseCachedObject && row.CanCheckOut() )
+            try
             {
-              CheckOut();
-              closeCheckout = true;
+              if (!card.UseCachedObject && row.CanCheckOut() )
+              {
+                CheckOut();
+                closeCheckout = true;
+              }
+              Row parent = (Row)Objects[0];
+              Row child = ld.SelectedRows[0] as Row;
+              replaceLink = parent.CreateLink( typeof( Link ), child ) as Link;
+              // A replacement always points at the first replaced link, so replacing a replacement
+              // does not build a chain.
+              if (lnk.Replaced != null )
+                replaceLink.Replaced = lnk.Replaced;
+              else
+                replaceLink.Replaced = lnk;
+              parent.AddLink( replaceLink );
+              // Marked new after AddLink so the link also counts as unsaved for Apply when the card
+              // is cached.
+              replaceLink.IsNew = true;
+              if (!card.UseCachedObject)
+                DatabaseHelper.Connector.SaveLink( replaceLink );
+
+              if ( linkGridTree.SelectedLink == null )
+                linkGridTree.UpdateTree();
+              else
+                linkGridTree.UpdateTree();
             }
-            Row parent = (Row)Objects[0];
-            Row child = ld.SelectedRows[0] as Row;
-            replaceLink = parent.CreateLink( typeof( Link ), child ) as Link;
-            // A replacement always points at the first replaced link, so replacing a replacement
-            // does not build a chain.
-            if (lnk.Replaced != null )
-              replaceLink.Replaced = lnk.Replaced;
-            else
-              replaceLink.Replaced = lnk;
-            parent.AddLink( replaceLink );
-            // Marked new after AddLink so the link also counts as unsaved for Apply when the card
-            // is cached.
-            replaceLink.IsNew = true;
-            if (!card.UseCachedObject)
-              DatabaseHelper.Connector.SaveLink( replaceLink );
-
-            if ( linkGridTree.SelectedLink == null )
-              linkGridTree.UpdateTree();
-            else
-              linkGridTree.UpdateTree();
-
-            if ( closeCheckout )
+            finally
             {
-              CheckIn();
+              if ( closeCheckout )
+              {
+                CheckIn();
+              }
             }
 
             base.DoAfterObjectChanges( ObjectAction.ModifyLinks );
@@ -836,35 +866,40 @@ namespace Calculation.Controls.CardViews
           lnk = linkGridTree.SelectedLink;
           
           closeCheckout = false;
-          if (!card.UseCachedObject && row.CanCheckOut() )
+          try
           {
-            CheckOut();
-            closeCheckout = true;
+            if (!card.UseCachedObject && row.CanCheckOut() )
+            {
+              CheckOut();
+              closeCheckout = true;
+            }
+
+            Row rr = ( Objects[0] as Row );
+            // The group's active and main link both start as the selected link; the row is saved
+            // before the link so the stored SubstituteId refers to an existing group.
+            SubstitutesGroup sub = new SubstitutesGroup( Guid.NewGuid(), Guid.Empty );
+            sub.Caption = "Заменители для " + lnk.ChildRow.Caption;
+            sub.ActiveLink = lnk.ObjectId;
+            sub.MainLink = lnk.ObjectId;
+            rr.OwnSubstitutes.Add( sub );
+            if (!card.UseCachedObject)
+              DatabaseHelper.Connector.SaveRow( rr );
+
+            lnk.SubstituteId = sub.ObjectId;
+            if (!card.UseCachedObject)
+              DatabaseHelper.Connector.SaveLink( lnk );
+
+            if ( linkGridTree.SelectedLink == null )
+              linkGridTree.UpdateTree();
+            else
+              linkGridTree.UpdateTree();
           }
-
-          Row rr = ( Objects[0] as Row );
-          // The group's active and main link both start as the selected link; the row is saved
-          // before the link so the stored SubstituteId refers to an existing group.
-          SubstitutesGroup sub = new SubstitutesGroup( Guid.NewGuid(), Guid.Empty );
-          sub.Caption = "Заменители для " + lnk.ChildRow.Caption;
-          sub.ActiveLink = lnk.ObjectId;
-          sub.MainLink = lnk.ObjectId;
-          rr.OwnSubstitutes.Add( sub );
-          if (!card.UseCachedObject)
-            DatabaseHelper.Connector.SaveRow( rr );
-
-          lnk.SubstituteId = sub.ObjectId;
-          if (!card.UseCachedObject)
-            DatabaseHelper.Connector.SaveLink( lnk );
-
-          if ( linkGridTree.SelectedLink == null )
-            linkGridTree.UpdateTree();
-          else
-            linkGridTree.UpdateTree();
-
-          if ( closeCheckout )
+          finally
           {
-            CheckIn();
+            if ( closeCheckout )
+            {
+              CheckIn();
+            }
           }
 
           base.DoAfterObjectChanges( ObjectAction.ModifyLinks );
@@ -876,26 +911,31 @@ namespace Calculation.Controls.CardViews
           if ( IxsafenMessage.ShowQuestion( "Удалить замену?" ) == MessageResult.Yes )
           {
             closeCheckout = false;
-            if (!card.UseCachedObject && row.CanCheckOut() )
+            try
             {
-              CheckOut();
-              closeCheckout = true;
+              if (!card.UseCachedObject && row.CanCheckOut() )
+              {
+                CheckOut();
+                closeCheckout = true;
+              }
+              lnk = linkGridTree.SelectedLink;
+              Row parent = (Row)Objects[0];
+              parent.RemoveLink( lnk );
+              if (!card.UseCachedObject)
+                DatabaseHelper.Connector.DeleteObject( lnk );
+
+              if ( linkGridTree.SelectedLink == null )
+                linkGridTree.UpdateTree();
+              else
+                linkGridTree.UpdateTree();
+              linkGridTree.ExpandAll();
             }
-            lnk = linkGridTree.SelectedLink;
-            Row parent = (Row)Objects[0];
-            parent.RemoveLink( lnk );
-            if (!card.UseCachedObject)
-              DatabaseHelper.Connector.DeleteObject( lnk );
-
-            if ( linkGridTree.SelectedLink == null )
-              linkGridTree.UpdateTree();
-            else
-              linkGridTree.UpdateTree();
-            linkGridTree.ExpandAll();
-
-            if ( closeCheckout )
+            finally
             {
-              CheckIn();
+              if ( closeCheckout )
+              {
+                CheckIn();
+              }
             }
 
             base.DoAfterObjectChanges( ObjectAction.ModifyLinks );
