@@ -35,6 +35,42 @@ public class DiagramTests
         return Dialogs.All(((FormCardView)card.SelectedView).FormControl).OfType<IxsafenDataDesignerView>().Single();
     }
 
+    // The diagram places the row picked in its "Добавить" dialog on the next click, one at a time: the dialog keeps one pick.
+    [Fact]
+    public void TheDiagramsAddDialogKeepsOnePickedStatus()
+    {
+        fixture.Explorer();
+        Part part = DataSchema.Instance.ActivePart;
+        foreach (string name in new[] { "Test.First", "Test.Second" })
+        {
+            Row status = (Row)part.FindChapter("Status").CreateObject();
+            status["Status_Name"] = name;
+            status["Status_Caption"] = name;
+            status.Create();
+        }
+        Row schema = (Row)part.FindChapter("StatusSchema").CreateObject();
+        schema["Schema_Name"] = "Test.OnePick";
+        schema.Create();
+
+        using (var window = new Form())
+        using (Card card = new Card())
+        {
+            window.Controls.Add(card);
+            window.Show();
+            IxsafenDataDesignerView view = Open(card, schema);
+            int picked = 0;
+            Dialogs.Answer<LinkDialog>(DialogResult.OK, d =>
+            {
+                ListBox list = Dialogs.All(d).OfType<ListBox>().Single();
+                foreach (string name in new[] { "Test.First", "Test.Second" })
+                    list.SetSelected(list.Items.IndexOf(list.Items.Cast<Row>().First(r => (string)r["Status_Name"] == name)), true);
+                picked = list.SelectedItems.Count;
+            });
+            Dialogs.Run(() => view.Execute(view.FindCommand("Add")));
+            Assert.Equal(1, picked);
+        }
+    }
+
     // The status schema's diagram (IxsafenDataDesignerView in the schema's system editor): two statuses are placed on it from
     // the status chapter, joined by a link, and saved.
     [Fact]

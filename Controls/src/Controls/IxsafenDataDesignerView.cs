@@ -867,6 +867,7 @@ namespace Calculation.Controls
                             if (chCommon != null)
                             {
                                 LinkDialog dg = new LinkDialog(chCommon, IxsafenDateTime.MaxTime);
+                                dg.MultiSelect = false;
                                 DialogResult res = dg.ShowDialog(this);
                                 if (res == System.Windows.Forms.DialogResult.OK || res == DialogResult.Retry)
                                 {
@@ -904,6 +905,7 @@ namespace Calculation.Controls
                         else
                         {
                             LinkDialog dg = new LinkDialog(ch, IxsafenDateTime.MaxTime);
+                            dg.MultiSelect = false;
                             DialogResult res = dg.ShowDialog(this);
                             if (res == System.Windows.Forms.DialogResult.OK || res == DialogResult.Retry)
                             {
