@@ -94,6 +94,17 @@ public class ContentTests : ExplorerTestBase
         Assert.Null(content.Grid.RowSource.FindByObjectId(row.ObjectId));
     }
 
+    // Cancelled, the removal leaves the row and lets the grid follow its row source again.
+    [Fact]
+    public void CancelledRemovalKeepsTheRowAndUnlocksTheRowSource()
+    {
+        Row row = Add("Морозов");
+        Dialogs.Answer<DeleteListObjectsDialog>(DialogResult.Cancel);
+        Run("RemoveElement");
+        Assert.NotNull(content.Grid.RowSource.FindByObjectId(row.ObjectId));
+        Assert.False(content.Grid.RowSource.LockedStructureChanged);
+    }
+
     [Fact]
     public void RemovedElementIsShownInTheRecyclerAndRestoredFromIt()
     {

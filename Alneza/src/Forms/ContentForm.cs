@@ -1519,12 +1519,15 @@ namespace Calculation.Forms
 				BaseChapter parentChapter = ((projectTree.SelectedNode.TopVisibleNode.Tag) as BaseChapter);
 				DBObjectList rows = Grid.Selected;
 				DBObjectList rowSource = Grid.RowSource;
-				// The structure lock is taken before the dialog, but the cancel path returns
-				// without releasing it.
+				// The structure lock is taken before the dialog; the cancel path releases it.
 				rowSource.LockStructureChanged();
 				DBObjectList deleteRows = new DBObjectList();
 				rows = DeleteListObjectsDialog.Execute(rows);
-				if (rows == null) return;
+				if (rows == null)
+				{
+					rowSource.UnLockStructureChanged();
+					return;
+				}
 
 				Wait.ShowWaitForm();
 
