@@ -76,4 +76,41 @@ public class ImportTests : IDisposable
         Assert.Equal("Стойка", part["Name"]);
         Assert.Equal("Д-101 A", part["DescriptionEx"]);
     }
+
+    // A sheet without the units column still gives the link the quantity of its line.
+    [Fact]
+    public void SolidWorksSheetWithoutUnitsGivesTheLinkItsQuantity()
+    {
+        string file = Path.Combine(ApplicationOptions.TempPath, "solidworks-kolvo.xlsx");
+        using (var package = new ExcelPackage(new FileInfo(file)))
+        {
+            ExcelWorksheet sheet = package.Workbook.Worksheets.Add("Спецификация");
+            object[][] cells =
+            {
+                new object[] { "Поз.", "Тип", "Art.-/Zeichn.-Nr.", "Benennung", "Кол.", "Weight", "Revision", "EVRARIA-Nr.", "Поверхность", "Длина" },
+                new object[] { "0", "1. Сборочная единица", "СБ-200", "Рама", 1, "", "-", "SW-200", "", "" },
+                new object[] { "1", "2. Деталь", "Д-201", "Стойка", 3, "", "-", "SW-201", "", "" },
+            };
+            for (int r = 0; r < cells.Length; r++)
+                for (int c = 0; c < cells[r].Length; c++)
+                    sheet.Cells[r + 1, c + 1].Value = cells[r][c];
+            package.Save();
+        }
+
+        Dialogs.AnswerFile(file);
+        Dialogs.Run(() => form.Execute(form.FindCommand("PImportSolidworks")));
+
+        Row assembly = null;
+        DateTime deadline = DateTime.Now.AddSeconds(120);
+        while (DateTime.Now < deadline && (assembly == null || assembly.OwnLinks.Count == 0))
+        {
+            Application.DoEvents();
+            Thread.Sleep(200);
+            assembly = Query.Create("SELECT * FROM Sb WHERE Article = ?", ObjectType.Object, "SW-200").LoadRows().FirstOrDefault() as Row;
+            if (assembly != null)
+                assembly = DataSchema.Instance.ActivePart.FindChapter("Sb").LoadObject(assembly.Id, true, ObjectType.Real) as Row;
+        }
+        Assert.NotNull(assembly);
+        Assert.Equal(3.0, Convert.ToDouble(((Link)Assert.Single(assembly.OwnLinks))["Kolvo"]));
+    }
 }

@@ -351,9 +351,9 @@ namespace Proizvodstvo.Plugin.Client.Import
                         }
                         if (link != null)
                         {
+                            double kolvo = Convert.ToDouble(child.GetValue("Kolvo"));
                             if (child.HasValue("EdIzm"))
                             {
-                                double kolvo = Convert.ToDouble(child.GetValue("Kolvo"));
                                 string mat = Convert.ToString(child.GetValue("Name"));
                                 // For materials the length cell holds a value and an optional
                                 // unit, such as "1500 мм". The line quantity is multiplied by that
@@ -417,11 +417,10 @@ namespace Proizvodstvo.Plugin.Client.Import
                                         }
                                     }
                                 }
-                                
-                                // The quantity is written only when the sheet has a units column;
-                                // otherwise an existing link keeps its old quantity.
-                                link["Kolvo"] = kolvo;
                             }
+                            // The quantity is written whether or not the sheet has a units column;
+                            // only its conversion to the base unit needs that column.
+                            link["Kolvo"] = kolvo;
                             link["Position"] = child.GetValue("Position");
                             link.Save();
                             // This temporary flag marks the link as seen during this run; the
