@@ -164,10 +164,6 @@ namespace Proizvodstvo.Plugin.Client
             if (opCount == -1)
             {
               if (partiaCount == -1) continue;
-              // Only the first operation per parent operation gets the inherited batch count;
-              // later ones are skipped.
-              if (opersGuid.ContainsKey(op.ParentOperId)) continue;
-              opersGuid.Add(op.ParentOperId, op);
               opCount = partiaCount;
               if (SD.PSchedule.Podrazd != null)
               {
@@ -176,6 +172,10 @@ namespace Proizvodstvo.Plugin.Client
                 // belongs to it get the inherited count.
                 if (up == null || (up != SD.PSchedule.Podrazd && up.Podrazd != SD.PSchedule.Podrazd)) continue;
               }
+              // Only the first operation per parent operation that passes the filter gets the
+              // inherited batch count; later ones are skipped.
+              if (opersGuid.ContainsKey(op.ParentOperId)) continue;
+              opersGuid.Add(op.ParentOperId, op);
             }
             SD.PSchedule.SetCount1(op.Row.ObjectId, opCount);
             // The batch and product are given the last operation's count, overwriting earlier

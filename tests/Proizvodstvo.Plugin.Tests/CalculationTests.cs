@@ -557,6 +557,33 @@ public class CalculationTests
         }
     }
 
+    // A department's saved schedule counting an order: the batch's count goes to the second copy of the item's operation,
+    // on a work place of the department, though the first copy, without a calculated norm, lies outside it.
+    [Fact]
+    public void DepartmentScheduleCountsTheOperationInsideTheDepartment()
+    {
+        fixture.OpenPart();
+        Row[] rows = SheduleTests.Order("З-350");
+        Row podrazd = SheduleTests.Create("Podrazd", null);
+        Row rabMesto = SheduleTests.Create("RabMesto", null, "Name", "Станок З-350 2", "Uchastok", SheduleTests.Create("Uchastok", null, "Podrazd", podrazd));
+        Row norma = SheduleTests.Create("RabMestoNorma", rows[0], "RabMesto", rabMesto, "TSh", 30.0, "UseNorma", true);
+        Row oper = SheduleTests.Create("Oper", rows[0], "Name", "Токарная", "Zakaz", rows[0], "Izdelie", rows[2], "IzdPartia", rows[3], "Kolvo", 2,
+            "UseOper", true, "ParentOper", rows[4]["ParentOper"], "RabMestoNormaCalculated", norma);
+        SheduleTests.Link(rows[3], oper);
+        SheduleTests.Link(oper, norma);
+        Row schedule = SheduleTests.Create("Schedule", null, "Name", "Расписание З-350", "Podrazd", podrazd);
+        SheduleTests.Create("Schedule_Row", schedule, "Zakaz", rows[0]);
+        try
+        {
+            Assert.NotNull(Shedule(Monday, schedule));
+            Assert.Equal(2, ((dynamic)ProizvodstvoHandler.Instance.GetActiveData(true).PSchedule).GetCount1(oper));
+        }
+        finally
+        {
+            rows[0].Delete();
+        }
+    }
+
     // A saved schedule opened again on its row (as "Открыть график" opens the one selected), its first window closed,
     // loads the order of its row again.
     [Fact]
