@@ -214,9 +214,6 @@ namespace Proizvodstvo.Plugin.Client
                             // Добавление связи с материалом
                             if (matr != null)
                             {
-                                // Добавление требуемого количества материалов
-                                ((dynamic)matr).Needed += ((dynamic)mater).Kolvo;
-
                                 if (!global.TryGetValue(mater.ChildRowId, out matr_external))
                                 {
                                     matr_external = null;
