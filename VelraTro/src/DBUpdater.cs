@@ -1890,9 +1890,7 @@ CREATE TABLE {0} (
                             // parent table.
                             bool dropTable1 = oldData != null;
                             tableName = DatabaseHelper.GetTableName(consisted);
-                            UpdateConfiguration(tableName, consisted.Properties, LConnector.Connection, null, consisted, dropTable1);
-                            if (LConnector.Connection1 != null)
-                                UpdateConfiguration(tableName, consisted.Properties, LConnector.Connection1, null, consisted, dropTable1);
+                            UpdateConfiguration(tableName, consisted.Properties, connection, null, consisted, dropTable1);
                         }
                     }
                 }
