@@ -88,8 +88,8 @@ public class ImportTests : IDisposable
             object[][] cells =
             {
                 new object[] { "Поз.", "Тип", "Art.-/Zeichn.-Nr.", "Benennung", "Кол.", "Weight", "Revision", "EVRARIA-Nr.", "Поверхность", "Длина" },
-                new object[] { "0", "1. Сборочная единица", "СБ-200", "Рама", 1, "", "-", "SW-200", "", "" },
-                new object[] { "1", "2. Деталь", "Д-201", "Стойка", 3, "", "-", "SW-201", "", "" },
+                new object[] { "0", "1. Сборочная единица", "СБ-110", "Рама", 1, "", "-", "SW-110", "", "" },
+                new object[] { "1", "2. Деталь", "Д-111", "Стойка", 3, "", "-", "SW-111", "", "" },
             };
             for (int r = 0; r < cells.Length; r++)
                 for (int c = 0; c < cells[r].Length; c++)
@@ -106,7 +106,7 @@ public class ImportTests : IDisposable
         {
             Application.DoEvents();
             Thread.Sleep(200);
-            assembly = Query.Create("SELECT * FROM Sb WHERE Article = ?", ObjectType.Object, "SW-200").LoadRows().FirstOrDefault() as Row;
+            assembly = Query.Create("SELECT * FROM Sb WHERE Article = ?", ObjectType.Object, "SW-110").LoadRows().FirstOrDefault() as Row;
             if (assembly != null)
                 assembly = DataSchema.Instance.ActivePart.FindChapter("Sb").LoadObject(assembly.Id, true, ObjectType.Real) as Row;
         }
