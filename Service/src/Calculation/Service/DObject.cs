@@ -328,6 +328,15 @@ namespace Calculation.Service
       }
 
       /// <summary>
+      /// A property's type is stored by its full name: one outside the core library is looked up
+      /// in the loaded assemblies.
+      /// </summary>
+      static Type FindType(string name)
+      {
+         return Type.GetType(name) ?? AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).FirstOrDefault(a => a != null);
+      }
+
+      /// <summary>
       /// Метод установки значения свойства объкта с заданным именем
       /// </summary>
       public void SetValue(string name, object value)
@@ -452,7 +461,7 @@ namespace Calculation.Service
             else
                 if (!WasEmpty)
             {
-               Type t = Type.GetType(reader.NamespaceURI) ?? AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(reader.NamespaceURI)).FirstOrDefault(a => a != null);
+               Type t = FindType(reader.NamespaceURI);
                string key = reader.Name;
                string v = reader.ReadElementString();
                Object obj = System.ComponentModel.TypeDescriptor.GetConverter(t).ConvertFromInvariantString(v);
@@ -550,7 +559,7 @@ namespace Calculation.Service
             string type = info.GetString("Properties.Type" + i);
             if (type != "null")
             {
-               Type t = Type.GetType(type) ?? AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(type)).FirstOrDefault(a => a != null);
+               Type t = FindType(type);
                string key = info.GetString("Properties.Key" + i);
                object value = info.GetValue("Properties.Value" + i, t);
                Properties[key] = value;
