@@ -71,46 +71,11 @@ public class ImportTests : IDisposable
         Assert.Equal("СБ-100", assembly["Description"]);
         Link link = (Link)Assert.Single(assembly.OwnLinks);
         Assert.Equal("1", Convert.ToString(link["Position"]));
+        // the sheet has no units column: the link still takes the quantity of its line
+        Assert.Equal(4.0, Convert.ToDouble(link["Kolvo"]));
         Row part = Query.Create("SELECT * FROM Det WHERE Article = ?", ObjectType.Object, "SW-101").LoadRows().FirstOrDefault() as Row;
         Assert.Equal(part.ObjectId, link.ChildRowId);
         Assert.Equal("Стойка", part["Name"]);
         Assert.Equal("Д-101 A", part["DescriptionEx"]);
-    }
-
-    // A sheet without the units column still gives the link the quantity of its line.
-    [Fact]
-    public void SolidWorksSheetWithoutUnitsGivesTheLinkItsQuantity()
-    {
-        string file = Path.Combine(ApplicationOptions.TempPath, "solidworks-kolvo.xlsx");
-        using (var package = new ExcelPackage(new FileInfo(file)))
-        {
-            ExcelWorksheet sheet = package.Workbook.Worksheets.Add("Спецификация");
-            object[][] cells =
-            {
-                new object[] { "Поз.", "Тип", "Art.-/Zeichn.-Nr.", "Benennung", "Кол.", "Weight", "Revision", "EVRARIA-Nr.", "Поверхность", "Длина" },
-                new object[] { "0", "1. Сборочная единица", "СБ-110", "Рама", 1, "", "-", "SW-110", "", "" },
-                new object[] { "1", "2. Деталь", "Д-111", "Стойка", 3, "", "-", "SW-111", "", "" },
-            };
-            for (int r = 0; r < cells.Length; r++)
-                for (int c = 0; c < cells[r].Length; c++)
-                    sheet.Cells[r + 1, c + 1].Value = cells[r][c];
-            package.Save();
-        }
-
-        Dialogs.AnswerFile(file);
-        Dialogs.Run(() => form.Execute(form.FindCommand("PImportSolidworks")));
-
-        Row assembly = null;
-        DateTime deadline = DateTime.Now.AddSeconds(120);
-        while (DateTime.Now < deadline && (assembly == null || assembly.OwnLinks.Count == 0))
-        {
-            Application.DoEvents();
-            Thread.Sleep(200);
-            assembly = Query.Create("SELECT * FROM Sb WHERE Article = ?", ObjectType.Object, "SW-110").LoadRows().FirstOrDefault() as Row;
-            if (assembly != null)
-                assembly = DataSchema.Instance.ActivePart.FindChapter("Sb").LoadObject(assembly.Id, true, ObjectType.Real) as Row;
-        }
-        Assert.NotNull(assembly);
-        Assert.Equal(3.0, Convert.ToDouble(((Link)Assert.Single(assembly.OwnLinks))["Kolvo"]));
     }
 }
