@@ -219,9 +219,9 @@ namespace Calculation.Database
                         if (!res2)
                         {
                             Wait.ShowWaitForm("Сервер не найден в сети");
+                            fl5 = true;
                             if (ApplicationOptions.Platform == Platform.Mobile)
                             {
-                                fl5 = true;
                                 LogManager.Add("Сервер не пингуется "+ApplicationOptions.Address, false);
                                 Thread.Sleep(100);
                                 continue;
@@ -284,7 +284,7 @@ namespace Calculation.Database
                         fl = true;
                     }
                 }
-                if (!fl5)
+                if (fl5)
                     Wait.HideWaitForm();
             }
         }

@@ -56,6 +56,45 @@ public class ServerTests
         Assert.Equal("Admin", admin.CurrentUser.UserCaption);
     }
 
+    private class PingFailingOnce : IPing
+    {
+        private int calls;
+        public bool Ping(string ip, int timeout) { return ++calls > 1; }
+    }
+
+    private class CountingWait : Calculation.BaseControls.IWaitProvider
+    {
+        public int Shown, Hidden;
+        public object Form { get; set; }
+        public bool Visible { get; set; }
+        public void ShowWaitForm(bool fadeIn, string caption = "") { Shown++; }
+        public void HideWaitForm(bool fadeOut) { Hidden++; }
+    }
+
+    [Fact]
+    public void WaitFormShownWhileTheServerIsLostIsHiddenWhenItAnswers()
+    {
+        RemoteConnector admin = new RemoteConnector(null);
+        admin.Connect("Admin", "<default-admin-password>", true);
+        CountingWait wait = new CountingWait();
+        Platform platform = ApplicationOptions.Platform;
+        ServiceProvider.AddService<Calculation.BaseControls.IWaitProvider>(wait);
+        ServiceProvider.AddService<IPing>(new PingFailingOnce());
+        ApplicationOptions.Platform = Platform.Mobile;
+        try
+        {
+            admin.CheckConnection(new System.Net.Sockets.SocketException());
+        }
+        finally
+        {
+            ApplicationOptions.Platform = platform;
+            ServiceProvider.AddService<IPing>(null);
+            ServiceProvider.AddService<Calculation.BaseControls.IWaitProvider>(null);
+        }
+        Assert.Equal(1, wait.Shown);
+        Assert.Equal(1, wait.Hidden);
+    }
+
     [Fact]
     public void SessionServicesAnswerThroughGetService()
     {
