@@ -1748,6 +1748,11 @@ namespace Calculation.Database
                     partid = currentPart.Id;
                 }
                 connectorData.CurrentPart = currentPart;
+                if (ServerMode)
+                {
+                    Local.CurrentPart = value;
+                    return;
+                }
                 var result = ExecuteWait<bool>(() => {
                     return server.SetCurrentPartId(partid, ConnectionGuid); }, 10 * 60 * 1000);
             }

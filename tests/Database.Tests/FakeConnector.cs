@@ -39,6 +39,9 @@ namespace Database.Tests
 					return Return(User, call);
 				case "get_CurrentPart":
 					return Return(Part, call);
+				case "set_CurrentPart":
+					Part = (Part)call.Args[0];
+					return Return(null, call);
 				case "get_ConnectorData":
 					return Return(Data, call);
 				case "NewId":

@@ -73,6 +73,16 @@ namespace Database.Tests
 			Assert.Null(connector.CreateRow(row, false));
 		}
 
+		[Fact]
+		public void PartSetOnTheServersConnectorIsTheLocalConnectorsPart()
+		{
+			RemoteConnector connector = new RemoteConnector(FakeConnector.Create(new FakeConnector())) { ServerMode = true };
+			Part part = new Part();
+
+			connector.CurrentPart = part;
+			Assert.Same(part, connector.CurrentPart);
+		}
+
 		private class UnloadedOwnerRow : TestRow
 		{
 			protected override object GetProperty(string n)
