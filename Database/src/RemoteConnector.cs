@@ -370,7 +370,7 @@ namespace Calculation.Database
 
                 LogManager.Add("Версия клиентской части приложения "+ clientVer, true);
                 LogManager.Add("Версия серверной части приложения " + ver, true);
-                if (clientVer.Minor != ver.Minor && clientVer.Build != ver.Build)
+                if (clientVer.Minor != ver.Minor || clientVer.Build != ver.Build)
                 {
                     IxsafenMessage.ShowWarning("Клиентская версия приложения не соответствует серверной, приложение будет обновлено." +
                                  Environment.NewLine + "Если после перезапуска приложения сообщение остается обратитесь к администратору");
