@@ -562,7 +562,7 @@ namespace Calculation.Database
 					break;
 
                     case PropertyType.Long:
-					res = 0;
+					res = 0L;
 					break;
 
                     case PropertyType.Enum:

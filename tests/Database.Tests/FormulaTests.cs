@@ -53,5 +53,12 @@ namespace Database.Tests
 			MultiValueInteger value = Assert.IsType<MultiValueInteger>(row.RowPropertyHelper.SetMultiValue(PropertyType.Enum, true, 0, 3, null, "State"));
 			Assert.Equal(3, value.Value);
 		}
+
+		[Fact]
+		public void NullLongPropertyGivesALong()
+		{
+			TestRow row = new TestRow();
+			Assert.IsType<long>(row.RowPropertyHelper.GetNullValue(null, PropertyType.Long));
+		}
 	}
 }
