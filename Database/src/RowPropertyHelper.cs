@@ -94,9 +94,9 @@ namespace Calculation.Database
         }
 
         /// <summary>
-        /// A null props means all of the source's additional properties. A new name adopts the
-        /// source property instance itself, with the source as its prototype and this row as its
-        /// parent. An existing name only takes over the source's template.
+        /// A null props means all of the source's additional properties. A new name gets a copy of
+        /// the source property, with the source as its prototype and this row as its parent. An
+        /// existing name only takes over the source's template.
         /// </summary>
         public void CopyAdditionalProperties(RowPropertyHelper source, BasePropertyList props)
         {
@@ -109,7 +109,8 @@ namespace Calculation.Database
                 AdditionalProperty prop2 = AdditionalProperties.FindProperty(prop1.Name) as AdditionalProperty;
                 if (prop2 == null)
                 {
-                    AdditionalProperty p1 = prop1;
+                    AdditionalProperty p1 = new AdditionalProperty();
+                    p1.CopyDataFields(prop1);
                     p1.Prototype = source.Parent as Row;
                     p1.Parent = Parent as Row;
                     AddAdditionalProperty(p1);

@@ -60,5 +60,26 @@ namespace Database.Tests
 			TestRow row = new TestRow();
 			Assert.IsType<long>(row.RowPropertyHelper.GetNullValue(null, PropertyType.Long));
 		}
+
+		[Fact]
+		public void CopiedAdditionalPropertyLeavesTheSourceRowsOwn()
+		{
+			DataSchema.Instance = new DataSchema();
+			TestRow source = new TestRow();
+			source.Chapter = new ChapterElement();
+			AdditionalProperty prop = new AdditionalProperty();
+			prop.PropertyTemplate = new PropertyTemplate("Color", "Цвет") { Type = PropertyType.String };
+			prop.Value = "red";
+			prop.Parent = source;
+			source.RowPropertyHelper.AddAdditionalProperty(prop);
+			TestRow row = new TestRow();
+
+			row.RowPropertyHelper.CopyAdditionalProperties(source.RowPropertyHelper, null);
+
+			AdditionalProperty copy = Assert.IsType<AdditionalProperty>(row.RowPropertyHelper.GetAdditionalProperty("Color"));
+			Assert.Same(source, prop.Parent);
+			Assert.Same(row, copy.Parent);
+			Assert.Equal("red", copy.Value);
+		}
 	}
 }
