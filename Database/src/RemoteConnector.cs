@@ -1031,7 +1031,7 @@ namespace Calculation.Database
                     res = ExecuteWaitLocal<bool>(() => { return Local.SaveLink(link); });
                 else
                     res = ExecuteWait<bool>(() => { return server.SaveLink(link.RemoteObject, ConnectionGuid); }, 15 * 1000);
-                if (link is Link)
+                if (res && link is Link)
                 {
                     if (link.IsNew)
                         DBMessagesService.DoAfterObjectsChanges(link, DBObjectAction.Created);
@@ -1040,7 +1040,8 @@ namespace Calculation.Database
                     (link as Link).LinkTemplate.ExecuteScriptMethod((link as Link).LinkTemplate.AfterSave, link);
                 }
 
-                link.IsNew = false;
+                if (res)
+                    link.IsNew = false;
                 return res;
             }
             catch (Exception ex)

@@ -7,8 +7,8 @@ namespace Database.Tests
 {
 	/// <summary>
 	/// In-memory IDatabaseConnector for tests without a server: current user and part, new ids,
-	/// no-op saves, no row made by CreateRow, a fixed list of rows for every query and the service it is given;
-	/// every other call fails.
+	/// no-op saves answering Saved, no row made by CreateRow, a fixed list of rows for every query
+	/// and the service it is given; every other call fails.
 	/// </summary>
 	public class FakeConnector : RealProxy
 	{
@@ -16,6 +16,7 @@ namespace Database.Tests
 		public User User = new User { Id = 7 };
 		public Part Part;
 		public int Saves;
+		public bool Saved = true;
 		public Exception SaveError;
 		public DatabaseConnectorData Data = new DatabaseConnectorData();
 		public ObjectBaseList Rows = new ObjectBaseList();
@@ -52,7 +53,7 @@ namespace Database.Tests
 					if (SaveError != null)
 						return new ReturnMessage(SaveError, call);
 					Saves++;
-					return Return(true, call);
+					return Return(Saved, call);
 				case "LoadRows":
 					return Return(Rows, call);
 				case "GetService":

@@ -83,6 +83,16 @@ namespace Database.Tests
 			Assert.Same(part, connector.CurrentPart);
 		}
 
+		[Fact]
+		public void LinkTheServerDidNotSaveStaysNew()
+		{
+			RemoteConnector connector = new RemoteConnector(FakeConnector.Create(new FakeConnector { Saved = false })) { ServerMode = true };
+			BaseLinkImp link = new BaseLinkImp { IsNew = true };
+
+			Assert.False(connector.SaveLink(link));
+			Assert.True(link.IsNew);
+		}
+
 		private class UnloadedOwnerRow : TestRow
 		{
 			protected override object GetProperty(string n)
