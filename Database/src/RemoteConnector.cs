@@ -1169,7 +1169,7 @@ namespace Calculation.Database
         public virtual ObjectBase LoadObject(Guid productId, int partId, DateTime date, bool loadData, ObjectType objectType, BaseChapter chapter)
         {
             bool fl = chapter is Chapter && (chapter as Chapter).ChapterElement.Cache && !ServerMode;
-            bool cache = true;
+            bool cache = chapter is Chapter && (chapter as Chapter).ChapterElement.ChapterType == ChapterType.NonVersionable && (chapter as Chapter).ChapterElement.CacheClient;
             BeforeQuery();
             ObjectBase res;
             if (cache)

@@ -8,7 +8,7 @@ namespace Database.Tests
 	/// <summary>
 	/// In-memory IDatabaseConnector for tests without a server: current user and part, new ids,
 	/// no-op saves answering Saved, no row made by CreateRow, a fixed list of rows for every query
-	/// and the service it is given; every other call fails.
+	/// (its first for a single object) and the service it is given; every other call fails.
 	/// </summary>
 	public class FakeConnector : RealProxy
 	{
@@ -56,6 +56,8 @@ namespace Database.Tests
 					return Return(Saved, call);
 				case "LoadRows":
 					return Return(Rows, call);
+				case "LoadObject":
+					return Return(Rows.Count > 0 ? Rows[0] : null, call);
 				case "GetService":
 					return Return(Service, call);
 				case "CreateRow":

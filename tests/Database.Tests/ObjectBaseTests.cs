@@ -93,6 +93,21 @@ namespace Database.Tests
 			Assert.True(link.IsNew);
 		}
 
+		[Fact]
+		public void VersionLoadedForALaterDateIsNotTheOneCachedForAnEarlierDate()
+		{
+			FakeConnector fake = new FakeConnector();
+			RemoteConnector connector = new RemoteConnector(FakeConnector.Create(fake)) { ServerMode = true };
+			ChapterElement chapter = new ChapterElement { ProductId = Guid.NewGuid(), ChapterType = ChapterType.Versionable };
+			Guid product = Guid.NewGuid();
+			TestRow march = new TestRow { Id = 41, ObjectId = Guid.NewGuid(), ProductId = product, Chapter = chapter };
+			fake.Rows.Add(new TestRow { Id = 40, ObjectId = Guid.NewGuid(), ProductId = product, Chapter = chapter });
+			connector.LoadObject(product, 1, new DateTime(2026, 1, 10), true, ObjectType.Normal, chapter);
+			fake.Rows[0] = march;
+
+			Assert.Equal(march.ObjectId, connector.LoadObject(product, 1, new DateTime(2026, 3, 10), true, ObjectType.Normal, chapter).ObjectId);
+		}
+
 		private class UnloadedOwnerRow : TestRow
 		{
 			protected override object GetProperty(string n)
