@@ -1405,7 +1405,7 @@ namespace Calculation.Database
                             if (objBase.Version == VersionType.BaseVersion && objBase.Versionable && objBase.ObjectType == ObjectType.Normal)
                             {
                                 ObjectBaseList foundRows = Query.CreateNormal("SELECT * FROM " + objBase.Chapter.IChapter.Type + " WHERE ProductId = ? ORDER BY CreationTime", objBase.ProductId).LoadRows();
-                                ObjectBase maxCreatedObj = foundRows.Find(x => (x as ObjectBase).Version != VersionType.BaseVersion && (x as ObjectBase).Chapter.IChapter == objBase.Chapter.IChapter) as ObjectBase;
+                                ObjectBase maxCreatedObj = foundRows.FindLast(x => (x as ObjectBase).Version != VersionType.BaseVersion && (x as ObjectBase).Chapter.IChapter == objBase.Chapter.IChapter) as ObjectBase;
                                 if (maxCreatedObj != null)
                                 {
                                     maxCreatedObj.Version = VersionType.BaseVersion;

@@ -7,7 +7,7 @@ namespace Database.Tests
 {
 	/// <summary>
 	/// In-memory IDatabaseConnector for tests without a server: current user and part, new ids,
-	/// no-op saves answering Saved, no row made by CreateRow, a fixed list of rows for every query
+	/// no-op saves and deletes answering Saved, no row made by CreateRow, a fixed list of rows for every query
 	/// (its first for a single object) and the service it is given; every other call fails.
 	/// </summary>
 	public class FakeConnector : RealProxy
@@ -50,6 +50,7 @@ namespace Database.Tests
 				case "SaveRow":
 				case "SaveLink":
 				case "SaveUser":
+				case "DeleteObject":
 					if (SaveError != null)
 						return new ReturnMessage(SaveError, call);
 					Saves++;

@@ -108,6 +108,23 @@ namespace Database.Tests
 			Assert.Equal(march.ObjectId, connector.LoadObject(product, 1, new DateTime(2026, 3, 10), true, ObjectType.Normal, chapter).ObjectId);
 		}
 
+		[Fact]
+		public void DeletingTheBaseVersionMakesTheNewestVersionBase()
+		{
+			FakeConnector fake = new FakeConnector();
+			DatabaseHelper.Connector = FakeConnector.Create(fake);
+			RemoteConnector connector = new RemoteConnector(DatabaseHelper.Connector) { ServerMode = true };
+			ChapterElement chapter = new ChapterElement { ChapterType = ChapterType.Versionable };
+			TestRow older = new TestRow { Id = 41, Chapter = chapter, Version = VersionType.Version, Connector = DatabaseHelper.Connector };
+			TestRow newer = new TestRow { Id = 42, Chapter = chapter, Version = VersionType.Version, Connector = DatabaseHelper.Connector };
+			fake.Rows.Add(older);
+			fake.Rows.Add(newer);
+
+			Assert.True(connector.DeleteObject(new TestRow { Id = 40, Chapter = chapter, Version = VersionType.BaseVersion, Connector = DatabaseHelper.Connector }));
+			Assert.Equal(VersionType.BaseVersion, newer.Version);
+			Assert.Equal(VersionType.Version, older.Version);
+		}
+
 		private class UnloadedOwnerRow : TestRow
 		{
 			protected override object GetProperty(string n)
