@@ -61,6 +61,21 @@ public class ExplorerTests : ExplorerTestBase
         Assert.Equal(row.ObjectId, Selected().ObjectId);
     }
 
+    // A locked element is not saved, so hiding it fails; the list still follows the changes saved after it.
+    [Fact]
+    public void ListFollowsChangesSavedAfterAFailedHide()
+    {
+        Row row = Add("Егоров");
+        Run("App_Lock");
+        Dialogs.AnswerMessage(DialogResult.Yes);
+        Assert.ThrowsAny<Exception>(() => Run("App_Hide"));
+        Run("App_Unlock");
+        Row saved = Load(row);
+        saved["Profession"] = "Кузнец";
+        saved.Save();
+        Assert.Equal("Кузнец", ((Row)content.Grid.RowSource.FindByObjectId(row.ObjectId))["Profession"]);
+    }
+
     // The right click on a row focuses the grid and opens its menu of the row's commands; the one clicked runs.
     [Fact]
     public void RowCommandRunsFromTheGridsContextMenu()

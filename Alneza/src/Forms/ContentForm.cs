@@ -1082,14 +1082,20 @@ namespace Calculation.Forms
 					dBMessagesServiceLock = false;
 					// Hidden state is stored as an object flag and saved directly, without a
 					// checkout.
-					foreach (ObjectBase row in Grid.Selected)
+					try
 					{
-						row.SetFlag(ObjectFlags.Hidden);
-						row.Save(false);
-						obj = ReloadObject(row, false, false);
+						foreach (ObjectBase row in Grid.Selected)
+						{
+							row.SetFlag(ObjectFlags.Hidden);
+							row.Save(false);
+							obj = ReloadObject(row, false, false);
+						}
 					}
-					DBMessagesService.Unlock();
-					dBMessagesServiceLock = false;
+					finally
+					{
+						DBMessagesService.Unlock();
+						dBMessagesServiceLock = false;
+					}
 					if (obj != null) SelectRow(obj, true);
 				}
 				return true;
@@ -1102,14 +1108,20 @@ namespace Calculation.Forms
 				{
 					DBMessagesService.Lock(true);
 					dBMessagesServiceLock = false;
-					foreach (ObjectBase row in Grid.Selected)
+					try
 					{
-						row.ResetFlag(ObjectFlags.Hidden);
-						row.Save(false);
-						obj = ReloadObject(row, false, false);
+						foreach (ObjectBase row in Grid.Selected)
+						{
+							row.ResetFlag(ObjectFlags.Hidden);
+							row.Save(false);
+							obj = ReloadObject(row, false, false);
+						}
 					}
-					DBMessagesService.Unlock();
-					dBMessagesServiceLock = false;
+					finally
+					{
+						DBMessagesService.Unlock();
+						dBMessagesServiceLock = false;
+					}
 					if (obj != null) SelectRow(obj, true);
 				}
 				return true;
