@@ -389,6 +389,39 @@ public class ExplorerTests : ExplorerTestBase
         Assert.Null(DatabaseHelper.Connector.LoadObject(selection.Id, selection.GetType(), true, selection.ObjectType, null));
     }
 
+    // A view of another kind than the explorer's list, as a plugin registers one with ViewsManager for its chapter, gets
+    // the chapter's rows, which are loaded before it takes the list's place.
+    [Fact]
+    public void ViewOfAnotherKindGetsItsChaptersRows()
+    {
+        Row row = Add("Белов");
+        var view = new PlainView { Chapter = content.SelectedChapter };
+        content.UpdateRows(view);
+        for (int i = 0; i < 100 && view.RowSource == null; i++)
+        {
+            Application.DoEvents();
+            System.Threading.Thread.Sleep(100);
+        }
+        Assert.NotNull(view.RowSource);
+        Assert.NotNull(view.RowSource.FindByObjectId(row.ObjectId));
+    }
+
+    private class PlainView : IView
+    {
+        public DBObjectList Selected { get; set; }
+        public DBObjectList RowSource { get; set; }
+        public BaseChapter Chapter { get; set; }
+        public event EventHandler NeedGridRowSource { add { } remove { } }
+        public event EventHandler SelectionChanged { add { } remove { } }
+        public void AssignRowSource(DBObjectList rowSource) { }
+        public bool ReplaceObject(DBObject sObj) { return false; }
+        public void AddToRowsource(ObjectBase obj, bool refresh) { }
+        public void DeleteFromRowsource(ObjectBase obj, bool refresh) { }
+        public void SelectRows(ObjectBaseList rows, bool refresh) { }
+        public void BeginLoadData(Action cancelAction) { }
+        public void EndLoadData() { }
+    }
+
     [Fact]
     public void ChapterOpensInNewWindow()
     {

@@ -3073,8 +3073,8 @@ namespace Calculation.Forms
 					// live ones.
 					if (RecycleMode) objectType = Calculation.Database.ObjectType.ForDelete;
 					Calculation.Database.Interfaces.IGridDBFilter filter = null;
-					if (Grid is IFilterView) filter = (view as IFilterView).SelectedFilter as Calculation.Database.Interfaces.IGridDBFilter;
-					if (Grid is Calculation.Database.Interfaces.IGridDBFilter) filter = view as Calculation.Database.Interfaces.IGridDBFilter;
+					if (view is IFilterView) filter = (view as IFilterView).SelectedFilter as Calculation.Database.Interfaces.IGridDBFilter;
+					if (view is Calculation.Database.Interfaces.IGridDBFilter) filter = view as Calculation.Database.Interfaces.IGridDBFilter;
 					list = view.Chapter.GetRows(showBaseVersion, showHaveParent, showActualVersions, null, filter, objectType);
 					if (recycleMode && list != null)
 					{
