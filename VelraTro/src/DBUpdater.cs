@@ -623,19 +623,15 @@ namespace CalculationServer
                     prop.Type = PropertyType.String;
                     usersElement.Properties.Add(prop);
                 }
-                // The Role link is resolved by Guid. It is added only when a Role chapter is found
-                // by name at this point, which on a fresh database comes before Role itself is
-                // created further down.
-                if(p.FindChapter("Role")!= null)
+                // The Role link is resolved by Guid, so it is added before Role itself is created
+                // further down.
+                prop = usersElement.Properties["Role"];
+                if (prop == null)
                 {
-                    prop = usersElement.Properties["Role"];
-                    if (prop == null)
-                    {
-                        prop = new PropertyTemplate("Role", "Роль");
-                        prop.Type = PropertyType.Chapter;
-                        prop.PropChapterGuid = GuidHelper.Role.ToString();
-                        usersElement.Properties.Add(prop);
-                    }
+                    prop = new PropertyTemplate("Role", "Роль");
+                    prop.Type = PropertyType.Chapter;
+                    prop.PropChapterGuid = GuidHelper.Role.ToString();
+                    usersElement.Properties.Add(prop);
                 }
                
                 prop = usersElement.Properties["SignCaption"];

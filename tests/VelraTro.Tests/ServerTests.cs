@@ -38,6 +38,8 @@ public class ServerTests
         // the root chapter of the default configuration and the users' chapter with its own table
         Assert.Equal(1L, Scalar("SELECT COUNT(*) FROM Objects WHERE ProductId = '" + GuidHelper.AllChapter + "'"));
         Assert.Equal(1L, Scalar("SELECT COUNT(*) FROM information_schema.TABLES WHERE TABLE_SCHEMA = 'velratro_test' AND TABLE_NAME = 'CH_2_Users'"));
+        // with its link to the roles, whose chapter is made under it afterwards
+        Assert.Equal(1L, Scalar("SELECT COUNT(*) FROM information_schema.COLUMNS WHERE TABLE_SCHEMA = 'velratro_test' AND TABLE_NAME = 'CH_2_Users' AND COLUMN_NAME = 'Role'"));
         // the database of deleted objects gets the system tables too
         using (MySqlConnection connection = ServerFixture.Open("velratro_test_recycler"))
             Assert.Equal(1L, new MySqlCommand("SELECT COUNT(*) FROM information_schema.TABLES WHERE TABLE_SCHEMA = 'velratro_test_recycler' AND TABLE_NAME = 'Objects'", connection).ExecuteScalar());
