@@ -205,8 +205,8 @@ namespace GanttChart
         }
 
         /// <summary>
-        /// Reverse of GetXScale. A value not in the table, such as 1250 from XScale 1.25, falls
-        /// back to slider position 1.
+        /// Reverse of GetXScale. A value not in the table, such as 1250 from XScale 1.25, takes
+        /// the highest position at or below it (4); one below 100 takes position 1.
         /// </summary>
         internal int GetControlXScale(int val)
         {
@@ -223,6 +223,8 @@ namespace GanttChart
                 case 250: return 2;
                 case 100: return 1;
             }
+            for (int i = 10; i > 1; i--)
+                if (GetXScale(i) <= val) return i;
             return 1;
         }
 

@@ -135,6 +135,17 @@ namespace GanttChart.Tests
         }
 
         [Fact]
+        public void ZoomPlusBetweenSliderStepsZoomsIn()
+        {
+            chart.XScale = 0.25;
+
+            typeof(GanttChartControl).GetMethod("bHPlus_Click", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(chart, new object[] { null, EventArgs.Empty });
+
+            Assert.Equal(0.5, chart.XScale);
+        }
+
+        [Fact]
         public void GlyphClickCollapsesHeaderAndHidesChildRowWithoutParentHeader()
         {
             Header parent = chart.Headers[0], child = chart.Headers[1];
