@@ -35,6 +35,15 @@ namespace Service.Tests
         }
 
         [Fact]
+        public void SaveToString_DropsControlCharactersAndKeepsTheText()
+        {
+            DObject root = new DObject();
+            root.SetValue("Name", "Деталь\u0001 #x1F");
+
+            Assert.Equal("Деталь #x1F", DObject.LoadFromString(root.SaveToString()).GetValue("Name"));
+        }
+
+        [Fact]
         public void BinaryRoundTrip_KeepsAValueOfATypeOutsideTheCoreLibrary()
         {
             DObject root = new DObject();

@@ -496,7 +496,7 @@ namespace Calculation.Service
                   string val = cnv.ConvertToInvariantString(obj);
                   if (obj is string)
                   {
-                     var r = Regex.Replace(val, @"#x((10?|[2-F])FFF[EF]|FDD[0-9A-F]|[19][0-9A-F]|7F|8[0-46-9A-F]|0?[1-8BCEF])", "");
+                     var r = Regex.Replace(val, @"[\x00-\x08\x0B\x0C\x0E-\x1F\x7F-\x84\x86-\x9F\uFDD0-\uFDDF]|[\uD83F\uD87F\uD8BF\uD8FF\uD93F\uD97F\uD9BF\uD9FF\uDA3F\uDA7F\uDABF\uDAFF\uDB3F\uDB7F\uDBBF\uDBFF][\uDFFE\uDFFF]", "");
                      val = r;
 
                   }
