@@ -44,6 +44,16 @@ namespace Service.Tests
         }
 
         [Fact]
+        public void SaveToString_FailsOnAValueItCannotWrite()
+        {
+            DObject root = new DObject();
+            root.SetValue("Day", (System.DayOfWeek)7);
+            root.AddChild().SetValue("Name", "Деталь");
+
+            Assert.ThrowsAny<System.Exception>(() => root.SaveToString());
+        }
+
+        [Fact]
         public void BinaryRoundTrip_KeepsAValueOfATypeOutsideTheCoreLibrary()
         {
             DObject root = new DObject();

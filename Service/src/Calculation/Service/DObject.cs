@@ -520,6 +520,7 @@ namespace Calculation.Service
          }
          catch (Exception)
          {
+            throw;
          }
       }
 
